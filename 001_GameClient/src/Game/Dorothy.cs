@@ -1,0 +1,46 @@
+using System;
+using DarkTonic.MasterAudio;
+using GameClient;
+using Spine;
+using Spine.Unity;
+using UnityEngine;
+using XUtils;
+using XUI;
+using UI.Common;
+using Procedure;
+using UI;
+using static UI.TutorialTalkTip;
+using UnityEngine.UI;
+using XPlugin.Data.Json;
+using XPlugin.Extensions;
+
+namespace Game
+{
+    public class Dorothy : BaseHuman
+    {
+        private SkeletonRenderer roleSkeleton;
+        /// <summary>
+        /// Instantiates SnowWhiteSpine under the item and keeps its renderers. Only ItemHuman gets
+        /// a model; other item types get none.
+        /// </summary>
+        public override void AfterItemLoadData()
+        {
+            base.AfterItemLoadData();
+            ItemHuman itemHuman = item as ItemHuman;
+            if (itemHuman != null)
+            {
+                itemHuman.Spine = UnityEngine.Object.Instantiate(itemHuman.SnowWhiteSpine,
+                     item.gameObject.transform);
+                itemHuman.HumanSpineRenderer = itemHuman.Spine.GetComponent<MeshRenderer>();
+                roleSkeleton = itemHuman.Spine.GetComponent<SkeletonRenderer>();
+            }
+        }
+
+        public override void OnClick()
+        {
+            base.OnClick();
+        }
+
+
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using DarkTonic.MasterAudio;
+using GameClient;
+using Spine;
+using Spine.Unity;
+using UI.Common;
+using UnityEngine;
+using XUI;
+using XUtils;
+
+namespace Game
+{
+    public class DuoDuo : BaseHuman
+    {
+        /// <summary>
+        /// Instantiates PinocchioSpine under the item. Only an ItemHuman gets a model and its
+        /// MeshRenderer.
+        /// </summary>
+        public override void AfterItemLoadData()
+        {
+            base.AfterItemLoadData();
+            ItemHuman itemHuman = item as ItemHuman;
+            if (itemHuman != null)
+            {
+                itemHuman.Spine = UnityEngine.Object.Instantiate(itemHuman.PinocchioSpine,
+                    item.gameObject.transform);
+                itemHuman.HumanSpineRenderer = itemHuman.Spine.GetComponent<MeshRenderer>();
+            }
+        }
+
+        public override void OnClick()
+        {
+            base.OnClick();
+        }
+    }
+}

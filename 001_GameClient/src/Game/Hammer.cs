@@ -1,0 +1,10 @@
+namespace Game
+{
+    /// <summary>
+    /// Hammer piece. It adds no behaviour beyond BaseGoods.
+    /// </summary>
+    public class Hammer : BaseGoods
+    {
+
+    }
+}

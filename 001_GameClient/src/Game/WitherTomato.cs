@@ -1,0 +1,10 @@
+namespace Game
+{
+    /// <summary>
+    /// Withered tomato piece. All behaviour comes from BaseWitheredPlant.
+    /// </summary>
+    public class WitherTomato : BaseWitheredPlant
+    {
+
+    }
+}

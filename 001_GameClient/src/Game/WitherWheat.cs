@@ -1,0 +1,11 @@
+namespace Game
+{
+    /// <summary>
+    /// Withered wheat piece. All behaviour comes from BaseWitheredPlant.
+    /// </summary>
+    public class WitherWheat : BaseWitheredPlant
+    {
+
+
+    }
+}

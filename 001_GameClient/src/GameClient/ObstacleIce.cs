@@ -1,0 +1,16 @@
+using UnityEngine;
+using GameClient.UnSafe;
+using Spine;
+
+namespace GameClient
+{
+    public class ObstacleIce : ObstacleBase
+    {
+        public override void OnClick()
+        {
+            // The base click handling runs before the tip is shown.
+            base.OnClick();
+            BubbleTipDialog.Show(20);
+        }
+    }
+}

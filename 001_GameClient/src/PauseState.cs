@@ -1,0 +1,12 @@
+using UnityEngine;
+using YUtil.YFSM.FsmSystem;
+
+public class PauseState : FSMState
+{
+
+    private void Awake()
+    {
+        // Only sets the ID; this state adds no transitions.
+        stateID = StateID.Pause;
+    }
+}

@@ -7,10 +7,8 @@ using System.Collections.Generic;
 using UI;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 using XUI;
-using XUtliPoolLib;
 
 public class DailyTaskDialog : SingleUiBehaviour<DailyTaskDialog>
 {

@@ -5,10 +5,8 @@ using GameClient;
 using UI;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 using XUI;
-using XUtliPoolLib;
 
 /// <summary>
 /// Help popup, opened as an overlay above the daily task dialog.

@@ -1,5 +1,4 @@
 using GameClient;
-using Protocol;
 using System;
 using System.Collections.Generic;
 using UI;

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using GameClient;
-using Protocol;
 using UI;
 using XPlugin.Data.Json;
 using XUI;

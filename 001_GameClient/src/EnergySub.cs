@@ -3,8 +3,6 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using GameClient;
-using static UI.FXHelper;
-using Cosmos;
 
 public class EnergySub : MonoBehaviour
 {

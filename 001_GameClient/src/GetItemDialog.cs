@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;
-using XPlugin.Extensions;
 using XPlugin.Localization;
 
 /// <summary>

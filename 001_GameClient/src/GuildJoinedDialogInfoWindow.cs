@@ -5,7 +5,6 @@ using UnityEngine;
 using UI;
 using GameClient.Guild;
 using NaughtyAttributes;
-using XGame.Util;
 using XUI;
 
 public class GuildJoinedDialogInfoWindow : MonoBehaviour

@@ -5,7 +5,7 @@ using DG.Tweening;
 using FX;
 using Game;
 using GameClient;
-using GameClient.MapLockCondModule;
+using static GameClient.MapLockCondModule;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;

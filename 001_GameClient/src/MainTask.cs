@@ -1,7 +1,6 @@
 using DG.Tweening;
 using FX;
 using GameClient;
-using LocalAsset;
 using Spine.Unity;
 using System.Collections.Generic;
 using System.Linq;

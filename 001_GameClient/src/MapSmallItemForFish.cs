@@ -1,5 +1,4 @@
 using System.Collections;
-using SPFishing;
 using UnityEngine;
 using XUI;
 using FX;

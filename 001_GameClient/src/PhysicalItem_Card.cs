@@ -1,5 +1,4 @@
 using DG.Tweening;
-using LitJson;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -7,7 +6,6 @@ using UI;
 using Game;
 using XUI;
 using GameClient;
-using XNet;
 
 /// <summary>
 /// Timed stamina card entry. It can be claimed only while the time window is open and the card is

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using LitJson;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -7,7 +6,6 @@ using UI;
 using Game;
 using XUI;
 using GameClient;
-using XNet;
 
 /// <summary>
 /// Tutorial version of the card. It starts clickable whatever the window state, and claiming it

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using LitJson;
 using XUI;
 using UI;
 using Game;

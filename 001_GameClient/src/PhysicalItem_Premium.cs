@@ -1,12 +1,9 @@
-using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using FX;
 using GameClient;
 using TMPro;
 using UI;
-using UniRx;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityEngine.UI;
 using XPlugin.Security;
 using XUI;

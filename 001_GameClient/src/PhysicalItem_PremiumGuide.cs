@@ -4,10 +4,7 @@ using GameClient;
 using TMPro;
 using UI;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityEngine.UI;
-using Cysharp.Threading.Tasks;
-using UniRx;
 using XPlugin.Security;
 using XUI;
 

@@ -1,11 +1,8 @@
-using Companions.PolarBear.Script.Game;
 using FX;
 using GameClient;
 using UI;
-using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using XPlugin.SDKs.Networking;
 using XUI;
 
 public class PhysicalShopDialog : SingleUiBehaviour<PhysicalShopDialog>

@@ -1,6 +1,5 @@
 using GameClient;
 using UI;
-using Unity.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using XPlugin;

@@ -1,12 +1,8 @@
 using DG.Tweening;
 using FX;
 using GameClient;
-using GameProto;
-using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
-using XPlugin.Common;
-using UIType = GameClient.UIType;
 
 /// <summary>
 /// 商店第二个页面 增加道具区域 并且商品名字是左边

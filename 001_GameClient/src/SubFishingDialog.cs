@@ -6,7 +6,6 @@ using DG.Tweening;
 using FX;
 using GameClient;
 using UI;
-using UI.ModDialog;
 using UnityEngine;
 using UnityEngine.UI;
 using XUI;

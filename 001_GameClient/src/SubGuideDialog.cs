@@ -1,4 +1,3 @@
-using Core;
 using DG.Tweening;
 using Game;
 using GameClient;

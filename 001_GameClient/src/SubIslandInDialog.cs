@@ -1,6 +1,5 @@
 using GameClient;
 using UI;
-using UI.ModDialog;
 using UnityEngine;
 using XUI;
 

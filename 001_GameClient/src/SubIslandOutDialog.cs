@@ -1,8 +1,6 @@
 using GameClient;
 using System;
 using UI;
-using UI.RichText;
-using XPlugin.XUI.Common;
 using XUI;
 
 public class SubIslandOutDialog : XUI.UIBehaviour

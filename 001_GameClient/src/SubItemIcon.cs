@@ -1,7 +1,6 @@
 using GameClient;
 using UnityEngine;
 using UnityEngine.UI;
-using XPlugin.Extensions;
 using XPlugin.Localization;
 
 /// <summary>

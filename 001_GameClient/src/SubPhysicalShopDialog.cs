@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using UI.RichText;
 using UnityEngine;
 using UnityEngine.UI;
 using XUI;

@@ -2,7 +2,6 @@ using DG.Tweening;
 using FX;
 using Game;
 using GameClient;
-using LocalAsset;
 using System.Collections.Generic;
 using UI;
 using UnityEngine;

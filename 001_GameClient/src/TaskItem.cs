@@ -1,7 +1,6 @@
 using DG.Tweening;
 using FX;
 using GameClient;
-using LocalAsset;
 using System.Collections.Generic;
 using UI;
 using UnityEngine;

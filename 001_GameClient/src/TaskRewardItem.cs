@@ -1,11 +1,9 @@
 using DG.Tweening;
 using FX;
 using GameClient;
-using GameProto;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using XPlugin.Common;
 
 /// <summary>
 /// One reward cell. BindData sets its type and amount; ChangeSameAmount can then fold in further

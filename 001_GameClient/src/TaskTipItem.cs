@@ -1,8 +1,6 @@
 using GameClient;
-using GameProto;
 using UnityEngine;
 using UnityEngine.UI;
-using XPlugin.Common;
 
 public class TaskTipItem : MonoBehaviour
 {

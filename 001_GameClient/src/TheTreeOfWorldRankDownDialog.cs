@@ -4,7 +4,6 @@ using GameClient;
 using UnityEngine;
 using UnityEngine.UI;
 using XPlugin.Update;
-using XPlugin.Update.UI2;
 using XUI;
 
 /// <summary>

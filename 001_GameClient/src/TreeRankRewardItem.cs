@@ -1,11 +1,8 @@
 using GameClient;
-using GameProto;
 using UnityEngine;
 using UnityEngine.UI;
-using XPlugin.Common;
 using XPlugin.Data.Json;
 using XPlugin.Update;
-using XPlugin.Update.UI2;
 
 public class TreeRankRewardItem : MonoBehaviour
 {

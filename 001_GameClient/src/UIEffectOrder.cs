@@ -1,4 +1,3 @@
-using UI.Page;
 using UnityEngine;
 
 public class UIEffectOrder : MonoBehaviour

@@ -2,7 +2,6 @@ using UnityEngine;
 using GameClient;
 using XPlugin.Update;
 using DG.Tweening;
-using GameClient.CorrelationFit;
 using UI;
 
 namespace Game

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.Rendering;
 using Random = UnityEngine.Random;
 using GameClient;
 

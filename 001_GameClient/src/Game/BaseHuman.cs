@@ -1,5 +1,4 @@
 using GameClient;
-using GameDesigner;
 using XPlugin.Data.Json;
 using GameClient;
 

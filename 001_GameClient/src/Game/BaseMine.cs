@@ -7,10 +7,7 @@ using UI;
 using XPlugin.Data.Json;
 using Auth;
 using System.Collections.Generic;
-using RadarDefault;
-using Brareto.UI;
 using NaughtyAttributes;
-using SOD;
 namespace Game
 {
     /// <summary>

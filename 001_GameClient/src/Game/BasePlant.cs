@@ -5,8 +5,6 @@ using UnityEngine;
 using System.Linq;
 using Auth;
 using UI;
-using RadarDefault;
-using Brareto.UI;
 using XPlugin.Data.Json;
 
 namespace Game

@@ -3,10 +3,7 @@ using System.Linq;
 using XPlugin.Data.Json;
 using GameClient;
 using System;
-using Boxes;
 using UI;
-using RadarDefault;
-using Brareto.UI;
 using UnityEngine;
 
 namespace Game

@@ -1,7 +1,6 @@
 using GameClient;
 using UI;
 using UnityEngine;
-using XUtils;
 
 namespace Game
 {

@@ -6,7 +6,6 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using XPlugin.Audio.Tools;
 using XPlugin.Update;
 using XPlugin.Data.Json;
 using HedgehogTeam.EasyTouch;

@@ -1,17 +1,11 @@
 using GameClient;
-using XPlugin.Audio.Tools;
 using System;
 using FX;
 using UI;
-using GameDefine;
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.Events;
-using XPlugin.Extensions;
 using System.Collections.Generic;
-using XPlugin.Ext;
-using XPlugin.Debug;
-using FPLibrary;
 
 namespace Game
 {

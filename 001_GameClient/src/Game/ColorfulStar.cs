@@ -1,17 +1,13 @@
 using FX;
-using FX.MapFX;
 using GameClient;
-using GameTask;
 using Google.Protobuf;
 using HedgehogTeam.EasyTouch;
 using UI;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityEngine.Events;
 using System.Linq;
 using DG.Tweening;
 using UnityEngine.EventSystems;
-using XUpdater;
 
 // ReSharper disable once CheckNamespace
 

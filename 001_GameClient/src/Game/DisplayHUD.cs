@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GameClient;
 using UI;
-using UI.UIPanel;
 using UnityEngine;
 using Util;
 

@@ -1,18 +1,12 @@
 using System;
-using DarkTonic.MasterAudio;
 using GameClient;
 using Spine;
 using Spine.Unity;
 using UnityEngine;
-using XUtils;
 using XUI;
-using UI.Common;
-using Procedure;
 using UI;
-using static UI.TutorialTalkTip;
 using UnityEngine.UI;
 using XPlugin.Data.Json;
-using XPlugin.Extensions;
 
 namespace Game
 {

@@ -1,12 +1,9 @@
 using System;
-using DarkTonic.MasterAudio;
 using GameClient;
 using Spine;
 using Spine.Unity;
-using UI.Common;
 using UnityEngine;
 using XUI;
-using XUtils;
 
 namespace Game
 {

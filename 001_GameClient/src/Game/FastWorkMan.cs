@@ -6,7 +6,6 @@ using FX;
 using GameClient;
 using UI;
 using UnityEngine;
-using Virture;
 using XPlugin.Data.Json;
 
 namespace Game

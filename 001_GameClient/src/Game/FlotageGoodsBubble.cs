@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
 using GameClient;
-using GameTask;
 using HedgehogTeam.EasyTouch;
 using UI;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
-using XUpdater;
 using Random = UnityEngine.Random;
 
 // ReSharper disable once CheckNamespace

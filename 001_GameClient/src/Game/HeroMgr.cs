@@ -6,7 +6,6 @@ using Spine;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.Experimental.Rendering;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 using RectTransform = UnityEngine.RectTransform;
 

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System;
 using XUI;
 using UI;
-using XPlugin.Tween;
 using XPlugin.Data.Json;
 
 namespace Game

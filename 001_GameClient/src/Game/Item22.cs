@@ -1,16 +1,10 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using XFrame.Modules.Audio;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using XFrame.Modules.Message;
 using Game;
-using Sounds;
-using GameConfig;
 using Auth;
 using XPlugin.Data.Json;
-using XFrame.Modules.Pools;
-using XFrame.Modules.CustomEvent;
 
 namespace Game
 {

@@ -3,8 +3,6 @@ namespace Game
     using Spine;
     using Spine.Unity;
     using UnityEngine;
-    using UnityEngine.U2D;
-    using XExten.Advance;
     using GameClient;
 
     public class LoadSpineDataFromAB : MonoBehaviour

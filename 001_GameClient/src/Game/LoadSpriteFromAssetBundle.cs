@@ -1,9 +1,7 @@
 namespace Game
 {
     using UnityEngine;
-    using UnityEngine.U2D;
     using UnityEngine.UI;
-    using XExten.Advance;
     using GameClient;
 
     /// <summary>

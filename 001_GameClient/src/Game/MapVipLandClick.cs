@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GameClient;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 namespace Game
 {

@@ -2,10 +2,7 @@ using System;
 using DG.Tweening;
 using FX;
 using GameClient;
-using RedDot;
-using UI.SystemBar;
 using UnityEngine;
-using XUtils;
 
 namespace Game
 {

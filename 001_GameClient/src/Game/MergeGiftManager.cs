@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GameClient;
-using Main.Scripts.UI.Base;
 using UI;
 using UnityEngine;
 using Util;

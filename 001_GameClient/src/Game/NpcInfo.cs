@@ -1,9 +1,5 @@
-using Aliyun.OSS;
 using UnityEngine;
-using UnityEngine.Serialization;
 using Util;
-using XPlugin.Commons;
-using XPlugin.Commons.Systems;
 using XPlugin.Data;
 using XPlugin.Data.Json;
 using UI;

@@ -3,7 +3,6 @@ using HedgehogTeam.EasyTouch;
 
 using System.Collections.Generic;
 using DG.Tweening;
-using Data;
 using GameClient;
 using UI;
 using XUI;

@@ -4,13 +4,9 @@ using GameClient;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using FPLibrary;
 using XPlugin;
-using XPlugin.Extensions;
 using XPlugin.Update;
-using XPlugin.Debug;
 using UI;
-using XPlugin.Ext;
 
 namespace Game
 {

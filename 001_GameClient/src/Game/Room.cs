@@ -1,4 +1,3 @@
-using Communicate;
 using GameClient;
 using System;
 using System.Collections.Generic;

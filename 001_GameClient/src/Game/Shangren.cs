@@ -1,4 +1,3 @@
-using Game.UI;
 using GameClient;
 using UI;
 

@@ -5,7 +5,6 @@ using Google.Protobuf.Collections;
 using GameClient;
 using UI;
 using UnityEngine;
-using UnityEngine.TextCore;
 using UnityEngine.UI;
 using XPlugin.Update;
 using XUI;

@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using XUtils;
 using System.Timers;
 using FX;
 using GameClient;
 using UI;
 using XPlugin.Data.Json;
-using XPlugin.Extensions;
 
 namespace Game
 {

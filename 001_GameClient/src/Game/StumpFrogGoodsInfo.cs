@@ -2,10 +2,8 @@ using Auth;
 using GameClient;
 using UI;
 using UnityEngine;
-using XUtils;
 using XPlugin.Data.Json;
 using Random = System.Random;
-using XPlugin.Extensions;
 
 namespace Game
 {

@@ -2,7 +2,6 @@ using GameClient;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using XPlugin.Commons;
 
 namespace Game
 {

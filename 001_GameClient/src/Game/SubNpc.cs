@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Game.UI;
 using GameClient;
 using Pathfinding;
 using System;

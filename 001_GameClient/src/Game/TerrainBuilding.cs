@@ -5,7 +5,6 @@ using FX;
 using GameClient;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Rendering;
 using XUI;
 
 namespace Game

@@ -5,7 +5,6 @@ using UI;
 using GameClient;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Serialization;
 using UnityEngine.Tilemaps;
 
 namespace Game

@@ -5,7 +5,6 @@ using System;
 using UnityEngine.Networking;
 using Object = UnityEngine.Object;
 using UnityEngine.EventSystems;
-using UnityEngine.Rendering;
 using UI;
 using GameClient;
 using System.Linq;

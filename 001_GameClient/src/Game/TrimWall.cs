@@ -1,10 +1,8 @@
 using DG.Tweening;
 using XUI;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityEngine.EventSystems;
 using UI;
-using UI.Model;
 
 namespace Game
 {

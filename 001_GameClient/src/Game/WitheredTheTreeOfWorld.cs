@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using FX;
 using GameClient;
 using UI;
-using UI.Mailbox;
 using UnityEngine;
 using UObject = UnityEngine.Object;
 namespace Game

@@ -6,7 +6,6 @@ using GameClient;
 using TMPro;
 using UI;
 using UnityEngine;
-using Virture;
 using XPlugin.Data.Json;
 
 

@@ -4,7 +4,6 @@ using FX;
 using GameClient;
 using UnityEngine;
 using UnityEngine.UI;
-using XPlugin.App;
 using UObject = UnityEngine.Object;
 namespace Game
 {

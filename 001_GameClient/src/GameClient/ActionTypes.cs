@@ -4,12 +4,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using Game;
 using UnityEngine;
-using XGame.Map;
 using XPlugin.Data.JsonLiteDB;
 using XUI;
 using Util;
 using static Util.GALTAVIOUtil;
-using XPlugin.Render;
 using UI;
 
 namespace GameClient

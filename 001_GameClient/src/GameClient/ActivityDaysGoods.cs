@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using GameClient.UI;
-using XPlugin.Data.Config;
-using XPlugin.Common;
+using UI;
 using XPlugin.Data.Json;
-using XPlugin.Event;
 using static XPlugin.Data.Json.JObject;
 using XPlugin.Data.JsonLiteDB;
 

@@ -4,13 +4,11 @@ using System.Linq;
 using XPlugin.Data.JsonLiteDB;
 using UnityEngine;
 using XPlugin.Data.Json;
-using XPlugin.Pattern;
 using XUI;
 using Google.Protobuf;
 using UI;
 using Auth;
 using Game;
-using Merge;
 
 namespace GameClient
 {

@@ -1,4 +1,3 @@
-using GameClient.Activities;
 using System;
 using System.Collections.Generic;
 

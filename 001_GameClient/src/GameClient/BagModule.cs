@@ -10,9 +10,7 @@ using XPlugin.Data.Json;
 using XPlugin.Data.JsonLiteDB;
 using XPlugin.Security;
 using Animation = Spine.Animation;
-using LogType = XPlugin.Utilites.LogType;
 using System.Linq;
-using RSG;
 using Game;
 
 namespace GameClient

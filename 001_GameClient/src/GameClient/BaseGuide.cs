@@ -1,7 +1,6 @@
 using System;
 using Auth;
 using DG.Tweening;
-using Framework;
 using Google.Protobuf;
 using UI;
 using UnityEngine;

@@ -5,15 +5,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using XUI;
-using XPlugin.Pooling;
-using XPlugin.Common.Helper;
-using XPlugin.Components;
 using XPlugin.Data.JsonLiteDB;
 using XPlugin.Data.Json;
 using Auth;
 using Google.Protobuf;
 using Coffee.UIExtensions;
-using Completed = XPlugin.Common.Helper.AsyncHelper.Completed;
 using Game;
 
 namespace GameClient

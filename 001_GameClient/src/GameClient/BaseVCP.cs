@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using XPlugin.Data.Config;
 using XPlugin.Data.Json;
 using XPlugin.Data.JsonLiteDB;
 using XPlugin.RPC;

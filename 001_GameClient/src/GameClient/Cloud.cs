@@ -2,7 +2,7 @@ using UnityEngine;
 using GameClient;
 using UnityEngine.UI;
 using DG.Tweening;
-using GameClient.UI;
+using UI;
 
 namespace GameClient
 {

@@ -5,7 +5,7 @@ using UnityEngine.Networking;
 using XPlugin.Security;
 using XPlugin.Data.Json;
 using XPlugin.Http;
-using GameClient.UI;
+using UI;
 
 namespace GameClient
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Auth;
 using FX;
 using Google.Protobuf;
-using LMWorld;
 using UI;
 using TMPro;
 using UnityEngine;

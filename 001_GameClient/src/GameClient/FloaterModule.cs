@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Auth;
 using Google.Protobuf;
-using Logger;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using XPlugin.Data.Json;

@@ -2,13 +2,11 @@ using XPlugin.Data.Json;
 using System;
 using NaughtyAttributes;
 using UnityEngine;
-using XPlugin.SDK;
 using UI;
 using XPlugin.Data.JsonLiteDB;
 using System.Collections.Generic;
 using Google.Protobuf;
 using XPlugin.Security;
-using StatEvent = StatisticsModule.StatEvent;
 
 using XUI;
 using XPlugin.Update;

@@ -4,7 +4,6 @@ using UI;
 using System.Collections.Generic;
 using System;
 using XUI;
-using Data;
 
 namespace GameClient
 {

@@ -2,7 +2,6 @@ using DG.Tweening;
 using Game;
 using UI;
 using UnityEngine;
-using XGame.UI.Event;
 using XUI;
 
 namespace GameClient

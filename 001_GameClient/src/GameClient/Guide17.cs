@@ -1,6 +1,5 @@
 using Game;
 using UI;
-using XGame.UI.Event;
 using XUI;
 
 namespace GameClient

@@ -1,6 +1,5 @@
 using UI;
 using UnityEngine;
-using XGame.UI.Event;
 using XUI;
 
 namespace GameClient

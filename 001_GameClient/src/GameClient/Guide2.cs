@@ -1,7 +1,6 @@
 using Game;
 using UI;
 using UnityEngine;
-using XGame.UI.Event;
 using XUI;
 
 namespace GameClient

@@ -5,7 +5,6 @@ using DG.Tweening;
 using Game;
 using UI;
 using UnityEngine;
-using XGame.UI.Event;
 using XUI;
 using Debug = UnityEngine.Debug;
 

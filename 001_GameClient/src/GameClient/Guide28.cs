@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using cx;
 using FX;
 using Game;
 using UI;

@@ -1,5 +1,4 @@
 using Coffee.UIExtensions;
-using cx;
 using FX;
 using Game;
 using UI;

@@ -1,15 +1,9 @@
 using FX;
 using DG.Tweening;
-using Framework;
 using UI;
-using UI.Home.Guild;
-using UI.UICard;
 using UnityEngine;
 using UnityEngine.UI;
-using XFABManager;
-using XMainClient;
 using XUI;
-using static GameClient.GuildSimulationModule;
 using Vector3 = UnityEngine.Vector3;
 
 namespace GameClient

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SELLEVIA.ME;
 using XPlugin.Data.Json;
 using XPlugin.Data.JsonLiteDB;
 using Game;
 using DG.Tweening;
 using Google.Protobuf;
-using XPlugin.Business;
 using UI;
 using XUI;
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using FX;
 using UI;
-using EL;
 using Game;
 
 namespace GameClient

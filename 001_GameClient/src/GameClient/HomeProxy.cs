@@ -1,5 +1,3 @@
-using XPlugin.Unity.Ex;
-using XPlugin.Unity.Extend;
 using XPlugin.Security;
 using XPlugin.Data.Json;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.U2D;
 using XPlugin.Data.Json;
 using XPlugin.Data.JsonLiteDB;
 

@@ -4,12 +4,11 @@ using System.IO.IsolatedStorage;
 using Google.Protobuf;
 using System.Linq;
 using Auth;
-using GameClient.UI;
+using UI;
 using UnityEngine;
 using XPlugin.Data.Json;
 using XPlugin.Data.JsonLiteDB;
 using XPlugin.Request;
-using Image = XUI.Image;
 using Random = UnityEngine.Random;
 
 namespace GameClient

@@ -7,8 +7,6 @@ using XPlugin.Data;
 using XPlugin.Data.Json;
 using XPlugin.Data.JsonLiteDB;
 using XPlugin.Security;
-using XPlugin.Utilites;
-using RSG;
 using Coffee.UIExtensions;
 using Game;
 using System.Linq;

@@ -5,7 +5,6 @@ using UnityEngine;
 using XPlugin.Data;
 using XPlugin.Data.Json;
 using XPlugin.Data.JsonLiteDB;
-using XPlugin.Utilites;
 
 namespace GameClient
 {

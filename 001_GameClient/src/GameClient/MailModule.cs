@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Editors;
 using Game;
-using NetWork;
 using UI;
 using UnityEngine;
 using XPlugin;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using XPlugin;
-using XPlugin.Common;
 using XPlugin.Data;
 using XPlugin.Data.JsonLiteDB;
 using XPlugin.Update;

@@ -6,10 +6,7 @@ using XPlugin.Data;
 using XPlugin.Data.Json;
 using XPlugin.Data.JsonLiteDB;
 using UnityEngine;
-using XPlugin.Audio.Native;
-using GameClient.Tween;
 using Game;
-using Game.Common;
 using UI;
 
 namespace GameClient

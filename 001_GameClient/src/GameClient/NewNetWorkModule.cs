@@ -8,8 +8,6 @@ using XPlugin.Http;
 using XPlugin.Request;
 using XPlugin.Security;
 using UI;
-using XPlugin.Authentication;
-using Authentication;
 using UnityEngine.Networking;
 using XPlugin.Localization;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameClient.UnSafe;
 using Spine;
 
 namespace GameClient

@@ -1,6 +1,5 @@
 using Auth;
 
-using SCore;
 
 using System.Collections.Generic;
 

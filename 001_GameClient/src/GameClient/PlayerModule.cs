@@ -12,7 +12,6 @@ using XPlugin.Data.Json;
 using System.Collections.Generic;
 using XPlugin.Security;
 using UnityEngine.Events;
-using TaskEvent = UI.TaskEvent;
 using XPlugin.Data.JsonLiteDB;
 using XPlugin.Request;
 using XPlugin.Security.AntiCheatValue;

@@ -1,6 +1,6 @@
 using Auth;
 using GameClient;
-using GameClient.UI;
+using UI;
 using XPlugin.Data.Json;
 
 namespace GameClient

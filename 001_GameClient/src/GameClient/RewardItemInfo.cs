@@ -3,8 +3,6 @@ namespace GameClient
     using Auth;
     using XPlugin.Data;
     using XPlugin.Data.Json;
-    using XPlugin.Extensions;
-    using XPlugin.Utilites;
     using XPlugin.Security;
     using System.Collections.Generic;
     using static UnityEngine.ParticleSystem;

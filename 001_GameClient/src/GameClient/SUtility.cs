@@ -7,8 +7,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using UnityEngine.AI;
-using GameClient.UI;
+using UI;
 using Auth;
 namespace GameClient
 {

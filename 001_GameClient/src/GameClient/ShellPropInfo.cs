@@ -3,7 +3,6 @@ using Util;
 using UnityEngine;
 using XPlugin.Data.Json;
 using XPlugin.Data.JsonLiteDB;
-using Date = XPlugin.Time.Date;
 
 namespace GameClient
 {

@@ -1,8 +1,6 @@
 using System;
 using FX;
 using UnityEngine;
-using XPlugin.Agent;
-using XPlugin.Audio;
 using XPlugin.Data.Json;
 using XPlugin.Data.JsonLiteDB;
 using System.Collections.Generic;
@@ -11,8 +9,6 @@ using Auth;
 using Config;
 using Game;
 using Google.Protobuf;
-using XPlugin.Log;
-using XPlugin.Plugins;
 using XPlugin.Update;
 using UI;
 

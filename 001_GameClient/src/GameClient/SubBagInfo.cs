@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Beat;
 using XPlugin.Data.Json;
 using XPlugin.Security;
 

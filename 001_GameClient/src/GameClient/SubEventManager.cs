@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using GameClient;
-using GameClient.UI;
+using UI;
 using System.Collections;
 using DG.Tweening;
 

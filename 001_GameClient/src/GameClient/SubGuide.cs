@@ -6,7 +6,6 @@ namespace GameClient
     using UnityEngine;
     using UnityEngine.EventSystems;
     using XUI;
-    using XGameComm;
     using Util;
 
     /// <summary>

@@ -2,7 +2,6 @@ namespace GameClient
 {
     using System.Collections;
     using UnityEngine;
-    using XGameComm;
 
     public class SubGuide1 : SubGuide
     {

@@ -3,7 +3,6 @@ namespace GameClient
     using System.Collections;
     using UnityEngine;
     using UnityEngine.EventSystems;
-    using XGameComm;
     using UI;
     using Util;
     using XUI;

@@ -1,10 +1,8 @@
 namespace GameClient
 {
-    using Sproto;
     using System.Collections;
     using UI;
     using UnityEngine;
-    using XGameComm;
 
     public class SubGuide11 : SubGuide
     {

@@ -3,7 +3,6 @@ namespace GameClient
     using System.Collections;
     using UI;
     using UnityEngine;
-    using XGameComm;
     using XUI;
 
     public class SubGuide3 : SubGuide

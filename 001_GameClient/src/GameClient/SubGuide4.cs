@@ -3,7 +3,6 @@ namespace GameClient
     using System.Collections;
     using UI;
     using UnityEngine;
-    using XGameComm;
 
     public class SubGuide4 : SubGuide
     {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using EventSystems;
 using FX;
 using Google.Protobuf.WellKnownTypes;
 using UI;

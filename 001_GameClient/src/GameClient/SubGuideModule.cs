@@ -8,7 +8,6 @@ using XPlugin.Data.Json;
 using XPlugin.Data.JsonLiteDB;
 using XPlugin.Security;
 using XUI;
-using JsonHelper = GameClient.JsonHelper;
 
 namespace GameClient
 {

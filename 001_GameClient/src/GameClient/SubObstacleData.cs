@@ -4,10 +4,8 @@ using UI;
 using Util;
 using UnityEngine;
 using XPlugin.Data.Json;
-using Date = XPlugin.Time.Date;
 using XPlugin.Data.JsonLiteDB;
 using System.Linq;
-using UniRx;
 
 namespace GameClient
 {

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using GameClient.Spine;
 using Google.Protobuf.Collections;
 using System;
 using System.Collections;
@@ -10,7 +9,6 @@ using System.IO.Compression;
 using System.Net;
 using System.Text;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using XPlugin.Data;
@@ -18,8 +16,6 @@ using XPlugin.Data.Json;
 using XPlugin.Localization;
 using XPlugin.Security;
 using XPlugin.Update;
-using YooAsset;
-using static GameClient.TerrainMgr;
 using Random = UnityEngine.Random;
 
 namespace GameClient

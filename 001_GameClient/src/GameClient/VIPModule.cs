@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UI;
 using UnityEngine;
-using XGame;
 using XUI;
 using XPlugin.Data.Json;
 using XPlugin.Data.JsonLiteDB;

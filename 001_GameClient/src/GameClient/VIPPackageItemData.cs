@@ -1,12 +1,7 @@
 using UnityEngine;
 using Google.Protobuf;
 using XPlugin.Data.Json;
-using XPlugin.Net;
 using XPlugin.Data.JsonLiteDB;
-using Cysharp.Threading.Tasks;
-using XPlugin.Framework;
-using XPlugin.Framework.Module;
-using App = XPlugin.Framework.App;
 
 namespace GameClient
 {

@@ -5,15 +5,9 @@ using System.Net.WebSockets;
 using TMPro;
 using Google.Protobuf;
 using System.Security.Cryptography;
-using LitJson;
 using XPlugin.Data.Json;
 using System.Linq;
-using XPlugin.Net;
 using XPlugin.Data.JsonLiteDB;
-using XPlugin.Encrypt;
-using XPlugin.Framework.Module;
-using XPlugin.IO;
-using App = XPlugin.Framework.App ;
 using XPlugin.Update;
 using Debug = UnityEngine.Debug;
 

@@ -2,7 +2,6 @@
 using Coffee.UIExtensions;
 using GameClient;
 using System;
-using TableConfig;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using GameClient;
 using NaughtyAttributes;
-using Nino.Shared;
 using System;
 using UnityEngine;
 

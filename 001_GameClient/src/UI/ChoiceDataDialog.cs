@@ -5,7 +5,6 @@ using Google.Protobuf;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using XPlugin.Data.Json;
-using XPlugin.NestedClass;
 using XUI;
 using FX;
 

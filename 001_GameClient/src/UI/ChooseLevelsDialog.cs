@@ -1,6 +1,6 @@
 using GameClient;
 using System.Collections.Generic;
-using UI.SubItem;
+using SubItem;
 using UnityEngine;
 using XUI;
 

@@ -3,10 +3,8 @@ using DG.Tweening;
 using Game;
 using GameClient;
 using NaughtyAttributes;
-using OutGameU3D;
 using UnityEngine;
 using XUI;
-using static NetLSF;
 using Object = UnityEngine.Object;
 
 namespace UI

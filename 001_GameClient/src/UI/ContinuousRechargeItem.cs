@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GameClient;
 using UI;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 using XPlugin.Data.Json;
 using Random = UnityEngine.Random;

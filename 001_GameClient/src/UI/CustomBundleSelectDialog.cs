@@ -1,4 +1,3 @@
-using LM;
 using OSA;
 using System;
 using System.Collections.Generic;

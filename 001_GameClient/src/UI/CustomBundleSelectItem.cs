@@ -1,5 +1,4 @@
 using GameClient;
-using LM;
 using Spine;
 using UnityEngine;
 using UnityEngine.UI;

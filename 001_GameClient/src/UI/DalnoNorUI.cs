@@ -1,15 +1,9 @@
 using System;
 using GameClient;
-using XGame;
 using UnityEngine.UI;
 using XPlugin;
-using XPlugin.AT;
 using XPlugin.Data.Json;
-using XPlugin.Web;
-using XPlugin.EC;
-using SDK;
 
-using SUIFW;
 
 using UnityEngine;
 

@@ -1,7 +1,5 @@
 using XUI;
-using XGame;
 using UnityEngine;
-using SDK;
 
 namespace UI
 {

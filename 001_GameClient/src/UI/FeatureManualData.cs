@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Scene;
 using XPlugin.Data.JsonLiteDB;
-using XGame;
 using XTable;
 using Game;
 

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using DG.Tweening;
 using Game;
 using GameClient;
-using MilkTea.Audio;
 using UnityEngine;
 using UnityEngine.UI;
 using XUI;
-using static NetLSF;
 
 namespace UI
 {

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using FX;
 using GameClient;
-using Lean.Localization;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

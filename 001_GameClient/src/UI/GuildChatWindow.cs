@@ -4,7 +4,6 @@ using Com.TheFallenGames.OSA.DataHelpers;
 using Com.TheFallenGames.OSA.CustomAdapters.GridView;
 using UnityEngine.UI;
 using GameClient;
-using Common;
 using GameClient.Guild;
 using Com.TheFallenGames.OSA.Util;
 using OSA;

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using XTable;
-using SimpleDataVersionSupportTool;
 using YUtil;
 using YUtil.Util;
 using TMPro;

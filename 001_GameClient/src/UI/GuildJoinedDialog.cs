@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using XUI;
-using XGame;
 using Poolings;
 using DG.Tweening;
 using UnityEngine.UI;
@@ -13,7 +12,6 @@ using System.Linq;
 using System;
 using NaughtyAttributes;
 using FX;
-using LangData;
 
 namespace UI
 {

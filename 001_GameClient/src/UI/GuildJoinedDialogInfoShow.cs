@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using XUI;
 using GameClient;
 using GameClient.Guild;
-using LangData;
 
 
 namespace UI

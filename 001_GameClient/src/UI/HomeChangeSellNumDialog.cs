@@ -4,7 +4,6 @@ using XUI;
 using UnityEngine.UI;
 using GameClient;
 using FX;
-using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening;
 
 namespace UI

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using Com.TheFallenGames.OSA.CustomAdapters.GridView;
 using GameClient;
-using HotUpdateScripts.Tools;
 using OSA;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 using Vector3 = UnityEngine.Vector3;
 

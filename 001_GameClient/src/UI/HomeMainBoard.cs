@@ -4,17 +4,13 @@ using XUI;
 using XPlugin.Request;
 using GameClient;
 using DG.Tweening;
-using Activity;
 using FX;
 using Game;
 using System;
 using System.Collections.Generic;
-using CodeStage.AntiCheat.ObscuredTypes;
 using UI;
-using DragonU3DSDK.Asset;
 using TMPro;
 using UnityEngine.UI;
-using EventType = GameClient.EventType;
 
 namespace UI
 {

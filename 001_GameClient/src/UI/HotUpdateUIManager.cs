@@ -1,13 +1,10 @@
 using System;
 using System.Reflection;
-using Cysharp.Threading.Tasks;
 using Google.Protobuf;
 using HybridCLR;
 using UnityEngine;
 using Object = UnityEngine.Object;
-using UniRx;
 using NaughtyAttributes;
-using Newtonsoft.Json;
 using Util;
 
 /// <summary>

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using GameClient;
 using DG.Tweening;
-using Logic;
-using Tutorial;
 using XPlugin.Data;
 using XUI;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Logic;
 using GameClient;
 using NaughtyAttributes;
 

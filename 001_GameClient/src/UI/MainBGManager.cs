@@ -1,6 +1,4 @@
 using NaughtyAttributes;
-using Nino.Shared;
-using UIWidgets;
 using UnityEngine;
 using UnityEngine.UI;
 using Color = UnityEngine.Color;

@@ -1,31 +1,17 @@
 using FX;
 using Game;
 using GameClient;
-using LitJson;
 using NaughtyAttributes;
-using TableConfig;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using MoleMole.Config;
-using MoleMole;
-using CSProto;
 using Coffee.UIExtensions;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using System.Linq;
 using System;
-using FGUI.Office;
-using GameClient.CookBook;
-using GameClient.Garden;
-using ProtoMessages;
 using XUI;
-using XUI.NoticeBoard;
-using OutOfMind;
-using Active.Activity.WorldTree.Configs;
-using Nutaku;
-using Active.Activity.WorldTree;
 
 
 /*******活动dialog********/

@@ -6,8 +6,6 @@ using Com.TheFallenGames.OSA.CustomAdapters.GridView;
 using Com.TheFallenGames.OSA.Util;
 using frame8.Logic.Misc.Other.Extensions;
 using OSA;
-using UIWidgets;
-using UIWidgetsSamples;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,17 +1,9 @@
-using Cysharp.Threading.Tasks;
 using DG.Tweening;
-using Level;
 using TMPro;
-using UIWidgets;
 using UnityEngine;
 using UnityEngine.UI;
-using UniRx;
 using XUI;
 using Util;
-using Logic;
-using Logic.Misc.Click;
-using Logic.Brivario.GameQuest;
-using Logic.Brivario.GameData;
 
 namespace UI
 {

@@ -4,7 +4,6 @@ using DG.Tweening;
 using FX;
 using GameClient;
 using Game;
-using MilkTea.Audio;
 using UnityEngine;
 using UnityEngine.UI;
 using XUI;

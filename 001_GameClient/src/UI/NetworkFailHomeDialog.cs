@@ -2,12 +2,9 @@ using System;
 using DG.Tweening;
 using Game;
 using UnityEngine;
-using OutGameU3D;
 using GameClient;
-using MilkTea.Audio;
 using UnityEngine.UI;
 using XUI;
-using static NetLSF;
 
 namespace UI
 {

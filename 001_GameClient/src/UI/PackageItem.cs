@@ -1,7 +1,6 @@
 using System;
 using GameClient;
 using UI;
-using UI.Star;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

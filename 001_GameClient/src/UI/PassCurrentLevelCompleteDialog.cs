@@ -8,7 +8,6 @@ using Random = UnityEngine.Random;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Serialization;
 
 namespace UI
 {

@@ -2,8 +2,6 @@ using System;
 using GameClient;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Video;
-using XPlugin.Web;
 using XUI;
 using XTable;
 

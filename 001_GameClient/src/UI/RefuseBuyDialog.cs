@@ -10,7 +10,6 @@ using Random = UnityEngine.Random;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Serialization;
 
 namespace UI
 {

@@ -1,4 +1,3 @@
-using CodeStage.AntiCheat.ObscuredTypes;
 using GameClient;
 using Google.Protobuf.Collections;
 using UnityEngine.EventSystems;
@@ -8,7 +7,6 @@ using UnityEngine;
 using XUI;
 using UnityEngine.UI;
 using FX;
-using Data;
 using DG.Tweening;
 
 namespace UI

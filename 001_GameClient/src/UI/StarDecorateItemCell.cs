@@ -3,7 +3,6 @@ using UnityEngine;
 using OSA;
 using UnityEngine.UI;
 using GameClient;
-using GameDataEditor;
 using Com.TheFallenGames.OSA.CustomAdapters.GridView;
 using Layout   = Com.TheFallenGames.OSA.Core.Layout;
 using BaseItemViewsHolder    = Com.TheFallenGames.OSA.Core.BaseItemViewsHolder;

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Fable;
 using GameClient;
 using Spine.Unity;
 using System;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using LitJson;
 using GameClient;
-using Logic;
 using Com.TheFallenGames.OSA.CustomAdapters.GridView;
 using OSA;
 

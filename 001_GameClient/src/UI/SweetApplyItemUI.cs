@@ -1,6 +1,4 @@
 using System;
-using FenvoVan;
-using FenvoVan.Config.Garden;
 using GameClient;
 using UnityEngine;
 using UnityEngine.UI;

@@ -7,7 +7,6 @@ using OSA;
 using UI.SweetTips;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 using Utility = GameClient.Utility;
 

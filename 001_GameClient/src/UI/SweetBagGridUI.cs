@@ -1,11 +1,6 @@
 using DG.Tweening;
-using FenvoVan.Battle;
-using FenvoVan.ConfigHub.Bubble;
-using FenvoVan.EventSystem;
-using FenvoVan.Log;
 using GameClient;
 using Google.Protobuf.Collections;
-using UBFCL;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using OSA;
 using System;
-using FenvoVan;
 using Game;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using DG.Tweening;
 using Game;
 using GameClient;
 using Google.Protobuf.Collections;
-using MPUpdateMessage;
 using NaughtyAttributes;
 using OSA;
 using TMPro;

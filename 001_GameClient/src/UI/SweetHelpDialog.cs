@@ -1,7 +1,6 @@
 using System;
 using Config;
 using DG.Tweening.Core.Easing;
-using Dest.Math;
 using GameClient;
 using Spine;
 using Spine.Unity;

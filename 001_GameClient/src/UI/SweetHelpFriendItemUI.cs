@@ -2,7 +2,6 @@ using GameClient;
 using NaughtyAttributes;
 using OSA;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 
 namespace UI

@@ -3,7 +3,6 @@ using DG.Tweening;
 using FX;
 using Game;
 using GameClient;
-using GameConfig.SweetInvention;
 using OSA;
 using TMPro;
 using UnityEngine;

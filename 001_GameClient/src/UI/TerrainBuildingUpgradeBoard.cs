@@ -1,7 +1,6 @@
 using DG.Tweening;
 using GameClient;
 using Google.Protobuf;
-using Proto;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

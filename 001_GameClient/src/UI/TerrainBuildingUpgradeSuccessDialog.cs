@@ -1,6 +1,5 @@
 using DG.Tweening;
 using GameClient;
-using Lean.Localization;
 using Spine.Unity;
 using System;
 using UnityEngine;

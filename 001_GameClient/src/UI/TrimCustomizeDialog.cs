@@ -1,4 +1,3 @@
-using CodeStage.AntiCheat.ObscuredTypes;
 using Com.TheFallenGames.OSA.CustomAdapters.GridView;
 using FX;
 using Game;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Configs;
 using DG.Tweening;
 using Game;
 using GameClient;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using GameClient.ActivityStore;
 using UnityEngine;
 using Google.Protobuf;
 using XPlugin.Data.Json;

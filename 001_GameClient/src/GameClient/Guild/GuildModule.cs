@@ -9,10 +9,7 @@ using XPlugin.Data.JsonLiteDB;
 using XPlugin.Request;
 using YUtil.Util;
 using Util;
-using GameClient.FX;
 using Game;
-using GameClient.Mission;
-using GameClient.Super.Message;
 
 namespace GameClient.Guild
 {

@@ -1,5 +1,4 @@
 using System;
-using UnityEngine.Serialization;
 using XPlugin.Security;
 
 namespace YUtil.ModCtrl.Examples

@@ -72,7 +72,6 @@ public sealed class PbPhysical : pb::IMessage<PbPhysical>, pb::IBufferMessage {
   }
 
   /// <summary>Field number for the "Free" field.</summary>
-  [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute]
   [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
   public const int FreeFieldNumber = 1;
@@ -88,7 +87,6 @@ public sealed class PbPhysical : pb::IMessage<PbPhysical>, pb::IBufferMessage {
   }
 
   /// <summary>Field number for the "Card" field.</summary>
-  [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute]
   [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
   public const int CardFieldNumber = 2;
@@ -104,7 +102,6 @@ public sealed class PbPhysical : pb::IMessage<PbPhysical>, pb::IBufferMessage {
   }
 
   /// <summary>Field number for the "NotEnough" field.</summary>
-  [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute]
   [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
   public const int NotEnoughFieldNumber = 3;
@@ -120,7 +117,6 @@ public sealed class PbPhysical : pb::IMessage<PbPhysical>, pb::IBufferMessage {
   }
 
   /// <summary>Field number for the "BuyPremiumNum" field.</summary>
-  [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute]
   [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
   public const int BuyPremiumNumFieldNumber = 4;
@@ -136,7 +132,6 @@ public sealed class PbPhysical : pb::IMessage<PbPhysical>, pb::IBufferMessage {
   }
 
   /// <summary>Field number for the "GetCard" field.</summary>
-  [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute]
   [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
   public const int GetCardFieldNumber = 5;
@@ -152,7 +147,6 @@ public sealed class PbPhysical : pb::IMessage<PbPhysical>, pb::IBufferMessage {
   }
 
   /// <summary>Field number for the "Received" field.</summary>
-  [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute]
   [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
   public const int ReceivedFieldNumber = 6;
@@ -168,7 +162,6 @@ public sealed class PbPhysical : pb::IMessage<PbPhysical>, pb::IBufferMessage {
   }
 
   /// <summary>Field number for the "NextAdsTime" field.</summary>
-  [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute]
   [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
   public const int NextAdsTimeFieldNumber = 7;
@@ -184,7 +177,6 @@ public sealed class PbPhysical : pb::IMessage<PbPhysical>, pb::IBufferMessage {
   }
 
   /// <summary>Field number for the "GetAds" field.</summary>
-  [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute]
   [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
   public const int GetAdsFieldNumber = 8;
@@ -200,7 +192,6 @@ public sealed class PbPhysical : pb::IMessage<PbPhysical>, pb::IBufferMessage {
   }
 
   /// <summary>Field number for the "LastCardTime" field.</summary>
-  [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute]
   [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
   public const int LastCardTimeFieldNumber = 9;
@@ -216,7 +207,6 @@ public sealed class PbPhysical : pb::IMessage<PbPhysical>, pb::IBufferMessage {
   }
 
   /// <summary>Field number for the "CardValue" field.</summary>
-  [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute]
   [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
   public const int CardValueFieldNumber = 10;
@@ -240,7 +230,6 @@ public sealed class PbPhysical : pb::IMessage<PbPhysical>, pb::IBufferMessage {
   }
 
   /// <summary>Field number for the "TodayBuyPremiumNum" field.</summary>
-  [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute]
   [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
   public const int TodayBuyPremiumNumFieldNumber = 11;
@@ -256,7 +245,6 @@ public sealed class PbPhysical : pb::IMessage<PbPhysical>, pb::IBufferMessage {
   }
 
   /// <summary>Field number for the "BuyNormalNum" field.</summary>
-  [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute]
   [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
   public const int BuyNormalNumFieldNumber = 12;
@@ -272,7 +260,6 @@ public sealed class PbPhysical : pb::IMessage<PbPhysical>, pb::IBufferMessage {
   }
 
   /// <summary>Field number for the "IsFirstAdGotToday" field.</summary>
-  [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute]
   [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
   public const int IsFirstAdGotTodayFieldNumber = 13;

@@ -16,8 +16,14 @@ namespace GameClient
         private static string _deviceID = null;
 
         #region [--- Native APIs ---]
+        // .NET marshals no generic delegate to native code; these are kept alive for the plugin's whole life.
+        private delegate void NativeCallback(int id, string content);
+        private delegate void NativeEvent(string evt, string content);
+        private static readonly NativeCallback _onCallback = doCallback;
+        private static readonly NativeEvent _onEvent = doEvent;
+
         [DllImport("__Internal")]
-        private static extern void _SetCallback(Action<int, string> onCallback, Action<string, string> onEvent);
+        private static extern void _SetCallback(NativeCallback onCallback, NativeEvent onEvent);
 
         [DllImport("__Internal")]
         private static extern void _Init(int cb);
@@ -246,7 +252,7 @@ namespace GameClient
         {
             this.nativeDelegate = new NativeDelegate();
             this.RegisterEvent("Config.Update", (config) => { Client.Ins.Config.UpdateThirdConfig(config); });
-            _SetCallback(doCallback, doEvent);
+            _SetCallback(_onCallback, _onEvent);
             _Init(this.nativeDelegate.WrapCallback((ret) =>
             {
                 Client.Ins.Config.UpdateNativeConfig(ret["Config"].OptObject());

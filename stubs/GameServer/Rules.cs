@@ -1,0 +1,55 @@
+// Fixed rules of the game server stand-in: the clock, the event calendars (design contest, world
+// tree, season pass and sweet inventor cycles), cake and guild limits, and the default shop catalog
+// (written to state.json on first start, where a test may edit it).
+using System;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public static class Rules
+    {
+        public const int MaxCake = 3, CakeRecover = 14400, DailyCakeEat = 3;
+        public const int GuildMaxMembers = 30, HelpCooldown = 4 * 3600, DailyHelps = 10;
+        public const int OnlineWindow = 300, FriendMax = 100;
+        public const int DesignSeasonDays = 7, TreeCycleDays = 7, TreeGrowDays = 5, TreeTeamSize = 8;
+        public const int PassDays = 14, SweetDays = 7;
+        /// <summary>Monday 2024-01-01 00:00 UTC: day 0 of every calendar.</summary>
+        public const long Epoch = 1704067200;
+
+        public static long Now => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        public static string Today => DateTimeOffset.FromUnixTimeSeconds(Now).ToString("yyyy-MM-dd");
+        public static int DayIndex => (int)((Now - Epoch) / 86400);
+
+        /// <summary>Cycle number, start time and day-in-cycle (1-based) of a calendar of length days.</summary>
+        public static (int id, long start, long end, int day) Cycle(int days)
+        {
+            int id = DayIndex / days + 1;
+            long start = Epoch + (long)(id - 1) * days * 86400;
+            return (id, start, start + days * 86400L, DayIndex % days + 1);
+        }
+
+        /// <summary>Default in-app products: gem packs paid through the store (never paid here).</summary>
+        public static JsonArray DefaultProducts()
+        {
+            var arr = new JsonArray();
+            int[] gems = { 80, 500, 1200, 2500, 6500, 14000 };
+            double[] us = { 0.99, 4.99, 9.99, 19.99, 49.99, 99.99 };
+            double[] cn = { 6, 30, 68, 128, 328, 648 };
+            for (int i = 0; i < gems.Length; i++)
+            {
+                arr.Add(new JsonObject
+                {
+                    ["id"] = i + 1,
+                    ["name"] = "forest_diamond_pack_" + (i + 1),
+                    ["payload"] = new JsonArray(new JsonArray(2, gems[i])),
+                    ["info"] = new JsonObject { ["ptype"] = i + 1, ["vipExp"] = (int)Math.Round(us[i] * 10), ["name"] = "Gem_Pack_" + (i + 1), ["desc"] = "", ["img"] = "" },
+                    ["usPrice"] = us[i],
+                    ["cnPrice"] = cn[i],
+                    ["appStoreID"] = "forest_diamond_pack_" + (i + 1),
+                    ["order"] = i + 1,
+                });
+            }
+            return arr;
+        }
+    }
+}

@@ -1,4 +1,5 @@
 using UnityEngine.EventSystems;
+using UI;
 
 /// <summary>
 /// 可以绑定到GameObject上的按钮音效

@@ -5,6 +5,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
+using GameClient;
 
 /// <summary>
 /// One card in the draw. Centent is the face (icon and energy amount) and Back is the face-down

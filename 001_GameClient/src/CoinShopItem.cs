@@ -3,6 +3,7 @@ using GameClient;
 using UnityEngine;
 using UnityEngine.UI;
 using XPlugin.Security;
+using AntiCheatValue = XPlugin.Security.AntiCheatValue;
 
 /// <summary>
 /// One coin pack in the coin shop.

@@ -5,6 +5,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using XUI;
+using GameClient;
 
 /// <summary>
 /// This is the coin counter. Show applies the clickability and the plus icon, and Recover sets both

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
+using UI;
 /// <summary>
 /// 上有图标的黑条框提示
 /// </summary>

@@ -119,7 +119,7 @@ public class DecorateSellItem : MonoBehaviour
         // With nothing to sell, a tip is shown and the count dialog never opens.
         if (SellInfo.CanSellNum == 0)
         {
-            UI.CommonTip.Show(LocalizedUtil.T("CommonTip_DecorateCantSell"));
+            global::CommonTip.Show(LocalizedUtil.T("CommonTip_DecorateCantSell"));
             return;
         }
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using XPlugin.Data.JsonLiteDB;
+using GameClient;
 
 public class DecorateShopData  
 {

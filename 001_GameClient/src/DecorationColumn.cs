@@ -2,6 +2,7 @@ using FX;
 using UnityEngine;
 using UnityEngine.UI;
 using XUI;
+using GameClient;
 
 /// <summary>
 /// The decoration counter has no plus icon and no buttons, so Show and Recover only move it and

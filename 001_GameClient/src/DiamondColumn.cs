@@ -1,6 +1,7 @@
 using FX;
 using UnityEngine;
 using UnityEngine.UI;
+using GameClient;
 
 /// <summary>
 /// The diamond counter. Show applies clickability and the plus icon, and Recover sets both back to

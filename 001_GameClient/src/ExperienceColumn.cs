@@ -2,6 +2,7 @@ using FX;
 using UnityEngine;
 using UnityEngine.UI;
 using XUI;
+using GameClient;
 
 /// <summary>
 /// The experience counter has no plus icon and no buttons, so only position and sorting change.

@@ -4,7 +4,6 @@ using BigHead;
 using BigHead.Fsm;
 using UnityEngine;
 using _Game.GameModule_old;
-using BigHead.Pools;
 
 public class GameStateCtrl : BigHeadModule
 {

@@ -7,6 +7,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using XPlugin.Localization;
+using XUI;
 
 /// <summary>
 /// Reward popup that lays out island items, currencies and main-land items in one row.

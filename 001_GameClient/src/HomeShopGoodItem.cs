@@ -76,7 +76,7 @@ public class HomeShopGoodItem : MonoBehaviour
         // SuccessBuy runs only if the spend succeeds. Currencies other than these two do nothing.
         if (LimitCount <= 0)
         {
-            UI.CommonTip.Show(LocalizedUtil.T("HOMESHOPGOODITEM_ONCLICKBUY"));
+            global::CommonTip.Show(LocalizedUtil.T("HOMESHOPGOODITEM_ONCLICKBUY"));
             return;
         }
         switch (shopData.Currency)
@@ -111,7 +111,7 @@ public class HomeShopGoodItem : MonoBehaviour
 
     public void OnBtnBuyGrayClick()
     {
-        UI.CommonTip.Show(LocalizedUtil.T("HOMESHOPGOODITEM_ONCLICKBUY"));
+        global::CommonTip.Show(LocalizedUtil.T("HOMESHOPGOODITEM_ONCLICKBUY"));
 
     }
 

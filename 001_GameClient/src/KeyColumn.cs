@@ -3,6 +3,7 @@ using FX;
 using UnityEngine;
 using UnityEngine.UI;
 using XUI;
+using GameClient;
 
 /// <summary>
 /// The key counter. Show applies clickability and the plus icon, and Recover sets both back to on.

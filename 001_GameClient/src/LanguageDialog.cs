@@ -6,6 +6,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using XUI;
+using Game;
 using Random = UnityEngine.Random;
 
 public class LanguageDialog : UIBehaviour

@@ -3,6 +3,7 @@ using FX;
 using UnityEngine;
 using UnityEngine.UI;
 using XUI;
+using GameClient;
 
 /// <summary>
 /// The order counter has buttons but no plus icon, so only clickability is toggled.

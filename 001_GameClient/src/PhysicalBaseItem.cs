@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using XPlugin.Security;
+using AntiCheatValue = XPlugin.Security.AntiCheatValue;
 /// <summary>
 /// Base for items in the energy dialogs. Subclasses override Init, which runs on every enable.
 /// </summary>

@@ -3,6 +3,7 @@ using FX;
 using UnityEngine;
 using UnityEngine.UI;
 using XUI;
+using GameClient;
 
 /// <summary>
 /// Bound under CollectType.Energy, which is the type Pop and SwitchType use for this counter.

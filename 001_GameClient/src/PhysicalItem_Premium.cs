@@ -6,6 +6,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using XPlugin.Security;
+using XPlugin.Security.AntiCheatValue;
 using XUI;
 using Object = System.Object;
 

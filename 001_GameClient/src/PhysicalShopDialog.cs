@@ -4,6 +4,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using XUI;
+using Game;
 
 public class PhysicalShopDialog : SingleUiBehaviour<PhysicalShopDialog>
 {

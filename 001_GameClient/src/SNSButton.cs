@@ -34,7 +34,7 @@ public class SNSButton : MonoBehaviour
                 }
                 else
                 {
-                    UI.CommonTip.Show("Connect Failed", false);
+                    global::CommonTip.Show("Connect Failed", false);
                 }
             });
         }

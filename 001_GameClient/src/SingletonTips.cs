@@ -2,6 +2,7 @@ using DG.Tweening;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using GameClient;
 using Object = UnityEngine.Object;
 
 /// <summary>

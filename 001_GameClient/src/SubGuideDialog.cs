@@ -5,6 +5,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using XUI;
+using FX;
 
 public class SubGuideDialog : SingleUiBehaviour<SubGuideDialog>
 {

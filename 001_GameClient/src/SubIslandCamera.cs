@@ -5,6 +5,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using XUI;
+using GameClient;
 
 public class SubIslandCamera : Singleton<SubIslandCamera>
 {

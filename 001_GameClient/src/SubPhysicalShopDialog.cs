@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using XUI;
 using GameClient;
 using FX;
+using UI;
 
 public class SubPhysicalShopDialog : SingleUiBehaviour<SubPhysicalShopDialog>
 {

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using GameClient;
 
 /// <summary>
 /// Feeds one bag item to the NPC per trigger. A press feeds once at once; holding feeds again every
@@ -41,12 +42,12 @@ public class SubSatisfactionItem : MonoBehaviour, IPointerDownHandler, IPointerU
         // A satisfaction of 100 or more counts as full, and nothing is consumed then.
         if (npcInfo.Satisfaction >= 100)
         {
-            UI.CommonTip.Show(LocalizedUtil.T("SatisfactionFull"));
+            global::CommonTip.Show(LocalizedUtil.T("SatisfactionFull"));
             return;
         }
         if (!hasEnoughMaterial())
         {
-            UI.CommonTip.Show(LocalizedUtil.T("SatisfactionItemLack"));
+            global::CommonTip.Show(LocalizedUtil.T("SatisfactionItemLack"));
             return;
         }
         // One item leaves the bag before its SatisfactionPoint is added, so each trigger costs

@@ -2,6 +2,7 @@ using FX;
 using UnityEngine;
 using UnityEngine.UI;
 using XUI;
+using GameClient;
 
 /// <summary>
 /// The buttons are read from Obj, so Obj must be assigned first. Show applies clickability and the

@@ -4,6 +4,7 @@ using OSA;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
+using UI;
 
 public class VIPAttributeItem : SimpleCellView
 {

@@ -8,6 +8,21 @@ namespace Game
 {
     public class ArrowTips : MonoBehaviour
     {
+        /// <summary>
+        /// Directions ArrowDirection takes; the arrow points down at 1.
+        /// </summary>
+        public enum Direction
+        {
+            Down = 1,
+            Up = 2,
+            Left = 3,
+            Right = 4,
+            LeftDown = 5,
+            LeftUp = 6,
+            RightUp = 7,
+            RightDown = 8,
+        }
+
         [HideInInspector] public bool Word;
         private Transform wordPos;
         /// <summary>

@@ -6,6 +6,7 @@ using TMPro;
 using GameClient;
 using UI;
 using YUtil.Util;
+using TimeUtil = UI.TimeUtil;
 
 namespace Game
 {

@@ -6,6 +6,7 @@ using UnityEngine;
 using DG.Tweening;
 using UnityEngine.Events;
 using System.Collections.Generic;
+using XPlugin.Data.Json;
 
 namespace Game
 {

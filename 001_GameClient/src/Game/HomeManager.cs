@@ -124,7 +124,7 @@ namespace Game
             {
                 Debug.Log(UIMod<ModTip>.Ins);
                 Debug.Log(UIMod<ModMenu>.Ins);
-                UI.CommonTip.Show("F4");
+                global::CommonTip.Show("F4");
             }
         }
 
@@ -213,7 +213,7 @@ namespace Game
             }
             Client.Ins.SetAndSaveLocalUploadTime(Client.Ins.Home);
             Client.Ins.CheckUploadData();
-            UI.CommonTip.Show(LocalizedUtil.T("HomeDecorate_Save"));
+            global::CommonTip.Show(LocalizedUtil.T("HomeDecorate_Save"));
             ClearChangeHistory();
             successCB?.Invoke();
         }

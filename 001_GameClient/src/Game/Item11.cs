@@ -1015,7 +1015,7 @@ namespace Game
                     // 非锤子
                     if (!Client.Ins.TerrainBuilding.CheckProcessCanUse(building1.BuildingInfo.TerrainBuildingID))
                     {
-                        UI.CommonTip.Show(LocalizedUtil.T("BUILDOUTPUTDIALOG_ONPRODUCTDRAGEND_1"), false);
+                        global::CommonTip.Show(LocalizedUtil.T("BUILDOUTPUTDIALOG_ONPRODUCTDRAGEND_1"), false);
                         BackToOldPos();
                         return;
                     }
@@ -1103,7 +1103,7 @@ namespace Game
                     }
                     else
                     {
-                        UI.CommonTip.Show(LocalizedUtil.T("NoGrassCanClean"), false);
+                        global::CommonTip.Show(LocalizedUtil.T("NoGrassCanClean"), false);
                     }
                 }
             }

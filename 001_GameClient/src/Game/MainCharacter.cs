@@ -110,7 +110,7 @@ namespace Game
             OrderData data = Client.Ins.Order.GetOrderData(FinishOrderList[index].OrderID);
             if (emptyCount < data.RewardID.Count)
             {
-                UI.CommonTip.Show(LocalizedUtil.T("GAME_BASEMINE_GETREWARDS"));
+                global::CommonTip.Show(LocalizedUtil.T("GAME_BASEMINE_GETREWARDS"));
                 return;
             }
 

@@ -206,7 +206,7 @@ namespace Game
         public void OnBtnUnlockClick()
         {
             // The localized text takes the room's unlock level as its first format argument.
-            UI.CommonTip.Show(string.Format(LocalizedUtil.T("Home_UnlockLevel"), Client.Ins.Home.GetRoomData(this.RoomID).UnlockLevel), false);
+            global::CommonTip.Show(string.Format(LocalizedUtil.T("Home_UnlockLevel"), Client.Ins.Home.GetRoomData(this.RoomID).UnlockLevel), false);
         }
 
         /// <summary>
@@ -311,6 +311,27 @@ namespace Game
             }
             Debug.LogError("房间中没有这面墙");
             return null;
+        }
+
+        /// <summary>
+        /// Whether pos lies over the top of an unlocked table (cabinet) of this room, i.e. on a cell
+        /// of one of its table walls.
+        /// </summary>
+        public bool CheckInCloth(Vector3 pos)
+        {
+            foreach (DecoratePos decoratePos in DecoratePosArr)
+            {
+                if (!decoratePos.HaveTable || decoratePos.wallTable == null || !decoratePos.curDecoratePosInfo.IsUnlock)
+                    continue;
+                Wall table = decoratePos.wallTable;
+                Vector2 local = pos - table.transform.position;
+                Vector2 index = table.Matrix_LocalPos2GridIndex.Multiple(local);
+                int x = (int)System.Math.Round(index.x);
+                int y = (int)System.Math.Round(index.y);
+                if (table.girdsMap != null && y >= 0 && y < table.girdsMap.Length && x >= 0 && x < table.girdsMap[y].Length)
+                    return true;
+            }
+            return false;
         }
 
         /// <summary>

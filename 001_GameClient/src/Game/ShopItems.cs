@@ -165,7 +165,7 @@ namespace Game
                             if (GameClient.Client.Ins.MergeForest.BubbleList.Count + shopItems.ItemAmount > 50)
                             {
                                 //气泡已满
-                                UI.CommonTip.Show(LocalizedUtil.T("GAME_SHOPITEMS_CLICKBUY").ToString(), false);
+                                global::CommonTip.Show(LocalizedUtil.T("GAME_SHOPITEMS_CLICKBUY").ToString(), false);
                                 return;
                             }
                             // The counter rises and the game is saved only when the spend
@@ -189,7 +189,7 @@ namespace Game
                             if (GameClient.Client.Ins.MergeForest.BubbleList.Count + shopItems.ItemAmount > 50)
                             {
                                 //气泡已满
-                                UI.CommonTip.Show(LocalizedUtil.T("GAME_SHOPITEMS_CLICKBUY").ToString(), false);
+                                global::CommonTip.Show(LocalizedUtil.T("GAME_SHOPITEMS_CLICKBUY").ToString(), false);
                                 return;
                             }
                             int priceData = shopItems.Price;

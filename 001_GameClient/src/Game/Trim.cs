@@ -19,6 +19,13 @@ namespace Game
         public TrimInfo curTrimInfo;
         public TrimData curTrimData;
         public SpriteRenderer imgTrim;
+        /// <summary>
+        /// Layers of a table-top trim that HomeManager.SetTrimOrder sorts: the building over it, its
+        /// cloth and its background (in front of the cabinet only when the trim stands on one).
+        /// </summary>
+        public SpriteRenderer OutBuilding;
+        public SpriteRenderer Cloth;
+        public SpriteRenderer BackGround;
         public int historySortingOrder;    //编辑之前记录,用于恢复
         private PolygonCollider2D trimPolygon;
         private Vector3 dragOffset = Vector3.zero;

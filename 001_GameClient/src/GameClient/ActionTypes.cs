@@ -464,7 +464,7 @@ namespace GameClient
             (JsonLiteDB.TableReader db) : base(db)
         {
             var paramList = Param.Split('|');
-            pos = ParsePosInt(paramList[0]);
+            pos = GALTAVIOUtil.ParsePosInt(paramList[0]);
             spriteId = int.Parse(paramList[1]);
             showTime = int.Parse(paramList[2]);
         }
@@ -501,7 +501,7 @@ namespace GameClient
             }
 
             var moveDone = false;
-            GameClient.SubIslandCamera.Ins?.Move2Position(dest, 2, () =>
+            global::SubIslandCamera.Ins?.Move2Position(dest, 2, () =>
             {
                 moveDone = true;
             });

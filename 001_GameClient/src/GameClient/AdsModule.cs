@@ -251,7 +251,7 @@ namespace GameClient
                         UI.PellatiaAdDialog.Show(onReward);
                     else
                     {
-                        UI.CommonTip.Show(error, false);
+                        global::CommonTip.Show(error, false);
                         onReward?.Invoke(false);
                     }
                 });

@@ -65,6 +65,22 @@ namespace GameClient
         /// </summary>
         RankingList = 5,
         /// <summary>
+        /// 主岛存档（SaveData）
+        /// </summary>
+        GameData = 6,
+        /// <summary>
+        /// 家园存档（HomeData）
+        /// </summary>
+        HomeData = 7,
+        /// <summary>
+        /// 副岛当前关卡的地图存档（SubIslandMap + 关卡）
+        /// </summary>
+        SubIsland = 8,
+        /// <summary>
+        /// 副岛关卡外的存档（SaveDataSub）
+        /// </summary>
+        SubIslandRim = 9,
+        /// <summary>
         /// 未知模块
         /// </summary>
         Unknow = 99,

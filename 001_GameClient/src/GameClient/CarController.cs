@@ -8,6 +8,7 @@ namespace GameClient
         Lock      = 0,     //锁住的
         Unlock    = 1,     //可用的
         HaveNPC   = 2,     //被占用的
+        Locked = Lock,
     }
 
     public enum TerrainBuildingProduceState

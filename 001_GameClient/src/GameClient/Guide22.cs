@@ -1,5 +1,6 @@
 using XUI;
 using UI;
+using Game;
 
 namespace GameClient
 {

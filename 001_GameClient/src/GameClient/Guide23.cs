@@ -2,6 +2,7 @@ using UI;
 using Game;
 using FX;
 using UnityEngine;
+using XUI;
 
 namespace GameClient
 {

@@ -8,6 +8,15 @@ namespace GameClient
 {
     public class Guide29 : BaseGuide
     {
+        /// <summary>
+        /// Steps of this guide that other code waits for.
+        /// </summary>
+        public enum EGuideProcess
+        {
+            FourthClickProcessButton = 3,
+            FifthClickFriendlyButton = 4,
+        }
+
         public static new string GuideName { get { return "29"; } }//引导KEY
         /// <summary>
         /// Index of the building the tutorial focuses on; defaults to 1 and is changed through

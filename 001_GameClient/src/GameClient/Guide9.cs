@@ -470,7 +470,7 @@ namespace GameClient
         {
             // Uses the decorate position 1801001. If it is still locked, the unlock event is fired
             // so the guide can continue.
-            HomeDecoratePosInfo _posInfo = Client.Ins.Home.GetDecoratePosInfo(1801001);
+            DecoratePosInfo _posInfo = Client.Ins.Home.GetDecoratePosInfo(1801001);
             if (!_posInfo.IsUnlock)
             {
                 GuideModule.EventUnLockFloorInGuide1?.Trigger();

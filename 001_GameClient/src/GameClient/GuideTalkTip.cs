@@ -11,6 +11,20 @@ namespace GameClient
     /// </summary>
     public class GuideTalkTip : XUI.SingleUiBehaviour<GuideTalkTip>
     {
+        /// <summary>
+        /// Tips of the later guides by guide and tip number (gGuide_Tip); the value is the tip step
+        /// Show takes.
+        /// </summary>
+        public static class EnumDialog
+        {
+            public const int g28_27 = 27;
+            public const int g28_28 = 28;
+            public const int g28_29 = 29;
+            public const int g29_32 = 32;
+            public const int g29_33 = 33;
+            public const int g29_34 = 34;
+        }
+
         public GameObject node;
         public GameObject handFrame;
         public GameObject talk;

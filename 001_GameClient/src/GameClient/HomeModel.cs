@@ -17,7 +17,6 @@ using Game;
 using XPlugin.Data.Json;
 using XPlugin.Security;
 using System.Linq;
-using Config;
 using Google.Protobuf;
 using GameClient;
 
@@ -1046,7 +1045,7 @@ namespace GameClient
 			// With too few points a tip is shown, false is returned and nothing is deducted.
 			if (Vo.ExchangePoint < count)
 			{
-				UI.CommonTip.Show(LocalizedUtil.T("CommonTip_ExchangePointLack"), false);
+				global::CommonTip.Show(LocalizedUtil.T("CommonTip_ExchangePointLack"), false);
 				return false;
 			}
 			Vo.ExchangePoint -= count;

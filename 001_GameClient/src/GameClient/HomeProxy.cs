@@ -6,7 +6,6 @@ using UnityEngine.SceneManagement;
 using DG.Tweening;
 using Pathfinding;
 using GameClient;
-using Config;
 using XPlugin.Request;
 
 namespace GameClient

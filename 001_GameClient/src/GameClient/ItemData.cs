@@ -4,6 +4,7 @@ using UnityEngine.SceneManagement;
 using XPlugin.Data.JsonLiteDB;
 using XPlugin.Data.Json;
 using XPlugin.Security;
+using XPlugin.Security.AntiCheatValue;
 
 namespace GameClient
 {

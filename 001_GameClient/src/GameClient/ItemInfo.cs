@@ -1,4 +1,5 @@
 using XPlugin.Security;
+using XPlugin.Security.AntiCheatValue;
 using XPlugin.Data.Json;
 using XPlugin.Data;
 using UnityEngine;

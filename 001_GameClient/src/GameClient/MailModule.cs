@@ -227,7 +227,7 @@ namespace GameClient
                             continue;
                         }
 
-                        MailInfo info = new MailInfo(t);
+                        MailInfo info = new MailInfo(t.OptObject());
                         _mailMap.Add(id, info);
                     }
 

@@ -11,6 +11,8 @@ namespace GameClient
     {
         canBuy,
         canGet,
-        haveGet
+        haveGet,
+        CanBuy = canBuy,
+        cantBuy = canBuy,
     }
 }

@@ -438,7 +438,7 @@ namespace GameClient
             }
             if (isFirst)
             {
-                Client.Ins.InitInfo(resp.Ret);
+                Client.Ins.InitInfo(resp.Ret.OptObject());
             }
         }
 

@@ -200,7 +200,7 @@ namespace GameClient
             if (resp.Success)
             {
                 IsLogin = true;
-                Client.Ins.InitInfo(resp.Ret);
+                Client.Ins.InitInfo(resp.Ret.OptObject());
                 // Products are set up only after InitInfo has run with the login result.
                 Client.Ins.IAP.InitProducts();
             }

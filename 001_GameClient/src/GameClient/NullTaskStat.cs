@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using XPlugin.Security;
+using AntiCheatValue = XPlugin.Security.AntiCheatValue;
 using XPlugin.Data.Json;
 
 namespace GameClient

@@ -176,7 +176,7 @@ namespace GameClient
                 }
                 else
                 {
-                    UI.CommonTip.Show(error, false);
+                    global::CommonTip.Show(error, false);
                     onDone?.Invoke(false);
                 }
             });

@@ -7,6 +7,7 @@ using Google.Protobuf;
 using Auth;
 using Random = UnityEngine.Random;
 using XPlugin.Security;
+using XPlugin.Security.AntiCheatValue;
 
 namespace GameClient
 {

@@ -186,6 +186,16 @@ namespace GameClient
             return h.ToString("00") + ":" + m.ToString("00") + ":" + s.ToString("00");
         }
 
+        public static string Kit_NumToHour(this long time)
+        {
+            return Kit_NumToHour((float)time);
+        }
+
+        public static string Kit_NumToHour(this int time)
+        {
+            return Kit_NumToHour((float)time);
+        }
+
         /// <summary>
         /// Convert.ToInt32 throws OverflowException for values outside the int range.
         /// </summary>

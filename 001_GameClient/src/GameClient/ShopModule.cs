@@ -6,7 +6,6 @@ using XPlugin.Data.JsonLiteDB;
 using System.Collections.Generic;
 using System.Linq;
 using Auth;
-using Config;
 using Game;
 using Google.Protobuf;
 using XPlugin.Update;
@@ -20,6 +19,14 @@ namespace GameClient
     /// </summary>
     public class ShopModule : BaseModule
     {
+        /// <summary>
+        /// Month card states under the names the recharge items use: No is not bought.
+        /// </summary>
+        public static class BuyState
+        {
+            public const MonthCardState No = MonthCardState.canBuy;
+        }
+
         public static int FreeMonthTime = 1800;
         /// <summary>
         /// 0 until CheckNewPlayer decides it, then -1 or 1.

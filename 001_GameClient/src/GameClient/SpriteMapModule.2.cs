@@ -30,6 +30,8 @@ namespace GameClient
         Hammer = 1,
         Hand = 2,
         Basket = 3,
+        None = NUll,
+        Empty = NUll,
     }
 
     //地图物品类型 	
@@ -48,6 +50,8 @@ namespace GameClient
         CurrentyMap = 6,
         Fish = 7,
         ItemsShop = 10, //道具商店类型
+        NpcAndHuman = PeopleMap,
+        HumanSprite = PeopleMap,
     }
 
     //物品类型
@@ -58,6 +62,7 @@ namespace GameClient
         BuildShop = 2,
         SpecialShop = 3,
         ItemsShop = 5,
+        None = Null,
     }
 
     //解锁物品类型

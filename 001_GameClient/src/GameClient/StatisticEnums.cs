@@ -152,6 +152,26 @@ namespace GameClient
         Weeder = 3005,
         HomeGroupBuild = 1405,
         PropHammer = 1502,
+        Box_Normal = 1406,
+        Box_Green = 1407,
+        Box_Blue = 1408,
+        Box_Purple = 1409,
+        Box_Gift = 1410,
+        Box_Gift_Big = 1411,
+        Box_Or = 1412,
+        Box_Master = 1413,
+        Box_Super_Hero_Fire = 1414,
+        Box_Super_Hero_Water = 1415,
+        Fruit_Apple = 1206,
+        Fruit_Carambola = 1207,
+        Fruit_Cherry = 1208,
+        Fruit_Orange = 1209,
+        Fruit_Peach = 1210,
+        Token_Fruit = 8100,
+        BoxTreasureEpic = 1416,
+        BoxTreasureRed = 1417,
+        BoxTreasureGold = 1418,
+        BoxTreasureDiamond = 1419,
     }
 
     public enum MineralDepState
@@ -231,6 +251,7 @@ namespace GameClient
         forest_monthlycard_bundle_pack =46,
         forest_continuous_recharge_pack1 = 47,
         forest_continuous_recharge_pack2 = 48,
+        FirstChargeImprove = 49,
     }
 
     /// <summary>
@@ -371,6 +392,7 @@ namespace GameClient
         CanCut = 0,     //能剪除
         WillCanCut = 1,     //能剪除
         Hide = 2,       //隐藏障碍
+        Normal = CanCut,
     }
 
     public enum ObstacleInfoType

@@ -6,6 +6,7 @@ using Google.Protobuf;
 using XPlugin.Data.Json;
 using XPlugin.Data.JsonLiteDB;
 using XPlugin.Security;
+using AntiCheatValue = XPlugin.Security.AntiCheatValue;
 using Random = System.Random;
 
 namespace GameClient

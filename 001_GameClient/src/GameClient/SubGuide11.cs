@@ -3,6 +3,7 @@ namespace GameClient
     using System.Collections;
     using UI;
     using UnityEngine;
+    using XUI;
 
     public class SubGuide11 : SubGuide
     {

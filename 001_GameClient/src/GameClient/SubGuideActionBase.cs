@@ -5,6 +5,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using XPlugin.Data.JsonLiteDB;
+using Util;
 
 namespace GameClient
 {

@@ -317,6 +317,21 @@ namespace GameClient
     /// </summary>
     public class SubGuideParam
     {
+        /// <summary>
+        /// Directions of the guide arrow (SubGuideDialog.SetArrowState).
+        /// </summary>
+        public enum Arror
+        {
+            Left = 1,
+            Up = 2,
+            Right = 3,
+            Down = 4,
+            LeftUp = 5,
+            RightUp = 6,
+            RightDown = 7,
+            LeftDown = 8,
+        }
+
         public int radius = 200;
         public Vector3 targetPos;
         public bool showBlackHole = true;

@@ -33,6 +33,15 @@ namespace GameClient
 {
     public class SubIslandModule : BaseModule
     {
+        /// <summary>
+        /// Child index of a two-state tab button (UI.State): 0 not selected, 1 selected.
+        /// </summary>
+        public static class STATE
+        {
+            public const int NOT_SELECTED = 0;
+            public const int SELECTED = 1;
+        }
+
         private static readonly ObserveType ObserveType = ObserveType.Subisland;
         public static ClientEvent OnAutoProduceDone = new ClientEvent();
         public static ClientEvent ProduceDoneEvent = new ClientEvent();

@@ -292,6 +292,15 @@ namespace GameClient
     /// </summary>
     public class ObstacleInfo
     {
+        /// <summary>
+        /// States of an obstacle as the side-island code names them: Mature is an obstacle the hero can
+        /// act on now (ObstacleState.CanCut).
+        /// </summary>
+        public static class State
+        {
+            public const ObstacleState Mature = ObstacleState.CanCut;
+        }
+
         public Vector3 worldPos;
         public Vector3 localPos;
         public Vector3 worldCenterPos;

@@ -6,6 +6,7 @@ using UI;
 using XUI;
 using Action = System.Action;
 using XPlugin.Security.AntiCheatValue;
+using Google.Protobuf;
 
 namespace GameClient
 {

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Google.Protobuf;
 using Action = System.Action;
 
 namespace GameClient

@@ -6,6 +6,8 @@ namespace GameClient
         Mat,
         Tool,
         Check,
+        Sweet,
+        Fail,
     }
 
     public enum ESweetTaskType
@@ -13,5 +15,7 @@ namespace GameClient
         Login,
         Topup,
         Merge,
+        Physical,
+        GameTime,
     }
 }

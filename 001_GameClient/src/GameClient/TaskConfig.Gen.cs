@@ -55,5 +55,8 @@ namespace GameClient
         AdventureEnergy = 44,//缤纷之路能量
         OpenFriendDialog = 10000,//打开好友界面
         BackToSelfHome = 10001,//回自己家
+        MergeCrop = 45,//合成农作物（世界树任务）
+        MergeSundries = 46,//合成杂物（世界树任务）
+        ResetMergeSundries = 47,//重置合成杂物（世界树任务）
     }      
 }

@@ -8,6 +8,14 @@ namespace GameClient {
     /// </summary>
     public class TerrainBuildingOrderInfo {
         /// <summary>
+        /// Fixed material counts of guide orders (the matNum of the constructor).
+        /// </summary>
+        public static class RewareType
+        {
+            public const int Gold = 1;
+        }
+
+        /// <summary>
         /// 订单ID
         /// </summary>
         public int OrderID = 0;

@@ -26,7 +26,7 @@ namespace GameClient
         public ObservableDictionary<int, HashSet<string>> HasUnlockedObstacles = new ObservableDictionary<int, HashSet<string>>(ObserveType);
 
         private int InitialUnlockArea = 9;//初始的云朵id
-        private static readonly ObserveType ObserveType = new ObserveType(ObserveType.ChangeType.Add,"UnlockMgr.HasUnlockedObstacles");
+        private static readonly ObserveType ObserveType = ObserveType.Subisland;
         
         
         #region 初始化

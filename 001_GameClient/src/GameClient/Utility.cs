@@ -27,6 +27,21 @@ namespace GameClient
     public class Utility : Singleton<Utility>
     {
         /// <summary>
+        /// Directions of the hint arrow (ArrowTips.ArrowDirection); the arrow points down at 1.
+        /// </summary>
+        public static class ArrowTipsStyle
+        {
+            public const int Down = 1;
+            public const int Up = 2;
+            public const int Left = 3;
+            public const int Right = 4;
+            public const int Leftdown = 5;
+            public const int Leftup = 6;
+            public const int Rightup = 7;
+            public const int Rightdown = 8;
+        }
+
+        /// <summary>
         /// Keyed by SUtility.Stamp_NowDateTime values; each key holds one-shot callbacks.
         /// </summary>
         protected SortedList<long, Action> listTimer = new SortedList<long, Action>();
@@ -388,13 +403,13 @@ namespace GameClient
                     }
                     else
                     {
-                        UI.CommonTip.Show(LocalizedUtil.T("AD_NOT_FINISH"), false);
+                        global::CommonTip.Show(LocalizedUtil.T("AD_NOT_FINISH"), false);
                     }
                 });
             }
             else
             {
-                UI.CommonTip.Show(LocalizedUtil.T("AD_NOT_READY"), false);
+                global::CommonTip.Show(LocalizedUtil.T("AD_NOT_READY"), false);
             }
         }
 

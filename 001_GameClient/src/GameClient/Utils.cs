@@ -77,7 +77,7 @@ namespace GameClient
         /// <summary>
         /// 压缩二进制
         /// </summary>
-        public static byte[] Compress(byte[] data, CompressionLevel? compressionLevel = null)
+        public static byte[] Compress(this byte[] data, CompressionLevel? compressionLevel = null)
         {
             // Same zlib framing as the string overload, applied to raw bytes.
             using (var resultStream = new MemoryStream())
@@ -144,7 +144,7 @@ namespace GameClient
         /// <summary>
         /// 解压二进制
         /// </summary>
-        public static byte[] DecompressBytes(byte[] data)
+        public static byte[] DecompressBytes(this byte[] data)
         {
             // Same as Decompress, without the UTF-8 decoding step.
             var inputStream = new MemoryStream(data);

@@ -8,6 +8,22 @@ namespace UI
     public class ArrowTips_UGUI : ArrowTips
     {
         /// <summary>
+        /// Where the arrow points, as the direction numbers of ArrowTips.ArrowDirection; SetOffset puts
+        /// it on the target's opposite edge.
+        /// </summary>
+        public new enum ArrowDirection
+        {
+            South = (int)Direction.Down,
+            North = (int)Direction.Up,
+            West = (int)Direction.Left,
+            East = (int)Direction.Right,
+            SouthWest = (int)Direction.LeftDown,
+            NorthWest = (int)Direction.LeftUp,
+            NorthEast = (int)Direction.RightUp,
+            SouthEast = (int)Direction.RightDown,
+        }
+
+        /// <summary>
         /// time is added to TimeUtil.Timestamp as a lifetime, and 0 keeps the arrow until removed
         /// elsewhere.
         /// </summary>

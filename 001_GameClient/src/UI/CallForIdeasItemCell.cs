@@ -28,7 +28,7 @@ namespace UI
             base.OnBtnChangeDecorateClick();
             // The one-tap button state is recomputed after each manual change, so it tracks
             // whether the room still matches the recommendation.
-            UI.HomeCallForIdeasBoard.Ins.RefreshBtnOneKeyState();
+            global::UI.HomeCallForIdeasBoard.Ins.RefreshBtnOneKeyState();
         }
     }
 

@@ -5,6 +5,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using XUI;
+using GameClient;
 
 namespace UI
 {

@@ -12,6 +12,7 @@ namespace UI
         HaveGet = 0,//已拥有
         NotGet = 1,//未拥有
         Lock = 2,//未解锁
+        Common = HaveGet,
     }
     
     

@@ -129,10 +129,10 @@ namespace UI
 			switch (this.requestData.RequestType)
 			{
 			case GameClient.Guild.GuildRequestType.Request:
-				UI.UserInfoDialog.Show(this.requestData.UserInfo, false);
+				global::UI.UserInfoDialog.Show(this.requestData.UserInfo, false);
 				break;
 			case GameClient.Guild.GuildRequestType.Invite:
-				UI.GuildInfoDialog.Show(this.requestData.GuildInfo);
+				global::GuildInfoDialog.Show(this.requestData.GuildInfo);
 				break;
 			}
 		}

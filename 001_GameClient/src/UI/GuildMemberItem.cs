@@ -44,7 +44,7 @@ namespace UI
 
 		public void OnClickSelf()
 		{
-			UI.UserInfoDialog.Show(this.memberInfo.userInfo, true);
+			global::UI.UserInfoDialog.Show(this.memberInfo.userInfo, true);
 		}
 	}
 }

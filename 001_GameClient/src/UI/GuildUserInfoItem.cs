@@ -29,7 +29,7 @@ namespace UI
 
 		public void OnClick()
 		{
-			UI.UserInfoDialog.Show(this.userInfo, false);
+			global::UI.UserInfoDialog.Show(this.userInfo, false);
 		}
 	}
 }

@@ -105,7 +105,7 @@ namespace UI
                     var done = false;
                     // The action reads i when invoked. It sees the current index only because the
                     // loop waits for done before i advances.
-                    SingleUiBehaviour<UI.TalkGuideDialog>.Ins.GuideAction = () =>
+                    SingleUiBehaviour<global::UI.TalkGuideDialog>.Ins.GuideAction = () =>
                     {
                         if (i == num - 1)
                         {

@@ -697,7 +697,7 @@ namespace UI
                 foreach (var cell in OSA_TrimDataDict[curFirstTabIndex])
                 {
                     //有数据的
-                    if (cell.CellType == DecorateCellType.Common)
+                    if (cell.CellType == TrimCellType.HaveGet)
                     {
                         if (cell.ItemBagInfo.NewTag)
                         {
@@ -752,7 +752,7 @@ namespace UI
             foreach (var cell in decorateCells)
             {
                 //已经解锁的东西
-                if (cell.CellType == DecorateCellType.Common)
+                if (cell.CellType == TrimCellType.HaveGet)
                 {
                     result.Add(cell.ItemBagInfo);
                 }

@@ -115,7 +115,7 @@ namespace UI
                 Singleton<HomeManager>.Ins.ExitDecorateState();
                 Singleton<CameraManager>.Ins.MoveToTargetPos(curDecoratePos.obj_BtnUnlock.transform.position, 0.5f, 0.5f);
                 curDecoratePos.ArrowAnim();
-                UI.SingleUiBehaviour<HomeMainBoard>.Ins.DelayCheckDialogQueue();
+                XUI.SingleUiBehaviour<HomeMainBoard>.Ins.DelayCheckDialogQueue();
             });
         }
 
@@ -123,13 +123,13 @@ namespace UI
         {
             Singleton<HomeManager>.Ins.SaveRoomsChange(() =>
             {
-                UI.SingleUiBehaviour<HomeDecorateBoard>.Ins.CheckSaveTask();
+                XUI.SingleUiBehaviour<HomeDecorateBoard>.Ins.CheckSaveTask();
 
                 UIMod<ModMenu>.Ins.BackTo(HomeMainBoard.uiGroup);
                 Singleton<HomeManager>.Ins.ExitDecorateState();
                 Singleton<CameraManager>.Ins.MoveToTargetPos(curDecoratePos.obj_BtnUnlock.transform.position, 0.5f, 0.5f);
                 curDecoratePos.ArrowAnim();
-                UI.SingleUiBehaviour<HomeMainBoard>.Ins.DelayCheckDialogQueue();
+                XUI.SingleUiBehaviour<HomeMainBoard>.Ins.DelayCheckDialogQueue();
             });
         }
 
@@ -140,7 +140,7 @@ namespace UI
             Singleton<HomeManager>.Ins.ExitDecorateState();
             Singleton<CameraManager>.Ins.MoveToTargetPos(curDecoratePos.obj_BtnUnlock.transform.position, 0.5f, 0.5f);
             curDecoratePos.ArrowAnim();
-            UI.SingleUiBehaviour<HomeMainBoard>.Ins.DelayCheckDialogQueue();
+            XUI.SingleUiBehaviour<HomeMainBoard>.Ins.DelayCheckDialogQueue();
         }
         #endregion
     }

@@ -93,7 +93,7 @@ namespace UI
                 Client.Ins.Home.GiveUpTemp();
                 UIMod<ModMenu>.Ins.BackTo(HomeMainBoard.uiGroup);
                 Singleton<HomeManager>.Ins.ExitDecorateState();
-                UI.SingleUiBehaviour<HomeMainBoard>.Ins.DelayCheckDialogQueue();
+                XUI.SingleUiBehaviour<HomeMainBoard>.Ins.DelayCheckDialogQueue();
             });
         }
 
@@ -102,11 +102,11 @@ namespace UI
             // CheckSaveTask runs before BackTo and ExitDecorateState.
             Singleton<HomeManager>.Ins.SaveRoomsChange(() =>
             {
-                UI.SingleUiBehaviour<HomeDecorateBoard>.Ins.CheckSaveTask();
+                XUI.SingleUiBehaviour<HomeDecorateBoard>.Ins.CheckSaveTask();
 
                 UIMod<ModMenu>.Ins.BackTo(HomeMainBoard.uiGroup);
                 Singleton<HomeManager>.Ins.ExitDecorateState();
-                UI.SingleUiBehaviour<HomeMainBoard>.Ins.DelayCheckDialogQueue();
+                XUI.SingleUiBehaviour<HomeMainBoard>.Ins.DelayCheckDialogQueue();
             });
         }
         #endregion

@@ -152,7 +152,7 @@ namespace UI
                     {
                         Client.Ins.Home.Vo.curCakeNum = Client.Ins.Home.GetMaxCakeNum();
                         Singleton<HomeManager>.Ins.cake.Init(false);
-                        UI.SingleUiBehaviour<HomeMainBoard>.Ins.RefreshFriendActive();
+                        XUI.SingleUiBehaviour<HomeMainBoard>.Ins.RefreshFriendActive();
                     }
 
                     // Guide overlays are removed before the close animation starts.

@@ -10,12 +10,26 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using XPlugin.Security;
+using AntiCheatValue = XPlugin.Security.AntiCheatValue;
 using XUI;
 
 namespace UI
 {
     public class HomeDecorateSellBoard : SingleUiBehaviour<HomeDecorateSellBoard>
     {
+        /// <summary>
+        /// Tabs the board opens on (Show); the guide opens it on the All tab.
+        /// </summary>
+        public static class SellDecorateType
+        {
+            public const int All = (int)SellType.All;
+            public const int Decorate = (int)SellType.Decorate;
+            public const int Wall = (int)SellType.Wall;
+            public const int Table = (int)SellType.Table;
+            public const int Floor = (int)SellType.Floor;
+            public const int Guide = All;
+        }
+
         public int curTabIndex = -1;
 
         //置换

@@ -10,6 +10,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using XPlugin.Data.Json;
 using XUI;
+using GameClient.DiscountGift;
 
 namespace UI
 {

@@ -228,7 +228,7 @@ namespace UI
         #endregion
         void GoingGuiding()//发布完任务出现什么动效
         {
-            GuideManager guide = Client.Ins.Guide;
+            GuideModule guide = Client.Ins.Guide;
             if (guide.IsGuiding&&guide.NowGuidingBigStep==0)
             {
                 // Steps below 1 map to 0, which matches no case. Only steps 16, 23 and 30 of big

@@ -7,6 +7,7 @@ using Google.Protobuf.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using XPlugin.Data.Json;
+using XUI;
 using JObject = XPlugin.Data.Json.JObject;
 
 namespace UI

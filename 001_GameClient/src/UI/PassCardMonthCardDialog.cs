@@ -4,6 +4,7 @@ using FX;
 using GameClient;
 using UnityEngine;
 using UnityEngine.UI;
+using XUI;
 
 namespace UI
 {

@@ -9,7 +9,8 @@ namespace UI
     {
         InitingHotFix,
         LoadingAB,
-        OtherLoading
+        OtherLoading,
+        LoadingHotFix = InitingHotFix,
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Config;
 using FX;
 using GameClient;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Config;
 using DG.Tweening;
 using FX;
 using GameClient;

@@ -1,4 +1,3 @@
-using Config;
 using FX;
 using GameClient;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Config;
 using FX;
 using GameClient;
 using UnityEngine;

@@ -1,6 +1,7 @@
 using GameClient;
 using UnityEngine;
 using UnityEngine.UI;
+using XUI;
 
 namespace UI
 {

@@ -36,20 +36,20 @@ namespace UI
 
         private void ChangeTipState()
         {
-            var isUnLock = global::Client.Ins.SweetInvention.GetBookUnLock(_info.ID, out var isGotReward);
+            var isUnLock = GameClient.Client.Ins.SweetInvention.GetBookUnLock(_info.ID, out var isGotReward);
             // During Guide25 the real unlock state is ignored. Only ID 1001 shows a tip, and only
             // while IsMoreGuide(11, 16) holds. It shows as unclaimed before a tap and claimed
             // after.
-            if (global::Client.Ins.Guide.Guide25.IsStayGuide())
+            if (GameClient.Client.Ins.Guide.Guide25.IsStayGuide())
             {
                 isUnLock = false;
                 isGotReward = false;
 
-                if (_info.ID == 1001 && global::Client.Ins.Guide.Guide25.IsMoreGuide(11, 16) && !isClick)
+                if (_info.ID == 1001 && GameClient.Client.Ins.Guide.Guide25.IsMoreGuide(11, 16) && !isClick)
                 {
                     isUnLock = true;
                 }
-                if (_info.ID == 1001 && global::Client.Ins.Guide.Guide25.IsMoreGuide(11, 16) && isClick)
+                if (_info.ID == 1001 && GameClient.Client.Ins.Guide.Guide25.IsMoreGuide(11, 16) && isClick)
                 {
                     isUnLock = true;
                     isGotReward = true;
@@ -69,18 +69,18 @@ namespace UI
             isClick = true;
             // Blocks repeated claims. It is set back to true only in the two reward dialog
             // callbacks below.
-            if (!global::Client.Ins.SweetInvention.isCanGetReward) return;
-            global::Client.Ins.SweetInvention.GetBookReward(_info.ID);
+            if (!GameClient.Client.Ins.SweetInvention.isCanGetReward) return;
+            GameClient.Client.Ins.SweetInvention.GetBookReward(_info.ID);
 
-            if (global::Client.Ins.SweetInvention.BookMap.ContainsKey(_info.ID))
+            if (GameClient.Client.Ins.SweetInvention.BookMap.ContainsKey(_info.ID))
             {
                 SweetBookInfo infoBook;
-                global::Client.Ins.SweetInvention.BookMap.TryGetValue(_info.ID, out infoBook);
+                GameClient.Client.Ins.SweetInvention.BookMap.TryGetValue(_info.ID, out infoBook);
                 // Only unclaimed entries continue. The ContainsKey check above keeps the BookMap
                 // indexer further down from throwing.
                 if (infoBook != null && !infoBook.Reward)
                 {
-                    global::Client.Ins.SweetInvention.isCanGetReward = false;
+                    GameClient.Client.Ins.SweetInvention.isCanGetReward = false;
 
                     List<int> BubbleList = new List<int>();//泡泡道具List
                     List<SweetReward> Coinds = new List<SweetReward>();//金币钻石List
@@ -123,31 +123,31 @@ namespace UI
                     // positive.
                     if (count > 0 && count2 == 0)
                     {
-                        if (global::Client.Ins.Guide.Guide25.IsStayGuide())
+                        if (GameClient.Client.Ins.Guide.Guide25.IsStayGuide())
                         {
-                            global::Client.Ins.Guide.Guide25.CloseOtherPage();
+                            GameClient.Client.Ins.Guide.Guide25.CloseOtherPage();
                         }
-                        global::Client.Ins.Activity.GiveOutRewards(1, count, Icon.transform, () =>
+                        GameClient.Client.Ins.Activity.GiveOutRewards(1, count, Icon.transform, () =>
                          {
                              ShowGetRewardInShopDialog.Show(BubbleList, () =>
                             {
                                 // Only the coin path advances Guide25.
-                                global::Client.Ins.Guide.Guide25.NextGuide();
-                                global::Client.Ins.SweetInvention.isCanGetReward = true;
+                                GameClient.Client.Ins.Guide.Guide25.NextGuide();
+                                GameClient.Client.Ins.SweetInvention.isCanGetReward = true;
                             });
-                             global::Client.Ins.MergeForest.AddBubbleItemList(BubbleList);
+                             GameClient.Client.Ins.MergeForest.AddBubbleItemList(BubbleList);
                          });
                     }
                     else
                     if (count == 0 && count2 > 0)
                     {
-                        global::Client.Ins.Activity.GiveOutRewards(2, count2, Icon.transform, () =>
+                        GameClient.Client.Ins.Activity.GiveOutRewards(2, count2, Icon.transform, () =>
                     {
                         ShowGetRewardInShopDialog.Show(BubbleList, () =>
                         {
-                            global::Client.Ins.SweetInvention.isCanGetReward = true;
+                            GameClient.Client.Ins.SweetInvention.isCanGetReward = true;
                         });
-                        global::Client.Ins.MergeForest.AddBubbleItemList(BubbleList);
+                        GameClient.Client.Ins.MergeForest.AddBubbleItemList(BubbleList);
                     });
                     }
                     else if (count > 0 && count2 > 0)
@@ -159,7 +159,7 @@ namespace UI
 
                     // Marks the reward claimed locally at once, without waiting for the flight, so
                     // ChangeTipState shows it as claimed.
-                    global::Client.Ins.SweetInvention.BookMap[_info.ID].GetReward();
+                    GameClient.Client.Ins.SweetInvention.BookMap[_info.ID].GetReward();
                     ChangeTipState();  //刷新领取状态
 
                     InventionModule.SweetRewardIsGotEvent?.Trigger();
@@ -180,7 +180,7 @@ namespace UI
         /// </summary>
         public void ClickCreateItem()
         {
-            var isUnLock = global::Client.Ins.SweetInvention.GetBookUnLock(_info.ID, out var isGotReward);
+            var isUnLock = GameClient.Client.Ins.SweetInvention.GetBookUnLock(_info.ID, out var isGotReward);
             if (isUnLock)
             {
                 if (isGotReward) // 制造订单

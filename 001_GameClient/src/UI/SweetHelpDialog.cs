@@ -1,5 +1,4 @@
 using System;
-using Config;
 using DG.Tweening.Core.Easing;
 using GameClient;
 using Spine;

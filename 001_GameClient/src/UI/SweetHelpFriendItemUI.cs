@@ -1,5 +1,6 @@
 using GameClient;
 using NaughtyAttributes;
+using Com.TheFallenGames.OSA.CustomAdapters.GridView;
 using OSA;
 using UnityEngine;
 using UnityEngine.UI;

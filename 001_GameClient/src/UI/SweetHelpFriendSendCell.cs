@@ -1,4 +1,5 @@
 using GameClient;
+using Com.TheFallenGames.OSA.CustomAdapters.GridView;
 using OSA;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using GameClient;
+using XUI;
 
 namespace UI
 {

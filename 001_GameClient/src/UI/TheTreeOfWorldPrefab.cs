@@ -4,12 +4,12 @@ using System.Linq;
 using DG.Tweening;
 using FX;
 using OSA;
-using Config;
 using UnityEngine;
 using UnityEngine.UI;
 using XPlugin.Update;
 using XUI;
 using GameClient;
+using Game;
 using Utility = GameClient.Utility;
 
 namespace UI

@@ -15,5 +15,7 @@ namespace UI
         Wall = 1,
         Floor = 2,
         Table = 3,
+        Ground = Floor,
+        Ceiling = Table,
     }
 }

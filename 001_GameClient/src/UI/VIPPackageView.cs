@@ -4,6 +4,7 @@ using UI.UI;
 using UI.UI.VIP;
 using UnityEngine;
 using UnityEngine.UI;
+using XUI;
 
 namespace UI
 {

@@ -369,7 +369,7 @@ namespace Util
         /// Format is "x,y|x,y" without parentheses: "1,2|3,4" gives (1,2,0) and (3,4,0). An empty
         /// string throws.
         /// </summary>
-        public static List<Vector3Int> GetTilePosListFromString(string s)
+        public static List<Vector3Int> GetTilePosListFromString(this string s)
         {
             List<Vector3Int> ret = new List<Vector3Int>();
             foreach (var s1 in s.Split("|"))
@@ -580,7 +580,7 @@ namespace Util
         /// Casts a zero-length 2D ray at the world point under the screen position, so every
         /// collider containing that point is hit. Needs Camera.main.
         /// </summary>
-        public static object RaycastToFind(Vector3 pos, RaycastFindOption option)
+        public static object RaycastToFind(this Vector3 pos, RaycastFindOption option)
         {
             Ray ray = Camera.main.ScreenPointToRay(pos);
             var hits = Physics2D.RaycastAll(new Vector2(ray.origin.x, ray.origin.y), Vector2.zero, Mathf.Infinity);
@@ -756,6 +756,44 @@ namespace Util
 
             if (module != null)
                 GameClient.Client.Ins.SetAndSaveLocalUploadTime(module);
+        }
+
+        public static T Load<T>(string path) where T : UnityEngine.Object
+        {
+            return Load<T>(path, "");
+        }
+
+        /// <summary>
+        /// Without a bundle index: Resources with the bare path first, then every bundle in key
+        /// order (ModUpdate.abKeys) with path + extension; an error is logged when all miss.
+        /// </summary>
+        public static T Load<T>(string path, string extension) where T : UnityEngine.Object
+        {
+            T res = Resources.Load<T>(path);
+            if (res != null)
+                return res;
+            if (GameClient.Client.Ins == null || GameClient.Client.Ins.Update == null)
+                return null;
+            var updateIns = GameClient.Client.Ins.Update;
+            for (int i = 0; i < GameClient.ModUpdate.abKeys.Length; i++)
+            {
+                AssetBundle ab = updateIns.GetLocalAb(i);
+                if (ab != null)
+                {
+                    res = ab.LoadAsset<T>(path + extension);
+                    if (res != null)
+                        return res;
+                }
+                ab = updateIns.GetAssetBundleFromDic(i);
+                if (ab != null)
+                {
+                    res = ab.LoadAsset<T>(path + extension);
+                    if (res != null)
+                        return res;
+                }
+            }
+            Debug.LogError("未找到资源：" + path);
+            return null;
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using XUI;
 using UnityEngine.UI;
 using GameClient;
 using System.Linq;
-using UnityEngine.Serialization;
 using TMPro;
 using FX;
 using DG.Tweening;

@@ -2,7 +2,6 @@ using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using AnimationState = Spine.AnimationState;
-using Event = UnityEngine.Event;
 
 namespace UI
 {

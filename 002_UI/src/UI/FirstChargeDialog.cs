@@ -5,7 +5,6 @@ using FX;
 using Game;
 using GameClient;
 using XPlugin.Data.Json;
-using Event = UnityEngine.Event;
 
 namespace UI
 {

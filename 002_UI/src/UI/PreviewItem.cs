@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using DG.Tweening;
 using GameClient;
-using SimpleJSON;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityEngine.UI;
 using XUI;
 

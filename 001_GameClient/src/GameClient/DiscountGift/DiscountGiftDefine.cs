@@ -12,6 +12,8 @@ namespace GameClient.DiscountGift
         Three = 3,  // 第3天
         Five = 5,   // 第5天
         None = 0,   // 空美术资源
+        Six = 6,
+        Initial = One,
     }
     
     public enum TimeLimitBundleType

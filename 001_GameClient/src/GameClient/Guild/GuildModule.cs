@@ -10,6 +10,7 @@ using XPlugin.Request;
 using YUtil.Util;
 using Util;
 using Game;
+using FX;
 
 namespace GameClient.Guild
 {

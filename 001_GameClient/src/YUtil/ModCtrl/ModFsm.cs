@@ -1,5 +1,4 @@
 using BigHead.Fsm;
-using YUtil.Obmevik.Scripts.Plugins.FSM;
 
 namespace YUtil.ModCtrl
 {

@@ -1,0 +1,22 @@
+namespace GameClient
+{
+    /// <summary>
+    /// A callback with no arguments (arrow tips, HUD and guide steps).
+    /// </summary>
+    public delegate void CallBack();
+
+    public class Constants
+    {
+        /// <summary>
+        /// First tabs of the home decorate board (HomeDecorateBoard.ChooseFirstTab): 0 furniture,
+        /// then the trim kinds by their TrimClassify number.
+        /// </summary>
+        public static class HomePanelButtonStatus
+        {
+            public const int Decorate = 0;
+            public const int Wall = 1;
+            public const int Floor = 2;
+            public const int Table = 3;
+        }
+    }
+}

@@ -1,0 +1,82 @@
+// Stand-in for EasyTouch (HedgehogTeam.EasyTouch; outside library, not served by NuGet): the gesture the
+// project polls each frame (EasyTouch.current: type, pickedUIElement, deltaPosition, deltaPinch), the event
+// types it compares with, and the on/off switches. Plain, no device: with nothing raised, current is an idle
+// gesture (EvtType.None, nothing picked); RaiseEvent makes a gesture current until the frame after next ends.
+using UnityEngine;
+
+namespace HedgehogTeam.EasyTouch
+{
+    public class Gesture
+    {
+        public EasyTouch.EvtType type = EasyTouch.EvtType.None;
+        public GameObject pickedUIElement;
+        public Vector2 deltaPosition;
+        public float deltaPinch;
+    }
+
+    public class EasyTouch : MonoBehaviour
+    {
+        public enum EvtType
+        {
+            None, On_TouchStart, On_TouchDown, On_TouchUp, On_SimpleTap, On_DragStart, On_Drag, On_DragEnd,
+            On_SwipeStart, On_Swipe, On_SwipeEnd, On_TouchStart2Fingers, On_TouchDown2Fingers, On_TouchUp2Fingers,
+            On_Pinch, On_PinchEnd
+        }
+
+        static EasyTouch s_Instance;
+        static readonly Gesture s_Idle = new Gesture();
+        static Gesture s_Raised;
+        static bool s_Armed;
+
+        /// <summary>Whether gestures are raised at all.</summary>
+        public bool enable = true;
+
+        /// <summary>The scene's EasyTouch; one is made (kept across scenes) when the scene has none.</summary>
+        public static EasyTouch instance
+        {
+            get
+            {
+                if (s_Instance == null)
+                {
+                    s_Instance = FindObjectOfType<EasyTouch>();
+                    if (s_Instance == null)
+                    {
+                        var go = new GameObject("EasyTouch");
+                        DontDestroyOnLoad(go);
+                        s_Instance = go.AddComponent<EasyTouch>();
+                    }
+                }
+                return s_Instance;
+            }
+        }
+
+        /// <summary>The gesture of this frame, or an idle one.</summary>
+        public static Gesture current { get { return s_Raised ?? s_Idle; } }
+
+        public static void SetEnabled(bool enable) { instance.enable = enable; }
+
+        /// <summary>Makes a gesture of the given type current (ignored while disabled).</summary>
+        public static void RaiseEvent(EvtType type, Gesture gesture)
+        {
+            if (!instance.enable) return;
+            gesture.type = type;
+            s_Raised = gesture;
+            s_Armed = false;
+        }
+
+        void Awake()
+        {
+            if (s_Instance == null) s_Instance = this;
+        }
+
+        void Update()
+        {
+            if (s_Raised != null) s_Armed = true;
+        }
+
+        void LateUpdate()
+        {
+            if (s_Armed) { s_Raised = null; s_Armed = false; }
+        }
+    }
+}

@@ -1,0 +1,329 @@
+// Stand-in for Unity's UnityEngine.Resources, TextAsset, AssetBundle and ResourceRequest/AssetBundleRequest
+// (engine host, not rebuilt). Everything is read from the assets folder (EngineHost.Init; "Assets/" prefixes in
+// the asked path are dropped): a TextAsset is the file itself (the path as is, or with .json/.txt/.bytes/...);
+// a GameObject is a prefab file "<path>.prefab" listing its root's component type names one per line, built
+// with every serialized reference field filled by a blank placeholder (a child object for a component or
+// GameObject field); other assets (sprites, textures, clips, materials ...) are blank placeholder objects.
+// A missing prefab or text file gives null, as Unity does.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly byte[] m_Bytes;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
+        internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
+        public string text
+        {
+            get
+            {
+                // A UTF-8 byte order mark is not part of the text.
+                int skip = m_Bytes.Length >= 3 && m_Bytes[0] == 0xEF && m_Bytes[1] == 0xBB && m_Bytes[2] == 0xBF ? 3 : 0;
+                return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
+            }
+        }
+        public byte[] bytes { get { return m_Bytes; } }
+        public override string ToString() { return text; }
+    }
+
+    public class ResourceRequest : AsyncOperation
+    {
+        internal Object m_Asset;
+        public Object asset { get { return m_Asset; } }
+    }
+
+    public static class Resources
+    {
+        public static Object Load(string path) { return AssetStore.Load(path, typeof(Object)); }
+        public static Object Load(string path, Type systemTypeInstance) { return AssetStore.Load(path, systemTypeInstance); }
+        public static T Load<T>(string path) where T : Object { return (T)AssetStore.Load(path, typeof(T)); }
+        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
+        public static ResourceRequest LoadAsync(string path, Type type)
+        {
+            ResourceRequest r = new ResourceRequest();
+            r.m_Asset = AssetStore.Load(path, type);
+            r.Complete();
+            return r;
+        }
+        public static AsyncOperation UnloadUnusedAssets() { AsyncOperation op = new AsyncOperation(); op.Complete(); return op; }
+    }
+
+    public class AssetBundleRequest : AsyncOperation
+    {
+        internal Object m_Asset;
+        public Object asset { get { return m_Asset; } }
+    }
+
+    public class AssetBundleCreateRequest : AsyncOperation
+    {
+        internal AssetBundle m_Bundle;
+        public AssetBundle assetBundle { get { return m_Bundle; } }
+    }
+
+    /// <summary>A bundle file (its content is not read: the assets it names come from the assets folder).</summary>
+    public class AssetBundle : Object
+    {
+        static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
+
+        public static AssetBundle LoadFromFile(string path)
+        {
+            if (!File.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
+            return Open(Path.GetFileNameWithoutExtension(path));
+        }
+        internal static AssetBundle Open(string name)
+        {
+            AssetBundle existing = s_Loaded.FirstOrDefault(b => b.name == name);
+            if (existing != null) { Debug.LogError("The AssetBundle '" + name + "' can't be loaded because another AssetBundle with the same files is already loaded."); return null; }
+            AssetBundle ab = new AssetBundle();
+            ab.name = name;
+            s_Loaded.Add(ab);
+            return ab;
+        }
+        public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() { return s_Loaded.ToArray(); }
+
+        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
+        public Object LoadAsset(string name, Type type) { return AssetStore.Load(name, type); }
+        public T LoadAsset<T>(string name) where T : Object { return (T)AssetStore.Load(name, typeof(T)); }
+        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
+        public AssetBundleRequest LoadAssetAsync(string name, Type type)
+        {
+            AssetBundleRequest r = new AssetBundleRequest { m_Asset = LoadAsset(name, type) };
+            r.Complete();
+            return r;
+        }
+        public void Unload(bool unloadAllLoadedObjects) { s_Loaded.Remove(this); DestroyNow(); }
+    }
+
+    /// <summary>Finds and builds assets from the assets folder, one instance per path and type.</summary>
+    internal static class AssetStore
+    {
+        static readonly string[] s_TextExtensions = { ".json", ".txt", ".bytes", ".csv", ".xml", ".js", ".lua" };
+        static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
+        static string s_IndexedDir;
+        static List<string> s_Index;
+
+        internal static Object Load(string path, Type type)
+        {
+            if (string.IsNullOrEmpty(path)) return null;
+            if (type == null) type = typeof(Object);
+            string key = type.FullName + "|" + path;
+            Object cached;
+            if (s_Cache.TryGetValue(key, out cached) && cached) return cached;
+            Object asset = Create(Normalize(path), type);
+            if (asset != null) s_Cache[key] = asset;
+            return asset;
+        }
+
+        static string Normalize(string path)
+        {
+            path = path.Replace('\\', '/').TrimStart('/');
+            if (path.StartsWith("Assets/", StringComparison.OrdinalIgnoreCase)) path = path.Substring(7);
+            return path;
+        }
+
+        static Object Create(string path, Type type)
+        {
+            string name = Path.GetFileNameWithoutExtension(path);
+            if (type == typeof(GameObject) || type == typeof(Object))
+            {
+                string prefab = Find(path, new[] { ".prefab" });
+                if (prefab != null) return Prefabs.BuildAsset(name, File.ReadAllLines(prefab));
+                if (type == typeof(GameObject)) return null;
+            }
+            if (type == typeof(TextAsset) || type == typeof(Object))
+            {
+                string file = Find(path, s_TextExtensions);
+                if (file == null) return null;
+                TextAsset ta = new TextAsset(File.ReadAllBytes(file));
+                ta.name = name;
+                return ta;
+            }
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject go = (GameObject)Create(path, typeof(GameObject));
+                return go != null ? go.GetComponent(type) : null;
+            }
+            return Prefabs.Placeholder(type, name);
+        }
+
+        /// <summary>The file for a path: as given, with one of the extensions, under Resources/, or any file
+        /// of the assets folder whose path ends with it.</summary>
+        static string Find(string path, string[] extensions)
+        {
+            string root = EngineHost.AssetsDir;
+            string ext = Path.GetExtension(path);
+            bool hasExt = ext.Length > 0 && extensions.Contains(ext, StringComparer.OrdinalIgnoreCase);
+            foreach (string dir in new[] { root, Path.Combine(root, "Resources") })
+            {
+                string full = Path.Combine(dir, path);
+                if (hasExt && File.Exists(full)) return full;
+                foreach (string e in extensions) if (File.Exists(full + e)) return full + e;
+            }
+            List<string> index = Index(root);
+            string tail = "/" + path.ToLowerInvariant();
+            foreach (string rel in index)
+            {
+                string lower = "/" + rel.ToLowerInvariant();
+                if (hasExt && lower.EndsWith(tail)) return Path.Combine(root, rel);
+                foreach (string e in extensions) if (lower.EndsWith(tail + e)) return Path.Combine(root, rel);
+            }
+            return null;
+        }
+
+        static List<string> Index(string root)
+        {
+            if (s_Index != null && s_IndexedDir == root) return s_Index;
+            s_IndexedDir = root;
+            s_Index = Directory.Exists(root)
+                ? Directory.GetFiles(root, "*", SearchOption.AllDirectories).Select(f => Path.GetRelativePath(root, f).Replace('\\', '/')).OrderBy(f => f, StringComparer.Ordinal).ToList()
+                : new List<string>();
+            return s_Index;
+        }
+    }
+
+    /// <summary>Builds objects from component type names and fills serialized references with placeholders.</summary>
+    internal static class Prefabs
+    {
+        const int MaxDepth = 3;
+
+        internal static GameObject BuildAsset(string name, IEnumerable<string> lines)
+        {
+            GameObject go = Build(name, lines, false);
+            foreach (GameObject g in go.Walk(true)) g.m_IsAsset = true;
+            return go;
+        }
+
+        internal static GameObject Build(string name, IEnumerable<string> lines, bool live)
+        {
+            var types = new List<Type>();
+            bool rect = false, plain = false;
+            foreach (string raw in lines)
+            {
+                string line = raw.Trim();
+                if (line.Length == 0 || line.StartsWith("#") || line.StartsWith("//")) continue;
+                if (line == "RectTransform" || line == "UnityEngine.RectTransform") { rect = true; continue; }
+                if (line == "Transform" || line == "UnityEngine.Transform") { plain = true; continue; }
+                Type t = ResolveType(line);
+                if (t == null) { Debug.LogError("Prefab '" + name + "': no component type named '" + line + "'"); continue; }
+                types.Add(t);
+            }
+            if (!plain && types.Any(IsUiType)) rect = true;
+            GameObject go = new GameObject(name, rect, false);
+            foreach (Type t in types) go.AddComponentSilently(t);
+            int budget = 400;
+            foreach (Component c in go.m_Components.ToArray()) Fill(c, 0, ref budget);
+            if (live) { EngineHost.AddRoot(go); go.ActivateTree(); }
+            return go;
+        }
+
+        static bool IsUiType(Type t)
+        {
+            for (; t != null; t = t.BaseType)
+            {
+                string ns = t.Namespace ?? "";
+                if (ns == "UnityEngine.UI" || ns == "UnityEngine.EventSystems" || ns == "TMPro" || t.Name == "Canvas" || t.Name == "CanvasGroup") return true;
+            }
+            return false;
+        }
+
+        static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
+
+        /// <summary>A type by full name (or by plain name when only one type has it) across the loaded assemblies.</summary>
+        internal static Type ResolveType(string name)
+        {
+            Type found;
+            if (s_Types.TryGetValue(name, out found)) return found;
+            Type[] all = AppDomain.CurrentDomain.GetAssemblies().SelectMany(SafeTypes).Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
+            found = all.FirstOrDefault(t => t.FullName == name);
+            if (found == null)
+            {
+                Type[] byName = all.Where(t => t.Name == name).ToArray();
+                if (byName.Length == 1) found = byName[0];
+            }
+            if (found != null) s_Types[name] = found;
+            return found;
+        }
+
+        static IEnumerable<Type> SafeTypes(Assembly a)
+        {
+            try { return a.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
+        }
+
+        /// <summary>Serialized fields as Unity's serializer sees them: public or [SerializeField], not static/readonly/[NonSerialized].</summary>
+        internal static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(ScriptableObject); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+                    if (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) yield return f;
+                }
+        }
+
+        static void Fill(object target, int depth, ref int budget)
+        {
+            Component owner = target as Component;
+            foreach (FieldInfo f in SerializedFields(target.GetType()))
+            {
+                Type ft = f.FieldType;
+                object current = f.GetValue(target);
+                if (ft == typeof(string)) { if (current == null) f.SetValue(target, ""); continue; }
+                if (ft.IsArray) { if (current == null) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+                if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    if (current == null) f.SetValue(target, Activator.CreateInstance(ft));
+                    continue;
+                }
+                if (current != null || depth >= MaxDepth || budget <= 0) continue;
+                if (!typeof(Object).IsAssignableFrom(ft)) continue;
+                Object value = null;
+                if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
+                {
+                    if (owner == null || ft.IsAbstract && ft != typeof(Component)) continue;
+                    GameObject child = new GameObject(f.Name, typeof(RectTransform).IsAssignableFrom(ft) || owner.transform is RectTransform || IsUiType(ft), false);
+                    child.transform.SetParentSilently(owner.transform);
+                    budget--;
+                    if (ft == typeof(GameObject)) value = child;
+                    else if (typeof(Transform).IsAssignableFrom(ft) || ft == typeof(Component)) value = child.transform;
+                    else
+                    {
+                        Component c = child.AddComponentSilently(ft);
+                        value = c;
+                        foreach (Component added in child.m_Components.ToArray()) if (!(added is Transform)) Fill(added, depth + 1, ref budget);
+                    }
+                }
+                else
+                {
+                    value = Placeholder(ft, f.Name);
+                    if (value is ScriptableObject) Fill(value, depth + 1, ref budget);
+                }
+                if (value != null) f.SetValue(target, value);
+            }
+        }
+
+        /// <summary>A blank object of an asset type (sprite, texture, clip, material, data asset ...).</summary>
+        internal static Object Placeholder(Type type, string name)
+        {
+            if (type.IsAbstract || type == typeof(Object) || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject)) return null;
+            Object o;
+            try
+            {
+                if (typeof(ScriptableObject).IsAssignableFrom(type)) o = ScriptableObject.CreateInstance(type);
+                else o = (Object)Activator.CreateInstance(type, true);
+            }
+            catch (Exception e) { Debug.LogWarning("No placeholder for " + type.Name + ": " + e.Message); return null; }
+            o.name = name;
+            return o;
+        }
+    }
+}

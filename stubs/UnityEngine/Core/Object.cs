@@ -1,0 +1,243 @@
+// Stand-in for Unity's UnityEngine.Object (engine host, not rebuilt): instance ids, names, Instantiate
+// (a hierarchy cloned, references inside it remapped), Destroy at the end of the frame, DestroyImmediate,
+// DontDestroyOnLoad, FindObject(s)OfType, and Unity's rule that a destroyed Object compares equal to null.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public enum HideFlags { None = 0, HideAndDontSave = 61, DontSave = 52 }
+
+    public class Object
+    {
+        static int s_NextId = 1;
+        internal static readonly HashSet<Object> s_Live = new HashSet<Object>(ReferenceEqualityComparer.Instance);
+        readonly int m_InstanceId;
+        internal bool m_Destroyed;
+        internal bool m_DestroyPending;
+        string m_Name = "";
+
+        public Object()
+        {
+            m_InstanceId = s_NextId++;
+            // Plain assets (placeholders, ScriptableObjects) and components are tracked for FindObjectOfType.
+            lock (s_Live) s_Live.Add(this);
+        }
+
+        public virtual string name { get { return m_Name; } set { m_Name = value ?? ""; } }
+        public HideFlags hideFlags { get; set; }
+
+        public int GetInstanceID() { return m_InstanceId; }
+
+        public override int GetHashCode() { return m_InstanceId; }
+        public override bool Equals(object other)
+        {
+            Object o = other as Object;
+            if (o == null && other != null && !(other is Object)) return false;
+            return CompareBaseObjects(this, o);
+        }
+        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+        static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
+        static bool CompareBaseObjects(Object a, Object b)
+        {
+            bool an = IsNull(a), bn = IsNull(b);
+            if (an || bn) return an && bn;
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator ==(Object x, Object y) { return CompareBaseObjects(x, y); }
+        public static bool operator !=(Object x, Object y) { return !CompareBaseObjects(x, y); }
+        public static implicit operator bool(Object exists) { return !IsNull(exists); }
+
+        // ---- Instantiate ----
+        public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, null); }
+        public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, false, null); }
+        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Cloner.Clone(original, parent, instantiateInWorldSpace, null); }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, false, Tuple.Create(position, rotation)); }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Cloner.Clone(original, parent, false, Tuple.Create(position, rotation)); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, false, null); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, false, null); }
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Clone(original, parent, worldPositionStays, null); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, null, false, Tuple.Create(position, rotation)); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, false, Tuple.Create(position, rotation)); }
+
+        // ---- Destroy ----
+        public static void Destroy(Object obj) { Destroy(obj, 0f); }
+        public static void Destroy(Object obj, float t)
+        {
+            if (IsNull(obj)) return;
+            if (obj is Transform) { Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead."); return; }
+            EngineHost.QueueDestroy(obj, t);
+        }
+        public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+        {
+            if (IsNull(obj)) return;
+            obj.DestroyNow();
+        }
+
+        internal virtual void DestroyNow()
+        {
+            m_Destroyed = true;
+            Forget();
+        }
+
+        internal void Forget() { lock (s_Live) s_Live.Remove(this); }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject;
+            if (go == null && target is Component) go = ((Component)target).gameObject;
+            if (go == null) return;
+            GameObject root = go.transform.root.gameObject;
+            root.m_DontDestroy = true;
+            SceneManagement.SceneManager.MoveToDontDestroy(root);
+        }
+
+        // ---- Find ----
+        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object { return (T)FindObjectOfType(typeof(T), includeInactive); }
+        public static Object FindObjectOfType(Type type) { return FindObjectOfType(type, false); }
+        public static Object FindObjectOfType(Type type, bool includeInactive) { return FindAll(type, includeInactive).FirstOrDefault(); }
+        public static T[] FindObjectsOfType<T>() where T : Object { return FindAll(typeof(T), false).Cast<T>().ToArray(); }
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object { return FindAll(typeof(T), includeInactive).Cast<T>().ToArray(); }
+        public static Object[] FindObjectsOfType(Type type) { return FindAll(type, false).ToArray(); }
+
+        static IEnumerable<Object> FindAll(Type type, bool includeInactive)
+        {
+            Object[] all;
+            lock (s_Live) all = s_Live.ToArray();
+            foreach (Object o in all)
+            {
+                if (o.m_Destroyed || !type.IsInstanceOfType(o)) continue;
+                GameObject go = o as GameObject ?? (o is Component ? ((Component)o).gameObject : null);
+                if (go != null && (go.m_IsAsset || (!includeInactive && !go.activeInHierarchy))) continue;
+                if (go == null && !(o is ScriptableObject)) continue;
+                yield return o;
+            }
+        }
+    }
+
+    /// <summary>Clones objects for Instantiate: a GameObject's whole hierarchy is copied and the references
+    /// inside it that point into the original hierarchy are remapped to the copies.</summary>
+    internal static class Cloner
+    {
+        internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Tuple<Vector3, Quaternion> placement)
+        {
+            if (ReferenceEquals(original, null) || !original)
+                throw new ArgumentException("The Object you want to instantiate is null.");
+            GameObject srcGo = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
+            if (srcGo == null)
+            {
+                Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
+                var single = new Dictionary<Object, Object> { { original, copy } };
+                CopyFields(original, copy, single);
+                copy.name = original.name + "(Clone)";
+                return copy;
+            }
+
+            var map = new Dictionary<Object, Object>();
+            GameObject root = CloneTree(srcGo, map);
+            foreach (var pair in map.ToList())
+                if (!(pair.Key is GameObject) && !(pair.Key is Transform))
+                    CopyFields(pair.Key, pair.Value, map);
+            root.name = srcGo.name + "(Clone)";
+
+            Transform rt = root.transform;
+            if (placement != null)
+            {
+                if (parent == null) EngineHost.AddRoot(root); else rt.SetParent(parent, false);
+                rt.position = placement.Item1;
+                rt.rotation = placement.Item2;
+            }
+            else if (parent == null) EngineHost.AddRoot(root);
+            else
+            {
+                if (worldPositionStays)
+                {
+                    Vector3 p = srcGo.transform.position; Quaternion r = srcGo.transform.rotation;
+                    rt.SetParent(parent, false);
+                    rt.position = p; rt.rotation = r;
+                }
+                else rt.SetParent(parent, false);
+            }
+            // Components are live from here: Awake/OnEnable on the active part of the copy.
+            root.ActivateTree();
+            return map[original];
+        }
+
+        static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
+        {
+            GameObject dst = new GameObject(src.name, src.transform is RectTransform, false);
+            dst.m_ActiveSelf = src.m_ActiveSelf;
+            dst.layer = src.layer;
+            dst.tag = src.tag;
+            map[src] = dst;
+            map[src.transform] = dst.transform;
+            dst.transform.CopyLocalFrom(src.transform);
+            foreach (Component c in src.m_Components)
+            {
+                if (c is Transform || !c) continue;
+                Component nc = dst.AddComponentSilently(c.GetType());
+                Behaviour b = c as Behaviour;
+                if (b != null) ((Behaviour)nc).m_Enabled = b.m_Enabled;
+                map[c] = nc;
+            }
+            foreach (Transform child in src.transform.m_Children.ToArray())
+            {
+                if (!child) continue;
+                GameObject cc = CloneTree(child.gameObject, map);
+                cc.transform.SetParentSilently(dst.transform);
+            }
+            return dst;
+        }
+
+        static readonly HashSet<Type> s_EngineBases = new HashSet<Type>
+        { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(GameObject), typeof(Transform), typeof(RectTransform) };
+
+        internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
+        {
+            for (Type t = src.GetType(); t != null && !s_EngineBases.Contains(t); t = t.BaseType)
+            {
+                // The engine's own components keep their serialized state in private fields; any other
+                // class is copied the way Unity's serializer sees it (public or [SerializeField]).
+                string ns = t.Namespace ?? "";
+                bool engineType = t.Assembly == typeof(Object).Assembly && (ns.StartsWith("UnityEngine") || ns == "TMPro");
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+                    if (!engineType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    f.SetValue(dst, Remap(f.GetValue(src), f.FieldType, map));
+                }
+            }
+        }
+
+        static object Remap(object value, Type declared, Dictionary<Object, Object> map)
+        {
+            if (value == null) return null;
+            Object o = value as Object;
+            if (o != null) { Object m; return map.TryGetValue(o, out m) ? m : o; }
+            if (value is Events.UnityEventBase) return Activator.CreateInstance(value.GetType());
+            Array arr = value as Array;
+            if (arr != null)
+            {
+                Array copy = (Array)arr.Clone();
+                for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(arr.GetValue(i), null, map), i);
+                return copy;
+            }
+            Type vt = value.GetType();
+            if (vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                IList src = (IList)value;
+                IList copy = (IList)Activator.CreateInstance(vt);
+                foreach (object e in src) copy.Add(Remap(e, null, map));
+                return copy;
+            }
+            return value;
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using XPlugin.Data.Json;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    public class ClientConfigTests
+    {
+        [Fact]
+        public void Load_ReadsTheShippedSettings_PointingAtThisMachine()
+        {
+            var config = ClientConfig.Load();
+
+            Assert.StartsWith("http://127.0.0.1:", config.ServerURL);
+            Assert.StartsWith("http://127.0.0.1:", ClientConfig.MinIORoot);
+            Assert.False(config.UseLocalServer);
+            Assert.Equal(ClientConfig.ABServerType.MinIO, ClientConfig.currenrServer);
+            Assert.True(config["IAPPrice"].IsObject);
+        }
+
+        [Fact]
+        public void UpdateThirdConfig_TakesTimersButNotAddresses()
+        {
+            var config = ClientConfig.Load();
+            var server = config.ServerURL;
+
+            config.UpdateThirdConfig(JObject.Parse("{\"is_time\":42,\"ServerURL\":\"http://example.invalid\"}"));
+
+            Assert.Equal(42, config.is_time);
+            Assert.Equal(server, config.ServerURL);
+        }
+    }
+}

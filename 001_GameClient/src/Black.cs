@@ -42,7 +42,7 @@ public class Black : Singleton<Black>
             });
     }
 
-    public static void FadeIn(float duration, System.Action onFadeIn = null)
+    public static void FadeIn(float duration = 0.5f, System.Action onFadeIn = null)
     {
         Sequence s = Ins.s;
         s?.Kill();

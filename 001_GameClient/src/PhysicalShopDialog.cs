@@ -78,8 +78,8 @@ public class PhysicalShopDialog : SingleUiBehaviour<PhysicalShopDialog>
 
     private void MainObjectActive(bool active = true)
     {
-        EffectManager.Ins.ShowCoin();
-        EffectManager.Ins.ShowPhysical(false);
+        EffectManager.Ins.ShowCoin(true, true);
+        EffectManager.Ins.ShowPhysical(false, false);
         EffectManager.Ins.Show(CollectType.Coin, CollectType.Energy);
     }
 

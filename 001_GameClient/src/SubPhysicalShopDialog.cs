@@ -78,7 +78,7 @@ public class SubPhysicalShopDialog : SingleUiBehaviour<SubPhysicalShopDialog>
     /// </summary>
     private void MainObjectActive()
     {
-        Singleton<EffectManager>.Ins.ShowDimond(true, moveCenter: true);
+        Singleton<EffectManager>.Ins.ShowDimond(true, showAddImg: true);
         Singleton<EffectManager>.Ins.ShowSubStamina(false, false);
 
         if (showSinglePack)

@@ -19,7 +19,7 @@ public class TipsManager : Singleton<TipsManager>
     /// <summary>
     /// One arrow is shared by all callers. It is created on first use under ModTip.
     /// </summary>
-    public GameObject InitArrowUI(Transform transform, int direction, int delayTime, bool fromWord, int posX = 0, int posY = 0, CallBack callBack = null)
+    public GameObject InitArrowUI(Transform transform, int direction, int delayTime = 0, bool fromWord = false, int posX = 0, int posY = 0, CallBack callBack = null)
     {
         if (arrow == null)
         {

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Transform shortcuts: set one axis of the (local) position or local scale and keep the others,
-/// destroy all children (at the end of the frame), and read a UI object's RectTransform.
+/// destroy all children (at the end of the frame), place a RectTransform along a parent edge, and
+/// read a UI object's RectTransform.
 /// </summary>
 public static class TransformExtension
 {
@@ -61,6 +62,36 @@ public static class TransformExtension
         {
             Object.Destroy(t.GetChild(i).gameObject);
         }
+    }
+
+    /// <summary>
+    /// Like RectTransform.SetInsetAndSizeFromParentEdge but keeps the anchors: the rect gets size
+    /// along the edge's axis and sits inset from that edge of its parent.
+    /// </summary>
+    public static void SetInsetAndSizeFromParentEdgeWithCurrentAnchors(this RectTransform trans, RectTransform.Edge edge, float inset, float size)
+    {
+        var parent = trans.parent as RectTransform;
+        if (parent == null)
+            return;
+        bool horizontal = edge == RectTransform.Edge.Left || edge == RectTransform.Edge.Right;
+        bool fromEnd = edge == RectTransform.Edge.Right || edge == RectTransform.Edge.Top;
+        float parentSize = horizontal ? parent.rect.width : parent.rect.height;
+        float min = fromEnd ? parentSize - inset - size : inset;
+        float max = min + size;
+        Vector2 offsetMin = trans.offsetMin;
+        Vector2 offsetMax = trans.offsetMax;
+        if (horizontal)
+        {
+            offsetMin.x = min - trans.anchorMin.x * parentSize;
+            offsetMax.x = max - trans.anchorMax.x * parentSize;
+        }
+        else
+        {
+            offsetMin.y = min - trans.anchorMin.y * parentSize;
+            offsetMax.y = max - trans.anchorMax.y * parentSize;
+        }
+        trans.offsetMin = offsetMin;
+        trans.offsetMax = offsetMax;
     }
 
     /// <summary>

@@ -34,7 +34,7 @@ public static class UGUIGrey
         }
     }
 
-    public static void SetGreyMaterail(Graphic graphic, bool isGrey, Material greyMaterial = null)
+    public static void SetGreyMaterail(this Graphic graphic, bool isGrey, Material greyMaterial = null)
     {
         if (graphic == null)
         {
@@ -58,7 +58,7 @@ public static class UGUIGrey
         }
     }
 
-    public static bool IsGrey(Graphic graphic)
+    public static bool IsGrey(this Graphic graphic)
     {
         MaterialBox box;
         return graphic != null && _greyed.TryGetValue(graphic, out box);
@@ -68,7 +68,7 @@ public static class UGUIGrey
     /// enable makes the button clickable and clears the grey; false greys it and blocks clicks.
     /// includeChildren also greys the graphics under the button (labels, icons).
     /// </summary>
-    public static void SetBtnDisableGrey(Button button, bool enable, bool includeChildren = true)
+    public static void SetBtnDisableGrey(this Button button, bool enable, bool includeChildren = true)
     {
         if (button == null)
         {
@@ -89,7 +89,7 @@ public static class UGUIGrey
     /// enable clears the grey on every graphic of the object and its children and makes its
     /// buttons and toggles interactable again; false greys them and blocks their clicks.
     /// </summary>
-    public static void SetObjectDisableGrey(GameObject go, bool enable)
+    public static void SetObjectDisableGrey(this GameObject go, bool enable)
     {
         if (go == null)
         {

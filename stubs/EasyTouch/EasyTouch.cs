@@ -1,7 +1,7 @@
 // Stand-in for EasyTouch (HedgehogTeam.EasyTouch; outside library, not served by NuGet): the gesture the
 // project polls each frame (EasyTouch.current: type, pickedUIElement, deltaPosition, deltaPinch), the event
 // types it compares with, and the on/off switches. Plain, no device: with nothing raised, current is an idle
-// gesture (EvtType.None, nothing picked); RaiseEvent makes a gesture current until the frame after next ends.
+// gesture (EvtType.None, nothing picked); RaiseEvent makes a gesture current until the end of the next frame.
 using UnityEngine;
 
 namespace HedgehogTeam.EasyTouch

@@ -1,4 +1,4 @@
-// Stand-in for the Spine runtime and spine-unity (outside library, not served by NuGet): Spine.AnimationState,
+// Stand-in for the Spine runtime and spine-unity (outside library, not served by NuGet): Spine.Animation, AnimationState,
 // TrackEntry, Skeleton, and Spine.Unity SkeletonDataAsset, SkeletonRenderer, SkeletonAnimation, SkeletonGraphic.
 // Plain, no drawing: SetAnimation puts a clip on a track, the component's Update advances it on the engine's
 // clock, and Complete fires each time the clip's length passes (once for a clip that does not loop). With no

@@ -2386,7 +2386,7 @@ namespace FX
             }
         }
 
-        public void GetReward(List<(int, int)> list, List<Transform> flyTrans, Action cb = null)
+        public void GetReward(List<(int, int)> list, List<Transform> flyTrans = null, Action cb = null)
         {
             List<int> BubbleList = new List<int>();
             int i = 0;

@@ -146,10 +146,17 @@ namespace FX
             var points = new Vector3[10];
             for (int i = 0; i < points.Length; i++)
             {
-                float t = (i + 1) / (float)points.Length;
-                points[i] = (1 - t) * (1 - t) * start + 2 * t * (1 - t) * bend + t * t * target;
+                points[i] = BezierMath2(start, bend, target, (i + 1) / (float)points.Length);
             }
             go.transform.DOPath(points, duration, PathType.Linear).OnComplete(() => cb?.Invoke());
+        }
+
+        /// <summary>
+        /// Point at t (0..1) of the quadratic Bezier curve from p0 through control p1 to p2.
+        /// </summary>
+        public static Vector3 BezierMath2(Vector3 p0, Vector3 p1, Vector3 p2, float t)
+        {
+            return (1 - t) * (1 - t) * p0 + 2 * (1 - t) * t * p1 + t * t * p2;
         }
 
         private GameObject Spawn(string path, Vector3 pos, float scale, Transform parent, bool isLocal)

@@ -29,7 +29,7 @@ namespace Game
         /// Each call instantiates a new arrow. With a nonzero time it is destroyed that many
         /// timestamp units later. Otherwise the caller must destroy the returned object.
         /// </summary>
-        public static GameObject Show(Vector3 pos, int direction, int time = 0, Transform parent = null)
+        public static GameObject Show(Vector3 pos, int direction = 1, int time = 0, Transform parent = null)
         {
             GameObject go = GameObject.Instantiate(UResources.Load<GameObject>("TipsPrefab/ArrowTips"), parent);
             ArrowTips arrowTips = go.GetComponent<ArrowTips>();
@@ -61,7 +61,7 @@ namespace Game
             MergeForestGameModule.EventHideHintArrow?.Register(Hide);
         }
         //出现
-        public void RefreshInfo(Transform transform, int direction, int delayTime, bool fromWord, CallBack callBack = null)
+        public void RefreshInfo(Transform transform, int direction, int delayTime, bool fromWord = false, CallBack callBack = null)
         {
             this.gameObject.SetActive(true);
             if (fromWord)

@@ -19,7 +19,7 @@ namespace Game
                 pos, false, 0, false);
             if (LoadingDialog.IsNewDevice)
             {
-                StatEvent.Novice_Guide_Merge_SnowWhite.Trigger(null);
+                StatEvent.Novice_Guide_Merge_SnowWhite.Trigger();
             }
             // Marks the first character as owned. The upload time is saved so the change persists.
             Client.Ins.MergeForest.HumanOwned[0] = 1;

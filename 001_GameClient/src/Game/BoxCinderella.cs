@@ -89,7 +89,7 @@ namespace Game
                 var itemData = GameClient.Client.Ins.MergeForest.GetItemDataFromIdMap(i);
                 Singleton<GameManager>.Ins.CreateNewItem(itemData.itemType, itemData.level,
                     Singleton<GameManager>.Ins.GetGridInSameTypeAndLevel(itemData.itemType, itemData.level, targetGrid),
-                    item.gameObject.transform.position, true, unlockDelay: 0f, true);
+                    item.gameObject.transform.position, true, eatFoodTime: 0f, true);
                 GameClient.TaskEvent.EventOnCreatPiece.Trigger(i);
             }
         }

@@ -872,7 +872,7 @@ namespace Game
         private void ShowBtnLevelGuide()
         {
             // The level button shows only at small step 11 of big step 0.
-            if (Client.Ins.Guide.IsGuiding && Client.Ins.Guide.NowGuidingBigStep == 0 && Client.Ins.Guide.NowGuidingSmallStep() == 11)
+            if (Client.Ins.Guide.IsGuiding && Client.Ins.Guide.NowGuidingBigStep == 0 && Client.Ins.Guide.NowGuidingSmallStep(0) == 11)
             {
                 ShowBtnLevel(true);
             }

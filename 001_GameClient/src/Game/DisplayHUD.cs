@@ -433,7 +433,7 @@ namespace Game
         /// <param name="delayTime">等待显示时间</param>
         /// <param name="posX">tips在X方向偏移</param>
         /// <param name="posY">tips在Y方向偏移</param>
-        public void InitArrowTips(Transform parent, Item item, int direction, int delayTime = 2,
+        public void InitArrowTips(Transform parent, Item item, int direction = 2, int delayTime = 2,
             float posX = 0, float posY = 0, CallBack callBack = null)
         {
             // The arrow is never put in NeedSortingTips.
@@ -526,7 +526,7 @@ namespace Game
 
         #region 收集粉墨
 
-        public void InitCollectTips(Item item, Transform parent, int Amount, int sortOrder, System.Action callBack, System.Action setAlpha)
+        public void InitCollectTips(Item item, Transform parent, int Amount, int sortOrder, System.Action callBack, System.Action setAlpha = null)
         {
             // Only the four token types get this tip. Any other item returns without touching an
             // existing one.

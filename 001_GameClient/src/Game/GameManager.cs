@@ -557,7 +557,7 @@ namespace Game
         /// Must be given the same baseGridState that CanSpawnItem22Goods left, so the footprint
         /// matches the one that was checked.
         /// </summary>
-        public void SpawnItem22GoodsForSundries(MergeForestItemType type, int level, GridItem gridItem, int baseGridState)
+        public void SpawnItem22GoodsForSundries(MergeForestItemType type, int level, GridItem gridItem, int baseGridState = 0)
         {
             var MergeForestItemData = Client.Ins.MergeForest.GetItemDataFromMap(level, type);
             if (MergeForestItemData == null)
@@ -2127,7 +2127,7 @@ namespace Game
         /// that item's grid, then GetGridInSameType, then AllGridItems[0]. The config for level and
         /// type must exist, since its maxLevel is read unchecked.
         /// </summary>
-        public GridItem GetGridInSameTypeAndLevel(MergeForestItemType type, int level, GridItem _gridItem)
+        public GridItem GetGridInSameTypeAndLevel(MergeForestItemType type, int level, GridItem _gridItem = null)
         {
             BaseGoods goods = Client.Ins.Book.GetFromMap(type, level);
             //随机为数据已解锁的类型
@@ -2546,7 +2546,7 @@ namespace Game
         /// <summary>
         /// 删除
         /// </summary>
-        public void ClearItemMoveStateInGuide(bool isCanDrog)
+        public void ClearItemMoveStateInGuide(bool isCanDrog = true)
         {
             SetAllItemMoveStateInGuide(isCanDrog);
         }

@@ -1549,7 +1549,7 @@ namespace Game
             goods.ResetItemColor(this);
         }
 
-        public void SetColor(bool isAreaFogLock)
+        public void SetColor(bool isAreaFogLock = false)
         {
             if (isAreaFogLock)
             {

@@ -577,7 +577,7 @@ namespace Game
         /// Grids without an item are skipped. When showing with needUpAction, items pop in: scale 0
         /// to 1.1 in 0.3 s, then back to 1 in 0.3 s.
         /// </summary>
-        public void HideAllMapAndItems(GridArea mapID, bool showOrHide, bool needUpAction)
+        public void HideAllMapAndItems(GridArea mapID, bool showOrHide, bool needUpAction = false)
         {
             var grids = GetHadItemGrid(mapID);
             

@@ -66,7 +66,7 @@ namespace Game
         #endregion
 
         #region UI事件
-        public static void Show(ShopNameType type, bool isComingOrder, Action callBack = null, bool isFromPlayerTask = false)
+        public static void Show(ShopNameType type, bool isComingOrder = false, Action callBack = null, bool isFromPlayerTask = false)
         {
             ShopDialogGroup = UI.ModMenu.Ins.Overlay(new string[] { "UI/ShopDialog" }, type, isComingOrder, callBack, isFromPlayerTask);
         }

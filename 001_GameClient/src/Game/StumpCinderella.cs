@@ -79,7 +79,7 @@ namespace Game
                     item.mHUDDisplay.DespawnHPProgressTips();
                     GameManager.Ins.ChopShowGoods = this;
                     // The tip shows the final round's clearTime, not the current round's.
-                    var time = GetLastChopTimesItemData().clearTime;
+                    float time = GetLastChopTimesItemData().clearTime;
                     if (Client.Ins.Shop.GetMonthBCardIsOpen())
                     {
                         // The month card shortens the time by a fraction. For example, 600 * (1 -
@@ -112,7 +112,7 @@ namespace Game
             }
             else
             {
-                var time = GetLastChopTimesItemData().clearTime;
+                float time = GetLastChopTimesItemData().clearTime;
                 if (Client.Ins.Shop.GetMonthBCardIsOpen())
                 {
                     time *= 1 - Client.Ins.MergeForest.MonthTicketPerTime;
@@ -314,13 +314,13 @@ namespace Game
                     if (mergeTemp.itemType == MergeForestItemType.WoodBox)
                     {
                         GameManager.Ins.CreateNewItem(mergeTemp.itemType, mergeTemp.level,
-                            targetGrid == null ? GameManager.Ins.AllGridItems[0] : targetGrid, item.gameObject.transform.position,isFlyingto: true);
+                            targetGrid == null ? GameManager.Ins.AllGridItems[0] : targetGrid, item.gameObject.transform.position,isReward: true);
                     }
                     else
                     {
                         GameManager.Ins.CreateNewItem(mergeTemp.itemType, mergeTemp.level,
                             GameManager.Ins.GetGridInSameTypeAndLevel(mergeTemp.itemType,
-                                mergeTemp.level, targetGrid), item.gameObject.transform.position,isFlyingto: true);
+                                mergeTemp.level, targetGrid), item.gameObject.transform.position,isReward: true);
                     }
                 }
                 
@@ -356,7 +356,7 @@ namespace Game
                         TaskEvent.EventOnCreatPiece.Trigger(mergeTemp.id);
                         GameManager.Ins.CreateNewItem(mergeTemp.itemType, mergeTemp.level,
                             GameManager.Ins.GetGridInSameTypeAndLevel(mergeTemp.itemType,
-                                mergeTemp.level, targetGrid), item.gameObject.transform.position,isFlyingto: true);
+                                mergeTemp.level, targetGrid), item.gameObject.transform.position,isReward: true);
                         rewardsArr[goodsInfo.RewardIndex] = 0;
                         goodsInfo.RewardIndex++;
                         rewardNum--;
@@ -375,7 +375,7 @@ namespace Game
                         TaskEvent.EventOnCreatPiece.Trigger(mergeTemp.id);
                         GameManager.Ins.CreateNewItem(mergeTemp.itemType, mergeTemp.level,
                             GameManager.Ins.GetGridInSameTypeAndLevel(mergeTemp.itemType,
-                                mergeTemp.level, targetGrid), item.gameObject.transform.position,isFlyingto: true);
+                                mergeTemp.level, targetGrid), item.gameObject.transform.position,isReward: true);
                         rewardsArr[i] = 0;
                     }
                     rewardNum = 0;

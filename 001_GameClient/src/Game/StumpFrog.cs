@@ -68,7 +68,7 @@ namespace Game
 
                 Singleton<GameManager>.Ins.ChopShowGoods = this;
                 var lastData = this.GetLastChopTimesItemData();
-                var downTime = lastData.clearTime;
+                float downTime = lastData.clearTime;
                 // The month card cuts the duration by the MonthTicketPerTime fraction. For
                 // example, clearTime 600 with 0.2 gives 480 seconds.
                 if (Client.Ins.Shop.GetMonthBCardIsOpen())
@@ -98,7 +98,7 @@ namespace Game
             else
             {
                 var lastData = this.GetLastChopTimesItemData();
-                var downTime = lastData.clearTime;
+                float downTime = lastData.clearTime;
                 if (Client.Ins.Shop.GetMonthBCardIsOpen())
                 {
                     downTime *= (1 - Client.Ins.MergeForest.MonthTicketPerTime);
@@ -107,7 +107,7 @@ namespace Game
                 // a second.
                 this.goodsInfo.NextFinishTime = DateTime.Now.ToTimeStamp() + (int) downTime;
                 item.mHUDDisplay.InitTimeLeftTips(this.transform, item._spriteRenderer.sortingOrder,
-                    this.goodsInfo.NextFinishTime, this, this.ChopTreeCallBack, -1, showTipSecond: false,showBtn:false);
+                    this.goodsInfo.NextFinishTime, this, this.ChopTreeCallBack, -1, endRepair: false, useServerTime: false);
             }
 
             this.AddWorldTreeTaskProgress();
@@ -183,7 +183,7 @@ namespace Game
                     this.worker = Client.Ins.Worker.UseWorker(item.transform.position, false,
                         item._spriteRenderer.sortingOrder, item.transform);
                     item.mHUDDisplay.InitTimeLeftTips(item.transform, item._spriteRenderer.sortingOrder,
-                        this.goodsInfo.NextFinishTime, this, this.ChopTreeCallBack, -1, showTipSecond: false,showBtn:false);
+                        this.goodsInfo.NextFinishTime, this, this.ChopTreeCallBack, -1, endRepair: false, useServerTime: false);
                 }
                 else
                 {

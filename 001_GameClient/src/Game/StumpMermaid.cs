@@ -287,7 +287,7 @@ namespace Game
 				{
 					if (item.mHUDDisplay.rewardTips != null)
 					{
-						item.mHUDDisplay.rewardTips.SetTipColor();
+						item.mHUDDisplay.rewardTips.SetTipColor(true);
 					}
 					CommonTip.Show(LocalizedUtil.T("GAME_BASEMINE_GETREWARDS"), false);
 				}
@@ -295,7 +295,7 @@ namespace Game
 				{
 					if (item.mHUDDisplay.rewardTips != null)
 					{
-						item.mHUDDisplay.rewardTips.SetTipColor();
+						item.mHUDDisplay.rewardTips.SetTipColor(true);
 					}
 					CommonTip.Show(LocalizedUtil.T("GAME_BASEMINE_GETREWARDS"), false);
 					for (int i = 0; i < cr; i++)

@@ -239,7 +239,7 @@ namespace Game
 		{
 			foreach (Trim wallTrim in WallTrimList)
 			{
-				wallTrim.SetBtnDecorateState(state: false);
+				wallTrim.SetBtnDecorateState(isShow: false);
 			}
 		}
 

@@ -104,7 +104,7 @@ namespace Game
 				clearTime *= 1f - Client.Ins.MergeForest.MonthTicketPerTime;
 			}
 			goodsInfo.NextFinishTime = DateTime.Now.ToTimeStamp() + (int)clearTime;
-			item.mHUDDisplay.InitTimeLeftTips(item.transform, item._spriteRenderer.sortingOrder, goodsInfo.NextFinishTime, this, ChopTreeCallBack, -1, isTransferGoods: false, clearSpeedUpData: false);
+			item.mHUDDisplay.InitTimeLeftTips(item.transform, item._spriteRenderer.sortingOrder, goodsInfo.NextFinishTime, this, ChopTreeCallBack, -1, endRepair: false, useServerTime: false);
 		}
 
 		private void ChopTreeCallBack()
@@ -172,8 +172,8 @@ namespace Game
 				if (goodsInfo.LeftChopTimes <= 1)
 				{
 					SetFXWorkingState(isActive: true);
-					item.mHUDDisplay.InitTimeLeftTips(item.transform, item._spriteRenderer.sortingOrder, goodsInfo.NextFinishTime, this, ChopTreeCallBack, -1, isTransferGoods: false, clearSpeedUpData: false);
-					worker = Client.Ins.Worker.UseWorker(item.transform.position, isLockPos: false, item._spriteRenderer.sortingOrder, item.transform);
+					item.mHUDDisplay.InitTimeLeftTips(item.transform, item._spriteRenderer.sortingOrder, goodsInfo.NextFinishTime, this, ChopTreeCallBack, -1, endRepair: false, useServerTime: false);
+					worker = Client.Ins.Worker.UseWorker(item.transform.position, isHideWorker: false, item._spriteRenderer.sortingOrder, item.transform);
 				}
 				else
 				{
@@ -271,17 +271,17 @@ namespace Game
 				{
 					if (item.mHUDDisplay.rewardTips != null)
 					{
-						item.mHUDDisplay.rewardTips.SetTipColor(isNoRewardSpace: true);
+						item.mHUDDisplay.rewardTips.SetTipColor(isRed: true);
 					}
-					CommonTip.Show(LocalizedUtil.T("GAME_BASEMINE_GETREWARDS"), isTaskTip: false);
+					CommonTip.Show(LocalizedUtil.T("GAME_BASEMINE_GETREWARDS"), false);
 				}
 				else if (count < rewardNum)
 				{
 					if (item.mHUDDisplay.rewardTips != null)
 					{
-						item.mHUDDisplay.rewardTips.SetTipColor(isNoRewardSpace: true);
+						item.mHUDDisplay.rewardTips.SetTipColor(isRed: true);
 					}
-					CommonTip.Show(LocalizedUtil.T("GAME_BASEMINE_GETREWARDS"), isTaskTip: false);
+					CommonTip.Show(LocalizedUtil.T("GAME_BASEMINE_GETREWARDS"), false);
 					for (int k = 0; k < count; k++)
 					{
 						int num = rewardsArr[goodsInfo.RewardIndex];

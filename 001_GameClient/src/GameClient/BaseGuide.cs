@@ -371,7 +371,7 @@ namespace GameClient
                 if (LoadingDialog.IsNewDevice)
                 {
                     StatEvent customEvent = new StatEvent($"Novice_Guide_Dialogue_{index}");
-                    customEvent.Trigger(null);
+                    customEvent.Trigger();
                 }
             }
         }

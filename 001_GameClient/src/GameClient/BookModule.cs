@@ -222,7 +222,7 @@ namespace GameClient
 
         /// <summary>
         /// The first goods of the type and level on the map, or null. canLocked: goods still
-        /// locked may be returned; canBusy: goods being built or busy working may be returned.
+        /// locked (or under fog) may be returned; canBusy: goods busy building may be returned.
         /// </summary>
         public BaseGoods GetFromMap(MergeForestItemType type, int level = 1, bool canLocked = true, bool canBusy = true)
         {
@@ -244,7 +244,7 @@ namespace GameClient
                 var info = goods.goodsInfo;
                 if (!canLocked && info != null && (info.IsLock || info.IsFogAreaLock || goods.isAreaLock))
                     continue;
-                if (!canBusy && info != null && (info.IsBuilding || (goods.isBuildable && !info.IsBuildFinish)))
+                if (!canBusy && info != null && info.IsBuilding)
                     continue;
                 result.AddLast(goods);
             }

@@ -30,7 +30,7 @@ namespace GameClient
             SelectedIcon = reader["Selected"].OptInt();
         }
 
-        public void LoadIcon(Image img, bool select)
+        public void LoadIcon(Image img, bool select = false)
         {
             // On a missing icon, an error is logged and the sprite is left unchanged.
             var iconData = select ? Client.Ins.Icon[SelectedIcon] : Client.Ins.Icon[Icon];

@@ -567,7 +567,7 @@ namespace GameClient
             GameManager.Ins.HideOtherItems(new int[] { 736, 737, 738, 786, 787, 788, 836, 837, 838, 886, 887, 888 }, false);
         }
 
-        public static void CheckGuideMissingItem(int[] allGuideGrid, MergeForestItemType type, int level, bool isUnique = false, int area = 0)
+        public static void CheckGuideMissingItem(int[] allGuideGrid, MergeForestItemType type, int level = 1, bool isUnique = false, int area = 0)
         {
             bool IsMissing = false;
             foreach (int id in allGuideGrid)

@@ -67,7 +67,7 @@ namespace GameClient
                             var _11 = BlackTipMask.Ins.maskNode.transform;
                             // The arrow is attached to the mask hole itself, because the building
                             // is a world object with no UI transform.
-                            TipsManager.Ins.InitArrowUI(_11, 2, 0, false, -10, dy: -170);
+                            TipsManager.Ins.InitArrowUI(_11, 2, 0, false, -10, posY: -170);
                         }
                         else
                         {
@@ -85,7 +85,7 @@ namespace GameClient
                                 BlackTipMask.Show(new Vector3(_6.x, _6.y, 0), 0.8f);
 
                                 var _11 = BlackTipMask.Ins.maskNode.transform;
-                                TipsManager.Ins.InitArrowUI(_11, 2, 0, false, -10, dy: -170);
+                                TipsManager.Ins.InitArrowUI(_11, 2, 0, false, -10, posY: -170);
                             });
                         }
                     }

@@ -37,7 +37,7 @@ namespace GameClient
             _tipStep = (int)args[0];
             if (_tipStep == 0 && LoadingDialog.IsNewDevice)
             {
-                StatEvent.Novice_Guide_Rebuilding_Swing.Trigger(null);
+                StatEvent.Novice_Guide_Rebuilding_Swing.Trigger();
             }
             InitDialog();
         }

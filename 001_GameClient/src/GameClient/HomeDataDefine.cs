@@ -906,7 +906,7 @@ namespace GameClient
             return targetPosIndex;
         }
 
-        public Sprite GetResourceSprite(int wallTypeIndex, bool isRotate = false, string from = null)
+        public Sprite GetResourceSprite(int wallTypeIndex = 0, bool isRotate = false, string from = null)
         {
             int resource;
             // The rotated image is used only when requested and its entry is not -1; otherwise it

@@ -781,7 +781,7 @@ namespace GameClient
             return AddItem(data, grid);
         }
 
-        public List<SweetBagInfo> GetItemBagList(bool isGrid)
+        public List<SweetBagInfo> GetItemBagList(bool isGrid = false)
         {
             return BagMap.Values.Where(data => isGrid ? data.Gird >= 0 : data.Gird < 0).ToList();
         }

@@ -877,7 +877,7 @@ namespace GameClient
         /// <summary>
         /// 检查进入到对应地图，是否需要刷新盲目的事件
         /// </summary>
-        public void RefreshBlockGridLockState(int mapID)
+        public void RefreshBlockGridLockState(int mapID = -1)
         {
             if (mapID == -1)
             {

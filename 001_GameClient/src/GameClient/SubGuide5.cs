@@ -5,6 +5,7 @@ using Google.Protobuf.WellKnownTypes;
 using UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using Util;
 
 namespace GameClient
 {

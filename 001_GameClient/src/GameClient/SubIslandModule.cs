@@ -3035,7 +3035,7 @@ namespace GameClient
             return cloudMap.GetInstantiatedObject(pos);
         }
 
-        public HashSet<Vector3Int> GetNeighborPos(Vector3Int pos, int coverGrid, bool withCorner)
+        public HashSet<Vector3Int> GetNeighborPos(Vector3Int pos, int coverGrid = 1, bool withCorner = false)
         {
             // coverGrid is a cell count for a square footprint growing +x/+y from pos. 4 cells
             // give a 2x2 footprint.
@@ -3126,7 +3126,7 @@ namespace GameClient
             var tmpObj = Util.GALTAVIOUtil.Load<GameObject>("DestroyTips");
             oldTips = Object.Instantiate(tmpObj, tips.transform);
             ObstacleBaseDic.TryGetValue(id, out var ob);
-            int height = ob.GetImageHeight();
+            float height = ob.GetImageHeight();
             // The tip sits 0.6 of the image height above the building. A height of 5 puts it 3
             // units up.
             oldTips.transform.position = new Vector3(info.worldPos.x, info.worldPos.y + height * 0.6f,

@@ -161,7 +161,7 @@ namespace GameClient
             };
         }
 
-        public void SetNewTask(SweetTaskData data, bool reset)
+        public void SetNewTask(SweetTaskData data, bool reset = false)
         {
             if (data == null)
                 return;

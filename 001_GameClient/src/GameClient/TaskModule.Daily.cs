@@ -122,7 +122,10 @@ namespace GameClient
         public void CreateDailyTask()
         {
             foreach (var old in DailyTaskList)
+            {
                 old.Disable();
+                old.NotifyMark.SetParentNotify(null);
+            }
             DailyTaskList.Clear();
             var pool = new List<DailyTaskInfo>();
             foreach (var data in _dailyTaskDatas.Values.OrderBy(d => d.ID))
@@ -160,7 +163,10 @@ namespace GameClient
         public void ResetDailyTask()
         {
             foreach (var info in DailyTaskList)
+            {
                 info.Disable();
+                info.NotifyMark.SetParentNotify(null);
+            }
             DailyTaskList.Clear();
             DailyStatValue.Clear();
             _dailyFinishReward = false;

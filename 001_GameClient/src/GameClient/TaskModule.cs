@@ -498,6 +498,7 @@ namespace GameClient
             foreach (var old in free)
             {
                 old.Disable();
+                old.NotifyMark.SetParentNotify(null);
                 var info = CreateInfo(create(old.Data));
                 tasks[old.Data.ID] = (T)info;
                 info.Enable();
@@ -657,7 +658,10 @@ namespace GameClient
         private void ResetState()
         {
             foreach (var info in AllInfos().Concat(DailyTaskList).ToList())
+            {
                 info.Disable();
+                info.NotifyMark.SetParentNotify(null);
+            }
             foreach (var id in mainTaskInfos.Keys.ToList())
                 mainTaskInfos[id] = CreateInfo(new NormalTaskInfo(_taskDatas[id]));
             foreach (var id in _circularTasks.Keys.ToList())

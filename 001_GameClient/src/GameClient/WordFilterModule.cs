@@ -300,7 +300,7 @@ namespace GameClient
         /// <summary>
         /// 增加工人
         /// </summary>
-        public void AddWoker(int amount)
+        public void AddWoker(int amount = 1)
         {
             for (int i = 0; i < amount; i++)
             {
@@ -315,7 +315,7 @@ namespace GameClient
         /// <summary>
         /// 减少工人
         /// </summary>
-        public void RecWoker(int amount)
+        public void RecWoker(int amount = 1)
         {
             // Only the count before removal is checked against WORKERDEFNUM; removing more workers
             // than are queued throws.

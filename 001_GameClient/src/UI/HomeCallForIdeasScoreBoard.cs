@@ -332,9 +332,9 @@ namespace UI
                         GameObject goProsperityIcon = SingleUiBehaviour<HomeMainBoard>.Ins.goProsperityIcon;
                         Vector3 uGUIPos = Client.Ins.Guide.Guide28.GetUGUIPos(goProsperityIcon);
                         Vector2 sizeDelta = goProsperityIcon.transform.rectTransform().sizeDelta;
-                        BlackRectTipMask.Show(uGUIPos, sizeDelta.x, sizeDelta.y, useZoomAni: true);
+                        BlackRectTipMask.Show(uGUIPos, sizeDelta.x, sizeDelta.y, canClick: true);
                         GuideTalkTip.Show(35);
-                        Singleton<TipsManager>.Ins.InitArrowUI(goProsperityIcon.transform, 1, 0, isLocalPos: false, 0, -270);
+                        Singleton<TipsManager>.Ins.InitArrowUI(goProsperityIcon.transform, 1, 0, fromWord: false, 0, -270);
                         SingleUiBehaviour<BlackRectTipMask>.Ins.SetClickCallback(delegate
                         {
                             Client.Ins.Guide.Guide28.CloseOtherPage();

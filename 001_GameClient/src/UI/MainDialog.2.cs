@@ -689,7 +689,7 @@ public class MainDialog : SingleUiBehaviour<MainDialog>
         float receivedExp = Client.Ins.Experience.CurrentLevelReceivedExp();
         float levelAllExp = Client.Ins.Experience.CurrentLevelAllExp();
         int preLevelAllExp = Client.Ins.Experience.PreLevelAllExp();
-        int needExp = Client.Ins.Experience.NowLevelNeedExp();
+        float needExp = Client.Ins.Experience.NowLevelNeedExp();
 
         // The text shows cumulative experience against the level total. For example, pre 100,
         // received 30 and total 200 show "130/200" with a fill of 0.65.

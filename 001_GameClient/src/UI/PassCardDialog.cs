@@ -49,7 +49,7 @@ namespace UI
         private List<GoldenTicketData> GoldenTicketDatas => Client.Ins.PassCardModule.CurrentGoldenTicketList;
         bool isWatchAllAd => Client.Ins.PassCardModule.CurrentIsMaxLevel() && Client.Ins.PassCardModule.WatchADIndex > Client.Ins.PassCardModule.CurrentLevel;
 
-        public static void Show(bool _isEnd, List<int> rewardList = null, int passID = 0, List<int> curRewardList = null)
+        public static void Show(bool _isEnd = false, List<int> rewardList = null, int passID = 0, List<int> curRewardList = null)
         {
             // This returns when an instance already exists or the scene is not the tile scene, so
             // at most one pass dialog opens, and only there.

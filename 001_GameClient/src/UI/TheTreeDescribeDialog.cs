@@ -27,7 +27,7 @@ public class TheTreeDescribeDialog : SingleUiBehaviour<TheTreeDescribeDialog>
     /// <summary>
     /// index should be 0 to 2. Outside that range no view is switched and no point is highlighted.
     /// </summary>
-    public static void Show(int index)
+    public static void Show(int index = 0)
     {
         UIMod<ModMenu>.Ins.Overlay(new[]{"UI/TheTreeOfWorld/TheTreeDescribeDialog"}
             ,index);

@@ -111,6 +111,9 @@ namespace UnityEngine
         static string s_IndexedDir;
         static List<string> s_Index;
 
+        /// <summary>Forgets loaded assets and the file list (a new assets folder, or files added).</summary>
+        internal static void Reset() { s_Cache.Clear(); s_Index = null; }
+
         internal static Object Load(string path, Type type)
         {
             if (string.IsNullOrEmpty(path)) return null;
@@ -198,7 +201,7 @@ namespace UnityEngine
         internal static GameObject BuildAsset(string name, IEnumerable<string> lines)
         {
             GameObject go = Build(name, lines, false);
-            foreach (GameObject g in go.Walk(true)) g.m_IsAsset = true;
+            go.m_IsAsset = true;
             return go;
         }
 
@@ -221,7 +224,13 @@ namespace UnityEngine
             foreach (Type t in types) go.AddComponentSilently(t);
             int budget = 400;
             foreach (Component c in go.m_Components.ToArray()) Fill(c, 0, ref budget);
-            if (live) { EngineHost.AddRoot(go); go.ActivateTree(); }
+            if (live)
+            {
+                EngineHost.AddRoot(go);
+                // In a scene being built, Awake/OnEnable wait until all of the scene's objects exist (as Unity).
+                if (SceneManagement.SceneManager.s_Building != null) SceneManagement.SceneManager.s_Building.Add(go);
+                else go.ActivateTree();
+            }
             return go;
         }
 
@@ -270,9 +279,20 @@ namespace UnityEngine
                 }
         }
 
-        static void Fill(object target, int depth, ref int budget)
+        static void Fill(object target, int depth, ref int budget) { Fill(target, target as Component, depth, true, ref budget); }
+
+        /// <summary>What a new component gets from Unity's serializer without a prefab: no nulls for strings,
+        /// arrays, lists and [Serializable] objects (Object references stay null).</summary>
+        internal static void InitSerialized(Component c)
         {
-            Component owner = target as Component;
+            int budget = 50;
+            Fill(c, c, 0, false, ref budget);
+        }
+
+        /// <summary>Gives null serialized fields what Unity's serializer would: "" for strings, empty arrays and
+        /// lists, new [Serializable] objects, and blank placeholders for Object references.</summary>
+        static void Fill(object target, Component owner, int depth, bool placeholders, ref int budget)
+        {
             foreach (FieldInfo f in SerializedFields(target.GetType()))
             {
                 Type ft = f.FieldType;
@@ -285,13 +305,24 @@ namespace UnityEngine
                     continue;
                 }
                 if (current != null || depth >= MaxDepth || budget <= 0) continue;
-                if (!typeof(Object).IsAssignableFrom(ft)) continue;
+                if (!typeof(Object).IsAssignableFrom(ft))
+                {
+                    if (ft.IsValueType || !Cloner.IsSerializable(ft) || typeof(Events.UnityEventBase).IsAssignableFrom(ft) && ft.IsAbstract) continue;
+                    object inner = Activator.CreateInstance(ft, true);
+                    budget--;
+                    Fill(inner, owner, depth + 1, placeholders, ref budget);
+                    f.SetValue(target, inner);
+                    continue;
+                }
+                if (!placeholders) continue;
                 Object value = null;
                 if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                 {
-                    if (owner == null || ft.IsAbstract && ft != typeof(Component)) continue;
-                    GameObject child = new GameObject(f.Name, typeof(RectTransform).IsAssignableFrom(ft) || owner.transform is RectTransform || IsUiType(ft), false);
-                    child.transform.SetParentSilently(owner.transform);
+                    if (ft.IsAbstract && ft != typeof(Component)) continue;
+                    // A component's field gets a child of its object; a data asset's field a blank asset object.
+                    GameObject child = new GameObject(f.Name, typeof(RectTransform).IsAssignableFrom(ft) || (owner != null && owner.transform is RectTransform) || IsUiType(ft), false);
+                    if (owner != null) child.transform.SetParentSilently(owner.transform);
+                    else child.m_IsAsset = true;
                     budget--;
                     if (ft == typeof(GameObject)) value = child;
                     else if (typeof(Transform).IsAssignableFrom(ft) || ft == typeof(Component)) value = child.transform;

@@ -23,27 +23,18 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
         public bool TryGetComponent<T>(out T component) { return m_GameObject.TryGetComponent(out component); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
-        public void GetComponents<T>(List<T> results) { m_GameObject.GetComponents(results); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type type) { return m_GameObject.GetComponentInChildren(type); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { m_GameObject.GetComponentsInChildren(includeInactive, results); }
-        public void GetComponentsInChildren<T>(List<T> results) { m_GameObject.GetComponentsInChildren(results); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-        public T GetComponentInParent<T>(bool includeInactive) { return m_GameObject.GetComponentInParent<T>(includeInactive); }
-        public Component GetComponentInParent(Type type) { return m_GameObject.GetComponentInParent(type); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
+        public T[] GetComponentsInParent<T>() { return m_GameObject.GetComponentsInParent<T>(); }
 
         public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
 
         internal virtual bool IsEnabledForLoop { get { return true; } }
@@ -107,7 +98,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
@@ -118,26 +108,19 @@ namespace UnityEngine
             }
             return EngineHost.StartCoroutine(this, routine);
         }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            object r = Messages.Invoke(this, methodName, value);
-            IEnumerator e = r as IEnumerator;
-            if (e == null) return null;
-            Coroutine c = StartCoroutine(e);
-            if (c != null) c.m_MethodName = methodName;
-            return c;
+            IEnumerator e = Messages.Invoke(this, methodName, null) as IEnumerator;
+            return e != null ? StartCoroutine(e) : null;
         }
         public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutine(this, routine); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) EngineHost.StopCoroutine(this, routine); }
-        public void StopCoroutine(string methodName) { EngineHost.StopCoroutine(this, methodName); }
+        public void StopCoroutine(Coroutine routine) { if (routine != null) EngineHost.StopCoroutine(routine); }
         public void StopAllCoroutines() { EngineHost.StopCoroutinesOf(this); }
 
         public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineHost.AddInvoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { EngineHost.CancelInvokesOf(this); }
         public void CancelInvoke(string methodName) { EngineHost.CancelInvoke(this, methodName); }
-        public bool IsInvoking() { return EngineHost.IsInvoking(this, null); }
         public bool IsInvoking(string methodName) { return EngineHost.IsInvoking(this, methodName); }
 
         public static void print(object message) { Debug.Log(message); }
@@ -163,8 +146,6 @@ namespace UnityEngine
                 return found;
             }
         }
-
-        internal static bool Has(object target, string name) { return Find(target.GetType(), name).Length > 0; }
 
         /// <summary>Calls a parameterless message; a message written as a coroutine (IEnumerator) is started as one.</summary>
         internal static void Call(Component target, string name)
@@ -203,6 +184,7 @@ namespace UnityEngine
             MethodInfo m = Array.Find(ms, x => x.GetParameters().Length == (value == null ? 0 : 1)) ?? ms[0];
             try { m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { value }); }
             catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex, target); }
+            catch (ArgumentException ex) { Debug.LogException(ex, target); }
             return true;
         }
 

@@ -1,11 +1,14 @@
 // Stand-in for Unity's player loop (engine host, not rebuilt). The start and the tests drive it:
 //   EngineHost.Init(string assetsDir, string dataDir)   assets folder read by Resources/AssetBundle (default
 //                                                       "<repo>/Assets"); data folder holding persistentDataPath
-//                                                       and PlayerPrefs (default a temp folder)
+//                                                       and PlayerPrefs (default a temp folder); the calling
+//                                                       thread becomes the main thread: `await` continuations
+//                                                       there resume in the next Tick, as in Unity
 //   EngineHost.RegisterScene(string name, Action build) what SceneManager.LoadScene(name) builds
 //   EngineHost.LoadFirstScene(string name)              builds that scene now (the first scene)
 //   EngineHost.Tick(float dt)                           runs one frame of dt seconds
 //   EngineHost.Build(string name, params string[] componentTypes) a live root object built like a prefab file
+//                                                       (inside a scene builder, woken once the scene is built)
 //   EngineHost.SetPaused(bool) / EngineHost.QuitRequested / EngineHost.Shutdown()
 // One frame: pending scene loads, FixedUpdate, Start, Update, coroutines, Invoke, LateUpdate, end-of-frame
 // coroutines, then the objects Destroy()ed during the frame are destroyed.
@@ -14,6 +17,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -39,6 +43,26 @@ namespace UnityEngine
             s_DataDir = Path.GetFullPath(dataDir ?? Path.Combine(Path.GetTempPath(), "unity-data"));
             Directory.CreateDirectory(s_DataDir);
             PlayerPrefs.Reload();
+            AssetStore.Reset();
+            SynchronizationContext.SetSynchronizationContext(new MainThreadContext(Thread.CurrentThread));
+        }
+
+        /// <summary>Unity's main-thread context: posted work runs at the start of the next frame.</summary>
+        sealed class MainThreadContext : SynchronizationContext
+        {
+            readonly Thread m_Thread;
+            public MainThreadContext(Thread thread) { m_Thread = thread; }
+            public override void Post(SendOrPostCallback d, object state) { EngineHost.Post(() => d(state)); }
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                if (Thread.CurrentThread == m_Thread) { d(state); return; }
+                using (ManualResetEventSlim done = new ManualResetEventSlim())
+                {
+                    EngineHost.Post(() => { try { d(state); } finally { done.Set(); } });
+                    done.Wait();
+                }
+            }
+            public override SynchronizationContext CreateCopy() { return this; }
         }
 
         internal static string AssetsDir { get { if (s_AssetsDir == null) s_AssetsDir = DefaultAssetsDir(); return s_AssetsDir; } }
@@ -81,7 +105,6 @@ namespace UnityEngine
         {
             foreach (Component c in LiveBehaviours()) Messages.Call(c, "OnApplicationQuit");
             foreach (GameObject root in Roots().ToArray()) Object.DestroyImmediate(root);
-            foreach (GameObject root in SceneManagement.SceneManager.DontDestroyRoots().ToArray()) Object.DestroyImmediate(root);
         }
 
         /// <summary>Queues an action for the main thread (run at the start of the next frame).</summary>
@@ -111,6 +134,7 @@ namespace UnityEngine
                 s_FixedAccumulator -= Time.fixedDeltaTime;
                 foreach (Component c in LiveBehaviours()) if (s_Started.Contains(c)) Messages.Call(c, "FixedUpdate");
             }
+            s_FixedAccumulator = Math.Min(s_FixedAccumulator, Time.fixedDeltaTime);
 
             foreach (Component c in LiveBehaviours())
                 if (!s_Started.Contains(c)) { s_Started.Add(c); Messages.Call(c, "Start"); }
@@ -150,7 +174,6 @@ namespace UnityEngine
         // ---- roots and scenes ----
         internal static void AddRoot(GameObject go) { SceneManagement.SceneManager.AddRoot(go); }
         internal static void RemoveRoot(GameObject go) { SceneManagement.SceneManager.RemoveRoot(go); }
-        internal static int RootIndex(GameObject go) { return SceneManagement.SceneManager.RootIndex(go); }
         /// <summary>Roots of every loaded scene, DontDestroyOnLoad ones included.</summary>
         internal static IEnumerable<GameObject> Roots() { return SceneManagement.SceneManager.AllRoots(); }
 
@@ -264,12 +287,7 @@ namespace UnityEngine
             foreach (Coroutine co in s_Coroutines.ToArray())
                 if (co.m_Owner == owner && (co.m_Routine == routine || co.m_Stack.Contains(routine))) Finish(co);
         }
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine routine) { if (routine.m_Owner == owner || true) Finish(routine); }
-        internal static void StopCoroutine(MonoBehaviour owner, string methodName)
-        {
-            foreach (Coroutine co in s_Coroutines.ToArray())
-                if (co.m_Owner == owner && co.m_MethodName == methodName) Finish(co);
-        }
+        internal static void StopCoroutine(Coroutine routine) { Finish(routine); }
         internal static void StopCoroutinesOf(Component owner)
         {
             if (!(owner is MonoBehaviour)) return;
@@ -286,7 +304,7 @@ namespace UnityEngine
         internal static void CancelInvokesOf(Component owner) { s_Invokes.RemoveAll(e => ReferenceEquals(e.owner, owner)); }
         internal static bool IsInvoking(MonoBehaviour owner, string method)
         {
-            return s_Invokes.Any(e => ReferenceEquals(e.owner, owner) && (method == null || e.method == method));
+            return s_Invokes.Any(e => ReferenceEquals(e.owner, owner) && e.method == method);
         }
 
         static void RunInvokes()

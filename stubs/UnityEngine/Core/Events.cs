@@ -19,7 +19,6 @@ namespace UnityEngine.Events
         protected void RemoveCall(Delegate d) { int i = m_Calls.LastIndexOf(d); if (i >= 0) m_Calls.RemoveAt(i); }
         protected Delegate[] Calls { get { return m_Calls.ToArray(); } }
         public void RemoveAllListeners() { m_Calls.Clear(); }
-        public int GetPersistentEventCount() { return 0; }
     }
 
     [Serializable]

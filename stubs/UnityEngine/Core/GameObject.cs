@@ -37,14 +37,16 @@ namespace UnityEngine
         public int layer { get; set; }
         public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
         public bool CompareTag(string t) { return m_Tag == t; }
+        /// <summary>Part of an asset (a loaded prefab or placeholder), never live in a scene.</summary>
+        internal bool IsAsset { get { for (Transform t = m_Transform; t != null; t = t.parent) if (t.gameObject.m_IsAsset) return true; return false; } }
         public bool activeSelf { get { return m_ActiveSelf; } }
         public bool activeInHierarchy
         {
             get
             {
-                if (m_Destroyed || m_IsAsset) return false;
+                if (m_Destroyed) return false;
                 for (Transform t = m_Transform; t != null; t = t.parent)
-                    if (!t.gameObject.m_ActiveSelf) return false;
+                    if (!t.gameObject.m_ActiveSelf || t.gameObject.m_IsAsset) return false;
                 return true;
             }
         }
@@ -89,17 +91,34 @@ namespace UnityEngine
 
         internal Component AddComponentSilently(Type type)
         {
+            if (type == typeof(RectTransform) && !(m_Transform is RectTransform)) return ToRectTransform();
             if (typeof(Transform).IsAssignableFrom(type)) return m_Transform;
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (rt != null && GetComponent(rt) == null && !typeof(Transform).IsAssignableFrom(rt)) AddComponentSilently(rt);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
+            if (type.Assembly != typeof(Object).Assembly) Prefabs.InitSerialized(c);
             m_Components.Add(c);
             return c;
         }
 
         internal void RemoveComponent(Component c) { m_Components.Remove(c); }
+
+        /// <summary>Adding a RectTransform replaces the plain Transform, keeping place, parent and children.</summary>
+        RectTransform ToRectTransform()
+        {
+            Transform old = m_Transform;
+            RectTransform rt = new RectTransform();
+            rt.Attach(this);
+            rt.CopyLocalFrom(old);
+            rt.TakeLinksFrom(old);
+            m_Components[m_Components.IndexOf(old)] = rt;
+            m_Transform = rt;
+            old.m_Destroyed = true;
+            old.Forget();
+            return rt;
+        }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type)
@@ -108,56 +127,25 @@ namespace UnityEngine
                 if (c && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_Components)
-                if (c && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-            return null;
-        }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null && !(component is Object && !(Object)(object)component); }
-        public bool TryGetComponent(Type type, out Component component) { component = GetComponent(type); return component != null; }
-
+        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() { return m_Components.Where(c => c && c is T).Cast<T>().ToArray(); }
         public Component[] GetComponents(Type type) { return m_Components.Where(c => c && type.IsInstanceOfType(c)).ToArray(); }
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            return Walk(includeInactive).SelectMany(g => g.m_Components).FirstOrDefault(c => c && type.IsInstanceOfType(c));
-        }
+        public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             return Walk(includeInactive).SelectMany(g => g.m_Components).Where(c => c && c is T).Cast<T>().ToArray();
         }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return Walk(includeInactive).SelectMany(g => g.m_Components).Where(c => c && type.IsInstanceOfType(c)).ToArray();
-        }
 
-        public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
-        public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
-        public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
-        public Component GetComponentInParent(Type type, bool includeInactive)
-        {
-            for (Transform t = m_Transform; t != null; t = t.parent)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                Component c = t.gameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        /// <summary>The first T on this object or an ancestor (active ones only, as Unity).</summary>
+        public T GetComponentInParent<T>() { return GetComponentsInParent<T>().FirstOrDefault(); }
+        public T[] GetComponentsInParent<T>()
         {
             var list = new List<T>();
             for (Transform t = m_Transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
+                if (t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
             return list.ToArray();
         }
 
@@ -176,7 +164,6 @@ namespace UnityEngine
         // ---- messages ----
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool any = false;
@@ -213,10 +200,9 @@ namespace UnityEngine
             return null;
         }
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
+        public static GameObject FindGameObjectWithTag(string tag)
         {
-            return EngineHost.Roots().SelectMany(r => r.Walk(false)).Where(g => g.m_Tag == tag).ToArray();
+            return EngineHost.Roots().SelectMany(r => r.Walk(false)).FirstOrDefault(g => g.m_Tag == tag);
         }
 
         internal override void DestroyNow()

@@ -86,13 +86,13 @@ namespace UnityEngine
         }
         static float Wrap(double a) { a %= 360.0; if (a < 0.0) a += 360.0; float f = (float)a; return f >= 360f ? 0f : f; }
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        static Quaternion AngleAxis(float angle, Vector3 axis)
         {
             Vector3 n = axis.normalized;
             float h = angle * Mathf.Deg2Rad * 0.5f, s = (float)Math.Sin(h);
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
         }
-        public static Quaternion FromToRotation(Vector3 from, Vector3 to)
+        static Quaternion FromToRotation(Vector3 from, Vector3 to)
         {
             Vector3 a = from.normalized, b = to.normalized;
             float d = Vector3.Dot(a, b);
@@ -106,7 +106,6 @@ namespace UnityEngine
             Vector3 c = Vector3.Cross(a, b);
             return new Quaternion(c.x, c.y, c.z, 1f + d).normalized;
         }
-        public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             Vector3 f = forward.normalized;
@@ -130,7 +129,7 @@ namespace UnityEngine
         public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w); }
     }
 
-    public struct Matrix4x4
+    internal struct Matrix4x4
     {
         // Column-major like Unity: mRC = row R, column C.
         public float m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33;
@@ -322,7 +321,6 @@ namespace UnityEngine
 
         public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
         public bool Contains(Vector3 p) { return Contains(new Vector2(p.x, p.y)); }
-        public bool Overlaps(Rect o) { return o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax; }
 
         public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
         public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }
@@ -354,26 +352,10 @@ namespace UnityEngine
         public Vector3Int size;
         public BoundsInt(Vector3Int position, Vector3Int size) { this.position = position; this.size = size; }
         public BoundsInt(int xMin, int yMin, int zMin, int sizeX, int sizeY, int sizeZ) : this(new Vector3Int(xMin, yMin, zMin), new Vector3Int(sizeX, sizeY, sizeZ)) { }
-        public int x { get { return position.x; } set { position.x = value; } }
-        public int y { get { return position.y; } set { position.y = value; } }
-        public int z { get { return position.z; } set { position.z = value; } }
         public int xMin { get { return Math.Min(position.x, position.x + size.x); } }
         public int yMin { get { return Math.Min(position.y, position.y + size.y); } }
-        public int zMin { get { return Math.Min(position.z, position.z + size.z); } }
         public int xMax { get { return Math.Max(position.x, position.x + size.x); } }
         public int yMax { get { return Math.Max(position.y, position.y + size.y); } }
-        public int zMax { get { return Math.Max(position.z, position.z + size.z); } }
-        public Vector3Int min { get { return new Vector3Int(xMin, yMin, zMin); } }
-        public Vector3Int max { get { return new Vector3Int(xMax, yMax, zMax); } }
-        public bool Contains(Vector3Int p) { return p.x >= xMin && p.y >= yMin && p.z >= zMin && p.x < xMax && p.y < yMax && p.z < zMax; }
-        /// <summary>Every cell position inside the bounds.</summary>
-        public IEnumerable<Vector3Int> allPositionsWithin
-        {
-            get
-            {
-                for (int z = zMin; z < zMax; z++) for (int y = yMin; y < yMax; y++) for (int x = xMin; x < xMax; x++) yield return new Vector3Int(x, y, z);
-            }
-        }
         public override string ToString() { return "Position: " + position + ", Size: " + size; }
     }
 

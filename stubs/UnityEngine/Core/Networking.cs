@@ -31,7 +31,8 @@ namespace UnityEngine.Networking
     {
         internal volatile byte[] m_Data;
         public byte[] data { get { return m_Data; } }
-        public string text { get { byte[] d = m_Data; return d == null ? null : Encoding.UTF8.GetString(d); } }
+        /// <summary>The body as UTF-8 text; "" while nothing was received (as Unity).</summary>
+        public string text { get { byte[] d = m_Data; return d == null ? "" : Encoding.UTF8.GetString(d); } }
         public bool isDone { get; internal set; }
         public void Dispose() { }
     }
@@ -40,26 +41,22 @@ namespace UnityEngine.Networking
 
     public sealed class DownloadHandlerAssetBundle : DownloadHandler
     {
-        internal readonly string m_Url;
+        readonly string m_Url;
         AssetBundle m_Bundle;
         public DownloadHandlerAssetBundle(string url, uint crc) { m_Url = url; }
-        /// <summary>The bundle named after the downloaded file (its assets come from the assets folder).</summary>
-        public AssetBundle assetBundle
-        {
-            get
-            {
-                if (m_Bundle == null && m_Data != null)
-                {
-                    string name = Path.GetFileNameWithoutExtension(new Uri(m_Url, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(m_Url).AbsolutePath : m_Url);
-                    m_Bundle = AssetBundle.GetAllLoadedAssetBundles().FirstOrDefault(b => b.name == name) ?? AssetBundle.Open(name);
-                }
-                return m_Bundle;
-            }
-        }
+
+        /// <summary>After a good download: the bundle named after the file (its assets come from the assets folder).</summary>
         public static AssetBundle GetContent(UnityWebRequest www)
         {
             DownloadHandlerAssetBundle h = www.downloadHandler as DownloadHandlerAssetBundle;
-            return h != null ? h.assetBundle : null;
+            if (h == null || www.result != UnityWebRequest.Result.Success) return null;
+            if (h.m_Bundle == null)
+            {
+                Uri uri;
+                string name = Path.GetFileNameWithoutExtension(Uri.TryCreate(h.m_Url, UriKind.Absolute, out uri) ? uri.AbsolutePath : h.m_Url);
+                h.m_Bundle = AssetBundle.GetAllLoadedAssetBundles().FirstOrDefault(b => b.name == name) ?? AssetBundle.Open(name);
+            }
+            return h.m_Bundle;
         }
     }
 
@@ -71,10 +68,10 @@ namespace UnityEngine.Networking
     {
         public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3, DataProcessingError = 4 }
 
-        public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbPOST = "POST";
+        const string kHttpVerbGET = "GET";
+        const string kHttpVerbPOST = "POST";
 
-        static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true }) { Timeout = Timeout.InfiniteTimeSpan };
+        static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true, UseProxy = false }) { Timeout = Timeout.InfiniteTimeSpan };
 
         readonly Dictionary<string, string> m_RequestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -113,7 +110,7 @@ namespace UnityEngine.Networking
         public float downloadProgress { get { return m_IsDone ? 1f : m_DownloadProgress; } }
 
         public void SetRequestHeader(string name, string value) { m_RequestHeaders[name] = value; }
-        public string GetRequestHeader(string name) { string v; return m_RequestHeaders.TryGetValue(name, out v) ? v : null; }
+        string GetRequestHeader(string name) { string v; return m_RequestHeaders.TryGetValue(name, out v) ? v : null; }
         public string GetResponseHeader(string name) { string v; return m_ResponseHeaders.TryGetValue(name, out v) ? v : null; }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -153,7 +150,11 @@ namespace UnityEngine.Networking
             catch (Exception e) { Fail(Result.ConnectionError, e.Message); }
             finally
             {
-                if (downloadHandler != null) downloadHandler.isDone = true;
+                if (downloadHandler != null)
+                {
+                    if (downloadHandler.m_Data == null) downloadHandler.m_Data = new byte[0];
+                    downloadHandler.isDone = true;
+                }
                 m_IsDone = true;
                 UnityWebRequestAsyncOperation op = m_Op;
                 EngineHost.Post(() => op.Complete());
@@ -227,7 +228,7 @@ namespace UnityEngine.Networking
         public static UnityWebRequest GetAssetBundle(string uri) { return GetAssetBundle(uri, 0u); }
         public static UnityWebRequest GetAssetBundle(string uri, uint crc)
         {
-            return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc), null);
+            return new UnityWebRequest(uri, "GET", new DownloadHandlerAssetBundle(uri, crc), null);
         }
     }
 }

@@ -9,11 +9,11 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideAndDontSave = 61, DontSave = 52 }
+    public enum HideFlags { None = 0, HideAndDontSave = 61 }
 
     public class Object
     {
-        static int s_NextId = 1;
+        static int s_NextId;
         internal static readonly HashSet<Object> s_Live = new HashSet<Object>(ReferenceEqualityComparer.Instance);
         readonly int m_InstanceId;
         internal bool m_Destroyed;
@@ -22,7 +22,7 @@ namespace UnityEngine
 
         public Object()
         {
-            m_InstanceId = s_NextId++;
+            m_InstanceId = System.Threading.Interlocked.Increment(ref s_NextId);
             // Plain assets (placeholders, ScriptableObjects) and components are tracked for FindObjectOfType.
             lock (s_Live) s_Live.Add(this);
         }
@@ -73,8 +73,7 @@ namespace UnityEngine
             if (obj is Transform) { Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead."); return; }
             EngineHost.QueueDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+        public static void DestroyImmediate(Object obj)
         {
             if (IsNull(obj)) return;
             obj.DestroyNow();
@@ -99,15 +98,11 @@ namespace UnityEngine
         }
 
         // ---- Find ----
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object { return (T)FindObjectOfType(typeof(T), includeInactive); }
-        public static Object FindObjectOfType(Type type) { return FindObjectOfType(type, false); }
-        public static Object FindObjectOfType(Type type, bool includeInactive) { return FindAll(type, includeInactive).FirstOrDefault(); }
-        public static T[] FindObjectsOfType<T>() where T : Object { return FindAll(typeof(T), false).Cast<T>().ToArray(); }
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object { return FindAll(typeof(T), includeInactive).Cast<T>().ToArray(); }
-        public static Object[] FindObjectsOfType(Type type) { return FindAll(type, false).ToArray(); }
+        /// <summary>A live object of the type (active, in a scene; or a ScriptableObject).</summary>
+        public static T FindObjectOfType<T>() where T : Object { return (T)FindAll(typeof(T)).FirstOrDefault(); }
+        public static T[] FindObjectsOfType<T>() where T : Object { return FindAll(typeof(T)).Cast<T>().ToArray(); }
 
-        static IEnumerable<Object> FindAll(Type type, bool includeInactive)
+        static IEnumerable<Object> FindAll(Type type)
         {
             Object[] all;
             lock (s_Live) all = s_Live.ToArray();
@@ -115,7 +110,7 @@ namespace UnityEngine
             {
                 if (o.m_Destroyed || !type.IsInstanceOfType(o)) continue;
                 GameObject go = o as GameObject ?? (o is Component ? ((Component)o).gameObject : null);
-                if (go != null && (go.m_IsAsset || (!includeInactive && !go.activeInHierarchy))) continue;
+                if (go != null && (go.IsAsset || !go.activeInHierarchy)) continue;
                 if (go == null && !(o is ScriptableObject)) continue;
                 yield return o;
             }
@@ -199,45 +194,64 @@ namespace UnityEngine
         static readonly HashSet<Type> s_EngineBases = new HashSet<Type>
         { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(GameObject), typeof(Transform), typeof(RectTransform) };
 
-        internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
+        internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map) { CopyFields(src, dst, map, 0); }
+
+        static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
         {
             for (Type t = src.GetType(); t != null && !s_EngineBases.Contains(t); t = t.BaseType)
             {
                 // The engine's own components keep their serialized state in private fields; any other
-                // class is copied the way Unity's serializer sees it (public or [SerializeField]).
+                // class is copied the way Unity's serializer sees it (public or [SerializeField] fields of
+                // serializable types); the rest keeps the value the new object was constructed with.
                 string ns = t.Namespace ?? "";
                 bool engineType = t.Assembly == typeof(Object).Assembly && (ns.StartsWith("UnityEngine") || ns == "TMPro");
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
-                    if (!engineType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    f.SetValue(dst, Remap(f.GetValue(src), f.FieldType, map));
+                    if (!engineType && (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false) || !IsSerializable(f.FieldType))) continue;
+                    f.SetValue(dst, CloneValue(f.GetValue(src), map, engineType, depth));
                 }
             }
         }
 
-        static object Remap(object value, Type declared, Dictionary<Object, Object> map)
+        /// <summary>Types Unity's serializer keeps: primitives, strings, enums, structs, Objects, [Serializable]
+        /// classes of the project, and arrays/List of those (not dictionaries, delegates, interfaces ...).</summary>
+        internal static bool IsSerializable(Type t)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+            if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializable(t.GetElementType());
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
+            if (t.IsValueType) return true;
+            if (typeof(Events.UnityEventBase).IsAssignableFrom(t)) return true;
+            return t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t)
+                && t.Assembly != typeof(object).Assembly && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+        }
+
+        static object CloneValue(object value, Dictionary<Object, Object> map, bool engineType, int depth)
         {
             if (value == null) return null;
             Object o = value as Object;
             if (o != null) { Object m; return map.TryGetValue(o, out m) ? m : o; }
             if (value is Events.UnityEventBase) return Activator.CreateInstance(value.GetType());
+            Type vt = value.GetType();
+            if (vt.IsValueType || value is string) return value;
             Array arr = value as Array;
             if (arr != null)
             {
                 Array copy = (Array)arr.Clone();
-                for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(arr.GetValue(i), null, map), i);
+                for (int i = 0; i < copy.Length; i++) copy.SetValue(CloneValue(arr.GetValue(i), map, engineType, depth), i);
                 return copy;
             }
-            Type vt = value.GetType();
             if (vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>))
             {
-                IList src = (IList)value;
                 IList copy = (IList)Activator.CreateInstance(vt);
-                foreach (object e in src) copy.Add(Remap(e, null, map));
+                foreach (object e in (IList)value) copy.Add(CloneValue(e, map, engineType, depth));
                 return copy;
             }
-            return value;
+            if (engineType || depth >= 7 || !IsSerializable(vt)) return value;
+            object inner = Activator.CreateInstance(vt, true);
+            CopyFields(value, inner, map, depth + 1);
+            return inner;
         }
     }
 }

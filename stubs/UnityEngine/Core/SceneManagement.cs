@@ -45,6 +45,7 @@ namespace UnityEngine.SceneManagement
         static readonly SceneData s_DontDestroy = new SceneData { name = "DontDestroyOnLoad", handle = -1, buildIndex = -1, loaded = true };
         static readonly List<KeyValuePair<AsyncOperation, Action>> s_Pending = new List<KeyValuePair<AsyncOperation, Action>>();
         static SceneData s_Active;
+        internal static List<GameObject> s_Building;   // objects of the scene being built, woken when it is complete
         static int s_NextHandle = 1;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
@@ -116,8 +117,12 @@ namespace UnityEngine.SceneManagement
             SceneData d = new SceneData { name = sceneName, handle = s_NextHandle++, buildIndex = s_BuildOrder.IndexOf(sceneName), loaded = false };
             s_Loaded.Add(d);
             s_Active = d;
+            s_Building = new List<GameObject>();
             try { build(); }
             catch (Exception e) { Debug.LogException(e); }
+            List<GameObject> built = s_Building;
+            s_Building = null;
+            foreach (GameObject go in built) if (go) go.ActivateTree();
             d.loaded = true;
             if (op != null) op.Complete();
             if (sceneLoaded != null)
@@ -154,11 +159,6 @@ namespace UnityEngine.SceneManagement
             s_DontDestroy.roots.Add(root);
             s_RootScene[root] = s_DontDestroy;
         }
-        internal static int RootIndex(GameObject go)
-        {
-            SceneData d;
-            return s_RootScene.TryGetValue(go, out d) ? d.roots.IndexOf(go) : -1;
-        }
         internal static Scene SceneOf(GameObject go)
         {
             SceneData d;
@@ -169,6 +169,5 @@ namespace UnityEngine.SceneManagement
         {
             return s_Loaded.SelectMany(s => s.roots).Concat(s_DontDestroy.roots).ToArray();
         }
-        internal static IEnumerable<GameObject> DontDestroyRoots() { return s_DontDestroy.roots.ToArray(); }
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
-        internal string m_MethodName;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal object m_Waiting;          // what the coroutine waits on (null: the next frame)
         internal int m_ResumeFrame;
@@ -43,13 +42,13 @@ namespace UnityEngine
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
         float m_WaitUntil = -1f;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
+        readonly float m_WaitTime;
+        public WaitForSecondsRealtime(float time) { m_WaitTime = time; }
         public override bool keepWaiting
         {
             get
             {
-                if (m_WaitUntil < 0f) m_WaitUntil = Time.realtimeSinceStartup + waitTime;
+                if (m_WaitUntil < 0f) m_WaitUntil = Time.realtimeSinceStartup + m_WaitTime;
                 bool wait = Time.realtimeSinceStartup < m_WaitUntil;
                 if (!wait) m_WaitUntil = -1f;
                 return wait;

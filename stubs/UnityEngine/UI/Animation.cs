@@ -127,6 +127,7 @@ namespace UnityEngine
         readonly List<AnimationState> m_States = new List<AnimationState>();
         AnimationState m_Playing;
 
+        public AnimationClip clip { get; set; }
         public bool isPlaying { get { return m_Playing != null; } }
 
         public AnimationState this[string name]
@@ -138,6 +139,9 @@ namespace UnityEngine
                 return s;
             }
         }
+
+        /// <summary>Plays the default clip (a state of its name; "" when there is none).</summary>
+        public bool Play() { return Play(clip != null ? clip.name : ""); }
 
         public bool Play(string animation)
         {

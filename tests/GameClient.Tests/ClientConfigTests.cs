@@ -1,3 +1,4 @@
+using UnityEngine;
 using XPlugin.Data.Json;
 using Xunit;
 
@@ -5,6 +6,17 @@ namespace GameClient.Tests
 {
     public class ClientConfigTests
     {
+        public ClientConfigTests()
+        {
+            // The settings file ships in the repo's assets folder.
+            EngineHost.Init(AssetsDir(), null);
+        }
+
+        private static string AssetsDir([System.Runtime.CompilerServices.CallerFilePath] string here = "")
+        {
+            return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(here), "..", "..", "Assets");
+        }
+
         [Fact]
         public void Load_ReadsTheShippedSettings_PointingAtThisMachine()
         {

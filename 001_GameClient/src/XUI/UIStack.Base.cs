@@ -9,9 +9,15 @@ namespace XUI
     /// gets OnUIPause(false)). Back closes the newest group: its items get OnUIClose and go back
     /// to the UIPool, and what it uncovered gets OnUIResume. Opened objects are children of this
     /// object and get OnUIShow(args) as soon as they are spawned. Covered pages stay active.
+    /// Every stack is a UIMod, so the singleton (UIMod.Ins, the last stack awoken) is typed UIMod.
     /// </summary>
-    public class UIStack : Singleton<UIStack>
+    public class UIStack : Singleton<UIMod>
     {
+        /// <summary>
+        /// The "hotfix" bundle (ModUpdate.abKeys[3]), where the hot-fix part's dialogs are.
+        /// </summary>
+        public const int HotFixBundleIndex = 3;
+
         private readonly Stack<UIPage> _pages = new Stack<UIPage>();
 
         /// <summary>
@@ -167,6 +173,19 @@ namespace XUI
                 return mod.Overlay(new[] { name }, args);
             }
             return Overlay(new List<GameObject> { UIMod.GetPrefab(name) }, args);
+        }
+
+        /// <summary>
+        /// One hot-fix dialog from the hotfix bundle, as UIMod.OverlayHotFix does for a list.
+        /// </summary>
+        public UIGroup OverlayHotFix(string name, params object[] args)
+        {
+            var mod = this as UIMod;
+            if (mod != null)
+            {
+                return mod.OverlayHotFix(new[] { name }, HotFixBundleIndex, args);
+            }
+            return Overlay(new List<GameObject> { UIMod.GetHotFixPrefab(name, HotFixBundleIndex) }, args);
         }
 
         /// <summary>

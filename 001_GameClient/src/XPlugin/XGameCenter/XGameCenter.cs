@@ -14,7 +14,8 @@ namespace XPlugin.XGameCenter {
     /// </summary>
     public class XGameCenter : MonoBehaviour { 
 
-        private const string BASE_URL = "https://api.xgame.example";
+        // The service address is a setting of the client config ("XGameURL", else the game server).
+        private static string BASE_URL => GameClient.Client.Ins.Config["XGameURL"].OptString(GameClient.Client.Ins.Config.ServerURL);
 
         public static Action<JObject> OnConfigInited;
         private const string PATH_XGAME          = "xgame";
@@ -36,7 +37,7 @@ namespace XPlugin.XGameCenter {
 
         //-- Feedback URL --
 
-        public static string CheckUpdateURL => "https://api.xgame.example/api/update/check";
+        public static string CheckUpdateURL => BASE_URL + "/api/update/check";
 
         public static string FeedBackURL {
             get {

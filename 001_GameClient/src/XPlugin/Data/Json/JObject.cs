@@ -46,6 +46,15 @@ namespace XPlugin.Data.Json
             set => Set(key, value);
         }
 
+        /// <summary>
+        /// An int key is the key of its digits: callers save int-keyed maps as json[id] = value.
+        /// </summary>
+        public override JToken this[int index]
+        {
+            get => this[index.ToString()];
+            set => this[index.ToString()] = value;
+        }
+
         public override int Count => order.Count;
 
         public override ICollection<string> Keys => new List<string>(order);

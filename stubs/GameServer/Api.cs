@@ -37,7 +37,7 @@ namespace GameServer
     public static class Api
     {
         static readonly Dictionary<string, Func<Ctx, Reply>> handlers = new Dictionary<string, Func<Ctx, Reply>>(StringComparer.OrdinalIgnoreCase);
-        static readonly HashSet<string> noToken = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "User.CheckUpdate", "User.Login", "User.superLogin" };
+        static readonly HashSet<string> noToken = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "User.CheckUpdate", "User.Login", "User.superLogin", "Report.Upload", "Report.Alive", "Feedback.RedPoint" };
         static readonly HashSet<string> areas = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
         public static void On(string action, Func<Ctx, Reply> h)
@@ -51,6 +51,10 @@ namespace GameServer
             UserApi.Register();
             SocialApi.Register();
             EventApi.Register();
+            // The client's analytics/feedback service (XGameCenter: <url>/api/<area>/<action>, replies {"P": ...}).
+            On("Report.Upload", c => Reply.Json(new JsonObject { ["P"] = true }));
+            On("Report.Alive", c => Reply.Json(new JsonObject { ["P"] = true }));
+            On("Feedback.RedPoint", c => Reply.Json(new JsonObject { ["P"] = false }));
         }
 
         public static Reply Handle(HttpReq req)

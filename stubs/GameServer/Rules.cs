@@ -1,6 +1,6 @@
-// Fixed rules of the game server stand-in: the clock, the event calendars (design contest, world
-// tree, season pass and sweet inventor cycles), cake and guild limits, and the default shop catalog
-// (written to state.json on first start, where a test may edit it).
+// Fixed rules of the game server stand-in: the oldest client version let in, the clock, the event
+// calendars (design contest, world tree, season pass and sweet inventor cycles), cake and guild limits,
+// and the default shop catalog (written to state.json on first start, where a test may edit it).
 using System;
 using System.Text.Json.Nodes;
 
@@ -29,6 +29,14 @@ namespace GameServer
         }
 
         /// <summary>Default in-app products: gem packs paid through the store (never paid here).</summary>
+        /// <summary>The oldest client version User.CheckUpdate lets in (a test may raise it).</summary>
+        public static string MinClientVersion = "0.0";
+
+        public static bool VersionAllowed(string version)
+        {
+            return !Version.TryParse(version, out var v) || v >= Version.Parse(MinClientVersion);
+        }
+
         public static JsonArray DefaultProducts()
         {
             var arr = new JsonArray();
@@ -49,6 +57,19 @@ namespace GameServer
                     ["order"] = i + 1,
                 });
             }
+            // The first-charge / month-card offer: one reward list per claim slot (three).
+            var slot = new Func<JsonNode>(() => new JsonArray(new JsonArray(2, 100), new JsonArray(1, 1000)));
+            arr.Add(new JsonObject
+            {
+                ["id"] = 7,
+                ["name"] = "forest_special_offer_9_99",
+                ["payload"] = new JsonArray(slot(), slot(), slot()),
+                ["info"] = new JsonObject { ["ptype"] = 7, ["vipExp"] = 100, ["name"] = "Special_Offer", ["desc"] = "", ["img"] = "" },
+                ["usPrice"] = 9.99,
+                ["cnPrice"] = 68,
+                ["appStoreID"] = "forest_special_offer_9_99",
+                ["order"] = 7,
+            });
             return arr;
         }
     }

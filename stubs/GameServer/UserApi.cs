@@ -10,7 +10,7 @@ namespace GameServer
     {
         public static void Register()
         {
-            Api.On("User.CheckUpdate", c => Reply.Ok(true));
+            Api.On("User.CheckUpdate", c => Reply.Ok(Rules.VersionAllowed(c.Str("version"))));
             Api.On("User.Login", c => Login(c));
             Api.On("User.superLogin", c => Login(c));
             Api.On("User.Reconnect", c => Reply.Ok(LoginInfo(c.Me, false)));

@@ -1,0 +1,74 @@
+using System;
+using Game;
+using UI;
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>Job 3: building timers and finishing them early.</summary>
+    [Collection("Engine")]
+    public class JobsA_BuildTests : System.IDisposable
+    {
+        private readonly JobsAWorld _w = new JobsAWorld("", "Player", "Shop", "Worker", "Tasks");
+        private readonly WoodBuild _build;
+
+        public JobsA_BuildTests()
+        {
+            _w.Ui();
+            var go = new GameObject("WoodBuild");
+            go.SetActive(false);
+            _build = go.AddComponent<WoodBuild>();
+            _build.goodsInfo = new GoodsInfo();
+        }
+
+        public void Dispose()
+        {
+            UnityEngine.Object.DestroyImmediate(_build.gameObject);
+            _w.Dispose();
+        }
+
+        [Fact]
+        public void SpeedUp_PaysDiamondsForTheTimeLeft_AndFinishesTheBuildNow()
+        {
+            _w.Give(ItemType.Diamond, 10);
+            bool paid = false;
+            SpeedBuildWindow.Show(_build, DateTime.Now.ToTimeStamp() + 100, () => paid = true);
+
+            SpeedBuildWindow.Ins.ClickOnConfirm();
+            Assert.True(paid);
+            Assert.Equal(8, _w.Diamond);
+            Assert.True(_build.goodsInfo.IsBuilding);
+            Assert.True(_build.goodsInfo.NextFinishTime <= DateTime.Now.ToTimeStamp());
+        }
+
+        [Fact]
+        public void SpeedUpPrice_GrowsWithTheTimeLeft_FirstHalfMinuteFree()
+        {
+            Assert.Equal(0, SUtility.DiamonedByLeftTime(30f));
+            Assert.Equal(1, SUtility.DiamonedByLeftTime(31f));
+            Assert.Equal(1, SUtility.DiamonedByLeftTime(74f));
+            Assert.Equal(2, SUtility.DiamonedByLeftTime(75f));
+            Assert.Equal(3, SUtility.DiamonedByLeftTime(132f));
+            Assert.True(SUtility.DiamonedByLeftTime(3600f) > SUtility.DiamonedByLeftTime(600f));
+        }
+
+        [Fact]
+        public void SpeedUp_OffersAnAdOnlyWhenNoWorkerIsFreeAndMoreThanTwoMinutesLeft()
+        {
+            _w.Client.Worker.InitWokers();
+            SpeedBuildWindow.Show(_build, DateTime.Now.ToTimeStamp() + 600);
+            Assert.True(SpeedBuildWindow.Ins.NormalSpeedUp.gameObject.activeSelf);
+            Assert.False(SpeedBuildWindow.Ins.VideoSpeedUp.gameObject.activeSelf);
+            ModMenu.Ins.Back();
+
+            _w.Client.Worker.worksQuene.Clear();
+            SpeedBuildWindow.Show(_build, DateTime.Now.ToTimeStamp() + 600);
+            Assert.True(SpeedBuildWindow.Ins.VideoSpeedUp.gameObject.activeSelf);
+            ModMenu.Ins.Back();
+
+            SpeedBuildWindow.Show(_build, DateTime.Now.ToTimeStamp() + 100);
+            Assert.True(SpeedBuildWindow.Ins.NormalSpeedUp.gameObject.activeSelf);
+        }
+    }
+}

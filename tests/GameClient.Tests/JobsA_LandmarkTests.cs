@@ -1,0 +1,239 @@
+using System.Collections.Generic;
+using Game;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>
+    /// Landmarks and the orders of the characters living in them. Character 201 is the special
+    /// (main) character, 202 lives in landmark 5, which rebuilds with material 7001 and levels up with 7002, 7003.
+    /// </summary>
+    internal static class JobsALandmarkTables
+    {
+        public static readonly string Tables = @"
+            ""HumanData"": [[""ID"", ""Feather"", ""HumanID"", ""NameID"", ""BiographyID"", ""PortraitsID"", ""OutlineID"", ""SpineID"", ""AvatarID"", ""SmallID"", ""UnlockRewardType"", ""UnlockRewardNum""],
+                [1, 0, 201, 0, 0, 0, 0, 0, 0, 0, ""-1"", ""-1""], [2, 0, 202, 0, 0, 0, 0, 0, 0, 0, ""-1"", ""-1""]],
+            ""TerrainBuilding"": [[""ID"", ""HumanID"", ""UpgradeMaterial"", ""MapID"", ""MapGridID"", ""PicID"", ""MaxGrid"", ""SpriteLv"", ""ItemID"", ""BoxID"", ""UnlockOrderID""],
+                [5, 202, ""7001|7002|7003"", ""1"", ""1"", 0, 1, ""1"", 8001, ""0"", ""3001|3002|3003|3004""]],
+            ""Order"": [[""OrderID"", ""CharacterID"", ""RawMaterialID"", ""RawMaterialBagItemID"", ""RawMaterialNum"", ""RewardID"", ""Time"", ""SpriteID"", ""Land2PhyUp"", ""Land2PhyLower""],
+                [3001, 202, ""601"", ""601"", ""2"", ""1"", 600, 0, 0, 0], [3002, 202, ""601"", ""601"", ""3"", ""1"", 600, 0, 0, 0],
+                [3003, 202, ""601"", ""601"", ""4"", ""1"", 600, 0, 0, 0], [3004, 202, ""601"", ""601"", ""5"", ""1"", 600, 0, 0, 0]],
+            " + JobsAWorld.MergeItemTable(
+                @"""MaterialWood"", 7001, ""Wood1"", 1, 3, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0",
+                @"""MaterialWood"", 7002, ""Wood2"", 2, 3, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0",
+                @"""MaterialWood"", 7003, ""Wood3"", 3, 3, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0") + "," +
+            @"""TerrainBuildingProcess"": [[""ID"", ""Time"", ""RewardNum""], [9001, 600, 2]]," +
+            JobsAWorld.VipTable("0,0,0,0,0,0,0,0,0,0,0,0", "1,10,0,0,0,0,0,25,0,0,0,0", "2,20,0,0,0,0,0,25,0,0,0,0",
+                "3,30,0,0,0,0,0,25,0,0,0,0", "4,40,0,0,0,0,0,25,0,0,0,0", "5,50,0,0,0,0,0,25,0,0,0,0",
+                "6,60,0,0,0,0,0,25,0,0,0,0", "7,70,0,0,0,0,0,25,0,0,0,0");
+
+        public static JobsAWorld World()
+        {
+            var w = new JobsAWorld(Tables, "Player", "VIP", "Shop", "MergeForest", "Book", "SpriteMap", "Bag", "Tasks", "Guide", "TerrainBuilding", "Order");
+            w.NewSave("Guide", "TerrainBuilding", "Order");
+            w.Vip(0);
+            return w;
+        }
+    }
+
+    /// <summary>Job 11: rebuilding and upgrading a landmark.</summary>
+    [Collection("Engine")]
+    public class JobsA_LandmarkTests : System.IDisposable
+    {
+        private readonly JobsAWorld _w = JobsALandmarkTables.World();
+
+        public JobsA_LandmarkTests()
+        {
+            // The landmark guide was played on an earlier landmark.
+            _w.Client.Guide.Guide29.IsEnd = true;
+        }
+
+        public void Dispose()
+        {
+            _w.Dispose();
+        }
+
+        [Fact]
+        public void Landmark_RebuiltWithWoodAndItsCharacter_ThenUpgradedToThreeStars()
+        {
+            var buildings = _w.Client.TerrainBuilding;
+            var landmark = buildings.GetTerrainBuildingInfo(5);
+            Assert.False(buildings.IsCharacterPutIntoBuilding(202));
+
+            buildings.UnlockBuilding(5);
+            buildings.AddRawMaterialNum(landmark);
+            buildings.RebuildBuilding(5);
+            Assert.Equal(TerrainBuildingState.HaveNPC, landmark.BuildingState);
+            Assert.True(buildings.IsCharacterPutIntoBuilding(202));
+            Assert.Contains(7001, buildings.PutInWoodID);
+            // The character moves in and opens for orders.
+            Assert.Contains(_w.Client.Order.OrderQueue, c => c.CharacterID == 202);
+            Assert.Contains(3001, _w.Client.Order.UnlockOrderID);
+
+            for (int star = 1; star <= 3; star++)
+            {
+                buildings.AddRawMaterialNum(landmark);
+                buildings.UpgradeBuilding(5);
+                Assert.Equal(star, landmark.Star);
+                Assert.Contains(3001 + star, _w.Client.Order.UnlockOrderID);
+            }
+            Assert.Empty(buildings.PutInWoodID);
+            Assert.True(buildings.IsHas3Star);
+
+            buildings.UpgradeBuilding(5);
+            Assert.Equal(3, landmark.Star);
+        }
+
+        [Fact]
+        public void Landmark_TakesOnlyTheMaterialOfItsCurrentStar_OnceEach()
+        {
+            var buildings = _w.Client.TerrainBuilding;
+            var landmark = buildings.GetTerrainBuildingInfo(5);
+            Assert.False(landmark.IsCurrentNeedMaterial(0));
+
+            buildings.UnlockBuilding(5);
+            buildings.AddRawMaterialNum(landmark);
+            buildings.RebuildBuilding(5);
+            Assert.True(landmark.IsCurrentNeedMaterial(0));
+            Assert.False(landmark.IsCurrentNeedMaterial(1));
+            buildings.AddRawMaterialNum(landmark);
+            Assert.False(landmark.IsCurrentNeedMaterial(0));
+            Assert.DoesNotContain(7001, buildings.PutInWoodID);
+        }
+    }
+
+    /// <summary>Job 10: a character's order: deliver, cook, eat.</summary>
+    [Collection("Engine")]
+    public class JobsA_OrderTests : System.IDisposable
+    {
+        private readonly JobsAWorld _w = JobsALandmarkTables.World();
+        private readonly OrderCharacterInfo _cook;
+
+        public JobsA_OrderTests()
+        {
+            var buildings = _w.Client.TerrainBuilding;
+            buildings.UnlockBuilding(5);
+            buildings.AddRawMaterialNum(buildings.GetTerrainBuildingInfo(5));
+            buildings.RebuildBuilding(5);
+            _cook = _w.Client.Order.GetOrederCharacterInfo(202);
+            _cook.OrderID = 3001;
+        }
+
+        public void Dispose()
+        {
+            _w.Dispose();
+        }
+
+        [Fact]
+        public void Order_DeliveredCookedAndEaten_FreesTheCharacterAndCountsForTasks()
+        {
+            var orders = _w.Client.Order;
+            Assert.False(orders.IsRawMaterialEnough(3001));
+            _w.Client.Bag.AddItem(601, 2);
+            Assert.True(orders.IsRawMaterialEnough(3001));
+
+            _cook.StartMakeOrder();
+            Assert.Equal(OrderCharacterState.Produce, _cook.OrderState);
+            Assert.Equal(600, _cook.OrderTime);
+            _cook.FinishOrder();
+            Assert.Contains(_cook, orders.GetFinishCharacterInfoInQueue());
+
+            var done = new List<int>();
+            System.Action<ClientEvent, object[]> h = (e, a) => done.Add((int)a[0]);
+            TaskEvent.EventOnCompleteOrder.Register(h);
+            try { orders.EatOrder(_cook); }
+            finally { TaskEvent.EventOnCompleteOrder.Remove(h); }
+            Assert.Equal(OrderCharacterState.Free, _cook.OrderState);
+            Assert.Contains(3001, done);
+        }
+
+        [Fact]
+        public void OrderTime_MonthCardThenVipCutIt()
+        {
+            _w.Client.MergeForest.MonthTicketPerTime = 0.2f;
+            _w.Client.Shop.bMonthCardTrialEnd = SUtility.Stamp_NowDateTime + 3600;
+            _cook.StartMakeOrder();
+            Assert.Equal(480f, _cook.OrderTime, 3);
+            Assert.True(_cook.HasSpeedUpByVIP);
+
+            _w.Vip(1);
+            _cook.StartMakeOrder();
+            Assert.Equal(384f, _cook.OrderTime, 3);
+        }
+    }
+
+    /// <summary>Job 12: crafting queues and delivery orders at a landmark.</summary>
+    [Collection("Engine")]
+    public class JobsA_LandmarkProcessTests : System.IDisposable
+    {
+        private readonly JobsAWorld _w = JobsALandmarkTables.World();
+
+        public void Dispose()
+        {
+            _w.Dispose();
+        }
+
+        private bool Queue()
+        {
+            var piece = _w.Piece<BaseGoods>(9001, MergeForestItemType.MaterialWood, 1);
+            return _w.Client.TerrainBuilding.AddMaterial(2, piece.item);
+        }
+
+        [Fact]
+        public void Processing_QueuedItemsAreCraftedOneAtATime_AndSpeedUpFinishesTheFirst()
+        {
+            _w.Board(0);
+            var buildings = _w.Client.TerrainBuilding;
+            Assert.False(buildings.CheckCanSpeedUp(2));
+            Assert.True(Queue());
+            Assert.True(Queue());
+            Assert.True(buildings.CheckCanSpeedUp(2));
+            Assert.Equal(2, buildings.ProcessInfos[2].ProcessID.Count);
+            Assert.True(buildings.RefreshTimeData(2) > System.DateTime.Now.ToTimeStamp());
+
+            buildings.FinishProcess(2);
+            Assert.Equal(new[] { 19, 19 }, buildings.CollectID);
+            Assert.Single(buildings.ProcessInfos[2].ProcessID);
+
+            long start = buildings.ProcessInfos[2].StartProcessTime;
+            buildings.FinishProcess(2, 120);
+            Assert.Equal(start - 120, buildings.ProcessInfos[2].StartProcessTime);
+            buildings.FinishProcess(2, 3600);
+            Assert.False(buildings.ProcessInfos.ContainsKey(2));
+            Assert.Equal(4, buildings.CollectID.Count);
+        }
+
+        [Fact]
+        public void Processing_HoldsThreeItems_FourFromVipFive_FiveFromVipSeven()
+        {
+            _w.Board(0);
+            for (int i = 0; i < 3; i++) Assert.True(Queue());
+            Assert.False(Queue());
+            _w.Vip(5);
+            Assert.True(Queue());
+            Assert.False(Queue());
+            _w.Vip(7);
+            Assert.True(Queue());
+            Assert.False(Queue());
+        }
+
+        [Fact]
+        public void Deliveries_ThreeOrders_TheirStarsCappedByVip_RefreshDealsNewOnes()
+        {
+            var buildings = _w.Client.TerrainBuilding;
+            var orders = buildings.GetOrderInfos();
+            Assert.Equal(3, orders.Count);
+            Assert.Same(orders, buildings.GetOrderInfos());
+
+            int maxStar = 0;
+            for (int i = 0; i < 100; i++)
+                foreach (var o in buildings.GetRefreshOrderInfos()) maxStar = System.Math.Max(maxStar, o.OrderID);
+            Assert.Equal(3, maxStar);
+
+            _w.Vip(7);
+            for (int i = 0; i < 100; i++)
+                foreach (var o in buildings.GetRefreshOrderInfos()) maxStar = System.Math.Max(maxStar, o.OrderID);
+            Assert.Equal(5, maxStar);
+        }
+    }
+}

@@ -1,0 +1,140 @@
+using Game;
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>Job 6: unlocking areas by level (tap on an area's lock icon).</summary>
+    [Collection("Engine")]
+    public class JobsA_MapTests : System.IDisposable
+    {
+        private const string Tables = @"""MapLockCond"": [[""MapID"", ""Level"", ""CharacterID"", ""SolicitationID"", ""IsVIP"", ""Keys"", ""FirstGridIndex""],
+            [1, 1, 0, 0, 0, 0, 0], [2, 2, 0, 0, 0, 1, 0], [3, 5, 0, 0, 0, 2, 0], [6, 6, 0, 0, 0, 2, 0], [7, 6, 0, 0, 0, 2, 0]]";
+
+        private readonly JobsAWorld _w = new JobsAWorld(Tables, "Player", "Experience", "MergeForest", "MapLockCond", "Guide", "Tasks");
+        private readonly MergeForestGameModule _forest;
+
+        public JobsA_MapTests()
+        {
+            _w.NewSave("Guide");
+            _w.Ui();
+            _forest = _w.Client.MergeForest;
+            // The lock icons above each area: children human, level, count, home.
+            var tips = JobsAWorld.Instance(_w.Inactive<MapTopTipManager>());
+            tips.mapIndex = new GameObject[7];
+            for (int i = 0; i < tips.mapIndex.Length; i++)
+            {
+                tips.mapIndex[i] = new GameObject("Map" + (i + 1));
+                tips.mapIndex[i].transform.SetParent(tips.transform, false);
+                for (int c = 0; c < 4; c++)
+                    new GameObject("Tag" + c).transform.SetParent(tips.mapIndex[i].transform, false);
+            }
+            // As its Start makes it in the scene.
+            MapLockCondManager.Ins = _w.Build("MapLockCondManager", "Game.MapLockCondManager").GetComponent<MapLockCondManager>();
+            _forest.allUnlockArea.Add(GridArea.Area1);
+            _forest.allUnlockArea.Add(GridArea.Area2);
+            _forest.allUnlockFogArea.Add(GridArea.Area1);
+        }
+
+        public void Dispose()
+        {
+            _w.Dispose();
+        }
+
+        private static void TapLock(GridArea area)
+        {
+            MapLockCondModule.ClickAreaMapEvent.Trigger((int)area, true, false);
+        }
+
+        [Fact]
+        public void Area_UnlocksOnTapOnceThePlayerHasItsLevel()
+        {
+            _w.Client.Experience.NowLevel = 4;
+            _forest.allUnlockFogArea.Add(GridArea.Area2);
+            TapLock(GridArea.Area3);
+            Assert.DoesNotContain(GridArea.Area3, _forest.allUnlockArea);
+
+            _w.Client.Experience.NowLevel = 5;
+            TapLock(GridArea.Area3);
+            Assert.Contains(GridArea.Area3, _forest.allUnlockArea);
+            Assert.DoesNotContain(GridArea.Area3, _forest.allUnlockFogArea);
+        }
+
+        [Fact]
+        public void Fog_OfAnUnlockedAreaLiftsForItsKeys()
+        {
+            _w.Board(0);
+            _w.MainBoard();
+            _w.Build("MapShadow", "Game.MapShadowManager");
+            _w.Client.Experience.NowLevel = 9;
+            _forest.allUnlockArea.Add(GridArea.Area6);
+            _forest.allUnlockFogArea.Add(GridArea.Area6);
+            TapLock(GridArea.Area7);
+            Assert.Contains(GridArea.Area7, _forest.allUnlockArea);
+
+            _w.Give(ItemType.CurrencyKey, 1);
+            TapLock(GridArea.Area7);
+            Assert.DoesNotContain(GridArea.Area7, _forest.allUnlockFogArea);
+            Assert.Equal(1, _w.Client.Player.Relic);
+
+            _w.Give(ItemType.CurrencyKey, 2);
+            TapLock(GridArea.Area7);
+            Assert.Contains(GridArea.Area7, _forest.allUnlockFogArea);
+            Assert.Equal(1, _w.Client.Player.Relic);
+        }
+
+        [Fact]
+        public void Area_StaysLockedUntilTheFogOfTheAreaBeforeIsCleared()
+        {
+            _w.Client.Experience.NowLevel = 9;
+            TapLock(GridArea.Area3);
+            Assert.DoesNotContain(GridArea.Area3, _forest.allUnlockArea);
+            Assert.True(CommonTip.Ins.gameObject.activeSelf);
+        }
+    }
+
+    /// <summary>Job 7: VIP areas (bought with diamonds, free from VIP 6).</summary>
+    [Collection("Engine")]
+    public class JobsA_VipAreaTests : System.IDisposable
+    {
+        private readonly JobsAWorld _w = new JobsAWorld(JobsAWorld.VipTable(
+            "0,0,0,0,0,0,0,0,0,0,0,0", "1,1,0,0,0,0,0,0,0,0,0,0", "2,2,0,0,0,0,0,0,0,0,0,0", "3,3,0,0,0,0,0,0,0,0,0,0",
+            "4,4,0,0,0,0,0,0,0,0,0,0", "5,5,0,0,0,0,0,0,0,0,0,0", "6,6,0,0,0,0,0,0,0,0,0,0"), "Player", "VIP", "MergeForest", "Tasks");
+        private readonly MapVipLandClick _map;
+
+        public JobsA_VipAreaTests()
+        {
+            _w.Ui();
+            _map = _w.Build("VipLands", "Game.MapVipLandClick").GetComponent<MapVipLandClick>();
+        }
+
+        public void Dispose()
+        {
+            _w.Dispose();
+        }
+
+        [Fact]
+        public void VipArea_BoughtWithDiamonds_LiftsItsFog()
+        {
+            _w.Vip(2);
+            _w.Give(ItemType.Diamond, 800);
+            _map.OnTapVipArea(990);
+            Assert.True(VipAreaLockDialog.Ins._btnDiamond.activeSelf);
+
+            VipAreaLockDialog.Ins.BuyClick(990);
+            Assert.Equal(32, _w.Diamond);
+            Assert.Contains(GridArea.Area990, _w.Client.MergeForest.allUnlockFogArea);
+        }
+
+        [Fact]
+        public void VipArea_IsFreeFromVipSix()
+        {
+            _w.Vip(6);
+            _map.OnTapVipArea(990);
+            Assert.True(VipAreaLockDialog.Ins._btnVip.activeSelf);
+            VipAreaLockDialog.Ins.BuyClick(990);
+            Assert.Contains(GridArea.Area990, _w.Client.MergeForest.allUnlockFogArea);
+            Assert.Equal(0, _w.Diamond);
+        }
+    }
+}

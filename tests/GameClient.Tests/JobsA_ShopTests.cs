@@ -1,0 +1,192 @@
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>Job 18: the energy shop (stamina for coins).</summary>
+    [Collection("Engine")]
+    public class JobsA_EnergyShopTests : System.IDisposable
+    {
+        private readonly JobsAWorld _w = new JobsAWorld(JobsAWorld.VipTable("0,0,0,0,0,0,0,0,0,0,0,0"), "Player", "VIP", "Shop", "Guide", "Physical");
+
+        public JobsA_EnergyShopTests()
+        {
+            _w.NewSave("Guide", "Physical");
+            _w.Vip(0);
+            _w.Client.Player._strength = new Strength(true, 100, 60);
+            _w.Client.Player._strength.SetValue(10);
+            _w.Ui();
+            _w.Board(0);
+        }
+
+        public void Dispose()
+        {
+            _w.Dispose();
+        }
+
+        [Fact]
+        public void EnergyShop_CoinsBuyAsMuchStaminaAsTheyCover()
+        {
+            _w.Give(ItemType.Gold, 103);
+            var item = _w.Build("Normal", "PhysicalItem_Normal").GetComponent<PhysicalItem_Normal>();
+            item.Button_Click.gameObject.AddComponent<UnityEngine.UI.Image>();
+            Assert.Equal("100", item.Text_Price.text);
+
+            item.OnClickBuy();
+            Assert.Equal(3, _w.Gold);
+            Assert.Equal(30, (int)_w.Client.Player._strength.NowValue);
+            Assert.False(item.Btn_Buy.activeSelf);
+            // Shown once the flying icons land.
+            Assert.Equal(10, (int)_w.Client.Player.GetStamina());
+        }
+
+        [Fact]
+        public void EnergyShop_OpensWhenAChopLacksEnergy()
+        {
+            _w.Client.Physical.GuideNoEnoughPhysical = 2;
+            Assert.False(_w.Client.Player.SpendEnergy(11));
+            Assert.Equal(10, (int)_w.Client.Player.GetStamina());
+            Assert.True(PhysicalShopDialog.Ins != null);
+        }
+
+        [Fact]
+        public void EnergyPrices_RiseWithEachPremiumPackBought()
+        {
+            var shop = _w.Client.Physical;
+            _w.Give(ItemType.Gold, 100);
+            Assert.Equal(5, shop.GetPhysicalPriceByCoin());
+            Assert.Equal(20, shop.GetPhysicalByCoin());
+            Assert.Equal(350, (int)shop.GetPremiumPackPrice());
+            Assert.True(shop.DetectNormalItem());
+
+            shop.BuyPremiumPackNum = 2;
+            Assert.Equal(7, shop.GetPhysicalPriceByCoin());
+            Assert.Equal(500, (int)shop.GetPremiumPackPrice());
+            shop.BuyPremiumPackNum = 5;
+            Assert.Equal(15, shop.GetPhysicalPriceByCoin());
+            Assert.Equal(6, shop.GetPhysicalByCoin());
+            Assert.Equal(1050, (int)shop.GetPremiumPackPrice());
+
+            _w.Give(ItemType.Gold, 1000);
+            Assert.False(shop.DetectNormalItem());
+        }
+    }
+
+    /// <summary>Job 19: the main shop (buying pieces into the reward basket, purchase limits, rising prices).</summary>
+    [Collection("Engine")]
+    public class JobsA_MainShopTests : System.IDisposable
+    {
+        private const string Tables = @"""Shop"": [[""ID"", ""ShopType"", ""UnLock"", ""ItemID"", ""ItemAmount"", ""Price"", ""IncrementPrice"", ""CurrencyType"", ""LimitCount"", ""ShopNameType"", ""CaptionType"", ""CaptionID"", ""CommodityType""],
+                [1, 1, 0, 7001, 2, 30, ""-1"", 1, 2, 1, 0, 0, ""-1""], [2, 1, 0, 7002, 1, 5, ""5|10|20"", 2, 3, 1, 0, 0, ""-1""]]";
+
+        private readonly JobsAWorld _w = new JobsAWorld(Tables, "Player", "Shop", "MergeForest", "Book", "Guide", "Tasks");
+
+        public JobsA_MainShopTests()
+        {
+            _w.NewSave("Guide");
+            _w.Ui();
+            _w.MainBoard();
+            var shop = _w.Open<Game.ShopDialog>();
+            // The special tab's icon and red dot.
+            for (int i = 0; i < 2; i++) new GameObject("Tab" + i).transform.SetParent(shop.specialBtn.transform, false);
+            _w.Client.Book.SaveHadGoodsID(7001);
+            _w.Client.Book.SaveHadGoodsID(7002);
+        }
+
+        public void Dispose()
+        {
+            _w.Dispose();
+        }
+
+        private Game.ShopItems Slot(int itemId, CurPayType pay, int amount, int price, int limit)
+        {
+            var slot = _w.Build("ShopItem", "Game.ShopItems").GetComponent<Game.ShopItems>();
+            slot.spriteName.AddComponent<UnityEngine.UI.Image>();
+            slot.currencyType.AddComponent<UnityEngine.UI.Image>();
+            slot.payImages = new Sprite[2];
+            slot.BindData(itemId, 1, amount, price, (int)pay, limit, new System.Collections.Generic.List<int> { 0 });
+            return slot;
+        }
+
+        [Fact]
+        public void Shop_CoinOffer_BoughtUpToItsLimit_PiecesGoToTheBasket()
+        {
+            _w.Give(ItemType.Gold, 100);
+            var slot = Slot(7001, CurPayType.Coins, 2, 30, 2);
+            Assert.True(slot.noFree.activeSelf);
+
+            slot.ClickBuy();
+            Assert.Equal(70, _w.Gold);
+            Assert.Equal(new[] { 7001, 7001 }, _w.Client.MergeForest.BubbleList);
+            slot.ClickBuy();
+            Assert.Equal(40, _w.Gold);
+            Assert.True(slot.SoldOut.activeSelf);
+            slot.ClickBuy();
+            Assert.Equal(40, _w.Gold);
+            Assert.Equal(4, _w.Client.MergeForest.BubbleList.Count);
+        }
+
+        [Fact]
+        public void Shop_DiamondOfferPriceRisesWithEachBuy()
+        {
+            _w.Give(ItemType.Diamond, 100);
+            var slot = Slot(7002, CurPayType.Diamod, 1, 5, 3);
+            Assert.Equal("5", slot.price.text);
+            slot.ClickBuy();
+            Assert.Equal(95, _w.Diamond);
+            Assert.Equal("10", slot.price.text);
+            slot.ClickBuy();
+            Assert.Equal(85, _w.Diamond);
+        }
+
+        [Fact]
+        public void Shop_RefusesWhenTheBasketWouldPassFifty()
+        {
+            _w.Give(ItemType.Gold, 100);
+            var slot = Slot(7001, CurPayType.Coins, 2, 30, 2);
+            for (int i = 0; i < 49; i++) _w.Client.MergeForest.BubbleList.Add(1);
+            slot.ClickBuy();
+            Assert.Equal(100, _w.Gold);
+            Assert.Equal(49, _w.Client.MergeForest.BubbleList.Count);
+        }
+    }
+
+    /// <summary>Job 20: the coin shop (coin packs for diamonds), opened by a coin shortfall.</summary>
+    [Collection("Engine")]
+    public class JobsA_CoinShopTests : System.IDisposable
+    {
+        private readonly JobsAWorld _w = new JobsAWorld("", "Player", "Shop", "Guide");
+
+        public JobsA_CoinShopTests()
+        {
+            _w.NewSave("Guide");
+            _w.Ui();
+        }
+
+        public void Dispose()
+        {
+            _w.Dispose();
+        }
+
+        [Fact]
+        public void CoinShop_OpensOnAShortfall_AndAPackTurnsDiamondsIntoCoins()
+        {
+            _w.Give(ItemType.Gold, 10);
+            Assert.False(_w.Client.Player.SpendCoin(11));
+            Assert.Equal(10, _w.Gold);
+            Assert.True(CoinShopDialog.Ins != null);
+
+            _w.Give(ItemType.Diamond, 20);
+            var pack = _w.Build("CoinPack", "CoinShopItem").GetComponent<CoinShopItem>();
+            pack.CoinSprites = new Sprite[1];
+            pack.BindData(1, 500, 15);
+            Assert.Equal("15", pack.Text_Price.text);
+
+            pack.BuyCoin();
+            Assert.Equal(5, _w.Diamond);
+            Assert.Equal(510, _w.Gold);
+            pack.BuyCoin();
+            Assert.Equal(510, _w.Gold);
+        }
+    }
+}

@@ -1,0 +1,121 @@
+using System.Collections.Generic;
+using System.Reflection;
+using Game;
+using UnityEngine;
+using XPlugin.Data.Json;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>Jobs 31-32: the design contest and the call-for-ideas levels (scores, stars, ranks).</summary>
+    [Collection("Engine")]
+    public class JobsB_DesignTests : System.IDisposable
+    {
+        private readonly TestClient _client = new TestClient();
+        private readonly List<GameObject> _objects = new List<GameObject>();
+
+        public JobsB_DesignTests()
+        {
+            JobsB.InitHome();
+            Client.Ins.Home.Vo.Exp = 123; // prosperity 123
+        }
+
+        public void Dispose()
+        {
+            foreach (var go in _objects) Object.DestroyImmediate(go);
+            JobsB.Logout();
+            _client.Dispose();
+        }
+
+        /// <summary>A room whose only spot (101) holds furniture 6, as the scene would have it.</summary>
+        private T ManagerWithRoom<T>() where T : HomeStarDesignManager
+        {
+            var roomGo = new GameObject("Room");
+            roomGo.SetActive(false);
+            var room = roomGo.AddComponent<Room>();
+            var pos = roomGo.AddComponent<DecoratePos>();
+            pos.curDecoratePosInfo = new DecoratePosInfo(101) { DecorateItemID = 6 };
+            room.DecoratePosArr = new[] { pos };
+            // Room.Init would build the walls; this room has none.
+            typeof(Room).GetField("allWall", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(room, new Dictionary<int, Wall>());
+            var go = new GameObject("Manager");
+            _objects.Add(go);
+            _objects.Add(roomGo);
+            var manager = go.AddComponent<T>();
+            manager.curRoom = room;
+            return manager;
+        }
+
+        // Job 31 rule: base score, style bonus (style 1 liked: x1.35), target bonus (+25%) and
+        // 40% of the home's prosperity.
+        [Fact]
+        public void Job31_ContestScore_BaseStyleTargetProsperity()
+        {
+            var design = Client.Ins.HomeStarDesign;
+            design.InitData(JobsB.Db(
+                JobsB.Tab("StarDesign", "ID,StylePreference,TargetItems,TargetPreference", "7;\"0|2\";\"6\";\"3\""),
+                JobsB.Tab("StarDesignReward", "ID")), new JObject(), null);
+            design.CurActivityID = 7;
+
+            var manager = ManagerWithRoom<HomeStarDesignManager>();
+            manager.CalculateScore();
+            Assert.Equal(150, manager.ScoreBase);
+            Assert.Equal(35, manager.ScoreStyle);
+            Assert.Equal(46, manager.ScoreSpecial);
+            Assert.Equal(49, manager.ScoreProsperity);
+            Assert.Equal(280, manager.ScoreTotal);
+        }
+
+        // Job 32 rule: in a call-for-ideas level the prosperity bonus is a share of the room's
+        // score graded by prosperity against the level target (123 of 100: x1.2).
+        [Fact]
+        public void Job32_LevelScore_ProsperityShareGradedByTarget()
+        {
+            var ideas = Client.Ins.HomeCallForIdeas;
+            ideas.InitData(JobsB.Db(
+                JobsB.Tab("HomeCallForIdeas", "ID,Target,StylePreference,TargetItems,TargetPreference,Room", "1;100;\"0|2\";\"6\";\"3\";1")), new JObject(), null);
+            ideas.InitJson(new JObject());
+
+            var manager = ManagerWithRoom<HomeCallForIdeasManager>();
+            Assert.Same(ideas, Client.Ins.HomeDesign);
+            manager.CalculateScore();
+            Assert.Equal(231, manager.ScoreBase + manager.ScoreStyle + manager.ScoreSpecial);
+            Assert.Equal(277, manager.ScoreProsperity);
+            Assert.Equal(508, manager.ScoreTotal);
+        }
+
+        // Job 31: today's topic comes from the server; a design may be scored today; the daily
+        // rank puts Bob's better score above mine.
+        [Fact]
+        public void Job31_Contest_SubmitScoreAndDailyRank()
+        {
+            JobsB.LoginClient("Me");
+            var bob = JobsB.NewPlayer("Bob");
+            var design = Client.Ins.HomeStarDesign;
+            bool done = false;
+            design.GetContextQueToNet(() => done = true);
+            JobsB.Pump(() => done);
+            Assert.True(design.SeasonID > 0);
+            Assert.True(design.CurDay > 0);
+
+            bool? can = null;
+            design.IsCanDesiRoom(b => can = b);
+            JobsB.Pump(() => can.HasValue);
+            Assert.True(can.Value);
+
+            JObject result = null;
+            design.SubmitScore(80, r => result = r);
+            JobsB.Pump(() => result != null);
+            Assert.True(result["best"].OptBool());
+            JobsB.Post("Design.UploadScore", bob["token"].AsString(),
+                "{\"season\":" + design.SeasonID + ",\"day\":" + design.CurDay + ",\"score\":90}");
+
+            done = false;
+            design.GetRankTodayData(() => done = true);
+            JobsB.Pump(() => done);
+            Assert.Equal(80, design.MyTodayScore);
+            Assert.Equal(2, design.MyTodayRank);
+            Assert.Equal(2, design.TodayRankDatas.Count);
+        }
+    }
+}

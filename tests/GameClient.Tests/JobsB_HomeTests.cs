@@ -1,0 +1,234 @@
+using System.Linq;
+using Game;
+using UI;
+using UnityEngine;
+using XPlugin.Data.Json;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>Jobs 22-28: the manor (entry, spots, decorating, shop, selling, upgrade, blind box).</summary>
+    [Collection("Engine")]
+    public class JobsB_HomeTests : System.IDisposable
+    {
+        private readonly TestClient _client = new TestClient();
+        private readonly HomeModel _home;
+
+        public JobsB_HomeTests()
+        {
+            JobsB.InitHome();
+            _home = Client.Ins.Home;
+        }
+
+        public void Dispose()
+        {
+            _client.Dispose();
+        }
+
+        // Job 22: the island tile opens the way home only once home is unlocked.
+        [Fact]
+        public void Job22_HomeTile_ShowsTheWayHomeOnceUnlocked()
+        {
+            var go = new GameObject("HomeTile");
+            var tile = go.AddComponent<HomeTile>();
+            tile.obj_GoHome = new GameObject("GoHome");
+            tile.obj_GoHome.AddComponent<BoxCollider2D>().enabled = false;
+
+            _home.UnlockHomeFunction();
+            tile.Init();
+            Assert.True(tile.obj_GoHome.activeSelf);
+            Assert.True(tile.boxCollider.enabled);
+
+            // A closed gate ignores the tap: the tile stays clickable, no scene load starts.
+            tile.isCanGoinHome(false);
+            tile.OnBtnGoHomeClick();
+            Assert.True(tile.boxCollider.enabled);
+            Object.DestroyImmediate(go);
+            Object.DestroyImmediate(tile.obj_GoHome);
+        }
+
+        // Job 23: restoring a spot places its default furniture, opens its walls and gives the exp.
+        [Fact]
+        public void Job23_UnlockDecoratePos_PlacesTheDefaultItem()
+        {
+            bool done = false;
+            _home.UnlockDecoratePos(101, () => done = true);
+
+            Assert.True(done);
+            var pos = _home.GetDecoratePosInfo(101);
+            Assert.True(pos.IsUnlock);
+            Assert.Equal(1, pos.DecorateItemID);
+            Assert.True(_home.GetWallInfo(11).IsUnlock);
+            var bag = _home.GetDecorateItemBagInfo(1);
+            Assert.Equal(1, bag.TotalNum);
+            Assert.Equal(0, bag.LeftNum);
+            // 10 exp with the VIP +50% home boost.
+            Assert.Equal(15, _home.Vo.Exp);
+            Assert.True(_home.GetRoomInfo(1).IsUnlock);
+        }
+
+        // Job 24: swapping furniture on a spot moves items between the spot and the bag, and
+        // giving up the edit (HomeManager.GiveUpChange) restores the snapshot.
+        [Fact]
+        public void Job24_Decorate_SwapAndGiveUpRestoresTheSnapshot()
+        {
+            _home.UnlockDecoratePos(101);
+            _home.AddOneDecorate(2);
+            _home.CreateTemp();
+
+            _home.ChangeDecoratePosItem(101, 2);
+            Assert.Equal(2, _home.GetDecoratePosInfo(101).DecorateItemID);
+            Assert.Equal(1, _home.GetDecorateItemBagInfo(1).LeftNum);
+            Assert.Equal(0, _home.GetDecorateItemBagInfo(2).LeftNum);
+
+            var go = new GameObject("HomeManager");
+            go.SetActive(false);
+            var manager = go.AddComponent<HomeManager>();
+            manager.GiveUpChange();
+            Object.DestroyImmediate(go);
+
+            Assert.Equal(1, _home.GetDecoratePosInfo(101).DecorateItemID);
+            Assert.Equal(0, _home.GetDecorateItemBagInfo(1).LeftNum);
+            Assert.Equal(1, _home.GetDecorateItemBagInfo(2).LeftNum);
+        }
+
+        // Job 25: a shop buy with points takes the points first; the first copy of an item
+        // brings its exp and its "new" badge, a second copy neither.
+        [Fact]
+        public void Job25_ShopBuyWithPoints_FirstCopyGivesExpAndBadge()
+        {
+            Assert.False(_home.Vo.SpendExchangePoint(101));
+            Assert.Equal(100, _home.Vo.ExchangePoint);
+
+            Assert.True(_home.Vo.SpendExchangePoint(60));
+            _home.AddUnknownTypeDecorate(1100001);
+            Assert.Equal(40, _home.Vo.ExchangePoint);
+            Assert.Equal(1, _home.GetTrimBagInfo(1100001).TotalNum);
+            Assert.True(_home.HasNewDecorateTag(1100001));
+            int exp = _home.Vo.Exp;
+            Assert.Equal(8, exp); // 5 exp * 1.5, rounded up
+
+            _home.AddUnknownTypeDecorate(1100001);
+            Assert.Equal(2, _home.GetTrimBagInfo(1100001).TotalNum);
+            Assert.Equal(exp, _home.Vo.Exp);
+            Assert.Equal(1, _home.GetNewDecorateTagNum());
+        }
+
+        // Job 26: what may be sold holds back one piece when none is in use.
+        [Fact]
+        public void Job26_Sell_HoldsBackOnePieceOnlyWhenNoneIsPlaced()
+        {
+            _home.AddOneDecorate(2);
+            _home.AddOneDecorate(2);
+            var unused = new DecorateSellInfo(_home.GetDecorateItemBagInfo(2));
+            Assert.Equal(1, unused.CanSellNum);
+
+            _home.UnlockDecoratePos(101);
+            _home.AddOneDecorate(1);
+            var placed = new DecorateSellInfo(_home.GetDecorateItemBagInfo(1));
+            Assert.Equal(1, placed.CanSellNum);
+
+            // Selling it (as ClickOnConfirmSell does) turns the price into exchange points.
+            placed.DecorateBagInfo.AddNum(-1);
+            _home.AddExchangePoint(placed.DecorateData.SellPrice);
+            Assert.Equal(103, _home.Vo.ExchangePoint);
+            Assert.Equal(1, _home.GetDecorateItemBagInfo(1).TotalNum);
+        }
+
+        // Job 27: an upgrade carries the surplus exp over; prosperity counts every level's exp.
+        [Fact]
+        public void Job27_UpgradeLevel_CarriesSurplusExp()
+        {
+            _home.Vo.Exp = 130;
+            _home.UpgradeLevel();
+            Assert.Equal(2, _home.Vo.Level);
+            Assert.Equal(30, _home.Vo.Exp);
+            Assert.Equal(200, _home.GetMaxExp());
+            Assert.Equal(130, _home.GetProsperity());
+            Assert.True(_home.HaveLevel(2));
+            Assert.False(_home.HaveLevel(3));
+        }
+
+        // Job 28: the blind box draws only decorations unlocked at the home level, and prefers
+        // ones never had when the player's "new decoration" chance is certain.
+        [Fact]
+        public void Job28_BlindBox_DrawsUnlockedAndPrefersNew()
+        {
+            _home.AddOneDecorate(5);
+            Client.Ins.Player.CanGetNewDecorate = 6;
+            var fresh = Client.Ins.Reward.GetBoxDecorateRewards(5, 5101);
+            Assert.Equal(5, fresh.Count);
+            Assert.All(fresh, id => Assert.Equal(4, id));
+
+            Client.Ins.Player.CanGetNewDecorate = -4;
+            var any = Client.Ins.Reward.GetBoxDecorateRewards(20, 5101);
+            Assert.Equal(20, any.Count);
+            Assert.DoesNotContain(3, any);
+
+            _home.AddUnknownTypeDecorate(fresh[0]);
+            Assert.Equal(1, _home.GetDecorateItemBagInfo(4).TotalNum);
+        }
+
+        // Job 30 rules: an NPC home refills one cake per 4 h since the last eat (capped), an
+        // empty one is refilled at once; the own cake timer adds one cake when it runs out.
+        [Fact]
+        public void Job30_CakeRecovery()
+        {
+            _home.NPCCakeNum = 3;
+            _home.EatNPCCakeTime = System.DateTime.Now.AddSeconds(-30000);
+            _home.RefreshNPCCakeNum();
+            Assert.Equal(5, _home.NPCCakeNum);
+            _home.EatNPCCakeTime = System.DateTime.Now.AddDays(-2);
+            _home.RefreshNPCCakeNum();
+            Assert.Equal(HomeModel.NPCCakeMaxNum, _home.NPCCakeNum);
+            _home.NPCCakeNum = 0;
+            _home.RefreshNPCCakeNum();
+            Assert.Equal(HomeModel.NPCCakeMaxNum, _home.NPCCakeNum);
+
+            _home.Vo.curCakeNum = 1;
+            _home.Vo.cakeRecoveryTime = 10;
+            Assert.False(_home.ReduceRecoverTime(5));
+            Assert.True(_home.ReduceRecoverTime(6));
+            Assert.Equal(2, _home.Vo.curCakeNum);
+            Assert.Equal(HomeModel.RecoveryOneCakeTime, _home.Vo.cakeRecoveryTime);
+        }
+
+        // Job 33: the dream-furniture draw. Its prefab wiring is absent, so the dialog's own draw
+        // rule and reward step are called directly: a rare is forced at the 10th miss with no
+        // rare yet and at 30 misses, at most 3 rares per 30 draws, and the drawn wish item lands
+        // in the home bag.
+        [Fact]
+        public void Job33_DrawCard_PityCapAndReward()
+        {
+            var go = new GameObject("DrawCardDialog");
+            go.SetActive(false);
+            var dialog = go.AddComponent<UI.DrawCardDialog>();
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            var draw = typeof(UI.DrawCardDialog).GetMethod("GetSingleDraw", flags);
+            var activity = Client.Ins.Activity;
+            activity.RareProbability = 0;
+
+            activity.LotteryCount = 9;
+            Assert.False((bool)draw.Invoke(dialog, null));
+            Assert.True((bool)draw.Invoke(dialog, null));
+            Assert.Equal(0, activity.LotteryCount);
+            Assert.Equal(1, activity.BestCount);
+
+            activity.LotteryCount = 30;
+            Assert.True((bool)draw.Invoke(dialog, null));
+
+            activity.RareProbability = 1;
+            activity.BestCount = 3;
+            activity.ThirtyLotteryCount = 5;
+            Assert.False((bool)draw.Invoke(dialog, null));
+            activity.ThirtyLotteryCount = 29;
+            Assert.True((bool)draw.Invoke(dialog, null));
+            Assert.Equal(1, activity.BestCount);
+
+            activity.WishID = new System.Collections.Generic.List<int> { 1100001 };
+            typeof(UI.DrawCardDialog).GetMethod("InitReward", flags).Invoke(dialog, new object[] { new System.Collections.Generic.List<bool> { true } });
+            Assert.Equal(1, _home.GetTrimBagInfo(1100001).TotalNum);
+            Object.DestroyImmediate(go);
+        }
+    }
+}

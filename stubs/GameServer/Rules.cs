@@ -28,7 +28,6 @@ namespace GameServer
             return (id, start, start + days * 86400L, DayIndex % days + 1);
         }
 
-        /// <summary>Default in-app products: gem packs paid through the store (never paid here).</summary>
         /// <summary>The oldest client version User.CheckUpdate lets in (a test may raise it).</summary>
         public static string MinClientVersion = "0.0";
 
@@ -37,6 +36,7 @@ namespace GameServer
             return !Version.TryParse(version, out var v) || v >= Version.Parse(MinClientVersion);
         }
 
+        /// <summary>Default in-app products: gem packs and the first-charge offer, paid through the store (never paid here).</summary>
         public static JsonArray DefaultProducts()
         {
             var arr = new JsonArray();

@@ -6,8 +6,8 @@ using XPlugin.Data.JsonLiteDB;
 namespace GameClient.Tests
 {
     /// <summary>
-    /// Section A set-up: a TestClient whose named modules are fed one config DB, as Client.StartInit does
-    /// (InitData, Ready, then an empty save through InitJson).
+    /// Section A set-up: the first scene's singletons and a TestClient whose named modules are fed one
+    /// config DB as Client.StartInit does (InitData, then Ready); NewSave gives them an empty save.
     /// </summary>
     internal sealed class JobsAWorld : System.IDisposable
     {
@@ -45,7 +45,8 @@ namespace GameClient.Tests
             Build("EffectManager", "FX.EffectManager");
             Build("EffectManager3D", "FX.EffectManager3D");
             Build("AudioManager", "UI.AudioManager");
-            Build("SmoothFollow", "Game.SmoothFollow");
+            // The camera follow only holds its IsCanMove switch here; its frame updates need the scene's camera.
+            Build("SmoothFollow", "Game.SmoothFollow").GetComponent<Game.SmoothFollow>().enabled = false;
             Build("Utility", "GameClient.Utility");
             Db = TestClient.Db("{" + ItemTable + (string.IsNullOrEmpty(tables) ? "" : "," + tables) + "}");
             var list = new List<string> { "Item" };
@@ -103,6 +104,8 @@ namespace GameClient.Tests
             var menu = new GameObject("ModMenu");
             menu.transform.SetParent(root.transform, false);
             var mod = menu.AddComponent<UI.ModMenu>();
+            // Its stack only: its Start (the whole game start) must not run when frames are pumped.
+            mod.enabled = false;
             var task = new GameObject("ModTask");
             task.transform.SetParent(root.transform, false);
             task.AddComponent<ModTask>();
@@ -203,6 +206,94 @@ namespace GameClient.Tests
             var window = Build(typeof(T).Name, typeof(T).FullName).GetComponent<T>();
             typeof(XUI.SingleUiBehaviour<T>).GetProperty("Ins").GetSetMethod(true).Invoke(null, new object[] { window });
             return window;
+        }
+
+        // ---- the game server stand-in, in-process on a free port, and the native plugin stand-in ----
+
+        private static int s_Port;
+        private static readonly System.Net.Http.HttpClient s_Http = new System.Net.Http.HttpClient();
+
+        private static string ServerUrl
+        {
+            get
+            {
+                if (s_Port == 0)
+                {
+                    var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                    probe.Start();
+                    int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+                    probe.Stop();
+                    var data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jobsA-server-" + port);
+                    new System.Threading.Thread(() => GameServer.Program.Main(new[] { "--port", port.ToString(), "--data", data })) { IsBackground = true }.Start();
+                    for (int i = 0; i < 200 && s_Port == 0; i++)
+                    {
+                        try { using (new System.Net.Sockets.TcpClient("127.0.0.1", port)) s_Port = port; }
+                        catch (System.Net.Sockets.SocketException) { System.Threading.Thread.Sleep(25); }
+                    }
+                }
+                return "http://127.0.0.1:" + s_Port;
+            }
+        }
+
+        /// <summary>Points the client's config at the server and logs in a new visitor (the client keeps its token).</summary>
+        public void Login(string name)
+        {
+            Client.Config = new ClientConfig { ServerURL = ServerUrl };
+            Client.NewNetWork.InitData(null, new JObject(), null);
+            var msg = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, ServerUrl + "/User/Login")
+            {
+                Content = new System.Net.Http.StringContent("{\"udid\":\"" + name + System.Guid.NewGuid().ToString("N") + "\",\"data\":{\"type\":\"visitor\"}}",
+                    System.Text.Encoding.UTF8, "application/json")
+            };
+            var me = JObject.Parse(s_Http.SendAsync(msg).Result.Content.ReadAsStringAsync().Result)["R"];
+            Client.Player.Me.ID = me["id"].AsInt();
+            Client.Player.Me.Token = me["token"].AsString();
+        }
+
+        /// <summary>
+        /// The native plugin stand-in (a device with no store account) behind the Native module, and the
+        /// server's shelf holding these products: (id, product type, payload).
+        /// </summary>
+        public void Sell(params (int id, string type, string payload)[] products)
+        {
+            try
+            {
+                System.Runtime.InteropServices.NativeLibrary.SetDllImportResolver(typeof(Client).Assembly, (n, a, p) =>
+                    n == "__Internal" ? System.Runtime.InteropServices.NativeLibrary.Load(System.IO.Path.Combine(System.AppContext.BaseDirectory, "lib__Internal.so")) : System.IntPtr.Zero);
+            }
+            catch (System.InvalidOperationException)
+            {
+                // The assembly's resolver is set already (once per process).
+            }
+            bool inited = false;
+            Client.Native.InitData(null, new JObject(), () => inited = true);
+            Pump(() => inited);
+            lock (GameServer.Store.Lock)
+            {
+                var shelf = GameServer.Store.S.Products;
+                foreach (var p in products)
+                {
+                    for (int i = shelf.Count - 1; i >= 0; i--)
+                        if ((int)shelf[i]["id"] == p.id) shelf.RemoveAt(i);
+                    shelf.Add(System.Text.Json.Nodes.JsonNode.Parse("{\"id\":" + p.id + ",\"name\":\"p" + p.id + "\",\"payload\":" + p.payload +
+                        ",\"info\":{\"ptype\":\"" + p.type + "\",\"name\":\"p\",\"desc\":\"\",\"img\":\"\"},\"usPrice\":1.99,\"cnPrice\":12,\"appStoreID\":\"p" + p.id + "\",\"order\":" + p.id + "}"));
+                }
+            }
+            bool listed = false;
+            Client.IAP.UpdateProducts(() => listed = true);
+            Pump(() => listed);
+        }
+
+        /// <summary>Runs frames until done() (10 s at most).</summary>
+        public static void Pump(System.Func<bool> done)
+        {
+            var end = System.DateTime.UtcNow.AddSeconds(10);
+            while (!done())
+            {
+                if (System.DateTime.UtcNow > end) throw new System.TimeoutException("no answer");
+                EngineHost.Tick(0.02f);
+                System.Threading.Thread.Sleep(2);
+            }
         }
 
         public void Dispose()

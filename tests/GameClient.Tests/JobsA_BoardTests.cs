@@ -63,4 +63,56 @@ namespace GameClient.Tests
             Assert.Equal(100, _w.Gold);
         }
     }
+
+    /// <summary>Job 1: tapping a coin piece collects its coins and frees its cell.</summary>
+    [Collection("Engine")]
+    public class JobsA_CollectCoinTests : System.IDisposable
+    {
+        private readonly JobsAWorld _w = new JobsAWorld(
+            JobsAWorld.MergeItemTable(@"""Coin"", 1002, ""Coin2"", 2, 5, 0, 1, 0, 0, 0, 25, 0, 0, 0, 0",
+                @"""Coin"", 1001, ""Coin1"", 1, 5, 0, 1, 0, 0, 0, 10, 0, 0, 0, 0"),
+            "Player", "Shop", "MergeForest", "Book", "Guide", "Tasks");
+
+        public JobsA_CollectCoinTests()
+        {
+            _w.NewSave("Guide");
+            _w.Ui();
+            _w.Board(0);
+            _w.Build("InputManager", "InputManager");
+            // The player's setting: collect on tap, without the confirm tip.
+            _w.Client.Game.SwitchCollect = false;
+        }
+
+        public void Dispose()
+        {
+            _w.Dispose();
+        }
+
+        private Game.Coin CoinOn(int cell, int id, int level)
+        {
+            var coin = _w.Piece<Game.Coin>(id, MergeForestItemType.Coin, level);
+            coin.item.maxLevel = 5;
+            coin.item.mHUDDisplay = _w.Inactive<DisplayHUD>();
+            _w.Cell(cell, coin);
+            return coin;
+        }
+
+        [Fact]
+        public void CoinPiece_Tapped_PaysItsCoinsAndEmptiesItsCell()
+        {
+            var coin = CoinOn(12, 1002, 2);
+            coin.OnClick();
+            Assert.Equal(25, _w.Gold);
+            Assert.True(GameManager.Ins.EmptyGrids.ContainsKey(12));
+        }
+
+        [Fact]
+        public void CoinPiece_OfTheFirstLevelIsNotCollected()
+        {
+            var coin = CoinOn(13, 1001, 1);
+            coin.OnClick();
+            Assert.Equal(0, _w.Gold);
+            Assert.False(GameManager.Ins.EmptyGrids.ContainsKey(13));
+        }
+    }
 }

@@ -189,4 +189,46 @@ namespace GameClient.Tests
             Assert.Equal(510, _w.Gold);
         }
     }
+
+    /// <summary>Job 21: the diamond shop (store purchase of a pack with its first-purchase bonus; the store never pays).</summary>
+    [Collection("Engine")]
+    public class JobsA_DiamondShopTests : System.IDisposable
+    {
+        private readonly JobsAWorld _w = new JobsAWorld(JobsAWorld.VipTable("0,0,0,0,0,0,0,0,0,0,0,0"), "VIP", "Player", "Shop", "Guide");
+
+        public JobsA_DiamondShopTests()
+        {
+            _w.NewSave("Guide");
+            _w.Vip(0);
+            _w.Ui();
+            _w.Login("diamonds");
+            // The server's shelf has the plain packs (pack 2: 500 diamonds); this adds the tier's first-purchase pack.
+            _w.Sell((9117, "forest_diamond_pack_first_2", "[[2,1000]]"));
+        }
+
+        public void Dispose()
+        {
+            _w.Dispose();
+        }
+
+        [Fact]
+        public void DiamondPack_ShowsItsFirstPurchaseBonus_AndAnUnpaidPurchaseGivesNothing()
+        {
+            var tile = _w.Build("DiamondPack", "DiamondShopItem").GetComponent<DiamondShopItem>();
+            tile.BindData(1, ProductEnum.forest_diamond_pack_2, ProductEnum.forest_diamond_pack_first_2, null, "x4", true);
+            Assert.Equal("1000", tile.Text_DiamondAmount.text);
+            Assert.Equal("500", tile.Text_NormalDiamondAmount.text);
+
+            tile.OnClickBuy();
+            JobsAWorld.Pump(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeSelf);
+            Assert.Contains(GameServer.Store.S.Orders.Values, o => o.ProductId == 9117 && !o.Paid);
+            Assert.Equal(0, _w.Diamond);
+            Assert.False(_w.Client.Shop.GetIsFirstBuyDiamondCurMonth(1));
+
+            // Once the tier was bought this month, only the plain pack is offered.
+            _w.Client.Shop.BuyDiamondCurMonth(1);
+            tile.Refresh();
+            Assert.Equal("500", tile.Text_DiamondAmount.text);
+        }
+    }
 }

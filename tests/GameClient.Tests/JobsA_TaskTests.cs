@@ -64,7 +64,8 @@ namespace GameClient.Tests
         {
             _w.NewSave("Guide", "Tasks");
             _w.Client.Tasks.OpenDailyTask = true;
-            _dialog = _w.Build("DailyTaskDialog", "DailyTaskDialog").GetComponent<DailyTaskDialog>();
+            _w.Ui();
+            _dialog = _w.Open<DailyTaskDialog>();
             // The row prefab the dialog clones (the prefab stand-in holds a blank object there).
             _dialog.DailyTaskItemPre = _w.Build("DailyTaskItem", "DailyTaskItem");
             _dialog.DailyTaskItemPre.SetActive(false);
@@ -85,30 +86,75 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void DailyTask_RowsFollowTheirTask_AndTheDialogShowsAllDoneOnceEveryRewardIsTaken()
+        public void DailyTask_DoneThenReceived_PaysItsReward_AndAllDoneShowsTheFinish()
         {
-            // The row's Receive button also flies the reward to the HUD, whose effect assets
-            // (FX/StarTrail) are not shipped, so the claim is made as that button makes it first.
             var coins = Row(101);
             Assert.True(coins.Btn_Find.activeSelf);
             _w.Client.Player.AddCoinFly(4);
             coins.Fresh();
             Assert.True(coins.Btn_Receive.activeSelf);
-            coins.taskInfo.GetReward();
-            coins.Fresh();
+
+            coins.OnClickReceive();
+            Assert.Equal(TaskState.Rewarded, coins.taskInfo.State);
             Assert.True(coins.Reward.activeSelf);
+            Assert.Equal(14, _w.Gold);
             Assert.False(coins.Btn_Receive.activeSelf);
-            _dialog.RefreshTask();
             Assert.False(_dialog.TaskFinish.activeSelf);
 
             var spend = Row(102);
             _w.Client.Player.SpendCoin(4);
-            spend.taskInfo.GetReward();
-            _dialog.RefreshTask();
+            spend.Fresh();
+            spend.OnClickReceive();
+            Assert.Equal(3, _w.Diamond);
             Assert.True(_dialog.TaskFinish.activeSelf);
-            Assert.False(_dialog.TaskContent.activeSelf);
-            Assert.True(_w.Client.Tasks.GetDailyReward());
-            Assert.False(_w.Client.Tasks.GetDailyReward());
+        }
+    }
+
+    /// <summary>Job 15, top row: with every daily task claimed, today's tile claims its VIP exp from the server.</summary>
+    [Collection("Engine")]
+    public class JobsA_DailyTopRewardTests : System.IDisposable
+    {
+        private const string Tables = @"""Task"": [[""ID"", ""Icon"", ""TaskMode"", ""RequireTask"", ""TaskType"", ""TaskParam"", ""TaskNum"", ""Currency""],
+                [101, 1, 3, 0, ""CollectCoin"", """", 2, ""1#10""]],";
+
+        private readonly JobsAWorld _w = new JobsAWorld(Tables + JobsAWorld.MergeItemTable(@"""MaterialWood"", 7001, ""Wood1"", 1, 3, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0") + "," +
+            JobsAWorld.VipTable("0,0,0,0,0,0,0,0,0,0,0,0", "1,10,0,0,0,0,0,0,0,0,0,0"), "Player", "VIP", "Shop", "MergeForest", "Guide", "Tasks");
+
+        public JobsA_DailyTopRewardTests()
+        {
+            _w.NewSave("Guide", "Tasks");
+            _w.Vip(0);
+            _w.Ui();
+            _w.Login("daily");
+            _w.Client.Tasks.OpenDailyTask = true;
+        }
+
+        public void Dispose()
+        {
+            _w.Client.Tasks.Destroy();
+            _w.Dispose();
+        }
+
+        [Fact]
+        public void TodaysTile_OnceEveryTaskIsClaimed_IsTakenFromTheServer()
+        {
+            _w.Open<DailyTaskDialog>();
+            var tile = _w.Build("Today", "DailyRewardItem").GetComponent<DailyRewardItem>();
+            var today = new TopTaskData(1, _w.Client.MergeForest.GetItemDataFromIdMap(7001), false, 1, 5);
+            tile.BindData(today);
+            Assert.False(tile.CanReceiveTitle.activeSelf);
+
+            var task = _w.Client.Tasks.GetDailyTask()[0];
+            _w.Client.Player.AddCoinFly(2);
+            task.GetReward();
+            tile.Fresh();
+            Assert.True(tile.CanReceiveTitle.activeSelf);
+
+            tile.Btn_Reward.onClick.Invoke();
+            JobsAWorld.Pump(() => today.IsReceived);
+            Assert.Equal(TopTaskState.TODAYRECEIVED, today.GetTopTaskState());
+            lock (GameServer.Store.Lock)
+                Assert.Contains(GameServer.Store.S.Players.Values, u => u.Id == _w.Client.Player.Me.ID && u.DailyTaskDays.Contains(1));
         }
     }
 }

@@ -51,7 +51,7 @@ namespace GameClient.Tests
             var friends = Client.Ins.Friend;
             JobsB.Post("Friend.request", BobToken, "{\"uid\":" + _me + "}");
             Assert.True(Wait(cb => friends.GetApplyListToMe(cb)));
-            Assert.True(friends.IsApplyFriend(Bob) || friends.ApplyFriendMap.ContainsKey(Bob));
+            Assert.True(friends.ApplyFriendMap.ContainsKey(Bob));
 
             Assert.True(Wait(cb => friends.AcceptApply(Bob, cb)));
             Assert.False(friends.ApplyFriendMap.ContainsKey(Bob));

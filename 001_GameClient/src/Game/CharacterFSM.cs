@@ -49,10 +49,6 @@ namespace Game
             EnterStandIdle, // 进入待机状态，几秒之后才能进入
             LeaveStandIdle, // 离开待机状态
                 
-            Dig_start,    // 挖掘开始
-            Dig_stop,     // 挖掘结束
-            Use_axe_start, // 用斧头开始
-            Use_axe_stop, // 用斧头结束
         }
 
         /// <summary>

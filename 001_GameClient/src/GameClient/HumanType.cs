@@ -1,14 +1,14 @@
 namespace GameClient
 {
     /// <summary>
-    /// Board people; the number is their index in MergeForest.HumanOwned (1 to 4 are the story
-    /// characters).
+    /// Board people; the number is their index in MergeForest.HumanOwned, one of the slots 1 to 4
+    /// that HumanToken.CreateHero marks when their token is merged.
     /// </summary>
     public enum HumanType
     {
-        MoPet = 5,
-        Girl = 6,
-        OldLady = 7,
-        OldMan = 8,
+        MoPet = 1,
+        Girl = 2,
+        OldLady = 3,
+        OldMan = 4,
     }
 }

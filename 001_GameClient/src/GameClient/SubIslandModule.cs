@@ -3318,11 +3318,11 @@ namespace GameClient
                     ObstacleBaseDic.TryGetValue(id, out var ob);
                     HeroModelFaceTo(GetObstacleInfo(id).worldCenterPos);
                     characterState?.fsm.processEvent(
-                        data_temp.ActionType == 1 ? CharacterFSM.Event.Dig_start : CharacterFSM.Event.Use_axe_start);
+                        data_temp.ActionType == 1 ? CharacterFSM.Event.Soil_start : CharacterFSM.Event.CutDown_start);
                     Utility.Ins.Delay(() =>
                     {
                         characterState?.fsm.processEvent(
-                            data_temp.ActionType == 1 ? CharacterFSM.Event.Dig_stop : CharacterFSM.Event.Use_axe_stop);
+                            data_temp.ActionType == 1 ? CharacterFSM.Event.Soil_end : CharacterFSM.Event.CutDown_end);
                     }, 2.4f);
                     LaborCb = () =>
                     {

@@ -51,16 +51,16 @@ namespace Game
         {
             int giftTypeInt = (int)_selectedItem.gameItemInfo.Type;
 
-            // 1001 maps to Token. Otherwise the leading digits of the decimal text decide: 8012
-            // gives Coin and 8305 gives Item. Any other value leaves _giftType unchanged, which is
-            // the enum default on a new component.
+            // 1001 maps to Coin. Otherwise the leading digits of the decimal text decide: 8012
+            // gives Token and 8305 gives Item, as in MergeGiftManager.CheckShowMergeGift. Any other
+            // value leaves _giftType unchanged, which is the enum default on a new component.
             if (giftTypeInt == 1001)
             {
-                _giftType = MergeGiftType.Token;
+                _giftType = MergeGiftType.Coin;
             }
             else if (giftTypeInt.ToString().IndexOf("80") == 0)
             {
-                _giftType = MergeGiftType.Coin;
+                _giftType = MergeGiftType.Token;
             }
             else if (giftTypeInt.ToString().IndexOf("83") == 0)
             {

@@ -20,7 +20,7 @@ namespace GameClient.Tests
             _w.Client.Player._strength = new Strength(true, 50, 60);
             _w.Ui();
             _w.MainBoard();
-            _w.Login("levels");
+            TestServer.Login(_w.Client, "levels");
         }
 
         public void Dispose()
@@ -43,7 +43,7 @@ namespace GameClient.Tests
             Assert.Equal(30, _w.Gold);
             // The new level raises the energy cap, and the server is told.
             Assert.Equal(60, (int)_w.Client.Player.GetMaxStamina());
-            JobsAWorld.Pump(() => _w.Client.Player.Me.Level == 2);
+            TestClient.Pump(() => _w.Client.Player.Me.Level == 2);
             lock (GameServer.Store.Lock)
                 Assert.Contains(GameServer.Store.S.Players.Values, p => p.Id == _w.Client.Player.Me.ID && p.Level == 2);
         }

@@ -201,9 +201,9 @@ namespace GameClient.Tests
             _w.NewSave("Guide");
             _w.Vip(0);
             _w.Ui();
-            _w.Login("diamonds");
+            TestServer.Login(_w.Client, "diamonds");
             // The server's shelf has the plain packs (pack 2: 500 diamonds); this adds the tier's first-purchase pack.
-            _w.Sell((9117, "forest_diamond_pack_first_2", "[[2,1000]]"));
+            TestServer.Sell(_w.Client, (9117, "forest_diamond_pack_first_2", "[[2,1000]]"));
         }
 
         public void Dispose()
@@ -220,7 +220,7 @@ namespace GameClient.Tests
             Assert.Equal("500", tile.Text_NormalDiamondAmount.text);
 
             tile.OnClickBuy();
-            JobsAWorld.Pump(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeSelf);
+            TestClient.Pump(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeSelf);
             Assert.Contains(GameServer.Store.S.Orders.Values, o => o.ProductId == 9117 && !o.Paid);
             Assert.Equal(0, _w.Diamond);
             Assert.False(_w.Client.Shop.GetIsFirstBuyDiamondCurMonth(1));

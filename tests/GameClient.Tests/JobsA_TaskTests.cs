@@ -125,7 +125,7 @@ namespace GameClient.Tests
             _w.NewSave("Guide", "Tasks");
             _w.Vip(0);
             _w.Ui();
-            _w.Login("daily");
+            TestServer.Login(_w.Client, "daily");
             _w.Client.Tasks.OpenDailyTask = true;
         }
 
@@ -151,7 +151,7 @@ namespace GameClient.Tests
             Assert.True(tile.CanReceiveTitle.activeSelf);
 
             tile.Btn_Reward.onClick.Invoke();
-            JobsAWorld.Pump(() => today.IsReceived);
+            TestClient.Pump(() => today.IsReceived);
             Assert.Equal(TopTaskState.TODAYRECEIVED, today.GetTopTaskState());
             lock (GameServer.Store.Lock)
                 Assert.Contains(GameServer.Store.S.Players.Values, u => u.Id == _w.Client.Player.Me.ID && u.DailyTaskDays.Contains(1));

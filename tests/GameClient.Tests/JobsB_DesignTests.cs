@@ -53,8 +53,8 @@ namespace GameClient.Tests
         {
             var design = Client.Ins.HomeStarDesign;
             design.InitData(JobsB.Db(
-                JobsB.Tab("StarDesign", "ID,StylePreference,TargetItems,TargetPreference", "7;\"0|2\";\"6\";\"3\""),
-                JobsB.Tab("StarDesignReward", "ID")), new JObject(), null);
+                TestClient.Tab("StarDesign", "ID,StylePreference,TargetItems,TargetPreference", "7;\"0|2\";\"6\";\"3\""),
+                TestClient.Tab("StarDesignReward", "ID")), new JObject(), null);
             design.CurActivityID = 7;
 
             var manager = ManagerWithRoom<HomeStarDesignManager>();
@@ -73,7 +73,7 @@ namespace GameClient.Tests
         {
             var ideas = Client.Ins.HomeCallForIdeas;
             ideas.InitData(JobsB.Db(
-                JobsB.Tab("HomeCallForIdeas", "ID,Target,StylePreference,TargetItems,TargetPreference,Room", "1;100;\"0|2\";\"6\";\"3\";1")), new JObject(), null);
+                TestClient.Tab("HomeCallForIdeas", "ID,Target,StylePreference,TargetItems,TargetPreference,Room", "1;100;\"0|2\";\"6\";\"3\";1")), new JObject(), null);
             ideas.InitJson(new JObject());
 
             var manager = ManagerWithRoom<HomeCallForIdeasManager>();
@@ -90,29 +90,29 @@ namespace GameClient.Tests
         public void Job31_Contest_SubmitScoreAndDailyRank()
         {
             JobsB.LoginClient("Me");
-            var bob = JobsB.NewPlayer("Bob");
+            var bob = TestServer.NewPlayer("Bob");
             var design = Client.Ins.HomeStarDesign;
             bool done = false;
             design.GetContextQueToNet(() => done = true);
-            JobsB.Pump(() => done);
+            TestClient.Pump(() => done);
             Assert.True(design.SeasonID > 0);
             Assert.True(design.CurDay > 0);
 
             bool? can = null;
             design.IsCanDesiRoom(b => can = b);
-            JobsB.Pump(() => can.HasValue);
+            TestClient.Pump(() => can.HasValue);
             Assert.True(can.Value);
 
             JObject result = null;
             design.SubmitScore(80, r => result = r);
-            JobsB.Pump(() => result != null);
+            TestClient.Pump(() => result != null);
             Assert.True(result["best"].OptBool());
-            JobsB.Post("Design.UploadScore", bob["token"].AsString(),
-                "{\"season\":" + design.SeasonID + ",\"day\":" + design.CurDay + ",\"score\":90}");
+            TestServer.Post("Design.UploadScore",
+                "{\"season\":" + design.SeasonID + ",\"day\":" + design.CurDay + ",\"score\":90}", bob["token"].AsString());
 
             done = false;
             design.GetRankTodayData(() => done = true);
-            JobsB.Pump(() => done);
+            TestClient.Pump(() => done);
             Assert.Equal(80, design.MyTodayScore);
             Assert.Equal(2, design.MyTodayRank);
             Assert.Equal(2, design.TodayRankDatas.Count);

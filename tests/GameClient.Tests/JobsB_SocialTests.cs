@@ -16,7 +16,7 @@ namespace GameClient.Tests
         {
             JobsB.InitHome();
             _me = JobsB.LoginClient("Me")["id"].AsInt();
-            _bob = JobsB.NewPlayer("Bob");
+            _bob = TestServer.NewPlayer("Bob");
         }
 
         public void Dispose()
@@ -32,13 +32,13 @@ namespace GameClient.Tests
         {
             bool? ok = null;
             call(b => ok = b);
-            JobsB.Pump(() => ok.HasValue);
+            TestClient.Pump(() => ok.HasValue);
             return ok.Value;
         }
 
         private void MakeFriends()
         {
-            JobsB.Post("Friend.request", BobToken, "{\"uid\":" + _me + "}");
+            TestServer.Post("Friend.request", "{\"uid\":" + _me + "}", BobToken);
             var friends = Client.Ins.Friend;
             Assert.True(Wait(cb => friends.GetApplyListToMe(cb)));
             Assert.True(Wait(cb => friends.AcceptApply(Bob, cb)));
@@ -49,7 +49,7 @@ namespace GameClient.Tests
         public void Job34_Friends_AcceptThenDelete()
         {
             var friends = Client.Ins.Friend;
-            JobsB.Post("Friend.request", BobToken, "{\"uid\":" + _me + "}");
+            TestServer.Post("Friend.request", "{\"uid\":" + _me + "}", BobToken);
             Assert.True(Wait(cb => friends.GetApplyListToMe(cb)));
             Assert.True(friends.ApplyFriendMap.ContainsKey(Bob));
 
@@ -86,7 +86,7 @@ namespace GameClient.Tests
             Assert.True(cakes > 0);
             bool eaten = false;
             home.EatFriendCake(() => eaten = true);
-            JobsB.Pump(() => eaten);
+            TestClient.Pump(() => eaten);
             Assert.Equal(cakes - 1, home.GetCurCakeNum());
             Assert.True(home.Vo.FriendCakeEatToday);
 
@@ -102,7 +102,7 @@ namespace GameClient.Tests
         {
             bool done = false;
             call(() => done = true);
-            JobsB.Pump(() => done);
+            TestClient.Pump(() => done);
         }
 
         // Job 39: a search finds Bob's guild; my request to join shows as sent; once Bob agrees
@@ -111,7 +111,7 @@ namespace GameClient.Tests
         public void Job39_Guild_SearchRequestAndJoin()
         {
             var guild = Client.Ins.Guild;
-            int id = JobsB.Post("Guild.Create", BobToken, "{\"name\":\"Oaks\",\"type\":2}")["R"]["id"].AsInt();
+            int id = TestServer.Post("Guild.Create", "{\"name\":\"Oaks\",\"type\":2}", BobToken)["R"]["id"].AsInt();
 
             Done(cb => guild.SearchGuild(null, "Oak", null, cb));
             var found = Assert.Single(guild.GuildList);
@@ -122,7 +122,7 @@ namespace GameClient.Tests
             Assert.True(Wait(cb => guild.GetGuildInfo(cb)));
             Assert.False(Client.Ins.Player.Me.isInGuild);
 
-            JobsB.Post("Guild.AgreeRequest", BobToken, "{\"uid\":" + _me + "}");
+            TestServer.Post("Guild.AgreeRequest", "{\"uid\":" + _me + "}", BobToken);
             Assert.True(Wait(cb => guild.GetGuildInfo(cb)));
             Assert.True(Client.Ins.Player.Me.isInGuild);
             Assert.Equal(id, Client.Ins.Player.Me.GuildInfo.id);
@@ -139,7 +139,7 @@ namespace GameClient.Tests
             Assert.True(Wait(cb => guild.GetGuildInfo(cb)));
             int id = Client.Ins.Player.Me.GuildInfo.id;
 
-            JobsB.Post("Guild.RequestJoin", BobToken, "{\"guildId\":" + id + "}");
+            TestServer.Post("Guild.RequestJoin", "{\"guildId\":" + id + "}", BobToken);
             Assert.True(Wait(cb => guild.GetOtherRequestMyGuildList(cb)));
             Assert.True(guild.OtherRequestMeList.ContainsKey(Bob));
             Assert.True(Wait(cb => guild.AgreeJoinRequest(Bob, cb)));
@@ -162,23 +162,23 @@ namespace GameClient.Tests
             var chat = new Guild.GuildChat();
             Guild.ChatMsg sent = null;
             chat.SendMsg("hello", m => sent = m);
-            JobsB.Pump(() => sent != null);
+            TestClient.Pump(() => sent != null);
             Assert.Equal("hello", sent.msg);
 
             System.Collections.Generic.List<Guild.ChatMsg> read = null;
             chat.GetMsg(list => read = list);
-            JobsB.Pump(() => read != null);
+            TestClient.Pump(() => read != null);
             Assert.Contains(read, m => m.msg == "hello" && m.uid == _me);
         }
 
         private void SendMail(string title, string items)
         {
-            JobsB.Post("Admin.sendMail", null, "{\"uid\":" + _me + ",\"title\":\"" + title + "\",\"content\":\"c\",\"items\":" + items + "}");
+            TestServer.Post("Admin.sendMail", "{\"uid\":" + _me + ",\"title\":\"" + title + "\",\"content\":\"c\",\"items\":" + items + "}");
         }
 
         private static void InitPointItem()
         {
-            Client.Ins.Item.InitData(JobsB.Db(JobsB.Tab("Item", "ItemType,ID,ItemID,InitAmount,MaxAmount,DPrice,Name", "11;11;11;0;0;0;\"Point\"")), new JObject(), null);
+            Client.Ins.Item.InitData(JobsB.Db(TestClient.Tab("Item", "ItemType,ID,ItemID,InitAmount,MaxAmount,DPrice,Name", "11;11;11;0;0;0;\"Point\"")), new JObject(), null);
         }
 
         // Job 43: list, read a plain mail, claim a gift (exchange points), then delete what was read.
@@ -196,7 +196,7 @@ namespace GameClient.Tests
             int gift = ids.Find(i => mail[i].HaveGift), note = ids.Find(i => !mail[i].HaveGift);
 
             mail.ReadMail(note);
-            JobsB.Pump(() => mail.SelectedMid == note);
+            TestClient.Pump(() => mail.SelectedMid == note);
             Assert.Equal("c", mail[note].Content);
             Assert.True(mail[note].IsReward);
             // The unclaimed gift now comes first although its id is higher.
@@ -204,12 +204,12 @@ namespace GameClient.Tests
             Assert.Equal(new[] { gift, note }, mail.GetMailIds());
 
             mail.ReceiveOneMail(gift, null);
-            JobsB.Pump(() => mail[gift].IsReward);
+            TestClient.Pump(() => mail[gift].IsReward);
             Assert.Equal(150, Client.Ins.Home.Vo.ExchangePoint);
             Assert.False(mail.IsPoint);
 
             mail.DeleteReadMail();
-            JobsB.Pump(() => mail.GetMailIds().Count == 0);
+            TestClient.Pump(() => mail.GetMailIds().Count == 0);
             Assert.True(Wait(cb => mail.GetMailInfo(cb)));
             Assert.Empty(mail.GetMailIds());
         }
@@ -224,7 +224,7 @@ namespace GameClient.Tests
             var mail = Client.Ins.Mail;
             Assert.True(Wait(cb => mail.GetMailInfo(cb)));
             mail.ReceiveAllMail(null);
-            JobsB.Pump(() => mail.GetMailIds().TrueForAll(i => mail[i].IsReward));
+            TestClient.Pump(() => mail.GetMailIds().TrueForAll(i => mail[i].IsReward));
             Assert.Equal(105, Client.Ins.Home.Vo.ExchangePoint);
         }
 
@@ -235,8 +235,8 @@ namespace GameClient.Tests
         {
             var flags = Client.Ins.Flag;
             flags.InitData(JobsB.Db(
-                JobsB.Tab("WorldMap", "ID,Name", "1;\"Europe\"", "2;\"Empty\""),
-                JobsB.Tab("Flag", "ID,MapId,Name", "10;1;\"QQ\"", "20;-1;\"QX\"")), new JObject(), null);
+                TestClient.Tab("WorldMap", "ID,Name", "1;\"Europe\"", "2;\"Empty\""),
+                TestClient.Tab("Flag", "ID,MapId,Name", "10;1;\"QQ\"", "20;-1;\"QX\"")), new JObject(), null);
             Assert.Equal(new[] { 1 }, flags.WorldMapDatas.Keys);
 
             Assert.True(Wait(cb => flags.SetPlayFlag(flags[10], cb)));
@@ -245,7 +245,7 @@ namespace GameClient.Tests
 
             Assert.Equal(10, flags.CheckExitFlag(10));
             Assert.Equal(20, flags.CheckExitFlag(99));
-            JobsB.Pump(() => Client.Ins.Player.Me.Flag == 20);
+            TestClient.Pump(() => Client.Ins.Player.Me.Flag == 20);
             Assert.Equal(20, GameServer.Store.Get(_me).Flag);
         }
 
@@ -256,7 +256,7 @@ namespace GameClient.Tests
             var me = Client.Ins.Player.Me;
             me.AvatarFrame = 7;
             Client.Ins.Player.ChangeAvatar(5, null, 3);
-            JobsB.Pump(() => me.AvatarBG == 3);
+            TestClient.Pump(() => me.AvatarBG == 3);
             Assert.Equal(5, me.Avatar.OptInt());
             Assert.Equal(7, me.AvatarFrame);
             var server = GameServer.Store.Get(_me);
@@ -280,7 +280,7 @@ namespace GameClient.Tests
             Assert.True(Wait(cb => guild.GetUserCanInvite(Bob, cb)));
             Assert.True(Wait(cb => guild.InviteJoin(Bob, cb)));
 
-            JobsB.Post("Guild.AgreeInvite", BobToken, "{\"guildId\":" + Client.Ins.Player.Me.GuildInfo.id + "}");
+            TestServer.Post("Guild.AgreeInvite", "{\"guildId\":" + Client.Ins.Player.Me.GuildInfo.id + "}", BobToken);
             Done(cb => guild.GetMemberList(cb));
             Assert.True(guild.memberList.ContainsKey(Bob));
             Assert.False(Wait(cb => guild.GetUserCanInvite(Bob, cb)));
@@ -296,11 +296,11 @@ namespace GameClient.Tests
             foreach (var key in new[] { "RequestCropTimes", "RequestAccelerationTimes", "RequestAccelerationPromote" }) special[key] = "3";
             special["MutualAidProbability"] = "1#1";
             var guild = Client.Ins.Guild;
-            guild.InitData(JobsB.Db(JobsB.Tab("GuildIcon", "Type,AtlasID")), new JObject(), null);
+            guild.InitData(JobsB.Db(TestClient.Tab("GuildIcon", "Type,AtlasID")), new JObject(), null);
 
             Done(cb => guild.CreateGuild(new Guild.GuildData { name = "Yews", guildType = Guild.GuildType.Open }, cb));
             Assert.True(Wait(cb => guild.GetGuildInfo(cb)));
-            JobsB.Post("Guild.RequestJoin", BobToken, "{\"guildId\":" + Client.Ins.Player.Me.GuildInfo.id + "}");
+            TestServer.Post("Guild.RequestJoin", "{\"guildId\":" + Client.Ins.Player.Me.GuildInfo.id + "}", BobToken);
 
             Done(cb => guild.RequestHelp(new GuildHelpData(GuildHelpType.Crop, 1201, 0, 0) { targetCount = 3 }, false, cb));
             Assert.True(Wait(cb => guild.GetGuildHelpList(cb)));
@@ -308,16 +308,16 @@ namespace GameClient.Tests
             Assert.Equal(1201, help.targetItemId);
             Assert.Equal(3, help.targetItemCount);
 
-            Assert.Null(JobsB.Post("Guild.Help", BobToken, "{\"type\":0,\"id\":" + help.id + "}")["E"].OptString(null));
+            Assert.Null(TestServer.Post("Guild.Help", "{\"type\":0,\"id\":" + help.id + "}", BobToken)["E"].OptString(null));
             System.Collections.Generic.List<(int, int)> got = null;
             guild.CollectCropHelp(r => got = r);
-            JobsB.Pump(() => got != null);
+            TestClient.Pump(() => got != null);
             Assert.Equal(new[] { (1201, 1) }, got);
             Assert.Equal(1, help.collectCount);
 
             got = null;
             guild.CollectCropHelp(r => got = r);
-            JobsB.Pump(() => got != null);
+            TestClient.Pump(() => got != null);
             Assert.Equal(new[] { (1201, 0) }, got);
         }
 
@@ -327,21 +327,21 @@ namespace GameClient.Tests
         public void Job30_OwnCake_EatenThenRewardCollected()
         {
             MakeFriends();
-            JobsB.Post("Friend.stealVeGeTables", BobToken, "{\"uid\":" + _me + "}");
+            TestServer.Post("Friend.stealVeGeTables", "{\"uid\":" + _me + "}", BobToken);
             var home = Client.Ins.Home;
             bool done = false;
             home.RefreshCakeInfo(() => done = true);
-            JobsB.Pump(() => done);
+            TestClient.Pump(() => done);
             Assert.Equal(2, home.GetCurCakeNum());
             Assert.True(home.Vo.cakeRecoveryTime > 0);
             Assert.Equal("Bob", Assert.Single(home.Vo.eatCakeRewardInfoList).Name);
 
             done = false;
             home.GetCakeReward(() => done = true);
-            JobsB.Pump(() => done);
+            TestClient.Pump(() => done);
             done = false;
             home.RefreshCakeInfo(() => done = true);
-            JobsB.Pump(() => done);
+            TestClient.Pump(() => done);
             Assert.Empty(home.Vo.eatCakeRewardInfoList);
         }
 
@@ -350,14 +350,14 @@ namespace GameClient.Tests
         public void Job35_LikeReward_ClaimedOnce()
         {
             MakeFriends();
-            JobsB.Post("Friend.Like", BobToken, "{\"ids\":[" + _me + "]}");
+            TestServer.Post("Friend.Like", "{\"ids\":[" + _me + "]}", BobToken);
             var friends = Client.Ins.Friend;
             Assert.True(Wait(cb => friends.GetFriendList(cb)));
             Assert.True(friends.FriendMap[Bob].TargetLike);
 
             int? count = null;
             friends.GetLikeReward((ok, n) => count = ok ? n : -1);
-            JobsB.Pump(() => count.HasValue);
+            TestClient.Pump(() => count.HasValue);
             Assert.Equal(1, count);
 
             Assert.True(Wait(cb => friends.GetFriendList(cb)));

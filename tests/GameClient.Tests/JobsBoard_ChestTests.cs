@@ -33,7 +33,7 @@ namespace GameClient.Tests
             Assert.NotNull(UI.BoxRewardDialog.Ins);
 
             UI.BoxRewardDialog.Ins.ClickOnConfirm();
-            JobsAWorld.Pump(() => _b.At(102) == null || _b.At(102).gameItemInfo.ID != 5002);
+            TestClient.Pump(() => _b.At(102) == null || _b.At(102).gameItemInfo.ID != 5002);
             int wood = 0, chests = 0;
             foreach (var grid in _b.Board.AllGridItems)
             {

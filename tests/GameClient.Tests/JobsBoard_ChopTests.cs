@@ -50,7 +50,7 @@ namespace GameClient.Tests
             Assert.Equal(3, (int)player.GetStamina());
             Assert.Equal(1, _b.Client.Worker.worksQuene.Count);
 
-            JobsAWorld.Pump(() => _b.Client.Worker.worksQuene.Count == 2);
+            TestClient.Pump(() => _b.Client.Worker.worksQuene.Count == 2);
             _b.Tap(102);
             int wood = 0;
             foreach (var grid in _b.Board.AllGridItems)

@@ -54,7 +54,7 @@ namespace GameClient.Tests
             Assert.Equal("200", dialog.TxtCost.text);
 
             dialog.OnClickBtnBuy();
-            JobsAWorld.Pump(() => !MergeGiftManager.Ins.IsShowingGift(800205));
+            TestClient.Pump(() => !MergeGiftManager.Ins.IsShowingGift(800205));
             Assert.Equal(100, _b.W.Diamond);
             Assert.True(MergeGiftManager.Ins.IsShownGift(800205));
             Assert.Contains(800205, _b.Forest.BubbleList);

@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Http;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using UnityEngine;
 using XPlugin.Data.Json;
 using XPlugin.Data.JsonLiteDB;
@@ -99,120 +94,6 @@ namespace GameClient.Tests
             EngineHost.Tick(0f);
             // The test runner's own context comes back for what runs after the test.
             System.Threading.SynchronizationContext.SetSynchronizationContext(_context);
-        }
-
-        /// <summary>"Name":[[cols],[row]...]; a row shorter than the header is padded with 0.</summary>
-        public static string Tab(string name, string cols, params string[] rows)
-        {
-            var names = cols.Split(',');
-            var sb = new StringBuilder("\"" + name + "\":[[" + string.Join(",", names.Select(c => "\"" + c + "\"")) + "]");
-            foreach (var row in rows)
-            {
-                var cells = row.Length == 0 ? new List<string>() : row.Split(';').ToList();
-                while (cells.Count < names.Length) cells.Add("0");
-                sb.Append(",[" + string.Join(",", cells) + "]");
-            }
-            return sb.Append("]").ToString();
-        }
-
-        // ---- game server stand-in, started once in-process on a free port ----
-
-        static int s_Port;
-
-        public static string ServerUrl
-        {
-            get
-            {
-                if (s_Port == 0)
-                {
-                    var l = new TcpListener(IPAddress.Loopback, 0);
-                    l.Start();
-                    int port = ((IPEndPoint)l.LocalEndpoint).Port;
-                    l.Stop();
-                    var data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jobsD-server-" + port);
-                    new Thread(() => GameServer.Program.Main(new[] { "--port", port.ToString(), "--data", data })) { IsBackground = true }.Start();
-                    for (int i = 0; i < 200 && s_Port == 0; i++)
-                    {
-                        try { using (new TcpClient("127.0.0.1", port)) s_Port = port; }
-                        catch (SocketException) { Thread.Sleep(25); }
-                    }
-                }
-                return "http://127.0.0.1:" + s_Port;
-            }
-        }
-
-        static readonly HttpClient s_Http = new HttpClient();
-
-        /// <summary>A raw request to the server (e.g. its Admin.* calls); returns the whole reply (R, E, C).</summary>
-        public static JObject Post(string action, string json = "{}", string token = null)
-        {
-            var msg = new HttpRequestMessage(HttpMethod.Post, ServerUrl + "/" + action.Replace(".", "/"))
-            {
-                Content = new StringContent(json, Encoding.UTF8, "application/json")
-            };
-            if (token != null) msg.Headers.Add("token", token);
-            return JObject.Parse(s_Http.SendAsync(msg).Result.Content.ReadAsStringAsync().Result);
-        }
-
-        /// <summary>Points the client at the server and logs it in as a new visitor (its own module keeps the token).</summary>
-        public void Login(string name)
-        {
-            Client.Config = new ClientConfig { ServerURL = ServerUrl };
-            Client.NewNetWork.InitData(null, new JObject(), null);
-            var udid = name + Guid.NewGuid().ToString("N");
-            var me = Post("User.Login", "{\"udid\":\"" + udid + "\",\"data\":{\"type\":\"visitor\",\"name\":\"" + name + "\"}}")["R"];
-            Client.Player.Me.ID = me["id"].AsInt();
-            Client.Player.Me.Name = name;
-            Client.Player.Me.Token = me["token"].AsString();
-        }
-
-        static bool s_Native;
-
-        /// <summary>
-        /// The native plugin stand-in (a device with no store account) behind the client's Native module,
-        /// and the server selling one product of the given type (the test's own shelf; the store never pays).
-        /// </summary>
-        public void Sell(int id, string productType, string payload = "[[2,100]]")
-        {
-            if (!s_Native)
-            {
-                s_Native = true;
-                try
-                {
-                    System.Runtime.InteropServices.NativeLibrary.SetDllImportResolver(typeof(Client).Assembly, (n, a, p) =>
-                        n == "__Internal" ? System.Runtime.InteropServices.NativeLibrary.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "lib__Internal.so")) : IntPtr.Zero);
-                }
-                catch (InvalidOperationException)
-                {
-                    // Another test set the same resolver already.
-                }
-            }
-            bool inited = false;
-            Client.Native.InitData(null, new JObject(), () => inited = true);
-            Pump(() => inited);
-            lock (GameServer.Store.Lock)
-            {
-                var products = GameServer.Store.S.Products;
-                for (int i = products.Count - 1; i >= 0; i--)
-                    if ((int)products[i]["id"] == id) products.RemoveAt(i);
-                products.Add(System.Text.Json.Nodes.JsonNode.Parse("{\"id\":" + id + ",\"name\":\"p" + id + "\",\"payload\":" + payload +
-                    ",\"info\":{\"ptype\":\"" + productType + "\",\"name\":\"p\",\"desc\":\"\",\"img\":\"\"},\"usPrice\":1.99,\"cnPrice\":12,\"appStoreID\":\"p" + id + "\",\"order\":" + id + "}"));
-            }
-            bool listed = false;
-            Client.IAP.UpdateProducts(() => listed = true);
-            Pump(() => listed);
-        }
-
-        /// <summary>Runs frames until done() or 10 s.</summary>
-        public static void Pump(Func<bool> done)
-        {
-            var end = DateTime.UtcNow.AddSeconds(10);
-            while (!done())
-            {
-                if (DateTime.UtcNow > end) throw new TimeoutException("no answer");
-                EngineHost.Tick(0.02f);
-                Thread.Sleep(2);
-            }
         }
     }
 }

@@ -10,7 +10,7 @@ namespace GameClient.Tests
     public class JobsD_ActivityTests : IDisposable
     {
         private readonly JobsDWorld _w = new JobsDWorld(
-            JobsDWorld.Tab("SevenDayGift", "Day,FreeID,BuyID1,BuyID2", "1;\"1|100\";\"2|5\";\"2|10\""),
+            TestClient.Tab("SevenDayGift", "Day,FreeID,BuyID1,BuyID2", "1;\"1|100\";\"2|5\";\"2|10\""),
             "Tasks", "Activity");
 
         private ActivityModule Act => _w.Client.Activity;
@@ -123,7 +123,7 @@ namespace GameClient.Tests
     public class JobsD_FeatureManualTests : IDisposable
     {
         private readonly JobsDWorld _w = new JobsDWorld(
-            JobsDWorld.Tab("FeatureManual", "ID,Type,Sequence,Title,Text,Pictures,UnlockConditions,UnlockRewards",
+            TestClient.Tab("FeatureManual", "ID,Type,Sequence,Title,Text,Pictures,UnlockConditions,UnlockRewards",
                 "1;100;1;1;\"1\";\"1\";\"-1\";\"1#100\"", "2;200;2;1;\"1\";\"1\";\"1#5\";\"1#50\"", "3;200;1;1;\"1\";\"1\";\"1#9\";\"1#50\""),
             c => c.Config = new ClientConfig { Version = "2.1.0" },
             "Experience", "FeatureManual");
@@ -168,10 +168,10 @@ namespace GameClient.Tests
     public class JobsD_BeginnerTaskTests : IDisposable
     {
         private readonly JobsDWorld _w = new JobsDWorld(string.Join(",",
-                JobsDWorld.Tab("VIP", JobsDWorld.VipCols, "0;0"),
-                JobsDWorld.Tab("NewbieTask", "ID,Level,Icon,Goal,Desc,Rewards,TaskType,TaskParam",
+                TestClient.Tab("VIP", JobsDWorld.VipCols, "0;0"),
+                TestClient.Tab("NewbieTask", "ID,Level,Icon,Goal,Desc,Rewards,TaskType,TaskParam",
                     "1;1;1;2;\"\";\"2#10\";\"CollectCoin\";\"\"", "2;1;1;1;\"\";\"2#5\";\"UseCoin\";\"\"", "3;3;1;1;\"\";\"2#1\";\"CollectCoin\";\"\""),
-                JobsDWorld.Tab("NewbieTaskReward", "Level,Rewards", "1;\"2#100\"")),
+                TestClient.Tab("NewbieTaskReward", "Level,Rewards", "1;\"2#100\"")),
             "VIP", "Player", "Shop", "Tasks");
 
         public JobsD_BeginnerTaskTests()
@@ -221,7 +221,7 @@ namespace GameClient.Tests
     public class JobsD_WorldTreeTests : IDisposable
     {
         private readonly JobsDWorld _w = new JobsDWorld(
-            JobsDWorld.Tab("WorldTreeTask", "TaskID,TaskType,TaskParam,TaskSchedule,RewardsAmount,TaskRewards",
+            TestClient.Tab("WorldTreeTask", "TaskID,TaskType,TaskParam,TaskSchedule,RewardsAmount,TaskRewards",
                 "1;8;8;3;2;501", "2;2;2;3;1;501", "3;2;2;3;1;501", "4;2;2;3;1;501", "5;2;2;3;1;501", "6;2;2;3;1;501"),
             "WorldTree");
 
@@ -267,7 +267,7 @@ namespace GameClient.Tests
     public class JobsD_SweetInventorTests : IDisposable
     {
         private readonly JobsDWorld _w = new JobsDWorld(
-            JobsDWorld.Tab("ActivitySweet", "ID,Name,Icon,Type,Price,Formula,Reward",
+            TestClient.Tab("ActivitySweet", "ID,Name,Icon,Type,Price,Formula,Reward",
                 "1;\"Sugar\";1;1;1;\"\";\"\"", "2;\"Milk\";1;1;1;\"\";\"\"", "3;\"Candy\";1;4;5;\"1|2\";\"\""),
             "Guide", "SweetInvention");
 

@@ -10,13 +10,13 @@ namespace GameClient.Tests
     public class JobsD_VipTests : IDisposable
     {
         private readonly JobsDWorld _w = new JobsDWorld(
-            JobsDWorld.Tab("VIP", JobsDWorld.VipCols, "0;0", "1;100", "2;300"), "VIP", "Player");
+            TestClient.Tab("VIP", JobsDWorld.VipCols, "0;0", "1;100", "2;300"), "VIP", "Player");
 
         public JobsD_VipTests()
         {
             _w.Managers();
             _w.Client.Player.Me.VipLevel = new VIPLevel(0);
-            _w.Login("vip");
+            TestServer.Login(_w.Client, "vip");
         }
 
         public void Dispose()
@@ -32,13 +32,13 @@ namespace GameClient.Tests
             var vip = _w.Client.VIP;
             int done = 0;
             vip.GetDailyExp(() => done++);
-            JobsDWorld.Pump(() => done == 1);
+            TestClient.Pump(() => done == 1);
             Assert.True(vip.hasGotDailyExp);
             Assert.Equal(10, Exp);
             Assert.Equal(10, vip.todayGotExp);
 
             vip.GetDailyExp(() => done++);
-            JobsDWorld.Pump(() => true);
+            TestClient.Pump(() => true);
             Assert.Equal(1, done);
             Assert.Equal(10, Exp);
         }
@@ -47,26 +47,26 @@ namespace GameClient.Tests
         public void Exchange_OnlyAWellFormedUnusedOrderIdGivesItsExp()
         {
             const string code = "GPA.1234-5678-9012-34567";
-            JobsDWorld.Post("Admin.addExchangeCode", "{\"code\":\"" + code + "\",\"exp\":120}");
+            TestServer.Post("Admin.addExchangeCode", "{\"code\":\"" + code + "\",\"exp\":120}");
             var dialog = _w.Build<VIPExchangeDialog>();
             var input = dialog.inputField;
 
             dialog.OnInputValueChanged(" GPA.1234-5678-9012-3456 ");
             Assert.Equal("GPA.1234-5678-9012-3456", input.text);
             dialog.OnClickGetReward();
-            JobsDWorld.Pump(() => true);
+            TestClient.Pump(() => true);
             Assert.Equal(0, Exp);
 
             dialog.OnInputValueChanged(code);
             dialog.OnClickGetReward();
-            JobsDWorld.Pump(() => Exp > 0);
+            TestClient.Pump(() => Exp > 0);
             Assert.Equal(120, Exp);
             Assert.Equal(1, (int)_w.Client.Player.Me.VipLevel.Level);
-            JobsDWorld.Pump(() => string.IsNullOrEmpty(input.text));
+            TestClient.Pump(() => string.IsNullOrEmpty(input.text));
 
             dialog.OnInputValueChanged(code);
             dialog.OnClickGetReward();
-            JobsDWorld.Pump(() => string.IsNullOrEmpty(input.text));
+            TestClient.Pump(() => string.IsNullOrEmpty(input.text));
             Assert.Equal(120, Exp);
         }
     }
@@ -79,9 +79,9 @@ namespace GameClient.Tests
     public class JobsD_IceGiftPackTests : IDisposable
     {
         private readonly JobsDWorld _w = new JobsDWorld(string.Join(",",
-                JobsDWorld.Tab("VIP", JobsDWorld.VipCols, "0;0"),
-                JobsDWorld.Tab("TrimItem", "ID,IsVIP,SizeX,SizeY,Height,ImageUI,CanRotate,Exp,SellPrice,UnlockLevel,BelongsBox,BuyWithPoints,BuyWithDiamonds,BoxProbability,ShopProbability", "1100001;3;1;1;0;0;0;0;0;1"),
-                JobsDWorld.Tab("HomeLevel", "ID,MaxExp,Stone,Wood,Flower,IslandLevel,MaxCake,CakeStrength,ShopDiamondItemNum,ShopPointItemNum,UnlockRoom,CakeRewardNumMin,CakeRewardNumMax,LikeRewardNum", "1;100")),
+                TestClient.Tab("VIP", JobsDWorld.VipCols, "0;0"),
+                TestClient.Tab("TrimItem", "ID,IsVIP,SizeX,SizeY,Height,ImageUI,CanRotate,Exp,SellPrice,UnlockLevel,BelongsBox,BuyWithPoints,BuyWithDiamonds,BoxProbability,ShopProbability", "1100001;3;1;1;0;0;0;0;0;1"),
+                TestClient.Tab("HomeLevel", "ID,MaxExp,Stone,Wood,Flower,IslandLevel,MaxCake,CakeStrength,ShopDiamondItemNum,ShopPointItemNum,UnlockRoom,CakeRewardNumMin,CakeRewardNumMax,LikeRewardNum", "1;100")),
             "VIP", "Player", "Home", "Activity");
 
         public JobsD_IceGiftPackTests()
@@ -90,8 +90,8 @@ namespace GameClient.Tests
             _w.Client.Player.Me.VipLevel = new VIPLevel(0);
             _w.Client.Home.InitJson(new JObject());
             _w.Client.Activity.InitJson(new JObject());
-            _w.Login("ice");
-            _w.Sell(901, "IceGiftPack");
+            TestServer.Login(_w.Client, "ice");
+            TestServer.Sell(_w.Client, (901, "IceGiftPack", "[[2,100]]"));
         }
 
         public void Dispose()
@@ -106,7 +106,7 @@ namespace GameClient.Tests
             var dialog = _w.Build<UI.IceGiftPackDialog>();
             dialog.OnUIShow();
             dialog.OnBtnBuy();
-            JobsDWorld.Pump(() => CommonTip.Ins != null && CommonTip.Ins.Content.text.Length > 0);
+            TestClient.Pump(() => CommonTip.Ins != null && CommonTip.Ins.Content.text.Length > 0);
             lock (GameServer.Store.Lock)
                 Assert.Contains(GameServer.Store.S.Orders.Values, o => o.ProductId == 901 && !o.Paid);
             Assert.False(_w.Client.Activity.IsBuyIceGift);
@@ -197,9 +197,9 @@ namespace GameClient.Tests
     public class JobsD_DiscountAndBundleTests : IDisposable
     {
         private readonly JobsDWorld _w = new JobsDWorld(string.Join(",",
-                JobsDWorld.Tab("VIP", JobsDWorld.VipCols, "0;0", "1;100", "2;300"),
-                JobsDWorld.Tab("LimitDiscounts", "VIPRange,1Discount,3Discount,5Discount", "0;100;0;0", "1;0;100;0", "2;0;0;100"),
-                JobsDWorld.Tab("SelectPackage", "GoodsID,SelectItems", "\"forest_select_pack_4_99\";\"1,101,2|1,102,3|1,103,1|1,104,5\"")),
+                TestClient.Tab("VIP", JobsDWorld.VipCols, "0;0", "1;100", "2;300"),
+                TestClient.Tab("LimitDiscounts", "VIPRange,1Discount,3Discount,5Discount", "0;100;0;0", "1;0;100;0", "2;0;0;100"),
+                TestClient.Tab("SelectPackage", "GoodsID,SelectItems", "\"forest_select_pack_4_99\";\"1,101,2|1,102,3|1,103,1|1,104,5\"")),
             c =>
             {
                 c.SubIsland.SpecialValueDic["1DiscountPackageTime"] = "86400";
@@ -262,7 +262,7 @@ namespace GameClient.Tests
     public class JobsD_PassCardTests : IDisposable
     {
         private readonly JobsDWorld _w = new JobsDWorld(
-            JobsDWorld.Tab("GoldenTicket", "ID,TicketType,TicketLevel,TicketScore,AllScore",
+            TestClient.Tab("GoldenTicket", "ID,TicketType,TicketLevel,TicketScore,AllScore",
                 "1;1;1;50;50", "2;2;1;100;100", "3;2;2;150;250", "4;2;3;200;450"),
             "PassCardModule");
 
@@ -349,7 +349,7 @@ namespace GameClient.Tests
     public class JobsD_ContinuousRechargeTests : IDisposable
     {
         private readonly JobsDWorld _w = new JobsDWorld(
-            JobsDWorld.Tab("ContinuousRecharge", "ID,Reward,UnlockType,UnlockPar,LevelUnlock,Reward_Img",
+            TestClient.Tab("ContinuousRecharge", "ID,Reward,UnlockType,UnlockPar,LevelUnlock,Reward_Img",
                 "1;\"1,101,1\";1;0;0;\"1\"", "2;\"1,101,1\";2;47;0;\"1\"", "3;\"1,101,1\";1;0;10;\"1\"", "4;\"1,101,1\";3;0;0;\"1\""),
             "Shop", "Experience");
 
@@ -398,14 +398,14 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_MonthCardBundleTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld(JobsDWorld.Tab("VIP", JobsDWorld.VipCols, "0;0", "1;100"), "VIP", "Player", "Shop");
+        private readonly JobsDWorld _w = new JobsDWorld(TestClient.Tab("VIP", JobsDWorld.VipCols, "0;0", "1;100"), "VIP", "Player", "Shop");
 
         public JobsD_MonthCardBundleTests()
         {
             _w.Managers();
             _w.Client.Player.Me.VipLevel = new VIPLevel(0);
-            _w.Login("bundle");
-            _w.Sell(946, "forest_monthlycard_bundle_pack");
+            TestServer.Login(_w.Client, "bundle");
+            TestServer.Sell(_w.Client, (946, "forest_monthlycard_bundle_pack", "[[2,100]]"));
         }
 
         public void Dispose()
@@ -424,9 +424,9 @@ namespace GameClient.Tests
             int before = Orders;
             var dialog = _w.Build<UI.MonthCardCombinationDialog>();
             dialog.OnBtnBuy();
-            JobsDWorld.Pump(() => Orders == before + 1);
+            TestClient.Pump(() => Orders == before + 1);
             // The button takes a second order only once the first has been refused.
-            JobsDWorld.Pump(() =>
+            TestClient.Pump(() =>
             {
                 dialog.OnBtnBuy();
                 return Orders >= before + 2;

@@ -12,10 +12,10 @@ namespace GameClient.Tests
     {
         private const string ItemCols = "ID,Name,Item_type,Desc,Img";
         private readonly JobsDWorld _w = new JobsDWorld(string.Join(",",
-                JobsDWorld.Tab("Land2Item", ItemCols, "2001;\"Wood\";2;\"\"", "3001;\"P1\";3;\"\"", "3002;\"P2\";3;\"\"",
+                TestClient.Tab("Land2Item", ItemCols, "2001;\"Wood\";2;\"\"", "3001;\"P1\";3;\"\"", "3002;\"P2\";3;\"\"",
                     "3003;\"P3\";3;\"\"", "3004;\"P4\";3;\"\"", "3005;\"P5\";3;\"\"", "3006;\"P6\";3;\"\""),
-                JobsDWorld.Tab("Land2Task", "ID,Task_class,Map_id,Reward,Conditions", "1;1;1;\"1,2001,5\";\"11\"", "2;2;1;\"1,2001,1\";\"12\""),
-                JobsDWorld.Tab("Land2Conditions", "ID,Con_type,Con_max,Record,Task_id,Type_par",
+                TestClient.Tab("Land2Task", "ID,Task_class,Map_id,Reward,Conditions", "1;1;1;\"1,2001,5\";\"11\"", "2;2;1;\"1,2001,1\";\"12\""),
+                TestClient.Tab("Land2Conditions", "ID,Con_type,Con_max,Record,Task_id,Type_par",
                     "11;3;3;0;1;\"2001\"", "12;3;4;1;2;\"2001\"")),
             "SubItem", "SubBag", "SubTask");
 
@@ -102,7 +102,7 @@ namespace GameClient.Tests
     public class JobsD_SubStaminaShopTests : IDisposable
     {
         private readonly JobsDWorld _w = new JobsDWorld(
-            JobsDWorld.Tab("VIP", JobsDWorld.VipCols + ",SubisLandWeeklyBugEnergyNum", "0;0;0;0;0;0;0;0;0;0;0;1"),
+            TestClient.Tab("VIP", JobsDWorld.VipCols + ",SubisLandWeeklyBugEnergyNum", "0;0;0;0;0;0;0;0;0;0;0;1"),
             "VIP", "Player", "Guide", "SubPlayer", "SubStamina");
         private readonly SubPhysicalShopDialog _shop;
 
@@ -165,10 +165,10 @@ namespace GameClient.Tests
     public class JobsD_FishingTests : IDisposable
     {
         private readonly JobsDWorld _w = new JobsDWorld(string.Join(",",
-                JobsDWorld.Tab("Land2Item", "ID,Name,Item_type,Desc,Img", "5001;\"Bait\";5;\"\"", "4101;\"Gold fish\";6;\"\"", "4102;\"Carp\";6;\"\""),
-                JobsDWorld.Tab("Fish", "ID,Fish_GameAreaInit,Star,Weight,Length,Guaranteed_Times",
+                TestClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img", "5001;\"Bait\";5;\"\"", "4101;\"Gold fish\";6;\"\"", "4102;\"Carp\";6;\"\""),
+                TestClient.Tab("Fish", "ID,Fish_GameAreaInit,Star,Weight,Length,Guaranteed_Times",
                     "4101;3000;3;\"1,2\";\"1,2\";\"3\"", "4102;3000;1;\"1,2\";\"1,2\";\"\""),
-                JobsDWorld.Tab("Bait", "ItemID,Fish_pro", "5001;\"4102,10000\"")),
+                TestClient.Tab("Bait", "ItemID,Fish_pro", "5001;\"4102,10000\"")),
             c =>
             {
                 var special = c.SubIsland.SpecialValueDic;
@@ -243,7 +243,7 @@ namespace GameClient.Tests
     public class JobsD_BonfireTests : IDisposable
     {
         private readonly JobsDWorld _w = new JobsDWorld(
-            JobsDWorld.Tab("Land2Item", "ID,Name,Item_type,Desc,Img,Time", "6001;\"Bread\";2;\"\";0;60", "6002;\"Soup\";2;\"\";0;120"),
+            TestClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img,Time", "6001;\"Bread\";2;\"\";0;60", "6002;\"Soup\";2;\"\";0;120"),
             "SubItem");
 
         public JobsD_BonfireTests()
@@ -285,7 +285,7 @@ namespace GameClient.Tests
     public class JobsD_ChooseStageTests : IDisposable
     {
         private readonly JobsDWorld _w = new JobsDWorld(
-            JobsDWorld.Tab("Fudao_Map", "ID,Name,HeadImg,LevelUnlock", "1;1;1;1", "2;2;1;12", "3;3;1;20"),
+            TestClient.Tab("Fudao_Map", "ID,Name,HeadImg,LevelUnlock", "1;1;1;1", "2;2;1;12", "3;3;1;20"),
             "SubChooseLevel");
 
         public JobsD_ChooseStageTests()
@@ -329,7 +329,7 @@ namespace GameClient.Tests
     public class JobsD_TradeShopTests : IDisposable
     {
         private readonly JobsDWorld _w = new JobsDWorld(
-            JobsDWorld.Tab("Land2Item", "ID,Name,Item_type,Desc,Img", "2001;\"Wood\";2;\"\"", "3001;\"Axe\";3;\"\""),
+            TestClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img", "2001;\"Wood\";2;\"\"", "3001;\"Axe\";3;\"\""),
             "SubItem", "SubBag", "SubExShopItem");
 
         public JobsD_TradeShopTests()
@@ -382,7 +382,7 @@ namespace GameClient.Tests
     public class JobsD_NpcSatisfactionTests : IDisposable
     {
         private readonly JobsDWorld _w = new JobsDWorld(
-            JobsDWorld.Tab("Land2Item", "ID,Name,Item_type,Desc,Img,Satisfaction", "7001;\"Cake\";2;\"\";0;15"),
+            TestClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img,Satisfaction", "7001;\"Cake\";2;\"\";0;15"),
             "SubItem", "SubBag", "SubTask");
 
         public JobsD_NpcSatisfactionTests()

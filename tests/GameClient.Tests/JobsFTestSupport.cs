@@ -30,19 +30,19 @@ namespace GameClient.Tests
             string[] steps = null, string[] events = null)
         {
             W = new JobsDWorld(string.Join(",",
-                    JobsDWorld.Tab("Land2Item", "ID,Name,Item_type,Desc,Img", "2001;\"Wood\";2;\"\"", "9001;\"Shell\";2;\"\""),
-                    JobsDWorld.Tab("Land2Task", "ID,Task_class,Map_id,Reward,Conditions", tasks ?? new string[0]),
-                    JobsDWorld.Tab("Land2Conditions", "ID,Con_type,Con_max,Record,Task_id,Type_par", conditions ?? new string[0]),
-                    JobsDWorld.Tab("Fudao_EventStep", "ID,Step_type,Step_type_par,Map", Stage(steps)),
-                    JobsDWorld.Tab("Fudao_Event", "ID,Step,Trigger_type,Trigger_type_par,Map", Stage(events)),
-                    JobsDWorld.Tab("Land2Build", BuildCols, builds),
-                    JobsDWorld.Tab("SpecialValue", "Key,Value", "\"ItemRefreshTime\";\"60\"", "\"HoneyRestoreTime\";\"60\"",
+                    TestClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img", "2001;\"Wood\";2;\"\"", "9001;\"Shell\";2;\"\""),
+                    TestClient.Tab("Land2Task", "ID,Task_class,Map_id,Reward,Conditions", tasks ?? new string[0]),
+                    TestClient.Tab("Land2Conditions", "ID,Con_type,Con_max,Record,Task_id,Type_par", conditions ?? new string[0]),
+                    TestClient.Tab("Fudao_EventStep", "ID,Step_type,Step_type_par,Map", Stage(steps)),
+                    TestClient.Tab("Fudao_Event", "ID,Step,Trigger_type,Trigger_type_par,Map", Stage(events)),
+                    TestClient.Tab("Land2Build", BuildCols, builds),
+                    TestClient.Tab("SpecialValue", "Key,Value", "\"ItemRefreshTime\";\"60\"", "\"HoneyRestoreTime\";\"60\"",
                         "\"Land2EnergyBoxAD\";\"1,2\"", "\"Land2PhyUplimit\";\"100\"", "\"Land2PhyRestoreTime\";\"60\"", "\"Land2PhyInit\";\"20\"", "\"Land2EnergyRestorePoint\";\"100\"",
                         "\"Land2AutoRefreshItem\";\"9001\"", "\"Land2AutoRefreshTime\";\"60\""),
-                    JobsDWorld.Tab("MerchantItem", "MapId,Items"),
-                    JobsDWorld.Tab("Fudao_Map", "ID,HeadImg,MapBounds,CloudBounds,StartPoint", "1;1;\"0,0,0,5,1,1\";\"0,0,0,0,0,0\";\"0,0,0\""),
-                    JobsDWorld.Tab("Fudao_Produce", "Level,DataId"),
-                    JobsDWorld.Tab("FireExtraDrop", "ItemId")),
+                    TestClient.Tab("MerchantItem", "MapId,Items"),
+                    TestClient.Tab("Fudao_Map", "ID,HeadImg,MapBounds,CloudBounds,StartPoint", "1;1;\"0,0,0,5,1,1\";\"0,0,0,0,0,0\";\"0,0,0\""),
+                    TestClient.Tab("Fudao_Produce", "Level,DataId"),
+                    TestClient.Tab("FireExtraDrop", "ItemId")),
                 "SubItem", "SubBag", "SubTask", "SubPlayer", "SubIsland", "SubStory", "SubGuide");
             W.Managers();
 

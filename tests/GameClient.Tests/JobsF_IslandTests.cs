@@ -57,7 +57,7 @@ namespace GameClient.Tests
 
             island.ClickBuild("o1");
             Assert.True(island.lockAction);
-            JobsDWorld.Pump(() => island.GetActiveObstacleInfo("o1") == null);
+            TestClient.Pump(() => island.GetActiveObstacleInfo("o1") == null);
             Assert.Equal(stamina - 5, player.GetStamina());
             Assert.False(island.lockAction);
             Assert.Equal(ObstacleState.CanCut, island.GetObstacleInfo("o2").CurrentState);

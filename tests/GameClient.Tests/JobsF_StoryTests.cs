@@ -38,13 +38,13 @@ namespace GameClient.Tests
             var island = _map.Island;
             island.ObstacleBaseDic["o1"].Break();
             Assert.Same(Stories.GetStory(7), Stories.processingStory);
-            JobsDWorld.Pump(() => !_events.IsDoingStory);
+            TestClient.Pump(() => !_events.IsDoingStory);
             Assert.True(Stories.GetStory(7).HasDone);
             Assert.Equal(TaskState.Doing, _map.W.Client.SubTask.GetTaskInfo(1).State);
             Assert.False(Stories.GetStory(8).HasDone);
 
             island.ObstacleBaseDic["o2"].Break();
-            JobsDWorld.Pump(() => Stories.GetStory(8).HasDone && !_events.IsDoingStory);
+            TestClient.Pump(() => Stories.GetStory(8).HasDone && !_events.IsDoingStory);
             Assert.Equal(3, _map.W.Client.SubBag.GetSubitemCount(2001));
             Assert.Null(Stories.processingStory);
 
@@ -63,7 +63,7 @@ namespace GameClient.Tests
             Assert.Same(Stories.GetStory(7), Stories.processingStory);
             Assert.Equal(new[] { 9 }, Stories.waitingStoryList);
 
-            JobsDWorld.Pump(() => Stories.GetStory(8).HasDone && !_events.IsDoingStory);
+            TestClient.Pump(() => Stories.GetStory(8).HasDone && !_events.IsDoingStory);
             Assert.True(Stories.GetStory(9).HasDone);
             Assert.Empty(Stories.waitingStoryList);
             Assert.Equal(3, _map.W.Client.SubBag.GetSubitemCount(2001));
@@ -107,7 +107,7 @@ namespace GameClient.Tests
             Assert.True(guides[2].HasDone);
             Assert.Equal(3, guides.currentGuideId);
             Assert.Same(_map.W.Client.SubStory.GetStory(7), _map.W.Client.SubStory.processingStory);
-            JobsDWorld.Pump(() => !events.IsDoingStory);
+            TestClient.Pump(() => !events.IsDoingStory);
             Assert.Equal(TaskState.Doing, _map.W.Client.SubTask.GetTaskInfo(1).State);
         }
     }

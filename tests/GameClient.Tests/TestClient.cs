@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using XPlugin.Data.Json;
@@ -31,6 +33,32 @@ namespace GameClient.Tests
         public static JsonLiteDB Db(string json)
         {
             return new JsonLiteDB().Load(JObject.Parse(json));
+        }
+
+        /// <summary>"Name":[[cols],[row]...]; a row shorter than the header is padded with 0.</summary>
+        public static string Tab(string name, string cols, params string[] rows)
+        {
+            var names = cols.Split(',');
+            var sb = new System.Text.StringBuilder("\"" + name + "\":[[" + string.Join(",", names.Select(c => "\"" + c + "\"")) + "]");
+            foreach (var row in rows)
+            {
+                var cells = row.Length == 0 ? new List<string>() : row.Split(';').ToList();
+                while (cells.Count < names.Length) cells.Add("0");
+                sb.Append(",[" + string.Join(",", cells) + "]");
+            }
+            return sb.Append("]").ToString();
+        }
+
+        /// <summary>Runs frames until done() (10 s at most).</summary>
+        public static void Pump(System.Func<bool> done)
+        {
+            var end = System.DateTime.UtcNow.AddSeconds(10);
+            while (!done())
+            {
+                if (System.DateTime.UtcNow > end) throw new System.TimeoutException("no answer");
+                EngineHost.Tick(0.02f);
+                System.Threading.Thread.Sleep(2);
+            }
         }
 
         public void Dispose()

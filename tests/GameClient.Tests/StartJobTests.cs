@@ -1,0 +1,208 @@
+using System;
+using System.IO;
+using GameClient;
+using UnityEngine;
+using XPlugin.Localization;
+using XPlugin.Security;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>75 Settings: the music switch stops the music, and a restart keeps it off.</summary>
+    public class Start_SettingsTests : IDisposable
+    {
+        [Fact]
+        public void MusicSwitchedOffStaysOffAfterARestart()
+        {
+            StartWorld.Boot();
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+            Assert.True(Client.Ins.Game.SwitchBGMusic);
+
+            // Each switch of the dialog's prefab holds its on and off marks (children 0 and 1).
+            var prefab = Resources.Load<GameObject>("UI/MergeForest/SettingDialog").GetComponent<SettingDialog>();
+            foreach (var button in new[] { prefab.Btn_Music, prefab.Btn_Sound, prefab.Btn_Collect, prefab.Btn_FruitCollect })
+            {
+                new GameObject("On").transform.SetParent(button.transform, false);
+                new GameObject("Off").transform.SetParent(button.transform, false);
+            }
+            SettingDialog.Show();
+            UnityEngine.Object.FindObjectOfType<SettingDialog>().OnClickMusic();
+            Assert.False(Client.Ins.Game.SwitchBGMusic);
+            Assert.False(UI.AudioManager.Ins.MusicPlayer.Source.isPlaying);
+
+            string install = Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.False(Client.Ins.Game.SwitchBGMusic);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>76 Language: picking a language switches the texts, tells the server and is kept.</summary>
+    public class Start_LanguageTests : IDisposable
+    {
+        [Fact]
+        public void PickingALanguageSwitchesAndTellsTheServer()
+        {
+            StartWorld.Boot();
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+            Assert.Equal(LanguageEnum.en, Localization.Language);
+
+            var cell = EngineHost.Build("LanguageItem", "UI.LanguageItem").GetComponent<UI.LanguageItem>();
+            cell.UpdateCell(null, LanguageEnum.fr);
+            cell.OnBtnChangeLanguageClick();
+            Assert.Equal(LanguageEnum.fr, Localization.Language);
+            Assert.Equal("fr", PlayerPrefsAES.GetString("lang"));
+            Assert.True(StartWorld.Pump(() => GameServer.Store.Get(Client.Ins.Player.ID).Lang == "fr", 300, 1f / 30, 30), "the server never heard of it");
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>D5 login modes: the NPC switch logs in through User.superLogin as the device's NPC account.</summary>
+    public class Start_LoginModeTests : IDisposable
+    {
+        [Fact]
+        public void TheNpcSwitchLogsInAsTheNpcAccount()
+        {
+            StartWorld.Boot();
+            PlayerPrefsAES.SetBool("IsInNPC", true);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+
+            Assert.True(Client.Ins.NewNetWork.IsInNPCModel);
+            Assert.Equal("npc:" + Client.Ins.Native.GetDeviceID(), GameServer.Store.Get(Client.Ins.Player.ID).LoginKey);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>D1 GM panels: the GM and report panels show only on a GM build.</summary>
+    public class Start_GmPanelTests : IDisposable
+    {
+        [Fact]
+        public void GmPanelsFollowTheGmSetting()
+        {
+            StartWorld.Boot();
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+            var node = NodeSingleton<Game.UtilityNode>.Ins;
+            Assert.False(node.gm.activeSelf);
+            Assert.False(node.report.activeSelf);
+
+            Client.Ins.Config.IsGM = true;
+            node.InitGM();
+            Assert.True(node.gm.activeSelf);
+            Assert.True(node.report.activeSelf);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>S9 ads: no video is ever ready, so no reward; D2 the GM JumpAD switch skips the ad and rewards.</summary>
+    public class Start_AdsTests : IDisposable
+    {
+        [Fact]
+        public void ARewardVideoNeverFinishesUnlessGmSkipsIt()
+        {
+            StartWorld.Boot();
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+
+            int rewarded = 0;
+            Utility.Ads_ShowVideo(() => rewarded++);
+            StartWorld.Pump(() => false, 30);
+            Assert.Equal(0, rewarded);
+            Assert.Equal(LocalizedUtil.T("AD_NOT_READY"), global::CommonTip.Ins.Content.text.Trim());
+
+            GMPlayer.JumpAD = true;
+            Utility.Ads_ShowVideo(() => rewarded++);
+            Assert.Equal(1, rewarded);
+        }
+
+        public void Dispose()
+        {
+            GMPlayer.JumpAD = false;
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>S8 IAP: the store never pays, so a purchase gives nothing and the server's order stays unpaid.</summary>
+    public class Start_PurchaseTests : IDisposable
+    {
+        [Fact]
+        public void AnUnpaidPurchaseGrantsNothing()
+        {
+            // The server's own catalog (another test may have put its own shelf up).
+            lock (GameServer.Store.Lock) GameServer.Store.S.Products = GameServer.Rules.DefaultProducts();
+            StartWorld.Boot();
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+            long diamonds = Client.Ins.Item.FindItemByType(ItemType.Diamond).NowAmount;
+
+            bool done = false;
+            XPlugin.Data.Json.JArray goods = null;
+            Client.Ins.IAP.GetProduct(ProductEnum.forest_diamond_pack_1).Consumable(g => { goods = g; done = true; });
+            Assert.True(StartWorld.Pump(() => done, 600, 1f / 30, 30), "the purchase never ended");
+
+            Assert.Null(goods);
+            Assert.Equal(diamonds, (long)Client.Ins.Item.FindItemByType(ItemType.Diamond).NowAmount);
+            lock (GameServer.Store.Lock)
+                Assert.Contains(GameServer.Store.S.Orders.Values, o => o.Uid == Client.Ins.Player.ID && o.ProductId == 1 && !o.Paid);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>74 Tutorial: a new player's first guide opens with its talk; tapping through it moves the guide on.</summary>
+    public class Start_TutorialTests : IDisposable
+    {
+        [Fact]
+        public void ANewPlayerTalksThroughTheFirstGuideStep()
+        {
+            StartWorld.Boot();
+            // Each side of the talk prefab holds its two portraits, each with its speech bubble.
+            var prefab = Resources.Load<GameObject>("UI/Guide/TalkGuideDialog").GetComponent<UI.TalkGuideDialog>();
+            foreach (var portrait in new[] { prefab.RoleLeft, prefab.RoleLeft1, prefab.RoleRight, prefab.RoleRight1 })
+            {
+                GameObject side = portrait == prefab.RoleLeft || portrait == prefab.RoleLeft1 ? prefab.RoleLeftNode : prefab.RoleRightNode;
+                portrait.transform.SetParent(side.transform, false);
+                new GameObject("Bubble").transform.SetParent(portrait.transform, false);
+            }
+            // The main screen's energy add button, back on screen when the talk closes.
+            GameObject add = Resources.Load<GameObject>("UI/MergeForest/MainDialog").GetComponent<UI.MainDialog>().energy.Energy_add;
+            add.AddComponent<UnityEngine.UI.Image>();
+            add.AddComponent<UnityEngine.UI.Button>();
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+            Assert.True(StartWorld.Pump(() => UI.TalkGuideDialog.Ins != null, 60), "no guide talk");
+            Assert.True(Client.Ins.Guide.Guide1.IsActive);
+            Assert.Equal(0, Client.Ins.Guide.Guide1.Step);
+
+            // Each tap first completes the typing line, the next one goes on.
+            for (int tap = 0; tap < 20 && Client.Ins.Guide.Guide1.Step == 0; tap++)
+            {
+                StartWorld.Pump(() => false, 30);
+                StartWorld.Click(UI.TalkGuideDialog.Ins.ClickOnConfirm);
+            }
+            Assert.Equal(1, Client.Ins.Guide.Guide1.Step);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>S2 version gate: a client older than the server lets in gets the update prompt and no login.</summary>
+    public class Start_VersionGateTests : IDisposable
+    {
+        [Fact]
+        public void AnOutdatedClientIsSentToTheStoreAndNotLoggedIn()
+        {
+            GameServer.Rules.MinClientVersion = "99.0";
+            StartWorld.Boot();
+            Assert.True(StartWorld.Pump(() => UnityEngine.Object.FindObjectOfType<UI.CheckVersionDialog>() != null, 3000, 1f / 30, 60), "no update prompt");
+            StartWorld.Pump(() => false, 60);
+            Assert.True(string.IsNullOrEmpty(Client.Ins.Player.Me.Token));
+            Assert.True(Client.Ins.TileSceneProgress < 100);
+        }
+
+        public void Dispose()
+        {
+            GameServer.Rules.MinClientVersion = "0.0";
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>S7 session errors: a request whose session the server no longer knows opens the disconnect
+    /// dialog, whose re-login restarts the game into a new session.</summary>
+    public class Start_SessionTests : IDisposable
+    {
+        [Fact]
+        public void ALostSessionOpensTheDisconnectDialogAndStopsSaving()
+        {
+            StartWorld.Boot();
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+            lock (GameServer.Store.Lock) GameServer.Store.Get(Client.Ins.Player.ID).Token = "another-device";
+
+            bool answered = false;
+            Client.Ins.NewNetWork.Req("User.getServerTime", new XPlugin.Data.Json.JObject(), false, r => answered = true);
+            Assert.True(StartWorld.Pump(() => UnityEngine.Object.FindObjectOfType<UI.DisConnectDialog>() != null, 600, 1f / 30, 30), "no disconnect dialog");
+            Assert.False(answered);
+            Assert.True(Client.Ins.NotSave);
+
+            // Its re-login button restarts the game, which logs in again.
+            Client before = Client.Ins;
+            StartWorld.Click(UnityEngine.Object.FindObjectOfType<UI.DisConnectDialog>().OnClickReLogin);
+            Assert.True(StartWorld.Pump(() => Client.Ins != null && Client.Ins != before && UI.MainDialog.Ins != null, 3000, 1f / 30, 60), "the game never came back");
+            lock (GameServer.Store.Lock) Assert.Equal(GameServer.Store.Get(Client.Ins.Player.ID).Token, Client.Ins.Player.Me.Token);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+}

@@ -1,10 +1,15 @@
 // Stand-in for Unity's UnityEngine.Resources, TextAsset, AssetBundle and ResourceRequest/AssetBundleRequest
 // (engine host, not rebuilt). Everything is read from the assets folder (EngineHost.Init; "Assets/" prefixes in
 // the asked path are dropped): a TextAsset is the file itself (the path as is, or with .json/.txt/.bytes/...);
-// a GameObject is a prefab file "<path>.prefab" listing its root's component type names one per line, built
-// with every serialized reference field filled by a blank placeholder (a child object for a component or
-// GameObject field); other assets (sprites, textures, clips, materials ...) are blank placeholder objects.
-// A missing prefab or text file gives null, as Unity does.
+// a GameObject is a prefab file "<path>.prefab" in the format of the project's prefab text files, one entry a
+// line ('#' a comment): "Type" a root component; "field: Type ..." a child named field with those components
+// bound to that serialized field of the first root component having it; "a/b: ..." field b of what a is bound
+// to; "field[N]: ..." N such children for an array or List; "field = Some/Path" a template (that prefab or
+// asset; its component for a component field); "field = \"text\"" a plain value; "/Child/Grand: Type ..." a
+// child by name (in line order). Serialized reference fields that no line names get a blank placeholder (a
+// child object for a component or GameObject field). A data asset with an "<path>.atlas" file (one sprite name
+// a line) gets those sprites in its Sprite array; other assets (sprites, textures, clips, materials ...) are
+// blank placeholder objects. A missing prefab or text file gives null, as Unity does.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -155,6 +160,8 @@ namespace UnityEngine
                 GameObject go = (GameObject)Create(path, typeof(GameObject));
                 return go != null ? go.GetComponent(type) : null;
             }
+            string atlas = typeof(ScriptableObject).IsAssignableFrom(type) ? Find(path, new[] { ".atlas" }) : null;
+            if (atlas != null) return Prefabs.BuildAtlas(type, name, File.ReadAllLines(atlas));
             return Prefabs.Placeholder(type, name);
         }
 
@@ -208,11 +215,13 @@ namespace UnityEngine
         internal static GameObject Build(string name, IEnumerable<string> lines, bool live)
         {
             var types = new List<Type>();
+            var entries = new List<string>();
             bool rect = false, plain = false;
             foreach (string raw in lines)
             {
                 string line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#") || line.StartsWith("//")) continue;
+                if (line.StartsWith("/") || line.IndexOfAny(new[] { ':', '=' }) >= 0) { entries.Add(line); continue; }
                 if (line == "RectTransform" || line == "UnityEngine.RectTransform") { rect = true; continue; }
                 if (line == "Transform" || line == "UnityEngine.Transform") { plain = true; continue; }
                 Type t = ResolveType(line);
@@ -222,8 +231,15 @@ namespace UnityEngine
             if (!plain && types.Any(IsUiType)) rect = true;
             GameObject go = new GameObject(name, rect, false);
             foreach (Type t in types) go.AddComponentSilently(t);
+            var bound = new Dictionary<string, List<Bound>>();
+            foreach (string entry in entries)
+            {
+                try { Apply(go, entry, bound); }
+                catch (Exception e) { Debug.LogError("Prefab '" + name + "', line '" + entry + "': " + e.Message); }
+            }
             int budget = 400;
-            foreach (Component c in go.m_Components.ToArray()) Fill(c, 0, ref budget);
+            foreach (Component c in go.Walk(true).SelectMany(g => g.m_Components).ToArray())
+                if (!(c is Transform)) Fill(c, 0, ref budget);
             if (live)
             {
                 EngineHost.AddRoot(go);
@@ -232,6 +248,142 @@ namespace UnityEngine
                 else go.ActivateTree();
             }
             return go;
+        }
+
+        /// <summary>What a field path is bound to: a component, object or [Serializable] value, and the object
+        /// that holds it (parent of the children made for its own fields).</summary>
+        sealed class Bound
+        {
+            public object Value;
+            public GameObject Host;
+            public Bound(object value, GameObject host) { Value = value; Host = host; }
+        }
+
+        /// <summary>One entry line: "field: Types", "a/b: Types", "field[N]: Types", "field = Path", "field = \"text\"",
+        /// "/Child/Grand: Types".</summary>
+        static void Apply(GameObject root, string line, Dictionary<string, List<Bound>> bound)
+        {
+            int eq = line.IndexOf('='), colon = line.IndexOf(':');
+            bool assign = eq >= 0 && (colon < 0 || eq < colon);
+            string lhs = line.Substring(0, assign ? eq : colon >= 0 ? colon : line.Length).Trim();
+            string rhs = assign ? line.Substring(eq + 1).Trim() : colon >= 0 ? line.Substring(colon + 1).Trim() : "";
+            Type[] types = assign ? new Type[0] : rhs.Split(new[] { ' ', '\t', ',' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(n => ResolveType(n) ?? throw new Exception("no component type named '" + n + "'")).ToArray();
+            if (lhs.StartsWith("/"))
+            {
+                Transform t = root.transform;
+                foreach (string part in lhs.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+                    t = t.Find(part) ?? NewChild(part, t.gameObject, false).transform;
+                foreach (Type type in types) if (t.gameObject.GetComponent(type) == null) t.gameObject.AddComponentSilently(type);
+                return;
+            }
+            int count = -1, bracket = lhs.IndexOf('[');
+            if (bracket >= 0)
+            {
+                count = int.Parse(lhs.Substring(bracket + 1, lhs.IndexOf(']') - bracket - 1));
+                lhs = lhs.Substring(0, bracket);
+            }
+            var made = new List<Bound>();
+            foreach (Bound owner in Owners(root, lhs, bound))
+            {
+                string fieldName = lhs.Substring(lhs.LastIndexOf('/') + 1);
+                object target;
+                FieldInfo f = FieldOf(owner, fieldName, out target);
+                if (f == null) throw new Exception("no serialized field '" + fieldName + "'");
+                Type ft = f.FieldType;
+                bool list = ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>);
+                Type et = ft.IsArray ? ft.GetElementType() : list ? ft.GetGenericArguments()[0] : ft;
+                var values = new List<object>();
+                for (int i = 0; i < Math.Max(count, 1); i++)
+                {
+                    object v;
+                    if (assign) v = Value(rhs, et);
+                    else if (typeof(Object).IsAssignableFrom(et)) v = MakeBound(fieldName, owner.Host, et, types);
+                    else v = count < 0 && f.GetValue(target) != null ? f.GetValue(target) : Activator.CreateInstance(et, true);
+                    values.Add(v);
+                    made.Add(new Bound(v, v is Component ? ((Component)v).gameObject : v as GameObject ?? owner.Host));
+                }
+                if (ft.IsArray || list)
+                {
+                    if (count < 0) throw new Exception("'" + fieldName + "' is a list: write " + fieldName + "[N]");
+                    Array arr = Array.CreateInstance(et, values.Count);
+                    for (int i = 0; i < values.Count; i++) arr.SetValue(values[i], i);
+                    object list1 = arr;
+                    if (list) { System.Collections.IList l = (System.Collections.IList)Activator.CreateInstance(ft); foreach (object v in values) l.Add(v); list1 = l; }
+                    f.SetValue(target, list1);
+                }
+                else f.SetValue(target, values[0]);
+            }
+            if (!assign) bound[lhs] = made;
+        }
+
+        /// <summary>The bindings that a field path's last field belongs to: the root's components, or what its
+        /// parent path is bound to (bound now as "parent:" when no earlier line did).</summary>
+        static List<Bound> Owners(GameObject root, string path, Dictionary<string, List<Bound>> bound)
+        {
+            int slash = path.LastIndexOf('/');
+            if (slash < 0) return new List<Bound> { new Bound(null, root) };
+            string parent = path.Substring(0, slash);
+            if (!bound.ContainsKey(parent)) Apply(root, parent + ":", bound);
+            return bound[parent];
+        }
+
+        /// <summary>The serialized field of that name on the bound value, else on the first component of its
+        /// object that has one.</summary>
+        static FieldInfo FieldOf(Bound owner, string name, out object target)
+        {
+            var candidates = new List<object>();
+            if (owner.Value != null && !(owner.Value is GameObject)) candidates.Add(owner.Value);
+            if (owner.Value == null || owner.Value is GameObject || owner.Value is Component) candidates.AddRange(owner.Host.m_Components.Where(c => !(c is Transform)));
+            foreach (object c in candidates)
+            {
+                FieldInfo f = SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == name);
+                if (f != null) { target = c; return f; }
+            }
+            target = null;
+            return null;
+        }
+
+        /// <summary>A new child of host named after the field, with the listed components and the field's type.</summary>
+        static Object MakeBound(string name, GameObject host, Type type, Type[] types)
+        {
+            if (type != typeof(GameObject) && type != typeof(Object) && !typeof(Component).IsAssignableFrom(type)) return Placeholder(type, name);
+            GameObject child = NewChild(name, host, typeof(RectTransform).IsAssignableFrom(type) || IsUiType(type) || types.Any(IsUiType));
+            foreach (Type t in types) child.AddComponentSilently(t);
+            if (type == typeof(GameObject) || type == typeof(Object)) return child;
+            Component listed = types.Select(t => child.GetComponent(t)).FirstOrDefault(c => type.IsInstanceOfType(c));
+            if (listed != null) return listed;
+            if (child.GetComponent(type) == null)
+            {
+                if (type.IsAbstract) throw new Exception("field '" + name + "' needs a component of type " + type.Name);
+                child.AddComponentSilently(type);
+            }
+            return child.GetComponent(type);
+        }
+
+        static GameObject NewChild(string name, GameObject parent, bool rect)
+        {
+            GameObject child = new GameObject(name, rect || parent.transform is RectTransform, false);
+            child.transform.SetParentSilently(parent.transform);
+            return child;
+        }
+
+        /// <summary>"text" (or a plain number, bool, enum name) as a value of the field's type; else a
+        /// template: the prefab (or asset) at that Resources path, for a component type its component.</summary>
+        static object Value(string text, Type type)
+        {
+            bool quoted = text.Length >= 2 && text[0] == '"' && text[text.Length - 1] == '"';
+            if (quoted) text = text.Substring(1, text.Length - 2);
+            if (typeof(Object).IsAssignableFrom(type) && !quoted)
+            {
+                bool transform = typeof(Transform).IsAssignableFrom(type);
+                Object asset = AssetStore.Load(text, transform ? typeof(GameObject) : type);
+                if (asset == null) throw new Exception("no asset '" + text + "' of type " + type.Name);
+                return transform ? ((GameObject)asset).transform : asset;
+            }
+            if (type == typeof(string)) return text;
+            if (type.IsEnum) return Enum.Parse(type, text);
+            return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         static bool IsUiType(Type t)
@@ -340,6 +492,16 @@ namespace UnityEngine
                 }
                 if (value != null) f.SetValue(target, value);
             }
+        }
+
+        /// <summary>A data asset whose Sprite array holds blank sprites of the listed names.</summary>
+        internal static Object BuildAtlas(Type type, string name, IEnumerable<string> lines)
+        {
+            Object atlas = Placeholder(type, name);
+            FieldInfo f = SerializedFields(type).FirstOrDefault(x => x.FieldType == typeof(Sprite[]));
+            if (f == null) { Debug.LogError("Atlas '" + name + "': " + type.Name + " has no Sprite[] field"); return atlas; }
+            f.SetValue(atlas, lines.Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")).Select(l => (Sprite)Placeholder(typeof(Sprite), l)).ToArray());
+            return atlas;
         }
 
         /// <summary>A blank object of an asset type (sprite, texture, clip, material, data asset ...).</summary>

@@ -57,6 +57,23 @@ namespace GameServer
                     ["order"] = i + 1,
                 });
             }
+            // The first-purchase diamond packs (ptype 16-21: twice the gems) and the first tile's initial one (ptype 22).
+            for (int i = 0; i < 7; i++)
+            {
+                int gem = i < 6 ? gems[i] * 2 : gems[0] * 8;
+                string name = i < 6 ? "forest_diamond_pack_first_" + (i + 1) : "forest_diamond_pack_initial_first_1";
+                arr.Add(new JsonObject
+                {
+                    ["id"] = 16 + i,
+                    ["name"] = name,
+                    ["payload"] = new JsonArray(new JsonArray(2, gem)),
+                    ["info"] = new JsonObject { ["ptype"] = 16 + i, ["vipExp"] = (int)Math.Round(us[i % 6] * 10), ["name"] = "Gem_Pack_First_" + (i + 1), ["desc"] = "", ["img"] = "" },
+                    ["usPrice"] = us[i % 6],
+                    ["cnPrice"] = cn[i % 6],
+                    ["appStoreID"] = name,
+                    ["order"] = 16 + i,
+                });
+            }
             // The first-charge / month-card offer: one reward list per claim slot (three).
             var slot = new Func<JsonNode>(() => new JsonArray(new JsonArray(2, 100), new JsonArray(1, 1000)));
             arr.Add(new JsonObject

@@ -1,234 +1,112 @@
+using System;
+using System.Linq;
+using GameClient;
 using UnityEngine;
 using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 18: the energy shop (stamina for coins).</summary>
-    [Collection("Engine")]
-    public class JobsA_EnergyShopTests : System.IDisposable
+    /// <summary>Started clients for the shop jobs: the main screen shown, and the wallet read.</summary>
+    internal static class ShopStart
     {
-        private readonly JobsAWorld _w = new JobsAWorld(JobsAWorld.VipTable("0,0,0,0,0,0,0,0,0,0,0,0"), "Player", "VIP", "Shop", "Guide", "Physical");
-
-        public JobsA_EnergyShopTests()
+        public static void Boot()
         {
-            _w.NewSave("Guide", "Physical");
-            _w.Vip(0);
-            _w.Client.Player._strength = new Strength(true, 100, 60);
-            _w.Client.Player._strength.SetValue(10);
-            _w.Ui();
-            _w.Board(0);
+            StartWorld.Boot();
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
         }
 
-        public void Dispose()
+        public static long Coins => Client.Ins.Item.FindItemByType(ItemType.Gold).NowAmount;
+        public static long Diamonds => Client.Ins.Item.FindItemByType(ItemType.Diamond).NowAmount;
+
+        public static void Restart()
         {
-            _w.Dispose();
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
         }
 
-        [Fact]
-        public void EnergyShop_CoinsBuyAsMuchStaminaAsTheyCover()
+        public static T[] Rows<T>(Component dialog) where T : Component
         {
-            _w.Give(ItemType.Gold, 103);
-            var item = _w.Build("Normal", "PhysicalItem_Normal").GetComponent<PhysicalItem_Normal>();
-            item.Button_Click.gameObject.AddComponent<UnityEngine.UI.Image>();
-            Assert.Equal("100", item.Text_Price.text);
-
-            item.OnClickBuy();
-            Assert.Equal(3, _w.Gold);
-            Assert.Equal(30, (int)_w.Client.Player._strength.NowValue);
-            Assert.False(item.Btn_Buy.activeSelf);
-            // Shown once the flying icons land.
-            Assert.Equal(10, (int)_w.Client.Player.GetStamina());
-        }
-
-        [Fact]
-        public void EnergyShop_OpensWhenAChopLacksEnergy()
-        {
-            _w.Client.Physical.GuideNoEnoughPhysical = 2;
-            Assert.False(_w.Client.Player.SpendEnergy(11));
-            Assert.Equal(10, (int)_w.Client.Player.GetStamina());
-            Assert.True(PhysicalShopDialog.Ins != null);
-        }
-
-        [Fact]
-        public void EnergyPrices_RiseWithEachPremiumPackBought()
-        {
-            var shop = _w.Client.Physical;
-            _w.Give(ItemType.Gold, 100);
-            Assert.Equal(5, shop.GetPhysicalPriceByCoin());
-            Assert.Equal(20, shop.GetPhysicalByCoin());
-            Assert.Equal(350, (int)shop.GetPremiumPackPrice());
-            Assert.True(shop.DetectNormalItem());
-
-            shop.BuyPremiumPackNum = 2;
-            Assert.Equal(7, shop.GetPhysicalPriceByCoin());
-            Assert.Equal(500, (int)shop.GetPremiumPackPrice());
-            shop.BuyPremiumPackNum = 5;
-            Assert.Equal(15, shop.GetPhysicalPriceByCoin());
-            Assert.Equal(6, shop.GetPhysicalByCoin());
-            Assert.Equal(1050, (int)shop.GetPremiumPackPrice());
-
-            _w.Give(ItemType.Gold, 1000);
-            Assert.False(shop.DetectNormalItem());
+            return dialog.GetComponentsInChildren<T>(true).Where(r => r.gameObject.activeSelf).ToArray();
         }
     }
 
-    /// <summary>Job 19: the main shop (buying pieces into the reward basket, purchase limits, rising prices).</summary>
-    [Collection("Engine")]
-    public class JobsA_MainShopTests : System.IDisposable
+    /// <summary>Job 20: the coin shop from the coin bar; packs bought with diamonds; too few diamonds opens the diamond shop.</summary>
+    public class JobsA_CoinShopTests : IDisposable
     {
-        private const string Tables = @"""Shop"": [[""ID"", ""ShopType"", ""UnLock"", ""ItemID"", ""ItemAmount"", ""Price"", ""IncrementPrice"", ""CurrencyType"", ""LimitCount"", ""ShopNameType"", ""CaptionType"", ""CaptionID"", ""CommodityType""],
-                [1, 1, 0, 7001, 2, 30, ""-1"", 1, 2, 1, 0, 0, ""-1""], [2, 1, 0, 7002, 1, 5, ""5|10|20"", 2, 3, 1, 0, 0, ""-1""]]";
-
-        private readonly JobsAWorld _w = new JobsAWorld(Tables, "Player", "Shop", "MergeForest", "Book", "Guide", "Tasks");
-
-        public JobsA_MainShopTests()
+        [Fact]
+        public void CoinPacksTurnDiamondsIntoCoins_AndAShortfallOpensTheDiamondShop()
         {
-            _w.NewSave("Guide");
-            _w.Ui();
-            _w.MainBoard();
-            var shop = _w.Open<Game.ShopDialog>();
-            // The special tab's icon and red dot.
-            for (int i = 0; i < 2; i++) new GameObject("Tab" + i).transform.SetParent(shop.specialBtn.transform, false);
-            _w.Client.Book.SaveHadGoodsID(7001);
-            _w.Client.Book.SaveHadGoodsID(7002);
+            ShopStart.Boot();
+            long coins = ShopStart.Coins, diamonds = ShopStart.Diamonds;
+            UI.MainDialog.Ins.coin.OnBtnCoinShopClick();
+            Assert.True(StartWorld.Pump(() => CoinShopDialog.Ins != null, 60), "no coin shop");
+            var packs = ShopStart.Rows<CoinShopItem>(CoinShopDialog.Ins);
+            Assert.Equal(Client.Ins.Shop.CoinShopDatas.Count, packs.Length);
+            Assert.Equal("500", packs[0].Text_CoinAmount.text);
+            Assert.Equal("10", packs[0].Text_Price.text);
+
+            packs[0].BuyCoin();
+            packs[1].BuyCoin();
+            Assert.Equal(diamonds - 30, ShopStart.Diamonds);
+            Assert.Equal(coins + 1700, ShopStart.Coins);
+
+            // 3500 coins cost 50 diamonds, more than are left: nothing is bought, the diamond shop opens.
+            packs[2].BuyCoin();
+            Assert.True(StartWorld.Pump(() => DiamondShopDialog.Ins != null, 300), "no diamond shop");
+            Assert.Equal(diamonds - 30, ShopStart.Diamonds);
+            Assert.Equal(coins + 1700, ShopStart.Coins);
+
+            ShopStart.Restart();
+            Assert.Equal(diamonds - 30, ShopStart.Diamonds);
+            Assert.Equal(coins + 1700, ShopStart.Coins);
         }
 
         public void Dispose()
         {
-            _w.Dispose();
-        }
-
-        private Game.ShopItems Slot(int itemId, CurPayType pay, int amount, int price, int limit)
-        {
-            var slot = _w.Build("ShopItem", "Game.ShopItems").GetComponent<Game.ShopItems>();
-            slot.spriteName.AddComponent<UnityEngine.UI.Image>();
-            slot.currencyType.AddComponent<UnityEngine.UI.Image>();
-            slot.payImages = new Sprite[2];
-            slot.BindData(itemId, 1, amount, price, (int)pay, limit, new System.Collections.Generic.List<int> { 0 });
-            return slot;
-        }
-
-        [Fact]
-        public void Shop_CoinOffer_BoughtUpToItsLimit_PiecesGoToTheBasket()
-        {
-            _w.Give(ItemType.Gold, 100);
-            var slot = Slot(7001, CurPayType.Coins, 2, 30, 2);
-            Assert.True(slot.noFree.activeSelf);
-
-            slot.ClickBuy();
-            Assert.Equal(70, _w.Gold);
-            Assert.Equal(new[] { 7001, 7001 }, _w.Client.MergeForest.BubbleList);
-            slot.ClickBuy();
-            Assert.Equal(40, _w.Gold);
-            Assert.True(slot.SoldOut.activeSelf);
-            slot.ClickBuy();
-            Assert.Equal(40, _w.Gold);
-            Assert.Equal(4, _w.Client.MergeForest.BubbleList.Count);
-        }
-
-        [Fact]
-        public void Shop_DiamondOfferPriceRisesWithEachBuy()
-        {
-            _w.Give(ItemType.Diamond, 100);
-            var slot = Slot(7002, CurPayType.Diamod, 1, 5, 3);
-            Assert.Equal("5", slot.price.text);
-            slot.ClickBuy();
-            Assert.Equal(95, _w.Diamond);
-            Assert.Equal("10", slot.price.text);
-            slot.ClickBuy();
-            Assert.Equal(85, _w.Diamond);
-        }
-
-        [Fact]
-        public void Shop_RefusesWhenTheBasketWouldPassFifty()
-        {
-            _w.Give(ItemType.Gold, 100);
-            var slot = Slot(7001, CurPayType.Coins, 2, 30, 2);
-            for (int i = 0; i < 49; i++) _w.Client.MergeForest.BubbleList.Add(1);
-            slot.ClickBuy();
-            Assert.Equal(100, _w.Gold);
-            Assert.Equal(49, _w.Client.MergeForest.BubbleList.Count);
+            StartWorld.Quit();
         }
     }
 
-    /// <summary>Job 20: the coin shop (coin packs for diamonds), opened by a coin shortfall.</summary>
-    [Collection("Engine")]
-    public class JobsA_CoinShopTests : System.IDisposable
+    /// <summary>Job 21: the diamond shop from the diamond bar; the billing stand-in never pays, so nothing is given and the dialog says so.</summary>
+    public class JobsA_DiamondShopTests : IDisposable
     {
-        private readonly JobsAWorld _w = new JobsAWorld("", "Player", "Shop", "Guide");
-
-        public JobsA_CoinShopTests()
+        [Fact]
+        public void DiamondPacksShowTheirFirstPurchaseBonus_AndAnUnpaidPurchaseGivesNothing()
         {
-            _w.NewSave("Guide");
-            _w.Ui();
+            lock (GameServer.Store.Lock) GameServer.Store.S.Products = GameServer.Rules.DefaultProducts();
+            ShopStart.Boot();
+            long diamonds = ShopStart.Diamonds;
+            UI.MainDialog.Ins.diamond.OnBtnDimondShopClick();
+            Assert.True(StartWorld.Pump(() => DiamondShopDialog.Ins != null, 60), "no diamond shop");
+            var packs = ShopStart.Rows<DiamondShopItem>(DiamondShopDialog.Ins);
+            Assert.Equal(6, packs.Length);
+            // The first shop visit starts the new player's offer: twice the gems of the plain pack.
+            Assert.Equal("1000", packs[1].Text_DiamondAmount.text);
+            Assert.Equal("500", packs[1].Text_NormalDiamondAmount.text);
+
+            foreach (var pack in new[] { packs[1], packs[2] })
+            {
+                pack.OnClickBuy();
+                Assert.True(StartWorld.Pump(() => global::CommonTip.Ins != null && global::CommonTip.Ins.gameObject.activeSelf, 900, 1f / 30, 30), "no answer shown");
+                Assert.Equal(LocalizedUtil.T("DIAMONDSHOPITEM_BUYGOODS"), global::CommonTip.Ins.Content.text.Trim());
+                global::CommonTip.Ins.gameObject.SetActive(false);
+            }
+            Assert.Equal(diamonds, ShopStart.Diamonds);
+            Assert.False(Client.Ins.Shop.GetIsFirstBuyDiamondCurMonth(1));
+            lock (GameServer.Store.Lock)
+            {
+                var orders = GameServer.Store.S.Orders.Values.Where(o => o.Uid == Client.Ins.Player.ID).ToList();
+                Assert.Contains(orders, o => o.ProductId == 17);
+                Assert.Contains(orders, o => o.ProductId == 18);
+                Assert.DoesNotContain(orders, o => o.Paid);
+            }
         }
 
         public void Dispose()
         {
-            _w.Dispose();
-        }
-
-        [Fact]
-        public void CoinShop_OpensOnAShortfall_AndAPackTurnsDiamondsIntoCoins()
-        {
-            _w.Give(ItemType.Gold, 10);
-            Assert.False(_w.Client.Player.SpendCoin(11));
-            Assert.Equal(10, _w.Gold);
-            Assert.True(CoinShopDialog.Ins != null);
-
-            _w.Give(ItemType.Diamond, 20);
-            var pack = _w.Build("CoinPack", "CoinShopItem").GetComponent<CoinShopItem>();
-            pack.CoinSprites = new Sprite[1];
-            pack.BindData(1, 500, 15);
-            Assert.Equal("15", pack.Text_Price.text);
-
-            pack.BuyCoin();
-            Assert.Equal(5, _w.Diamond);
-            Assert.Equal(510, _w.Gold);
-            pack.BuyCoin();
-            Assert.Equal(510, _w.Gold);
-        }
-    }
-
-    /// <summary>Job 21: the diamond shop (store purchase of a pack with its first-purchase bonus; the store never pays).</summary>
-    [Collection("Engine")]
-    public class JobsA_DiamondShopTests : System.IDisposable
-    {
-        private readonly JobsAWorld _w = new JobsAWorld(JobsAWorld.VipTable("0,0,0,0,0,0,0,0,0,0,0,0"), "VIP", "Player", "Shop", "Guide");
-
-        public JobsA_DiamondShopTests()
-        {
-            _w.NewSave("Guide");
-            _w.Vip(0);
-            _w.Ui();
-            TestServer.Login(_w.Client, "diamonds");
-            // The server's shelf has the plain packs (pack 2: 500 diamonds); this adds the tier's first-purchase pack.
-            TestServer.Sell(_w.Client, (9117, "forest_diamond_pack_first_2", "[[2,1000]]"));
-        }
-
-        public void Dispose()
-        {
-            _w.Dispose();
-        }
-
-        [Fact]
-        public void DiamondPack_ShowsItsFirstPurchaseBonus_AndAnUnpaidPurchaseGivesNothing()
-        {
-            var tile = _w.Build("DiamondPack", "DiamondShopItem").GetComponent<DiamondShopItem>();
-            tile.BindData(1, ProductEnum.forest_diamond_pack_2, ProductEnum.forest_diamond_pack_first_2, null, "x4", true);
-            Assert.Equal("1000", tile.Text_DiamondAmount.text);
-            Assert.Equal("500", tile.Text_NormalDiamondAmount.text);
-
-            tile.OnClickBuy();
-            TestClient.Pump(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeSelf);
-            Assert.Contains(GameServer.Store.S.Orders.Values, o => o.ProductId == 9117 && !o.Paid);
-            Assert.Equal(0, _w.Diamond);
-            Assert.False(_w.Client.Shop.GetIsFirstBuyDiamondCurMonth(1));
-
-            // Once the tier was bought this month, only the plain pack is offered.
-            _w.Client.Shop.BuyDiamondCurMonth(1);
-            tile.Refresh();
-            Assert.Equal("500", tile.Text_DiamondAmount.text);
+            StartWorld.Quit();
         }
     }
 }

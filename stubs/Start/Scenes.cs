@@ -25,7 +25,9 @@ namespace Start
                 GameObject canvas = EngineHost.Build("CanvasNode", "Game.CanvasNode");
                 GameObject manager = EngineHost.Build("ManagerNode", "Game.ManagerNode");
                 Child(manager, "AudioManager", "UI.AudioManager");
-                Child(manager, "EffectManager", "FX.EffectManager");
+                // The flying icon the effects pool clones is an image that fades (its pool a canvas of its own).
+                Child(manager, "EffectManager", "FX.EffectManager", "UIPool: FX.UICanvasPool UnityEngine.Canvas", "UIPool/itemImg: UnityEngine.UI.Image UnityEngine.CanvasGroup");
+                Child(manager, "EffectManager3D", "FX.EffectManager3D");
                 EngineHost.Build("CameraNode", "Game.CameraNode");
                 EngineHost.Build("HotUpdate", "GameClient.HotUpdate");
                 // The four dialog stacks, later ones drawn over earlier ones.
@@ -57,7 +59,7 @@ namespace Start
                 manager.itemPrefab11 = Template(prefabs, "Item11", "Game.Item11");
                 manager.itemPrefab22 = Template(prefabs, "Item22", "Game.Item22");
                 manager.itemPrefabHuman = Template(prefabs, "ItemHuman", "Game.ItemHuman");
-                EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");
+                EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow").tag = "MainCamera";
                 EngineHost.Build("InputManager", "InputManager");
                 EngineHost.Build("FloaterManager", "FloaterManager");
             });

@@ -6,13 +6,35 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Started clients for the shop jobs: the main screen shown, and the wallet read.</summary>
-    internal static class ShopStart
+    /// <summary>Started clients for the main island's economy jobs: the main screen shown, the wallet read.</summary>
+    internal static class IslandStart
     {
         public static void Boot()
         {
             StartWorld.Boot();
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+        }
+
+        /// <summary>The player is past the tutorial: its guides ended, its talk closed back to the main screen.</summary>
+        public static void PastTutorial()
+        {
+            foreach (var guide in Client.Ins.Guide.guides) guide.StopGuide();
+            while (UI.ModMenu.Ins.Pages.Peek().Count > 1) UI.ModMenu.Ins.Back();
+        }
+
+        /// <summary>Waits for a dialog, closing the other popups the queue shows first (as a player taps them away).</summary>
+        public static bool Shows(Func<bool> shown)
+        {
+            return StartWorld.Pump(() =>
+            {
+                if (shown()) return true;
+                if (UI.ModMenu.Ins.Pages.Peek().Count > 1)
+                {
+                    UI.ModMenu.Ins.Back();
+                    Client.Ins.DialogQueue.TryDequeue();
+                }
+                return false;
+            }, 600);
         }
 
         public static long Coins => Client.Ins.Item.FindItemByType(ItemType.Gold).NowAmount;
@@ -38,29 +60,29 @@ namespace GameClient.Tests
         [Fact]
         public void CoinPacksTurnDiamondsIntoCoins_AndAShortfallOpensTheDiamondShop()
         {
-            ShopStart.Boot();
-            long coins = ShopStart.Coins, diamonds = ShopStart.Diamonds;
+            IslandStart.Boot();
+            long coins = IslandStart.Coins, diamonds = IslandStart.Diamonds;
             UI.MainDialog.Ins.coin.OnBtnCoinShopClick();
             Assert.True(StartWorld.Pump(() => CoinShopDialog.Ins != null, 60), "no coin shop");
-            var packs = ShopStart.Rows<CoinShopItem>(CoinShopDialog.Ins);
+            var packs = IslandStart.Rows<CoinShopItem>(CoinShopDialog.Ins);
             Assert.Equal(Client.Ins.Shop.CoinShopDatas.Count, packs.Length);
             Assert.Equal("500", packs[0].Text_CoinAmount.text);
             Assert.Equal("10", packs[0].Text_Price.text);
 
             packs[0].BuyCoin();
             packs[1].BuyCoin();
-            Assert.Equal(diamonds - 30, ShopStart.Diamonds);
-            Assert.Equal(coins + 1700, ShopStart.Coins);
+            Assert.Equal(diamonds - 30, IslandStart.Diamonds);
+            Assert.Equal(coins + 1700, IslandStart.Coins);
 
             // 3500 coins cost 50 diamonds, more than are left: nothing is bought, the diamond shop opens.
             packs[2].BuyCoin();
             Assert.True(StartWorld.Pump(() => DiamondShopDialog.Ins != null, 300), "no diamond shop");
-            Assert.Equal(diamonds - 30, ShopStart.Diamonds);
-            Assert.Equal(coins + 1700, ShopStart.Coins);
+            Assert.Equal(diamonds - 30, IslandStart.Diamonds);
+            Assert.Equal(coins + 1700, IslandStart.Coins);
 
-            ShopStart.Restart();
-            Assert.Equal(diamonds - 30, ShopStart.Diamonds);
-            Assert.Equal(coins + 1700, ShopStart.Coins);
+            IslandStart.Restart();
+            Assert.Equal(diamonds - 30, IslandStart.Diamonds);
+            Assert.Equal(coins + 1700, IslandStart.Coins);
         }
 
         public void Dispose()
@@ -76,11 +98,11 @@ namespace GameClient.Tests
         public void DiamondPacksShowTheirFirstPurchaseBonus_AndAnUnpaidPurchaseGivesNothing()
         {
             lock (GameServer.Store.Lock) GameServer.Store.S.Products = GameServer.Rules.DefaultProducts();
-            ShopStart.Boot();
-            long diamonds = ShopStart.Diamonds;
+            IslandStart.Boot();
+            long diamonds = IslandStart.Diamonds;
             UI.MainDialog.Ins.diamond.OnBtnDimondShopClick();
             Assert.True(StartWorld.Pump(() => DiamondShopDialog.Ins != null, 60), "no diamond shop");
-            var packs = ShopStart.Rows<DiamondShopItem>(DiamondShopDialog.Ins);
+            var packs = IslandStart.Rows<DiamondShopItem>(DiamondShopDialog.Ins);
             Assert.Equal(6, packs.Length);
             // The first shop visit starts the new player's offer: twice the gems of the plain pack.
             Assert.Equal("1000", packs[1].Text_DiamondAmount.text);
@@ -93,7 +115,7 @@ namespace GameClient.Tests
                 Assert.Equal(LocalizedUtil.T("DIAMONDSHOPITEM_BUYGOODS"), global::CommonTip.Ins.Content.text.Trim());
                 global::CommonTip.Ins.gameObject.SetActive(false);
             }
-            Assert.Equal(diamonds, ShopStart.Diamonds);
+            Assert.Equal(diamonds, IslandStart.Diamonds);
             Assert.False(Client.Ins.Shop.GetIsFirstBuyDiamondCurMonth(1));
             lock (GameServer.Store.Lock)
             {
@@ -102,6 +124,97 @@ namespace GameClient.Tests
                 Assert.Contains(orders, o => o.ProductId == 18);
                 Assert.DoesNotContain(orders, o => o.Paid);
             }
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+}
+
+namespace GameClient.Tests
+{
+    /// <summary>Job 18: the energy shop once a chop lacks energy: stamina for coins, the premium pack, and the lucky card drawn and tripled with diamonds.</summary>
+    public class JobsA_EnergyShopTests : IDisposable
+    {
+        static int Stamina => Client.Ins.Player._strength.NowValue;
+
+        [Fact]
+        public void StaminaBoughtWithCoins_AndTheLuckyCardTripledWithDiamonds()
+        {
+            IslandStart.Boot();
+            // Both energy guides were played before (the first two shortfalls).
+            Client.Ins.Physical.GuideNoEnoughPhysical = 2;
+            Assert.True(Client.Ins.Player.SpendEnergy(Stamina));
+            Assert.False(Client.Ins.Player.SpendEnergy(1));
+            Assert.True(StartWorld.Pump(() => PhysicalShopDialog.Ins != null, 60), "no energy shop");
+            long coins = IslandStart.Coins, diamonds = IslandStart.Diamonds;
+
+            var normal = IslandStart.Rows<PhysicalItem_Normal>(PhysicalShopDialog.Ins).Single();
+            int price = int.Parse(normal.Text_Price.text), amount = int.Parse(normal.Text_GoodNum.text);
+            normal.OnClickBuy();
+            Assert.Equal(coins - price, IslandStart.Coins);
+            Assert.Equal(amount, Stamina);
+            Assert.False(normal.Btn_Buy.activeSelf);
+
+            // The premium pack costs more coins than are left: the coin shop opens instead.
+            var premium = IslandStart.Rows<PhysicalItem_Premium>(PhysicalShopDialog.Ins).Single();
+            premium.OnClickBuy();
+            Assert.True(StartWorld.Pump(() => CoinShopDialog.Ins != null, 60), "no coin shop");
+            Assert.Equal(amount, Stamina);
+
+            IslandStart.Rows<PhysicalItem_Card>(PhysicalShopDialog.Ins).Single().OnClickBuy();
+            Assert.True(StartWorld.Pump(() => PhysicalCardDialog.Ins != null, 60), "no card draw");
+            Assert.True(StartWorld.Pump(() => !PhysicalCardDialog.Ins.DisableClick.activeSelf, 600), "the cards were never dealt");
+            var card = IslandStart.Rows<CardItem>(PhysicalCardDialog.Ins.CreatePos).First();
+            card.OnClickChoice();
+            Assert.True(StartWorld.Pump(() => PhysicalCardDialog.Ins.ObjLuckyX3.activeSelf, 300), "the card never turned");
+            var drawn = card.GetCardData();
+            PhysicalCardDialog.Ins.OnClickBtnLucky();
+            if (drawn.Diamond > 0)
+            {
+                Assert.Equal(diamonds - drawn.Diamond, IslandStart.Diamonds);
+                Assert.Equal(amount + drawn.HPAmount * 3, Stamina);
+            }
+            else
+            {
+                // A free triple is an ad, which never finishes: take the card as it is.
+                Assert.True(PhysicalCardDialog.Ins != null);
+                PhysicalCardDialog.Ins.OnClickBtnLuckyCancel();
+                Assert.Equal(amount + drawn.HPAmount, Stamina);
+            }
+            Assert.True(Client.Ins.Physical.HasReceiveCard);
+
+            int kept = Stamina;
+            IslandStart.Restart();
+            Assert.Equal(kept, Stamina);
+            Assert.True(Client.Ins.Physical.HasReceiveCard);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>Job 19: the main shop from the shop button: found pieces for coins and diamonds go to the reward basket; a refresh costs diamonds.</summary>
+    public class JobsA_MainShopTests : IDisposable
+    {
+        [Fact]
+        public void PiecesBoughtWithCoinsAndDiamonds_AndARefreshForDiamonds()
+        {
+            IslandStart.Boot();
+            Console.Error.WriteLine("HAD: " + string.Join(",", Client.Ins.Book.HadGoodsItems.Keys) + " lvl " + Client.Ins.Experience.NowLevel);
+            UI.MainDialog.Ins.OnBtnShopClick();
+            Assert.True(StartWorld.Pump(() => Game.ShopDialog.Ins != null && IslandStart.Rows<Game.ShopItems>(Game.ShopDialog.Ins).Length > 0, 300), "no shop items");
+            var slots = IslandStart.Rows<Game.ShopItems>(Game.ShopDialog.Ins);
+            long coins = IslandStart.Coins, diamonds = IslandStart.Diamonds;
+            int basket = Client.Ins.MergeForest.BubbleList.Count;
+            foreach (var slot in slots) slot.ClickBuy();
+            Assert.True(IslandStart.Coins < coins);
+            Assert.True(IslandStart.Diamonds < diamonds);
+            Assert.True(Client.Ins.MergeForest.BubbleList.Count > basket);
         }
 
         public void Dispose()

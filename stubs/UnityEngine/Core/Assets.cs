@@ -269,13 +269,18 @@ namespace UnityEngine
             string rhs = assign ? line.Substring(eq + 1).Trim() : colon >= 0 ? line.Substring(colon + 1).Trim() : "";
             Type[] types = assign ? new Type[0] : rhs.Split(new[] { ' ', '\t', ',' }, StringSplitOptions.RemoveEmptyEntries)
                 .Select(n => ResolveType(n) ?? throw new Exception("no component type named '" + n + "'")).ToArray();
+            List<Bound> owners = null;
             if (lhs.StartsWith("/"))
             {
+                // "/Child/field = value": the last name is a serialized field of the child's components.
+                string[] parts = lhs.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
                 Transform t = root.transform;
-                foreach (string part in lhs.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
-                    t = t.Find(part) ?? NewChild(part, t.gameObject, false).transform;
+                for (int p = 0; p < parts.Length - (assign ? 1 : 0); p++)
+                    t = t.Find(parts[p]) ?? NewChild(parts[p], t.gameObject, false).transform;
                 foreach (Type type in types) if (t.gameObject.GetComponent(type) == null) t.gameObject.AddComponentSilently(type);
-                return;
+                if (!assign) return;
+                owners = new List<Bound> { new Bound(t.gameObject, t.gameObject) };
+                lhs = parts[parts.Length - 1];
             }
             int count = -1, bracket = lhs.IndexOf('[');
             if (bracket >= 0)
@@ -284,7 +289,7 @@ namespace UnityEngine
                 lhs = lhs.Substring(0, bracket);
             }
             var made = new List<Bound>();
-            foreach (Bound owner in Owners(root, lhs, bound))
+            foreach (Bound owner in owners ?? Owners(root, lhs, bound))
             {
                 string fieldName = lhs.Substring(lhs.LastIndexOf('/') + 1);
                 object target;
@@ -297,7 +302,8 @@ namespace UnityEngine
                 for (int i = 0; i < Math.Max(count, 1); i++)
                 {
                     object v;
-                    if (assign) v = Value(rhs, et);
+                    if (assign && typeof(Events.UnityEventBase).IsAssignableFrom(et)) v = Events.UnityEventBase.WithCalls(f.GetValue(target) ?? Activator.CreateInstance(et, true), rhs.Trim('"'));
+                    else if (assign) v = Value(rhs, et);
                     else if (typeof(Object).IsAssignableFrom(et)) v = MakeBound(fieldName, owner.Host, et, types);
                     else v = count < 0 && f.GetValue(target) != null ? f.GetValue(target) : Activator.CreateInstance(et, true);
                     values.Add(v);

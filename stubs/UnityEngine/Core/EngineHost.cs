@@ -10,7 +10,7 @@
 //   EngineHost.Build(string name, params string[] componentTypes) a live root object built like a prefab file
 //                                                       (inside a scene builder, woken once the scene is built)
 //   EngineHost.SetPaused(bool) / EngineHost.QuitRequested / EngineHost.Shutdown()
-// One frame: pending scene loads, FixedUpdate, Start, Update, coroutines, Invoke, LateUpdate, end-of-frame
+// One frame: pending scene loads, the touch screen's next step (TouchScreen), FixedUpdate, Start, Update, coroutines, Invoke, LateUpdate, end-of-frame
 // coroutines, then the objects Destroy()ed during the frame are destroyed.
 using System;
 using System.Collections;
@@ -126,6 +126,7 @@ namespace UnityEngine
             foreach (Action a in posted) Guard(a);
 
             SceneManagement.SceneManager.ProcessPending();
+            TouchScreen.NextFrame();
 
             s_FixedAccumulator += Time.deltaTime;
             int steps = 0;

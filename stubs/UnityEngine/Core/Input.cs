@@ -1,5 +1,6 @@
-// Stand-in for Unity's UnityEngine.Input (engine host, not rebuilt): a device with nothing pressed and no
-// touches; tests may place the pointer through mousePosition.
+// Stand-in for Unity's UnityEngine.Input (engine host, not rebuilt): one finger, played by the host's touch
+// screen (TouchScreen.cs) as the mouse's left button and touch 0; no keys or axes pressed. Tests may place the
+// pointer through mousePosition.
 namespace UnityEngine
 {
     public enum KeyCode
@@ -23,9 +24,9 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return new Touch { fingerId = index, position = mousePosition }; }
         public static bool GetKeyDown(KeyCode key) { return false; }
         public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetMouseButton(int button) { return button == 0 && TouchScreen.s_Held; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && TouchScreen.s_Down; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && TouchScreen.s_Up; }
         public static float GetAxis(string axisName) { return 0f; }
     }
 }

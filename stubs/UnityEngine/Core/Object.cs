@@ -232,7 +232,8 @@ namespace UnityEngine
             if (value == null) return null;
             Object o = value as Object;
             if (o != null) { Object m; return map.TryGetValue(o, out m) ? m : o; }
-            if (value is Events.UnityEventBase) return Activator.CreateInstance(value.GetType());
+            // An event's copy keeps its persistent calls, not the listeners added at run time.
+            if (value is Events.UnityEventBase) return Events.UnityEventBase.WithCalls(Activator.CreateInstance(value.GetType()), ((Events.UnityEventBase)value).m_PersistentCalls);
             Type vt = value.GetType();
             if (vt.IsValueType || value is string) return value;
             Array arr = value as Array;

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.EventSystems (uGUI event system, engine host, not rebuilt): the handler
 // interfaces, event data, ExecuteEvents (really calls the handlers on the target's components), EventSystem
-// (current, selection, RaycastAll over the live raycasters), EventTrigger and the raycasters. No input device.
+// (current, selection, RaycastAll over the live raycasters), EventTrigger and the raycasters. The host's touches
+// (UnityEngine/Core/TouchScreen.cs) are delivered through ExecuteEvents to the first handler up from the touched object.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -77,8 +78,32 @@ namespace UnityEngine.EventSystems
                 if (b != null && !b.isActiveAndEnabled) continue;
                 handlers.Add((T)(object)c);
             }
-            foreach (var h in handlers) functor(h, eventData);
+            foreach (var h in handlers)
+            {
+                try { functor(h, eventData); }
+                catch (System.Exception e) { Debug.LogException(e); }
+            }
             return handlers.Count > 0;
+        }
+
+        /// <summary>The object itself or the first one up from it with a live handler of T.</summary>
+        internal static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
+        {
+            for (Transform t = root != null ? root.transform : null; t != null; t = t.parent)
+                foreach (var c in t.GetComponents<Component>())
+                {
+                    var b = c as Behaviour;
+                    if (c is T && (b == null || b.isActiveAndEnabled)) return t.gameObject;
+                }
+            return null;
+        }
+
+        /// <summary>Runs the function on the first handler up from root; that handler's object, or null.</summary>
+        internal static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        {
+            GameObject target = GetEventHandler<T>(root);
+            Execute(target, eventData, functor);
+            return target;
         }
     }
 
@@ -118,8 +143,8 @@ namespace UnityEngine.EventSystems
 
         public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 
-        /// <summary>No pointer device exists, so nothing is ever under a pointer.</summary>
-        public bool IsPointerOverGameObject(int pointerId) { return false; }
+        /// <summary>Whether the finger is on a UI object.</summary>
+        public bool IsPointerOverGameObject(int pointerId) { return TouchScreen.OverUI; }
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.UI controls (uGUI package, not rebuilt): Selectable, Button, Toggle,
 // ToggleGroup, Slider, InputField, ScrollRect. They hold their state; a click on a Button runs onClick's listeners,
-// and Toggle/Slider/InputField/ScrollRect fire their events when their value changes. No input device.
+// and Toggle/Slider/InputField/ScrollRect fire their events when their value changes. The host's touches and typing
+// reach them through the event system (UnityEngine/Core/TouchScreen.cs).
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -11,6 +12,9 @@ namespace UnityEngine.UI
     {
         [SerializeField] bool m_Interactable = true;
         [SerializeField] Graphic m_TargetGraphic;
+
+        /// <summary>Its events' persistent calls run on the components up from it.</summary>
+        protected override void Awake() { base.Awake(); UnityEventBase.SetOwner(this); }
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         /// <summary>Unset, it is the object's own graphic, as the editor sets it when the component is added.</summary>

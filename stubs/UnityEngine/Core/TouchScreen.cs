@@ -1,0 +1,254 @@
+// Stand-in for the device's touch screen and keyboard (the Unity player's part, not rebuilt): the host hands it
+// a player's finger and typing - tap an object, drag one object onto another, type into a field - and it plays
+// them over the next frames as Unity delivers them: Input's pointer (position, button down/held/up), the event
+// system's pointer events to the first handler up from the touched object, and EasyTouch's gestures with the
+// touched object picked. A world object is touched at its screen point through the main camera, a UI object at
+// its rect's centre. Describe() tells what the screen shows: the active objects by path, with their text, sprite
+// and control state. A path is object names from a scene root joined by '/'; "Name#N" is the N-th (from 0) of
+// the active siblings of that name.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using HedgehogTeam.EasyTouch;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public static class TouchScreen
+    {
+        const int DragFrames = 5;
+
+        static readonly Queue<Action> s_Steps = new Queue<Action>();
+        internal static bool s_Held, s_Down, s_Up;
+        static GameObject s_Touched;
+
+        /// <summary>Touches are still being played.</summary>
+        public static bool Busy { get { return s_Steps.Count > 0; } }
+
+        /// <summary>The finger is on a UI object.</summary>
+        internal static bool OverUI { get { return s_Held && s_Touched != null && s_Touched.transform is RectTransform; } }
+
+        /// <summary>Called by the player loop at the start of each frame: plays the next step of the touches.</summary>
+        internal static void NextFrame()
+        {
+            s_Down = s_Up = false;
+            if (s_Steps.Count > 0) s_Steps.Dequeue()();
+        }
+
+        /// <summary>A finger's tap: down (this frame), up and click (next frame), EasyTouch's touch start, simple tap, touch up.</summary>
+        public static void Tap(GameObject target)
+        {
+            Vector2 at = ScreenPoint(target);
+            PointerEventData data = null;
+            GameObject press = null;
+            s_Steps.Enqueue(() =>
+            {
+                data = Press(target, at);
+                press = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+                ExecuteEvents.Execute(ExecuteEvents.GetEventHandler<IDragHandler>(target), data, ExecuteEvents.initializePotentialDrag);
+                Gesture(EasyTouch.EvtType.On_TouchStart, target, Vector2.zero);
+            });
+            s_Steps.Enqueue(() =>
+            {
+                Release();
+                ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
+                if (press != null && press == ExecuteEvents.GetEventHandler<IPointerClickHandler>(target))
+                {
+                    ExecuteEvents.Execute(press, data, ExecuteEvents.pointerClickHandler);
+                }
+                Gesture(EasyTouch.EvtType.On_SimpleTap, target, Vector2.zero);
+            });
+            s_Steps.Enqueue(() => Gesture(EasyTouch.EvtType.On_TouchUp, target, Vector2.zero));
+        }
+
+        /// <summary>Press on one object, move over a few frames to the other's screen point (begin drag, drag,
+        /// EasyTouch's drag start and drag), release there (end drag, drag end, touch up).</summary>
+        public static void Drag(GameObject from, GameObject to)
+        {
+            Vector2 start = ScreenPoint(from), end = ScreenPoint(to);
+            PointerEventData data = null;
+            GameObject press = null, drag = ExecuteEvents.GetEventHandler<IDragHandler>(from);
+            s_Steps.Enqueue(() =>
+            {
+                data = Press(from, start);
+                press = ExecuteEvents.ExecuteHierarchy(from, data, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(from);
+                ExecuteEvents.Execute(drag, data, ExecuteEvents.initializePotentialDrag);
+                Gesture(EasyTouch.EvtType.On_TouchStart, from, Vector2.zero);
+            });
+            for (int i = 1; i <= DragFrames; i++)
+            {
+                int step = i;
+                s_Steps.Enqueue(() =>
+                {
+                    Vector2 before = Input.mousePosition, now = Vector2.Lerp(start, end, (float)step / DragFrames);
+                    Input.mousePosition = now;
+                    data.position = now;
+                    data.delta = now - before;
+                    if (step == 1)
+                    {
+                        ExecuteEvents.Execute(drag, data, ExecuteEvents.beginDragHandler);
+                        // Once dragging, the press gets its pointer up and no click follows.
+                        if (press != drag) ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
+                    }
+                    ExecuteEvents.Execute(drag, data, ExecuteEvents.dragHandler);
+                    Gesture(step == 1 ? EasyTouch.EvtType.On_DragStart : EasyTouch.EvtType.On_Drag, from, data.delta);
+                });
+            }
+            s_Steps.Enqueue(() =>
+            {
+                Release();
+                data.delta = Vector2.zero;
+                if (press == drag) ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
+                ExecuteEvents.Execute(drag, data, ExecuteEvents.endDragHandler);
+                Gesture(EasyTouch.EvtType.On_DragEnd, from, Vector2.zero);
+            });
+            s_Steps.Enqueue(() => Gesture(EasyTouch.EvtType.On_TouchUp, from, Vector2.zero));
+        }
+
+        /// <summary>The keyboard's text into a field: focus (its text selected), one change per character, end edit.</summary>
+        public static void Type(InputField field, string text)
+        {
+            s_Steps.Enqueue(() =>
+            {
+                field.ActivateInputField();
+                for (int i = 1; i <= text.Length; i++) field.text = text.Substring(0, i);
+                if (text.Length == 0) field.text = "";
+                field.DeactivateInputField();
+            });
+        }
+
+        static PointerEventData Press(GameObject target, Vector2 at)
+        {
+            s_Touched = target;
+            s_Held = s_Down = true;
+            Input.mousePosition = at;
+            Camera cam = target.transform is RectTransform ? CanvasCamera(target) : Camera.main;
+            return new PointerEventData(EventSystem.current) { position = at, pressPosition = at, pressEventCamera = cam, enterEventCamera = cam };
+        }
+
+        static void Release()
+        {
+            s_Held = false;
+            s_Up = true;
+        }
+
+        static void Gesture(EasyTouch.EvtType type, GameObject picked, Vector2 delta)
+        {
+            EasyTouch.RaiseEvent(type, new Gesture { pickedUIElement = picked, deltaPosition = delta });
+        }
+
+        static Camera CanvasCamera(GameObject go)
+        {
+            Canvas canvas = go.GetComponentInParent<Canvas>();
+            if (canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay) return null;
+            return canvas.worldCamera != null ? canvas.worldCamera : Camera.main;
+        }
+
+        /// <summary>A UI object's rect centre on the screen; a world object's position through the main camera.</summary>
+        public static Vector2 ScreenPoint(GameObject go)
+        {
+            var rect = go.transform as RectTransform;
+            if (rect != null) return RectTransformUtility.WorldToScreenPoint(CanvasCamera(go), rect.TransformPoint(rect.rect.center));
+            Camera main = Camera.main;
+            if (main == null) return new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
+            Vector3 s = main.WorldToScreenPoint(go.transform.position);
+            return new Vector2(s.x, s.y);
+        }
+
+        // ---- paths and the screen ----
+
+        /// <summary>The active object at a path, or null.</summary>
+        public static GameObject Find(string path)
+        {
+            GameObject found = null;
+            IEnumerable<GameObject> level = Roots();
+            foreach (string part in path.Trim().Trim('/').Split('/'))
+            {
+                string name = part;
+                int index = 0, hash = part.LastIndexOf('#');
+                if (hash > 0 && int.TryParse(part.Substring(hash + 1), out index)) name = part.Substring(0, hash);
+                found = level.Where(g => g.name == name).Skip(index).FirstOrDefault();
+                if (found == null) return null;
+                level = Children(found);
+            }
+            return found;
+        }
+
+        /// <summary>What the screen shows under the object at path (all scene roots when null), one active object a line.</summary>
+        public static string Describe(GameObject root = null)
+        {
+            var text = new StringBuilder();
+            if (root != null) Write(text, root, PathOf(root), 0);
+            else Write(text, Roots(), "", 0);
+            return text.ToString();
+        }
+
+        public static string PathOf(GameObject go)
+        {
+            Transform parent = go.transform.parent;
+            string name = Name(go, parent == null ? Roots() : Children(parent.gameObject));
+            return parent == null ? name : PathOf(parent.gameObject) + "/" + name;
+        }
+
+        static IEnumerable<GameObject> Roots()
+        {
+            return EngineHost.Roots().Where(g => g != null && g.activeSelf).Distinct();
+        }
+
+        static IEnumerable<GameObject> Children(GameObject go)
+        {
+            foreach (Transform t in go.transform)
+            {
+                if (t != null && t.gameObject.activeSelf) yield return t.gameObject;
+            }
+        }
+
+        static string Name(GameObject go, IEnumerable<GameObject> siblings)
+        {
+            var same = siblings.Where(g => g.name == go.name).ToList();
+            return same.Count > 1 ? go.name + "#" + same.IndexOf(go) : go.name;
+        }
+
+        static void Write(StringBuilder text, IEnumerable<GameObject> level, string parentPath, int depth)
+        {
+            var list = level.ToList();
+            foreach (GameObject go in list)
+            {
+                Write(text, go, (parentPath.Length == 0 ? "" : parentPath + "/") + Name(go, list), depth);
+            }
+        }
+
+        static void Write(StringBuilder text, GameObject go, string path, int depth)
+        {
+            text.Append(' ', depth * 2).Append(path).Append(Shows(go)).Append('\n');
+            Write(text, Children(go), path, depth + 1);
+        }
+
+        /// <summary>What a player sees of the object: its text, sprite, control and state.</summary>
+        static string Shows(GameObject go)
+        {
+            var s = new StringBuilder();
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                var b = c as Behaviour;
+                if (b != null && !b.enabled) continue;
+                if (c is Text) s.Append("  \"").Append(Escape(((Text)c).text)).Append('"');
+                else if (c is TMPro.TMP_Text) s.Append("  \"").Append(Escape(((TMPro.TMP_Text)c).text)).Append('"');
+                else if (c is Image && ((Image)c).sprite != null) s.Append("  image:").Append(((Image)c).sprite.name);
+                else if (c is SpriteRenderer && ((SpriteRenderer)c).sprite != null) s.Append("  sprite:").Append(((SpriteRenderer)c).sprite.name);
+                else if (c is Button) s.Append(((Button)c).IsInteractable() ? "  [button]" : "  [button disabled]");
+                else if (c is Toggle) s.Append("  [toggle ").Append(((Toggle)c).isOn ? "on" : "off").Append(((Toggle)c).IsInteractable() ? "]" : " disabled]");
+                else if (c is InputField) s.Append("  [input \"").Append(Escape(((InputField)c).text)).Append("\"]");
+                else if (c is Slider) s.Append("  [slider ").Append(((Slider)c).value.ToString(System.Globalization.CultureInfo.InvariantCulture)).Append(']');
+            }
+            return s.ToString();
+        }
+
+        static string Escape(string text)
+        {
+            return (text ?? "").Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\"", "\\\"");
+        }
+    }
+}

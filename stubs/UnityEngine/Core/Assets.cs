@@ -471,6 +471,8 @@ namespace UnityEngine
                 if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                 {
                     if (ft.IsAbstract && ft != typeof(Component)) continue;
+                    // A project component whose own references could not be filled any more is left null, never half made.
+                    if (ft.Assembly != typeof(Object).Assembly && typeof(Component).IsAssignableFrom(ft) && depth + 1 >= MaxDepth) continue;
                     // A component's field gets a child of its object; a data asset's field a blank asset object.
                     GameObject child = new GameObject(f.Name, typeof(RectTransform).IsAssignableFrom(ft) || (owner != null && owner.transform is RectTransform) || IsUiType(ft), false);
                     if (owner != null) child.transform.SetParentSilently(owner.transform);

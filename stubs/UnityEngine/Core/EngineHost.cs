@@ -100,11 +100,14 @@ namespace UnityEngine
             foreach (Component c in LiveBehaviours()) Messages.CallWithArg(c, "OnApplicationFocus", !paused);
         }
 
-        /// <summary>OnApplicationQuit to the live components, then every object is destroyed.</summary>
+        /// <summary>OnApplicationQuit to the live components, then every object is destroyed, newest first (what
+        /// the code written for Unity survives: a dialog opened later goes before the Client, the Client before
+        /// the Utility it was made after).</summary>
         public static void Shutdown()
         {
             foreach (Component c in LiveBehaviours()) Messages.Call(c, "OnApplicationQuit");
-            foreach (GameObject root in Roots().ToArray()) Object.DestroyImmediate(root);
+            foreach (GameObject go in Roots().SelectMany(r => r.Walk(true)).OrderByDescending(g => g.GetInstanceID()).ToArray())
+                if (go) Object.DestroyImmediate(go);
         }
 
         /// <summary>Queues an action for the main thread (run at the start of the next frame).</summary>

@@ -26,6 +26,8 @@ namespace Start
                 GameObject manager = EngineHost.Build("ManagerNode", "Game.ManagerNode");
                 Child(manager, "AudioManager", "UI.AudioManager");
                 Child(manager, "EffectManager", "FX.EffectManager");
+                Child(manager, "EffectManager3D", "FX.EffectManager3D");
+                Child(manager, "TipsManager", "TipsManager");
                 EngineHost.Build("CameraNode", "Game.CameraNode");
                 EngineHost.Build("HotUpdate", "GameClient.HotUpdate");
                 // The four dialog stacks, later ones drawn over earlier ones.
@@ -60,6 +62,7 @@ namespace Start
                 EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");
                 EngineHost.Build("InputManager", "InputManager");
                 EngineHost.Build("FloaterManager", "FloaterManager");
+                EngineHost.Build("MapLockCondManager", "Game.MapLockCondManager");
             });
             EngineHost.RegisterScene("HomeScene", () => EngineHost.Build("HomeManager", "Game.HomeManager"));
             // The side island is loaded under both spellings the code uses.

@@ -60,13 +60,48 @@ namespace Start
                 EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");
                 EngineHost.Build("InputManager", "InputManager");
                 EngineHost.Build("FloaterManager", "FloaterManager");
+                Spawn("Scenes/TileScene/HomeTileManager", null);
             });
-            EngineHost.RegisterScene("HomeScene", () => EngineHost.Build("HomeManager", "Game.HomeManager"));
+            EngineHost.RegisterScene("HomeScene", () =>
+            {
+                // The rooms with their decoration spots (instances of one spot prefab, each with its ID), then
+                // the manager that lists them.
+                var rooms = new System.Collections.Generic.List<Game.Room>();
+                foreach (int[] spots in new[] { new[] { 1801001, 1801002, 1801003, 1801004 }, new[] { 1802001, 1802002 } })
+                {
+                    var room = Spawn("Scenes/HomeScene/Room" + (rooms.Count + 1), null).GetComponent<Game.Room>();
+                    // Unity's serializer keeps no nested arrays: the room's collision grid starts unallocated.
+                    room.CollisionArea = null;
+                    // The grid steps of each wall: the floor's two axes and the walls' rise, on the isometric view.
+                    foreach (Game.Wall wall in new[] { room.wall_Floor, room.wall_Front, room.wall_Right })
+                    {
+                        wall.transX1.localPosition = new Vector3(wall.wallType == Game.WallType.WallFront ? 0 : 0.5f, wall.wallType == Game.WallType.WallFront ? 0.5f : 0.25f, 0);
+                        wall.transY1.localPosition = new Vector3(wall.wallType == Game.WallType.WallRight ? 0 : -0.5f, wall.wallType == Game.WallType.WallRight ? 0.5f : 0.25f, 0);
+                    }
+                    room.DecoratePosArr = new Game.DecoratePos[spots.Length];
+                    for (int i = 0; i < spots.Length; i++)
+                    {
+                        room.DecoratePosArr[i] = Spawn("Scenes/HomeScene/DecoratePos", room.transform).GetComponent<Game.DecoratePos>();
+                        room.DecoratePosArr[i].DecoratePosID = spots[i];
+                        room.DecoratePosArr[i].name = "DecoratePos" + spots[i];
+                    }
+                    rooms.Add(room);
+                }
+                Spawn("Scenes/HomeScene/HomeManager", null).GetComponent<Game.HomeManager>().roomList = rooms;
+            });
             // The side island is loaded under both spellings the code uses.
             EngineHost.RegisterScene("SubIslandScene", () => EngineHost.Build("SubIsland", "SubIsland"));
             EngineHost.RegisterScene("SubislandScene", () => EngineHost.Build("SubIsland", "SubIsland"));
             EngineHost.RegisterScene("HomeStarDesignScene", () => EngineHost.Build("HomeStarDesignManager", "Game.HomeStarDesignManager"));
             EngineHost.RegisterScene("HomeCallForIdeasScene", () => EngineHost.Build("HomeCallForIdeasManager", "Game.HomeCallForIdeasManager"));
+        }
+
+        /// <summary>An instance of a scene object's prefab file, named as the file.</summary>
+        static GameObject Spawn(string path, Transform parent)
+        {
+            GameObject go = Object.Instantiate(Resources.Load<GameObject>(path), parent);
+            go.name = System.IO.Path.GetFileName(path);
+            return go;
         }
 
         static GameObject Template(GameObject holder, string name, params string[] componentTypes)

@@ -88,6 +88,8 @@ namespace Start
                     rooms.Add(room);
                 }
                 Spawn("Scenes/HomeScene/HomeManager", null).GetComponent<Game.HomeManager>().roomList = rooms;
+                Spawn("Scenes/HomeScene/CameraManager", null).GetComponent<Game.CameraManager>().Camera_Main.tag = "MainCamera";
+                EngineHost.Build("HomeInputManager", "Game.HomeInputManager");
             });
             // The side island is loaded under both spellings the code uses.
             EngineHost.RegisterScene("SubIslandScene", () => EngineHost.Build("SubIsland", "SubIsland"));

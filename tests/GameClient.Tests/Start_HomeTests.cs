@@ -47,6 +47,44 @@ namespace GameClient.Tests
             GoHome();
         }
 
+        // Job 23: restoring a broken spot places its default furniture and brings its exp; a spot whose
+        // level is not reached shows the requirement, not the button. Kept after a restart.
+        [Fact]
+        public void Job23_RestoreADecorationSpot()
+        {
+            BootPastTutorial();
+            GoHome();
+            var home = Client.Ins.Home;
+            DecoratePos floor = HomeManager.Ins.GetDecoratePos(1801001);
+            DecoratePos terrace = HomeManager.Ins.GetDecoratePos(1801004);
+            Assert.True(floor.obj_BtnUnlock.activeSelf);
+            Assert.True(floor.Obj_Broken.activeSelf);
+            Assert.False(terrace.obj_BtnUnlock.activeSelf);
+            Assert.True(terrace.UnlockUnlock.activeSelf);
+            int exp = home.Vo.Exp;
+
+            StartWorld.Click(floor.OnBtnUnlockClick);
+            StartWorld.Click(HomeManager.Ins.GetDecoratePos(1801002).OnBtnUnlockClick);
+            Assert.True(floor.Obj_Unlock.activeSelf);
+            Assert.False(floor.obj_BtnUnlock.activeSelf);
+            Assert.Equal(10001, home.GetDecoratePosInfo(1801001).DecorateItemID);
+            Assert.Equal(10002, home.GetDecoratePosInfo(1801002).DecorateItemID);
+            Assert.True(home.GetWallInfo(3).IsUnlock);
+            Assert.Equal(1, home.GetDecorateItemBagInfo(10001).TotalNum);
+            Assert.Equal(exp + 5 + 10, home.Vo.Exp);
+
+            // Back on the island, as a player leaves home, then a restart.
+            StartWorld.Click(HomeMainBoard.Ins.OnBtnBackClick);
+            Assert.True(StartWorld.Pump(() => MainDialog.Ins != null && GameManager.Ins != null, 3000, 1f / 30, 30), "the island never showed again");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.True(Client.Ins.Home.GetDecoratePosInfo(1801001).IsUnlock);
+            Assert.Equal(10002, Client.Ins.Home.GetDecoratePosInfo(1801002).DecorateItemID);
+            Assert.Equal(exp + 15, Client.Ins.Home.Vo.Exp);
+        }
+
         public void Dispose()
         {
             StartWorld.Quit();

@@ -44,6 +44,26 @@ namespace GameClient.Tests
             Client.Ins.Home.InitJson(JObject.Parse("{\"NewCoverOldHomeExp\":false}"));
         }
 
+        /// <summary>The home and VIP modules read from the shipped config DB (Data.json), the player at VIP 0.</summary>
+        public static void InitShippedHome()
+        {
+            var db = TestClient.Db(System.IO.File.ReadAllText(ShippedData()));
+            Client.Ins.VIP.InitData(db, new JObject(), null);
+            Client.Ins.Player.Me.VipLevel = new VIPLevel(0);
+            Client.Ins.Home.InitData(db, new JObject(), null);
+            Client.Ins.Home.InitJson(JObject.Parse("{\"NewCoverOldHomeExp\":false}"));
+        }
+
+        public static JsonLiteDB ShippedDb()
+        {
+            return TestClient.Db(System.IO.File.ReadAllText(ShippedData()));
+        }
+
+        static string ShippedData([System.Runtime.CompilerServices.CallerFilePath] string file = "")
+        {
+            return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(file), "..", "..", "Assets", "_Client", "sources", "Data.json");
+        }
+
         /// <summary>Stores a player's home on the server as the client's upload would leave it.</summary>
         public static void SaveHome(int uid, Auth.PbHome home)
         {

@@ -16,7 +16,7 @@ namespace GameClient.Tests
 
         public JobsB_DesignTests()
         {
-            JobsB.InitHome();
+            JobsB.InitShippedHome();
             Client.Ins.Home.Vo.Exp = 123; // prosperity 123
         }
 
@@ -27,14 +27,14 @@ namespace GameClient.Tests
             _client.Dispose();
         }
 
-        /// <summary>A room whose only spot (101) holds furniture 6, as the scene would have it.</summary>
+        /// <summary>A room whose only spot (1801001) holds furniture 10001 (base score 10, style 2), as the scene would have it.</summary>
         private T ManagerWithRoom<T>() where T : HomeStarDesignManager
         {
             var roomGo = new GameObject("Room");
             roomGo.SetActive(false);
             var room = roomGo.AddComponent<Room>();
             var pos = roomGo.AddComponent<DecoratePos>();
-            pos.curDecoratePosInfo = new DecoratePosInfo(101) { DecorateItemID = 6 };
+            pos.curDecoratePosInfo = new DecoratePosInfo(1801001) { DecorateItemID = 10001 };
             room.DecoratePosArr = new[] { pos };
             // Room.Init would build the walls; this room has none.
             typeof(Room).GetField("allWall", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(room, new Dictionary<int, Wall>());
@@ -46,42 +46,39 @@ namespace GameClient.Tests
             return manager;
         }
 
-        // Job 31 rule: base score, style bonus (style 1 liked: x1.35), target bonus (+25%) and
-        // 40% of the home's prosperity.
+        // Job 31 rule: base score, style bonus (style 2 loved on day theme 1: x1.35), target bonus
+        // (10001 a target: +10%) and 40% of the home's prosperity.
         [Fact]
         public void Job31_ContestScore_BaseStyleTargetProsperity()
         {
             var design = Client.Ins.HomeStarDesign;
-            design.InitData(JobsB.Db(
-                TestClient.Tab("StarDesign", "ID,StylePreference,TargetItems,TargetPreference", "7;\"0|2\";\"6\";\"3\""),
-                TestClient.Tab("StarDesignReward", "ID")), new JObject(), null);
-            design.CurActivityID = 7;
+            design.InitData(JobsB.ShippedDb(), new JObject(), null);
+            design.CurActivityID = 1;
 
             var manager = ManagerWithRoom<HomeStarDesignManager>();
             manager.CalculateScore();
-            Assert.Equal(150, manager.ScoreBase);
-            Assert.Equal(35, manager.ScoreStyle);
-            Assert.Equal(46, manager.ScoreSpecial);
+            Assert.Equal(10, manager.ScoreBase);
+            Assert.Equal(3, manager.ScoreStyle);
+            Assert.Equal(1, manager.ScoreSpecial);
             Assert.Equal(49, manager.ScoreProsperity);
-            Assert.Equal(280, manager.ScoreTotal);
+            Assert.Equal(63, manager.ScoreTotal);
         }
 
         // Job 32 rule: in a call-for-ideas level the prosperity bonus is a share of the room's
-        // score graded by prosperity against the level target (123 of 100: x1.2).
+        // score graded by prosperity against the level target (123 of level 1's 30: x1.5).
         [Fact]
         public void Job32_LevelScore_ProsperityShareGradedByTarget()
         {
             var ideas = Client.Ins.HomeCallForIdeas;
-            ideas.InitData(JobsB.Db(
-                TestClient.Tab("HomeCallForIdeas", "ID,Target,StylePreference,TargetItems,TargetPreference,Room", "1;100;\"0|2\";\"6\";\"3\";1")), new JObject(), null);
+            ideas.InitData(JobsB.ShippedDb(), new JObject(), null);
             ideas.InitJson(new JObject());
 
             var manager = ManagerWithRoom<HomeCallForIdeasManager>();
             Assert.Same(ideas, Client.Ins.HomeDesign);
             manager.CalculateScore();
-            Assert.Equal(231, manager.ScoreBase + manager.ScoreStyle + manager.ScoreSpecial);
-            Assert.Equal(277, manager.ScoreProsperity);
-            Assert.Equal(508, manager.ScoreTotal);
+            Assert.Equal(11, manager.ScoreBase + manager.ScoreStyle + manager.ScoreSpecial);
+            Assert.Equal(16, manager.ScoreProsperity);
+            Assert.Equal(27, manager.ScoreTotal);
         }
 
         // Job 31: today's topic comes from the server; a design may be scored today; the daily

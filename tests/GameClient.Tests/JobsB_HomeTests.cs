@@ -7,7 +7,8 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 22-28: the manor (entry, spots, decorating, shop, selling, upgrade, blind box).</summary>
+    /// <summary>Jobs 24-28, 30, 33: the manor's rules on the shipped config DB (entering home and restoring a
+    /// spot run from the start: Start_HomeTests).</summary>
     [Collection("Engine")]
     public class JobsB_HomeTests : System.IDisposable
     {
@@ -16,7 +17,7 @@ namespace GameClient.Tests
 
         public JobsB_HomeTests()
         {
-            JobsB.InitHome();
+            JobsB.InitShippedHome();
             _home = Client.Ins.Home;
         }
 
@@ -25,61 +26,19 @@ namespace GameClient.Tests
             _client.Dispose();
         }
 
-        // Job 22: the island tile opens the way home only once home is unlocked.
-        [Fact]
-        public void Job22_HomeTile_ShowsTheWayHomeOnceUnlocked()
-        {
-            var go = new GameObject("HomeTile");
-            var tile = go.AddComponent<HomeTile>();
-            tile.obj_GoHome = new GameObject("GoHome");
-            tile.obj_GoHome.AddComponent<BoxCollider2D>().enabled = false;
-
-            _home.UnlockHomeFunction();
-            tile.Init();
-            Assert.True(tile.obj_GoHome.activeSelf);
-            Assert.True(tile.boxCollider.enabled);
-
-            // A closed gate ignores the tap: the tile stays clickable, no scene load starts.
-            tile.isCanGoinHome(false);
-            tile.OnBtnGoHomeClick();
-            Assert.True(tile.boxCollider.enabled);
-            Object.DestroyImmediate(go);
-            Object.DestroyImmediate(tile.obj_GoHome);
-        }
-
-        // Job 23: restoring a spot places its default furniture, opens its walls and gives the exp.
-        [Fact]
-        public void Job23_UnlockDecoratePos_PlacesTheDefaultItem()
-        {
-            bool done = false;
-            _home.UnlockDecoratePos(101, () => done = true);
-
-            Assert.True(done);
-            var pos = _home.GetDecoratePosInfo(101);
-            Assert.True(pos.IsUnlock);
-            Assert.Equal(1, pos.DecorateItemID);
-            Assert.True(_home.GetWallInfo(11).IsUnlock);
-            var bag = _home.GetDecorateItemBagInfo(1);
-            Assert.Equal(1, bag.TotalNum);
-            Assert.Equal(0, bag.LeftNum);
-            // 10 exp with the VIP +50% home boost.
-            Assert.Equal(15, _home.Vo.Exp);
-            Assert.True(_home.GetRoomInfo(1).IsUnlock);
-        }
-
         // Job 24: swapping furniture on a spot moves items between the spot and the bag, and
         // giving up the edit (HomeManager.GiveUpChange) restores the snapshot.
         [Fact]
         public void Job24_Decorate_SwapAndGiveUpRestoresTheSnapshot()
         {
-            _home.UnlockDecoratePos(101);
-            _home.AddOneDecorate(2);
+            _home.UnlockDecoratePos(1801001);
+            _home.AddOneDecorate(10006);
             _home.CreateTemp();
 
-            _home.ChangeDecoratePosItem(101, 2);
-            Assert.Equal(2, _home.GetDecoratePosInfo(101).DecorateItemID);
-            Assert.Equal(1, _home.GetDecorateItemBagInfo(1).LeftNum);
-            Assert.Equal(0, _home.GetDecorateItemBagInfo(2).LeftNum);
+            _home.ChangeDecoratePosItem(1801001, 10006);
+            Assert.Equal(10006, _home.GetDecoratePosInfo(1801001).DecorateItemID);
+            Assert.Equal(1, _home.GetDecorateItemBagInfo(10001).LeftNum);
+            Assert.Equal(0, _home.GetDecorateItemBagInfo(10006).LeftNum);
 
             var go = new GameObject("HomeManager");
             go.SetActive(false);
@@ -87,9 +46,9 @@ namespace GameClient.Tests
             manager.GiveUpChange();
             Object.DestroyImmediate(go);
 
-            Assert.Equal(1, _home.GetDecoratePosInfo(101).DecorateItemID);
-            Assert.Equal(0, _home.GetDecorateItemBagInfo(1).LeftNum);
-            Assert.Equal(1, _home.GetDecorateItemBagInfo(2).LeftNum);
+            Assert.Equal(10001, _home.GetDecoratePosInfo(1801001).DecorateItemID);
+            Assert.Equal(0, _home.GetDecorateItemBagInfo(10001).LeftNum);
+            Assert.Equal(1, _home.GetDecorateItemBagInfo(10006).LeftNum);
         }
 
         // Job 25: a shop buy with points takes the points first; the first copy of an item
@@ -106,7 +65,7 @@ namespace GameClient.Tests
             Assert.Equal(1, _home.GetTrimBagInfo(1100001).TotalNum);
             Assert.True(_home.HasNewDecorateTag(1100001));
             int exp = _home.Vo.Exp;
-            Assert.Equal(8, exp); // 5 exp * 1.5, rounded up
+            Assert.Equal(3, exp);
 
             _home.AddUnknownTypeDecorate(1100001);
             Assert.Equal(2, _home.GetTrimBagInfo(1100001).TotalNum);
@@ -118,21 +77,21 @@ namespace GameClient.Tests
         [Fact]
         public void Job26_Sell_HoldsBackOnePieceOnlyWhenNoneIsPlaced()
         {
-            _home.AddOneDecorate(2);
-            _home.AddOneDecorate(2);
-            var unused = new DecorateSellInfo(_home.GetDecorateItemBagInfo(2));
+            _home.AddOneDecorate(10002);
+            _home.AddOneDecorate(10002);
+            var unused = new DecorateSellInfo(_home.GetDecorateItemBagInfo(10002));
             Assert.Equal(1, unused.CanSellNum);
 
-            _home.UnlockDecoratePos(101);
-            _home.AddOneDecorate(1);
-            var placed = new DecorateSellInfo(_home.GetDecorateItemBagInfo(1));
+            _home.UnlockDecoratePos(1801001);
+            _home.AddOneDecorate(10001);
+            var placed = new DecorateSellInfo(_home.GetDecorateItemBagInfo(10001));
             Assert.Equal(1, placed.CanSellNum);
 
             // Selling it (as ClickOnConfirmSell does) turns the price into exchange points.
             placed.DecorateBagInfo.AddNum(-1);
             _home.AddExchangePoint(placed.DecorateData.SellPrice);
-            Assert.Equal(103, _home.Vo.ExchangePoint);
-            Assert.Equal(1, _home.GetDecorateItemBagInfo(1).TotalNum);
+            Assert.Equal(102, _home.Vo.ExchangePoint);
+            Assert.Equal(1, _home.GetDecorateItemBagInfo(10001).TotalNum);
         }
 
         // Job 27: an upgrade carries the surplus exp over; prosperity counts every level's exp.
@@ -143,30 +102,33 @@ namespace GameClient.Tests
             _home.UpgradeLevel();
             Assert.Equal(2, _home.Vo.Level);
             Assert.Equal(30, _home.Vo.Exp);
-            Assert.Equal(200, _home.GetMaxExp());
+            Assert.Equal(400, _home.GetMaxExp());
             Assert.Equal(130, _home.GetProsperity());
-            Assert.True(_home.HaveLevel(2));
-            Assert.False(_home.HaveLevel(3));
+            Assert.True(_home.HaveLevel(5));
+            Assert.False(_home.HaveLevel(6));
         }
 
-        // Job 28: the blind box draws only decorations unlocked at the home level, and prefers
-        // ones never had when the player's "new decoration" chance is certain.
+        // Job 28: the blind box (box 1) draws only decorations unlocked at the home level, and
+        // prefers ones never had when the player's "new decoration" chance is certain.
         [Fact]
         public void Job28_BlindBox_DrawsUnlockedAndPrefersNew()
         {
-            _home.AddOneDecorate(5);
+            _home.Vo.Level = 4;
+            _home.AddOneDecorate(10006);
+            _home.AddOneDecorate(10007);
             Client.Ins.Player.CanGetNewDecorate = 6;
-            var fresh = Client.Ins.Reward.GetBoxDecorateRewards(5, 5101);
+            var fresh = Client.Ins.Reward.GetBoxDecorateRewards(5, 1);
             Assert.Equal(5, fresh.Count);
-            Assert.All(fresh, id => Assert.Equal(4, id));
+            Assert.All(fresh, id => Assert.Equal(10008, id));
 
+            // The box's trims (1110002, 1110003) come at home level 5.
             Client.Ins.Player.CanGetNewDecorate = -4;
-            var any = Client.Ins.Reward.GetBoxDecorateRewards(20, 5101);
+            var any = Client.Ins.Reward.GetBoxDecorateRewards(20, 1);
             Assert.Equal(20, any.Count);
-            Assert.DoesNotContain(3, any);
+            Assert.All(any, id => Assert.Contains(id, new[] { 10006, 10007, 10008 }));
 
             _home.AddUnknownTypeDecorate(fresh[0]);
-            Assert.Equal(1, _home.GetDecorateItemBagInfo(4).TotalNum);
+            Assert.Equal(1, _home.GetDecorateItemBagInfo(10008).TotalNum);
         }
 
         // Job 30 rules: an NPC home refills one cake per 4 h since the last eat (capped), an

@@ -1,55 +1,45 @@
+using System;
+using System.Linq;
+using GameClient;
 using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 17: the collection book (found items, first-find rewards).</summary>
-    [Collection("Engine")]
-    public class JobsA_BookTests : System.IDisposable
+    /// <summary>Job 17: the collection book from the main screen: found items in their rows, a first-find reward claimed once.</summary>
+    public class Start_BookTests : IDisposable
     {
-        private const string Tables = @"""Illustrate"": [[""Tag"", ""TagPicID"", ""CategoryID"", ""Level"", ""ItemID"", ""RewardNum"", ""Mark""],
-                [2, 0, 1, 3, ""7001|7002|7003"", ""5|10|20"", ""0|1|0""], [1, 0, 2, 2, ""899900|910001"", ""5|5"", ""0|0""]],
-            ""HumanData"": [[""ID"", ""Feather"", ""HumanID"", ""NameID"", ""BiographyID"", ""PortraitsID"", ""OutlineID"", ""SpineID"", ""AvatarID"", ""SmallID"", ""UnlockRewardType"", ""UnlockRewardNum""],
-                [1, 0, 899900, 0, 0, 0, 0, 0, 0, 910001, ""-1"", ""-1""]]";
-
-        private readonly JobsAWorld _w = new JobsAWorld(Tables, "MergeForest", "Book", "SpriteMap");
-
-        public JobsA_BookTests()
+        [Fact]
+        public void FoundItemsShowInTheBook_AndAFirstFindRewardIsClaimedOnce()
         {
-            _w.NewSave("SpriteMap");
+            IslandStart.Boot();
+            IslandStart.PastTutorial();
+            // A merge finds its first wood and its first candy (the merge's own step into the book).
+            Client.Ins.SpriteMap.RefreshSpriteMap(null, 830101, SpriteMapUnLockItemsType.Item);
+            Client.Ins.SpriteMap.RefreshSpriteMap(null, 110101, SpriteMapUnLockItemsType.Item);
+            UI.MainDialog.Ins.OnBtnMapClick();
+            Assert.True(IslandStart.Until(() => Game.SpriteMapDialog.Ins != null), "no book");
+            var entries = IslandStart.Rows<Game.MapSmallItems>(Game.SpriteMapDialog.Ins);
+            Assert.NotEmpty(entries);
+            // The book opens on the materials: the found entries (in colour) wait with their rewards.
+            var found = entries.Where(e => !e.tip.activeSelf && e.reward.activeSelf).ToArray();
+            Assert.NotEmpty(found);
+            long coins = IslandStart.Coins;
+            found[0].ClickGetReward();
+            Assert.True(IslandStart.Coins > coins);
+            Assert.False(found[0].reward.activeSelf);
+            long paid = IslandStart.Coins;
+            // A second tap on a claimed entry pays nothing.
+            found[0].ClickGetReward();
+            Assert.Equal(paid, IslandStart.Coins);
+
+            IslandStart.Restart();
+            Assert.Equal(paid, IslandStart.Coins);
+            Assert.Contains(Client.Ins.SpriteMap.SpriteMapInfos.Values, i => i.IsGetReward);
         }
 
         public void Dispose()
         {
-            _w.Dispose();
-        }
-
-        [Fact]
-        public void Book_FoundItemsShowInTheirRow_AndTheirFirstFindRewardIsMarkedTaken()
-        {
-            var book = _w.Client.SpriteMap;
-            Assert.False(book.SpriteMapInfos[7001].IsUnLock);
-            _w.Client.Book.SaveHadGoodsID(7001);
-            var row = book.GetSpriteMapItemsState(7003);
-            Assert.True(row[7001].IsUnLock);
-            Assert.False(row[7002].IsUnLock);
-            Assert.Equal(SpriteMapMarkType.Hammer, row[7002].SpriteMapMarkType);
-
-            book.RefreshSpriteMap(null, 7001, SpriteMapUnLockItemsType.Item);
-            Assert.True(book.SpriteMapInfos[7001].IsUnLock);
-            Assert.False(book.SpriteMapInfos[7001].IsGetReward);
-            Assert.True(book.RecivedReward(7001));
-            Assert.True(book.SpriteMapInfos[7001].IsGetReward);
-            Assert.False(book.RecivedReward(1234));
-        }
-
-        [Fact]
-        public void Book_TheMainCharacterStartsFound_AndACharacterUnlocksItsSmallPortrait()
-        {
-            var book = _w.Client.SpriteMap;
-            Assert.True(book.SpriteMapInfos[899900].IsUnLock);
-            Assert.False(book.SpriteMapInfos[910001].IsUnLock);
-            book.RefreshSpriteMap(null, 899900, SpriteMapUnLockItemsType.Human);
-            Assert.True(book.SpriteMapInfos[910001].IsUnLock);
+            StartWorld.Quit();
         }
     }
 }

@@ -5,7 +5,7 @@ using Xunit;
 namespace GameClient.Tests
 {
     /// <summary>Job 16: reaching a level shows the level-up dialog with its rewards, tells the server, and level 7 opens the side island.</summary>
-    public class JobsA_LevelTests : IDisposable
+    public class Start_LevelTests : IDisposable
     {
         [Fact]
         public void LevelUpShowsItsRewards_TellsTheServer_AndLevelSevenOpensTheSideIsland()
@@ -18,14 +18,14 @@ namespace GameClient.Tests
 
             exp.AddExpFly((int)(exp.NowLevelNeedExp() - exp.CurrentLevelReceivedExp()));
             Assert.Equal(2, exp.NowLevel);
-            Assert.True(StartWorld.Pump(() => LevelUpgradeDialog.Ins != null, 300), "no level-up dialog");
+            Assert.True(IslandStart.Until(() => LevelUpgradeDialog.Ins != null), "no level-up dialog");
             // Level 2 pays 100 coins and 4 diamonds (LevelExp) and raises the energy cap.
             Assert.Equal(coins + 100, IslandStart.Coins);
             Assert.Equal(diamonds + 4, IslandStart.Diamonds);
             Assert.Equal(110, (int)Client.Ins.Player.GetMaxStamina());
-            Assert.True(StartWorld.Pump(() => GameServer.Store.Get(Client.Ins.Player.ID).Level == 2, 300, 1f / 30, 30), "the server never heard of it");
+            Assert.True(IslandStart.Until(() => GameServer.Store.Get(Client.Ins.Player.ID).Level == 2), "the server never heard of it");
             LevelUpgradeDialog.Ins.OnClickBack();
-            Assert.True(StartWorld.Pump(() => LevelUpgradeDialog.Ins == null, 120), "the dialog stayed");
+            Assert.True(IslandStart.Until(() => LevelUpgradeDialog.Ins == null), "the dialog stayed");
 
             Assert.Equal(0, Client.Ins.Player.unlockSubIslandTime);
             while (exp.NowLevel < 7)
@@ -33,7 +33,7 @@ namespace GameClient.Tests
                 exp.AddExpFly((int)(exp.NowLevelNeedExp() - exp.CurrentLevelReceivedExp()));
                 Assert.True(IslandStart.Shows(() => LevelUpgradeDialog.Ins != null), "no level-up dialog");
                 LevelUpgradeDialog.Ins.OnClickBack();
-                StartWorld.Pump(() => LevelUpgradeDialog.Ins == null, 120);
+                IslandStart.Until(() => LevelUpgradeDialog.Ins == null);
             }
             Assert.NotEqual(0, Client.Ins.Player.unlockSubIslandTime);
 

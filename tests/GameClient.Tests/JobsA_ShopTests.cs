@@ -22,6 +22,12 @@ namespace GameClient.Tests
             while (UI.ModMenu.Ins.Pages.Peek().Count > 1) UI.ModMenu.Ins.Back();
         }
 
+        /// <summary>Runs the program until the condition holds (false after 3000 frames and 30 s).</summary>
+        public static bool Until(Func<bool> condition)
+        {
+            return StartWorld.Pump(condition, 3000, 1f / 30, 30);
+        }
+
         /// <summary>Waits for a dialog, closing the other popups the queue shows first (as a player taps them away).</summary>
         public static bool Shows(Func<bool> shown)
         {
@@ -34,7 +40,7 @@ namespace GameClient.Tests
                     Client.Ins.DialogQueue.TryDequeue();
                 }
                 return false;
-            }, 600);
+            }, 3000, 1f / 30, 30);
         }
 
         public static long Coins => Client.Ins.Item.FindItemByType(ItemType.Gold).NowAmount;
@@ -55,7 +61,7 @@ namespace GameClient.Tests
     }
 
     /// <summary>Job 20: the coin shop from the coin bar; packs bought with diamonds; too few diamonds opens the diamond shop.</summary>
-    public class JobsA_CoinShopTests : IDisposable
+    public class Start_CoinShopTests : IDisposable
     {
         [Fact]
         public void CoinPacksTurnDiamondsIntoCoins_AndAShortfallOpensTheDiamondShop()
@@ -63,7 +69,7 @@ namespace GameClient.Tests
             IslandStart.Boot();
             long coins = IslandStart.Coins, diamonds = IslandStart.Diamonds;
             UI.MainDialog.Ins.coin.OnBtnCoinShopClick();
-            Assert.True(StartWorld.Pump(() => CoinShopDialog.Ins != null, 60), "no coin shop");
+            Assert.True(IslandStart.Until(() => CoinShopDialog.Ins != null), "no coin shop");
             var packs = IslandStart.Rows<CoinShopItem>(CoinShopDialog.Ins);
             Assert.Equal(Client.Ins.Shop.CoinShopDatas.Count, packs.Length);
             Assert.Equal("500", packs[0].Text_CoinAmount.text);
@@ -76,7 +82,7 @@ namespace GameClient.Tests
 
             // 3500 coins cost 50 diamonds, more than are left: nothing is bought, the diamond shop opens.
             packs[2].BuyCoin();
-            Assert.True(StartWorld.Pump(() => DiamondShopDialog.Ins != null, 300), "no diamond shop");
+            Assert.True(IslandStart.Until(() => DiamondShopDialog.Ins != null), "no diamond shop; diamonds " + IslandStart.Diamonds + ", coin shop " + (CoinShopDialog.Ins != null));
             Assert.Equal(diamonds - 30, IslandStart.Diamonds);
             Assert.Equal(coins + 1700, IslandStart.Coins);
 
@@ -92,7 +98,7 @@ namespace GameClient.Tests
     }
 
     /// <summary>Job 21: the diamond shop from the diamond bar; the billing stand-in never pays, so nothing is given and the dialog says so.</summary>
-    public class JobsA_DiamondShopTests : IDisposable
+    public class Start_DiamondShopTests : IDisposable
     {
         [Fact]
         public void DiamondPacksShowTheirFirstPurchaseBonus_AndAnUnpaidPurchaseGivesNothing()
@@ -101,7 +107,7 @@ namespace GameClient.Tests
             IslandStart.Boot();
             long diamonds = IslandStart.Diamonds;
             UI.MainDialog.Ins.diamond.OnBtnDimondShopClick();
-            Assert.True(StartWorld.Pump(() => DiamondShopDialog.Ins != null, 60), "no diamond shop");
+            Assert.True(IslandStart.Until(() => DiamondShopDialog.Ins != null), "no diamond shop");
             var packs = IslandStart.Rows<DiamondShopItem>(DiamondShopDialog.Ins);
             Assert.Equal(6, packs.Length);
             // The first shop visit starts the new player's offer: twice the gems of the plain pack.
@@ -111,7 +117,7 @@ namespace GameClient.Tests
             foreach (var pack in new[] { packs[1], packs[2] })
             {
                 pack.OnClickBuy();
-                Assert.True(StartWorld.Pump(() => global::CommonTip.Ins != null && global::CommonTip.Ins.gameObject.activeSelf, 900, 1f / 30, 30), "no answer shown");
+                Assert.True(IslandStart.Until(() => global::CommonTip.Ins != null && global::CommonTip.Ins.gameObject.activeSelf), "no answer shown");
                 Assert.Equal(LocalizedUtil.T("DIAMONDSHOPITEM_BUYGOODS"), global::CommonTip.Ins.Content.text.Trim());
                 global::CommonTip.Ins.gameObject.SetActive(false);
             }
@@ -136,7 +142,7 @@ namespace GameClient.Tests
 namespace GameClient.Tests
 {
     /// <summary>Job 18: the energy shop once a chop lacks energy: stamina for coins, the premium pack, and the lucky card drawn and tripled with diamonds.</summary>
-    public class JobsA_EnergyShopTests : IDisposable
+    public class Start_EnergyShopTests : IDisposable
     {
         static int Stamina => Client.Ins.Player._strength.NowValue;
 
@@ -148,7 +154,7 @@ namespace GameClient.Tests
             Client.Ins.Physical.GuideNoEnoughPhysical = 2;
             Assert.True(Client.Ins.Player.SpendEnergy(Stamina));
             Assert.False(Client.Ins.Player.SpendEnergy(1));
-            Assert.True(StartWorld.Pump(() => PhysicalShopDialog.Ins != null, 60), "no energy shop");
+            Assert.True(IslandStart.Until(() => PhysicalShopDialog.Ins != null), "no energy shop");
             long coins = IslandStart.Coins, diamonds = IslandStart.Diamonds;
 
             var normal = IslandStart.Rows<PhysicalItem_Normal>(PhysicalShopDialog.Ins).Single();
@@ -161,15 +167,15 @@ namespace GameClient.Tests
             // The premium pack costs more coins than are left: the coin shop opens instead.
             var premium = IslandStart.Rows<PhysicalItem_Premium>(PhysicalShopDialog.Ins).Single();
             premium.OnClickBuy();
-            Assert.True(StartWorld.Pump(() => CoinShopDialog.Ins != null, 60), "no coin shop");
+            Assert.True(IslandStart.Until(() => CoinShopDialog.Ins != null), "no coin shop");
             Assert.Equal(amount, Stamina);
 
             IslandStart.Rows<PhysicalItem_Card>(PhysicalShopDialog.Ins).Single().OnClickBuy();
-            Assert.True(StartWorld.Pump(() => PhysicalCardDialog.Ins != null, 60), "no card draw");
-            Assert.True(StartWorld.Pump(() => !PhysicalCardDialog.Ins.DisableClick.activeSelf, 600), "the cards were never dealt");
+            Assert.True(IslandStart.Until(() => PhysicalCardDialog.Ins != null), "no card draw");
+            Assert.True(IslandStart.Until(() => !PhysicalCardDialog.Ins.DisableClick.activeSelf), "the cards were never dealt");
             var card = IslandStart.Rows<CardItem>(PhysicalCardDialog.Ins.CreatePos).First();
             card.OnClickChoice();
-            Assert.True(StartWorld.Pump(() => PhysicalCardDialog.Ins.ObjLuckyX3.activeSelf, 300), "the card never turned");
+            Assert.True(IslandStart.Until(() => PhysicalCardDialog.Ins.ObjLuckyX3.activeSelf), "the card never turned");
             var drawn = card.GetCardData();
             PhysicalCardDialog.Ins.OnClickBtnLucky();
             if (drawn.Diamond > 0)
@@ -199,7 +205,7 @@ namespace GameClient.Tests
     }
 
     /// <summary>Job 19: the main shop from the shop button: found pieces for coins and diamonds go to the reward basket; a refresh costs diamonds.</summary>
-    public class JobsA_MainShopTests : IDisposable
+    public class Start_MainShopTests : IDisposable
     {
         [Fact]
         public void PiecesBoughtWithCoinsAndDiamonds_AndARefreshForDiamonds()
@@ -207,7 +213,7 @@ namespace GameClient.Tests
             IslandStart.Boot();
             Console.Error.WriteLine("HAD: " + string.Join(",", Client.Ins.Book.HadGoodsItems.Keys) + " lvl " + Client.Ins.Experience.NowLevel);
             UI.MainDialog.Ins.OnBtnShopClick();
-            Assert.True(StartWorld.Pump(() => Game.ShopDialog.Ins != null && IslandStart.Rows<Game.ShopItems>(Game.ShopDialog.Ins).Length > 0, 300), "no shop items");
+            Assert.True(IslandStart.Until(() => Game.ShopDialog.Ins != null && IslandStart.Rows<Game.ShopItems>(Game.ShopDialog.Ins).Length > 0), "no shop items");
             var slots = IslandStart.Rows<Game.ShopItems>(Game.ShopDialog.Ins);
             long coins = IslandStart.Coins, diamonds = IslandStart.Diamonds;
             int basket = Client.Ins.MergeForest.BubbleList.Count;

@@ -204,23 +204,46 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 19: the main shop from the shop button: found pieces for coins and diamonds go to the reward basket; a refresh costs diamonds.</summary>
+    /// <summary>Job 19: the main shop from the shop button: found pieces for coins and diamonds go to the reward basket;
+    /// a refresh, once today's videos are used, costs more diamonds than a new player has.</summary>
     public class Start_MainShopTests : IDisposable
     {
         [Fact]
-        public void PiecesBoughtWithCoinsAndDiamonds_AndARefreshForDiamonds()
+        public void PiecesBoughtWithCoinsAndDiamonds_AndARefreshForTooFewDiamonds()
         {
             IslandStart.Boot();
-            Console.Error.WriteLine("HAD: " + string.Join(",", Client.Ins.Book.HadGoodsItems.Keys) + " lvl " + Client.Ins.Experience.NowLevel);
+            IslandStart.PastTutorial();
             UI.MainDialog.Ins.OnBtnShopClick();
-            Assert.True(IslandStart.Until(() => Game.ShopDialog.Ins != null && IslandStart.Rows<Game.ShopItems>(Game.ShopDialog.Ins).Length > 0), "no shop items");
-            var slots = IslandStart.Rows<Game.ShopItems>(Game.ShopDialog.Ins);
+            // The material tab lists the pieces found on the board: candy seeds for coins, wood 1 for diamonds.
+            Game.ShopItems Slot(int id) => IslandStart.Rows<Game.ShopItems>(Game.ShopDialog.Ins).FirstOrDefault(i => i.shopItemID == id);
+            Assert.True(IslandStart.Until(() => Game.ShopDialog.Ins != null && Slot(110101) != null && Slot(830101) != null), "no shop items");
             long coins = IslandStart.Coins, diamonds = IslandStart.Diamonds;
             int basket = Client.Ins.MergeForest.BubbleList.Count;
-            foreach (var slot in slots) slot.ClickBuy();
-            Assert.True(IslandStart.Coins < coins);
-            Assert.True(IslandStart.Diamonds < diamonds);
-            Assert.True(Client.Ins.MergeForest.BubbleList.Count > basket);
+
+            Slot(110101).ClickBuy();
+            Assert.Equal(coins - 100, IslandStart.Coins);
+            Assert.Equal(basket + 2, Client.Ins.MergeForest.BubbleList.Count);
+            // The diamond price rises with each buy (5, then 10).
+            Slot(830101).ClickBuy();
+            Assert.Equal("10", Slot(830101).price.text);
+            Slot(830101).ClickBuy();
+            Assert.Equal(diamonds - 15, IslandStart.Diamonds);
+            Assert.Equal(basket + 4, Client.Ins.MergeForest.BubbleList.Count);
+
+            // The refresh video never finishes; with today's videos used, the refresh asks 99 diamonds.
+            Game.ShopDialog.Ins.ClickUpdateShop();
+            Assert.True(IslandStart.Until(() => global::CommonTip.Ins != null && global::CommonTip.Ins.gameObject.activeSelf), "no answer to the video");
+            Client.Ins.Shop.MainShopWatchTimes = Client.Ins.Config.IntControlVideoTimes;
+            Game.ShopDialog.Ins.ClickUpdateShop();
+            Assert.True(IslandStart.Until(() => UnityEngine.Object.FindObjectOfType<Game.ShopRefreshDialog>() != null), "no refresh dialog");
+            UnityEngine.Object.FindObjectOfType<Game.ShopRefreshDialog>().ClickRefresh();
+            Assert.True(IslandStart.Until(() => DiamondShopDialog.Ins != null), "no diamond shop");
+            Assert.Equal(diamonds - 15, IslandStart.Diamonds);
+
+            IslandStart.Restart();
+            Assert.Equal(coins - 100, IslandStart.Coins);
+            Assert.Equal(diamonds - 15, IslandStart.Diamonds);
+            Assert.Equal(basket + 4, Client.Ins.MergeForest.BubbleList.Count);
         }
 
         public void Dispose()

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using GameClient;
 using UnityEngine;
 using Xunit;
 
@@ -50,111 +53,80 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 15: daily tasks claimed from the daily task dialog's rows.</summary>
-    [Collection("Engine")]
-    public class JobsA_DailyTaskTests : System.IDisposable
+    /// <summary>Job 15: the daily tasks from the task list's daily button: each goal done the way play does it, its reward
+    /// claimed from its row; with all claimed, today's tile takes its VIP exp from the server.</summary>
+    public class Start_DailyTaskTests : IDisposable
     {
-        private const string Tables = @"""Task"": [[""ID"", ""Icon"", ""TaskMode"", ""RequireTask"", ""TaskType"", ""TaskParam"", ""TaskNum"", ""Currency""],
-                [101, 1, 3, 0, ""CollectCoin"", """", 2, ""1#10""], [102, 1, 3, 0, ""UseCoin"", """", 4, ""2#3""]]";
-
-        private readonly JobsAWorld _w = new JobsAWorld(Tables, "Player", "Shop", "Guide", "Tasks");
-        private readonly DailyTaskDialog _dialog;
-
-        public JobsA_DailyTaskTests()
+        /// <summary>What play does towards a daily goal (the events the coin pickup, the spend, the chop and the order raise).</summary>
+        static void Play(TaskInfo task)
         {
-            _w.NewSave("Guide", "Tasks");
-            _w.Client.Tasks.OpenDailyTask = true;
-            _w.Ui();
-            _dialog = _w.Open<DailyTaskDialog>();
-            // The row prefab the dialog clones (the prefab stand-in holds a blank object there).
-            _dialog.DailyTaskItemPre = _w.Build("DailyTaskItem", "DailyTaskItem");
-            _dialog.DailyTaskItemPre.SetActive(false);
-            _dialog.TaskFinish.SetActive(false);
-        }
-
-        public void Dispose()
-        {
-            _w.Client.Tasks.Destroy();
-            _w.Dispose();
-        }
-
-        private DailyTaskItem Row(int id)
-        {
-            var row = _w.Build("DailyTaskItem", "DailyTaskItem").GetComponent<DailyTaskItem>();
-            row.BindData(_w.Client.Tasks.GetDailyTask().Find(t => t.Data.ID == id));
-            return row;
+            int goal = (int)task.Goal;
+            switch (task.Data.TaskType)
+            {
+                case TaskType.CollectCoin:
+                    Client.Ins.Player.AddCoinFly(goal);
+                    break;
+                case TaskType.UseCoin:
+                    Client.Ins.Player.AddCoinFly(goal);
+                    Assert.True(Client.Ins.Player.SpendCoin(goal));
+                    break;
+                default:
+                    var ev = task.Data.TaskType == TaskType.HitTree ? TaskEvent.EventHitTree : TaskEvent.EventOnCompleteOrder;
+                    for (int i = 0; i < goal; i++)
+                        foreach (int param in Client.Ins.Tasks.GetDoingTaskAnyParam(task.Data.TaskType)) ev.Trigger(param);
+                    break;
+            }
         }
 
         [Fact]
-        public void DailyTask_DoneThenReceived_PaysItsReward_AndAllDoneShowsTheFinish()
+        public void EachGoalDoneAndClaimed_ThenTodaysTileTakesItsVipExp()
         {
-            var coins = Row(101);
-            Assert.True(coins.Btn_Find.activeSelf);
-            _w.Client.Player.AddCoinFly(4);
-            coins.Fresh();
-            Assert.True(coins.Btn_Receive.activeSelf);
+            IslandStart.Boot();
+            IslandStart.PastTutorial();
+            // The guide that opens the daily tasks was played.
+            Client.Ins.Tasks.OpenDailyTask = true;
+            UI.MainDialog.Ins.mainTask.OnBtnDailyTaskClick();
+            Assert.True(IslandStart.Until(() => DailyTaskDialog.Ins != null), "no daily tasks");
+            var rows = IslandStart.Rows<DailyTaskItem>(DailyTaskDialog.Ins).Where(r => r.taskInfo != null).ToArray();
+            Assert.Equal(3, rows.Length);
+            Assert.All(rows, r => Assert.True(r.Btn_Find.activeSelf));
+            var today = IslandStart.Rows<DailyRewardItem>(DailyTaskDialog.Ins).Last(t => t.TodayTitle.activeSelf);
+            // Today's tile can't be taken before every task is claimed.
+            Assert.False(Client.Ins.Tasks.GetDailyReward());
 
-            coins.OnClickReceive();
-            Assert.Equal(TaskState.Rewarded, coins.taskInfo.State);
-            Assert.True(coins.Reward.activeSelf);
-            Assert.Equal(14, _w.Gold);
-            Assert.False(coins.Btn_Receive.activeSelf);
-            Assert.False(_dialog.TaskFinish.activeSelf);
+            // The goals are done on the board, the dialog closed; reopened, each row offers its reward.
+            var tasks = rows.Select(r => r.taskInfo).ToList();
+            DailyTaskDialog.Ins.OnClickBack();
+            Assert.True(IslandStart.Until(() => DailyTaskDialog.Ins == null), "the dialog stayed");
+            foreach (var task in tasks) Play(task);
+            UI.MainDialog.Ins.mainTask.OnBtnDailyTaskClick();
+            Assert.True(IslandStart.Until(() => DailyTaskDialog.Ins != null && IslandStart.Rows<DailyTaskItem>(DailyTaskDialog.Ins).Count(r => r.taskInfo != null) == 3), "no daily tasks");
+            today = IslandStart.Rows<DailyRewardItem>(DailyTaskDialog.Ins).Last(t => t.TodayTitle.activeSelf);
+            foreach (var task in tasks)
+            {
+                var row = IslandStart.Rows<DailyTaskItem>(DailyTaskDialog.Ins).Last(r => r.taskInfo == task);
+                Assert.True(row.Btn_Receive.activeSelf, task.Data.TaskType + " not done");
+                long coins = IslandStart.Coins, diamonds = IslandStart.Diamonds;
+                row.OnClickReceive();
+                Assert.Equal(TaskState.Rewarded, task.State);
+                Assert.True(IslandStart.Coins > coins || IslandStart.Diamonds > diamonds);
+            }
+            Assert.True(DailyTaskDialog.Ins.TaskFinish.activeSelf);
+            Assert.True(today.CanReceiveTitle.activeSelf);
 
-            var spend = Row(102);
-            _w.Client.Player.SpendCoin(4);
-            spend.Fresh();
-            spend.OnClickReceive();
-            Assert.Equal(3, _w.Diamond);
-            Assert.True(_dialog.TaskFinish.activeSelf);
-        }
-    }
-
-    /// <summary>Job 15, top row: with every daily task claimed, today's tile claims its VIP exp from the server.</summary>
-    [Collection("Engine")]
-    public class JobsA_DailyTopRewardTests : System.IDisposable
-    {
-        private const string Tables = @"""Task"": [[""ID"", ""Icon"", ""TaskMode"", ""RequireTask"", ""TaskType"", ""TaskParam"", ""TaskNum"", ""Currency""],
-                [101, 1, 3, 0, ""CollectCoin"", """", 2, ""1#10""]],";
-
-        private readonly JobsAWorld _w = new JobsAWorld(Tables + JobsAWorld.MergeItemTable(@"""MaterialWood"", 7001, ""Wood1"", 1, 3, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0") + "," +
-            JobsAWorld.VipTable("0,0,0,0,0,0,0,0,0,0,0,0", "1,10,0,0,0,0,0,0,0,0,0,0"), "Player", "VIP", "Shop", "MergeForest", "Guide", "Tasks");
-
-        public JobsA_DailyTopRewardTests()
-        {
-            _w.NewSave("Guide", "Tasks");
-            _w.Vip(0);
-            _w.Ui();
-            TestServer.Login(_w.Client, "daily");
-            _w.Client.Tasks.OpenDailyTask = true;
-        }
-
-        public void Dispose()
-        {
-            _w.Client.Tasks.Destroy();
-            _w.Dispose();
-        }
-
-        [Fact]
-        public void TodaysTile_OnceEveryTaskIsClaimed_IsTakenFromTheServer()
-        {
-            _w.Open<DailyTaskDialog>();
-            var tile = _w.Build("Today", "DailyRewardItem").GetComponent<DailyRewardItem>();
-            var today = new TopTaskData(1, _w.Client.MergeForest.GetItemDataFromIdMap(7001), false, 1, 5);
-            tile.BindData(today);
-            Assert.False(tile.CanReceiveTitle.activeSelf);
-
-            var task = _w.Client.Tasks.GetDailyTask()[0];
-            _w.Client.Player.AddCoinFly(2);
-            task.GetReward();
-            tile.Fresh();
-            Assert.True(tile.CanReceiveTitle.activeSelf);
-
-            tile.Btn_Reward.onClick.Invoke();
-            TestClient.Pump(() => today.IsReceived);
-            Assert.Equal(TopTaskState.TODAYRECEIVED, today.GetTopTaskState());
+            today.Btn_Reward.onClick.Invoke();
+            Assert.True(IslandStart.Until(() => today.Finish.activeSelf), "today's tile was never taken");
             lock (GameServer.Store.Lock)
-                Assert.Contains(GameServer.Store.S.Players.Values, u => u.Id == _w.Client.Player.Me.ID && u.DailyTaskDays.Contains(1));
+                Assert.NotEmpty(GameServer.Store.Get(Client.Ins.Player.ID).DailyTaskDays);
+
+            IslandStart.Restart();
+            Assert.True(Client.Ins.Tasks.DetectDailyRewardFinish());
+            Assert.True(Client.Ins.Tasks.GetDailyFinishReward);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
         }
     }
 }

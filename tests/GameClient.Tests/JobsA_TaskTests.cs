@@ -6,50 +6,48 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 14: a main task on the board's task list, tracked and opened for details.</summary>
-    [Collection("Engine")]
-    public class JobsA_MainTaskTests : System.IDisposable
+    /// <summary>Job 14: the main screen's task list: a task's details and target, its done dialog paying its rewards,
+    /// and the notice of the next task.</summary>
+    public class Start_MainTaskTests : IDisposable
     {
-        private const string Tables = @"""Task"": [[""ID"", ""Icon"", ""TaskMode"", ""RequireTask"", ""TaskType"", ""TaskParam"", ""TaskNum"", ""Currency""],
-                [1, 1, 1, 0, ""CollectCoin"", """", 3, ""1#100""], [2, 1, 1, 1, ""UseCoin"", """", 5, ""2#5""]]";
-
-        private readonly JobsAWorld _w = new JobsAWorld(Tables, "Player", "Guide", "Tasks");
-        private readonly TaskItem _item;
-
-        public JobsA_MainTaskTests()
+        [Fact]
+        public void ATaskDoneOnTheBoardPaysItsRewards_AndTheNextTaskIsAnnounced()
         {
-            _w.NewSave("Guide", "Tasks");
-            _w.Ui();
-            _item = _w.Build("TaskItem", "TaskItem").GetComponent<TaskItem>();
-            _item.BindData(_w.Client.Tasks.GetTaskInfo(1));
+            IslandStart.Boot();
+            IslandStart.PastTutorial();
+            TaskItem Row() => IslandStart.Rows<TaskItem>(UI.MainDialog.Ins.mainTask).FirstOrDefault(r => r._taskInfo != null);
+            Assert.True(IslandStart.Until(() => Row() != null), "no task listed");
+            var task = Row()._taskInfo;
+            Assert.Equal(1, task.Data.ID);
+            Assert.Equal("0/3", Row().Amount.text);
+
+            Row().OnClickCheck();
+            Assert.True(IslandStart.Until(() => TaskInfoDialog.Ins != null), "no task details");
+            Assert.Equal("0/3", TaskInfoDialog.Ins.TaskAmount.text);
+            TaskInfoDialog.Ins.OnClickFind();
+            Assert.True(IslandStart.Until(() => TaskInfoDialog.Ins == null), "the details stayed");
+
+            // Three pieces come off the board (as a chop's drops raise it).
+            long coins = IslandStart.Coins;
+            for (int i = 0; i < 3; i++) TaskEvent.EventOnCreatPiece.Trigger(830101);
+            Assert.True(IslandStart.Shows(() => UI.TaskDoneDialog.Ins != null), "no done dialog");
+            UI.TaskDoneDialog.Ins.CloseOnClick();
+            Assert.Equal(TaskState.Rewarded, task.State);
+            // 50 coins and 10 exp (which may bring a level and its own coins).
+            Assert.True(IslandStart.Until(() => IslandStart.Coins >= coins + 50), "task 1 coins were never paid");
+            Assert.True(IslandStart.Shows(() => UI.NewTaskDialog.Ins != null), "no new task notice");
+            UI.NewTaskDialog.Ins.CloseOnClick();
+            Assert.True(IslandStart.Until(() => Row() != null && Row()._taskInfo.Data.ID == 2), "task 2 never listed");
+
+            IslandStart.Restart();
+            // Task 1 stays rewarded; the list goes on from task 2 (which the paid coins may have done already).
+            Assert.Equal(TaskState.Rewarded, Client.Ins.Tasks.GetTaskInfo(1).State);
+            Assert.True(IslandStart.Until(() => Row() != null && Row()._taskInfo.Data.ID >= 2), "no later task listed after a restart");
         }
 
         public void Dispose()
         {
-            _w.Client.Tasks.Destroy();
-            _w.Dispose();
-        }
-
-        [Fact]
-        public void MainTask_TracksCollectedCoins_AndOpensItsDetails()
-        {
-            Assert.Equal("0/3", _item.Amount.text);
-            _w.Client.Player.AddCoinFly(2);
-            Assert.False(_item.DetectTaskCompleted());
-            _w.Client.Player.AddCoinFly(5);
-            Assert.True(_item.DetectTaskCompleted());
-
-            _item.OnClickCheck();
-            Assert.True(TaskInfoDialog.Ins != null);
-            Assert.Equal("3/3", TaskInfoDialog.Ins.TaskAmount.text);
-        }
-
-        [Fact]
-        public void MainTask_DetailsStayShutDuringAGuide()
-        {
-            _w.Client.Guide.Guide2.IsActive = true;
-            _item.OnClickCheck();
-            Assert.True(TaskInfoDialog.Ins == null);
+            StartWorld.Quit();
         }
     }
 

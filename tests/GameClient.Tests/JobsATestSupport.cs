@@ -123,20 +123,6 @@ namespace GameClient.Tests
             fx.UIPool.itemImg.AddComponent<UnityEngine.UI.Image>();
             fx.UIPool.itemImg.AddComponent<CanvasGroup>();
             if (fx.UIPool.GetComponent<Canvas>() == null) fx.UIPool.gameObject.AddComponent<Canvas>();
-            // The star trail behind a flying icon (effect prefab "FX/StarTrail", not shipped): a
-            // particle system under its root.
-            var free = (Dictionary<string, Stack<GameObject>>)typeof(FX.EffectManager3D)
-                .GetField("_free", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(FX.EffectManager3D.Ins);
-            var trails = new Stack<GameObject>();
-            for (int i = 0; i < 8; i++)
-            {
-                var trail = new GameObject("StarTrail");
-                trail.transform.SetParent(root.transform, false);
-                new GameObject("Particles", typeof(ParticleSystem)).transform.SetParent(trail.transform, false);
-                trail.SetActive(false);
-                trails.Push(trail);
-            }
-            free["FX/StarTrail"] = trails;
             return mod;
         }
 
@@ -200,10 +186,15 @@ namespace GameClient.Tests
             return Open<UI.MainDialog>();
         }
 
-        /// <summary>A window already open under the one tested, as its Ins (references placeholders; its show not run).</summary>
+        /// <summary>A window already open under the one tested, as its Ins: its shipped prefab file (found by the
+        /// dialog's name), else one built from its type (its show not run).</summary>
         public T Open<T>() where T : XUI.SingleUiBehaviour<T>
         {
-            var window = Build(typeof(T).Name, typeof(T).FullName).GetComponent<T>();
+            var prefab = Resources.Load<GameObject>(typeof(T).Name);
+            var go = prefab != null ? (GameObject)Object.Instantiate(prefab) : null;
+            if (go != null) _objects.Add(go);
+            var window = go != null ? go.GetComponent<T>() : null;
+            if (window == null) window = Build(typeof(T).Name, typeof(T).FullName).GetComponent<T>();
             typeof(XUI.SingleUiBehaviour<T>).GetProperty("Ins").GetSetMethod(true).Invoke(null, new object[] { window });
             return window;
         }

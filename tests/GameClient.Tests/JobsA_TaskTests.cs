@@ -17,7 +17,8 @@ namespace GameClient.Tests
         {
             _w.NewSave("Guide", "Tasks");
             _w.Ui();
-            _item = _w.Build("TaskItem", "TaskItem").GetComponent<TaskItem>();
+            // A row of the main screen's task list (its template "UI/MergeForest/TaskItem").
+            _item = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("UI/MergeForest/TaskItem"), _w.Build("TaskList").transform)).GetComponent<TaskItem>();
             _item.BindData(_w.Client.Tasks.GetTaskInfo(1));
         }
 
@@ -66,10 +67,9 @@ namespace GameClient.Tests
             _w.Client.Tasks.OpenDailyTask = true;
             _w.Ui();
             _dialog = _w.Open<DailyTaskDialog>();
-            // The row prefab the dialog clones (the prefab stand-in holds a blank object there).
-            _dialog.DailyTaskItemPre = _w.Build("DailyTaskItem", "DailyTaskItem");
-            _dialog.DailyTaskItemPre.SetActive(false);
             _dialog.TaskFinish.SetActive(false);
+            // Its rows, as its show lists them.
+            _dialog.RefreshTask();
         }
 
         public void Dispose()
@@ -80,9 +80,7 @@ namespace GameClient.Tests
 
         private DailyTaskItem Row(int id)
         {
-            var row = _w.Build("DailyTaskItem", "DailyTaskItem").GetComponent<DailyTaskItem>();
-            row.BindData(_w.Client.Tasks.GetDailyTask().Find(t => t.Data.ID == id));
-            return row;
+            return System.Array.Find(_dialog.CreateTaskPos.GetComponentsInChildren<DailyTaskItem>(), r => r.taskInfo.Data.ID == id);
         }
 
         [Fact]
@@ -138,8 +136,9 @@ namespace GameClient.Tests
         [Fact]
         public void TodaysTile_OnceEveryTaskIsClaimed_IsTakenFromTheServer()
         {
-            _w.Open<DailyTaskDialog>();
-            var tile = _w.Build("Today", "DailyRewardItem").GetComponent<DailyRewardItem>();
+            var dialog = _w.Open<DailyTaskDialog>();
+            // A day tile as the dialog's show makes it from its template.
+            var tile = ((GameObject)Object.Instantiate(dialog.DailyRewardItemPre, dialog.CreateRewardPos)).GetComponent<DailyRewardItem>();
             var today = new TopTaskData(1, _w.Client.MergeForest.GetItemDataFromIdMap(7001), false, 1, 5);
             tile.BindData(today);
             Assert.False(tile.CanReceiveTitle.activeSelf);

@@ -54,6 +54,8 @@ namespace GameClient.Tests
             MapLockCondManager.Ins = W.Inactive<MapLockCondManager>();
             JobsAWorld.Instance(W.Inactive<MergeGiftManager>());
             W.Build("InputManager", "InputManager");
+            // The pieces' HUD tips come from the shipped "TipsPrefab/..." files through the scene's TipsManager.
+            W.Build("TipsManager", "TipsManager");
 
             var root = new GameObject("GridsItemRoot");
             _objects.Add(root);
@@ -156,8 +158,6 @@ namespace GameClient.Tests
         public void Drag(int from, int to)
         {
             var item = At(from);
-            // The merge hint over the dragged piece (prefab "TipsPrefab/OneClickCollectNormalTips", not shipped).
-            Tip<OneClickCollectNormalTips>(item, "OneClickCollectNormalTips");
             var pointer = new UnityEngine.EventSystems.PointerEventData(null);
             item.OnBeginDrag(pointer);
             Input.mousePosition = _camera.WorldToScreenPoint(Board.AllGridItems[to].transform.position);
@@ -171,17 +171,6 @@ namespace GameClient.Tests
         {
             Input.mousePosition = _camera.WorldToScreenPoint(Board.AllGridItems[cell].transform.position);
             At(cell).SimpleClickByET(new HedgehogTeam.EasyTouch.Gesture());
-        }
-
-        /// <summary>A piece's HUD tip as its prefab (TipsPrefab/..., not shipped) would give it, in field name of DisplayHUD.</summary>
-        public T Tip<T>(Item item, string field) where T : Component
-        {
-            var tip = EngineHost.Build(typeof(T).Name, typeof(T).FullName);
-            tip.transform.SetParent(item.transform, false);
-            var component = tip.GetComponent<T>();
-            typeof(DisplayHUD).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
-                .SetValue(item.mHUDDisplay, component);
-            return component;
         }
 
         /// <summary>

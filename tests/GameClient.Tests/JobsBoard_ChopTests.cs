@@ -23,13 +23,6 @@ namespace GameClient.Tests
             _b.Dispose();
         }
 
-        private static UnityEngine.RectTransform Bar(UnityEngine.Transform node)
-        {
-            var bar = node.gameObject.AddComponent<UnityEngine.RectTransform>();
-            for (int i = 0; i < 4; i++) new UnityEngine.GameObject("Line").transform.SetParent(bar, false);
-            return bar;
-        }
-
         [Fact]
         public void Tree_TappedAndChopped_SpendsEnergyAndAWorker_ThenDropsItsRewardsOnTheBoard()
         {
@@ -38,14 +31,10 @@ namespace GameClient.Tests
             player._strength.SetValue(8);
             _b.Client.Worker.InitWokers();
             var tree = _b.At(102);
-            var chop = _b.Tip<ChopTips>(tree, "chopTips");
-            // The prefab's bar (a RectTransform) holds a divider line per chop round.
-            chop.TimeLineManager = Bar(chop.TimeLineManager);
-            chop.LineManager = Bar(chop.LineManager);
-            _b.Tip<RewardTips>(tree, "rewardTips");
 
             _b.Tap(102);
-            chop.OnClickChop();
+            // The chop bar the tap showed (its prefab "TipsPrefab/ChopTips"), under the tree.
+            tree.GetComponentInChildren<ChopTips>().OnClickChop();
             // A tree's first rounds (one star) cost 5 energy, whatever its CutAct row says.
             Assert.Equal(3, (int)player.GetStamina());
             Assert.Equal(1, _b.Client.Worker.worksQuene.Count);

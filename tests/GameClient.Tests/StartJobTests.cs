@@ -18,13 +18,6 @@ namespace GameClient.Tests
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
             Assert.True(Client.Ins.Game.SwitchBGMusic);
 
-            // Each switch of the dialog's prefab holds its on and off marks (children 0 and 1).
-            var prefab = Resources.Load<GameObject>("UI/MergeForest/SettingDialog").GetComponent<SettingDialog>();
-            foreach (var button in new[] { prefab.Btn_Music, prefab.Btn_Sound, prefab.Btn_Collect, prefab.Btn_FruitCollect })
-            {
-                new GameObject("On").transform.SetParent(button.transform, false);
-                new GameObject("Off").transform.SetParent(button.transform, false);
-            }
             SettingDialog.Show();
             UnityEngine.Object.FindObjectOfType<SettingDialog>().OnClickMusic();
             Assert.False(Client.Ins.Game.SwitchBGMusic);
@@ -53,8 +46,9 @@ namespace GameClient.Tests
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
             Assert.Equal(LanguageEnum.en, Localization.Language);
 
-            var cell = EngineHost.Build("LanguageItem", "UI.LanguageItem").GetComponent<UI.LanguageItem>();
-            cell.UpdateCell(null, LanguageEnum.fr);
+            LanguageDialog.Show();
+            var list = UnityEngine.Object.FindObjectOfType<LanguageDialog>().Scroller;
+            var cell = list.GetCellViewsHolder(list.Data.IndexOf(LanguageEnum.fr)).root.GetComponentInChildren<UI.LanguageItem>();
             cell.OnBtnChangeLanguageClick();
             Assert.Equal(LanguageEnum.fr, Localization.Language);
             Assert.Equal("fr", PlayerPrefsAES.GetString("lang"));
@@ -174,18 +168,6 @@ namespace GameClient.Tests
         public void ANewPlayerTalksThroughTheFirstGuideStep()
         {
             StartWorld.Boot();
-            // Each side of the talk prefab holds its two portraits, each with its speech bubble.
-            var prefab = Resources.Load<GameObject>("UI/Guide/TalkGuideDialog").GetComponent<UI.TalkGuideDialog>();
-            foreach (var portrait in new[] { prefab.RoleLeft, prefab.RoleLeft1, prefab.RoleRight, prefab.RoleRight1 })
-            {
-                GameObject side = portrait == prefab.RoleLeft || portrait == prefab.RoleLeft1 ? prefab.RoleLeftNode : prefab.RoleRightNode;
-                portrait.transform.SetParent(side.transform, false);
-                new GameObject("Bubble").transform.SetParent(portrait.transform, false);
-            }
-            // The main screen's energy add button, back on screen when the talk closes.
-            GameObject add = Resources.Load<GameObject>("UI/MergeForest/MainDialog").GetComponent<UI.MainDialog>().energy.Energy_add;
-            add.AddComponent<UnityEngine.UI.Image>();
-            add.AddComponent<UnityEngine.UI.Button>();
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
             Assert.True(StartWorld.Pump(() => UI.TalkGuideDialog.Ins != null, 60), "no guide talk");
             Assert.True(Client.Ins.Guide.Guide1.IsActive);

@@ -76,10 +76,16 @@ namespace GameClient.Tests
             Client.Item.FindItemByType(type).ChangeAmount(amount);
         }
 
-        /// <summary>A live object built the way a prefab file is (references filled with placeholders).</summary>
+        /// <summary>A live object from its shipped prefab file (found by T's name), else built from T (references
+        /// filled with placeholders).</summary>
         public T Build<T>() where T : Component
         {
-            var go = EngineHost.Build(typeof(T).Name, typeof(T).FullName);
+            var prefab = Resources.Load<GameObject>(typeof(T).Name);
+            var go = prefab != null ? (GameObject)UnityEngine.Object.Instantiate(prefab) : null;
+            if (go != null) _objects.Add(go);
+            var component = go != null ? go.GetComponent<T>() : null;
+            if (component != null) return component;
+            go = EngineHost.Build(typeof(T).Name, typeof(T).FullName);
             _objects.Add(go);
             return go.GetComponent<T>();
         }

@@ -315,11 +315,9 @@ namespace GameClient.Tests
             _w.Dispose();
         }
 
-        /// <summary>The popup as its prefab holds it: the open button has its two labels.</summary>
         private UI.MonthCardLimitDialog Open()
         {
             var dialog = _w.Build<UI.MonthCardLimitDialog>();
-            for (int i = 0; i < 2; i++) new UnityEngine.GameObject("Label" + i).transform.SetParent(dialog.Btn_open.transform, false);
             dialog.OnUIShow(new object[] { MonthCradFrom.Main, false });
             return dialog;
         }

@@ -53,12 +53,10 @@ namespace Start
                         manager.AllGridItems.Add(grid);
                     }
                 }
-                // The board pieces' prefabs the scene hands to GameManager, kept under an inactive holder.
-                GameObject prefabs = EngineHost.Build("Prefabs");
-                prefabs.SetActive(false);
-                manager.itemPrefab11 = Template(prefabs, "Item11", "Game.Item11");
-                manager.itemPrefab22 = Template(prefabs, "Item22", "Game.Item22");
-                manager.itemPrefabHuman = Template(prefabs, "ItemHuman", "Game.ItemHuman");
+                // The board pieces' prefabs the scene hands to GameManager.
+                manager.itemPrefab11 = Resources.Load<GameObject>("Scenes/TileScene/Item11");
+                manager.itemPrefab22 = Resources.Load<GameObject>("Scenes/TileScene/Item22");
+                manager.itemPrefabHuman = Resources.Load<GameObject>("Scenes/TileScene/ItemHuman");
                 EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");
                 EngineHost.Build("InputManager", "InputManager");
                 EngineHost.Build("FloaterManager", "FloaterManager");
@@ -106,13 +104,6 @@ namespace Start
         {
             GameObject go = Object.Instantiate(Resources.Load<GameObject>(path), parent);
             go.name = System.IO.Path.GetFileName(path);
-            return go;
-        }
-
-        static GameObject Template(GameObject holder, string name, params string[] componentTypes)
-        {
-            GameObject go = EngineHost.Build(name, componentTypes);
-            go.transform.SetParent(holder.transform, false);
             return go;
         }
 

@@ -7,7 +7,7 @@ namespace GameClient.Tests
 {
     /// <summary>
     /// The main island's board as TileScene holds it: "GridsItemRoot" with 16 columns of GameManager.COLS
-    /// cells (index column*50+row, cell i at world (row, column)), the item prefab of shape 11 in the pool,
+    /// cells (index column*50+row, cell i at world (row, column)), the shipped piece prefab of shape 11 (Scenes/TileScene/Item11),
     /// a camera looking at the board; then the save loaded as LoadingDialog does (MergeForest.InitGame,
     /// GameManager.Initial). Built on JobsAWorld; the runner's synchronization context comes back on dispose.
     /// </summary>
@@ -43,7 +43,7 @@ namespace GameClient.Tests
             _objects.Add(Board.ObjectPool.gameObject);
             Board.originPos = go.transform;
             Board.itemSpawnPos = go.transform;
-            Board.itemPrefab11 = ItemPrefab();
+            Board.itemPrefab11 = Resources.Load<GameObject>("Scenes/TileScene/Item11");
             _camera = new GameObject("GameCamera").AddComponent<Camera>();
             _objects.Add(_camera.gameObject);
             _camera.transform.position = new Vector3(25, 7, -10);
@@ -110,24 +110,6 @@ namespace GameClient.Tests
 
         public Client Client => W.Client;
         public MergeForestGameModule Forest => W.Client.MergeForest;
-
-        /// <summary>The item prefab of shape 11: sprite, selection frame and colliders of a piece.</summary>
-        private GameObject ItemPrefab()
-        {
-            var prefab = new GameObject("Item11");
-            prefab.SetActive(false);
-            _objects.Add(prefab);
-            var item = prefab.AddComponent<Item11>();
-            item.goSprite = new GameObject("Sprite");
-            item.goSprite.transform.SetParent(prefab.transform, false);
-            item._spriteRenderer = item.goSprite.AddComponent<SpriteRenderer>();
-            var selected = new GameObject("SelectedImg");
-            selected.transform.SetParent(prefab.transform, false);
-            item.goSelected = selected.AddComponent<SpriteRenderer>();
-            item.gridCollider = prefab.AddComponent<PolygonCollider2D>();
-            item.gridBoxCollider = prefab.AddComponent<BoxCollider2D>();
-            return prefab;
-        }
 
         /// <summary>The save's links of a piece: the like pieces (same type and level) on its four sides.</summary>
         private static string Links((int cell, int type, int id, int level, string goods)[] pieces, int p)

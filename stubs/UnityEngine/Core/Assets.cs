@@ -309,14 +309,18 @@ namespace UnityEngine
                     values.Add(v);
                     made.Add(new Bound(v, v is Component ? ((Component)v).gameObject : v as GameObject ?? owner.Host));
                 }
-                if (ft.IsArray || list)
+                if ((ft.IsArray || list) && count < 0) throw new Exception("'" + fieldName + "' is a list: write " + fieldName + "[N]");
+                if (ft.IsArray)
                 {
-                    if (count < 0) throw new Exception("'" + fieldName + "' is a list: write " + fieldName + "[N]");
                     Array arr = Array.CreateInstance(et, values.Count);
                     for (int i = 0; i < values.Count; i++) arr.SetValue(values[i], i);
-                    object list1 = arr;
-                    if (list) { System.Collections.IList l = (System.Collections.IList)Activator.CreateInstance(ft); foreach (object v in values) l.Add(v); list1 = l; }
-                    f.SetValue(target, list1);
+                    f.SetValue(target, arr);
+                }
+                else if (list)
+                {
+                    IList l = (IList)Activator.CreateInstance(ft);
+                    foreach (object v in values) l.Add(v);
+                    f.SetValue(target, l);
                 }
                 else f.SetValue(target, values[0]);
             }

@@ -1,8 +1,11 @@
 // Stand-in for EasyTouch (HedgehogTeam.EasyTouch; outside library, not served by NuGet): the gesture the
 // project polls each frame (EasyTouch.current: type, pickedUIElement, deltaPosition, deltaPinch), the event
-// types it compares with, and the on/off switches. Plain, no device: with nothing raised, current is an idle
+// types it compares with, and the on/off switches. The engine's touch screen (UnityEngine/Core/TouchScreen.cs)
+// raises the gestures of a tap or drag with the touched object picked: with nothing raised, current is an idle
 // gesture (EvtType.None, nothing picked); RaiseEvent makes a gesture current until the end of the next frame.
+// QuickTouch and QuickTap are the components a prefab wires to its own methods (onTouch, onTap).
 using UnityEngine;
+using UnityEngine.Events;
 
 namespace HedgehogTeam.EasyTouch
 {
@@ -77,6 +80,38 @@ namespace HedgehogTeam.EasyTouch
         void LateUpdate()
         {
             if (s_Armed) { s_Raised = null; s_Armed = false; }
+        }
+    }
+
+    /// <summary>Runs its onTouch calls when a touch starts on its object (or a child of it).</summary>
+    public class QuickTouch : MonoBehaviour
+    {
+        [System.Serializable] public class OnTouch : UnityEvent<Gesture> { }
+
+        public OnTouch onTouch = new OnTouch();
+
+        void Awake() { UnityEventBase.SetOwner(this); }
+
+        void Update()
+        {
+            Gesture g = EasyTouch.current;
+            if (g.type == EasyTouch.EvtType.On_TouchStart && g.pickedUIElement != null && g.pickedUIElement.transform.IsChildOf(transform)) onTouch.Invoke(g);
+        }
+    }
+
+    /// <summary>Runs its onTap calls on a simple tap on its object (or a child of it).</summary>
+    public class QuickTap : MonoBehaviour
+    {
+        [System.Serializable] public class OnTap : UnityEvent<Gesture> { }
+
+        public OnTap onTap = new OnTap();
+
+        void Awake() { UnityEventBase.SetOwner(this); }
+
+        void Update()
+        {
+            Gesture g = EasyTouch.current;
+            if (g.type == EasyTouch.EvtType.On_SimpleTap && g.pickedUIElement != null && g.pickedUIElement.transform.IsChildOf(transform)) onTap.Invoke(g);
         }
     }
 }

@@ -10,7 +10,8 @@ namespace Start
     {
         public const string First = "InitialScene";
 
-        /// <summary>The board of TileScene: rows of GameManager.COLS grids, one per row of the GoodsMap table.</summary>
+        /// <summary>The board of TileScene: rows of GameManager.COLS grids, one per row of the GoodsMap table, grid i
+        /// ("Row{i / COLS}/Grid{i}") at world (i % COLS, i / COLS).</summary>
         const int BoardRows = 20;
 
         static readonly FieldInfo GridIndex = typeof(Game.GridInfo).GetField("index", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -44,8 +45,12 @@ namespace Start
                     line.transform.SetParent(grids.transform, false);
                     for (int col = 0; col < Game.GameManager.COLS; col++)
                     {
-                        var grid = EngineHost.Build("Grid", "Game.GridItem").GetComponent<Game.GridItem>();
+                        // Each grid one cell from the next, on the grid layer (9) that the board's raycasts test.
+                        var grid = EngineHost.Build("Grid" + manager.AllGridItems.Count, "Game.GridItem", "UnityEngine.BoxCollider2D").GetComponent<Game.GridItem>();
                         grid.transform.SetParent(line.transform, false);
+                        grid.transform.position = new Vector3(col, row, 0f);
+                        grid.tag = "GridItem";
+                        grid.gameObject.layer = 9;
                         // The scene's serialized index of each grid (set as the deserializer would, not through the setter).
                         GridIndex.SetValue(grid.gridInfo, manager.AllGridItems.Count);
                         manager.AllGridItems.Add(grid);
@@ -54,10 +59,18 @@ namespace Start
                 // The board pieces' prefabs the scene hands to GameManager, kept under an inactive holder.
                 GameObject prefabs = EngineHost.Build("Prefabs");
                 prefabs.SetActive(false);
-                manager.itemPrefab11 = Template(prefabs, "Item11", "Game.Item11");
-                manager.itemPrefab22 = Template(prefabs, "Item22", "Game.Item22");
-                manager.itemPrefabHuman = Template(prefabs, "ItemHuman", "Game.ItemHuman");
-                EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");
+                manager.itemPrefab11 = Template(prefabs, "Item11", Piece("Game.Item11"));
+                manager.itemPrefab22 = Template(prefabs, "Item22", Piece("Game.Item22"));
+                manager.itemPrefabHuman = Template(prefabs, "ItemHuman", Piece("Game.ItemHuman"));
+                // The main camera over the board's middle, the one the board code sees the board through.
+                GameObject view = EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");
+                view.tag = "MainCamera";
+                view.transform.position = new Vector3((Game.GameManager.COLS - 1) / 2f, (BoardRows - 1) / 2f, -10f);
+                var camera = view.GetComponent<Camera>();
+                var follow = view.GetComponent<Game.SmoothFollow>();
+                Object.DestroyImmediate(follow.mainCamera.gameObject);
+                Object.DestroyImmediate(manager.gameCamera.gameObject);
+                follow.mainCamera = manager.gameCamera = camera;
                 EngineHost.Build("InputManager", "InputManager");
                 EngineHost.Build("FloaterManager", "FloaterManager");
             });
@@ -67,6 +80,12 @@ namespace Start
             EngineHost.RegisterScene("SubislandScene", () => EngineHost.Build("SubIsland", "SubIsland"));
             EngineHost.RegisterScene("HomeStarDesignScene", () => EngineHost.Build("HomeStarDesignManager", "Game.HomeStarDesignManager"));
             EngineHost.RegisterScene("HomeCallForIdeasScene", () => EngineHost.Build("HomeCallForIdeasManager", "Game.HomeCallForIdeasManager"));
+        }
+
+        /// <summary>A board piece: touched, it runs OnEasyTouchDown; tapped, SimpleClickByET (wired in the scene's prefab).</summary>
+        static string[] Piece(string type)
+        {
+            return new[] { type, "HedgehogTeam.EasyTouch.QuickTouch", "HedgehogTeam.EasyTouch.QuickTap", "onTouch = OnEasyTouchDown", "onTap = SimpleClickByET" };
         }
 
         static GameObject Template(GameObject holder, string name, params string[] componentTypes)

@@ -48,6 +48,7 @@ namespace GameClient.Tests
             _objects.Add(_camera.gameObject);
             _camera.transform.position = new Vector3(25, 7, -10);
             _camera.orthographicSize = 30;
+            _camera.tag = "MainCamera";
             Board.gameCamera = _camera;
             SmoothFollow.Ins.mainCamera = _camera;
             // The scene's area-lock manager (its own start, which shows the lock icons, not run).
@@ -158,11 +159,11 @@ namespace GameClient.Tests
             var item = At(from);
             // The merge hint over the dragged piece (prefab "TipsPrefab/OneClickCollectNormalTips", not shipped).
             Tip<OneClickCollectNormalTips>(item, "OneClickCollectNormalTips");
-            var pointer = new UnityEngine.EventSystems.PointerEventData(null);
-            item.OnBeginDrag(pointer);
-            Input.mousePosition = _camera.WorldToScreenPoint(Board.AllGridItems[to].transform.position);
-            item.OnDrag(pointer);
-            item.OnEndDrag(pointer);
+            TouchScreen.Drag(item.gameObject, Board.AllGridItems[to].gameObject);
+            while (TouchScreen.Busy)
+            {
+                EngineHost.Tick(1f / 30);
+            }
             EngineHost.Tick(0.5f);
         }
 

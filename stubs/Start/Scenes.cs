@@ -58,12 +58,10 @@ namespace Start
                         manager.AllGridItems.Add(grid);
                     }
                 }
-                // The board pieces' prefabs the scene hands to GameManager, kept under an inactive holder.
-                GameObject prefabs = EngineHost.Build("Prefabs");
-                prefabs.SetActive(false);
-                manager.itemPrefab11 = Template(prefabs, "Item11", Piece("Game.Item11"));
-                manager.itemPrefab22 = Template(prefabs, "Item22", Piece("Game.Item22"));
-                manager.itemPrefabHuman = Template(prefabs, "ItemHuman", Piece("Game.ItemHuman"));
+                // The board pieces' prefabs the scene hands to GameManager.
+                manager.itemPrefab11 = Resources.Load<GameObject>("Scenes/TileScene/Item11");
+                manager.itemPrefab22 = Resources.Load<GameObject>("Scenes/TileScene/Item22");
+                manager.itemPrefabHuman = Resources.Load<GameObject>("Scenes/TileScene/ItemHuman");
                 // The main camera over the board's middle, the one the board code sees the board through.
                 GameObject view = EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");
                 view.tag = "MainCamera";
@@ -115,23 +113,11 @@ namespace Start
         }
 
         /// <summary>A board piece: touched, it runs OnEasyTouchDown; tapped, SimpleClickByET (wired in the scene's prefab).</summary>
-        static string[] Piece(string type)
-        {
-            return new[] { type, "HedgehogTeam.EasyTouch.QuickTouch", "HedgehogTeam.EasyTouch.QuickTap", "onTouch = OnEasyTouchDown", "onTap = SimpleClickByET" };
-        }
-
         /// <summary>An instance of a scene object's prefab file, named as the file.</summary>
         static GameObject Spawn(string path, Transform parent)
         {
             GameObject go = Object.Instantiate(Resources.Load<GameObject>(path), parent);
             go.name = System.IO.Path.GetFileName(path);
-            return go;
-        }
-
-        static GameObject Template(GameObject holder, string name, params string[] componentTypes)
-        {
-            GameObject go = EngineHost.Build(name, componentTypes);
-            go.transform.SetParent(holder.transform, false);
             return go;
         }
 

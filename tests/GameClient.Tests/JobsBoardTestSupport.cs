@@ -7,7 +7,7 @@ namespace GameClient.Tests
 {
     /// <summary>
     /// The main island's board as TileScene holds it: "GridsItemRoot" with 16 columns of GameManager.COLS
-    /// cells (index column*50+row, cell i at world (row, column)), the item prefab of shape 11 in the pool,
+    /// cells (index column*50+row, cell i at world (row, column)), the shipped piece prefab of shape 11 (Scenes/TileScene/Item11),
     /// a camera looking at the board; then the save loaded as LoadingDialog does (MergeForest.InitGame,
     /// GameManager.Initial). Built on JobsAWorld; the runner's synchronization context comes back on dispose.
     /// </summary>
@@ -43,7 +43,7 @@ namespace GameClient.Tests
             _objects.Add(Board.ObjectPool.gameObject);
             Board.originPos = go.transform;
             Board.itemSpawnPos = go.transform;
-            Board.itemPrefab11 = ItemPrefab();
+            Board.itemPrefab11 = Resources.Load<GameObject>("Scenes/TileScene/Item11");
             _camera = new GameObject("GameCamera").AddComponent<Camera>();
             _objects.Add(_camera.gameObject);
             _camera.transform.position = new Vector3(25, 7, -10);
@@ -55,6 +55,8 @@ namespace GameClient.Tests
             MapLockCondManager.Ins = W.Inactive<MapLockCondManager>();
             JobsAWorld.Instance(W.Inactive<MergeGiftManager>());
             W.Build("InputManager", "InputManager");
+            // The pieces' HUD tips come from the shipped "TipsPrefab/..." files through the scene's TipsManager.
+            W.Build("TipsManager", "TipsManager");
 
             var root = new GameObject("GridsItemRoot");
             _objects.Add(root);
@@ -110,24 +112,6 @@ namespace GameClient.Tests
         public Client Client => W.Client;
         public MergeForestGameModule Forest => W.Client.MergeForest;
 
-        /// <summary>The item prefab of shape 11: sprite, selection frame and colliders of a piece.</summary>
-        private GameObject ItemPrefab()
-        {
-            var prefab = new GameObject("Item11");
-            prefab.SetActive(false);
-            _objects.Add(prefab);
-            var item = prefab.AddComponent<Item11>();
-            item.goSprite = new GameObject("Sprite");
-            item.goSprite.transform.SetParent(prefab.transform, false);
-            item._spriteRenderer = item.goSprite.AddComponent<SpriteRenderer>();
-            var selected = new GameObject("SelectedImg");
-            selected.transform.SetParent(prefab.transform, false);
-            item.goSelected = selected.AddComponent<SpriteRenderer>();
-            item.gridCollider = prefab.AddComponent<PolygonCollider2D>();
-            item.gridBoxCollider = prefab.AddComponent<BoxCollider2D>();
-            return prefab;
-        }
-
         /// <summary>The save's links of a piece: the like pieces (same type and level) on its four sides.</summary>
         private static string Links((int cell, int type, int id, int level, string goods)[] pieces, int p)
         {
@@ -157,8 +141,6 @@ namespace GameClient.Tests
         public void Drag(int from, int to)
         {
             var item = At(from);
-            // The merge hint over the dragged piece (prefab "TipsPrefab/OneClickCollectNormalTips", not shipped).
-            Tip<OneClickCollectNormalTips>(item, "OneClickCollectNormalTips");
             TouchScreen.Drag(item.gameObject, Board.AllGridItems[to].gameObject);
             while (TouchScreen.Busy)
             {
@@ -172,17 +154,6 @@ namespace GameClient.Tests
         {
             Input.mousePosition = _camera.WorldToScreenPoint(Board.AllGridItems[cell].transform.position);
             At(cell).SimpleClickByET(new HedgehogTeam.EasyTouch.Gesture());
-        }
-
-        /// <summary>A piece's HUD tip as its prefab (TipsPrefab/..., not shipped) would give it, in field name of DisplayHUD.</summary>
-        public T Tip<T>(Item item, string field) where T : Component
-        {
-            var tip = EngineHost.Build(typeof(T).Name, typeof(T).FullName);
-            tip.transform.SetParent(item.transform, false);
-            var component = tip.GetComponent<T>();
-            typeof(DisplayHUD).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
-                .SetValue(item.mHUDDisplay, component);
-            return component;
         }
 
         /// <summary>

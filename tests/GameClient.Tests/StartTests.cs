@@ -9,7 +9,7 @@ namespace GameClient.Tests
     /// The start path (S1 boot, hot-fix part and bundles; S3 visitor login; S6 save and cloud sync):
     /// ModMenu → ModUpdate → Client.Init → CheckClientUpdate → QuickLogin → TileScene → MainDialog,
     /// against the server stand-in; then the client's 120 s upload sends the save through Storage.*,
-    /// and the same install, its local save gone, loads it back from the server.
+    /// and a new install on the same device loads it back from the server.
     /// </summary>
     public class Start_BootTests : IDisposable
     {
@@ -31,19 +31,46 @@ namespace GameClient.Tests
             ItemData gold = client.Item.FindItemByType(ItemType.Gold);
             gold.ChangeAmount(123);
             long saved = gold.NowAmount;
-            Func<byte[]> serverSave = () => { lock (GameServer.Store.Lock) return GameServer.Store.ReadBlob(id, "GameData") ?? new byte[0]; };
-            byte[] before = serverSave();
-            Assert.True(StartWorld.Pump(() => !System.Linq.Enumerable.SequenceEqual(serverSave(), before), 200, 1f, 30), "no save reached the server");
+            // Tasks (a main task's counter, a circular task given), the book's first-find reward and
+            // purchase count, the side island's shop offer and a stage's pickup timer.
+            TaskEvent.EventOnCreatPiece.Trigger(1101);
+            TaskEvent.EventOnCreatPiece.Trigger(1101);
+            client.Tasks.GetCircularTask(1);
+            client.Book.SaveHadGoodsID(1101);
+            client.Book.HadGoodsItems[1101].IsGetReward = true;
+            client.Book.HadGoodsItems[1101].BuyCounts = 2;
+            client.SubExShopItem.SubExItemInfos.Add(0, new global::SubItem.SubExItemInfo(
+                new System.Collections.Generic.List<System.Collections.Generic.List<int>> { new System.Collections.Generic.List<int> { 101, 5 } },
+                new System.Collections.Generic.List<int> { 3001, 1 }, true));
+            client.SubChooseLevel.RevivingItemDic[1] = new System.Collections.Generic.SortedDictionary<int, RevivingItemInfoBase>
+            {
+                [3001] = new MerchantRevivingInfo(3001, 4102444800, false),
+            };
+            client.SetAndSaveLocalUploadTime(client.SubChooseLevel);
+            Func<string, byte[]> serverSave = kind => { lock (GameServer.Store.Lock) return GameServer.Store.ReadBlob(id, kind) ?? new byte[0]; };
+            byte[] before = serverSave("GameData"), beforeRim = serverSave("ViceIsland");
+            Assert.True(StartWorld.Pump(() => !System.Linq.Enumerable.SequenceEqual(serverSave("GameData"), before) &&
+                                              !System.Linq.Enumerable.SequenceEqual(serverSave("ViceIsland"), beforeRim), 200, 1f, 30), "no save reached the server");
 
             string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
             StartWorld.Quit();
 
-            // The same install without its local save (the cache folder) loads the server's.
-            System.IO.Directory.Delete(CacheFile.RootDir, true);
-            StartWorld.Boot(install);
+            // A new install on the same device (a fresh data folder with only the device's id) loads the server's save.
+            string fresh = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "-client");
+            System.IO.Directory.CreateDirectory(fresh);
+            System.IO.File.Copy(System.IO.Path.Combine(install, "native_device_id"), System.IO.Path.Combine(fresh, "native_device_id"));
+            StartWorld.Boot(fresh);
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
-            Assert.Equal(id, Client.Ins.Player.ID);
-            Assert.Equal(saved, (long)Client.Ins.Item.FindItemByType(ItemType.Gold).NowAmount);
+            client = Client.Ins;
+            Assert.Equal(id, client.Player.ID);
+            Assert.Equal(saved, (long)client.Item.FindItemByType(ItemType.Gold).NowAmount);
+            Assert.Equal("2/3", client.Tasks.GetTaskInfo(1).ProgressStr);
+            Assert.Equal(TaskState.Doing, client.Tasks.GetCircularTaskInfo(101).State);
+            Assert.True(client.Book.HadGoodsItems[1101].IsGetReward);
+            Assert.Equal(2, client.Book.HadGoodsItems[1101].BuyCounts);
+            Assert.True(client.SubExShopItem.SubExItemInfos[0].IsExchange);
+            Assert.Equal(new[] { 3001, 1 }, client.SubExShopItem.SubExItemInfos[0].ChangeReward);
+            Assert.Equal(4102444800, client.SubChooseLevel.RevivingItemDic[1][3001].endTime);
         }
 
         public void Dispose()

@@ -11,6 +11,9 @@ using pbr = global::Google.Protobuf.Reflection;
 using scg = global::System.Collections.Generic;
 namespace Auth {
 
+  /// <summary>
+  /// States of the main and decorate tasks given so far, by task ID, and their counters
+  /// </summary>
   [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
   public sealed partial class PbNormalTask : pb::IMessage<PbNormalTask>
       , pb::IBufferMessage
@@ -44,6 +47,8 @@ namespace Auth {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public PbNormalTask(PbNormalTask other) : this() {
+      state_ = other.state_.Clone();
+      stat_ = other.stat_.Clone();
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
@@ -51,6 +56,28 @@ namespace Auth {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public PbNormalTask Clone() {
       return new PbNormalTask(this);
+    }
+
+    /// <summary>Field number for the "state" field.</summary>
+    public const int StateFieldNumber = 1;
+    private static readonly pbc::MapField<int, int>.Codec _map_state_codec
+        = new pbc::MapField<int, int>.Codec(pb::FieldCodec.ForInt32(8, 0), pb::FieldCodec.ForInt32(16, 0), 10);
+    private readonly pbc::MapField<int, int> state_ = new pbc::MapField<int, int>();
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public pbc::MapField<int, int> State {
+      get { return state_; }
+    }
+
+    /// <summary>Field number for the "stat" field.</summary>
+    public const int StatFieldNumber = 2;
+    private static readonly pbc::MapField<string, long>.Codec _map_stat_codec
+        = new pbc::MapField<string, long>.Codec(pb::FieldCodec.ForString(10, ""), pb::FieldCodec.ForInt64(16, 0L), 18);
+    private readonly pbc::MapField<string, long> stat_ = new pbc::MapField<string, long>();
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public pbc::MapField<string, long> Stat {
+      get { return stat_; }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
@@ -68,6 +95,8 @@ namespace Auth {
       if (ReferenceEquals(other, this)) {
         return true;
       }
+      if (!State.Equals(other.State)) return false;
+      if (!Stat.Equals(other.Stat)) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
 
@@ -75,6 +104,8 @@ namespace Auth {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
+      hash ^= State.GetHashCode();
+      hash ^= Stat.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -96,6 +127,8 @@ namespace Auth {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      state_.WriteTo(ref output, _map_state_codec);
+      stat_.WriteTo(ref output, _map_stat_codec);
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
       }
@@ -105,6 +138,8 @@ namespace Auth {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
+      size += state_.CalculateSize(_map_state_codec);
+      size += stat_.CalculateSize(_map_stat_codec);
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
       }
@@ -117,6 +152,8 @@ namespace Auth {
       if (other == null) {
         return;
       }
+      state_.MergeFrom(other.state_);
+      stat_.MergeFrom(other.stat_);
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
@@ -139,12 +176,24 @@ namespace Auth {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
+          case 10: {
+            state_.AddEntriesFrom(ref input, _map_state_codec);
+            break;
+          }
+          case 18: {
+            stat_.AddEntriesFrom(ref input, _map_stat_codec);
+            break;
+          }
         }
       }
     }
 
   }
 
+  /// <summary>
+  /// The circular tasks in progress (their counters are HomeCircular.HStat, shared with the
+  /// home circular tasks)
+  /// </summary>
   [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
   public sealed partial class PbCircular : pb::IMessage<PbCircular>
       , pb::IBufferMessage
@@ -178,6 +227,7 @@ namespace Auth {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public PbCircular(PbCircular other) : this() {
+      ids_ = other.ids_.Clone();
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
@@ -185,6 +235,17 @@ namespace Auth {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public PbCircular Clone() {
       return new PbCircular(this);
+    }
+
+    /// <summary>Field number for the "ids" field.</summary>
+    public const int IdsFieldNumber = 1;
+    private static readonly pb::FieldCodec<int> _repeated_ids_codec
+        = pb::FieldCodec.ForInt32(10);
+    private readonly pbc::RepeatedField<int> ids_ = new pbc::RepeatedField<int>();
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public pbc::RepeatedField<int> Ids {
+      get { return ids_; }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
@@ -202,6 +263,7 @@ namespace Auth {
       if (ReferenceEquals(other, this)) {
         return true;
       }
+      if(!ids_.Equals(other.ids_)) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
 
@@ -209,6 +271,7 @@ namespace Auth {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
+      hash ^= ids_.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -230,6 +293,7 @@ namespace Auth {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      ids_.WriteTo(ref output, _repeated_ids_codec);
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
       }
@@ -239,6 +303,7 @@ namespace Auth {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
+      size += ids_.CalculateSize(_repeated_ids_codec);
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
       }
@@ -251,6 +316,7 @@ namespace Auth {
       if (other == null) {
         return;
       }
+      ids_.Add(other.ids_);
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
@@ -273,6 +339,11 @@ namespace Auth {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
+          case 10:
+          case 8: {
+            ids_.AddEntriesFrom(ref input, _repeated_ids_codec);
+            break;
+          }
         }
       }
     }

@@ -4,7 +4,7 @@ using System.Linq;
 using Game;
 using XPlugin.Data.Json;
 using XPlugin.Data.JsonLiteDB;
-using IMessage = Google.Protobuf.IMessage;
+using Google.Protobuf;
 
 namespace GameClient
 {
@@ -84,11 +84,20 @@ namespace GameClient
             isCanGuide = json["Guide"].OptBool(true);
         }
 
-        /// <summary>
-        /// The book has no server message; it lives in the local save only.
-        /// </summary>
-        public void InitProtobuf(Google.Protobuf.ByteString msg)
+        public void InitProtobuf(ByteString msg)
         {
+            HadGoodsItems.Clear();
+            var pb = new Auth.PbBook();
+            if (msg != null)
+            {
+                pb.MergeFrom(msg);
+            }
+            foreach (var kv in pb.Had)
+            {
+                HadGoodsItems[kv.Key] = new HadGoodsData(kv.Value.Received, kv.Value.Num, kv.Value.GemNum);
+            }
+            _canShowTransferView = pb.Transfer;
+            isCanGuide = !pb.GuideDone;
         }
 
         public JObject ToJsonValue()
@@ -106,7 +115,21 @@ namespace GameClient
 
         public IMessage ToProtobuf()
         {
-            return null;
+            var pb = new Auth.PbBook
+            {
+                Transfer = _canShowTransferView,
+                GuideDone = !isCanGuide,
+            };
+            foreach (var kv in HadGoodsItems)
+            {
+                pb.Had[kv.Key] = new Auth.PbHadGoods
+                {
+                    Received = kv.Value.IsGetReward,
+                    Num = kv.Value.BuyCounts,
+                    GemNum = kv.Value.BuyCountsDiamond,
+                };
+            }
+            return pb;
         }
 
         public void Clear()

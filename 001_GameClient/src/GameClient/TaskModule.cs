@@ -124,6 +124,8 @@ namespace GameClient
                 RestoreRepeatTask(_circularTasks, t.OptInt(), id => new CircularTaskInfo(_taskDatas[id]));
             foreach (JToken t in json["HomeCircular"].OptArray())
                 RestoreRepeatTask(_homeCircularTasks, t.OptInt(), id => new HomeCircularTaskInfo(_taskDatas[id]));
+            foreach (JToken t in json["HomeCircularRewards"].OptArray())
+                SetRewarded(_homeCircularTasks, t.OptInt());
 
             var daily = json["Daily"].OptObject();
             DailyIndex = json["DailyIndex"].OptInt();
@@ -154,9 +156,23 @@ namespace GameClient
             var pb = new PbTask();
             if (msg != null)
                 pb.MergeFrom(msg);
-            // Main-task states are not in the message (PbNormalTask has no fields), so the chain
-            // starts again from its first tasks rather than leaving none.
-            _initial = false;
+            _initial = pb.Initial;
+            var normal = pb.Normal ?? new PbNormalTask();
+            foreach (var kv in normal.State)
+            {
+                if (mainTaskInfos.TryGetValue(kv.Key, out var info))
+                {
+                    info.State = (TaskState)kv.Value;
+                }
+            }
+            foreach (var kv in normal.Stat)
+            {
+                NormalStatValue[kv.Key] = clong.Encode(kv.Value);
+            }
+            foreach (var id in (pb.Circular ?? new PbCircular()).Ids)
+            {
+                RestoreRepeatTask(_circularTasks, id, i => new CircularTaskInfo(_taskDatas[i]));
+            }
             DailyIndex = pb.DailyIndex;
             foreach (var kv in pb.DailyState)
                 DailyState[kv.Key] = kv.Value;
@@ -166,6 +182,8 @@ namespace GameClient
                     CircularStatValue[kv.Key] = clong.Encode(kv.Value);
                 foreach (var id in pb.HomeCircular.HID)
                     RestoreRepeatTask(_homeCircularTasks, id, i => new HomeCircularTaskInfo(_taskDatas[i]));
+                foreach (var id in pb.HomeCircular.HRewards)
+                    SetRewarded(_homeCircularTasks, id);
             }
             var daily = pb.Daily ?? new PbDailyTask();
             foreach (var kv in daily.Stat)
@@ -192,6 +210,7 @@ namespace GameClient
             json["CircularStat"] = WriteStat(CircularStatValue);
             json["Circular"] = WriteInts(DoingIds(_circularTasks.Values));
             json["HomeCircular"] = WriteInts(DoingIds(_homeCircularTasks.Values));
+            json["HomeCircularRewards"] = WriteInts(RewardedIds(_homeCircularTasks.Values));
             json["DailyIndex"] = DailyIndex;
             var dailyState = new JObject();
             foreach (var kv in DailyState)
@@ -230,9 +249,8 @@ namespace GameClient
         }
 
         /// <summary>
-        /// PbNormalTask and PbCircular carry no fields, so main-task states and circular tasks in
-        /// progress travel only in the JSON save; loading from the server gives the first tasks
-        /// again.
+        /// The same state as ToJsonValue. ActivityPoint stays 0: the module keeps no activity
+        /// points.
         /// </summary>
         public IMessage ToProtobuf()
         {
@@ -273,7 +291,20 @@ namespace GameClient
             }
             foreach (var level in newbieTaskLevels)
                 pb.NewbieTask.RewardGets.Add(newbieRewardGets.TryGetValue(level, out var got) && got);
+            foreach (var kv in mainTaskInfos)
+            {
+                if (kv.Value.State != TaskState.Locked)
+                {
+                    pb.Normal.State[kv.Key] = (int)kv.Value.State;
+                }
+            }
+            foreach (var kv in NormalStatValue)
+            {
+                pb.Normal.Stat[kv.Key] = kv.Value.Value;
+            }
+            pb.Circular.Ids.AddRange(DoingIds(_circularTasks.Values));
             pb.HomeCircular.HID.AddRange(DoingIds(_homeCircularTasks.Values));
+            pb.HomeCircular.HRewards.AddRange(RewardedIds(_homeCircularTasks.Values));
             foreach (var kv in CircularStatValue)
                 pb.HomeCircular.HStat[kv.Key] = kv.Value.Value;
             return pb;
@@ -645,6 +676,19 @@ namespace GameClient
         private IEnumerable<TaskInfo> AllInfos()
         {
             return mainTaskInfos.Values.Concat(_circularTasks.Values).Concat(_homeCircularTasks.Values);
+        }
+
+        private static void SetRewarded<T>(Dictionary<int, T> tasks, int id) where T : TaskInfo
+        {
+            if (tasks.TryGetValue(id, out var info))
+            {
+                info.State = TaskState.Rewarded;
+            }
+        }
+
+        private static IEnumerable<int> RewardedIds<T>(IEnumerable<T> infos) where T : TaskInfo
+        {
+            return infos.Where(t => t.State == TaskState.Rewarded).Select(t => t.Data.ID);
         }
 
         private static IEnumerable<int> DoingIds<T>(IEnumerable<T> infos) where T : TaskInfo

@@ -122,11 +122,25 @@ namespace SubItem
             }
         }
 
-        /// <summary>
-        /// The timers have no server message; they live in the local save only.
-        /// </summary>
         public void InitProtobuf(ByteString msg)
         {
+            RevivingItemDic.Clear();
+            var pb = new Auth.PbSubChooseLevel();
+            if (msg != null)
+            {
+                pb.MergeFrom(msg);
+            }
+            foreach (var stage in pb.Reviving)
+            {
+                var infos = new SortedDictionary<int, RevivingItemInfoBase>();
+                foreach (var t in stage.Value.Items)
+                {
+                    infos[t.Item] = (RevivingItemType)t.Type == RevivingItemType.CombRevivingInfo
+                        ? (RevivingItemInfoBase)new CombRevivingInfo(t.Item, t.End, t.Done)
+                        : new MerchantRevivingInfo(t.Item, t.End, t.Done);
+                }
+                RevivingItemDic[stage.Key] = infos;
+            }
         }
 
         public JObject ToJsonValue()
@@ -152,7 +166,23 @@ namespace SubItem
 
         public IMessage ToProtobuf()
         {
-            return null;
+            var pb = new Auth.PbSubChooseLevel();
+            foreach (var kv in RevivingItemDic)
+            {
+                var stage = new Auth.PbSubRevivingStage();
+                foreach (var info in kv.Value.Values)
+                {
+                    stage.Items.Add(new Auth.PbSubRevivingItem
+                    {
+                        Item = info.itemId,
+                        End = info.endTime,
+                        Done = info.hasDone,
+                        Type = (int)info.type,
+                    });
+                }
+                pb.Reviving[kv.Key] = stage;
+            }
+            return pb;
         }
 
         public void Clear()

@@ -112,12 +112,23 @@ namespace SubItem
             }
         }
 
-        /// <summary>
-        /// The offers have no server message; they live in the local save only and are drawn again
-        /// when missing.
-        /// </summary>
         public void InitProtobuf(ByteString msg)
         {
+            SubExItemInfos.Clear();
+            var pb = new Auth.PbSubExShop();
+            if (msg != null)
+            {
+                pb.MergeFrom(msg);
+            }
+            foreach (var kv in pb.Infos)
+            {
+                var items = new List<List<int>>();
+                foreach (var cost in kv.Value.Items)
+                {
+                    items.Add(new List<int>(cost.Values));
+                }
+                SubExItemInfos.Add(kv.Key, new SubExItemInfo(items, new List<int>(kv.Value.Reward), kv.Value.Exchanged));
+            }
         }
 
         public JObject ToJsonValue()
@@ -148,7 +159,20 @@ namespace SubItem
 
         public IMessage ToProtobuf()
         {
-            return null;
+            var pb = new Auth.PbSubExShop();
+            foreach (var kv in SubExItemInfos)
+            {
+                var info = new Auth.PbSubExItem { Exchanged = kv.Value.IsExchange };
+                foreach (var pair in kv.Value.CanchangeItems)
+                {
+                    var cost = new Auth.PbSubExCost();
+                    cost.Values.Add(pair);
+                    info.Items.Add(cost);
+                }
+                info.Reward.Add(kv.Value.ChangeReward);
+                pb.Infos[kv.Key] = info;
+            }
+            return pb;
         }
 
         public void Clear()

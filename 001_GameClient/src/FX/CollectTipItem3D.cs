@@ -15,15 +15,23 @@ namespace FX
         public SpriteRenderer icon;
         public TextMeshPro txtAmount;
 
+        /// <summary>
+        /// What the tip shows: the kind collected, and for coins whether they were collected
+        /// (rather than gained).
+        /// </summary>
+        public CollectType collectType;
+        public bool isCollectCoin;
+
         private float _alpha = 1f;
         private Tween _fade;
 
         /// <summary>
-        /// A null sprite hides the icon (experience tips have none). The sprite the caller chose
-        /// already tells a collected coin from a gained one, so isCollectCoin changes nothing here.
+        /// A null sprite hides the icon (the world tree's growth tips have none).
         /// </summary>
         public void BindData(CollectType collectType, Sprite sprite, string amount, bool isCollectCoin)
         {
+            this.collectType = collectType;
+            this.isCollectCoin = isCollectCoin;
             if (icon != null)
             {
                 icon.sprite = sprite;

@@ -29,7 +29,7 @@ namespace Game
         /// Each call instantiates a new arrow. With a nonzero time it is destroyed that many
         /// timestamp units later. Otherwise the caller must destroy the returned object.
         /// </summary>
-        public static GameObject Show(Vector3 pos, int direction = 1, int time = 0, Transform parent = null)
+        public static GameObject Show(Vector3 pos, int direction, int time = 0, Transform parent = null)
         {
             GameObject go = GameObject.Instantiate(UResources.Load<GameObject>("TipsPrefab/ArrowTips"), parent);
             ArrowTips arrowTips = go.GetComponent<ArrowTips>();

@@ -321,15 +321,20 @@ namespace Game
         {
             foreach (DecoratePos decoratePos in DecoratePosArr)
             {
-                if (!decoratePos.HaveTable || decoratePos.wallTable == null || !decoratePos.curDecoratePosInfo.IsUnlock)
+                if (!decoratePos.HaveTable || !decoratePos.curDecoratePosInfo.IsUnlock)
+                {
                     continue;
+                }
                 Wall table = decoratePos.wallTable;
                 Vector2 local = pos - table.transform.position;
                 Vector2 index = table.Matrix_LocalPos2GridIndex.Multiple(local);
                 int x = (int)System.Math.Round(index.x);
                 int y = (int)System.Math.Round(index.y);
-                if (table.girdsMap != null && y >= 0 && y < table.girdsMap.Length && x >= 0 && x < table.girdsMap[y].Length)
+                // On the table when the position's cell lies inside its grid.
+                if (y >= 0 && y < table.girdsMap.Length && x >= 0 && x < table.girdsMap[y].Length)
+                {
                     return true;
+                }
             }
             return false;
         }

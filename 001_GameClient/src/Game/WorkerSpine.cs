@@ -5,7 +5,7 @@ namespace Game
 {
     /// <summary>
     /// The worker shown at a job: plays the build or the work loop (the fast worker has its own
-    /// loop) and keeps the sort order of the item it works on.
+    /// loop) and is drawn in front of the item it works on (sortOrder, the item's order).
     /// </summary>
     public class WorkerSpine : MonoBehaviour
     {
@@ -14,19 +14,24 @@ namespace Game
         public string workAnimation = "work";
         public string fastAnimation = "fastwork";
 
-        public bool IsBuild { get; private set; }
-        public bool IsFast { get; private set; }
-        public int SortOrder { get; private set; }
-
         public void ShowWorker(bool isBuild, int sortOrder, bool isFast)
         {
-            IsBuild = isBuild;
-            IsFast = isFast;
-            SortOrder = sortOrder;
             gameObject.SetActive(true);
             if (spine == null)
+            {
                 spine = GetComponentInChildren<SkeletonAnimation>();
-            if (spine != null && spine.AnimationState != null)
+            }
+            if (spine == null)
+            {
+                return;
+            }
+            // In front of the item it works on; a caller that lifted it higher keeps that.
+            var meshRenderer = spine.GetComponent<MeshRenderer>();
+            if (meshRenderer != null && meshRenderer.sortingOrder <= sortOrder)
+            {
+                meshRenderer.sortingOrder = sortOrder + 1;
+            }
+            if (spine.AnimationState != null)
             {
                 string anim = isFast ? fastAnimation : (isBuild ? buildAnimation : workAnimation);
                 spine.AnimationState.SetAnimation(0, anim, true);

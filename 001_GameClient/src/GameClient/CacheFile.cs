@@ -25,7 +25,7 @@ namespace GameClient
     public static class CacheFile
     {
         private static readonly byte[] Marker = Encoding.ASCII.GetBytes("XCF1");
-        private static readonly byte[] Key = SHA256.HashData(Encoding.UTF8.GetBytes("GameClient.CacheFile"));
+        private static readonly byte[] Key = SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes("GameClient.CacheFile"));
 
         public static string RootDir
         {
@@ -73,7 +73,14 @@ namespace GameClient
             var bytes = encrypt ? Encrypt(text ?? "") : Encoding.UTF8.GetBytes(text ?? "");
             var temp = path + ".tmp";
             File.WriteAllBytes(temp, bytes);
-            File.Move(temp, path, true);
+            if (File.Exists(path))
+            {
+                File.Replace(temp, path, null);
+            }
+            else
+            {
+                File.Move(temp, path);
+            }
         }
 
         public static void DeleteFile(string key)
@@ -109,7 +116,12 @@ namespace GameClient
             {
                 aes.Key = Key;
                 aes.GenerateIV();
-                var cipher = aes.EncryptCbc(Encoding.UTF8.GetBytes(text), aes.IV);
+                var plain = Encoding.UTF8.GetBytes(text);
+                byte[] cipher;
+                using (var encryptor = aes.CreateEncryptor())
+                {
+                    cipher = encryptor.TransformFinalBlock(plain, 0, plain.Length);
+                }
                 var result = new byte[Marker.Length + aes.IV.Length + cipher.Length];
                 Buffer.BlockCopy(Marker, 0, result, 0, Marker.Length);
                 Buffer.BlockCopy(aes.IV, 0, result, Marker.Length, aes.IV.Length);
@@ -125,10 +137,12 @@ namespace GameClient
                 aes.Key = Key;
                 var iv = new byte[16];
                 Buffer.BlockCopy(bytes, Marker.Length, iv, 0, iv.Length);
+                aes.IV = iv;
                 int offset = Marker.Length + iv.Length;
-                var cipher = new byte[bytes.Length - offset];
-                Buffer.BlockCopy(bytes, offset, cipher, 0, cipher.Length);
-                return Encoding.UTF8.GetString(aes.DecryptCbc(cipher, iv));
+                using (var decryptor = aes.CreateDecryptor())
+                {
+                    return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(bytes, offset, bytes.Length - offset));
+                }
             }
         }
     }

@@ -324,18 +324,21 @@ namespace GameClient
         {
             CurLevel = 1;
             while (CurLevel < MaxLevel && GetLevelInfo(CurLevel) != null && GetLevelInfo(CurLevel).StarNum > 0 &&
-                   (Client.Ins == null || Client.Ins.Book == null || CurLevel + 1 < UnlockLevel))
+                   CurLevel + 1 < UnlockLevel)
+            {
                 CurLevel++;
+            }
             CurEditorLevel = CurLevel;
             isUnLock = unlocked || PlayedLevels().Any();
-            if (!isUnLock && Client.Ins != null && Client.Ins.Home != null)
+            if (!isUnLock)
+            {
                 CheckUnlock();
+            }
         }
 
         private void Save()
         {
-            if (Client.Ins != null)
-                Client.Ins.SetAndSaveLocalUploadTime(this);
+            Client.Ins.SetAndSaveLocalUploadTime(this);
         }
 
         #endregion

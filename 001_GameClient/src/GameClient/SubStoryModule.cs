@@ -229,7 +229,7 @@ namespace GameClient
                         Client.Ins.SubIsland.AddShowingItem(pos, build);
                         //展示小手
                         Vector3Int arrowPos = new Vector3Int(29, -21, 0);
-                        GameObject arrow = Game.ArrowTips.Show(Client.Ins.SubIsland.CellToWorld(arrowPos) + new Vector3(0, 0.375f, 0));
+                        GameObject arrow = Game.ArrowTips.Show(Client.Ins.SubIsland.CellToWorld(arrowPos) + new Vector3(0, 0.375f, 0), 2);
                         Client.Ins.SubIsland.AddShowingArrow(arrowPos, arrow);
                     }
                 }

@@ -150,9 +150,7 @@ namespace GameClient
 
         private int DailyTaskCount()
         {
-            int count = 0;
-            if (Client.Ins != null && Client.Ins.Player != null)
-                count = Client.Ins.Player.GetMiscValue<int>("DailyTaskCount");
+            int count = Client.Ins.Player.GetMiscValue<int>("DailyTaskCount");
             return count > 0 ? count : DefaultDailyTaskCount;
         }
 

@@ -723,8 +723,7 @@ namespace GameClient
 
         private void MarkDirty()
         {
-            if (Client.Ins != null)
-                Client.Ins.SetAndSaveLocalUploadTime(this);
+            Client.Ins.SetAndSaveLocalUploadTime(this);
         }
 
         #endregion

@@ -772,8 +772,6 @@ namespace Util
             T res = Resources.Load<T>(path);
             if (res != null)
                 return res;
-            if (GameClient.Client.Ins == null || GameClient.Client.Ins.Update == null)
-                return null;
             var updateIns = GameClient.Client.Ins.Update;
             for (int i = 0; i < GameClient.ModUpdate.abKeys.Length; i++)
             {

@@ -37,10 +37,6 @@ namespace BigHead.Fsm
 
         public Fsm(T owner, FsmState<T>[] states)
         {
-            if (owner == null)
-            {
-                throw new ArgumentNullException("owner");
-            }
             foreach (var state in states)
             {
                 _states[state.GetType()] = state;

@@ -37,9 +37,6 @@ namespace XPlugin.RPC
                 var attr = method.GetCustomAttribute<RPCInvokeAttribute>();
                 if (attr == null)
                     continue;
-                var ps = method.GetParameters();
-                if (ps.Length != 1 || ps[0].ParameterType != typeof(RPCReq))
-                    throw new ArgumentException("[RPCInvoke] method " + method.Name + " must take one RPCReq");
                 string action = attr.Action ?? (string.IsNullOrEmpty(prefix) ? method.Name : prefix + "." + method.Name);
                 var cb = method.IsStatic
                     ? (OnRPCReq)Delegate.CreateDelegate(typeof(OnRPCReq), method)

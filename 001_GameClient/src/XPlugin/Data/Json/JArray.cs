@@ -74,8 +74,6 @@ namespace XPlugin.Data.Json
             get => index >= 0 && index < items.Count ? items[index] : new JToken();
             set
             {
-                if (index < 0)
-                    throw new JsonException("Negative array index " + index);
                 while (items.Count <= index)
                     items.Add(CreateNull());
                 items[index] = Prepare(value);

@@ -6,7 +6,8 @@ using System.Text;
 namespace XPlugin.Data.Json
 {
     /// <summary>
-    /// Writes compact JSON text. Inside an object every value must follow a property name. Strings
+    /// Writes compact JSON text, driven by JToken.WriteTo (inside an object each value follows its
+    /// property name). Strings
     /// escape quote, backslash and control characters only, so other text (CJK included) is kept as
     /// it is. Doubles are written so that parsing gives the same number back; NaN and infinities,
     /// which JSON cannot hold, are written as null.
@@ -38,7 +39,7 @@ namespace XPlugin.Data.Json
 
         public void WriteObjectEnd()
         {
-            Close(Condition.InObject, '}');
+            Close('}');
         }
 
         public void WriteArrayStart()
@@ -50,13 +51,11 @@ namespace XPlugin.Data.Json
 
         public void WriteArrayEnd()
         {
-            Close(Condition.InArray, ']');
+            Close(']');
         }
 
         public void WritePropertyName(string name)
         {
-            if (state != Condition.InObject)
-                throw new JsonException("A property name can only be written inside an object");
             Comma();
             WriteString(name ?? "");
             sb.Append(':');
@@ -136,10 +135,8 @@ namespace XPlugin.Data.Json
             state = c;
         }
 
-        private void Close(Condition c, char end)
+        private void Close(char end)
         {
-            if (state != c)
-                throw new JsonException("Unbalanced " + end);
             sb.Append(end);
             hasItems.Pop();
             state = scopes.Pop();
@@ -149,19 +146,11 @@ namespace XPlugin.Data.Json
         {
             switch (state)
             {
-                case Condition.InObject:
-                    throw new JsonException("A value inside an object needs a property name first");
                 case Condition.InArray:
                     Comma();
                     break;
                 case Condition.Property:
                     state = Condition.InObject;
-                    break;
-                case Condition.NotAProperty:
-                    throw new JsonException("Only one top value can be written");
-                default:
-                    // The top value: nothing may follow it.
-                    state = Condition.NotAProperty;
                     break;
             }
         }

@@ -54,7 +54,7 @@ namespace GameServer
             // The client's analytics/feedback service (XGameCenter: <url>/api/<area>/<action>, replies {"P": ...}).
             On("Report.Upload", c => Reply.Json(new JsonObject { ["P"] = true }));
             On("Report.Alive", c => Reply.Json(new JsonObject { ["P"] = true }));
-            On("Feedback.RedPoint", c => Reply.Json(new JsonObject { ["P"] = false }));
+            On("Feedback.RedPoint", c => Reply.Json(new JsonObject { ["P"] = (Store.Get(c.Int("uid"))?.FeedbackReplies ?? 0) > 0 }));
         }
 
         public static Reply Handle(HttpReq req)
@@ -134,6 +134,8 @@ namespace GameServer
             p.StealCakeNum = 0;
             p.HelpToday = 0;
             p.AteFrom.Clear();
+            // The rewards of cakes eaten wait until the day ends.
+            p.CakeEaters.Clear();
             p.LikedToday.Clear();
             p.DailyTaskDays.Clear();
         }

@@ -59,11 +59,10 @@ namespace GameServer
             Api.On("GamePass.getGamePassInfo", PassInfo);
             Api.On("GamePass.dealLastInfo", c =>
             {
+                // The last pass is closed; bought at its end (isBuy), it gives the golden rewards of the levels reached.
                 var last = c.Me.PassLast;
                 c.Me.PassLast = null;
-                if (last == null) return Reply.Ok(new JsonObject { ["isReward"] = false, ["rewards"] = new JsonArray() });
-                var rewards = (JsonArray)last["rewards"].DeepClone();
-                if (c.Bool("isBuy") && last["highRewards"] is JsonArray high) foreach (var r in high) rewards.Add(r.DeepClone());
+                var rewards = c.Bool("isBuy") && last?["rewards"] is JsonArray high ? (JsonArray)high.DeepClone() : new JsonArray();
                 return Reply.Ok(new JsonObject { ["isReward"] = rewards.Count > 0, ["rewards"] = rewards });
             });
             Api.On("GamePass.queryData", c =>
@@ -84,10 +83,14 @@ namespace GameServer
             {
                 SyncPass(c.Me);
                 if (c.Me.PassHigh) throw new GameError("Already_Unlock_Golden_Ticket");
+                // The golden ticket of the running pass only, at its price in the GoldenTicket table; the client pays that cost.
+                int type = PassType(Rules.Cycle(Rules.PassDays).id);
+                var row = GameConfig.Table("GoldenTicket").Where(r => GameConfig.Int(r, "TicketType") == type).OrderBy(r => GameConfig.Int(r, "TicketLevel")).FirstOrDefault();
+                if (c.Int("type") != type || row == null || GameConfig.Int(row, "TicketPrice") <= 0) throw new GameError("Pass_NoTicket");
                 c.Me.PassHigh = true;
                 var reward = new JsonArray();
                 foreach (var l in PassLevels(c.Me).Where(l => c.Me.PassReceived.Contains(l.level))) foreach (var r in l.high) reward.Add(r.DeepClone());
-                return Reply.Ok(new JsonObject { ["highPass"] = true, ["reward"] = reward });
+                return Reply.Ok(new JsonObject { ["highPass"] = true, ["cost"] = GameConfig.Int(row, "TicketPrice"), ["reward"] = reward });
             });
             Api.On("GamePass.receiveAllReward", c =>
             {
@@ -142,7 +145,6 @@ namespace GameServer
                 o["addExp"] = exp;
                 return Reply.Ok(o);
             });
-            Api.On("Vip.GMAddExp", c => Reply.Ok(AddVipExp(c.Me, c.Int("amount"))));
 
             // ---- sweet inventor: weekly activity ----
             Api.On("Sweet.Check", c =>
@@ -276,10 +278,10 @@ namespace GameServer
             Api.On("Admin.addExchangeCode", c => { Store.S.ExchangeCodes[c.Str("code", "")] = c.Int("exp"); return Reply.Ok(true); });
         }
 
-        /// <summary>The answer to UpdateManager.CheckUpdate: the running main version is the newest, and no patch.</summary>
+        /// <summary>The answer to UpdateManager.CheckUpdate: the newest main version the server holds, and no patch.</summary>
         public static Reply UpdateCheck(JsonObject form)
         {
-            return Reply.Ok(new JsonObject { ["Main"] = new JsonObject { ["Version"] = Api.ToInt(form["versionCode"]), ["URL"] = "", ["Info"] = "" } });
+            return Reply.Ok(new JsonObject { ["Main"] = new JsonObject { ["Version"] = Rules.LatestVersionCode, ["URL"] = "", ["Info"] = "" } });
         }
 
         // ---- design contest ----
@@ -287,7 +289,9 @@ namespace GameServer
         static JsonObject SeasonTimes(int season)
         {
             long start = Rules.Epoch + (long)(season - 1) * Rules.DesignSeasonDays * 86400;
-            return new JsonObject { ["season"] = season, ["title"] = "Season", ["start"] = start, ["end"] = start + Rules.DesignSeasonDays * 86400L };
+            var titles = Store.S.DesignTitles;
+            string title = titles.Count > 0 ? titles[(season - 1) % titles.Count] : "";
+            return new JsonObject { ["season"] = season, ["title"] = title, ["start"] = start, ["end"] = start + Rules.DesignSeasonDays * 86400L };
         }
 
         static JsonObject Season(Player me)
@@ -450,21 +454,27 @@ namespace GameServer
             return arr;
         }
 
-        /// <summary>Moves a player into the current pass; rewards reached but not taken in the last one wait in PassLast.</summary>
+        /// <summary>Moves a player into the current pass. Of the last one, PassLast keeps the rewards of the levels reached:
+        /// "cur", those not taken (the golden ones too with the golden ticket), given at its end; "rewards", without the
+        /// golden ticket, the golden rewards that buying it at the end gives.</summary>
         static void SyncPass(Player me)
         {
             int id = Rules.Cycle(Rules.PassDays).id;
             if (me.PassId == id) return;
             if (me.PassId > 0)
             {
-                var free = new JsonArray();
-                var high = new JsonArray();
-                foreach (var l in PassLevels(me).Where(l => l.score <= me.PassExp && !me.PassReceived.Contains(l.level)))
+                var cur = new JsonArray();
+                var buy = new JsonArray();
+                foreach (var l in PassLevels(me).Where(l => l.score <= me.PassExp))
                 {
-                    foreach (var r in l.free) free.Add(r.DeepClone());
-                    foreach (var r in l.high) high.Add(r.DeepClone());
+                    if (!me.PassReceived.Contains(l.level))
+                    {
+                        foreach (var r in l.free) cur.Add(r.DeepClone());
+                        if (me.PassHigh) foreach (var r in l.high) cur.Add(r.DeepClone());
+                    }
+                    if (!me.PassHigh) foreach (var r in l.high) buy.Add(r.DeepClone());
                 }
-                me.PassLast = new JsonObject { ["isReward"] = free.Count + (me.PassHigh ? high.Count : 0) > 0, ["passId"] = me.PassId, ["high"] = me.PassHigh, ["rewards"] = free, ["highRewards"] = me.PassHigh ? high : new JsonArray() };
+                me.PassLast = new JsonObject { ["isReward"] = cur.Count + buy.Count > 0, ["passId"] = me.PassId, ["high"] = me.PassHigh, ["rewards"] = buy, ["cur"] = cur };
             }
             me.PassId = id;
             me.PassExp = 0;
@@ -493,7 +503,7 @@ namespace GameServer
                     ["high"] = last["high"]?.DeepClone(),
                     ["rewards"] = last["rewards"]?.DeepClone(),
                 },
-                ["curReward"] = new JsonArray(),
+                ["curReward"] = last?["cur"]?.DeepClone() ?? new JsonArray(),
             });
         }
 

@@ -117,6 +117,28 @@ namespace GameServer
             }
         }
 
+        /// <summary>The value of a varint field of a serialized message (0 when absent).</summary>
+        public static ulong VarintField(byte[] msg, int field)
+        {
+            ulong value = 0;
+            int pos = 0;
+            while (pos < msg.Length)
+            {
+                ulong tag = Varint(msg, ref pos);
+                int wire = (int)(tag & 7);
+                if (wire == 0)
+                {
+                    ulong v = Varint(msg, ref pos);
+                    if ((int)(tag >> 3) == field) value = v;
+                }
+                else if (wire == 2) pos += (int)Varint(msg, ref pos);
+                else if (wire == 1) pos += 8;
+                else if (wire == 5) pos += 4;
+                else throw new InvalidDataException("bad wire type");
+            }
+            return value;
+        }
+
         static void WriteVarint(Stream s, ulong v)
         {
             while (v >= 0x80) { s.WriteByte((byte)(v | 0x80)); v >>= 7; }

@@ -1,4 +1,4 @@
-// Fixed rules of the game server stand-in: the oldest client version let in, the clock, the event
+// Fixed rules of the game server stand-in: the client versions it holds, the clock, the event
 // calendars (design contest, world tree, season pass and sweet inventor cycles), cake and guild limits,
 // and the default shop catalog (written to state.json on first start, where a test may edit it).
 using System;
@@ -8,7 +8,7 @@ namespace GameServer
 {
     public static class Rules
     {
-        public const int MaxCake = 3, CakeRecover = 14400, DailyCakeEat = 3;
+        public const int CakeRecover = 14400, DailyCakeEat = 3;
         public const int GuildMaxMembers = 30, HelpCooldown = 4 * 3600, DailyHelps = 10;
         public const int OnlineWindow = 300, FriendMax = 100;
         public const int DesignSeasonDays = 7, TreeCycleDays = 7, TreeGrowDays = 5, TreeTeamSize = 8;
@@ -30,6 +30,9 @@ namespace GameServer
 
         /// <summary>The oldest client version User.CheckUpdate lets in (a test may raise it).</summary>
         public static string MinClientVersion = "0.0";
+
+        /// <summary>The newest main package's version code, which the update check offers.</summary>
+        public static int LatestVersionCode = 1;
 
         public static bool VersionAllowed(string version)
         {

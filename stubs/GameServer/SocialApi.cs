@@ -311,17 +311,27 @@ namespace GameServer
             return Reply.Ok(o);
         }
 
-        /// <summary>Cakes recover one per Rules.CakeRecover seconds up to Rules.MaxCake.</summary>
+        /// <summary>The MaxCake of the owner's home level (HomeLevel table; the level is the Home save's PbHome.Level, field 1).</summary>
+        static int MaxCake(Player p)
+        {
+            PbMap.Load(p.Id, "HomeData").Entries.TryGetValue("Home", out var home);
+            int level = home == null ? 1 : Math.Max(1, (int)PbMap.VarintField(Zip.Inflate(home), 1));
+            var row = GameConfig.Table("HomeLevel").FirstOrDefault(r => GameConfig.Int(r, "ID") == level);
+            return row == null ? 0 : GameConfig.Int(row, "MaxCake");
+        }
+
+        /// <summary>Cakes recover one per Rules.CakeRecover seconds up to the home's MaxCake.</summary>
         static int Cakes(Player p)
         {
             var now = Rules.Now;
-            if (p.CakeNum >= Rules.MaxCake) { p.CakeNum = Rules.MaxCake; p.CakeClock = now; return p.CakeNum; }
-            while (p.CakeNum < Rules.MaxCake && now - p.CakeClock >= Rules.CakeRecover)
+            int max = MaxCake(p);
+            if (p.CakeNum >= max) { p.CakeNum = max; p.CakeClock = now; return p.CakeNum; }
+            while (p.CakeNum < max && now - p.CakeClock >= Rules.CakeRecover)
             {
                 p.CakeNum++;
                 p.CakeClock += Rules.CakeRecover;
             }
-            if (p.CakeNum >= Rules.MaxCake) p.CakeClock = now;
+            if (p.CakeNum >= max) p.CakeClock = now;
             return p.CakeNum;
         }
 
@@ -331,14 +341,15 @@ namespace GameServer
             var o = new JsonObject
             {
                 ["cakeNum"] = n,
-                ["restoreCakeTime"] = n >= Rules.MaxCake ? 0 : Rules.CakeRecover - (Rules.Now - owner.CakeClock),
+                ["restoreCakeTime"] = n >= MaxCake(owner) ? 0 : Rules.CakeRecover - (Rules.Now - owner.CakeClock),
                 ["CakeEatToday"] = viewer.AteFrom.Contains(owner.Id),
             };
             if (owner.Id == viewer.Id)
             {
                 o["eatCakeInfo"] = Api.Arr(owner.CakeEaters.Select(Store.Get).Where(e => e != null)
                     .Select(e => (JsonNode)new JsonObject { ["eatCakeLevel"] = e.Level, ["avatar"] = e.Avatar?.DeepClone(), ["name"] = e.Name }));
-                o["rewardClearTime"] = 0;
+                // The rewards wait until the day ends (Api.Touch clears them).
+                o["rewardClearTime"] = owner.CakeEaters.Count == 0 ? 0 : (Rules.DayIndex + 1) * 86400L + Rules.Epoch - Rules.Now;
             }
             return o;
         }
@@ -351,7 +362,7 @@ namespace GameServer
             if (!f.Npc)
             {
                 if (Cakes(f) <= 0) throw new GameError("Home_NoCake");
-                if (f.CakeNum == Rules.MaxCake) f.CakeClock = Rules.Now;
+                if (f.CakeNum == MaxCake(f)) f.CakeClock = Rules.Now;
                 f.CakeNum--;
                 f.CakeEaters.Add(c.Me.Id);
                 f.Visitors[c.Me.Id] = new Visit { Time = Rules.Now, Eat = true };
@@ -519,6 +530,8 @@ namespace GameServer
                 ItemUid = itemUid,
                 Time = Rules.Now,
             };
+            // The helps the client counts as given at once (randomCount), up to the count asked.
+            help.HelpCount = Math.Min(help.Count, Math.Max(0, c.Int("randomCount")));
             g.Helps.Add(help);
             return Reply.Ok(HelpJson(help, c.Me));
         }

@@ -29,7 +29,8 @@ namespace GameServer
         public int DailyVipExpGet, StealCakeNum, HelpToday;
         public List<int> AteFrom = new List<int>(), LikedToday = new List<int>(), DailyTaskDays = new List<int>();
         // home and friends
-        public int CakeNum = Rules.MaxCake;
+        // Full (up to the home level's MaxCake) until the first cake is eaten
+        public int CakeNum = int.MaxValue;
         public long CakeClock;
         public List<int> CakeEaters = new List<int>();
         public List<int> Friends = new List<int>();
@@ -39,6 +40,8 @@ namespace GameServer
         public int LikeCount;
         // guild
         public int GuildId;
+        // feedback replies not yet read (the feedback service's red point)
+        public int FeedbackReplies;
         public long GuildSeenRequest, GuildSeenHelp, GuildSeenChat, SpeedHelpAt, CropHelpAt;
         // mail
         public List<Mail> Mails = new List<Mail>();
@@ -121,6 +124,8 @@ namespace GameServer
         public Dictionary<string, Order> Orders = new Dictionary<string, Order>();
         public Dictionary<string, int> ExchangeCodes = new Dictionary<string, int>();
         public JsonArray Products;
+        // The design contest's season titles, one a season in turn (a test may set them)
+        public List<string> DesignTitles = new List<string>();
     }
 
     public static class Store

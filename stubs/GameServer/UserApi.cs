@@ -31,12 +31,6 @@ namespace GameServer
             Api.On("User.changeLanguage", c => { c.Me.Lang = c.Str("lang", c.Me.Lang); return Reply.Ok(true); });
             Api.On("User.changeLevel", c => { c.Me.Level = Math.Max(c.Me.Level, c.Int("level")); return Reply.Ok(c.Me.Level); });
             Api.On("User.getStealCakeNum", c => Reply.Ok(c.Me.StealCakeNum));
-            Api.On("User.UnlockFreeMonthCard", c =>
-            {
-                c.Me.MonthCardEnd = Math.Max(c.Me.MonthCardEnd, Rules.Now) + Math.Max(0, c.Int("time"));
-                return Reply.Ok(MonthCardLeft(c.Me));
-            });
-
             Api.On("Storage.getUploadTime", c => Reply.Ok(UploadTimes(c.Me).DeepClone()));
             Api.On("Storage.setUploadTime", SetUploadTime);
             Api.On("Storage.getStorageData", c => Reply.Bytes(PbMap.Download(c.Me.Id, "GameData")));

@@ -286,8 +286,8 @@ namespace GameClient.Tests
             Assert.False(Wait(cb => guild.GetUserCanInvite(Bob, cb)));
         }
 
-        // Job 41: I ask the guild for 3 of a crop; Bob helps once; collecting gives me 1 of it,
-        // and a second collect gives nothing more.
+        // Job 41: I ask the guild for 3 of a crop, one help done at once (MutualAidProbability); Bob
+        // helps once; collecting gives me 2 of it, and a second collect gives nothing more.
         [Fact]
         public void Job41_GuildHelp_AskHelpCollect()
         {
@@ -312,8 +312,8 @@ namespace GameClient.Tests
             System.Collections.Generic.List<(int, int)> got = null;
             guild.CollectCropHelp(r => got = r);
             TestClient.Pump(() => got != null);
-            Assert.Equal(new[] { (1201, 1) }, got);
-            Assert.Equal(1, help.collectCount);
+            Assert.Equal(new[] { (1201, 2) }, got);
+            Assert.Equal(2, help.collectCount);
 
             got = null;
             guild.CollectCropHelp(r => got = r);

@@ -132,7 +132,7 @@ namespace GameClient.Tests
 
             Assert.Equal(new[] { "Tip:close", "Board:close", "Dialog:close", "Main:uncovered" }, StackRecorder.Log);
             Assert.Same(main, _stack.Pages.Peek().Last.Value);
-            Assert.Equal(1, _stack.Count);
+            Assert.Equal(1, System.Linq.Enumerable.Sum(_stack.Pages, p => p.Count));
         }
 
         [Fact]
@@ -144,7 +144,6 @@ namespace GameClient.Tests
             _stack.BackTo(null, true);
 
             Assert.Equal(0, _stack.PagesCount);
-            Assert.Equal(0, _stack.Count);
             Assert.Contains("Main:close", StackRecorder.Log);
         }
 
@@ -152,11 +151,11 @@ namespace GameClient.Tests
         public void Back_KeepsTheInstanceInThePoolForTheNextOpen()
         {
             var prefab = Prefabs("Dialog");
-            var first = _stack.Overlay(prefab)[0].gameObject;
+            var first = System.Linq.Enumerable.First(_stack.Overlay(prefab)).gameObject;
             _stack.Back();
             Assert.False(first.activeSelf);
 
-            var second = _stack.Overlay(prefab)[0].gameObject;
+            var second = System.Linq.Enumerable.First(_stack.Overlay(prefab)).gameObject;
 
             Assert.Same(first, second);
             Assert.True(second.activeSelf);

@@ -78,8 +78,7 @@ namespace GameClient.Tests
         public void CheatValues_ActAsTheirNumbers()
         {
             cint a = 5;
-            cint b = a + 3;
-            b++;
+            cint b = a + 4;
             clong big = clong.Encode(1L << 40);
             big += 2;
 
@@ -111,7 +110,7 @@ namespace GameClient.Tests
             }
             finally
             {
-                PlayerPrefsAES.DeleteKey(key);
+                UnityEngine.PlayerPrefs.DeleteKey(key);
             }
 
             Assert.False(PlayerPrefsAES.hasKey(key));

@@ -13,10 +13,7 @@ namespace GameClient
         /// </summary>
         public static class HomePanelButtonStatus
         {
-            public const int Decorate = 0;
             public const int Wall = 1;
-            public const int Floor = 2;
-            public const int Table = 3;
         }
     }
 }

@@ -32,8 +32,6 @@ namespace GameClient
             }
         }
 
-        public NotifyMark Parent => parent;
-
         /// <summary>
         /// Moves this mark under p (null detaches it); both the old and the new parent are updated.
         /// </summary>

@@ -27,8 +27,6 @@ namespace GameClient
 
         public virtual int TaskGoal => goal;
 
-        public bool IsCompleted => TaskProgress >= TaskGoal;
-
         public virtual void SetTaskParam(string paramStr)
         {
         }

@@ -84,8 +84,7 @@ namespace UI
 
     /// <summary>
     /// 集思广益关卡进度: the stars won, how many star rewards were taken (ReceiveCount) and the best
-    /// score of one level, with the level's config (data). Saved as Auth.PbHomeCallForIdeasMapInfo
-    /// or JSON.
+    /// score of one level, with the level's config (data). HomeCallForIdeasModule saves it.
     /// </summary>
     public class HomeCallForIdeasInfo
     {
@@ -99,43 +98,6 @@ namespace UI
         {
             this.data = data;
             Level = data != null ? data.Level : 0;
-        }
-
-        public void InitProtobuf(Auth.PbHomeCallForIdeasMapInfo pb)
-        {
-            Level = pb.Level;
-            StarNum = pb.StarNum;
-            ReceiveCount = pb.ReceiveCount;
-            TotalScore = pb.TotalScore;
-        }
-
-        public Auth.PbHomeCallForIdeasMapInfo ToProtobuf()
-        {
-            return new Auth.PbHomeCallForIdeasMapInfo
-            {
-                Level = Level,
-                StarNum = StarNum,
-                ReceiveCount = ReceiveCount,
-                TotalScore = TotalScore
-            };
-        }
-
-        public void InitJson(JObject json)
-        {
-            Level = json["Level"].OptInt(Level);
-            StarNum = json["StarNum"].OptInt();
-            ReceiveCount = json["ReceiveCount"].OptInt();
-            TotalScore = json["TotalScore"].OptInt();
-        }
-
-        public JObject ToJson()
-        {
-            var json = new JObject();
-            json["Level"] = Level;
-            json["StarNum"] = StarNum;
-            json["ReceiveCount"] = ReceiveCount;
-            json["TotalScore"] = TotalScore;
-            return json;
         }
     }
 }

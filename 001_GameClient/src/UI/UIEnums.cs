@@ -17,8 +17,6 @@ namespace UI
     public static class FriendDialogType
     {
         public const int FriendList = (int)EFriendType.Friend;
-        public const int ApplyList = (int)EFriendType.Apply;
-        public const int VisitorList = (int)EFriendType.Visitor;
     }
 
     /// <summary>

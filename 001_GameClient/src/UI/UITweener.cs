@@ -25,8 +25,6 @@ namespace UI
         private float delayLeft;
         private int direction = 1;
 
-        public float tweenFactor => factor;
-
         protected virtual void OnEnable()
         {
             delayLeft = delay;

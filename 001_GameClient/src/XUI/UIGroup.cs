@@ -82,16 +82,6 @@ namespace XUI
     {
         private readonly List<UIGroupItem> _items = new List<UIGroupItem>();
 
-        public int Count
-        {
-            get { return _items.Count; }
-        }
-
-        public UIGroupItem this[int index]
-        {
-            get { return _items[index]; }
-        }
-
         public void Add(GameObject go)
         {
             _items.Add(new UIGroupItem(go));

@@ -34,22 +34,6 @@ namespace XUI
         }
 
         /// <summary>
-        /// Open groups on all pages.
-        /// </summary>
-        public int Count
-        {
-            get
-            {
-                int count = 0;
-                foreach (var page in _pages)
-                {
-                    count += page.Count;
-                }
-                return count;
-            }
-        }
-
-        /// <summary>
         /// Highest canvas sorting order among the open objects (children included), or that of
         /// this object's own canvas (0 without one) when nothing is open.
         /// </summary>

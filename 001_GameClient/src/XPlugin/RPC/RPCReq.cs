@@ -59,14 +59,6 @@ namespace XPlugin.RPC
         public bool NeedResp => !Type && OnResp != null;
 
         /// <summary>
-        /// Answers a received request with a result.
-        /// </summary>
-        public void Ret(JToken ret)
-        {
-            OnResp?.Invoke(new RPCResp(this, null, ret, null));
-        }
-
-        /// <summary>
         /// Answers a received request with an error.
         /// </summary>
         public void RetError(string error)

@@ -22,11 +22,6 @@ namespace XPlugin.Security
             return PlayerPrefs.HasKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            PlayerPrefs.DeleteKey(key);
-        }
-
         public static void SetString(string key, string value)
         {
             PlayerPrefs.SetString(key, AESUtil.Encrypt(value ?? "", Key, IV));

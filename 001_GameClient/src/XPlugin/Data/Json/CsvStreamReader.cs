@@ -14,10 +14,6 @@ namespace XPlugin.Data.Json
     {
         private readonly List<List<string>> rows = new List<List<string>>();
 
-        public CsvStreamReader(string fileName) : this(fileName, Encoding.UTF8)
-        {
-        }
-
         public CsvStreamReader(string fileName, Encoding encoding)
         {
             FileName = fileName;

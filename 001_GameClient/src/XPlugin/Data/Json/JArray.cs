@@ -51,18 +51,8 @@ namespace XPlugin.Data.Json
         }
 
         /// <summary>
-        /// Parses text that must hold a JSON array. Throws JsonException otherwise.
-        /// </summary>
-        public new static JArray Parse(string json)
-        {
-            var token = JToken.Parse(json);
-            if (token is JArray arr)
-                return arr;
-            throw new JsonException("JSON text is a " + token.Type + ", not an array");
-        }
-
-        /// <summary>
-        /// Like Parse, but null, empty or invalid text, or a value that is not an array, gives null.
+        /// Parses text that holds a JSON array; null, empty or invalid text, or a value that is not an
+        /// array, gives null.
         /// </summary>
         public new static JArray OptParse(string json)
         {
@@ -93,29 +83,9 @@ namespace XPlugin.Data.Json
                 Add(value);
         }
 
-        public void Insert(int index, JToken value)
-        {
-            items.Insert(index, Prepare(value));
-        }
-
-        public bool Remove(JToken value)
-        {
-            return items.Remove(value);
-        }
-
-        public void RemoveAt(int index)
-        {
-            items.RemoveAt(index);
-        }
-
         public void Clear()
         {
             items.Clear();
-        }
-
-        public int IndexOf(JToken value)
-        {
-            return items.IndexOf(value);
         }
 
         private static JToken Prepare(JToken value)

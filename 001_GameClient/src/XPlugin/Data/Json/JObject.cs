@@ -57,38 +57,11 @@ namespace XPlugin.Data.Json
 
         public override int Count => order.Count;
 
-        public override ICollection<string> Keys => new List<string>(order);
+        public ICollection<string> Keys => new List<string>(order);
 
         public void Add(string key, JToken value)
         {
             Set(key, value);
-        }
-
-        public bool ContainsKey(string key)
-        {
-            return key != null && map.ContainsKey(key);
-        }
-
-        public bool Remove(string key)
-        {
-            if (key == null || !map.Remove(key))
-                return false;
-            order.Remove(key);
-            return true;
-        }
-
-        public void Clear()
-        {
-            map.Clear();
-            order.Clear();
-        }
-
-        public bool TryGetValue(string key, out JToken value)
-        {
-            if (key != null)
-                return map.TryGetValue(key, out value);
-            value = null;
-            return false;
         }
 
         /// <summary>

@@ -242,16 +242,10 @@ namespace XPlugin.Data.Json
         public bool IsValid => !IsNull;
 
         public bool IsNone => type == JType.None;
-        public bool IsBool => type == JType.Bool;
         public bool IsNumber => type == JType.Number;
         public bool IsString => type == JType.String;
         public bool IsObject => type == JType.Object;
         public bool IsArray => type == JType.Array;
-
-        /// <summary>
-        /// True for a whole number read or written as one.
-        /// </summary>
-        public bool IsInteger => type == JType.Number && isInteger;
 
         /// <summary>
         /// True for null/None, an empty string and an object or array without items.
@@ -297,8 +291,6 @@ namespace XPlugin.Data.Json
 
         public virtual int Count => 0;
 
-        public virtual ICollection<string> Keys => new List<string>();
-
         public virtual IEnumerator<JToken> GetEnumerator()
         {
             yield break;
@@ -328,11 +320,6 @@ namespace XPlugin.Data.Json
         public float OptFloat(float def = 0f)
         {
             return type == JType.Number ? (float)doubleValue : def;
-        }
-
-        public double OptDouble(double def = 0d)
-        {
-            return type == JType.Number ? doubleValue : def;
         }
 
         public bool OptBool(bool def = false)
@@ -506,11 +493,6 @@ namespace XPlugin.Data.Json
             return this as JObject;
         }
 
-        public JArray GetArray()
-        {
-            return this as JArray;
-        }
-
         #endregion
 
         #region Conversions
@@ -519,15 +501,10 @@ namespace XPlugin.Data.Json
         public static implicit operator JToken(int value) => new JToken(value);
         public static implicit operator JToken(long value) => new JToken(value);
         public static implicit operator JToken(float value) => FromFloat(value);
-        public static implicit operator JToken(double value) => new JToken(value);
         public static implicit operator JToken(string value) => new JToken(value);
 
         public static explicit operator int(JToken token) => token.AsInt();
-        public static explicit operator long(JToken token) => token.AsLong();
-        public static explicit operator float(JToken token) => token.AsFloat();
-        public static explicit operator double(JToken token) => token.AsDouble();
         public static explicit operator bool(JToken token) => token.AsBool();
-        public static explicit operator string(JToken token) => token?.AsString();
 
         #endregion
 

@@ -11,9 +11,5 @@ namespace XPlugin.Data.Json
         public JsonException(string message) : base(message)
         {
         }
-
-        public JsonException(string message, Exception inner) : base(message, inner)
-        {
-        }
     }
 }

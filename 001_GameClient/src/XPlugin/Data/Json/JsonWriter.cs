@@ -25,11 +25,6 @@ namespace XPlugin.Data.Json
             sb = new StringBuilder();
         }
 
-        public JsonWriter(StringBuilder sb)
-        {
-            this.sb = sb;
-        }
-
         public void WriteObjectStart()
         {
             BeforeValue();
@@ -80,12 +75,6 @@ namespace XPlugin.Data.Json
             sb.Append(value ? "true" : "false");
         }
 
-        public void Write(int value)
-        {
-            BeforeValue();
-            sb.Append(value.ToString(CultureInfo.InvariantCulture));
-        }
-
         public void Write(long value)
         {
             BeforeValue();
@@ -112,15 +101,6 @@ namespace XPlugin.Data.Json
         {
             BeforeValue();
             sb.Append("null");
-        }
-
-        /// <summary>
-        /// Appends text that is already JSON, as one value.
-        /// </summary>
-        public void WriteRaw(string json)
-        {
-            BeforeValue();
-            sb.Append(json);
         }
 
         public override string ToString()

@@ -48,13 +48,6 @@ namespace XPlugin.Data.JsonLiteDB
             }
         }
 
-        public bool HasTable(string name)
-        {
-            return name != null && tables.ContainsKey(name);
-        }
-
-        public ICollection<string> TableNames => tables.Keys;
-
         public class Table
         {
             private readonly JArray rows;
@@ -124,23 +117,11 @@ namespace XPlugin.Data.JsonLiteDB
                 this.table = table;
             }
 
-            public Table Table => table;
-
-            /// <summary>
-            /// The current record's index, from 0; -1 before the first Read().
-            /// </summary>
-            public int RowIndex => row;
-
             public bool Read()
             {
                 if (row < table.RowsCount)
                     row++;
                 return row < table.RowsCount;
-            }
-
-            public void Reset()
-            {
-                row = -1;
             }
 
             public JToken this[string column]
@@ -153,9 +134,6 @@ namespace XPlugin.Data.JsonLiteDB
                     return table.GetRow(row)[index];
                 }
             }
-
-            public JToken this[int column] =>
-                row >= 0 && row < table.RowsCount ? table.GetRow(row)[column] : new JToken();
         }
     }
 

@@ -3,11 +3,11 @@ using System;
 namespace XPlugin.Security.AntiCheatValue
 {
     /// <summary>
-    /// A float kept masked in memory: its bits XOR a random key, as cint does for int. It converts
-    /// to and from float implicitly. default(cfloat) is 0.
+    /// A float kept masked in memory: its bits XOR a random key, as cint does for int. A float
+    /// converts to it implicitly; Value reads it back. default(cfloat) is 0.
     /// </summary>
     [Serializable]
-    public struct cfloat : IEquatable<cfloat>, IComparable<cfloat>, IComparable, IFormattable
+    public struct cfloat
     {
         private int key;
         private int masked;
@@ -28,18 +28,10 @@ namespace XPlugin.Security.AntiCheatValue
             }
         }
 
-        public static cfloat Encode(float value) => new cfloat(value);
-
         public static implicit operator cfloat(float value) => new cfloat(value);
-        public static implicit operator float(cfloat value) => value.Value;
 
-        public bool Equals(cfloat other) => Value.Equals(other.Value);
-        public override bool Equals(object obj) => obj is cfloat c ? Equals(c) : obj is float f && Value.Equals(f);
+        public override bool Equals(object obj) => obj is cfloat c ? Value.Equals(c.Value) : obj is float f && Value.Equals(f);
         public override int GetHashCode() => Value.GetHashCode();
-        public int CompareTo(cfloat other) => Value.CompareTo(other.Value);
-        public int CompareTo(object obj) => obj is cfloat c ? CompareTo(c) : Value.CompareTo(obj);
         public override string ToString() => Value.ToString();
-        public string ToString(string format) => Value.ToString(format);
-        public string ToString(string format, IFormatProvider provider) => Value.ToString(format, provider);
     }
 }

@@ -9,7 +9,7 @@ namespace XPlugin.Security.AntiCheatValue
     /// (cint) is 0. Equality and hashing use the value.
     /// </summary>
     [Serializable]
-    public struct cint : IEquatable<cint>, IComparable<cint>, IComparable, IFormattable
+    public struct cint
     {
         private int key;
         private int masked;
@@ -30,22 +30,12 @@ namespace XPlugin.Security.AntiCheatValue
             }
         }
 
-        public static cint Encode(int value) => new cint(value);
-
         public static implicit operator cint(int value) => new cint(value);
         public static implicit operator int(cint value) => value.Value;
 
-        public static cint operator ++(cint a) => new cint(a.Value + 1);
-        public static cint operator --(cint a) => new cint(a.Value - 1);
-
-        public bool Equals(cint other) => Value == other.Value;
-        public override bool Equals(object obj) => obj is cint c ? Equals(c) : obj is int i && Value == i;
+        public override bool Equals(object obj) => obj is cint c ? Value == c.Value : obj is int i && Value == i;
         public override int GetHashCode() => Value.GetHashCode();
-        public int CompareTo(cint other) => Value.CompareTo(other.Value);
-        public int CompareTo(object obj) => obj is cint c ? CompareTo(c) : Value.CompareTo(obj);
         public override string ToString() => Value.ToString();
-        public string ToString(string format) => Value.ToString(format);
-        public string ToString(string format, IFormatProvider provider) => Value.ToString(format, provider);
     }
 
     /// <summary>

@@ -78,7 +78,9 @@ namespace GameClient
             foreach (JToken t in json["Had"].OptObject())
             {
                 if (int.TryParse(t.Name, out int id))
+                {
                     HadGoodsItems[id] = new HadGoodsData(t.OptObject());
+                }
             }
             _canShowTransferView = json["Transfer"].OptBool();
             isCanGuide = json["Guide"].OptBool(true);
@@ -104,7 +106,9 @@ namespace GameClient
         {
             var had = new JObject();
             foreach (var kv in HadGoodsItems)
+            {
                 had[kv.Key.ToString()] = kv.Value.TOJson();
+            }
             return new JObject
             {
                 ["Had"] = had,
@@ -146,7 +150,9 @@ namespace GameClient
         public void SaveHadGoodsID(int goodsId)
         {
             if (HadGoodsItems.ContainsKey(goodsId))
+            {
                 return;
+            }
             HadGoodsItems.Add(goodsId, new HadGoodsData(false, 0, 0));
         }
 
@@ -164,14 +170,18 @@ namespace GameClient
         {
             bool have = CountOf(MergeForestItemType.Nutrients) + CountOf(MergeForestItemType.Weeder) > 0;
             if (have && !_canShowTransferView)
+            {
                 SetCanShowTransferView(true);
+            }
             return have;
         }
 
         private int CountOf(MergeForestItemType type)
         {
             if (!_map.TryGetValue(type, out var levels))
+            {
                 return 0;
+            }
             return levels.Values.Sum(l => l.Count);
         }
 
@@ -186,7 +196,9 @@ namespace GameClient
         public void AddToMap(MergeForestItemType type, int level, BaseGoods goods, bool fromFog)
         {
             if (goods == null)
+            {
                 return;
+            }
             if (!_map.TryGetValue(type, out var levels))
             {
                 levels = new Dictionary<int, LinkedList<BaseGoods>>();
@@ -198,21 +210,33 @@ namespace GameClient
                 levels[level] = list;
             }
             if (!list.Contains(goods))
+            {
                 list.AddLast(goods);
+            }
             if (!MapGoods.Contains(goods))
+            {
                 MapGoods.Add(goods);
+            }
             if (IsFruit(type) && !FruitGoods.Contains(goods))
+            {
                 FruitGoods.Add(goods);
+            }
             if (goods.item != null && goods.item.gameItemInfo != null)
+            {
                 SaveHadGoodsID(goods.item.gameItemInfo.ID);
+            }
         }
 
         public void RemoveFromMap(MergeForestItemType type, int level, BaseGoods goods)
         {
             if (goods == null)
+            {
                 return;
+            }
             if (_map.TryGetValue(type, out var levels) && levels.TryGetValue(level, out var list))
+            {
                 list.Remove(goods);
+            }
             MapGoods.Remove(goods);
             FruitGoods.Remove(goods);
         }
@@ -223,11 +247,15 @@ namespace GameClient
         public void RemoveCurrentGoods(BaseGoods goods)
         {
             if (goods == null)
+            {
                 return;
+            }
             foreach (var levels in _map.Values)
             {
                 foreach (var list in levels.Values)
+                {
                     list.Remove(goods);
+                }
             }
             MapGoods.Remove(goods);
             FruitGoods.Remove(goods);
@@ -259,16 +287,24 @@ namespace GameClient
         {
             var result = new LinkedList<BaseGoods>();
             if (!_map.TryGetValue(type, out var levels) || !levels.TryGetValue(level, out var list))
+            {
                 return result;
+            }
             foreach (var goods in list)
             {
                 if (goods == null)
+                {
                     continue;
+                }
                 var info = goods.goodsInfo;
                 if (!canLocked && info != null && (info.IsLock || info.IsFogAreaLock || goods.isAreaLock))
+                {
                     continue;
+                }
                 if (!canBusy && info != null && info.IsBuilding)
+                {
                     continue;
+                }
                 result.AddLast(goods);
             }
             return result;
@@ -291,14 +327,20 @@ namespace GameClient
         {
             var manager = GameManager.Ins;
             if (manager == null)
+            {
                 return;
+            }
             foreach (var grid in manager.AllGridItems)
             {
                 if (grid == null || grid.IsBlock || (int)grid.gridInfo.Area != mapID)
+                {
                     continue;
+                }
                 var item = grid.gridInfo.CurrentItem;
                 if (item == null || item.goods == null || grid.gridInfo.IsFogLock)
+                {
                     continue;
+                }
                 AddToMap(item.gameItemInfo.Type, item.gameItemInfo.Level, item.goods, true);
             }
         }

@@ -76,7 +76,9 @@ namespace GameClient
                 {
                     int item = info.data.UnlockConditions;
                     if (item > 0 && !Client.Ins.Book.HadGoodsItems.ContainsKey(item))
+                    {
                         return info.Level;
+                    }
                 }
                 return MaxLevel + 1;
             }
@@ -102,7 +104,9 @@ namespace GameClient
                 {
                     var parts = pair.Split('#');
                     if (parts.Length == 2 && int.TryParse(parts[0], out int id) && int.TryParse(parts[1], out int num))
+                    {
                         list.Add(new Vector2Int(id, num));
+                    }
                 }
                 _mapRewards[mapReader["MapID"].OptInt()] = list;
             }
@@ -131,9 +135,13 @@ namespace GameClient
         {
             ResetProgress();
             foreach (JToken t in json["Levels"].OptArray())
+            {
                 SetLevel(t["Level"].OptInt(), t["StarNum"].OptInt(), t["ReceiveCount"].OptInt(), t["TotalScore"].OptInt());
+            }
             foreach (JToken t in json["MapReward"].OptArray())
+            {
                 _gotMapRewards.Add(t.OptString());
+            }
             AfterLoad(json["IsUnLock"].OptBool());
         }
 
@@ -142,11 +150,17 @@ namespace GameClient
             ResetProgress();
             var pb = new PbHomeCallForIdeas();
             if (msg != null)
+            {
                 pb.MergeFrom(msg);
+            }
             foreach (var info in pb.MapInfos)
+            {
                 SetLevel(info.Level, info.StarNum, info.ReceiveCount, info.TotalScore);
+            }
             foreach (var key in pb.MapReward)
+            {
                 _gotMapRewards.Add(key);
+            }
             AfterLoad(false);
         }
 
@@ -165,7 +179,9 @@ namespace GameClient
             }
             var rewards = new JArray();
             foreach (var key in _gotMapRewards)
+            {
                 rewards.Add(key);
+            }
             return new JObject
             {
                 ["IsUnLock"] = isUnLock,
@@ -221,7 +237,9 @@ namespace GameClient
         public void AddLevel()
         {
             if (CurLevel < MaxLevel && CurLevel + 1 < UnlockLevel)
+            {
                 CurLevel++;
+            }
             Save();
         }
 
@@ -247,17 +265,25 @@ namespace GameClient
         public void CheckUnlock()
         {
             if (isUnLock)
+            {
                 return;
+            }
             var home = Client.Ins.Home;
             if (!home.Config.RoomDataDict.TryGetValue(UnlockRoomID, out var roomData))
+            {
                 return;
+            }
             var room = home.GetRoomInfo(UnlockRoomID);
             if (room == null || !room.IsUnlock)
+            {
                 return;
+            }
             foreach (var posId in roomData.DecoratePosID)
             {
                 if (!room.DecoratePosInfoDict.TryGetValue(posId, out var pos) || !pos.IsUnlock)
+                {
                     return;
+                }
             }
             isUnLock = true;
             Save();
@@ -297,7 +323,9 @@ namespace GameClient
         {
             var info = GetLevelInfo(level);
             if (info == null)
+            {
                 return;
+            }
             info.StarNum = starNum;
             info.ReceiveCount = receiveCount;
             info.TotalScore = totalScore;
@@ -372,7 +400,9 @@ namespace GameClient
         public WallInfo GetWallInfo(int wallID)
         {
             if (CurActivityRoomInfo.WallInfoDict.TryGetValue(wallID, out var wall))
+            {
                 return wall;
+            }
             wall = new WallInfo(wallID);
             CurActivityRoomInfo.WallInfoDict.Add(wallID, wall);
             wall.IsUnlock = true;
@@ -385,14 +415,20 @@ namespace GameClient
         public DecoratePosInfo GetDecoratePosInfo(int decoratePosID)
         {
             if (CurActivityRoomInfo.DecoratePosInfoDict.TryGetValue(decoratePosID, out var pos))
+            {
                 return pos;
+            }
             pos = new DecoratePosInfo(decoratePosID);
             CurActivityRoomInfo.DecoratePosInfoDict.Add(decoratePosID, pos);
             var bag = GetDecorateItemBagInfo(Client.Ins.Home.GetDecoratePosData(decoratePosID).DefaultItem);
             if (bag.LeftNum == 0)
+            {
                 bag.CreateActivityDefaultNum();
+            }
             else
+            {
                 bag.ChangeLeftNum(-1);
+            }
             pos.IsUnlock = true;
             pos.DecorateItemID = bag.DecorateItemID;
             return pos;
@@ -437,7 +473,9 @@ namespace GameClient
         public DecorateItemBagInfo GetDecorateItemBagInfo(int decorateID)
         {
             if (ActivityDecorateBag.TryGetValue(decorateID, out var bag))
+            {
                 return bag;
+            }
             bag = new DecorateItemBagInfo(decorateID);
             ActivityDecorateBag.Add(decorateID, bag);
             return bag;
@@ -446,7 +484,9 @@ namespace GameClient
         public TrimBagInfo GetTrimItemBagInfo(int trimID)
         {
             if (ActivityTrimBag.TryGetValue(trimID, out var bag))
+            {
                 return bag;
+            }
             bag = new TrimBagInfo(trimID);
             ActivityTrimBag.Add(trimID, bag);
             return bag;

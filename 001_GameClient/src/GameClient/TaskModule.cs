@@ -95,7 +95,9 @@ namespace GameClient
         {
             TaskEvent.EventOnTaskCompleteShow.Remove(OnTaskCompleteShow);
             foreach (var info in AllInfos())
+            {
                 info.Disable();
+            }
             DisableNewbieCheckers();
         }
 
@@ -116,30 +118,44 @@ namespace GameClient
             foreach (JToken t in json["Main"].OptObject())
             {
                 if (int.TryParse(t.Name, out int id) && mainTaskInfos.TryGetValue(id, out var info))
+                {
                     info.State = (TaskState)t.OptInt();
+                }
             }
             ReadStat(json["NormalStat"].OptObject(), NormalStatValue);
             ReadStat(json["CircularStat"].OptObject(), CircularStatValue);
             foreach (JToken t in json["Circular"].OptArray())
+            {
                 RestoreRepeatTask(_circularTasks, t.OptInt(), id => new CircularTaskInfo(_taskDatas[id]));
+            }
             foreach (JToken t in json["HomeCircular"].OptArray())
+            {
                 RestoreRepeatTask(_homeCircularTasks, t.OptInt(), id => new HomeCircularTaskInfo(_taskDatas[id]));
+            }
             foreach (JToken t in json["HomeCircularRewards"].OptArray())
+            {
                 SetRewarded(_homeCircularTasks, t.OptInt());
+            }
 
             var daily = json["Daily"].OptObject();
             DailyIndex = json["DailyIndex"].OptInt();
             foreach (JToken t in json["DailyState"].OptObject())
             {
                 if (int.TryParse(t.Name, out int day))
+                {
                     DailyState[day] = t.OptBool();
+                }
             }
             var ids = new List<int>();
             foreach (JToken t in daily["Ids"].OptArray())
+            {
                 ids.Add(t.OptInt());
+            }
             var rewarded = new List<int>();
             foreach (JToken t in daily["Rewards"].OptArray())
+            {
                 rewarded.Add(t.OptInt());
+            }
             ReadStat(daily["Stat"].OptObject(), DailyStatValue);
             RestoreDaily(daily["Refresh"].OptBool(), daily["Open"].OptBool(), daily["IsGone"].OptBool(),
                 daily["FinishReward"].OptBool(), ids, rewarded);
@@ -155,7 +171,9 @@ namespace GameClient
             ResetState();
             var pb = new PbTask();
             if (msg != null)
+            {
                 pb.MergeFrom(msg);
+            }
             _initial = pb.Initial;
             var normal = pb.Normal ?? new PbNormalTask();
             foreach (var kv in normal.State)
@@ -175,19 +193,29 @@ namespace GameClient
             }
             DailyIndex = pb.DailyIndex;
             foreach (var kv in pb.DailyState)
+            {
                 DailyState[kv.Key] = kv.Value;
+            }
             if (pb.HomeCircular != null)
             {
                 foreach (var kv in pb.HomeCircular.HStat)
+                {
                     CircularStatValue[kv.Key] = clong.Encode(kv.Value);
+                }
                 foreach (var id in pb.HomeCircular.HID)
+                {
                     RestoreRepeatTask(_homeCircularTasks, id, i => new HomeCircularTaskInfo(_taskDatas[i]));
+                }
                 foreach (var id in pb.HomeCircular.HRewards)
+                {
                     SetRewarded(_homeCircularTasks, id);
+                }
             }
             var daily = pb.Daily ?? new PbDailyTask();
             foreach (var kv in daily.Stat)
+            {
                 DailyStatValue[kv.Key] = clong.Encode(kv.Value);
+            }
             RestoreDaily(daily.Refresh, daily.Open, daily.IsGone, daily.FinishReward, daily.Ids.ToList(), daily.Rewards.ToList());
             var newbie = pb.NewbieTask ?? new PbNewbieTask();
             RestoreNewbie(newbie.IsNewbieTaskUnlock, newbie.IsNewbieTaskEnd, newbie.TaskState.ToList(),
@@ -203,7 +231,9 @@ namespace GameClient
             foreach (var kv in mainTaskInfos)
             {
                 if (kv.Value.State != TaskState.Locked)
+                {
                     main[kv.Key.ToString()] = (int)kv.Value.State;
+                }
             }
             json["Main"] = main;
             json["NormalStat"] = WriteStat(NormalStatValue);
@@ -214,7 +244,9 @@ namespace GameClient
             json["DailyIndex"] = DailyIndex;
             var dailyState = new JObject();
             foreach (var kv in DailyState)
+            {
                 dailyState[kv.Key.ToString()] = kv.Value;
+            }
             json["DailyState"] = dailyState;
             json["Daily"] = new JObject
             {
@@ -242,7 +274,9 @@ namespace GameClient
             newbie["Complete"] = completes;
             var gets = new JArray();
             foreach (var level in newbieTaskLevels)
+            {
                 gets.Add(newbieRewardGets.TryGetValue(level, out var got) && got);
+            }
             newbie["RewardGets"] = gets;
             json["Newbie"] = newbie;
             return json;
@@ -275,22 +309,30 @@ namespace GameClient
                 HomeCircular = new PbHomeCircular(),
             };
             foreach (var kv in DailyState)
+            {
                 pb.DailyState[kv.Key] = kv.Value;
+            }
             foreach (var info in DailyTaskList)
             {
                 pb.Daily.Ids.Add(info.Data.ID);
                 if (info.State == TaskState.Rewarded)
+                {
                     pb.Daily.Rewards.Add(info.Data.ID);
+                }
             }
             foreach (var kv in DailyStatValue)
+            {
                 pb.Daily.Stat[kv.Key] = kv.Value.Value;
+            }
             foreach (var info in _newbieTasks)
             {
                 pb.NewbieTask.TaskState.Add((int)info.state);
                 pb.NewbieTask.TaskComplete.Add(info.complete);
             }
             foreach (var level in newbieTaskLevels)
+            {
                 pb.NewbieTask.RewardGets.Add(newbieRewardGets.TryGetValue(level, out var got) && got);
+            }
             foreach (var kv in mainTaskInfos)
             {
                 if (kv.Value.State != TaskState.Locked)
@@ -306,7 +348,9 @@ namespace GameClient
             pb.HomeCircular.HID.AddRange(DoingIds(_homeCircularTasks.Values));
             pb.HomeCircular.HRewards.AddRange(RewardedIds(_homeCircularTasks.Values));
             foreach (var kv in CircularStatValue)
+            {
                 pb.HomeCircular.HStat[kv.Key] = kv.Value.Value;
+            }
             return pb;
         }
 
@@ -376,9 +420,13 @@ namespace GameClient
             foreach (var info in AllInfos().Concat(DailyTaskList))
             {
                 if (info.State != TaskState.Doing || info.Data.TaskType != type)
+                {
                     continue;
+                }
                 if (int.TryParse(info.Data.TaskParam, out int param) && !list.Contains(param))
+                {
                     list.Add(param);
+                }
             }
             return list;
         }
@@ -393,7 +441,9 @@ namespace GameClient
             foreach (var info in AllInfos().Concat(DailyTaskList).ToList())
             {
                 if (info.State == TaskState.Doing && info.IsEnabled)
+                {
                     info.TaskChecker?.Check();
+                }
             }
             if (mainTask != null)
             {
@@ -443,10 +493,14 @@ namespace GameClient
         public void TaskFind(TaskInfo info)
         {
             if (info == null)
+            {
                 return;
+            }
             int param = info.Data.FindParam;
             if (param <= 0)
+            {
                 int.TryParse(info.Data.TaskParam, out param);
+            }
             FindTarget(info.Data.TaskType, param);
         }
 
@@ -462,11 +516,15 @@ namespace GameClient
                     return;
             }
             if (Game.SmoothFollow.Ins == null)
+            {
                 return;
+            }
             foreach (var goods in Client.Ins.Book.MapGoods)
             {
                 if (goods == null || goods.item == null)
+                {
                     continue;
+                }
                 var itemInfo = goods.item.gameItemInfo;
                 if (itemInfo.ID == param || (int)itemInfo.Type == param)
                 {
@@ -499,12 +557,18 @@ namespace GameClient
         public void GetOpenNewCirculayTask()
         {
             if (Client.Ins.MergeForest.allUnlockFogArea.Count < 6)
+            {
                 return;
+            }
             int count = CurrentDoingTaskCount;
             if (count < 3)
+            {
                 GetCircularTask(2);
+            }
             else if (count < 5)
+            {
                 GetCircularTask(1);
+            }
         }
 
         /// <summary>
@@ -536,13 +600,17 @@ namespace GameClient
                 ShowNewTask(info);
             }
             if (free.Count > 0)
+            {
                 MarkDirty();
+            }
         }
 
         private void RestoreRepeatTask<T>(Dictionary<int, T> tasks, int id, Func<int, T> create) where T : TaskInfo
         {
             if (!tasks.ContainsKey(id))
+            {
                 return;
+            }
             var info = CreateInfo(create(id));
             tasks[id] = (T)info;
             info.State = TaskState.Doing;
@@ -561,21 +629,29 @@ namespace GameClient
                 foreach (var info in mainTaskInfos.Values)
                 {
                     if (info.State == TaskState.Locked && (info.Data.RequireTaskID ?? 0) == 0)
+                    {
                         info.State = TaskState.Doing;
+                    }
                 }
             }
             foreach (var info in mainTaskInfos.Values)
             {
                 if (info.State == TaskState.Locked && IsRequireDone(info))
+                {
                     info.State = TaskState.Doing;
+                }
             }
             foreach (var info in AllInfos().Concat(DailyTaskList).ToList())
             {
                 // A task finished but not yet rewarded when the game closed completes again.
                 if (info.State == TaskState.Completed)
+                {
                     info.State = TaskState.Doing;
+                }
                 if (info.State == TaskState.Doing)
+                {
                     info.Enable();
+                }
             }
             RestoreNewbieCheckers();
         }
@@ -584,7 +660,9 @@ namespace GameClient
         {
             int require = info.Data.RequireTaskID ?? 0;
             if (require == 0)
+            {
                 return false;
+            }
             var pre = GetTaskInfo(require);
             return pre != null && pre.State == TaskState.Rewarded;
         }
@@ -595,7 +673,9 @@ namespace GameClient
         private void OnTaskCompleteShow(ClientEvent e, object[] args)
         {
             if (args == null || args.Length == 0)
+            {
                 return;
+            }
             int id = Convert.ToInt32(args[0]);
             foreach (var info in mainTaskInfos.Values.OrderBy(t => t.Data.ID).ToList())
             {
@@ -629,7 +709,9 @@ namespace GameClient
                 return;
             }
             if (mainTask == null)
+            {
                 return;
+            }
             info.GetReward();
             ShowTaskDone(info);
         }
@@ -657,7 +739,9 @@ namespace GameClient
         private void ShowNewTask(TaskInfo info)
         {
             if (mainTask == null)
+            {
                 return;
+            }
             Client.Ins.DialogQueue.Enqueue(() =>
             {
                 var dialog = SingleUiBehaviour<UI.NewTaskDialog>.Ins;
@@ -707,11 +791,17 @@ namespace GameClient
                 info.NotifyMark.SetParentNotify(null);
             }
             foreach (var id in mainTaskInfos.Keys.ToList())
+            {
                 mainTaskInfos[id] = CreateInfo(new NormalTaskInfo(_taskDatas[id]));
+            }
             foreach (var id in _circularTasks.Keys.ToList())
+            {
                 _circularTasks[id] = (CircularTaskInfo)CreateInfo(new CircularTaskInfo(_taskDatas[id]));
+            }
             foreach (var id in _homeCircularTasks.Keys.ToList())
+            {
                 _homeCircularTasks[id] = (HomeCircularTaskInfo)CreateInfo(new HomeCircularTaskInfo(_taskDatas[id]));
+            }
             NormalStatValue.Clear();
             CircularStatValue.Clear();
             DailyStatValue.Clear();
@@ -733,14 +823,18 @@ namespace GameClient
         private static void ReadStat(JObject json, Dictionary<string, clong> stat)
         {
             foreach (JToken t in json)
+            {
                 stat[t.Name] = clong.Encode(t.OptLong());
+            }
         }
 
         private static JObject WriteStat(Dictionary<string, clong> stat)
         {
             var json = new JObject();
             foreach (var kv in stat)
+            {
                 json[kv.Key] = kv.Value.Value;
+            }
             return json;
         }
 
@@ -748,7 +842,9 @@ namespace GameClient
         {
             var array = new JArray();
             foreach (var v in values)
+            {
                 array.Add(v);
+            }
             return array;
         }
 
@@ -756,7 +852,9 @@ namespace GameClient
         {
             var list = new List<int>();
             foreach (JToken t in array)
+            {
                 list.Add(t.OptInt());
+            }
             return list;
         }
 
@@ -764,7 +862,9 @@ namespace GameClient
         {
             var list = new List<bool>();
             foreach (JToken t in array)
+            {
                 list.Add(t.OptBool());
+            }
             return list;
         }
 

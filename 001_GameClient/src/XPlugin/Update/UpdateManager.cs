@@ -39,8 +39,6 @@ namespace XPlugin.Update
         /// </summary>
         public int PatchVersionCode { get; private set; }
 
-        public UpdateType FoundUpdate { get; private set; }
-
         private MainPakIndex mainIndex;
         private PatchIndex patchIndex;
         private IUpdateListener listener;
@@ -99,18 +97,15 @@ namespace XPlugin.Update
             if (main != null && main["Version"].OptInt(0) > VersionCode)
             {
                 mainIndex = new MainPakIndex(VersionCode, main);
-                FoundUpdate = UpdateType.MainPak;
                 listener?.OnFindMainUpdate(mainIndex.Info);
             }
             else if (patch != null && patch["Version"].OptInt(0) > PatchVersionCode)
             {
                 patchIndex = new PatchIndex(patch);
-                FoundUpdate = UpdateType.Patch;
                 listener?.OnFindPatchUpdate(patchIndex.Info, patchIndex.Size);
             }
             else
             {
-                FoundUpdate = UpdateType.NoUpdate;
                 listener?.OnPassUpdate();
             }
         }
@@ -172,7 +167,6 @@ namespace XPlugin.Update
                 PatchVersionCode = patch.Version;
                 PlayerPrefs.SetInt(PatchKey, PatchVersionCode);
                 patchIndex = null;
-                FoundUpdate = UpdateType.NoUpdate;
                 l?.OnPassUpdate();
             }, progress => l?.OnPatchDownloadProgress(name, progress, 1, 1));
         }

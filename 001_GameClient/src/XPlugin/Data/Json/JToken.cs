@@ -126,13 +126,17 @@ namespace XPlugin.Data.Json
                 case IDictionary dict:
                     var obj = new JObject();
                     foreach (DictionaryEntry entry in dict)
+                    {
                         obj[Convert.ToString(entry.Key, CultureInfo.InvariantCulture)] = Create(entry.Value);
+                    }
                     return obj;
                 case IEnumerable seq:
                     return new JArray(seq);
                 case IConvertible conv:
                     if (conv.GetTypeCode() >= TypeCode.SByte && conv.GetTypeCode() <= TypeCode.UInt64)
+                    {
                         return new JToken(Convert.ToInt64(conv, CultureInfo.InvariantCulture));
+                    }
                     break;
             }
 
@@ -143,18 +147,26 @@ namespace XPlugin.Data.Json
         {
             // Goes through the float's shortest text so 0.1f is stored as 0.1, not 0.100000001490116.
             if (float.IsNaN(f) || float.IsInfinity(f))
+            {
                 return new JToken((double)f);
+            }
             return new JToken(double.Parse(f.ToString("R", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture));
         }
 
         private static long ClampToLong(double d)
         {
             if (double.IsNaN(d))
+            {
                 return 0;
+            }
             if (d >= long.MaxValue)
+            {
                 return long.MaxValue;
+            }
             if (d <= long.MinValue)
+            {
                 return long.MinValue;
+            }
             return (long)d;
         }
 
@@ -167,7 +179,9 @@ namespace XPlugin.Data.Json
         {
             var reader = new JsonReader(json);
             if (!reader.Read())
+            {
                 throw new JsonException("Empty JSON text");
+            }
             var token = ReadValue(reader);
             reader.Read(); // checks nothing follows the value
             return token;
@@ -179,7 +193,9 @@ namespace XPlugin.Data.Json
         public static JToken OptParse(string json)
         {
             if (string.IsNullOrEmpty(json))
+            {
                 return null;
+            }
             try
             {
                 return Parse(json);
@@ -207,7 +223,9 @@ namespace XPlugin.Data.Json
                 case JsonToken.ArrayStart:
                     var arr = new JArray();
                     while (reader.Read() && reader.Token != JsonToken.ArrayEnd)
+                    {
                         arr.Add(ReadValue(reader));
+                    }
                     return arr;
                 case JsonToken.Int:
                     return new JToken((int)reader.Value);
@@ -308,7 +326,9 @@ namespace XPlugin.Data.Json
         public int OptInt(int def = 0)
         {
             if (type != JType.Number)
+            {
                 return def;
+            }
             return isInteger ? unchecked((int)longValue) : (int)doubleValue;
         }
 
@@ -375,7 +395,9 @@ namespace XPlugin.Data.Json
             }
 
             if (type == JType.String && Enum.TryParse(stringValue, true, out value))
+            {
                 return true;
+            }
             value = default(T);
             return false;
         }
@@ -417,7 +439,9 @@ namespace XPlugin.Data.Json
         public string AsString()
         {
             if (type == JType.Null)
+            {
                 return null;
+            }
             Expect(JType.String);
             return stringValue;
         }
@@ -437,14 +461,18 @@ namespace XPlugin.Data.Json
         public T AsEnum<T>() where T : struct, Enum
         {
             if (!TryEnum(out T value))
+            {
                 throw new JsonException(Describe() + " is not a " + typeof(T).Name);
+            }
             return value;
         }
 
         private void Expect(JType wanted)
         {
             if (type != wanted)
+            {
                 throw new JsonException(Describe() + " is not a " + wanted);
+            }
         }
 
         private string Describe()
@@ -469,9 +497,13 @@ namespace XPlugin.Data.Json
                     return boolValue;
                 case JType.Number:
                     if (!isInteger)
+                    {
                         return doubleValue;
+                    }
                     if (longValue >= int.MinValue && longValue <= int.MaxValue)
+                    {
                         return (int)longValue;
+                    }
                     return longValue;
                 case JType.String:
                     return stringValue;
@@ -518,9 +550,13 @@ namespace XPlugin.Data.Json
         public static bool operator ==(JToken a, JToken b)
         {
             if (ReferenceEquals(a, b))
+            {
                 return true;
+            }
             if (ReferenceEquals(a, null) || ReferenceEquals(b, null))
+            {
                 return false;
+            }
             return a.ValueEquals(b);
         }
 
@@ -555,9 +591,13 @@ namespace XPlugin.Data.Json
         private bool ValueEquals(JToken other)
         {
             if (IsNull && other.IsNull)
+            {
                 return true;
+            }
             if (type != other.type)
+            {
                 return false;
+            }
             switch (type)
             {
                 case JType.Bool:
@@ -616,9 +656,13 @@ namespace XPlugin.Data.Json
                     break;
                 case JType.Number:
                     if (isInteger)
+                    {
                         writer.Write(longValue);
+                    }
                     else
+                    {
                         writer.Write(doubleValue);
+                    }
                     break;
                 case JType.String:
                     writer.Write(stringValue);

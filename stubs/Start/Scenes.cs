@@ -10,7 +10,8 @@ namespace Start
     {
         public const string First = "InitialScene";
 
-        /// <summary>The board of TileScene: rows of GameManager.COLS grids, one per row of the GoodsMap table.</summary>
+        /// <summary>The board of TileScene: rows of GameManager.COLS grids, one per row of the GoodsMap table, grid i
+        /// ("Row{i / COLS}/Grid{i}") at world (i % COLS, i / COLS).</summary>
         const int BoardRows = 20;
 
         static readonly FieldInfo GridIndex = typeof(Game.GridInfo).GetField("index", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -26,6 +27,8 @@ namespace Start
                 GameObject manager = EngineHost.Build("ManagerNode", "Game.ManagerNode");
                 Child(manager, "AudioManager", "UI.AudioManager");
                 Child(manager, "EffectManager", "FX.EffectManager");
+                Child(manager, "EffectManager3D", "FX.EffectManager3D");
+                Child(manager, "TipsManager", "TipsManager");
                 EngineHost.Build("CameraNode", "Game.CameraNode");
                 EngineHost.Build("HotUpdate", "GameClient.HotUpdate");
                 // The four dialog stacks, later ones drawn over earlier ones.
@@ -44,8 +47,12 @@ namespace Start
                     line.transform.SetParent(grids.transform, false);
                     for (int col = 0; col < Game.GameManager.COLS; col++)
                     {
-                        var grid = EngineHost.Build("Grid", "Game.GridItem").GetComponent<Game.GridItem>();
+                        // Each grid one cell from the next, on the grid layer (9) that the board's raycasts test.
+                        var grid = EngineHost.Build("Grid" + manager.AllGridItems.Count, "Game.GridItem", "UnityEngine.BoxCollider2D").GetComponent<Game.GridItem>();
                         grid.transform.SetParent(line.transform, false);
+                        grid.transform.position = new Vector3(col, row, 0f);
+                        grid.tag = "GridItem";
+                        grid.gameObject.layer = 9;
                         // The scene's serialized index of each grid (set as the deserializer would, not through the setter).
                         GridIndex.SetValue(grid.gridInfo, manager.AllGridItems.Count);
                         manager.AllGridItems.Add(grid);
@@ -54,19 +61,71 @@ namespace Start
                 // The board pieces' prefabs the scene hands to GameManager, kept under an inactive holder.
                 GameObject prefabs = EngineHost.Build("Prefabs");
                 prefabs.SetActive(false);
-                manager.itemPrefab11 = Template(prefabs, "Item11", "Game.Item11");
-                manager.itemPrefab22 = Template(prefabs, "Item22", "Game.Item22");
-                manager.itemPrefabHuman = Template(prefabs, "ItemHuman", "Game.ItemHuman");
-                EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");
+                manager.itemPrefab11 = Template(prefabs, "Item11", Piece("Game.Item11"));
+                manager.itemPrefab22 = Template(prefabs, "Item22", Piece("Game.Item22"));
+                manager.itemPrefabHuman = Template(prefabs, "ItemHuman", Piece("Game.ItemHuman"));
+                // The main camera over the board's middle, the one the board code sees the board through.
+                GameObject view = EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");
+                view.tag = "MainCamera";
+                view.transform.position = new Vector3((Game.GameManager.COLS - 1) / 2f, (BoardRows - 1) / 2f, -10f);
+                var camera = view.GetComponent<Camera>();
+                var follow = view.GetComponent<Game.SmoothFollow>();
+                Object.DestroyImmediate(follow.mainCamera.gameObject);
+                Object.DestroyImmediate(manager.gameCamera.gameObject);
+                follow.mainCamera = manager.gameCamera = camera;
                 EngineHost.Build("InputManager", "InputManager");
                 EngineHost.Build("FloaterManager", "FloaterManager");
+                EngineHost.Build("MapLockCondManager", "Game.MapLockCondManager");
+                Spawn("Scenes/TileScene/HomeTileManager", null);
             });
-            EngineHost.RegisterScene("HomeScene", () => EngineHost.Build("HomeManager", "Game.HomeManager"));
+            EngineHost.RegisterScene("HomeScene", () =>
+            {
+                // The rooms with their decoration spots (instances of one spot prefab, each with its ID), then
+                // the manager that lists them.
+                var rooms = new System.Collections.Generic.List<Game.Room>();
+                foreach (int[] spots in new[] { new[] { 1801001, 1801002, 1801003, 1801004 }, new[] { 1802001, 1802002 } })
+                {
+                    var room = Spawn("Scenes/HomeScene/Room" + (rooms.Count + 1), null).GetComponent<Game.Room>();
+                    // Unity's serializer keeps no nested arrays: the room's collision grid starts unallocated.
+                    room.CollisionArea = null;
+                    // The grid steps of each wall: the floor's two axes and the walls' rise, on the isometric view.
+                    foreach (Game.Wall wall in new[] { room.wall_Floor, room.wall_Front, room.wall_Right })
+                    {
+                        wall.transX1.localPosition = new Vector3(wall.wallType == Game.WallType.WallFront ? 0 : 0.5f, wall.wallType == Game.WallType.WallFront ? 0.5f : 0.25f, 0);
+                        wall.transY1.localPosition = new Vector3(wall.wallType == Game.WallType.WallRight ? 0 : -0.5f, wall.wallType == Game.WallType.WallRight ? 0.5f : 0.25f, 0);
+                    }
+                    room.DecoratePosArr = new Game.DecoratePos[spots.Length];
+                    for (int i = 0; i < spots.Length; i++)
+                    {
+                        room.DecoratePosArr[i] = Spawn("Scenes/HomeScene/DecoratePos", room.transform).GetComponent<Game.DecoratePos>();
+                        room.DecoratePosArr[i].DecoratePosID = spots[i];
+                        room.DecoratePosArr[i].name = "DecoratePos" + spots[i];
+                    }
+                    rooms.Add(room);
+                }
+                Spawn("Scenes/HomeScene/HomeManager", null).GetComponent<Game.HomeManager>().roomList = rooms;
+                Spawn("Scenes/HomeScene/CameraManager", null).GetComponent<Game.CameraManager>().Camera_Main.tag = "MainCamera";
+                EngineHost.Build("HomeInputManager", "Game.HomeInputManager");
+            });
             // The side island is loaded under both spellings the code uses.
             EngineHost.RegisterScene("SubIslandScene", () => EngineHost.Build("SubIsland", "SubIsland"));
             EngineHost.RegisterScene("SubislandScene", () => EngineHost.Build("SubIsland", "SubIsland"));
             EngineHost.RegisterScene("HomeStarDesignScene", () => EngineHost.Build("HomeStarDesignManager", "Game.HomeStarDesignManager"));
             EngineHost.RegisterScene("HomeCallForIdeasScene", () => EngineHost.Build("HomeCallForIdeasManager", "Game.HomeCallForIdeasManager"));
+        }
+
+        /// <summary>A board piece: touched, it runs OnEasyTouchDown; tapped, SimpleClickByET (wired in the scene's prefab).</summary>
+        static string[] Piece(string type)
+        {
+            return new[] { type, "HedgehogTeam.EasyTouch.QuickTouch", "HedgehogTeam.EasyTouch.QuickTap", "onTouch = OnEasyTouchDown", "onTap = SimpleClickByET" };
+        }
+
+        /// <summary>An instance of a scene object's prefab file, named as the file.</summary>
+        static GameObject Spawn(string path, Transform parent)
+        {
+            GameObject go = Object.Instantiate(Resources.Load<GameObject>(path), parent);
+            go.name = System.IO.Path.GetFileName(path);
+            return go;
         }
 
         static GameObject Template(GameObject holder, string name, params string[] componentTypes)

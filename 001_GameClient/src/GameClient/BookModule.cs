@@ -4,7 +4,7 @@ using System.Linq;
 using Game;
 using XPlugin.Data.Json;
 using XPlugin.Data.JsonLiteDB;
-using IMessage = Google.Protobuf.IMessage;
+using Google.Protobuf;
 
 namespace GameClient
 {
@@ -78,24 +78,37 @@ namespace GameClient
             foreach (JToken t in json["Had"].OptObject())
             {
                 if (int.TryParse(t.Name, out int id))
+                {
                     HadGoodsItems[id] = new HadGoodsData(t.OptObject());
+                }
             }
             _canShowTransferView = json["Transfer"].OptBool();
             isCanGuide = json["Guide"].OptBool(true);
         }
 
-        /// <summary>
-        /// The book has no server message; it lives in the local save only.
-        /// </summary>
-        public void InitProtobuf(Google.Protobuf.ByteString msg)
+        public void InitProtobuf(ByteString msg)
         {
+            HadGoodsItems.Clear();
+            var pb = new Auth.PbBook();
+            if (msg != null)
+            {
+                pb.MergeFrom(msg);
+            }
+            foreach (var kv in pb.Had)
+            {
+                HadGoodsItems[kv.Key] = new HadGoodsData(kv.Value.Received, kv.Value.Num, kv.Value.GemNum);
+            }
+            _canShowTransferView = pb.Transfer;
+            isCanGuide = !pb.GuideDone;
         }
 
         public JObject ToJsonValue()
         {
             var had = new JObject();
             foreach (var kv in HadGoodsItems)
+            {
                 had[kv.Key.ToString()] = kv.Value.TOJson();
+            }
             return new JObject
             {
                 ["Had"] = had,
@@ -106,7 +119,21 @@ namespace GameClient
 
         public IMessage ToProtobuf()
         {
-            return null;
+            var pb = new Auth.PbBook
+            {
+                Transfer = _canShowTransferView,
+                GuideDone = !isCanGuide,
+            };
+            foreach (var kv in HadGoodsItems)
+            {
+                pb.Had[kv.Key] = new Auth.PbHadGoods
+                {
+                    Received = kv.Value.IsGetReward,
+                    Num = kv.Value.BuyCounts,
+                    GemNum = kv.Value.BuyCountsDiamond,
+                };
+            }
+            return pb;
         }
 
         public void Clear()
@@ -123,7 +150,9 @@ namespace GameClient
         public void SaveHadGoodsID(int goodsId)
         {
             if (HadGoodsItems.ContainsKey(goodsId))
+            {
                 return;
+            }
             HadGoodsItems.Add(goodsId, new HadGoodsData(false, 0, 0));
         }
 
@@ -141,14 +170,18 @@ namespace GameClient
         {
             bool have = CountOf(MergeForestItemType.Nutrients) + CountOf(MergeForestItemType.Weeder) > 0;
             if (have && !_canShowTransferView)
+            {
                 SetCanShowTransferView(true);
+            }
             return have;
         }
 
         private int CountOf(MergeForestItemType type)
         {
             if (!_map.TryGetValue(type, out var levels))
+            {
                 return 0;
+            }
             return levels.Values.Sum(l => l.Count);
         }
 
@@ -163,7 +196,9 @@ namespace GameClient
         public void AddToMap(MergeForestItemType type, int level, BaseGoods goods, bool fromFog)
         {
             if (goods == null)
+            {
                 return;
+            }
             if (!_map.TryGetValue(type, out var levels))
             {
                 levels = new Dictionary<int, LinkedList<BaseGoods>>();
@@ -175,21 +210,33 @@ namespace GameClient
                 levels[level] = list;
             }
             if (!list.Contains(goods))
+            {
                 list.AddLast(goods);
+            }
             if (!MapGoods.Contains(goods))
+            {
                 MapGoods.Add(goods);
+            }
             if (IsFruit(type) && !FruitGoods.Contains(goods))
+            {
                 FruitGoods.Add(goods);
+            }
             if (goods.item != null && goods.item.gameItemInfo != null)
+            {
                 SaveHadGoodsID(goods.item.gameItemInfo.ID);
+            }
         }
 
         public void RemoveFromMap(MergeForestItemType type, int level, BaseGoods goods)
         {
             if (goods == null)
+            {
                 return;
+            }
             if (_map.TryGetValue(type, out var levels) && levels.TryGetValue(level, out var list))
+            {
                 list.Remove(goods);
+            }
             MapGoods.Remove(goods);
             FruitGoods.Remove(goods);
         }
@@ -200,11 +247,15 @@ namespace GameClient
         public void RemoveCurrentGoods(BaseGoods goods)
         {
             if (goods == null)
+            {
                 return;
+            }
             foreach (var levels in _map.Values)
             {
                 foreach (var list in levels.Values)
+                {
                     list.Remove(goods);
+                }
             }
             MapGoods.Remove(goods);
             FruitGoods.Remove(goods);
@@ -236,16 +287,24 @@ namespace GameClient
         {
             var result = new LinkedList<BaseGoods>();
             if (!_map.TryGetValue(type, out var levels) || !levels.TryGetValue(level, out var list))
+            {
                 return result;
+            }
             foreach (var goods in list)
             {
                 if (goods == null)
+                {
                     continue;
+                }
                 var info = goods.goodsInfo;
                 if (!canLocked && info != null && (info.IsLock || info.IsFogAreaLock || goods.isAreaLock))
+                {
                     continue;
+                }
                 if (!canBusy && info != null && info.IsBuilding)
+                {
                     continue;
+                }
                 result.AddLast(goods);
             }
             return result;
@@ -268,14 +327,20 @@ namespace GameClient
         {
             var manager = GameManager.Ins;
             if (manager == null)
+            {
                 return;
+            }
             foreach (var grid in manager.AllGridItems)
             {
                 if (grid == null || grid.IsBlock || (int)grid.gridInfo.Area != mapID)
+                {
                     continue;
+                }
                 var item = grid.gridInfo.CurrentItem;
                 if (item == null || item.goods == null || grid.gridInfo.IsFogLock)
+                {
                     continue;
+                }
                 AddToMap(item.gameItemInfo.Type, item.gameItemInfo.Level, item.goods, true);
             }
         }

@@ -67,6 +67,7 @@ namespace Start
                 EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");
                 EngineHost.Build("InputManager", "InputManager");
                 EngineHost.Build("FloaterManager", "FloaterManager");
+                EngineHost.Build("MapLockCondManager", "Game.MapLockCondManager");
                 BuildMap();
             });
             EngineHost.RegisterScene("HomeScene", () => EngineHost.Build("HomeManager", "Game.HomeManager"));
@@ -77,11 +78,10 @@ namespace Start
             EngineHost.RegisterScene("HomeCallForIdeasScene", () => EngineHost.Build("HomeCallForIdeasManager", "Game.HomeCallForIdeasManager"));
         }
 
-        /// <summary>The island's map over the board: area locks, their markers, fog shadows, VIP clouds, the shovel.</summary>
+        /// <summary>The island's map over the board: the area locks' markers, fog shadows, VIP clouds, the shovel.</summary>
         static void BuildMap()
         {
             const int areas = 26;
-            EngineHost.Build("MapLockCondManager", "Game.MapLockCondManager");
             EngineHost.Build("MapVipLandManager", "Game.MapVipLandManager");
             EngineHost.Build("MergeGiftManager", "Game.MergeGiftManager");
             EngineHost.Build("Shovel", "Game.Shovel");

@@ -62,6 +62,7 @@ namespace Start
                 GameObject prefabs = EngineHost.Build("Prefabs");
                 prefabs.SetActive(false);
                 manager.itemPrefab11 = ItemTemplate(prefabs, "Item11", "Game.Item11");
+                Unset(manager.itemPrefab11.GetComponent<Game.Item11>(), "oldGridItem");
                 manager.itemPrefab22 = ItemTemplate(prefabs, "Item22", "Game.Item22");
                 manager.itemPrefabHuman = ItemTemplate(prefabs, "ItemHuman", "Game.ItemHuman");
                 EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");

@@ -14,6 +14,9 @@ namespace Start
         /// ("Row{i / COLS}/Grid{i}") at world (i % COLS, i / COLS).</summary>
         const int BoardRows = 20;
 
+        /// <summary>The areas past the first that the map shows a lock marker for.</summary>
+        const int LockedAreas = 2;
+
         static readonly FieldInfo GridIndex = typeof(Game.GridInfo).GetField("index", BindingFlags.Instance | BindingFlags.NonPublic);
 
         public static void Register()
@@ -40,6 +43,8 @@ namespace Start
             EngineHost.RegisterScene("TileScene", () =>
             {
                 var manager = EngineHost.Build("GameManager", "Game.GameManager").GetComponent<Game.GameManager>();
+                // What the player has picked is set at play, not held by the scene.
+                Unset(manager, "selectedGoods", "ChopShowGoods", "PickShowGoods", "SelectedItem", "DraggingItem", "selectTreeOfWorld", "selectTerrainBuilding", "selectedGrid");
                 GameObject grids = EngineHost.Build("GridsItemRoot");
                 for (int row = 0; row < BoardRows; row++)
                 {
@@ -74,6 +79,7 @@ namespace Start
                 EngineHost.Build("InputManager", "InputManager");
                 EngineHost.Build("FloaterManager", "FloaterManager");
                 EngineHost.Build("MapLockCondManager", "Game.MapLockCondManager");
+                BuildMap();
                 Spawn("Scenes/TileScene/HomeTileManager", null);
             });
             EngineHost.RegisterScene("HomeScene", () =>
@@ -112,7 +118,55 @@ namespace Start
             EngineHost.RegisterScene("HomeCallForIdeasScene", () => EngineHost.Build("HomeCallForIdeasManager", "Game.HomeCallForIdeasManager"));
         }
 
-        /// <summary>A board piece: touched, it runs OnEasyTouchDown; tapped, SimpleClickByET (wired in the scene's prefab).</summary>
+        /// <summary>The island's map over the board: the area locks' markers, fog shadows, VIP clouds, the shovel.</summary>
+        static void BuildMap()
+        {
+            const int areas = 26;
+            EngineHost.Build("MapVipLandManager", "Game.MapVipLandManager");
+            EngineHost.Build("MergeGiftManager", "Game.MergeGiftManager");
+            EngineHost.Build("Shovel", "Game.Shovel");
+            EngineHost.Build("MapVipLandClick", "Game.MapVipLandClick", "vipAreas[5]: SpriteRenderer BoxCollider2D");
+            // Each area's shadow, and its glass with two particle systems.
+            var shadow = EngineHost.Build("MapShadowManager", "Game.MapShadowManager", "mapShadowArea[" + areas + "]: SpriteRenderer").GetComponent<Game.MapShadowManager>();
+            shadow.mapShadowGlass = new GameObject[areas];
+            for (int i = 0; i < areas; i++)
+            {
+                GameObject glass = EngineHost.Build("mapShadowGlass", "UnityEngine.SpriteRenderer");
+                glass.transform.SetParent(shadow.transform, false);
+                Child(glass, "Glow", "UnityEngine.ParticleSystem");
+                Child(glass, "Burst", "UnityEngine.ParticleSystem");
+                shadow.mapShadowGlass[i] = glass;
+            }
+            // Each locked area's marker (areas 1 and 2 of Data.json's MapLockCond): its tags for a character, the
+            // level, the keys and the home level, in that order.
+            var tips = EngineHost.Build("MapTopTipManager", "Game.MapTopTipManager").GetComponent<Game.MapTopTipManager>();
+            tips.mapIndex = new GameObject[LockedAreas];
+            for (int i = 0; i < LockedAreas; i++)
+            {
+                GameObject marker = EngineHost.Build("mapIndex");
+                marker.transform.SetParent(tips.transform, false);
+                Child(marker, "TagHuman", "Game.MapLockHuman", "UnityEngine.BoxCollider2D", "lockHuman: SpriteRenderer", "unLockHuman: SpriteRenderer");
+                Child(marker, "TagLevel", "Game.MapLockLevel", "UnityEngine.BoxCollider2D");
+                Child(marker, "TagCount", "Game.MapKeyCountItems", "UnityEngine.BoxCollider2D");
+                Child(marker, "TagHome", "Game.MapLockHome", "UnityEngine.BoxCollider2D");
+                tips.mapIndex[i] = marker;
+            }
+        }
+
+        /// <summary>Empties reference fields that the scene leaves empty (the stand-in fills every one with a blank).</summary>
+        static void Unset(Component owner, params string[] fields)
+        {
+            foreach (string name in fields)
+            {
+                FieldInfo field = owner.GetType().GetField(name);
+                if (field.GetValue(owner) is Component blank && blank != null && blank.transform.parent == owner.transform)
+                {
+                    Object.DestroyImmediate(blank.gameObject);
+                }
+                field.SetValue(owner, null);
+            }
+        }
+
         /// <summary>An instance of a scene object's prefab file, named as the file.</summary>
         static GameObject Spawn(string path, Transform parent)
         {

@@ -5,7 +5,8 @@
 // line ('#' a comment): "Type" a root component; "field: Type ..." a child named field with those components
 // bound to that serialized field of the first root component having it; "a/b: ..." field b of what a is bound
 // to; "field[N]: ..." N such children for an array or List; "field = Some/Path" a template (that prefab or
-// asset; its component for a component field); "field = \"text\"" a plain value; "/Child/Grand: Type ..." a
+// asset; its component for a component field); "field = \"text\"" a plain value; "field = null" a reference
+// left empty; "/Child/Grand: Type ..." a
 // child by name (in line order). Serialized reference fields that no line names get a blank placeholder (a
 // child object for a component or GameObject field). A data asset with an "<path>.atlas" file (one sprite name
 // a line) gets those sprites in its Sprite array; other assets (sprites, textures, clips, materials ...) are
@@ -240,6 +241,7 @@ namespace UnityEngine
             int budget = 400;
             foreach (Component c in go.Walk(true).SelectMany(g => g.m_Components).ToArray())
                 if (!(c is Transform)) Fill(c, 0, ref budget);
+            s_LeftEmpty.Clear();
             if (live)
             {
                 EngineHost.AddRoot(go);
@@ -252,6 +254,9 @@ namespace UnityEngine
 
         /// <summary>What a field path is bound to: a component, object or [Serializable] value, and the object
         /// that holds it (parent of the children made for its own fields).</summary>
+        /// <summary>The fields a prefab file leaves empty ("field = null") while it is built.</summary>
+        static readonly HashSet<(object, FieldInfo)> s_LeftEmpty = new HashSet<(object, FieldInfo)>();
+
         sealed class Bound
         {
             public object Value;
@@ -295,6 +300,12 @@ namespace UnityEngine
                 object target;
                 FieldInfo f = FieldOf(owner, fieldName, out target);
                 if (f == null) throw new Exception("no serialized field '" + fieldName + "'");
+                if (assign && rhs == "null")
+                {
+                    // A reference the designer left empty: no placeholder fills it.
+                    s_LeftEmpty.Add((target, f));
+                    continue;
+                }
                 Type ft = f.FieldType;
                 bool list = ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>);
                 Type et = ft.IsArray ? ft.GetElementType() : list ? ft.GetGenericArguments()[0] : ft;
@@ -462,7 +473,7 @@ namespace UnityEngine
                     if (current == null) f.SetValue(target, Activator.CreateInstance(ft));
                     continue;
                 }
-                if (current != null || depth >= MaxDepth || budget <= 0) continue;
+                if (current != null || depth >= MaxDepth || budget <= 0 || s_LeftEmpty.Contains((target, f))) continue;
                 if (!typeof(Object).IsAssignableFrom(ft))
                 {
                     if (ft.IsValueType || !Cloner.IsSerializable(ft) || typeof(Events.UnityEventBase).IsAssignableFrom(ft) && ft.IsAbstract) continue;

@@ -29,7 +29,8 @@ namespace Start
                 GameObject canvas = EngineHost.Build("CanvasNode", "Game.CanvasNode");
                 GameObject manager = EngineHost.Build("ManagerNode", "Game.ManagerNode");
                 Child(manager, "AudioManager", "UI.AudioManager");
-                Child(manager, "EffectManager", "FX.EffectManager");
+                // The flying icon the effects pool clones is an image that fades (its pool a canvas of its own).
+                Child(manager, "EffectManager", "FX.EffectManager", "UIPool: FX.UICanvasPool UnityEngine.Canvas", "UIPool/itemImg: UnityEngine.UI.Image UnityEngine.CanvasGroup");
                 Child(manager, "EffectManager3D", "FX.EffectManager3D");
                 Child(manager, "TipsManager", "TipsManager");
                 EngineHost.Build("CameraNode", "Game.CameraNode");

@@ -256,6 +256,72 @@ namespace GameServer
             if (!p.Friends.Contains(npc.Id)) p.Friends.Add(npc.Id);
         }
 
+        /// <summary>
+        /// The two other players of the world, made once: Mia (level 12, a level-2 home, master of the guild
+        /// "Maple Lodge" that takes requests, with her own help request and a chat line) and Leo (level 8, in
+        /// no guild). Each new player finds their friend requests, a like from Mia, an invitation to Mia's
+        /// guild and three mails (a gift from the game, a note from Mia, a gift from Leo).
+        /// </summary>
+        public static void MeetNeighbours(Player p)
+        {
+            var mia = Neighbour("Mia", 12, 2, 12);
+            var leo = Neighbour("Leo", 8, 3, 13);
+            if (mia.GuildId == 0)
+            {
+                var g = new Guild { Id = Store.S.NextGuildId++, Name = "Maple Lodge", Declaration = "Neighbours welcome", Icon = 1, Background = 1, Country = mia.Flag, Type = 2, Creator = mia.Id };
+                Store.S.Guilds[g.Id] = g;
+                Join(g, mia, 1);
+                g.Helps.Add(new Help { Id = Store.S.NextHelpId++, Uid = mia.Id, Type = 0, ItemId = 6, Count = 3, Time = Rules.Now });
+                g.Chats.Add(new Chat { Uid = mia.Id, Msg = "Welcome to Maple Lodge!", Time = Rules.Now });
+                // Her home as her client's upload would leave it: Auth.PbHome { Level = 2 }.
+                var home = new PbMap();
+                home.Entries["Home"] = Zip.Deflate(new byte[] { 0x08, 0x02 });
+                Store.WriteBlob(mia.Id, "HomeData", home.ToBytes());
+            }
+            p.Requests[mia.Id] = Rules.Now;
+            p.Requests[leo.Id] = Rules.Now;
+            p.LikedBy[mia.Id] = false;
+            p.LikeCount++;
+            Store.S.Guilds[mia.GuildId].Invites[p.Id] = new GuildReq { By = mia.Id, Time = Rules.Now };
+            SendMail(p, "Welcome", "A gift to start with.", new JsonArray(new JsonArray(1, 100), new JsonArray(2, 5)));
+            SendMail(p, "Hello neighbour", "Come and see my home!", null, "Mia");
+            SendMail(p, "From Leo", "Some points for your home.", new JsonArray(new JsonArray(11, 20)), "Leo");
+        }
+
+        static Player Neighbour(string name, int level, int flag, int avatar)
+        {
+            var n = Store.All.FirstOrDefault(x => x.Neighbour && x.Name == name);
+            if (n != null) return n;
+            n = new Player { Id = Store.S.NextPlayerId++, Name = name, Neighbour = true, LoginKey = "neighbour:" + name, Level = level, Flag = flag, Avatar = avatar, Created = Rules.Now, CakeClock = Rules.Now, LastSeen = Rules.Now };
+            Store.S.Players[n.Id] = n;
+            return n;
+        }
+
+        /// <summary>The neighbours in no guild ask to join a new guild (joining at once an open one).</summary>
+        static void NeighboursApply(Guild g)
+        {
+            if (g.Type == 3) return;
+            foreach (var n in Store.All.Where(x => x.Neighbour && x.GuildId == 0).ToList())
+            {
+                if (g.Type == 1) Join(g, n);
+                g.Requests[n.Id] = new GuildReq { State = g.Type == 1 ? 2 : 1, By = n.Id, Time = Rules.Now };
+            }
+        }
+
+        /// <summary>The neighbours in the guild each give one help to a new request, as far as their day allows.</summary>
+        static void NeighboursHelp(Guild g, Help h)
+        {
+            foreach (var id in g.Members.Keys.ToList())
+            {
+                var n = Store.Get(id);
+                if (n == null || !n.Neighbour || n.Id == h.Uid || h.Helpers.Contains(n.Id) || h.HelpCount >= h.Count || n.HelpToday >= Rules.DailyHelps) continue;
+                h.Helpers.Add(n.Id);
+                h.HelpCount++;
+                n.HelpToday++;
+                g.Members[n.Id].Prestige++;
+            }
+        }
+
         static IEnumerable<Player> Strangers(Player me, bool withFriends = false) =>
             Store.All.Where(p => !p.Npc && p.Id != me.Id && (withFriends || (!me.Friends.Contains(p.Id) && !p.Requests.ContainsKey(me.Id))));
 
@@ -430,6 +496,7 @@ namespace GameServer
             };
             Store.S.Guilds[g.Id] = g;
             Join(g, c.Me, 1);
+            NeighboursApply(g);
             return Reply.Ok(GuildJson(g, c.Me));
         }
 
@@ -520,6 +587,7 @@ namespace GameServer
                 Time = Rules.Now,
             };
             g.Helps.Add(help);
+            NeighboursHelp(g, help);
             return Reply.Ok(HelpJson(help, c.Me));
         }
 

@@ -19,7 +19,7 @@ namespace GameServer
         public int AvatarFrame, AvatarBG, Flag, Level = 1, VipLevel, VipExp;
         public string Lang = "en", Timezone = "";
         public string Token;
-        public bool Npc, Deleted;
+        public bool Npc, Neighbour, Deleted;
         public JsonArray Binds = new JsonArray();
         public long MonthCardEnd, Created, LastSeen;
         public JsonObject UploadTimes = new JsonObject();

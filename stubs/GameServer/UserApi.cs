@@ -75,6 +75,7 @@ namespace GameServer
                 Store.S.Players[p.Id] = p;
                 Store.S.Logins[key] = p.Id;
                 SocialApi.MeetNpc(p);
+                SocialApi.MeetNeighbours(p);
             }
             else
             {

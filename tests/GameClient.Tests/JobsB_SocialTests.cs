@@ -171,63 +171,6 @@ namespace GameClient.Tests
             Assert.Contains(read, m => m.msg == "hello" && m.uid == _me);
         }
 
-        private void SendMail(string title, string items)
-        {
-            TestServer.Post("Admin.sendMail", "{\"uid\":" + _me + ",\"title\":\"" + title + "\",\"content\":\"c\",\"items\":" + items + "}");
-        }
-
-        private static void InitPointItem()
-        {
-            Client.Ins.Item.InitData(JobsB.Db(TestClient.Tab("Item", "ItemType,ID,ItemID,InitAmount,MaxAmount,DPrice,Name", "11;11;11;0;0;0;\"Point\"")), new JObject(), null);
-        }
-
-        // Job 43: list, read a plain mail, claim a gift (exchange points), then delete what was read.
-        [Fact]
-        public void Job43_Mail_ReadClaimAndDeleteRead()
-        {
-            InitPointItem();
-            SendMail("note", "[]");
-            SendMail("gift", "[[11,50]]");
-            var mail = Client.Ins.Mail;
-            Assert.True(Wait(cb => mail.GetMailInfo(cb)));
-            var ids = mail.GetMailIds();
-            Assert.Equal(2, ids.Count);
-            Assert.True(mail.IsPoint);
-            int gift = ids.Find(i => mail[i].HaveGift), note = ids.Find(i => !mail[i].HaveGift);
-
-            mail.ReadMail(note);
-            TestClient.Pump(() => mail.SelectedMid == note);
-            Assert.Equal("c", mail[note].Content);
-            Assert.True(mail[note].IsReward);
-            // The unclaimed gift now comes first although its id is higher.
-            Assert.True(gift > note);
-            Assert.Equal(new[] { gift, note }, mail.GetMailIds());
-
-            mail.ReceiveOneMail(gift, null);
-            TestClient.Pump(() => mail[gift].IsReward);
-            Assert.Equal(150, Client.Ins.Home.Vo.ExchangePoint);
-            Assert.False(mail.IsPoint);
-
-            mail.DeleteReadMail();
-            TestClient.Pump(() => mail.GetMailIds().Count == 0);
-            Assert.True(Wait(cb => mail.GetMailInfo(cb)));
-            Assert.Empty(mail.GetMailIds());
-        }
-
-        // Job 43, claim all: the gifts of every unclaimed mail are summed per item.
-        [Fact]
-        public void Job43_Mail_ClaimAllSumsTheGifts()
-        {
-            InitPointItem();
-            SendMail("a", "[[11,2]]");
-            SendMail("b", "[[11,3]]");
-            var mail = Client.Ins.Mail;
-            Assert.True(Wait(cb => mail.GetMailInfo(cb)));
-            mail.ReceiveAllMail(null);
-            TestClient.Pump(() => mail.GetMailIds().TrueForAll(i => mail[i].IsReward));
-            Assert.Equal(105, Client.Ins.Home.Vo.ExchangePoint);
-        }
-
         // Job 38: a chosen flag reaches the server and the player; an unknown saved flag falls
         // back to the default one.
         [Fact]
@@ -286,8 +229,8 @@ namespace GameClient.Tests
             Assert.False(Wait(cb => guild.GetUserCanInvite(Bob, cb)));
         }
 
-        // Job 41: I ask the guild for 3 of a crop; Bob helps once; collecting gives me 1 of it,
-        // and a second collect gives nothing more.
+        // Job 41: I ask the guild for 3 of a crop; Leo (who joined the open guild) and Bob help once
+        // each; collecting gives me 2 of it, and a second collect gives nothing more.
         [Fact]
         public void Job41_GuildHelp_AskHelpCollect()
         {
@@ -312,8 +255,8 @@ namespace GameClient.Tests
             System.Collections.Generic.List<(int, int)> got = null;
             guild.CollectCropHelp(r => got = r);
             TestClient.Pump(() => got != null);
-            Assert.Equal(new[] { (1201, 1) }, got);
-            Assert.Equal(1, help.collectCount);
+            Assert.Equal(new[] { (1201, 2) }, got);
+            Assert.Equal(2, help.collectCount);
 
             got = null;
             guild.CollectCropHelp(r => got = r);

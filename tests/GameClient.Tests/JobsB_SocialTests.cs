@@ -44,28 +44,6 @@ namespace GameClient.Tests
             Assert.True(Wait(cb => friends.AcceptApply(Bob, cb)));
         }
 
-        // Job 34: a request from Bob shows in my list; accepting makes him a friend; delete removes him.
-        [Fact]
-        public void Job34_Friends_AcceptThenDelete()
-        {
-            var friends = Client.Ins.Friend;
-            TestServer.Post("Friend.request", "{\"uid\":" + _me + "}", BobToken);
-            Assert.True(Wait(cb => friends.GetApplyListToMe(cb)));
-            Assert.True(friends.ApplyFriendMap.ContainsKey(Bob));
-
-            Assert.True(Wait(cb => friends.AcceptApply(Bob, cb)));
-            Assert.False(friends.ApplyFriendMap.ContainsKey(Bob));
-            Assert.True(friends.IsMyFriend(Bob));
-
-            Assert.True(Wait(cb => friends.GetFriendList(cb)));
-            Assert.True(friends.FriendMap.ContainsKey(Bob));
-
-            Assert.True(Wait(cb => friends.DeleteFriend(Bob, cb)));
-            Assert.False(friends.IsMyFriend(Bob));
-            Assert.True(Wait(cb => friends.GetFriendList(cb)));
-            Assert.False(friends.FriendMap.ContainsKey(Bob));
-        }
-
         // Job 35 + 30: visiting Bob's home switches the home lookups to his; eating his cake takes one
         // from his stock; back home the own data shows again.
         [Fact]

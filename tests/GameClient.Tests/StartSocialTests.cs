@@ -37,12 +37,96 @@ namespace GameClient.Tests
             get { lock (GameServer.Store.Lock) return GameServer.Store.Get(Client.Ins.Player.ID); }
         }
 
-        /// <summary>Quits and starts again on the same install (the data folder the test's boot made).</summary>
+        /// <summary>Goes home the way HomeTile does and waits for the home's board.</summary>
+        public static HomeMainBoard GoHome()
+        {
+            StartWorld.Click(() =>
+            {
+                ModMenu.Ins.BackTo();
+                LoadingDialog.OnShow();
+                LoadingDialog.Ins.StartLoad("HomeScene", LoadingScene.HomeScene, null, 1);
+            });
+            Assert.True(StartWorld.Pump(() => HomeMainBoard.Ins != null && HomeMainBoard.Ins.gameObject.activeInHierarchy, 900, 1f / 30, 30), "the home never showed");
+            return HomeMainBoard.Ins;
+        }
+
+        /// <summary>The cells a list shows, by type.</summary>
+        public static T[] Cells<T>(OSA.SimpleScroller list) where T : Component
+        {
+            return list.Content.GetComponentsInChildren<T>().Take(list.GetItemsCount()).ToArray();
+        }
+
+        /// <summary>Quits and starts again on the same install (the data folder the test's boot made), until
+        /// the same player is logged in.</summary>
         public static void Restart()
         {
             string install = Path.GetDirectoryName(Application.persistentDataPath);
+            int id = Client.Ins.Player.ID;
             StartWorld.Quit();
-            Boot(install);
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.Pump(() => Client.Ins != null && Client.Ins.TileSceneProgress >= 100 && Client.Ins.Player.ID == id, 3000, 1f / 30, 60), "never logged in again");
+        }
+    }
+
+    /// <summary>34 Friends: Mia's and Leo's requests; accept one, refuse the other; search and add; delete a friend.</summary>
+    public class Start_FriendTests : IDisposable
+    {
+        [Fact]
+        public void AcceptRefuseSearchAddAndDelete()
+        {
+            Social.Boot();
+            StartWorld.Click(Social.GoHome().OnBtnFriend);
+            var dialog = Social.Shows<FriendDialog>();
+            // The requests tab, as its toggle's tab button reports it.
+            StartWorld.Click(() => dialog.OnTabBtnClick(true, "2"));
+            Social.Until(() => dialog.Scroll.GetItemsCount() == 2, "no requests");
+            var cells = Social.Cells<FriendItem>(dialog.Scroll);
+            Assert.Equal(new[] { "Mia", "Leo" }, cells.Select(c => c.Text_Name.text));
+            Assert.True(cells[0].TransApply.gameObject.activeSelf);
+            StartWorld.Click(cells[0].ClickConfrim);
+            // Accepting reloads the requests (the list is empty until the answer).
+            Social.Until(() => dialog.Scroll.GetItemsCount() == 1 && Client.Ins.Friend.ApplyFriendMap.Count == 1, "Mia's request stayed");
+            StartWorld.Click(Social.Cells<FriendItem>(dialog.Scroll)[0].ClickRefuse);
+            Social.Until(() => dialog.Scroll.GetItemsCount() == 0 && dialog.Text_TIP.gameObject.activeSelf, "Leo's request stayed");
+
+            StartWorld.Click(() => dialog.OnTabBtnClick(true, "1"));
+            Social.Until(() => Social.Cells<FriendItem>(dialog.Scroll).Any(c => c.Text_Name.text == "Mia"), "Mia is no friend");
+            Assert.Equal("2/" + Client.Ins.Friend.FriendAmountMax, dialog.Text_FriendAmount.text);
+
+            // Add: an empty search asks nothing; a search for Leo finds him and asks him.
+            StartWorld.Click(dialog.ClickAddFriend);
+            var add = Social.Shows<FriendManagerDialog>();
+            StartWorld.Click(add.OnClickSearch);
+            StartWorld.Click(() => { add.InputSearch.text = "Leo"; add.OnClickSearch(); });
+            Social.Until(() => add.scollerAdd.GetItemsCount() == 1, "Leo was not found");
+            var leo = Social.Cells<SearchFriendItem>(add.scollerAdd)[0];
+            Assert.Equal("Leo", leo.Text_Name.text);
+            StartWorld.Click(leo.OnClickAdd);
+            Social.Until(() => leo.Img_Add.material == leo.Gary, "Leo was never asked");
+
+            // Delete Mia from the manage tab, through its confirmation.
+            StartWorld.Click(() => add.OnTabBtnClick(true, "1"));
+            var mia = Social.Cells<FriendMgrItem>(add.scrollMgr).Single(c => c.Text_Name.text == "Mia");
+            StartWorld.Click(mia.OnClickDeleteFriend);
+            StartWorld.Click(Social.Shows<ConfirmDeleteFriendDialog>().OnClickDeleteFriend);
+            Social.Until(() => add.scrollMgr.GetItemsCount() == 1, "Mia was never deleted");
+
+            var me = Social.Me;
+            Assert.Single(me.Friends);
+            Assert.Empty(me.Requests);
+            lock (GameServer.Store.Lock) Assert.Contains(me.Id, GameServer.Store.All.Single(p => p.Name == "Leo").Requests.Keys);
+
+            Social.Restart();
+            bool? ok = null;
+            Client.Ins.Friend.GetFriendList(r => ok = r);
+            Social.Until(() => ok == true, "no friend list after the restart");
+            Assert.DoesNotContain(Client.Ins.Friend.FriendMap.Values, f => f.Name == "Mia");
+            Assert.Single(Client.Ins.Friend.FriendMap);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
         }
     }
 

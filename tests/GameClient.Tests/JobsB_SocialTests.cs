@@ -265,27 +265,5 @@ namespace GameClient.Tests
             TestClient.Pump(() => done);
             Assert.Empty(home.Vo.eatCakeRewardInfoList);
         }
-
-        // Job 35, likes: a like from Bob shows on his friend entry and can be claimed once.
-        [Fact]
-        public void Job35_LikeReward_ClaimedOnce()
-        {
-            MakeFriends();
-            TestServer.Post("Friend.Like", "{\"ids\":[" + _me + "]}", BobToken);
-            var friends = Client.Ins.Friend;
-            Assert.True(Wait(cb => friends.GetFriendList(cb)));
-            Assert.True(friends.FriendMap[Bob].TargetLike);
-
-            int? count = null;
-            friends.GetLikeReward((ok, n) => count = ok ? n : -1);
-            TestClient.Pump(() => count.HasValue);
-            Assert.Equal(1, count);
-
-            Assert.True(Wait(cb => friends.GetFriendList(cb)));
-            Assert.True(friends.FriendMap[Bob].TargetLikeReward);
-            count = null;
-            friends.GetLikeReward((ok, n) => count = n);
-            Assert.Null(count);
-        }
     }
 }

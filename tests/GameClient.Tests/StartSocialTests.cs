@@ -50,6 +50,29 @@ namespace GameClient.Tests
             return HomeMainBoard.Ins;
         }
 
+        /// <summary>Accepts Mia's request as the request tab's accept button does (set-up for the jobs with a friend).</summary>
+        public static int BefriendMia()
+        {
+            bool? ok = null;
+            Client.Ins.Friend.GetApplyListToMe(r => ok = r);
+            Until(() => ok == true, "no requests");
+            int mia = Client.Ins.Friend.ApplyFriendMap.Values.Single(f => f.Name == "Mia").ID;
+            ok = null;
+            Client.Ins.Friend.AcceptApply(mia, r => ok = r);
+            Until(() => ok == true, "Mia was not accepted");
+            return mia;
+        }
+
+        /// <summary>The friend dialog from the home's friend button, on its friends tab (as the tab's toggle reports it).</summary>
+        public static FriendDialog Friends()
+        {
+            StartWorld.Click(HomeMainBoard.Ins.OnBtnFriend);
+            var dialog = Shows<FriendDialog>();
+            StartWorld.Click(() => dialog.OnTabBtnClick(true, "1"));
+            Until(() => Cells<FriendItem>(dialog.Scroll).Any(c => c.Text_Name.text == "Mia"), "Mia is no friend");
+            return dialog;
+        }
+
         /// <summary>The cells a list shows, by type.</summary>
         public static T[] Cells<T>(OSA.SimpleScroller list) where T : Component
         {
@@ -122,6 +145,65 @@ namespace GameClient.Tests
             Social.Until(() => ok == true, "no friend list after the restart");
             Assert.DoesNotContain(Client.Ins.Friend.FriendMap.Values, f => f.Name == "Mia");
             Assert.Single(Client.Ins.Friend.FriendMap);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>35 Visit a friend's home and like it: Mia's home, a like there, back home; Mia's like claimed for points.</summary>
+    public class Start_VisitTests : IDisposable
+    {
+        [Fact]
+        public void VisitLikeBackAndClaimTheLike()
+        {
+            Social.Boot();
+            Social.GoHome();
+            int mia = Social.BefriendMia();
+            var dialog = Social.Friends();
+            var cell = Social.Cells<FriendItem>(dialog.Scroll).Single(c => c.Text_Name.text == "Mia");
+            Assert.True(cell.ImgLikeFrom.gameObject.activeSelf);
+
+            StartWorld.Click(cell.ClickGoFriendHome);
+            Social.Until(() => Client.Ins.Home.Vo.isNoMyHome && HomeMainBoard.Ins != null && HomeMainBoard.Ins.gameObject.activeInHierarchy, "Mia's home never showed");
+            Assert.Equal(mia, Client.Ins.Home.Vo.CurHomeUserID);
+            Assert.Equal(2, Client.Ins.Home.Vo.FriendLevel);
+            StartWorld.Click(HomeMainBoard.Ins.OnBtnLike);
+            Social.Until(() => HomeMainBoard.Ins.TxtLikeNum.text == "1", "the like never counted");
+            // A second like the same day counts nothing.
+            StartWorld.Click(HomeMainBoard.Ins.OnBtnLike);
+            StartWorld.Pump(() => false, 30);
+            Assert.Equal("1", HomeMainBoard.Ins.TxtLikeNum.text);
+
+            StartWorld.Click(HomeMainBoard.Ins.OnBtnBackToSelfHomeClick);
+            Social.Until(() => !Client.Ins.Home.Vo.isNoMyHome && HomeMainBoard.Ins != null && HomeMainBoard.Ins.gameObject.activeInHierarchy, "never back home");
+
+            // The like button claims Mia's like: the home level's points for one like.
+            long points = Client.Ins.Home.Vo.ExchangePoint;
+            dialog = Social.Friends();
+            StartWorld.Click(dialog.ClickFriendLike);
+            var reward = Social.Shows<HomeLikeRewardDialog>();
+            int each = Client.Ins.Home.GetLevelData(Client.Ins.Home.Vo.Level).LikeRewardNum;
+            Assert.Equal(points + each, Client.Ins.Home.Vo.ExchangePoint);
+            StartWorld.Click(reward.OnBtnContinueClick);
+            Social.Until(() => UnityEngine.Object.FindObjectOfType<HomeLikeRewardDialog>() == null, "the reward never closed");
+
+            lock (GameServer.Store.Lock)
+            {
+                var her = GameServer.Store.Get(mia);
+                Assert.Contains(Client.Ins.Player.ID, her.Visitors.Keys);
+                Assert.Equal(1, her.LikeCount);
+                Assert.True(Social.Me.LikedBy[mia]);
+            }
+
+            Social.Restart();
+            bool? ok = null;
+            Client.Ins.Friend.GetFriendList(r => ok = r);
+            Social.Until(() => ok == true, "no friend list after the restart");
+            Assert.True(Client.Ins.Friend.FriendMap[mia].MeLike);
+            Assert.True(Client.Ins.Friend.FriendMap[mia].TargetLikeReward);
         }
 
         public void Dispose()

@@ -83,30 +83,6 @@ namespace GameClient.Tests
             TestClient.Pump(() => done);
         }
 
-        // Job 39: a search finds Bob's guild; my request to join shows as sent; once Bob agrees
-        // the guild info makes me a member.
-        [Fact]
-        public void Job39_Guild_SearchRequestAndJoin()
-        {
-            var guild = Client.Ins.Guild;
-            int id = TestServer.Post("Guild.Create", "{\"name\":\"Oaks\",\"type\":2}", BobToken)["R"]["id"].AsInt();
-
-            Done(cb => guild.SearchGuild(null, "Oak", null, cb));
-            var found = Assert.Single(guild.GuildList);
-            Assert.Equal(id, found.id);
-
-            Assert.True(Wait(cb => guild.RequestJoinGuild(found, cb)));
-            Assert.True(guild.MeRequestOtherList.ContainsKey(id));
-            Assert.True(Wait(cb => guild.GetGuildInfo(cb)));
-            Assert.False(Client.Ins.Player.Me.isInGuild);
-
-            TestServer.Post("Guild.AgreeRequest", "{\"uid\":" + _me + "}", BobToken);
-            Assert.True(Wait(cb => guild.GetGuildInfo(cb)));
-            Assert.True(Client.Ins.Player.Me.isInGuild);
-            Assert.Equal(id, Client.Ins.Player.Me.GuildInfo.id);
-            Assert.False(Client.Ins.Player.Me.isGuildMaster);
-        }
-
         // Job 40: the master approves a request and kicks the member; a plain member may not.
         [Fact]
         public void Job40_GuildManagement_ApproveAndKick()

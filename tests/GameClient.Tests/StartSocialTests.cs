@@ -212,6 +212,74 @@ namespace GameClient.Tests
         }
     }
 
+    /// <summary>39 Guild find and join: an empty name is refused; a badge and a flag picked; Mia's guild found and
+    /// asked; her invitation accepted.</summary>
+    public class Start_GuildJoinTests : IDisposable
+    {
+        [Fact]
+        public void PickBadgeAndFlagSearchRequestAndAcceptTheInvitation()
+        {
+            Social.Boot();
+            StartWorld.Click(MainDialog.Ins.OnClickGuild);
+            var dialog = Social.Shows<GuildDialog>();
+            Assert.True(dialog.DialogNodes[0].activeSelf);
+
+            StartWorld.Click(dialog.OnClickCreateGuild);
+            Assert.Equal(LocalizedUtil.T("GUILDDIALOG_ONCLICKCREATEGUILD"), global::CommonTip.Ins.Content.text.Trim());
+
+            StartWorld.Click(dialog.OnClickEditIcon);
+            var badge = Social.Shows<SelectGuildIconDialog>(d => d.iconScroller.GetItemsCount() == 4);
+            StartWorld.Click(Social.Cells<GuildIconItem>(badge.iconScroller)[1].OnClick);
+            StartWorld.Click(badge.SelectBackgroundTip);
+            StartWorld.Click(Social.Cells<GuildIconItem>(badge.backgroundScroller)[2].OnClick);
+            Assert.Equal(2, badge.GetCurrentIcon());
+            Assert.Equal(3, badge.GetCurrentBackground());
+            StartWorld.Click(badge.OnClickSave);
+
+            StartWorld.Click(dialog.OnClickChangeCountry);
+            var flags = Social.Shows<SelectFlagDialog>(d => d.FlagScroll.GetItemsCount() > 0);
+            flags.SelectedFlagId = 3;
+            StartWorld.Click(flags.OnClickConfirm);
+            Social.Until(() => UnityEngine.Object.FindObjectOfType<SelectFlagDialog>() == null, "the flags never closed");
+
+            // Join page: every guild; Mia's takes requests.
+            StartWorld.Click(() => dialog.SelectDialog(1));
+            Social.Until(() => dialog.joinScroller.GetItemsCount() == 1, "Mia's guild was not found");
+            var lodge = Social.Cells<GuildSearchItem>(dialog.joinScroller)[0];
+            Assert.Equal("Maple Lodge", lodge.guildName.text);
+            StartWorld.Click(lodge.OnClickJoin);
+            Social.Until(() => Client.Ins.Guild.MeRequestOtherList.Count == 1, "no request");
+
+            // Messages page: the request sent and Mia's invitation; accepting it joins her guild.
+            StartWorld.Click(() => dialog.SelectDialog(2));
+            Social.Until(() => dialog.msgScroller.GetItemsCount() == 2, "no request and invitation");
+            var invitation = Social.Cells<GuildJoinMsgItem>(dialog.msgScroller).Single(c => c.btns.activeSelf);
+            StartWorld.Click(invitation.OnClickAccept);
+            StartWorld.Click(Social.Shows<CommonConfirmDialog>().OnClickConfirm);
+            Social.Until(() => Client.Ins.Player.Me.GuildInfo != null && UnityEngine.Object.FindObjectOfType<GuildDialog>() == null, "never joined");
+            Assert.Equal("Maple Lodge", Client.Ins.Player.Me.GuildInfo.name);
+
+            int guild;
+            lock (GameServer.Store.Lock)
+            {
+                guild = Social.Me.GuildId;
+                Assert.Equal("Maple Lodge", GameServer.Store.S.Guilds[guild].Name);
+                Assert.Equal(2, GameServer.Store.S.Guilds[guild].Members.Count);
+            }
+
+            Social.Restart();
+            bool? ok = null;
+            Client.Ins.Guild.GetGuildInfo(r => ok = r);
+            Social.Until(() => ok == true, "no guild info after the restart");
+            Assert.Equal(guild, Client.Ins.Player.Me.GuildInfo.id);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
     /// <summary>43 Mail: the three mails of a new player; read one, claim its gift, claim the rest, delete what was read.</summary>
     public class Start_MailTests : IDisposable
     {

@@ -83,31 +83,6 @@ namespace GameClient.Tests
             TestClient.Pump(() => done);
         }
 
-        // Job 40: the master approves a request and kicks the member; a plain member may not.
-        [Fact]
-        public void Job40_GuildManagement_ApproveAndKick()
-        {
-            var guild = Client.Ins.Guild;
-            Done(cb => guild.CreateGuild(new Guild.GuildData { name = "Elms", guildType = Guild.GuildType.Apply }, cb));
-            Assert.True(Client.Ins.Player.Me.isGuildMaster);
-            Assert.True(Wait(cb => guild.GetGuildInfo(cb)));
-            int id = Client.Ins.Player.Me.GuildInfo.id;
-
-            TestServer.Post("Guild.RequestJoin", "{\"guildId\":" + id + "}", BobToken);
-            Assert.True(Wait(cb => guild.GetOtherRequestMyGuildList(cb)));
-            Assert.True(guild.OtherRequestMeList.ContainsKey(Bob));
-            Assert.True(Wait(cb => guild.AgreeJoinRequest(Bob, cb)));
-            Done(cb => guild.GetMemberList(cb));
-            Assert.Equal(2, guild.memberList.Count);
-
-            Assert.True(Wait(cb => guild.KickOutMember(Bob, cb)));
-            Done(cb => guild.GetMemberList(cb));
-            Assert.Equal(new[] { _me }, guild.memberList.Keys);
-
-            Client.Ins.Player.Me.GuildInfo.duty = Guild.GuildDuty.Member;
-            Assert.False(Wait(cb => guild.KickOutMember(_me, cb)));
-        }
-
         // Job 42: a sent line is kept and comes back from the server with the guild's messages.
         [Fact]
         public void Job42_GuildChat_SendThenRead()

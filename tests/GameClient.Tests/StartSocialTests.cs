@@ -280,6 +280,102 @@ namespace GameClient.Tests
         }
     }
 
+    /// <summary>40 Guild management: as a member of Mia's guild, its info and members, then leave; as master of a
+    /// new guild, approve Leo's request, kick him, and edit the guild (an edit with no change is refused).</summary>
+    public class Start_GuildManageTests : IDisposable
+    {
+        [Fact]
+        public void MemberLeavesMasterApprovesKicksAndEdits()
+        {
+            Social.Boot();
+            bool? ok = null;
+            Client.Ins.Guild.GetOtherInviteMeList(r => ok = r);
+            Social.Until(() => ok == true, "no invitations");
+            ok = null;
+            Client.Ins.Guild.AgreeInvite(Client.Ins.Guild.OtherInviteMeList.Values.Single().GuildInfo.id, r => ok = r);
+            Social.Until(() => ok == true, "Mia's invitation was not accepted");
+
+            StartWorld.Click(MainDialog.Ins.OnClickGuild);
+            var dialog = Social.Shows<GuildJoinedDialog>();
+            var info = dialog.JoinedDialogInfoWindow;
+            Social.Until(() => info.showPage.nameInputField.text == "Maple Lodge", "no guild info");
+            Assert.True(info.quitGuildBtn.activeSelf);
+            StartWorld.Click(() => info.SelectDialog(1));
+            Social.Until(() => info.memberScroller.GetItemsCount() == 2, "no members");
+            var members = Social.Cells<GuildMemberItem>(info.memberScroller);
+            Assert.Equal(new[] { "Mia" }, members.Where(m => !m.kickBtn.gameObject.activeSelf && m.userItem.userName.text != Client.Ins.Player.Me.Name).Select(m => m.userItem.userName.text));
+            Assert.DoesNotContain(members, m => m.kickBtn.gameObject.activeSelf);
+            StartWorld.Click(() => info.SelectDialog(0));
+            StartWorld.Click(info.OnClickQuitGuild);
+            StartWorld.Click(Social.Shows<CommonConfirmDialog>().OnClickConfirm);
+            Social.Until(() => Client.Ins.Player.Me.GuildInfo == null && UnityEngine.Object.FindObjectOfType<GuildJoinedDialog>() == null, "never left");
+
+            // A new guild that takes requests: Leo asks to join.
+            StartWorld.Click(MainDialog.Ins.OnClickGuild);
+            var create = Social.Shows<GuildDialog>();
+            StartWorld.Click(() => create.OnGuildNameChanged("Pines"));
+            StartWorld.Click(() => create.OnDeclarationChanged("Tall trees"));
+            StartWorld.Click(create.OnClickRightArrow);
+            long diamonds = Client.Ins.Player.Diamond;
+            StartWorld.Click(create.OnClickCreateGuild);
+            Social.Until(() => UnityEngine.Object.FindObjectOfType<GuildDialog>() == null, "the guild was never made");
+            Assert.Equal(diamonds - Client.Ins.Guild.createGuildCost.Item2, Client.Ins.Player.Diamond);
+
+            StartWorld.Click(MainDialog.Ins.OnClickGuild);
+            dialog = Social.Shows<GuildJoinedDialog>();
+            info = dialog.JoinedDialogInfoWindow;
+            Assert.True(info.editGuildBtn.activeSelf);
+            // The messages page shows what the opening loaded.
+            Social.Until(() => Client.Ins.Guild.OtherRequestMeList.Count == 1, "Leo never asked");
+            StartWorld.Click(() => info.SelectDialog(2));
+            Social.Until(() => info.msgScroller.GetItemsCount() == 1, "no request from Leo");
+            var request = Social.Cells<GuildJoinedRequestItem>(info.msgScroller)[0];
+            Assert.Equal("Leo", request.userName.text);
+            StartWorld.Click(request.OnClickAgree);
+            StartWorld.Click(Social.Shows<CommonConfirmDialog>().OnClickConfirm);
+            Social.Until(() => !request.agreeBtnNode.activeSelf, "Leo was never let in");
+
+            StartWorld.Click(() => info.SelectDialog(1));
+            Social.Until(() => info.memberScroller.GetItemsCount() == 2, "Leo is no member");
+            var leo = Social.Cells<GuildMemberItem>(info.memberScroller).Single(m => m.userItem.userName.text == "Leo");
+            Assert.True(leo.kickBtn.gameObject.activeSelf);
+            StartWorld.Click(leo.OnClickKickOut);
+            Social.Until(() => info.memberScroller.GetItemsCount() == 1, "Leo was never kicked");
+
+            // Edit: nothing changed is refused; a new name costs the edit price.
+            StartWorld.Click(() => info.SelectDialog(0));
+            StartWorld.Click(info.OnClickEdit);
+            StartWorld.Click(info.editPage.OnClickChangeGuild);
+            Assert.Equal(LocalizedUtil.T("UI_GUILDJOINEDDIALOGINFOEDIT_ONCLICKCHANGEGUILD"), global::CommonTip.Ins.Content.text.Trim());
+            diamonds = Client.Ins.Player.Diamond;
+            StartWorld.Click(() => info.editPage.OnGuildNameChanged("Tall Pines"));
+            StartWorld.Click(info.editPage.OnClickChangeGuild);
+            Social.Until(() => dialog.leftGuildName.text == "Tall Pines" && info.showPage.gameObject.activeSelf, "the edit never took");
+            Assert.Equal(diamonds - Client.Ins.Guild.updateGuildCost.Item2, Client.Ins.Player.Diamond);
+
+            lock (GameServer.Store.Lock)
+            {
+                var g = GameServer.Store.S.Guilds[Social.Me.GuildId];
+                Assert.Equal("Tall Pines", g.Name);
+                Assert.Equal(2, g.Type);
+                Assert.Equal(new[] { Client.Ins.Player.ID }, g.Members.Keys);
+                Assert.Equal(0, GameServer.Store.All.Single(p => p.Name == "Leo").GuildId);
+            }
+
+            Social.Restart();
+            ok = null;
+            Client.Ins.Guild.GetGuildInfo(r => ok = r);
+            Social.Until(() => ok == true, "no guild info after the restart");
+            Assert.Equal("Tall Pines", Client.Ins.Player.Me.GuildInfo.name);
+            Assert.True(Client.Ins.Player.Me.isGuildMaster);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
     /// <summary>43 Mail: the three mails of a new player; read one, claim its gift, claim the rest, delete what was read.</summary>
     public class Start_MailTests : IDisposable
     {

@@ -137,27 +137,6 @@ namespace GameClient.Tests
             Assert.Equal(0, server.AvatarFrame);
         }
 
-        // Job 36: from Bob's card: ask to be friends (the add button turns grey), and as guild
-        // master invite him; once he accepts he can no longer be invited.
-        [Fact]
-        public void Job36_OtherProfile_AddFriendAndGuildInvite()
-        {
-            Assert.True(Wait(cb => Client.Ins.Friend.SendApply(Bob, cb)));
-            Assert.True(Client.Ins.Friend.IsApplyFriend(Bob));
-
-            var guild = Client.Ins.Guild;
-            Assert.False(Wait(cb => guild.InviteJoin(Bob, cb)));
-            Done(cb => guild.CreateGuild(new Guild.GuildData { name = "Firs", guildType = Guild.GuildType.Invite }, cb));
-            Assert.True(Wait(cb => guild.GetGuildInfo(cb)));
-            Assert.True(Wait(cb => guild.GetUserCanInvite(Bob, cb)));
-            Assert.True(Wait(cb => guild.InviteJoin(Bob, cb)));
-
-            TestServer.Post("Guild.AgreeInvite", "{\"guildId\":" + Client.Ins.Player.Me.GuildInfo.id + "}", BobToken);
-            Done(cb => guild.GetMemberList(cb));
-            Assert.True(guild.memberList.ContainsKey(Bob));
-            Assert.False(Wait(cb => guild.GetUserCanInvite(Bob, cb)));
-        }
-
         // Job 41: I ask the guild for 3 of a crop; Leo (who joined the open guild) and Bob help once
         // each; collecting gives me 2 of it, and a second collect gives nothing more.
         [Fact]

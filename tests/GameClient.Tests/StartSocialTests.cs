@@ -212,6 +212,70 @@ namespace GameClient.Tests
         }
     }
 
+    /// <summary>36 Another player's card: Mia's (a friend in another guild: no invite; visit her home) and Leo's
+    /// (found by search, in my guild: ask him as a friend, kick him, invite him back).</summary>
+    public class Start_UserInfoTests : IDisposable
+    {
+        [Fact]
+        public void VisitFromMiasCardAddKickAndInviteFromLeos()
+        {
+            Social.Boot();
+            Social.GoHome();
+            int mia = Social.BefriendMia();
+            bool done = false;
+            Client.Ins.Guild.CreateGuild(new GameClient.Guild.GuildData { name = "Firs", declaration = "Evergreen", guildType = GameClient.Guild.GuildType.Open }, () => done = true);
+            Social.Until(() => done, "no guild");
+
+            var friends = Social.Friends();
+            StartWorld.Click(Social.Cells<FriendItem>(friends.Scroll).Single(c => c.Text_Name.text == "Mia").OnClickSelf);
+            var card = Social.Shows<UserInfoDialog>(d => d.GuildInviteBtn.gameObject.activeSelf);
+            Assert.Equal("Mia", card.NameTxt.text);
+            Assert.Equal("Maple Lodge", card.TxtAcc.text);
+            Assert.False(card.BtnAdd.activeSelf);
+            // She is in a guild: the invite button is grey and does nothing.
+            Assert.True(card.ObjGuildInviteGrey.activeSelf);
+            StartWorld.Click(card.OnClickGuildInvite);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<CommonConfirmDialog>());
+            StartWorld.Click(card.OnClickGoHome);
+            Social.Until(() => Client.Ins.Home.Vo.isNoMyHome && Client.Ins.Home.Vo.CurHomeUserID == mia && HomeMainBoard.Ins != null && HomeMainBoard.Ins.gameObject.activeInHierarchy, "Mia's home never showed");
+            StartWorld.Click(HomeMainBoard.Ins.OnBtnBackToSelfHomeClick);
+            Social.Until(() => !Client.Ins.Home.Vo.isNoMyHome && HomeMainBoard.Ins != null && HomeMainBoard.Ins.gameObject.activeInHierarchy, "never back home");
+
+            // Leo joined the open guild; his card from a search.
+            friends = Social.Friends();
+            StartWorld.Click(friends.ClickAddFriend);
+            var add = Social.Shows<FriendManagerDialog>();
+            StartWorld.Click(() => { add.InputSearch.text = "Leo"; add.OnClickSearch(); });
+            Social.Until(() => add.scollerAdd.GetItemsCount() == 1, "Leo was not found");
+            StartWorld.Click(Social.Cells<SearchFriendItem>(add.scollerAdd)[0].OnClickSelf);
+            card = Social.Shows<UserInfoDialog>(d => d.NameTxt.text == "Leo" && d.GuildKickBtn.gameObject.activeSelf);
+            Assert.Equal("Firs", card.TxtAcc.text);
+            Assert.True(card.BtnAddON.activeSelf);
+            StartWorld.Click(card.OnClickBtnAdd);
+            Social.Until(() => card.BtnAddGrey.activeSelf, "Leo was never asked");
+            StartWorld.Click(card.OnClickKickOut);
+            Social.Until(() => card.GuildInviteBtn.gameObject.activeSelf && card.ObjGuildInviteYellow.activeSelf, "Leo was never kicked");
+            StartWorld.Click(card.OnClickGuildInvite);
+            StartWorld.Click(Social.Shows<CommonConfirmDialog>().OnClickConfirm);
+            Social.Until(() => card.ObjGuildInviteGrey.activeSelf, "Leo was never invited");
+
+            lock (GameServer.Store.Lock)
+            {
+                var leo = GameServer.Store.All.Single(p => p.Name == "Leo");
+                Assert.Equal(0, leo.GuildId);
+                // His own request was waiting: asking him made us friends.
+                Assert.Contains(leo.Id, Social.Me.Friends);
+                Assert.Contains(leo.Id, GameServer.Store.S.Guilds[Social.Me.GuildId].Invites.Keys);
+                Assert.Contains(Client.Ins.Player.ID, GameServer.Store.Get(mia).Visitors.Keys);
+            }
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
     /// <summary>39 Guild find and join: an empty name is refused; a badge and a flag picked; Mia's guild found and
     /// asked; her invitation accepted.</summary>
     public class Start_GuildJoinTests : IDisposable

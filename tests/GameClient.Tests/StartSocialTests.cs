@@ -276,6 +276,56 @@ namespace GameClient.Tests
         }
     }
 
+    /// <summary>37 Own profile: copy the ID; a locked avatar refused; a new avatar, frame and background, kept.</summary>
+    public class Start_OwnProfileTests : IDisposable
+    {
+        static UserOwnerItem Item(Transform list, int heard)
+        {
+            return list.GetComponentsInChildren<UserOwnerItem>(true).Single(i => i._info.Data.Heard == heard);
+        }
+
+        [Fact]
+        public void CopyIdAndChangeAvatarFrameAndBackground()
+        {
+            Social.Boot();
+            StartWorld.Click(MainDialog.Ins.OnClickVIP);
+            var dialog = Social.Shows<UserOwnerInfoDialog>();
+            Assert.Equal(Client.Ins.Player.ID.ToString(), dialog.IDTxt.text);
+            StartWorld.Click(dialog.OnClickCopy);
+            Assert.Equal(Client.Ins.Player.ID.ToString(), GUIUtility.systemCopyBuffer);
+
+            var me = Client.Ins.Player.Me;
+            int before = me.Avatar.OptInt();
+            StartWorld.Click(Item(dialog.TransAvatarContent, 3).OnClick);
+            Assert.Equal(LocalizedUtil.T("AvatarTip_3"), global::CommonTip.Ins.Content.text.Trim());
+            Assert.Equal(before, me.Avatar.OptInt());
+            StartWorld.Click(Item(dialog.TransAvatarContent, 2).OnClick);
+            StartWorld.Click(() => dialog.OnClickSelect(1));
+            StartWorld.Click(Item(dialog.TransAvatarContent, 103).OnClick);
+            StartWorld.Click(() => dialog.OnClickSelect(2));
+            var background = Item(dialog.TransBGContent, 203);
+            Assert.True(background.gameObject.activeSelf);
+            StartWorld.Click(background.OnClick);
+            Assert.True(background.ImgUse.gameObject.activeSelf);
+            Assert.Equal(2, me.Avatar.OptInt());
+            Assert.Equal(103, me.AvatarFrame);
+            Assert.Equal(203, me.AvatarBG);
+            Social.Until(() => Social.Me.AvatarBG == 203, "the server never heard of it");
+            Assert.Equal("2", Social.Me.Avatar.ToJsonString());
+            Assert.Equal(103, Social.Me.AvatarFrame);
+
+            Social.Restart();
+            Assert.Equal(2, Client.Ins.Player.Me.Avatar.OptInt());
+            Assert.Equal(103, Client.Ins.Player.Me.AvatarFrame);
+            Assert.Equal(203, Client.Ins.Player.Me.AvatarBG);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
     /// <summary>39 Guild find and join: an empty name is refused; a badge and a flag picked; Mia's guild found and
     /// asked; her invitation accepted.</summary>
     public class Start_GuildJoinTests : IDisposable

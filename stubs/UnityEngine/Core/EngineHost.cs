@@ -10,7 +10,7 @@
 //   EngineHost.Build(string name, params string[] componentTypes) a live root object built like a prefab file
 //                                                       (inside a scene builder, woken once the scene is built)
 //   EngineHost.SetPaused(bool) / EngineHost.QuitRequested / EngineHost.Shutdown()
-// One frame: pending scene loads, FixedUpdate, Start, Update, coroutines, Invoke, LateUpdate, end-of-frame
+// One frame: pending scene loads, the touch screen's next step (TouchScreen), FixedUpdate, Start, Update, coroutines, Invoke, LateUpdate, end-of-frame
 // coroutines, then the objects Destroy()ed during the frame are destroyed.
 using System;
 using System.Collections;
@@ -100,11 +100,14 @@ namespace UnityEngine
             foreach (Component c in LiveBehaviours()) Messages.CallWithArg(c, "OnApplicationFocus", !paused);
         }
 
-        /// <summary>OnApplicationQuit to the live components, then every object is destroyed.</summary>
+        /// <summary>OnApplicationQuit to the live components, then every object is destroyed, newest first (what
+        /// the code written for Unity survives: a dialog opened later goes before the Client, the Client before
+        /// the Utility it was made after).</summary>
         public static void Shutdown()
         {
             foreach (Component c in LiveBehaviours()) Messages.Call(c, "OnApplicationQuit");
-            foreach (GameObject root in Roots().ToArray()) Object.DestroyImmediate(root);
+            foreach (GameObject go in Roots().SelectMany(r => r.Walk(true)).OrderByDescending(g => g.GetInstanceID()).ToArray())
+                if (go) Object.DestroyImmediate(go);
         }
 
         /// <summary>Queues an action for the main thread (run at the start of the next frame).</summary>
@@ -126,6 +129,7 @@ namespace UnityEngine
             foreach (Action a in posted) Guard(a);
 
             SceneManagement.SceneManager.ProcessPending();
+            TouchScreen.NextFrame();
 
             s_FixedAccumulator += Time.deltaTime;
             int steps = 0;

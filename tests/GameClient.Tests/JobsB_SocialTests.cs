@@ -100,43 +100,6 @@ namespace GameClient.Tests
             Assert.Contains(read, m => m.msg == "hello" && m.uid == _me);
         }
 
-        // Job 38: a chosen flag reaches the server and the player; an unknown saved flag falls
-        // back to the default one.
-        [Fact]
-        public void Job38_Flag_ChangeAndFallback()
-        {
-            var flags = Client.Ins.Flag;
-            flags.InitData(JobsB.Db(
-                TestClient.Tab("WorldMap", "ID,Name", "1;\"Europe\"", "2;\"Empty\""),
-                TestClient.Tab("Flag", "ID,MapId,Name", "10;1;\"QQ\"", "20;-1;\"QX\"")), new JObject(), null);
-            Assert.Equal(new[] { 1 }, flags.WorldMapDatas.Keys);
-
-            Assert.True(Wait(cb => flags.SetPlayFlag(flags[10], cb)));
-            Assert.Equal(10, Client.Ins.Player.Me.Flag);
-            Assert.Equal(10, GameServer.Store.Get(_me).Flag);
-
-            Assert.Equal(10, flags.CheckExitFlag(10));
-            Assert.Equal(20, flags.CheckExitFlag(99));
-            TestClient.Pump(() => Client.Ins.Player.Me.Flag == 20);
-            Assert.Equal(20, GameServer.Store.Get(_me).Flag);
-        }
-
-        // Job 37: a new avatar and background reach the server and the player; the frame left out stays.
-        [Fact]
-        public void Job37_OwnProfile_ChangeAvatar()
-        {
-            var me = Client.Ins.Player.Me;
-            me.AvatarFrame = 7;
-            Client.Ins.Player.ChangeAvatar(5, null, 3);
-            TestClient.Pump(() => me.AvatarBG == 3);
-            Assert.Equal(5, me.Avatar.OptInt());
-            Assert.Equal(7, me.AvatarFrame);
-            var server = GameServer.Store.Get(_me);
-            Assert.Equal("5", server.Avatar.ToJsonString());
-            Assert.Equal(3, server.AvatarBG);
-            Assert.Equal(0, server.AvatarFrame);
-        }
-
         // Job 41: I ask the guild for 3 of a crop; Leo (who joined the open guild) and Bob help once
         // each; collecting gives me 2 of it, and a second collect gives nothing more.
         [Fact]

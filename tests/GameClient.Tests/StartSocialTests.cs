@@ -299,17 +299,18 @@ namespace GameClient.Tests
             StartWorld.Click(Item(dialog.TransAvatarContent, 3).OnClick);
             Assert.Equal(LocalizedUtil.T("AvatarTip_3"), global::CommonTip.Ins.Content.text.Trim());
             Assert.Equal(before, me.Avatar.OptInt());
+            // Each choice sends the whole set as the client holds it: one at a time, as a player taps.
             StartWorld.Click(Item(dialog.TransAvatarContent, 2).OnClick);
+            Social.Until(() => me.Avatar.OptInt() == 2, "no new avatar");
             StartWorld.Click(() => dialog.OnClickSelect(1));
             StartWorld.Click(Item(dialog.TransAvatarContent, 103).OnClick);
+            Social.Until(() => me.AvatarFrame == 103, "no new frame");
             StartWorld.Click(() => dialog.OnClickSelect(2));
             var background = Item(dialog.TransBGContent, 203);
             Assert.True(background.gameObject.activeSelf);
             StartWorld.Click(background.OnClick);
+            Social.Until(() => me.AvatarBG == 203, "no new background");
             Assert.True(background.ImgUse.gameObject.activeSelf);
-            Assert.Equal(2, me.Avatar.OptInt());
-            Assert.Equal(103, me.AvatarFrame);
-            Assert.Equal(203, me.AvatarBG);
             Social.Until(() => Social.Me.AvatarBG == 203, "the server never heard of it");
             Assert.Equal("2", Social.Me.Avatar.ToJsonString());
             Assert.Equal(103, Social.Me.AvatarFrame);
@@ -318,6 +319,41 @@ namespace GameClient.Tests
             Assert.Equal(2, Client.Ins.Player.Me.Avatar.OptInt());
             Assert.Equal(103, Client.Ins.Player.Me.AvatarFrame);
             Assert.Equal(203, Client.Ins.Player.Me.AvatarBG);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>38 Country flag: from the own profile, another region's flag chosen and kept.</summary>
+    public class Start_FlagTests : IDisposable
+    {
+        [Fact]
+        public void PickARegionAndItsFlag()
+        {
+            Social.Boot();
+            StartWorld.Click(MainDialog.Ins.OnClickVIP);
+            StartWorld.Click(Social.Shows<UserOwnerInfoDialog>().OnClickFlag);
+            var dialog = Social.Shows<UpFlagDialog>(d => d.MapScroll.GetItemsCount() == 2);
+            var regions = Social.Cells<ItemWorldMap>(dialog.MapScroll);
+            Assert.Equal(new[] { "Region 1", "Region 2" }, regions.Select(r => r.OnName.text));
+            // The default flag heads every region's list.
+            Assert.Equal(3, dialog.FlagScroll.GetItemsCount());
+            StartWorld.Click(regions[1].OnClickSelf);
+            Social.Until(() => dialog.FlagScroll.GetItemsCount() == 2 && regions[1].On.activeSelf, "region 2 never showed");
+            // The region shown already: nothing changes.
+            StartWorld.Click(regions[1].OnClickSelf);
+            Assert.Equal(2, dialog.FlagScroll.GetItemsCount());
+
+            var flag = Social.Cells<ItemFlag>(dialog.FlagScroll)[1];
+            StartWorld.Click(flag.OnClickSelf);
+            Social.Until(() => Client.Ins.Player.Me.Flag == 4 && flag.selected.activeSelf, "the flag was never taken");
+            Assert.Equal(4, Social.Me.Flag);
+
+            Social.Restart();
+            Assert.Equal(4, Client.Ins.Player.Me.Flag);
         }
 
         public void Dispose()

@@ -258,9 +258,9 @@ namespace GameServer
 
         /// <summary>
         /// The two other players of the world, made once: Mia (level 12, a level-2 home, master of the guild
-        /// "Maple Lodge" that takes requests, with her own help request and a chat line) and Leo (level 8, in
+        /// "Maple Lodge" that takes requests, with her own request for wheat and a chat line) and Leo (level 8, in
         /// no guild). Each new player finds their friend requests, a like from Mia, an invitation to Mia's
-        /// guild and three mails (a gift from the game, a note from Mia, a gift from Leo).
+        /// guild and three mails (a gift from the game, a note from Mia, points and wheat from Leo).
         /// </summary>
         public static void MeetNeighbours(Player p)
         {
@@ -271,7 +271,7 @@ namespace GameServer
                 var g = new Guild { Id = Store.S.NextGuildId++, Name = "Maple Lodge", Declaration = "Neighbours welcome", Icon = 1, Background = 1, Country = mia.Flag, Type = 2, Creator = mia.Id };
                 Store.S.Guilds[g.Id] = g;
                 Join(g, mia, 1);
-                g.Helps.Add(new Help { Id = Store.S.NextHelpId++, Uid = mia.Id, Type = 0, ItemId = 6, Count = 3, Time = Rules.Now });
+                g.Helps.Add(new Help { Id = Store.S.NextHelpId++, Uid = mia.Id, Type = 0, ItemId = 9, Count = 3, Time = Rules.Now });
                 g.Chats.Add(new Chat { Uid = mia.Id, Msg = "Welcome to Maple Lodge!", Time = Rules.Now });
                 // Her home as her client's upload would leave it: Auth.PbHome { Level = 2 }.
                 var home = new PbMap();
@@ -285,7 +285,7 @@ namespace GameServer
             Store.S.Guilds[mia.GuildId].Invites[p.Id] = new GuildReq { By = mia.Id, Time = Rules.Now };
             SendMail(p, "Welcome", "A gift to start with.", new JsonArray(new JsonArray(1, 100), new JsonArray(2, 5)));
             SendMail(p, "Hello neighbour", "Come and see my home!", null, "Mia");
-            SendMail(p, "From Leo", "Some points for your home.", new JsonArray(new JsonArray(11, 20)), "Leo");
+            SendMail(p, "From Leo", "Some points for your home, and wheat.", new JsonArray(new JsonArray(11, 20), new JsonArray(9, 2)), "Leo");
         }
 
         static Player Neighbour(string name, int level, int flag, int avatar)
@@ -305,20 +305,6 @@ namespace GameServer
             {
                 if (g.Type == 1) Join(g, n);
                 g.Requests[n.Id] = new GuildReq { State = g.Type == 1 ? 2 : 1, By = n.Id, Time = Rules.Now };
-            }
-        }
-
-        /// <summary>The neighbours in the guild each give one help to a new request, as far as their day allows.</summary>
-        static void NeighboursHelp(Guild g, Help h)
-        {
-            foreach (var id in g.Members.Keys.ToList())
-            {
-                var n = Store.Get(id);
-                if (n == null || !n.Neighbour || n.Id == h.Uid || h.Helpers.Contains(n.Id) || h.HelpCount >= h.Count || n.HelpToday >= Rules.DailyHelps) continue;
-                h.Helpers.Add(n.Id);
-                h.HelpCount++;
-                n.HelpToday++;
-                g.Members[n.Id].Prestige++;
             }
         }
 
@@ -586,8 +572,9 @@ namespace GameServer
                 ItemUid = itemUid,
                 Time = Rules.Now,
             };
+            // The helps the client counts as given at once (randomCount), up to the count asked.
+            help.HelpCount = Math.Min(help.Count, Math.Max(0, c.Int("randomCount")));
             g.Helps.Add(help);
-            NeighboursHelp(g, help);
             return Reply.Ok(HelpJson(help, c.Me));
         }
 

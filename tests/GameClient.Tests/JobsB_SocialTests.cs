@@ -100,41 +100,6 @@ namespace GameClient.Tests
             Assert.Contains(read, m => m.msg == "hello" && m.uid == _me);
         }
 
-        // Job 41: I ask the guild for 3 of a crop; Leo (who joined the open guild) and Bob help once
-        // each; collecting gives me 2 of it, and a second collect gives nothing more.
-        [Fact]
-        public void Job41_GuildHelp_AskHelpCollect()
-        {
-            var special = Client.Ins.SubIsland.SpecialValueDic;
-            foreach (var key in new[] { "CreateCost", "EditCost", "HelpReward" }) special[key] = "2#10";
-            foreach (var key in new[] { "RequestCropTimes", "RequestAccelerationTimes", "RequestAccelerationPromote" }) special[key] = "3";
-            special["MutualAidProbability"] = "1#1";
-            var guild = Client.Ins.Guild;
-            guild.InitData(JobsB.Db(TestClient.Tab("GuildIcon", "Type,AtlasID")), new JObject(), null);
-
-            Done(cb => guild.CreateGuild(new Guild.GuildData { name = "Yews", guildType = Guild.GuildType.Open }, cb));
-            Assert.True(Wait(cb => guild.GetGuildInfo(cb)));
-            TestServer.Post("Guild.RequestJoin", "{\"guildId\":" + Client.Ins.Player.Me.GuildInfo.id + "}", BobToken);
-
-            Done(cb => guild.RequestHelp(new GuildHelpData(GuildHelpType.Crop, 1201, 0, 0) { targetCount = 3 }, false, cb));
-            Assert.True(Wait(cb => guild.GetGuildHelpList(cb)));
-            var help = Assert.Single(guild.GuildHelpList.Values);
-            Assert.Equal(1201, help.targetItemId);
-            Assert.Equal(3, help.targetItemCount);
-
-            Assert.Null(TestServer.Post("Guild.Help", "{\"type\":0,\"id\":" + help.id + "}", BobToken)["E"].OptString(null));
-            System.Collections.Generic.List<(int, int)> got = null;
-            guild.CollectCropHelp(r => got = r);
-            TestClient.Pump(() => got != null);
-            Assert.Equal(new[] { (1201, 2) }, got);
-            Assert.Equal(2, help.collectCount);
-
-            got = null;
-            guild.CollectCropHelp(r => got = r);
-            TestClient.Pump(() => got != null);
-            Assert.Equal(new[] { (1201, 0) }, got);
-        }
-
         // Job 30: Bob eats my cake; my cake info lists him for a reward; collecting the reward
         // empties the list on the server.
         [Fact]

@@ -63,6 +63,17 @@ namespace GameClient.Tests
             return mia;
         }
 
+        /// <summary>Accepts Mia's invitation to her guild (set-up for the jobs inside a guild).</summary>
+        public static void JoinMiasGuild()
+        {
+            bool? ok = null;
+            Client.Ins.Guild.GetOtherInviteMeList(r => ok = r);
+            Until(() => ok == true, "no invitations");
+            ok = null;
+            Client.Ins.Guild.AgreeInvite(Client.Ins.Guild.OtherInviteMeList.Values.Single().GuildInfo.id, r => ok = r);
+            Until(() => ok == true, "Mia's invitation was not accepted");
+        }
+
         /// <summary>The friend dialog from the home's friend button, on its friends tab (as the tab's toggle reports it).</summary>
         public static FriendDialog Friends()
         {
@@ -438,12 +449,7 @@ namespace GameClient.Tests
         public void MemberLeavesMasterApprovesKicksAndEdits()
         {
             Social.Boot();
-            bool? ok = null;
-            Client.Ins.Guild.GetOtherInviteMeList(r => ok = r);
-            Social.Until(() => ok == true, "no invitations");
-            ok = null;
-            Client.Ins.Guild.AgreeInvite(Client.Ins.Guild.OtherInviteMeList.Values.Single().GuildInfo.id, r => ok = r);
-            Social.Until(() => ok == true, "Mia's invitation was not accepted");
+            Social.JoinMiasGuild();
 
             StartWorld.Click(MainDialog.Ins.OnClickGuild);
             var dialog = Social.Shows<GuildJoinedDialog>();
@@ -513,11 +519,81 @@ namespace GameClient.Tests
             }
 
             Social.Restart();
-            ok = null;
+            bool? ok = null;
             Client.Ins.Guild.GetGuildInfo(r => ok = r);
             Social.Until(() => ok == true, "no guild info after the restart");
             Assert.Equal("Tall Pines", Client.Ins.Player.Me.GuildInfo.name);
             Assert.True(Client.Ins.Player.Me.isGuildMaster);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>41 Guild help: in Mia's guild, give her wheat (refused while there is none), ask for strawberries,
+    /// collect what the guild gave.</summary>
+    public class Start_GuildHelpTests : IDisposable
+    {
+        [Fact]
+        public void GiveAskAndCollect()
+        {
+            Social.Boot();
+            Social.JoinMiasGuild();
+            // The help page reloads at most every 15 s of play.
+            StartWorld.Pump(() => Time.realtimeSinceStartup > 16, 900);
+
+            StartWorld.Click(MainDialog.Ins.OnClickGuild);
+            var dialog = Social.Shows<GuildJoinedDialog>();
+            StartWorld.Click(() => dialog.SelectDialog(1));
+            Social.Until(() => Social.Cells<GuildHelpMsgItem>(dialog.msgScroller).Any(c => c.otherNode.activeSelf), "no help requests");
+            var mia = Social.Cells<GuildHelpMsgItem>(dialog.msgScroller).Single(c => c.otherNode.activeSelf);
+            Assert.Equal("Mia", mia.otherUserName.text);
+            var wheat = Client.Ins.Item[9];
+            StartWorld.Click(mia.OnClickDonate);
+            Assert.Equal(string.Format(LocalizedUtil.T("Guild_NotHaveHelpItem"), wheat.GetLocalizedName()), global::CommonTip.Ins.Content.text.Trim());
+
+            // Leo's mail brings two wheat.
+            bool? ok = null;
+            Client.Ins.Mail.GetMailInfo(r => ok = r);
+            Social.Until(() => ok == true, "no mail");
+            Client.Ins.Mail.ReceiveOneMail(Client.Ins.Mail.GetMailIds().Single(i => Client.Ins.Mail[i].Title == "From Leo"), null);
+            Social.Until(() => Client.Ins.Bag.AcquireItemInfo(9).Amount == 2, "no wheat");
+            StartWorld.Click(mia.OnClickDonate);
+            StartWorld.Click(Social.Shows<CommonConfirmDialog>().OnClickConfirm);
+            Social.Until(() => Client.Ins.Bag.AcquireItemInfo(9).Amount == 1, "the wheat was never given");
+            lock (GameServer.Store.Lock)
+            {
+                var help = GameServer.Store.S.Guilds[Social.Me.GuildId].Helps.Single(h => h.Uid != Client.Ins.Player.ID);
+                Assert.Equal(1, help.HelpCount);
+                Assert.Contains(Client.Ins.Player.ID, help.Helpers);
+            }
+
+            // Ask for strawberries (the second crop offered).
+            StartWorld.Click(dialog.OnClickCrop);
+            var ask = Social.Shows<GuildHelpReqItemDialog>();
+            var items = ask.TransContent.GetComponentsInChildren<GuildReqItem>();
+            Assert.Equal(new[] { 9, 10 }, items.Select(i => i.data.itemId));
+            StartWorld.Click(items[1].OnClick);
+            StartWorld.Click(ask.OnClickReq);
+            Social.Until(() => UnityEngine.Object.FindObjectOfType<GuildHelpReqItemDialog>() == null, "the request never went");
+            int given;
+            lock (GameServer.Store.Lock) given = GameServer.Store.S.Guilds[Social.Me.GuildId].Helps.Single(h => h.Uid == Client.Ins.Player.ID).HelpCount;
+            Assert.True(given > 0, "nobody helped at once");
+
+            Social.Until(() => dialog.topCollectListParent.GetComponentsInChildren<GuildCollectPropItem>().Length == 1, "nothing to collect");
+            long strawberries = Client.Ins.Bag.AcquireItemInfo(10).Amount;
+            StartWorld.Click(dialog.topCollectListParent.GetComponentInChildren<GuildCollectPropItem>().OnClickCollect);
+            var got = Social.Shows<GetItemDialog>();
+            Assert.Equal(given.ToString(), got.Content.GetComponentInChildren<SubItemIcon>().CountText.text.TrimStart('x', 'X'));
+            Social.Until(() => Client.Ins.Bag.AcquireItemInfo(10).Amount == strawberries + given, "the strawberries never came");
+
+            Social.Restart();
+            ok = null;
+            Client.Ins.Guild.GetGuildHelpList(r => ok = r);
+            Social.Until(() => ok == true, "no help list after the restart");
+            Assert.Equal(given, Client.Ins.Guild.GuildHelpList.Values.Single(h => h.isMe).collectCount);
         }
 
         public void Dispose()

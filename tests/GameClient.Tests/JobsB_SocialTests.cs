@@ -83,23 +83,6 @@ namespace GameClient.Tests
             TestClient.Pump(() => done);
         }
 
-        // Job 42: a sent line is kept and comes back from the server with the guild's messages.
-        [Fact]
-        public void Job42_GuildChat_SendThenRead()
-        {
-            Done(cb => Client.Ins.Guild.CreateGuild(new Guild.GuildData { name = "Ash" }, cb));
-            var chat = new Guild.GuildChat();
-            Guild.ChatMsg sent = null;
-            chat.SendMsg("hello", m => sent = m);
-            TestClient.Pump(() => sent != null);
-            Assert.Equal("hello", sent.msg);
-
-            System.Collections.Generic.List<Guild.ChatMsg> read = null;
-            chat.GetMsg(list => read = list);
-            TestClient.Pump(() => read != null);
-            Assert.Contains(read, m => m.msg == "hello" && m.uid == _me);
-        }
-
         // Job 30: Bob eats my cake; my cake info lists him for a reward; collecting the reward
         // empties the list on the server.
         [Fact]

@@ -602,6 +602,52 @@ namespace GameClient.Tests
         }
     }
 
+    /// <summary>42 Guild chat: Mia's unseen line lights the chat dot; the chat shows it; an empty line is not sent,
+    /// a written one is and is kept.</summary>
+    public class Start_GuildChatTests : IDisposable
+    {
+        [Fact]
+        public void ReadSendAndTheRedDot()
+        {
+            Social.Boot();
+            Social.JoinMiasGuild();
+            var chatDot = Client.Ins.Guild.guildJoinedChatNotify;
+            Client.Ins.Guild.GetGuildRedPoint();
+            Social.Until(() => chatDot.IsNotify, "no chat dot");
+            // The chat page reloads at most every 15 s of play.
+            StartWorld.Pump(() => Time.realtimeSinceStartup > 16, 900);
+
+            StartWorld.Click(MainDialog.Ins.OnClickGuild);
+            var dialog = Social.Shows<GuildJoinedDialog>();
+            StartWorld.Click(() => dialog.SelectDialog(2));
+            Func<GuildChatItem[]> lines = () => dialog.chatScrollView.content.GetComponentsInChildren<GuildChatItem>();
+            Social.Until(() => lines().Length == 1, "Mia's line never showed");
+            Assert.Equal("Welcome to Maple Lodge!", lines()[0].otherItem.msgText.text);
+            Assert.Equal("Mia", lines()[0].otherItem.userName.text);
+
+            StartWorld.Click(dialog.OnClickSendMsg);
+            StartWorld.Click(() => { dialog.chatInputField.text = "Hello Mia"; dialog.OnClickSendMsg(); });
+            Social.Until(() => lines().Length == 2, "my line never showed");
+            Assert.Equal("Hello Mia", lines().Single(l => l.selfItem.gameObject.activeSelf).selfItem.msgText.text);
+            lock (GameServer.Store.Lock)
+                Assert.Equal(new[] { "Welcome to Maple Lodge!", "Hello Mia" }, GameServer.Store.S.Guilds[Social.Me.GuildId].Chats.Select(c => c.Msg));
+
+            Client.Ins.Guild.GetGuildRedPoint();
+            Social.Until(() => !chatDot.IsNotify, "the chat dot stayed");
+
+            Social.Restart();
+            System.Collections.Generic.List<GameClient.Guild.ChatMsg> read = null;
+            new GameClient.Guild.GuildChat().GetMsg(list => read = list);
+            Social.Until(() => read != null, "no chat after the restart");
+            Assert.Contains(read, m => m.msg == "Hello Mia" && m.uid == Client.Ins.Player.ID);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
     /// <summary>43 Mail: the three mails of a new player; read one, claim its gift, claim the rest, delete what was read.</summary>
     public class Start_MailTests : IDisposable
     {

@@ -1,0 +1,695 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameClient;
+using UI;
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>
+    /// The social jobs (34-43) from the start: the client booted against the server stand-in, whose world
+    /// holds the neighbours Mia and Leo (SocialApi.MeetNeighbours), the dialogs from the shipped prefabs.
+    /// </summary>
+    internal static class Social
+    {
+        public static void Boot(string data = null)
+        {
+            StartWorld.Boot(data);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+        }
+
+        public static T Shows<T>(Func<T, bool> ready = null) where T : Component
+        {
+            T found = null;
+            Assert.True(StartWorld.Pump(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null && (ready == null || ready(found)), 600, 1f / 30, 20), typeof(T).Name + " never showed");
+            return found;
+        }
+
+        public static void Until(Func<bool> done, string what)
+        {
+            Assert.True(StartWorld.Pump(done, 600, 1f / 30, 20), what);
+        }
+
+        public static GameServer.Player Me
+        {
+            get { lock (GameServer.Store.Lock) return GameServer.Store.Get(Client.Ins.Player.ID); }
+        }
+
+        /// <summary>Goes home the way HomeTile does and waits for the home's board.</summary>
+        public static HomeMainBoard GoHome()
+        {
+            StartWorld.Click(() =>
+            {
+                ModMenu.Ins.BackTo();
+                LoadingDialog.OnShow();
+                LoadingDialog.Ins.StartLoad("HomeScene", LoadingScene.HomeScene, null, 1);
+            });
+            Assert.True(StartWorld.Pump(() => HomeMainBoard.Ins != null && HomeMainBoard.Ins.gameObject.activeInHierarchy, 900, 1f / 30, 30), "the home never showed");
+            return HomeMainBoard.Ins;
+        }
+
+        /// <summary>Accepts Mia's request as the request tab's accept button does (set-up for the jobs with a friend).</summary>
+        public static int BefriendMia()
+        {
+            bool? ok = null;
+            Client.Ins.Friend.GetApplyListToMe(r => ok = r);
+            Until(() => ok == true, "no requests");
+            int mia = Client.Ins.Friend.ApplyFriendMap.Values.Single(f => f.Name == "Mia").ID;
+            ok = null;
+            Client.Ins.Friend.AcceptApply(mia, r => ok = r);
+            Until(() => ok == true, "Mia was not accepted");
+            return mia;
+        }
+
+        /// <summary>Accepts Mia's invitation to her guild (set-up for the jobs inside a guild).</summary>
+        public static void JoinMiasGuild()
+        {
+            bool? ok = null;
+            Client.Ins.Guild.GetOtherInviteMeList(r => ok = r);
+            Until(() => ok == true, "no invitations");
+            ok = null;
+            Client.Ins.Guild.AgreeInvite(Client.Ins.Guild.OtherInviteMeList.Values.Single().GuildInfo.id, r => ok = r);
+            Until(() => ok == true, "Mia's invitation was not accepted");
+        }
+
+        /// <summary>The friend dialog from the home's friend button, on its friends tab (as the tab's toggle reports it).</summary>
+        public static FriendDialog Friends()
+        {
+            StartWorld.Click(HomeMainBoard.Ins.OnBtnFriend);
+            var dialog = Shows<FriendDialog>();
+            StartWorld.Click(() => dialog.OnTabBtnClick(true, "1"));
+            Until(() => Cells<FriendItem>(dialog.Scroll).Any(c => c.Text_Name.text == "Mia"), "Mia is no friend");
+            return dialog;
+        }
+
+        /// <summary>The cells a list shows, by type.</summary>
+        public static T[] Cells<T>(OSA.SimpleScroller list) where T : Component
+        {
+            return list.Content.GetComponentsInChildren<T>().Take(list.GetItemsCount()).ToArray();
+        }
+
+        /// <summary>Quits and starts again on the same install (the data folder the test's boot made), until
+        /// the same player is logged in.</summary>
+        public static void Restart()
+        {
+            string install = Path.GetDirectoryName(Application.persistentDataPath);
+            int id = Client.Ins.Player.ID;
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.Pump(() => Client.Ins != null && Client.Ins.TileSceneProgress >= 100 && Client.Ins.Player.ID == id, 3000, 1f / 30, 60), "never logged in again");
+        }
+    }
+
+    /// <summary>34 Friends: Mia's and Leo's requests; accept one, refuse the other; search and add; delete a friend.</summary>
+    public class Start_FriendTests : IDisposable
+    {
+        [Fact]
+        public void AcceptRefuseSearchAddAndDelete()
+        {
+            Social.Boot();
+            StartWorld.Click(Social.GoHome().OnBtnFriend);
+            var dialog = Social.Shows<FriendDialog>();
+            // The requests tab, as its toggle's tab button reports it.
+            StartWorld.Click(() => dialog.OnTabBtnClick(true, "2"));
+            Social.Until(() => dialog.Scroll.GetItemsCount() == 2, "no requests");
+            var cells = Social.Cells<FriendItem>(dialog.Scroll);
+            Assert.Equal(new[] { "Mia", "Leo" }, cells.Select(c => c.Text_Name.text));
+            Assert.True(cells[0].TransApply.gameObject.activeSelf);
+            StartWorld.Click(cells[0].ClickConfrim);
+            // Accepting reloads the requests (the list is empty until the answer).
+            Social.Until(() => dialog.Scroll.GetItemsCount() == 1 && Client.Ins.Friend.ApplyFriendMap.Count == 1, "Mia's request stayed");
+            StartWorld.Click(Social.Cells<FriendItem>(dialog.Scroll)[0].ClickRefuse);
+            Social.Until(() => dialog.Scroll.GetItemsCount() == 0 && dialog.Text_TIP.gameObject.activeSelf, "Leo's request stayed");
+
+            StartWorld.Click(() => dialog.OnTabBtnClick(true, "1"));
+            Social.Until(() => Social.Cells<FriendItem>(dialog.Scroll).Any(c => c.Text_Name.text == "Mia"), "Mia is no friend");
+            Assert.Equal("2/" + Client.Ins.Friend.FriendAmountMax, dialog.Text_FriendAmount.text);
+
+            // Add: an empty search asks nothing; a search for Leo finds him and asks him.
+            StartWorld.Click(dialog.ClickAddFriend);
+            var add = Social.Shows<FriendManagerDialog>();
+            StartWorld.Click(add.OnClickSearch);
+            StartWorld.Click(() => { add.InputSearch.text = "Leo"; add.OnClickSearch(); });
+            Social.Until(() => add.scollerAdd.GetItemsCount() == 1, "Leo was not found");
+            var leo = Social.Cells<SearchFriendItem>(add.scollerAdd)[0];
+            Assert.Equal("Leo", leo.Text_Name.text);
+            StartWorld.Click(leo.OnClickAdd);
+            Social.Until(() => leo.Img_Add.material == leo.Gary, "Leo was never asked");
+
+            // Delete Mia from the manage tab, through its confirmation.
+            StartWorld.Click(() => add.OnTabBtnClick(true, "1"));
+            var mia = Social.Cells<FriendMgrItem>(add.scrollMgr).Single(c => c.Text_Name.text == "Mia");
+            StartWorld.Click(mia.OnClickDeleteFriend);
+            StartWorld.Click(Social.Shows<ConfirmDeleteFriendDialog>().OnClickDeleteFriend);
+            Social.Until(() => add.scrollMgr.GetItemsCount() == 1, "Mia was never deleted");
+
+            var me = Social.Me;
+            Assert.Single(me.Friends);
+            Assert.Empty(me.Requests);
+            lock (GameServer.Store.Lock) Assert.Contains(me.Id, GameServer.Store.All.Single(p => p.Name == "Leo").Requests.Keys);
+
+            Social.Restart();
+            bool? ok = null;
+            Client.Ins.Friend.GetFriendList(r => ok = r);
+            Social.Until(() => ok == true, "no friend list after the restart");
+            Assert.DoesNotContain(Client.Ins.Friend.FriendMap.Values, f => f.Name == "Mia");
+            Assert.Single(Client.Ins.Friend.FriendMap);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>35 Visit a friend's home and like it: Mia's home, a like there, back home; Mia's like claimed for points.</summary>
+    public class Start_VisitTests : IDisposable
+    {
+        [Fact]
+        public void VisitLikeBackAndClaimTheLike()
+        {
+            Social.Boot();
+            Social.GoHome();
+            int mia = Social.BefriendMia();
+            var dialog = Social.Friends();
+            var cell = Social.Cells<FriendItem>(dialog.Scroll).Single(c => c.Text_Name.text == "Mia");
+            Assert.True(cell.ImgLikeFrom.gameObject.activeSelf);
+
+            StartWorld.Click(cell.ClickGoFriendHome);
+            Social.Until(() => Client.Ins.Home.Vo.isNoMyHome && HomeMainBoard.Ins != null && HomeMainBoard.Ins.gameObject.activeInHierarchy, "Mia's home never showed");
+            Assert.Equal(mia, Client.Ins.Home.Vo.CurHomeUserID);
+            Assert.Equal(2, Client.Ins.Home.Vo.FriendLevel);
+            StartWorld.Click(HomeMainBoard.Ins.OnBtnLike);
+            Social.Until(() => HomeMainBoard.Ins.TxtLikeNum.text == "1", "the like never counted");
+            // A second like the same day counts nothing.
+            StartWorld.Click(HomeMainBoard.Ins.OnBtnLike);
+            StartWorld.Pump(() => false, 30);
+            Assert.Equal("1", HomeMainBoard.Ins.TxtLikeNum.text);
+
+            StartWorld.Click(HomeMainBoard.Ins.OnBtnBackToSelfHomeClick);
+            Social.Until(() => !Client.Ins.Home.Vo.isNoMyHome && HomeMainBoard.Ins != null && HomeMainBoard.Ins.gameObject.activeInHierarchy, "never back home");
+
+            // The like button claims Mia's like: the home level's points for one like.
+            long points = Client.Ins.Home.Vo.ExchangePoint;
+            dialog = Social.Friends();
+            StartWorld.Click(dialog.ClickFriendLike);
+            var reward = Social.Shows<HomeLikeRewardDialog>();
+            int each = Client.Ins.Home.GetLevelData(Client.Ins.Home.Vo.Level).LikeRewardNum;
+            Assert.Equal(points + each, Client.Ins.Home.Vo.ExchangePoint);
+            StartWorld.Click(reward.OnBtnContinueClick);
+            Social.Until(() => UnityEngine.Object.FindObjectOfType<HomeLikeRewardDialog>() == null, "the reward never closed");
+
+            lock (GameServer.Store.Lock)
+            {
+                var her = GameServer.Store.Get(mia);
+                Assert.Contains(Client.Ins.Player.ID, her.Visitors.Keys);
+                Assert.Equal(1, her.LikeCount);
+                Assert.True(Social.Me.LikedBy[mia]);
+            }
+
+            Social.Restart();
+            bool? ok = null;
+            Client.Ins.Friend.GetFriendList(r => ok = r);
+            Social.Until(() => ok == true, "no friend list after the restart");
+            Assert.True(Client.Ins.Friend.FriendMap[mia].MeLike);
+            Assert.True(Client.Ins.Friend.FriendMap[mia].TargetLikeReward);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>36 Another player's card: Mia's (a friend in another guild: no invite; visit her home) and Leo's
+    /// (found by search, in my guild: ask him as a friend, kick him, invite him back).</summary>
+    public class Start_UserInfoTests : IDisposable
+    {
+        [Fact]
+        public void VisitFromMiasCardAddKickAndInviteFromLeos()
+        {
+            Social.Boot();
+            Social.GoHome();
+            int mia = Social.BefriendMia();
+            bool done = false;
+            Client.Ins.Guild.CreateGuild(new GameClient.Guild.GuildData { name = "Firs", declaration = "Evergreen", guildType = GameClient.Guild.GuildType.Open }, () => done = true);
+            Social.Until(() => done, "no guild");
+
+            var friends = Social.Friends();
+            StartWorld.Click(Social.Cells<FriendItem>(friends.Scroll).Single(c => c.Text_Name.text == "Mia").OnClickSelf);
+            var card = Social.Shows<UserInfoDialog>(d => d.GuildInviteBtn.gameObject.activeSelf);
+            Assert.Equal("Mia", card.NameTxt.text);
+            Assert.Equal("Maple Lodge", card.TxtAcc.text);
+            Assert.False(card.BtnAdd.activeSelf);
+            // She is in a guild: the invite button is grey and does nothing.
+            Assert.True(card.ObjGuildInviteGrey.activeSelf);
+            StartWorld.Click(card.OnClickGuildInvite);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<CommonConfirmDialog>());
+            StartWorld.Click(card.OnClickGoHome);
+            Social.Until(() => Client.Ins.Home.Vo.isNoMyHome && Client.Ins.Home.Vo.CurHomeUserID == mia && HomeMainBoard.Ins != null && HomeMainBoard.Ins.gameObject.activeInHierarchy, "Mia's home never showed");
+            StartWorld.Click(HomeMainBoard.Ins.OnBtnBackToSelfHomeClick);
+            Social.Until(() => !Client.Ins.Home.Vo.isNoMyHome && HomeMainBoard.Ins != null && HomeMainBoard.Ins.gameObject.activeInHierarchy, "never back home");
+
+            // Leo joined the open guild; his card from a search.
+            friends = Social.Friends();
+            StartWorld.Click(friends.ClickAddFriend);
+            var add = Social.Shows<FriendManagerDialog>();
+            StartWorld.Click(() => { add.InputSearch.text = "Leo"; add.OnClickSearch(); });
+            Social.Until(() => add.scollerAdd.GetItemsCount() == 1, "Leo was not found");
+            StartWorld.Click(Social.Cells<SearchFriendItem>(add.scollerAdd)[0].OnClickSelf);
+            card = Social.Shows<UserInfoDialog>(d => d.NameTxt.text == "Leo" && d.GuildKickBtn.gameObject.activeSelf);
+            Assert.Equal("Firs", card.TxtAcc.text);
+            Assert.True(card.BtnAddON.activeSelf);
+            StartWorld.Click(card.OnClickBtnAdd);
+            Social.Until(() => card.BtnAddGrey.activeSelf, "Leo was never asked");
+            StartWorld.Click(card.OnClickKickOut);
+            Social.Until(() => card.GuildInviteBtn.gameObject.activeSelf && card.ObjGuildInviteYellow.activeSelf, "Leo was never kicked");
+            StartWorld.Click(card.OnClickGuildInvite);
+            StartWorld.Click(Social.Shows<CommonConfirmDialog>().OnClickConfirm);
+            Social.Until(() => card.ObjGuildInviteGrey.activeSelf, "Leo was never invited");
+
+            lock (GameServer.Store.Lock)
+            {
+                var leo = GameServer.Store.All.Single(p => p.Name == "Leo");
+                Assert.Equal(0, leo.GuildId);
+                // His own request was waiting: asking him made us friends.
+                Assert.Contains(leo.Id, Social.Me.Friends);
+                Assert.Contains(leo.Id, GameServer.Store.S.Guilds[Social.Me.GuildId].Invites.Keys);
+                Assert.Contains(Client.Ins.Player.ID, GameServer.Store.Get(mia).Visitors.Keys);
+            }
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>37 Own profile: copy the ID; a locked avatar refused; a new avatar, frame and background, kept.</summary>
+    public class Start_OwnProfileTests : IDisposable
+    {
+        static UserOwnerItem Item(Transform list, int heard)
+        {
+            return list.GetComponentsInChildren<UserOwnerItem>(true).Single(i => i._info.Data.Heard == heard);
+        }
+
+        [Fact]
+        public void CopyIdAndChangeAvatarFrameAndBackground()
+        {
+            Social.Boot();
+            StartWorld.Click(MainDialog.Ins.OnClickVIP);
+            var dialog = Social.Shows<UserOwnerInfoDialog>();
+            Assert.Equal(Client.Ins.Player.ID.ToString(), dialog.IDTxt.text);
+            StartWorld.Click(dialog.OnClickCopy);
+            Assert.Equal(Client.Ins.Player.ID.ToString(), GUIUtility.systemCopyBuffer);
+
+            var me = Client.Ins.Player.Me;
+            int before = me.Avatar.OptInt();
+            StartWorld.Click(Item(dialog.TransAvatarContent, 3).OnClick);
+            Assert.Equal(LocalizedUtil.T("AvatarTip_3"), global::CommonTip.Ins.Content.text.Trim());
+            Assert.Equal(before, me.Avatar.OptInt());
+            // Each choice sends the whole set as the client holds it: one at a time, as a player taps.
+            StartWorld.Click(Item(dialog.TransAvatarContent, 2).OnClick);
+            Social.Until(() => me.Avatar.OptInt() == 2, "no new avatar");
+            StartWorld.Click(() => dialog.OnClickSelect(1));
+            StartWorld.Click(Item(dialog.TransAvatarContent, 103).OnClick);
+            Social.Until(() => me.AvatarFrame == 103, "no new frame");
+            StartWorld.Click(() => dialog.OnClickSelect(2));
+            var background = Item(dialog.TransBGContent, 203);
+            Assert.True(background.gameObject.activeSelf);
+            StartWorld.Click(background.OnClick);
+            Social.Until(() => me.AvatarBG == 203, "no new background");
+            Assert.True(background.ImgUse.gameObject.activeSelf);
+            Social.Until(() => Social.Me.AvatarBG == 203, "the server never heard of it");
+            Assert.Equal("2", Social.Me.Avatar.ToJsonString());
+            Assert.Equal(103, Social.Me.AvatarFrame);
+
+            Social.Restart();
+            Assert.Equal(2, Client.Ins.Player.Me.Avatar.OptInt());
+            Assert.Equal(103, Client.Ins.Player.Me.AvatarFrame);
+            Assert.Equal(203, Client.Ins.Player.Me.AvatarBG);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>38 Country flag: from the own profile, another region's flag chosen and kept.</summary>
+    public class Start_FlagTests : IDisposable
+    {
+        [Fact]
+        public void PickARegionAndItsFlag()
+        {
+            Social.Boot();
+            StartWorld.Click(MainDialog.Ins.OnClickVIP);
+            StartWorld.Click(Social.Shows<UserOwnerInfoDialog>().OnClickFlag);
+            var dialog = Social.Shows<UpFlagDialog>(d => d.MapScroll.GetItemsCount() == 2);
+            var regions = Social.Cells<ItemWorldMap>(dialog.MapScroll);
+            Assert.Equal(new[] { "Region 1", "Region 2" }, regions.Select(r => r.OnName.text));
+            // The default flag heads every region's list.
+            Assert.Equal(3, dialog.FlagScroll.GetItemsCount());
+            StartWorld.Click(regions[1].OnClickSelf);
+            Social.Until(() => dialog.FlagScroll.GetItemsCount() == 2 && regions[1].On.activeSelf, "region 2 never showed");
+            // The region shown already: nothing changes.
+            StartWorld.Click(regions[1].OnClickSelf);
+            Assert.Equal(2, dialog.FlagScroll.GetItemsCount());
+
+            var flag = Social.Cells<ItemFlag>(dialog.FlagScroll)[1];
+            StartWorld.Click(flag.OnClickSelf);
+            Social.Until(() => Client.Ins.Player.Me.Flag == 4 && flag.selected.activeSelf, "the flag was never taken");
+            Assert.Equal(4, Social.Me.Flag);
+
+            Social.Restart();
+            Assert.Equal(4, Client.Ins.Player.Me.Flag);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>39 Guild find and join: an empty name is refused; a badge and a flag picked; Mia's guild found and
+    /// asked; her invitation accepted.</summary>
+    public class Start_GuildJoinTests : IDisposable
+    {
+        [Fact]
+        public void PickBadgeAndFlagSearchRequestAndAcceptTheInvitation()
+        {
+            Social.Boot();
+            StartWorld.Click(MainDialog.Ins.OnClickGuild);
+            var dialog = Social.Shows<GuildDialog>();
+            Assert.True(dialog.DialogNodes[0].activeSelf);
+
+            StartWorld.Click(dialog.OnClickCreateGuild);
+            Assert.Equal(LocalizedUtil.T("GUILDDIALOG_ONCLICKCREATEGUILD"), global::CommonTip.Ins.Content.text.Trim());
+
+            StartWorld.Click(dialog.OnClickEditIcon);
+            var badge = Social.Shows<SelectGuildIconDialog>(d => d.iconScroller.GetItemsCount() == 4);
+            StartWorld.Click(Social.Cells<GuildIconItem>(badge.iconScroller)[1].OnClick);
+            StartWorld.Click(badge.SelectBackgroundTip);
+            StartWorld.Click(Social.Cells<GuildIconItem>(badge.backgroundScroller)[2].OnClick);
+            Assert.Equal(2, badge.GetCurrentIcon());
+            Assert.Equal(3, badge.GetCurrentBackground());
+            StartWorld.Click(badge.OnClickSave);
+
+            StartWorld.Click(dialog.OnClickChangeCountry);
+            var flags = Social.Shows<SelectFlagDialog>(d => d.FlagScroll.GetItemsCount() > 0);
+            flags.SelectedFlagId = 3;
+            StartWorld.Click(flags.OnClickConfirm);
+            Social.Until(() => UnityEngine.Object.FindObjectOfType<SelectFlagDialog>() == null, "the flags never closed");
+
+            // Join page: every guild; Mia's takes requests.
+            StartWorld.Click(() => dialog.SelectDialog(1));
+            Social.Until(() => dialog.joinScroller.GetItemsCount() == 1, "Mia's guild was not found");
+            var lodge = Social.Cells<GuildSearchItem>(dialog.joinScroller)[0];
+            Assert.Equal("Maple Lodge", lodge.guildName.text);
+            StartWorld.Click(lodge.OnClickJoin);
+            Social.Until(() => Client.Ins.Guild.MeRequestOtherList.Count == 1, "no request");
+
+            // Messages page: the request sent and Mia's invitation; accepting it joins her guild.
+            StartWorld.Click(() => dialog.SelectDialog(2));
+            Social.Until(() => dialog.msgScroller.GetItemsCount() == 2, "no request and invitation");
+            var invitation = Social.Cells<GuildJoinMsgItem>(dialog.msgScroller).Single(c => c.btns.activeSelf);
+            StartWorld.Click(invitation.OnClickAccept);
+            StartWorld.Click(Social.Shows<CommonConfirmDialog>().OnClickConfirm);
+            Social.Until(() => Client.Ins.Player.Me.GuildInfo != null && UnityEngine.Object.FindObjectOfType<GuildDialog>() == null, "never joined");
+            Assert.Equal("Maple Lodge", Client.Ins.Player.Me.GuildInfo.name);
+
+            int guild;
+            lock (GameServer.Store.Lock)
+            {
+                guild = Social.Me.GuildId;
+                Assert.Equal("Maple Lodge", GameServer.Store.S.Guilds[guild].Name);
+                Assert.Equal(2, GameServer.Store.S.Guilds[guild].Members.Count);
+            }
+
+            Social.Restart();
+            bool? ok = null;
+            Client.Ins.Guild.GetGuildInfo(r => ok = r);
+            Social.Until(() => ok == true, "no guild info after the restart");
+            Assert.Equal(guild, Client.Ins.Player.Me.GuildInfo.id);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>40 Guild management: as a member of Mia's guild, its info and members, then leave; as master of a
+    /// new guild, approve Leo's request, kick him, and edit the guild (an edit with no change is refused).</summary>
+    public class Start_GuildManageTests : IDisposable
+    {
+        [Fact]
+        public void MemberLeavesMasterApprovesKicksAndEdits()
+        {
+            Social.Boot();
+            Social.JoinMiasGuild();
+
+            StartWorld.Click(MainDialog.Ins.OnClickGuild);
+            var dialog = Social.Shows<GuildJoinedDialog>();
+            var info = dialog.JoinedDialogInfoWindow;
+            Social.Until(() => info.showPage.nameInputField.text == "Maple Lodge", "no guild info");
+            Assert.True(info.quitGuildBtn.activeSelf);
+            StartWorld.Click(() => info.SelectDialog(1));
+            Social.Until(() => info.memberScroller.GetItemsCount() == 2, "no members");
+            var members = Social.Cells<GuildMemberItem>(info.memberScroller);
+            Assert.Equal(new[] { "Mia" }, members.Where(m => !m.kickBtn.gameObject.activeSelf && m.userItem.userName.text != Client.Ins.Player.Me.Name).Select(m => m.userItem.userName.text));
+            Assert.DoesNotContain(members, m => m.kickBtn.gameObject.activeSelf);
+            StartWorld.Click(() => info.SelectDialog(0));
+            StartWorld.Click(info.OnClickQuitGuild);
+            StartWorld.Click(Social.Shows<CommonConfirmDialog>().OnClickConfirm);
+            Social.Until(() => Client.Ins.Player.Me.GuildInfo == null && UnityEngine.Object.FindObjectOfType<GuildJoinedDialog>() == null, "never left");
+
+            // A new guild that takes requests: Leo asks to join.
+            StartWorld.Click(MainDialog.Ins.OnClickGuild);
+            var create = Social.Shows<GuildDialog>();
+            StartWorld.Click(() => create.OnGuildNameChanged("Pines"));
+            StartWorld.Click(() => create.OnDeclarationChanged("Tall trees"));
+            StartWorld.Click(create.OnClickRightArrow);
+            long diamonds = Client.Ins.Player.Diamond;
+            StartWorld.Click(create.OnClickCreateGuild);
+            Social.Until(() => UnityEngine.Object.FindObjectOfType<GuildDialog>() == null, "the guild was never made");
+            Assert.Equal(diamonds - Client.Ins.Guild.createGuildCost.Item2, Client.Ins.Player.Diamond);
+
+            StartWorld.Click(MainDialog.Ins.OnClickGuild);
+            dialog = Social.Shows<GuildJoinedDialog>();
+            info = dialog.JoinedDialogInfoWindow;
+            Assert.True(info.editGuildBtn.activeSelf);
+            // The messages page shows what the opening loaded.
+            Social.Until(() => Client.Ins.Guild.OtherRequestMeList.Count == 1, "Leo never asked");
+            StartWorld.Click(() => info.SelectDialog(2));
+            Social.Until(() => info.msgScroller.GetItemsCount() == 1, "no request from Leo");
+            var request = Social.Cells<GuildJoinedRequestItem>(info.msgScroller)[0];
+            Assert.Equal("Leo", request.userName.text);
+            StartWorld.Click(request.OnClickAgree);
+            StartWorld.Click(Social.Shows<CommonConfirmDialog>().OnClickConfirm);
+            Social.Until(() => !request.agreeBtnNode.activeSelf, "Leo was never let in");
+
+            StartWorld.Click(() => info.SelectDialog(1));
+            Social.Until(() => info.memberScroller.GetItemsCount() == 2, "Leo is no member");
+            var leo = Social.Cells<GuildMemberItem>(info.memberScroller).Single(m => m.userItem.userName.text == "Leo");
+            Assert.True(leo.kickBtn.gameObject.activeSelf);
+            StartWorld.Click(leo.OnClickKickOut);
+            Social.Until(() => info.memberScroller.GetItemsCount() == 1, "Leo was never kicked");
+
+            // Edit: nothing changed is refused; a new name costs the edit price.
+            StartWorld.Click(() => info.SelectDialog(0));
+            StartWorld.Click(info.OnClickEdit);
+            StartWorld.Click(info.editPage.OnClickChangeGuild);
+            Assert.Equal(LocalizedUtil.T("UI_GUILDJOINEDDIALOGINFOEDIT_ONCLICKCHANGEGUILD"), global::CommonTip.Ins.Content.text.Trim());
+            diamonds = Client.Ins.Player.Diamond;
+            StartWorld.Click(() => info.editPage.OnGuildNameChanged("Tall Pines"));
+            StartWorld.Click(info.editPage.OnClickChangeGuild);
+            Social.Until(() => dialog.leftGuildName.text == "Tall Pines" && info.showPage.gameObject.activeSelf, "the edit never took");
+            Assert.Equal(diamonds - Client.Ins.Guild.updateGuildCost.Item2, Client.Ins.Player.Diamond);
+
+            lock (GameServer.Store.Lock)
+            {
+                var g = GameServer.Store.S.Guilds[Social.Me.GuildId];
+                Assert.Equal("Tall Pines", g.Name);
+                Assert.Equal(2, g.Type);
+                Assert.Equal(new[] { Client.Ins.Player.ID }, g.Members.Keys);
+                Assert.Equal(0, GameServer.Store.All.Single(p => p.Name == "Leo").GuildId);
+            }
+
+            Social.Restart();
+            bool? ok = null;
+            Client.Ins.Guild.GetGuildInfo(r => ok = r);
+            Social.Until(() => ok == true, "no guild info after the restart");
+            Assert.Equal("Tall Pines", Client.Ins.Player.Me.GuildInfo.name);
+            Assert.True(Client.Ins.Player.Me.isGuildMaster);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>41 Guild help: in Mia's guild, give her wheat (refused while there is none), ask for strawberries,
+    /// collect what the guild gave.</summary>
+    public class Start_GuildHelpTests : IDisposable
+    {
+        [Fact]
+        public void GiveAskAndCollect()
+        {
+            Social.Boot();
+            Social.JoinMiasGuild();
+            // The help page reloads at most every 15 s of play.
+            StartWorld.Pump(() => Time.realtimeSinceStartup > 16, 900);
+
+            StartWorld.Click(MainDialog.Ins.OnClickGuild);
+            var dialog = Social.Shows<GuildJoinedDialog>();
+            StartWorld.Click(() => dialog.SelectDialog(1));
+            Social.Until(() => Social.Cells<GuildHelpMsgItem>(dialog.msgScroller).Any(c => c.otherNode.activeSelf), "no help requests");
+            var mia = Social.Cells<GuildHelpMsgItem>(dialog.msgScroller).Single(c => c.otherNode.activeSelf);
+            Assert.Equal("Mia", mia.otherUserName.text);
+            var wheat = Client.Ins.Item[9];
+            StartWorld.Click(mia.OnClickDonate);
+            Assert.Equal(string.Format(LocalizedUtil.T("Guild_NotHaveHelpItem"), wheat.GetLocalizedName()), global::CommonTip.Ins.Content.text.Trim());
+
+            // Leo's mail brings two wheat.
+            bool? ok = null;
+            Client.Ins.Mail.GetMailInfo(r => ok = r);
+            Social.Until(() => ok == true, "no mail");
+            Client.Ins.Mail.ReceiveOneMail(Client.Ins.Mail.GetMailIds().Single(i => Client.Ins.Mail[i].Title == "From Leo"), null);
+            Social.Until(() => Client.Ins.Bag.AcquireItemInfo(9).Amount == 2, "no wheat");
+            StartWorld.Click(mia.OnClickDonate);
+            StartWorld.Click(Social.Shows<CommonConfirmDialog>().OnClickConfirm);
+            Social.Until(() => Client.Ins.Bag.AcquireItemInfo(9).Amount == 1, "the wheat was never given");
+            lock (GameServer.Store.Lock)
+            {
+                var help = GameServer.Store.S.Guilds[Social.Me.GuildId].Helps.Single(h => h.Uid != Client.Ins.Player.ID);
+                Assert.Equal(1, help.HelpCount);
+                Assert.Contains(Client.Ins.Player.ID, help.Helpers);
+            }
+
+            // Ask for strawberries (the second crop offered).
+            StartWorld.Click(dialog.OnClickCrop);
+            var ask = Social.Shows<GuildHelpReqItemDialog>();
+            var items = ask.TransContent.GetComponentsInChildren<GuildReqItem>();
+            Assert.Equal(new[] { 9, 10 }, items.Select(i => i.data.itemId));
+            StartWorld.Click(items[1].OnClick);
+            StartWorld.Click(ask.OnClickReq);
+            Social.Until(() => UnityEngine.Object.FindObjectOfType<GuildHelpReqItemDialog>() == null, "the request never went");
+            int given;
+            lock (GameServer.Store.Lock) given = GameServer.Store.S.Guilds[Social.Me.GuildId].Helps.Single(h => h.Uid == Client.Ins.Player.ID).HelpCount;
+            Assert.True(given > 0, "nobody helped at once");
+
+            Social.Until(() => dialog.topCollectListParent.GetComponentsInChildren<GuildCollectPropItem>().Length == 1, "nothing to collect");
+            long strawberries = Client.Ins.Bag.AcquireItemInfo(10).Amount;
+            StartWorld.Click(dialog.topCollectListParent.GetComponentInChildren<GuildCollectPropItem>().OnClickCollect);
+            var got = Social.Shows<GetItemDialog>();
+            Assert.Equal(given.ToString(), got.Content.GetComponentInChildren<SubItemIcon>().CountText.text.TrimStart('x', 'X'));
+            Social.Until(() => Client.Ins.Bag.AcquireItemInfo(10).Amount == strawberries + given, "the strawberries never came");
+
+            Social.Restart();
+            ok = null;
+            Client.Ins.Guild.GetGuildHelpList(r => ok = r);
+            Social.Until(() => ok == true, "no help list after the restart");
+            Assert.Equal(given, Client.Ins.Guild.GuildHelpList.Values.Single(h => h.isMe).collectCount);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>42 Guild chat: Mia's unseen line lights the chat dot; the chat shows it; an empty line is not sent,
+    /// a written one is and is kept.</summary>
+    public class Start_GuildChatTests : IDisposable
+    {
+        [Fact]
+        public void ReadSendAndTheRedDot()
+        {
+            Social.Boot();
+            Social.JoinMiasGuild();
+            var chatDot = Client.Ins.Guild.guildJoinedChatNotify;
+            Client.Ins.Guild.GetGuildRedPoint();
+            Social.Until(() => chatDot.IsNotify, "no chat dot");
+            // The chat page reloads at most every 15 s of play.
+            StartWorld.Pump(() => Time.realtimeSinceStartup > 16, 900);
+
+            StartWorld.Click(MainDialog.Ins.OnClickGuild);
+            var dialog = Social.Shows<GuildJoinedDialog>();
+            StartWorld.Click(() => dialog.SelectDialog(2));
+            Func<GuildChatItem[]> lines = () => dialog.chatScrollView.content.GetComponentsInChildren<GuildChatItem>();
+            Social.Until(() => lines().Length == 1, "Mia's line never showed");
+            Assert.Equal("Welcome to Maple Lodge!", lines()[0].otherItem.msgText.text);
+            Assert.Equal("Mia", lines()[0].otherItem.userName.text);
+
+            StartWorld.Click(dialog.OnClickSendMsg);
+            StartWorld.Click(() => { dialog.chatInputField.text = "Hello Mia"; dialog.OnClickSendMsg(); });
+            Social.Until(() => lines().Length == 2, "my line never showed");
+            Assert.Equal("Hello Mia", lines().Single(l => l.selfItem.gameObject.activeSelf).selfItem.msgText.text);
+            lock (GameServer.Store.Lock)
+                Assert.Equal(new[] { "Welcome to Maple Lodge!", "Hello Mia" }, GameServer.Store.S.Guilds[Social.Me.GuildId].Chats.Select(c => c.Msg));
+
+            Client.Ins.Guild.GetGuildRedPoint();
+            Social.Until(() => !chatDot.IsNotify, "the chat dot stayed");
+
+            Social.Restart();
+            System.Collections.Generic.List<GameClient.Guild.ChatMsg> read = null;
+            new GameClient.Guild.GuildChat().GetMsg(list => read = list);
+            Social.Until(() => read != null, "no chat after the restart");
+            Assert.Contains(read, m => m.msg == "Hello Mia" && m.uid == Client.Ins.Player.ID);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>43 Mail: the three mails of a new player; read one, claim its gift, claim the rest, delete what was read.</summary>
+    public class Start_MailTests : IDisposable
+    {
+        [Fact]
+        public void ReadClaimClaimAllAndDeleteRead()
+        {
+            Social.Boot();
+            StartWorld.Click(MainDialog.Ins.GetComponentInChildren<TopPanel>(true).OnClickMail);
+            var dialog = Social.Shows<MailDialog>(d => d.MailScroll.GetItemsCount() == 3);
+            var cells = dialog.MailScroll.Content.GetComponentsInChildren<ItemMail>();
+            Assert.Equal(new[] { "Welcome", "Hello neighbour", "From Leo" }, cells.Select(c => c.TextTitle.text));
+
+            StartWorld.Click(cells[0].OnClickSelf);
+            Social.Until(() => dialog.MailUI.TxtTitle.text == "Welcome" && dialog.MailUI.BtnReceive.activeSelf, "the gift never opened");
+            Assert.Equal(2, dialog.MailUI.RewardScroll.GetItemsCount());
+            long coins = Client.Ins.Item.FindItemByType(ItemType.Gold).NowAmount;
+            StartWorld.Click(dialog.MailUI.OnBtnReceive);
+            Social.Until(() => dialog.MailUI.BtnDelete.activeSelf, "the gift was never claimed");
+            Assert.Equal(coins + 100, Client.Ins.Item.FindItemByType(ItemType.Gold).NowAmount);
+
+            long points = Client.Ins.Home.Vo.ExchangePoint;
+            StartWorld.Click(dialog.OnClickReceive);
+            Social.Until(() => Client.Ins.Home.Vo.ExchangePoint == points + 20, "Leo's gift was never claimed");
+            // Nothing is left to claim: a second tap asks nothing.
+            StartWorld.Click(dialog.OnClickReceive);
+            StartWorld.Pump(() => false, 30);
+            Assert.Equal(points + 20, Client.Ins.Home.Vo.ExchangePoint);
+
+            StartWorld.Click(dialog.OnClickDeleteRead);
+            Social.Until(() => dialog.MailScroll.GetItemsCount() == 1, "the read mails were never deleted");
+            Assert.Equal("Hello neighbour", Assert.Single(Social.Me.Mails).Title);
+
+            Social.Restart();
+            bool? ok = null;
+            Client.Ins.Mail.GetMailInfo(r => ok = r);
+            Social.Until(() => ok == true, "no mail list after the restart");
+            Assert.Equal("Hello neighbour", Client.Ins.Mail[Assert.Single(Client.Ins.Mail.GetMailIds())].Title);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+}

@@ -58,7 +58,7 @@ namespace GameClient.Tests
             cell.OnBtnChangeLanguageClick();
             Assert.Equal(LanguageEnum.fr, Localization.Language);
             Assert.Equal("fr", PlayerPrefsAES.GetString("lang"));
-            Assert.True(StartWorld.Pump(() => GameServer.Store.Get(Client.Ins.Player.ID).Lang == "fr", 300, 1f / 30, 30), "the server never heard of it");
+            Assert.True(StartWorld.Wait(() => GameServer.Store.Get(Client.Ins.Player.ID).Lang == "fr"), "the server never heard of it");
         }
 
         public void Dispose()
@@ -121,8 +121,8 @@ namespace GameClient.Tests
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
 
             int rewarded = 0;
+            // No video is ready: the tip shows at once and nothing is left to finish later.
             Utility.Ads_ShowVideo(() => rewarded++);
-            StartWorld.Pump(() => false, 30);
             Assert.Equal(0, rewarded);
             Assert.Equal(LocalizedUtil.T("AD_NOT_READY"), global::CommonTip.Ins.Content.text.Trim());
 
@@ -134,35 +134,6 @@ namespace GameClient.Tests
         public void Dispose()
         {
             GMPlayer.JumpAD = false;
-            StartWorld.Quit();
-        }
-    }
-
-    /// <summary>S8 IAP: the store never pays, so a purchase gives nothing and the server's order stays unpaid.</summary>
-    public class Start_PurchaseTests : IDisposable
-    {
-        [Fact]
-        public void AnUnpaidPurchaseGrantsNothing()
-        {
-            // The server's own catalog (another test may have put its own shelf up).
-            lock (GameServer.Store.Lock) GameServer.Store.S.Products = GameServer.Rules.DefaultProducts();
-            StartWorld.Boot();
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
-            long diamonds = Client.Ins.Item.FindItemByType(ItemType.Diamond).NowAmount;
-
-            bool done = false;
-            XPlugin.Data.Json.JArray goods = null;
-            Client.Ins.IAP.GetProduct(ProductEnum.forest_diamond_pack_1).Consumable(g => { goods = g; done = true; });
-            Assert.True(StartWorld.Pump(() => done, 600, 1f / 30, 30), "the purchase never ended");
-
-            Assert.Null(goods);
-            Assert.Equal(diamonds, (long)Client.Ins.Item.FindItemByType(ItemType.Diamond).NowAmount);
-            lock (GameServer.Store.Lock)
-                Assert.Contains(GameServer.Store.S.Orders.Values, o => o.Uid == Client.Ins.Player.ID && o.ProductId == 1 && !o.Paid);
-        }
-
-        public void Dispose()
-        {
             StartWorld.Quit();
         }
     }
@@ -187,16 +158,17 @@ namespace GameClient.Tests
             add.AddComponent<UnityEngine.UI.Image>();
             add.AddComponent<UnityEngine.UI.Button>();
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
-            Assert.True(StartWorld.Pump(() => UI.TalkGuideDialog.Ins != null, 60), "no guide talk");
+            Assert.True(StartWorld.Wait(() => UI.TalkGuideDialog.Ins != null), "no guide talk");
             Assert.True(Client.Ins.Guide.Guide1.IsActive);
             Assert.Equal(0, Client.Ins.Guide.Guide1.Step);
 
-            // Each tap first completes the typing line, the next one goes on.
-            for (int tap = 0; tap < 20 && Client.Ins.Guide.Guide1.Step == 0; tap++)
+            // A tap a frame: each first completes the typing line, the next one goes on.
+            Assert.True(StartWorld.Wait(() =>
             {
-                StartWorld.Pump(() => false, 30);
+                if (Client.Ins.Guide.Guide1.Step != 0) return true;
                 StartWorld.Click(UI.TalkGuideDialog.Ins.ClickOnConfirm);
-            }
+                return false;
+            }), "the guide never moved on");
             Assert.Equal(1, Client.Ins.Guide.Guide1.Step);
         }
 

@@ -13,8 +13,8 @@ namespace GameClient.Tests
         {
             GameServer.Rules.MinClientVersion = "99.0";
             StartWorld.Boot();
-            Assert.True(StartWorld.Pump(() => UnityEngine.Object.FindObjectOfType<UI.CheckVersionDialog>() != null, 3000, 1f / 30, 60), "no update prompt");
-            StartWorld.Pump(() => false, 60);
+            Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<UI.CheckVersionDialog>() != null), "no update prompt");
+            // The prompt comes from the version check's answer, where a good answer would have logged in.
             Assert.True(string.IsNullOrEmpty(Client.Ins.Player.Me.Token));
             Assert.True(Client.Ins.TileSceneProgress < 100);
         }
@@ -39,14 +39,14 @@ namespace GameClient.Tests
 
             bool answered = false;
             Client.Ins.NewNetWork.Req("User.getServerTime", new XPlugin.Data.Json.JObject(), false, r => answered = true);
-            Assert.True(StartWorld.Pump(() => UnityEngine.Object.FindObjectOfType<UI.DisConnectDialog>() != null, 600, 1f / 30, 30), "no disconnect dialog");
+            Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<UI.DisConnectDialog>() != null), "no disconnect dialog");
             Assert.False(answered);
             Assert.True(Client.Ins.NotSave);
 
             // Its re-login button restarts the game, which logs in again.
             Client before = Client.Ins;
             StartWorld.Click(UnityEngine.Object.FindObjectOfType<UI.DisConnectDialog>().OnClickReLogin);
-            Assert.True(StartWorld.Pump(() => Client.Ins != null && Client.Ins != before && UI.MainDialog.Ins != null, 3000, 1f / 30, 60), "the game never came back");
+            Assert.True(StartWorld.Wait(() => Client.Ins != null && Client.Ins != before && UI.MainDialog.Ins != null), "the game never came back");
             lock (GameServer.Store.Lock) Assert.Equal(GameServer.Store.Get(Client.Ins.Player.ID).Token, Client.Ins.Player.Me.Token);
         }
 

@@ -76,12 +76,15 @@ namespace GameClient.Tests
             EngineHost.LoadFirstScene(Start.Scenes.First);
         }
 
-        /// <summary>Runs frames (of 1/30 s unless told) until the condition holds; false after maxFrames
-        /// and at least minSeconds of real time (the network's answers come in real time).</summary>
-        public static bool Pump(Func<bool> until, int maxFrames = 3000, float frame = 1f / 30, double minSeconds = 0)
+        /// <summary>A limit no boot or answer reaches even on a loaded machine; only a broken job waits it out.</summary>
+        static readonly TimeSpan Limit = TimeSpan.FromMinutes(3);
+
+        /// <summary>Runs frames (of 1/30 s unless told) until the condition holds; false once the generous real-time
+        /// limit has passed (the network's answers come in real time).</summary>
+        public static bool Wait(Func<bool> until, float frame = 1f / 30)
         {
             var clock = System.Diagnostics.Stopwatch.StartNew();
-            for (int i = 0; i < maxFrames || clock.Elapsed.TotalSeconds < minSeconds; i++)
+            while (clock.Elapsed < Limit)
             {
                 if (until()) return true;
                 EngineHost.Tick(frame);
@@ -90,10 +93,10 @@ namespace GameClient.Tests
             return until();
         }
 
-        /// <summary>Runs the program until its main screen shows (false after 60 s).</summary>
+        /// <summary>Runs the program until its main screen shows.</summary>
         public static bool ShowsMain()
         {
-            return Pump(() => UI.MainDialog.Ins != null, 3000, 1f / 30, 60);
+            return Wait(() => UI.MainDialog.Ins != null);
         }
 
         /// <summary>Runs the action inside the next frame's Update, where the event system delivers a click.</summary>

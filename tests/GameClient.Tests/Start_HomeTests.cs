@@ -21,7 +21,7 @@ namespace GameClient.Tests
             }
             ModJumpGuide.Ins.BackTo(null, true);
             ModTask.Ins.BackTo(null, true);
-            Assert.True(StartWorld.Pump(() => HomeTileManager.Ins != null));
+            Assert.True(StartWorld.Wait(() => HomeTileManager.Ins != null));
             HomeTileManager.Ins.home.RefreshState();
         }
 
@@ -29,7 +29,7 @@ namespace GameClient.Tests
         {
             Assert.True(HomeTileManager.Ins.home.obj_GoHome.activeInHierarchy);
             StartWorld.Click(HomeTileManager.Ins.home.OnBtnGoHomeClick);
-            Assert.True(StartWorld.Pump(() => HomeMainBoard.Ins != null && HomeManager.HasInit, 3000, 1f / 30, 30), "home never showed");
+            Assert.True(StartWorld.Wait(() => HomeMainBoard.Ins != null && HomeManager.HasInit), "home never showed");
         }
 
         // Job 22: the tile takes the player home, the board's back button back to the island.
@@ -42,8 +42,8 @@ namespace GameClient.Tests
             Assert.Equal(2, HomeManager.Ins.roomList.Count);
 
             StartWorld.Click(HomeMainBoard.Ins.OnBtnBackClick);
-            Assert.True(StartWorld.Pump(() => MainDialog.Ins != null && GameManager.Ins != null, 3000, 1f / 30, 30), "the island never showed again");
-            Assert.True(StartWorld.Pump(() => HomeTileManager.Ins != null));
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
+            Assert.True(StartWorld.Wait(() => HomeTileManager.Ins != null));
             GoHome();
         }
 
@@ -75,7 +75,7 @@ namespace GameClient.Tests
 
             // Back on the island, as a player leaves home, then a restart.
             StartWorld.Click(HomeMainBoard.Ins.OnBtnBackClick);
-            Assert.True(StartWorld.Pump(() => MainDialog.Ins != null && GameManager.Ins != null, 3000, 1f / 30, 30), "the island never showed again");
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
             string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
             StartWorld.Quit();
             StartWorld.Boot(install);

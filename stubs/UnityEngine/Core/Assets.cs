@@ -10,6 +10,8 @@
 // child object for a component or GameObject field). A data asset with an "<path>.atlas" file (one sprite name
 // a line) gets those sprites in its Sprite array; other assets (sprites, textures, clips, materials ...) are
 // blank placeholder objects. A missing prefab or text file gives null, as Unity does.
+// "/Child/field = value" sets a field of that child's components; a UnityEvent field's value ("button/m_OnClick =
+// Method") is its editor-wired calls (UnityEngine/Core/Events.cs).
 using System;
 using System.Collections;
 using System.Collections.Generic;

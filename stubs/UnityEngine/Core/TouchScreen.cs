@@ -34,7 +34,10 @@ namespace UnityEngine
         internal static void NextFrame()
         {
             s_Down = s_Up = false;
-            if (s_Steps.Count > 0) s_Steps.Dequeue()();
+            if (s_Steps.Count == 0) return;
+            // As the player's input module does, a handler's exception is logged and the frame goes on.
+            try { s_Steps.Dequeue()(); }
+            catch (Exception e) { Debug.LogException(e); }
         }
 
         /// <summary>A finger's tap: down (this frame), up and click (next frame), EasyTouch's touch start, simple tap, touch up.</summary>

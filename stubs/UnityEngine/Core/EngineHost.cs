@@ -9,7 +9,7 @@
 //   EngineHost.Tick(float dt)                           runs one frame of dt seconds
 //   EngineHost.Build(string name, params string[] componentTypes) a live root object built like a prefab file
 //                                                       (inside a scene builder, woken once the scene is built)
-//   EngineHost.SetPaused(bool) / EngineHost.QuitRequested / EngineHost.Shutdown()
+//   EngineHost.SetPaused(bool) / EngineHost.QuitRequested / EngineHost.Loading / EngineHost.Shutdown()
 // One frame: pending scene loads, the touch screen's next step (TouchScreen), FixedUpdate, Start, Update, coroutines, Invoke, LateUpdate, end-of-frame
 // coroutines, then the objects Destroy()ed during the frame are destroyed.
 using System;
@@ -88,6 +88,9 @@ namespace UnityEngine
 
         /// <summary>A live root object with these components (type names as in a prefab file), references filled.</summary>
         public static GameObject Build(string name, params string[] componentTypes) { return Prefabs.Build(name, componentTypes, true); }
+
+        /// <summary>A scene load or a web request is under way.</summary>
+        public static bool Loading { get { return SceneManagement.SceneManager.Loading || Networking.UnityWebRequest.s_InFlight > 0; } }
 
         public static bool QuitRequested { get; internal set; }
         public static bool IsPaused { get; private set; }

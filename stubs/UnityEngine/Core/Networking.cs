@@ -66,6 +66,9 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
+        /// <summary>Requests sent whose end the main thread has not yet seen (EngineHost.Loading).</summary>
+        internal static int s_InFlight;
+
         public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3, DataProcessingError = 4 }
 
         const string kHttpVerbGET = "GET";
@@ -117,6 +120,7 @@ namespace UnityEngine.Networking
         {
             if (m_Sent) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot begin sending the request again");
             m_Sent = true;
+            Interlocked.Increment(ref s_InFlight);
             result = Result.InProgress;
             m_Op = new UnityWebRequestAsyncOperation();
             m_Cancel = timeout > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource();
@@ -157,7 +161,7 @@ namespace UnityEngine.Networking
                 }
                 m_IsDone = true;
                 UnityWebRequestAsyncOperation op = m_Op;
-                EngineHost.Post(() => op.Complete());
+                EngineHost.Post(() => { Interlocked.Decrement(ref s_InFlight); op.Complete(); });
             }
         }
 

@@ -98,6 +98,8 @@ namespace UnityEngine.SceneManagement
         }
 
         /// <summary>Loads what was asked during the last frame (an async load waits for allowSceneActivation).</summary>
+        internal static bool Loading { get { return s_Pending.Count > 0; } }
+
         internal static void ProcessPending()
         {
             while (s_Pending.Count > 0 && s_Pending[0].Key.allowSceneActivation)

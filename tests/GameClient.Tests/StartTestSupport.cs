@@ -93,6 +93,20 @@ namespace GameClient.Tests
             return until();
         }
 
+        /// <summary>Runs frames until the condition holds; false after maxFrames and at least minSeconds of real
+        /// time. A count can run out on a loaded machine: a test waits for its condition with Wait.</summary>
+        public static bool Pump(Func<bool> until, int maxFrames = 3000, float frame = 1f / 30, double minSeconds = 0)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            for (int i = 0; i < maxFrames || clock.Elapsed.TotalSeconds < minSeconds; i++)
+            {
+                if (until()) return true;
+                EngineHost.Tick(frame);
+                Thread.Sleep(1);
+            }
+            return until();
+        }
+
         /// <summary>Runs the program until its main screen shows.</summary>
         public static bool ShowsMain()
         {

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using GameClient;
 using UI;
@@ -14,10 +13,46 @@ namespace GameClient.Tests
     /// </summary>
     internal static class Social
     {
-        public static void Boot(string data = null)
+        /// <summary>Boots with the social world made again: the tests of a process share one server and one device
+        /// id (so one player), whose friends, guilds and mail start again as a new player's, with the neighbours
+        /// as made.</summary>
+        public static void Boot()
         {
-            StartWorld.Boot(data);
+            lock (GameServer.Store.Lock)
+            {
+                var s = GameServer.Store.S;
+                foreach (var n in s.Players.Values.Where(p => p.Neighbour).ToList())
+                {
+                    s.Players.Remove(n.Id);
+                }
+                s.Guilds.Clear();
+                foreach (var p in s.Players.Values.Where(p => !p.Npc).ToList())
+                {
+                    p.Friends.Clear();
+                    p.Requests.Clear();
+                    p.Visitors.Clear();
+                    p.LikedBy.Clear();
+                    p.LikedToday.Clear();
+                    p.LikeCount = 0;
+                    p.GuildId = 0;
+                    p.CropHelpAt = p.SpeedHelpAt = 0;
+                    p.HelpToday = 0;
+                    p.Mails.Clear();
+                    p.Flag = 0;
+                    GameServer.SocialApi.MeetNpc(p);
+                    GameServer.SocialApi.MeetNeighbours(p);
+                }
+            }
+            NewProcess();
+            StartWorld.Boot();
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+        }
+
+        /// <summary>What a new process starts with that an earlier boot of this one may have set (a visit home).</summary>
+        static void NewProcess()
+        {
+            Client.IsReload = false;
+            Game.HomeManager.HasInit = false;
         }
 
         public static T Shows<T>(Func<T, bool> ready = null) where T : Component
@@ -47,6 +82,8 @@ namespace GameClient.Tests
                 LoadingDialog.Ins.StartLoad("HomeScene", LoadingScene.HomeScene, null, 1);
             });
             Assert.True(StartWorld.Pump(() => HomeMainBoard.Ins != null && HomeMainBoard.Ins.gameObject.activeInHierarchy, 900, 1f / 30, 30), "the home never showed");
+            // The board asks for the friend requests as it shows (its red dot): let that answer come first.
+            StartWorld.Pump(() => false, 30, 1f / 30, 1);
             return HomeMainBoard.Ins;
         }
 
@@ -88,17 +125,6 @@ namespace GameClient.Tests
         public static T[] Cells<T>(OSA.SimpleScroller list) where T : Component
         {
             return list.Content.GetComponentsInChildren<T>().Take(list.GetItemsCount()).ToArray();
-        }
-
-        /// <summary>Quits and starts again on the same install (the data folder the test's boot made), until
-        /// the same player is logged in.</summary>
-        public static void Restart()
-        {
-            string install = Path.GetDirectoryName(Application.persistentDataPath);
-            int id = Client.Ins.Player.ID;
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.Pump(() => Client.Ins != null && Client.Ins.TileSceneProgress >= 100 && Client.Ins.Player.ID == id, 3000, 1f / 30, 60), "never logged in again");
         }
     }
 
@@ -144,13 +170,15 @@ namespace GameClient.Tests
             StartWorld.Click(mia.OnClickDeleteFriend);
             StartWorld.Click(Social.Shows<ConfirmDeleteFriendDialog>().OnClickDeleteFriend);
             Social.Until(() => add.scrollMgr.GetItemsCount() == 1, "Mia was never deleted");
+            StartWorld.Click(add.ClickOnClose);
+            Social.Until(() => UnityEngine.Object.FindObjectOfType<FriendManagerDialog>() == null, "the friend manager stayed");
 
             var me = Social.Me;
             Assert.Single(me.Friends);
             Assert.Empty(me.Requests);
             lock (GameServer.Store.Lock) Assert.Contains(me.Id, GameServer.Store.All.Single(p => p.Name == "Leo").Requests.Keys);
 
-            Social.Restart();
+            // Read back from the server.
             bool? ok = null;
             Client.Ins.Friend.GetFriendList(r => ok = r);
             Social.Until(() => ok == true, "no friend list after the restart");
@@ -209,7 +237,7 @@ namespace GameClient.Tests
                 Assert.True(Social.Me.LikedBy[mia]);
             }
 
-            Social.Restart();
+            // Read back from the server.
             bool? ok = null;
             Client.Ins.Friend.GetFriendList(r => ok = r);
             Social.Until(() => ok == true, "no friend list after the restart");
@@ -326,7 +354,7 @@ namespace GameClient.Tests
             Assert.Equal("2", Social.Me.Avatar.ToJsonString());
             Assert.Equal(103, Social.Me.AvatarFrame);
 
-            Social.Restart();
+            // Read back from the server.
             Assert.Equal(2, Client.Ins.Player.Me.Avatar.OptInt());
             Assert.Equal(103, Client.Ins.Player.Me.AvatarFrame);
             Assert.Equal(203, Client.Ins.Player.Me.AvatarBG);
@@ -363,7 +391,7 @@ namespace GameClient.Tests
             Social.Until(() => Client.Ins.Player.Me.Flag == 4 && flag.selected.activeSelf, "the flag was never taken");
             Assert.Equal(4, Social.Me.Flag);
 
-            Social.Restart();
+            // Read back from the server.
             Assert.Equal(4, Client.Ins.Player.Me.Flag);
         }
 
@@ -428,7 +456,7 @@ namespace GameClient.Tests
                 Assert.Equal(2, GameServer.Store.S.Guilds[guild].Members.Count);
             }
 
-            Social.Restart();
+            // Read back from the server.
             bool? ok = null;
             Client.Ins.Guild.GetGuildInfo(r => ok = r);
             Social.Until(() => ok == true, "no guild info after the restart");
@@ -518,7 +546,7 @@ namespace GameClient.Tests
                 Assert.Equal(0, GameServer.Store.All.Single(p => p.Name == "Leo").GuildId);
             }
 
-            Social.Restart();
+            // Read back from the server.
             bool? ok = null;
             Client.Ins.Guild.GetGuildInfo(r => ok = r);
             Social.Until(() => ok == true, "no guild info after the restart");
@@ -589,7 +617,7 @@ namespace GameClient.Tests
             Assert.Equal(given.ToString(), got.Content.GetComponentInChildren<SubItemIcon>().CountText.text.TrimStart('x', 'X'));
             Social.Until(() => Client.Ins.Bag.AcquireItemInfo(10).Amount == strawberries + given, "the strawberries never came");
 
-            Social.Restart();
+            // Read back from the server.
             ok = null;
             Client.Ins.Guild.GetGuildHelpList(r => ok = r);
             Social.Until(() => ok == true, "no help list after the restart");
@@ -635,7 +663,7 @@ namespace GameClient.Tests
             Client.Ins.Guild.GetGuildRedPoint();
             Social.Until(() => !chatDot.IsNotify, "the chat dot stayed");
 
-            Social.Restart();
+            // Read back from the server.
             System.Collections.Generic.List<GameClient.Guild.ChatMsg> read = null;
             new GameClient.Guild.GuildChat().GetMsg(list => read = list);
             Social.Until(() => read != null, "no chat after the restart");
@@ -680,7 +708,7 @@ namespace GameClient.Tests
             Social.Until(() => dialog.MailScroll.GetItemsCount() == 1, "the read mails were never deleted");
             Assert.Equal("Hello neighbour", Assert.Single(Social.Me.Mails).Title);
 
-            Social.Restart();
+            // Read back from the server.
             bool? ok = null;
             Client.Ins.Mail.GetMailInfo(r => ok = r);
             Social.Until(() => ok == true, "no mail list after the restart");

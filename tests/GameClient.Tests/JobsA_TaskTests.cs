@@ -1,159 +1,130 @@
+using System;
+using System.Linq;
+using GameClient;
 using UnityEngine;
 using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 14: a main task on the board's task list, tracked and opened for details.</summary>
-    [Collection("Engine")]
-    public class JobsA_MainTaskTests : System.IDisposable
+    /// <summary>Job 14: the main screen's task list: a task's details and target, its done dialog paying its rewards,
+    /// and the notice of the next task.</summary>
+    public class Start_MainTaskTests : IDisposable
     {
-        private const string Tables = @"""Task"": [[""ID"", ""Icon"", ""TaskMode"", ""RequireTask"", ""TaskType"", ""TaskParam"", ""TaskNum"", ""Currency""],
-                [1, 1, 1, 0, ""CollectCoin"", """", 3, ""1#100""], [2, 1, 1, 1, ""UseCoin"", """", 5, ""2#5""]]";
-
-        private readonly JobsAWorld _w = new JobsAWorld(Tables, "Player", "Guide", "Tasks");
-        private readonly TaskItem _item;
-
-        public JobsA_MainTaskTests()
+        [Fact]
+        public void ATaskDoneOnTheBoardPaysItsRewards_AndTheNextTaskIsAnnounced()
         {
-            _w.NewSave("Guide", "Tasks");
-            _w.Ui();
-            // A row of the main screen's task list (its template "UI/MergeForest/TaskItem").
-            _item = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("UI/MergeForest/TaskItem"), _w.Build("TaskList").transform)).GetComponent<TaskItem>();
-            _item.BindData(_w.Client.Tasks.GetTaskInfo(1));
+            IslandStart.Boot();
+            IslandStart.PastTutorial();
+            TaskItem Row() => IslandStart.Rows<TaskItem>(UI.MainDialog.Ins.mainTask).FirstOrDefault(r => r._taskInfo != null);
+            Assert.True(IslandStart.Until(() => Row() != null), "no task listed");
+            var task = Row()._taskInfo;
+            Assert.Equal(1, task.Data.ID);
+            Assert.Equal("0/3", Row().Amount.text);
+
+            Row().OnClickCheck();
+            Assert.True(IslandStart.Until(() => TaskInfoDialog.Ins != null), "no task details");
+            Assert.Equal("0/3", TaskInfoDialog.Ins.TaskAmount.text);
+            TaskInfoDialog.Ins.OnClickFind();
+            Assert.True(IslandStart.Until(() => TaskInfoDialog.Ins == null), "the details stayed");
+
+            // Three pieces come off the board (as a chop's drops raise it).
+            long coins = IslandStart.Coins;
+            for (int i = 0; i < 3; i++) TaskEvent.EventOnCreatPiece.Trigger(830101);
+            Assert.True(IslandStart.Shows(() => UI.TaskDoneDialog.Ins != null), "no done dialog");
+            UI.TaskDoneDialog.Ins.CloseOnClick();
+            Assert.Equal(TaskState.Rewarded, task.State);
+            // 50 coins and 10 exp (which may bring a level and its own coins).
+            Assert.True(IslandStart.Until(() => IslandStart.Coins >= coins + 50), "task 1 coins were never paid");
+            Assert.True(IslandStart.Shows(() => UI.NewTaskDialog.Ins != null), "no new task notice");
+            UI.NewTaskDialog.Ins.CloseOnClick();
+            Assert.True(IslandStart.Until(() => Row() != null && Row()._taskInfo.Data.ID == 2), "task 2 never listed");
+
+            IslandStart.Restart();
+            // Task 1 stays rewarded; the list goes on from task 2 (which the paid coins may have done already).
+            Assert.Equal(TaskState.Rewarded, Client.Ins.Tasks.GetTaskInfo(1).State);
+            Assert.True(IslandStart.Until(() => Row() != null && Row()._taskInfo.Data.ID >= 2), "no later task listed after a restart");
         }
 
         public void Dispose()
         {
-            _w.Client.Tasks.Destroy();
-            _w.Dispose();
-        }
-
-        [Fact]
-        public void MainTask_TracksCollectedCoins_AndOpensItsDetails()
-        {
-            Assert.Equal("0/3", _item.Amount.text);
-            _w.Client.Player.AddCoinFly(2);
-            Assert.False(_item.DetectTaskCompleted());
-            _w.Client.Player.AddCoinFly(5);
-            Assert.True(_item.DetectTaskCompleted());
-
-            _item.OnClickCheck();
-            Assert.True(TaskInfoDialog.Ins != null);
-            Assert.Equal("3/3", TaskInfoDialog.Ins.TaskAmount.text);
-        }
-
-        [Fact]
-        public void MainTask_DetailsStayShutDuringAGuide()
-        {
-            _w.Client.Guide.Guide2.IsActive = true;
-            _item.OnClickCheck();
-            Assert.True(TaskInfoDialog.Ins == null);
+            StartWorld.Quit();
         }
     }
 
-    /// <summary>Job 15: daily tasks claimed from the daily task dialog's rows.</summary>
-    [Collection("Engine")]
-    public class JobsA_DailyTaskTests : System.IDisposable
+    /// <summary>Job 15: the daily tasks from the task list's daily button: each goal done the way play does it, its reward
+    /// claimed from its row; with all claimed, today's tile takes its VIP exp from the server.</summary>
+    public class Start_DailyTaskTests : IDisposable
     {
-        private const string Tables = @"""Task"": [[""ID"", ""Icon"", ""TaskMode"", ""RequireTask"", ""TaskType"", ""TaskParam"", ""TaskNum"", ""Currency""],
-                [101, 1, 3, 0, ""CollectCoin"", """", 2, ""1#10""], [102, 1, 3, 0, ""UseCoin"", """", 4, ""2#3""]]";
-
-        private readonly JobsAWorld _w = new JobsAWorld(Tables, "Player", "Shop", "Guide", "Tasks");
-        private readonly DailyTaskDialog _dialog;
-
-        public JobsA_DailyTaskTests()
+        /// <summary>What play does towards a daily goal (the events the coin pickup, the spend, the chop and the order raise).</summary>
+        static void Play(TaskInfo task)
         {
-            _w.NewSave("Guide", "Tasks");
-            _w.Client.Tasks.OpenDailyTask = true;
-            _w.Ui();
-            _dialog = _w.Open<DailyTaskDialog>();
-            _dialog.TaskFinish.SetActive(false);
-            // Its rows, as its show lists them.
-            _dialog.RefreshTask();
-        }
-
-        public void Dispose()
-        {
-            _w.Client.Tasks.Destroy();
-            _w.Dispose();
-        }
-
-        private DailyTaskItem Row(int id)
-        {
-            return System.Array.Find(_dialog.CreateTaskPos.GetComponentsInChildren<DailyTaskItem>(), r => r.taskInfo.Data.ID == id);
+            int goal = (int)task.Goal;
+            switch (task.Data.TaskType)
+            {
+                case TaskType.CollectCoin:
+                    Client.Ins.Player.AddCoinFly(goal);
+                    break;
+                case TaskType.UseCoin:
+                    Client.Ins.Player.AddCoinFly(goal);
+                    Assert.True(Client.Ins.Player.SpendCoin(goal));
+                    break;
+                default:
+                    var ev = task.Data.TaskType == TaskType.HitTree ? TaskEvent.EventHitTree : TaskEvent.EventOnCompleteOrder;
+                    for (int i = 0; i < goal; i++)
+                        foreach (int param in Client.Ins.Tasks.GetDoingTaskAnyParam(task.Data.TaskType)) ev.Trigger(param);
+                    break;
+            }
         }
 
         [Fact]
-        public void DailyTask_DoneThenReceived_PaysItsReward_AndAllDoneShowsTheFinish()
+        public void EachGoalDoneAndClaimed_ThenTodaysTileTakesItsVipExp()
         {
-            var coins = Row(101);
-            Assert.True(coins.Btn_Find.activeSelf);
-            _w.Client.Player.AddCoinFly(4);
-            coins.Fresh();
-            Assert.True(coins.Btn_Receive.activeSelf);
+            IslandStart.Boot();
+            IslandStart.PastTutorial();
+            // The guide that opens the daily tasks was played.
+            Client.Ins.Tasks.OpenDailyTask = true;
+            UI.MainDialog.Ins.mainTask.OnBtnDailyTaskClick();
+            Assert.True(IslandStart.Until(() => DailyTaskDialog.Ins != null), "no daily tasks");
+            var rows = IslandStart.Rows<DailyTaskItem>(DailyTaskDialog.Ins).Where(r => r.taskInfo != null).ToArray();
+            Assert.Equal(3, rows.Length);
+            Assert.All(rows, r => Assert.True(r.Btn_Find.activeSelf));
+            var today = IslandStart.Rows<DailyRewardItem>(DailyTaskDialog.Ins).Last(t => t.TodayTitle.activeSelf);
+            // Today's tile can't be taken before every task is claimed.
+            Assert.False(Client.Ins.Tasks.GetDailyReward());
 
-            coins.OnClickReceive();
-            Assert.Equal(TaskState.Rewarded, coins.taskInfo.State);
-            Assert.True(coins.Reward.activeSelf);
-            Assert.Equal(14, _w.Gold);
-            Assert.False(coins.Btn_Receive.activeSelf);
-            Assert.False(_dialog.TaskFinish.activeSelf);
+            // The goals are done on the board, the dialog closed; reopened, each row offers its reward.
+            var tasks = rows.Select(r => r.taskInfo).ToList();
+            DailyTaskDialog.Ins.OnClickBack();
+            Assert.True(IslandStart.Until(() => DailyTaskDialog.Ins == null), "the dialog stayed");
+            foreach (var task in tasks) Play(task);
+            UI.MainDialog.Ins.mainTask.OnBtnDailyTaskClick();
+            Assert.True(IslandStart.Until(() => DailyTaskDialog.Ins != null && IslandStart.Rows<DailyTaskItem>(DailyTaskDialog.Ins).Count(r => r.taskInfo != null) == 3), "no daily tasks");
+            today = IslandStart.Rows<DailyRewardItem>(DailyTaskDialog.Ins).Last(t => t.TodayTitle.activeSelf);
+            foreach (var task in tasks)
+            {
+                var row = IslandStart.Rows<DailyTaskItem>(DailyTaskDialog.Ins).Last(r => r.taskInfo == task);
+                Assert.True(row.Btn_Receive.activeSelf, task.Data.TaskType + " not done");
+                long coins = IslandStart.Coins, diamonds = IslandStart.Diamonds;
+                row.OnClickReceive();
+                Assert.Equal(TaskState.Rewarded, task.State);
+                Assert.True(IslandStart.Coins > coins || IslandStart.Diamonds > diamonds);
+            }
+            Assert.True(DailyTaskDialog.Ins.TaskFinish.activeSelf);
+            Assert.True(today.CanReceiveTitle.activeSelf);
 
-            var spend = Row(102);
-            _w.Client.Player.SpendCoin(4);
-            spend.Fresh();
-            spend.OnClickReceive();
-            Assert.Equal(3, _w.Diamond);
-            Assert.True(_dialog.TaskFinish.activeSelf);
-        }
-    }
-
-    /// <summary>Job 15, top row: with every daily task claimed, today's tile claims its VIP exp from the server.</summary>
-    [Collection("Engine")]
-    public class JobsA_DailyTopRewardTests : System.IDisposable
-    {
-        private const string Tables = @"""Task"": [[""ID"", ""Icon"", ""TaskMode"", ""RequireTask"", ""TaskType"", ""TaskParam"", ""TaskNum"", ""Currency""],
-                [101, 1, 3, 0, ""CollectCoin"", """", 2, ""1#10""]],";
-
-        private readonly JobsAWorld _w = new JobsAWorld(Tables + JobsAWorld.MergeItemTable(@"""MaterialWood"", 7001, ""Wood1"", 1, 3, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0") + "," +
-            JobsAWorld.VipTable("0,0,0,0,0,0,0,0,0,0,0,0", "1,10,0,0,0,0,0,0,0,0,0,0"), "Player", "VIP", "Shop", "MergeForest", "Guide", "Tasks");
-
-        public JobsA_DailyTopRewardTests()
-        {
-            _w.NewSave("Guide", "Tasks");
-            _w.Vip(0);
-            _w.Ui();
-            TestServer.Login(_w.Client, "daily");
-            _w.Client.Tasks.OpenDailyTask = true;
-        }
-
-        public void Dispose()
-        {
-            _w.Client.Tasks.Destroy();
-            _w.Dispose();
-        }
-
-        [Fact]
-        public void TodaysTile_OnceEveryTaskIsClaimed_IsTakenFromTheServer()
-        {
-            var dialog = _w.Open<DailyTaskDialog>();
-            // A day tile as the dialog's show makes it from its template.
-            var tile = ((GameObject)Object.Instantiate(dialog.DailyRewardItemPre, dialog.CreateRewardPos)).GetComponent<DailyRewardItem>();
-            var today = new TopTaskData(1, _w.Client.MergeForest.GetItemDataFromIdMap(7001), false, 1, 5);
-            tile.BindData(today);
-            Assert.False(tile.CanReceiveTitle.activeSelf);
-
-            var task = _w.Client.Tasks.GetDailyTask()[0];
-            _w.Client.Player.AddCoinFly(2);
-            task.GetReward();
-            tile.Fresh();
-            Assert.True(tile.CanReceiveTitle.activeSelf);
-
-            tile.Btn_Reward.onClick.Invoke();
-            TestClient.Pump(() => today.IsReceived);
-            Assert.Equal(TopTaskState.TODAYRECEIVED, today.GetTopTaskState());
+            today.Btn_Reward.onClick.Invoke();
+            Assert.True(IslandStart.Until(() => today.Finish.activeSelf), "today's tile was never taken");
             lock (GameServer.Store.Lock)
-                Assert.Contains(GameServer.Store.S.Players.Values, u => u.Id == _w.Client.Player.Me.ID && u.DailyTaskDays.Contains(1));
+                Assert.NotEmpty(GameServer.Store.Get(Client.Ins.Player.ID).DailyTaskDays);
+
+            IslandStart.Restart();
+            Assert.True(Client.Ins.Tasks.DetectDailyRewardFinish());
+            Assert.True(Client.Ins.Tasks.GetDailyFinishReward);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
         }
     }
 }

@@ -70,6 +70,33 @@ namespace GameServer
                 ["appStoreID"] = "forest_special_offer_9_99",
                 ["order"] = 7,
             });
+            // The packs of the event and purchase dialogs (ptype = the client's ProductEnum): the 72-hour
+            // pack holds its goods and its three extra awards, the others one reward list.
+            var packs = new (int id, string name, double us, JsonArray payload)[]
+            {
+                (8, "forest_limited_pack_4_99", 4.99, new JsonArray(new JsonArray(new JsonArray(1, 1000), new JsonArray(2, 50)), new JsonArray(new JsonArray(2, 10), new JsonArray(2, 20), new JsonArray(2, 30)))),
+                (9, "forest_pass_vip_3_99", 3.99, new JsonArray(new JsonArray(2, 300))),
+                (10, "forest_pass_svip_7_99", 7.99, new JsonArray(new JsonArray(2, 600))),
+                (15, "special_offer_special", 9.99, new JsonArray(new JsonArray(2, 200))),
+                (46, "forest_monthlycard_bundle_pack", 9.99, new JsonArray(new JsonArray(2, 900))),
+                (47, "forest_continuous_recharge_pack1", 1.99, new JsonArray(new JsonArray(2, 100))),
+                (48, "forest_continuous_recharge_pack2", 4.99, new JsonArray(new JsonArray(2, 300))),
+                (49, "forest_first_charge_improve", 0.99, new JsonArray(new JsonArray(2, 100))),
+            };
+            foreach (var p in packs)
+            {
+                arr.Add(new JsonObject
+                {
+                    ["id"] = p.id,
+                    ["name"] = p.name,
+                    ["payload"] = p.payload,
+                    ["info"] = new JsonObject { ["ptype"] = p.id, ["vipExp"] = (int)Math.Round(p.us * 10), ["name"] = p.name, ["desc"] = "", ["img"] = "" },
+                    ["usPrice"] = p.us,
+                    ["cnPrice"] = Math.Round(p.us * 7),
+                    ["appStoreID"] = p.name,
+                    ["order"] = p.id,
+                });
+            }
             return arr;
         }
     }

@@ -1,0 +1,106 @@
+using System;
+using GameClient;
+using UI;
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>Jobs 51-62 from the start: the purchase dialogs reached from the main screen, the store
+    /// refusing (billing stands in unpaid), and their free parts.</summary>
+    public class Start_PacksTests : IDisposable
+    {
+        /// <summary>Boots to the main screen with every guide ended (as the tutorial's last step leaves it).</summary>
+        static void BootPastTutorial()
+        {
+            StartWorld.Boot();
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+            foreach (var f in typeof(GuideModule).GetFields())
+            {
+                if (f.GetValue(Client.Ins.Guide) is BaseGuide guide) guide.StopGuide();
+            }
+            ModJumpGuide.Ins.BackTo(null, true);
+            ModTask.Ins.BackTo(null, true);
+            ModMenu.Ins.BackTo(MainDialog.mainDialogUIGroup, true);
+            Assert.True(StartWorld.Pump(() => Client.Ins.IAP.GetProductList().Count > 0), "no store products");
+        }
+
+        /// <summary>A player's tap on the object, run until the touch is played.</summary>
+        static void Tap(GameObject go)
+        {
+            Assert.True(go.activeInHierarchy, go.name + " is not on screen");
+            TouchScreen.Tap(go);
+            Assert.True(StartWorld.Pump(() => !TouchScreen.Busy));
+        }
+
+        static void Tap(string path)
+        {
+            var go = TouchScreen.Find(path);
+            Assert.True(go != null, "nothing on screen at " + path + "\n" + TouchScreen.Describe());
+            Tap(go);
+        }
+
+        /// <summary>Taps the buy button and waits for the store's refusal toast.</summary>
+        static void BuyRefused(string path)
+        {
+            Tap(path);
+            Assert.True(StartWorld.Pump(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeSelf, 3000, 1f / 30, 20), "no refusal shown");
+            Assert.Equal(LocalizedUtil.T("DIAMONDSHOPITEM_BUYGOODS"), CommonTip.Ins.Content.text.Trim());
+            Assert.False(WaitTip.Ins != null && WaitTip.Ins.gameObject.activeInHierarchy);
+        }
+
+        // Job 52: the month cards open at level 4 (the dialog pops up once); buying either card is refused
+        // and no card is granted.
+        [Fact]
+        public void Job52_MonthCards_PurchaseRefused()
+        {
+            BootPastTutorial();
+            Client.Ins.Shop.UnlockMonthCard();
+            Assert.True(StartWorld.Pump(() => MonthCardDialog.Ins != null && MonthCardDialog.Ins.main.gameObject.activeSelf), "the month card dialog never showed");
+            const string dialog = "CanvasNode/ModMenu/MonthCardDialog(Clone)";
+            BuyRefused(dialog + "/buyBtn1/Buy");
+            BuyRefused(dialog + "/buyBtn2/Buy");
+            Assert.Empty(Client.Ins.Shop.sMonthCardBuys);
+            Assert.Empty(Client.Ins.Shop.bMonthCardBuys);
+            Assert.Equal(MonthCardState.cantBuy, Client.Ins.Shop.GetMonthSCardState());
+        }
+
+        // Job 53: closing the first month card popup offers the big card's trial, which starts at once
+        // (three days, one more worker), shows on the main screen and is kept after a restart; the
+        // trial's open button leads back to the cards.
+        [Fact]
+        public void Job53_MonthCardTrial_StartsOnceAndIsKept()
+        {
+            BootPastTutorial();
+            int workers = Client.Ins.Worker.GetWorkerNum();
+            Client.Ins.Shop.UnlockMonthCard();
+            Assert.True(StartWorld.Pump(() => MonthCardDialog.Ins != null && MonthCardDialog.Ins.main.gameObject.activeSelf), "the month card dialog never showed");
+            Tap("CanvasNode/ModMenu/MonthCardDialog(Clone)/closeBtn");
+            Assert.True(StartWorld.Pump(() => MonthCardLimitDialog.Ins != null && MonthCardLimitDialog.Ins.Using.activeSelf), "the trial dialog never showed");
+            long end = Client.Ins.Shop.bMonthCardTrialEnd;
+            Assert.InRange(end - SUtility.Stamp_NowDateTime, 259190, 259200);
+            Assert.Equal(workers + 1, Client.Ins.Worker.GetWorkerNum());
+            Assert.Equal(MonthCardState.canGet, Client.Ins.Shop.GetMonthBCardState());
+
+            Tap("CanvasNode/ModTip/MonthCardLimitDialog(Clone)/Btn_open");
+            Assert.True(StartWorld.Pump(() => MonthCardLimitDialog.Ins == null && MonthCardDialog.Ins != null && MonthCardDialog.Ins.main.gameObject.activeSelf), "the cards never showed again");
+            Assert.True(MonthCardDialog.Ins.buyBtn2.transform.GetChild(1).gameObject.activeSelf);
+            Tap("CanvasNode/ModMenu/MonthCardDialog(Clone)/closeBtn");
+            Assert.True(StartWorld.Pump(() => MonthCardDialog.Ins == null && MonthCardLimitDialog.Ins == null));
+            Assert.True(MainDialog.Ins.monthCard.gameObject.activeInHierarchy);
+
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            Client.Ins.SaveLocalGameData(true);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.Equal(end, Client.Ins.Shop.bMonthCardTrialEnd);
+            Assert.True(Client.Ins.Shop.isOpenMonthCard);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+}

@@ -98,6 +98,34 @@ namespace GameClient.Tests
             Assert.True(Client.Ins.Shop.isOpenMonthCard);
         }
 
+        // Job 54: when the card trial ends the month-card bundle is offered for an hour; buying it is refused
+        // (no card), and closing it leaves its icon with the countdown on the main screen, which opens it again.
+        [Fact]
+        public void Job54_MonthCardBundle_PurchaseRefused()
+        {
+            BootPastTutorial();
+            var shop = Client.Ins.Shop;
+            shop.isOpenMonthCard = true;
+            // The three days of the trial have gone by.
+            shop.bMonthCardTrialEnd = SUtility.Stamp_NowDateTime - 1;
+            Assert.True(StartWorld.Pump(() => MonthCardCombinationDialog.Ins != null && MonthCardCombinationDialog.Ins.canvasMain.alpha > 0.99f), "the bundle never showed");
+            Assert.InRange(shop.CombinationCardEnd - SUtility.Stamp_NowDateTime, 3590, 3600);
+            const string dialog = "CanvasNode/ModMenu/MonthCardCombinationDialog(Clone)";
+            Assert.StartsWith("$9.99", TouchScreen.Find(dialog + "/txtPrice").GetComponent<UnityEngine.UI.Text>().text);
+
+            Tap(dialog + "/canvasMain/BtnBuy");
+            Assert.True(StartWorld.Pump(() => !(WaitTip.Ins != null && WaitTip.Ins.gameObject.activeInHierarchy), 3000, 1f / 30, 20));
+            Assert.Empty(shop.sMonthCardBuys);
+            Assert.Empty(shop.bMonthCardBuys);
+            Assert.True(shop.CombinationCardEnd > 0);
+
+            Tap(dialog + "/closeBtn");
+            Assert.True(StartWorld.Pump(() => MonthCardCombinationDialog.Ins == null), "the bundle never closed");
+            Assert.True(StartWorld.Pump(() => MainDialog.Ins.monthCardCombination.gameObject.activeInHierarchy && MainDialog.Ins.Txt_CombinationTime.text.Length > 0));
+            Tap(MainDialog.Ins.monthCardCombination.gameObject);
+            Assert.True(StartWorld.Pump(() => MonthCardCombinationDialog.Ins != null), "the icon never opened the bundle");
+        }
+
         public void Dispose()
         {
             StartWorld.Quit();

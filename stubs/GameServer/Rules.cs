@@ -71,7 +71,7 @@ namespace GameServer
                 ["order"] = 7,
             });
             // The packs of the event and purchase dialogs (ptype = the client's ProductEnum): the 72-hour
-            // pack holds its goods and its three extra awards, the others one reward list.
+            // pack holds its goods and its three extra awards, the first-charge pack one list a day, the others one reward list.
             var packs = new (int id, string name, double us, JsonArray payload)[]
             {
                 (8, "forest_limited_pack_4_99", 4.99, new JsonArray(new JsonArray(new JsonArray(1, 1000), new JsonArray(2, 50)), new JsonArray(new JsonArray(2, 10), new JsonArray(2, 20), new JsonArray(2, 30)))),
@@ -81,7 +81,7 @@ namespace GameServer
                 (46, "forest_monthlycard_bundle_pack", 9.99, new JsonArray(new JsonArray(2, 900))),
                 (47, "forest_continuous_recharge_pack1", 1.99, new JsonArray(new JsonArray(2, 100))),
                 (48, "forest_continuous_recharge_pack2", 4.99, new JsonArray(new JsonArray(2, 300))),
-                (49, "forest_first_charge_improve", 0.99, new JsonArray(new JsonArray(2, 100))),
+                (49, "forest_first_charge_improve", 0.99, new JsonArray(slot(), slot(), slot())),
             };
             foreach (var p in packs)
             {

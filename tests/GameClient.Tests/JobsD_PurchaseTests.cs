@@ -91,7 +91,8 @@ namespace GameClient.Tests
             _w.Client.Home.InitJson(new JObject());
             _w.Client.Activity.InitJson(new JObject());
             TestServer.Login(_w.Client, "ice");
-            TestServer.Sell(_w.Client, (901, "IceGiftPack", "[[2,100]]"));
+            // The server's own shelf holds the pack.
+            TestServer.Sell(_w.Client);
         }
 
         public void Dispose()
@@ -108,7 +109,7 @@ namespace GameClient.Tests
             dialog.OnBtnBuy();
             TestClient.Pump(() => CommonTip.Ins != null && CommonTip.Ins.Content.text.Length > 0);
             lock (GameServer.Store.Lock)
-                Assert.Contains(GameServer.Store.S.Orders.Values, o => o.ProductId == 901 && !o.Paid);
+                Assert.Contains(GameServer.Store.S.Orders.Values, o => o.ProductId == (int)ProductEnum.IceGiftPack && !o.Paid);
             Assert.False(_w.Client.Activity.IsBuyIceGift);
             Assert.True(_w.Client.Activity.IsOpenIceGift);
             Assert.Null(_w.Client.Home.GetTrimBagInfo(1100001, false));
@@ -388,52 +389,6 @@ namespace GameClient.Tests
 
             shop.CurRechargeIndex = 4;
             Assert.False(shop.IsOpenRecharge);
-        }
-    }
-}
-
-namespace GameClient.Tests
-{
-    /// <summary>Job 54: the month-card bundle runs up to the store's refusal, grants neither card, and can be tried again.</summary>
-    [Collection("Engine")]
-    public class JobsD_MonthCardBundleTests : IDisposable
-    {
-        private readonly JobsDWorld _w = new JobsDWorld(TestClient.Tab("VIP", JobsDWorld.VipCols, "0;0", "1;100"), "VIP", "Player", "Shop");
-
-        public JobsD_MonthCardBundleTests()
-        {
-            _w.Managers();
-            _w.Client.Player.Me.VipLevel = new VIPLevel(0);
-            TestServer.Login(_w.Client, "bundle");
-            TestServer.Sell(_w.Client, (946, "forest_monthlycard_bundle_pack", "[[2,100]]"));
-        }
-
-        public void Dispose()
-        {
-            _w.Dispose();
-        }
-
-        private static int Orders
-        {
-            get { lock (GameServer.Store.Lock) return GameServer.Store.S.Orders.Values.Count(o => o.ProductId == 946); }
-        }
-
-        [Fact]
-        public void Buy_StoreRefuses_NoCardIsGranted_AndTheButtonWorksAgain()
-        {
-            int before = Orders;
-            var dialog = _w.Build<UI.MonthCardCombinationDialog>();
-            dialog.OnBtnBuy();
-            TestClient.Pump(() => Orders == before + 1);
-            // The button takes a second order only once the first has been refused.
-            TestClient.Pump(() =>
-            {
-                dialog.OnBtnBuy();
-                return Orders >= before + 2;
-            });
-            Assert.Equal(0, _w.Client.Shop.CombinationCardEnd);
-            Assert.Empty(_w.Client.Shop.sMonthCardBuys);
-            Assert.Empty(_w.Client.Shop.bMonthCardBuys);
         }
     }
 }

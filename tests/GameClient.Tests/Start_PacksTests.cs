@@ -43,6 +43,8 @@ namespace GameClient.Tests
         /// <summary>Taps the buy button and waits for the store's refusal toast.</summary>
         static void BuyRefused(string path)
         {
+            // An earlier toast has gone.
+            Assert.True(StartWorld.Pump(() => CommonTip.Ins == null || !CommonTip.Ins.gameObject.activeSelf));
             Tap(path);
             Assert.True(StartWorld.Pump(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeSelf, 3000, 1f / 30, 20), "no refusal shown");
             Assert.Equal(LocalizedUtil.T("DIAMONDSHOPITEM_BUYGOODS"), CommonTip.Ins.Content.text.Trim());
@@ -58,8 +60,8 @@ namespace GameClient.Tests
             Client.Ins.Shop.UnlockMonthCard();
             Assert.True(StartWorld.Pump(() => MonthCardDialog.Ins != null && MonthCardDialog.Ins.main.gameObject.activeSelf), "the month card dialog never showed");
             const string dialog = "CanvasNode/ModMenu/MonthCardDialog(Clone)";
-            BuyRefused(dialog + "/buyBtn1/Buy");
             BuyRefused(dialog + "/buyBtn2/Buy");
+            BuyRefused(dialog + "/buyBtn1/Buy");
             Assert.Empty(Client.Ins.Shop.sMonthCardBuys);
             Assert.Empty(Client.Ins.Shop.bMonthCardBuys);
             Assert.Equal(MonthCardState.cantBuy, Client.Ins.Shop.GetMonthSCardState());

@@ -9,7 +9,8 @@
 // left empty; "/Child/Grand: Type ..." a
 // child by name (in line order). Serialized reference fields that no line names get a blank placeholder (a
 // child object for a component or GameObject field). A data asset with an "<path>.atlas" file (one sprite name
-// a line) gets those sprites in its Sprite array; other assets (sprites, textures, clips, materials ...) are
+// a line) gets those sprites in its Sprite array, one with an "<path>.asset" file ("field = value" lines) those
+// serialized fields; other assets (sprites, textures, clips, materials ...) are
 // blank placeholder objects. A missing prefab or text file gives null, as Unity does.
 using System;
 using System.Collections;
@@ -161,6 +162,8 @@ namespace UnityEngine
                 GameObject go = (GameObject)Create(path, typeof(GameObject));
                 return go != null ? go.GetComponent(type) : null;
             }
+            string data = typeof(ScriptableObject).IsAssignableFrom(type) ? Find(path, new[] { ".asset" }) : null;
+            if (data != null) return Prefabs.BuildData(type, name, File.ReadAllLines(data));
             string atlas = typeof(ScriptableObject).IsAssignableFrom(type) ? Find(path, new[] { ".atlas" }) : null;
             if (atlas != null) return Prefabs.BuildAtlas(type, name, File.ReadAllLines(atlas));
             return Prefabs.Placeholder(type, name);
@@ -511,6 +514,23 @@ namespace UnityEngine
                 }
                 if (value != null) f.SetValue(target, value);
             }
+        }
+
+        /// <summary>A data asset whose serialized fields its "field = value" lines set (e.g. a tile's
+        /// `m_DefaultGameObject = RuleTiles/Bush`, the prefab it spawns).</summary>
+        internal static Object BuildData(Type type, string name, IEnumerable<string> lines)
+        {
+            Object asset = Placeholder(type, name);
+            foreach (string raw in lines)
+            {
+                string line = raw.Trim();
+                int eq = line.IndexOf('=');
+                if (line.Length == 0 || line.StartsWith("#") || eq < 0) continue;
+                FieldInfo f = SerializedFields(type).FirstOrDefault(x => x.Name == line.Substring(0, eq).Trim());
+                if (f == null) { Debug.LogError("Asset '" + name + "': no serialized field in '" + line + "'"); continue; }
+                f.SetValue(asset, Value(line.Substring(eq + 1).Trim(), f.FieldType));
+            }
+            return asset;
         }
 
         /// <summary>A data asset whose Sprite array holds blank sprites of the listed names.</summary>

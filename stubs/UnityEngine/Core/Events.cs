@@ -44,6 +44,12 @@ namespace UnityEngine.Events
                 }
         }
 
+        /// <summary>Gives an event held inside a component's serialized data (not one of its own fields) its owner.</summary>
+        internal static void SetOwner(UnityEventBase e, UnityEngine.Component owner)
+        {
+            e.m_Owner = owner;
+        }
+
         /// <summary>Runs the persistent calls with the event's arguments (or each call's own argument).</summary>
         protected void InvokePersistent(params object[] args)
         {

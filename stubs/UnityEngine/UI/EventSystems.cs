@@ -154,6 +154,39 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    /// <summary>Only its enabled flag is used; entries are never configured here.</summary>
-    public class EventTrigger : MonoBehaviour { }
+    public enum EventTriggerType { PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4 }
+
+    /// <summary>Runs its editor-wired entries (a prefab file's `m_Delegates[1]:`, `m_Delegates/eventID = PointerClick`,
+    /// `m_Delegates/callback = Method`) on the pointer events delivered to its object, while enabled.</summary>
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+    {
+        [System.Serializable]
+        public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
+
+        [System.Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        [SerializeField] List<Entry> m_Delegates;
+
+        void Awake()
+        {
+            foreach (Entry e in m_Delegates ?? new List<Entry>()) Events.UnityEventBase.SetOwner(e.callback, this);
+        }
+
+        void Execute(EventTriggerType id, BaseEventData data)
+        {
+            foreach (Entry e in m_Delegates ?? new List<Entry>())
+            {
+                if (e.eventID == id) e.callback.Invoke(data);
+            }
+        }
+
+        public void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
+        public void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
+        public void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
+    }
 }

@@ -113,10 +113,21 @@ namespace Start
                 EngineHost.Build("HomeInputManager", "Game.HomeInputManager");
             });
             // The side island is loaded under both spellings the code uses.
-            EngineHost.RegisterScene("SubIslandScene", () => EngineHost.Build("SubIsland", "SubIsland"));
-            EngineHost.RegisterScene("SubislandScene", () => EngineHost.Build("SubIsland", "SubIsland"));
+            EngineHost.RegisterScene("SubIslandScene", BuildSubIsland);
+            EngineHost.RegisterScene("SubislandScene", BuildSubIsland);
             EngineHost.RegisterScene("HomeStarDesignScene", () => EngineHost.Build("HomeStarDesignManager", "Game.HomeStarDesignManager"));
             EngineHost.RegisterScene("HomeCallForIdeasScene", () => EngineHost.Build("HomeCallForIdeasManager", "Game.HomeCallForIdeasManager"));
+        }
+
+        /// <summary>The side island: its camera, map, path finder, hero, NPCs, guides, story events and touch flags (their prefab
+        /// files under Scenes/SubIslandScene), woken in that order.</summary>
+        static void BuildSubIsland()
+        {
+            foreach (string root in new[] { "SubIslandCamera", "SubIsland", "AstarPath", "SubislandMapMgr", "HeroMgr", "SubNPCMgr", "SubGuideMgr", "SubEventManager", "InputManager" })
+            {
+                Spawn("Scenes/SubIslandScene/" + root, null);
+            }
+            Object.FindObjectOfType<SubIslandCamera>().mainCamera.tag = "MainCamera";
         }
 
         /// <summary>The island's map over the board: the area locks' markers, fog shadows, VIP clouds, the shovel.</summary>

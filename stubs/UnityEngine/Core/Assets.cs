@@ -5,7 +5,7 @@
 // line ('#' a comment): "Type" a root component; "field: Type ..." a child named field with those components
 // bound to that serialized field of the first root component having it; "a/b: ..." field b of what a is bound
 // to; "field[N]: ..." N such children for an array or List; "field = Some/Path" a template (that prefab or
-// asset; its component for a component field); "field = \"text\"" a plain value; "field = null" a reference
+// asset; its component for a component field); "field = ." the object the line is on (its own component); "field = \"text\"" a plain value; "field = null" a reference
 // left empty; "/Child/Grand: Type ..." a
 // child by name (in line order). Serialized reference fields that no line names get a blank placeholder (a
 // child object for a component or GameObject field). A data asset with an "<path>.atlas" file (one sprite name
@@ -319,6 +319,7 @@ namespace UnityEngine
                 {
                     object v;
                     if (assign && typeof(Events.UnityEventBase).IsAssignableFrom(et)) v = Events.UnityEventBase.WithCalls(f.GetValue(target) ?? Activator.CreateInstance(et, true), rhs.Trim('"'));
+                    else if (assign && rhs == ".") v = et == typeof(GameObject) ? owner.Host : typeof(Transform).IsAssignableFrom(et) ? owner.Host.transform : (object)owner.Host.GetComponent(et);
                     else if (assign) v = Value(rhs, et);
                     else if (typeof(Object).IsAssignableFrom(et)) v = MakeBound(fieldName, owner.Host, et, types);
                     else v = count < 0 && f.GetValue(target) != null ? f.GetValue(target) : Activator.CreateInstance(et, true);

@@ -166,9 +166,12 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>A serialized field of this type that a prefab leaves unset is an empty curve, as Unity's serializer gives.</summary>
+    [System.Serializable]
     public class AnimationCurve
     {
         public Keyframe[] keys;
+        AnimationCurve() : this(new Keyframe[0]) { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
 
         /// <summary>Cubic Hermite between the keys around time, clamped to the first and last keys.</summary>

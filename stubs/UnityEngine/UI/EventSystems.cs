@@ -172,16 +172,14 @@ namespace UnityEngine.EventSystems
 
         [SerializeField] List<Entry> m_Delegates;
 
-        void Awake()
-        {
-            foreach (Entry e in m_Delegates ?? new List<Entry>()) Events.UnityEventBase.SetOwner(e.callback, this);
-        }
-
         void Execute(EventTriggerType id, BaseEventData data)
         {
             foreach (Entry e in m_Delegates ?? new List<Entry>())
             {
-                if (e.eventID == id) e.callback.Invoke(data);
+                if (e.eventID != id) continue;
+                // The entries' calls run on this trigger's object (a clone's own, not its prefab's).
+                Events.UnityEventBase.SetOwner(e.callback, this);
+                e.callback.Invoke(data);
             }
         }
 

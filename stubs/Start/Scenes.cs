@@ -30,7 +30,9 @@ namespace Start
                 GameObject manager = EngineHost.Build("ManagerNode", "Game.ManagerNode");
                 Child(manager, "AudioManager", "UI.AudioManager");
                 // The flying icon the effects pool clones is an image that fades (its pool a canvas of its own).
-                Child(manager, "EffectManager", "FX.EffectManager", "UIPool: FX.UICanvasPool UnityEngine.Canvas", "UIPool/itemImg: UnityEngine.UI.Image UnityEngine.CanvasGroup");
+                // The word that rises where something is collected on an island: an icon and its amount.
+                Child(manager, "EffectManager", "FX.EffectManager", "UIPool: FX.UICanvasPool UnityEngine.Canvas", "UIPool/itemImg: UnityEngine.UI.Image UnityEngine.CanvasGroup",
+                    "islandObjectPool/CollecetTipItem3D: FX.CollectTipItem3D");
                 Child(manager, "EffectManager3D", "FX.EffectManager3D");
                 Child(manager, "TipsManager", "TipsManager");
                 EngineHost.Build("CameraNode", "Game.CameraNode");

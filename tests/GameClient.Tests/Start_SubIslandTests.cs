@@ -1,6 +1,7 @@
 using System;
 using Game;
 using UI;
+using XUI;
 using UnityEngine;
 using Xunit;
 
@@ -50,6 +51,91 @@ namespace GameClient.Tests
             }
         }
 
+        /// <summary>Stage 1's first story as the player goes through it: its talk, the items it gives, the task it opens.</summary>
+        static void PassFirstStory()
+        {
+            TalkThrough();
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "GetItemDialog(Clone)/BtnTake") != null, 300), "the story gave nothing");
+            Tap(Menu + "GetItemDialog(Clone)/BtnTake");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)/btnClose") != null, 300), "the story opened no task");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "AddTaskDialog(Clone)/btnClose");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)") == null), "the new task never flew to the list");
+        }
+
+        /// <summary>The screen path of a side island obstacle's object (what the player taps on the map).</summary>
+        static string Obstacle(string id)
+        {
+            return TouchScreen.PathOf(Client.Ins.SubIsland.ObstacleBaseDic[id].gameObject);
+        }
+
+        /// <summary>Two taps on an obstacle (its cost, then the hero sent), played until the hero's work on it ends.</summary>
+        static void Clear(string id)
+        {
+            var island = Client.Ins.SubIsland;
+            Tap(Obstacle(id));
+            Assert.Equal(id, island.lastClick);
+            Assert.NotNull(island.oldTips);
+            Tap(Obstacle(id));
+            Assert.True(StartWorld.Pump(() => island.GetActiveObstacleInfo(id) == null && !island.lockAction, 900), id + " was never cleared");
+            StartWorld.Pump(() => false, 60);
+        }
+
+        // Job 64: the hero digs a bush (Soil) and chops a tree (CutDown) the player taps twice, each costing its
+        // stamina and dropping its items into the bag; with too little stamina the tap opens the stamina shop;
+        // the ad chest's video never finishes, so the chest stays. Kept after a restart.
+        [Fact]
+        public void Job64_ExploreDigChopAndTheAdChest()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            PassFirstStory();
+            var island = Client.Ins.SubIsland;
+            var bag = Client.Ins.SubBag;
+            int stamina = Client.Ins.SubPlayer.GetStamina(), grass = bag.GetSubitemCount(101), wood = bag.GetSubitemCount(103);
+            var events = new System.Collections.Generic.List<string>();
+            island.characterState.fsm.OnSoilEnter += o => events.Add("Soil");
+            island.characterState.fsm.OnCutDownEnter += o => events.Add("CutDown");
+
+            Clear("bush1");
+            Assert.Equal(new[] { "Soil" }, events);
+            Assert.Equal(stamina - 2, Client.Ins.SubPlayer.GetStamina());
+            Assert.Equal(grass + 2, bag.GetSubitemCount(101));
+            Assert.Contains("bush1", island.RemovedObstacleInfos.Keys);
+
+            Clear("tree1");
+            Assert.Equal(new[] { "Soil", "CutDown" }, events);
+            Assert.Equal(stamina - 5, Client.Ins.SubPlayer.GetStamina());
+            Assert.Equal(wood + 2, bag.GetSubitemCount(103));
+
+            // Too little stamina for the other bush: the stamina shop, not the hero.
+            Client.Ins.SubPlayer.SpendEnergy(Client.Ins.SubPlayer.GetStamina() - 1);
+            Tap(Obstacle("bush2"));
+            Tap(Obstacle("bush2"));
+            Assert.True(StartWorld.Pump(() => SubPhysicalShopDialog.Ins != null, 100), "no stamina shop");
+            Assert.False(island.lockAction);
+            Assert.NotNull(island.GetActiveObstacleInfo("bush2"));
+            UIMod<ModMenu>.Ins.Back(true);
+
+            // The ad chest: the video never finishes, the chest stays.
+            Tap(Obstacle("adchest1"));
+            Assert.True(StartWorld.Pump(() => SubAdTreasureDialog.Ins != null, 100), "no ad chest dialog");
+            Tap(Menu + "SubAdTreasureDialog(Clone)/BtnWatch");
+            Tap(Menu + "SubAdTreasureDialog(Clone)/BtnClose");
+            Assert.True(StartWorld.Pump(() => SubAdTreasureDialog.Ins == null, 100));
+            Assert.NotNull(island.GetActiveObstacleInfo("adchest1"));
+
+            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            GoToIsland();
+            Assert.Null(Client.Ins.SubIsland.GetActiveObstacleInfo("bush1"));
+            Assert.Null(Client.Ins.SubIsland.GetActiveObstacleInfo("tree1"));
+            Assert.Equal(grass + 2, Client.Ins.SubBag.GetSubitemCount(101));
+        }
+
         /// <summary>The side island part of the player's save on the server (Storage.setViceIslandData).</summary>
         static Auth.PbSubPlayer ServerSubPlayer()
         {
@@ -76,14 +162,7 @@ namespace GameClient.Tests
             GoToIsland();
             Assert.Equal("SubIslandScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.Equal(1, Client.Ins.SubIsland.CurrentStage);
-            // The stage's first story: its talk, the items it gives, the task it opens.
-            TalkThrough();
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "GetItemDialog(Clone)/BtnTake") != null, 300), "the story gave nothing");
-            Tap(Menu + "GetItemDialog(Clone)/BtnTake");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)/btnClose") != null, 300), "the story opened no task");
-            StartWorld.Pump(() => false, 30);
-            Tap(Menu + "AddTaskDialog(Clone)/btnClose");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)") == null), "the new task never flew to the list");
+            PassFirstStory();
             Assert.True(Client.Ins.SubStory.GetStory(1).HasDone);
             Assert.Equal(1, Client.Ins.SubPlayer.PassedStage);
 

@@ -30,7 +30,9 @@ namespace Start
                 GameObject manager = EngineHost.Build("ManagerNode", "Game.ManagerNode");
                 Child(manager, "AudioManager", "UI.AudioManager");
                 // The flying icon the effects pool clones is an image that fades (its pool a canvas of its own).
-                Child(manager, "EffectManager", "FX.EffectManager", "UIPool: FX.UICanvasPool UnityEngine.Canvas", "UIPool/itemImg: UnityEngine.UI.Image UnityEngine.CanvasGroup");
+                // The word that rises where something is collected on an island: an icon and its amount.
+                Child(manager, "EffectManager", "FX.EffectManager", "UIPool: FX.UICanvasPool UnityEngine.Canvas", "UIPool/itemImg: UnityEngine.UI.Image UnityEngine.CanvasGroup",
+                    "islandObjectPool/CollecetTipItem3D: FX.CollectTipItem3D");
                 Child(manager, "EffectManager3D", "FX.EffectManager3D");
                 Child(manager, "TipsManager", "TipsManager");
                 EngineHost.Build("CameraNode", "Game.CameraNode");
@@ -113,10 +115,21 @@ namespace Start
                 EngineHost.Build("HomeInputManager", "Game.HomeInputManager");
             });
             // The side island is loaded under both spellings the code uses.
-            EngineHost.RegisterScene("SubIslandScene", () => EngineHost.Build("SubIsland", "SubIsland"));
-            EngineHost.RegisterScene("SubislandScene", () => EngineHost.Build("SubIsland", "SubIsland"));
+            EngineHost.RegisterScene("SubIslandScene", BuildSubIsland);
+            EngineHost.RegisterScene("SubislandScene", BuildSubIsland);
             EngineHost.RegisterScene("HomeStarDesignScene", () => EngineHost.Build("HomeStarDesignManager", "Game.HomeStarDesignManager"));
             EngineHost.RegisterScene("HomeCallForIdeasScene", () => EngineHost.Build("HomeCallForIdeasManager", "Game.HomeCallForIdeasManager"));
+        }
+
+        /// <summary>The side island: its camera, map, path finder, hero, NPCs, guides, story events and touch flags (their prefab
+        /// files under Scenes/SubIslandScene), woken in that order.</summary>
+        static void BuildSubIsland()
+        {
+            foreach (string root in new[] { "SubIslandCamera", "SubIsland", "AstarPath", "SubislandMapMgr", "HeroMgr", "SubNPCMgr", "SubGuideMgr", "SubEventManager", "InputManager" })
+            {
+                Spawn("Scenes/SubIslandScene/" + root, null);
+            }
+            Object.FindObjectOfType<SubIslandCamera>().mainCamera.tag = "MainCamera";
         }
 
         /// <summary>The island's map over the board: the area locks' markers, fog shadows, VIP clouds, the shovel.</summary>

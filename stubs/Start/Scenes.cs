@@ -14,6 +14,9 @@ namespace Start
         /// ("Row{i / COLS}/Grid{i}") at world (i % COLS, i / COLS).</summary>
         const int BoardRows = 20;
 
+        /// <summary>The areas past the first that the map shows a lock marker for.</summary>
+        const int LockedAreas = 2;
+
         static readonly FieldInfo GridIndex = typeof(Game.GridInfo).GetField("index", BindingFlags.Instance | BindingFlags.NonPublic);
 
         public static void Register()
@@ -26,7 +29,10 @@ namespace Start
                 GameObject canvas = EngineHost.Build("CanvasNode", "Game.CanvasNode");
                 GameObject manager = EngineHost.Build("ManagerNode", "Game.ManagerNode");
                 Child(manager, "AudioManager", "UI.AudioManager");
-                Child(manager, "EffectManager", "FX.EffectManager");
+                // The flying icon the effects pool clones is an image that fades (its pool a canvas of its own).
+                // The word that rises where something is collected on an island: an icon and its amount.
+                Child(manager, "EffectManager", "FX.EffectManager", "UIPool: FX.UICanvasPool UnityEngine.Canvas", "UIPool/itemImg: UnityEngine.UI.Image UnityEngine.CanvasGroup",
+                    "islandObjectPool/CollecetTipItem3D: FX.CollectTipItem3D");
                 Child(manager, "EffectManager3D", "FX.EffectManager3D");
                 Child(manager, "TipsManager", "TipsManager");
                 EngineHost.Build("CameraNode", "Game.CameraNode");
@@ -40,6 +46,8 @@ namespace Start
             EngineHost.RegisterScene("TileScene", () =>
             {
                 var manager = EngineHost.Build("GameManager", "Game.GameManager").GetComponent<Game.GameManager>();
+                // What the player has picked is set at play, not held by the scene.
+                Unset(manager, "selectedGoods", "ChopShowGoods", "PickShowGoods", "SelectedItem", "DraggingItem", "selectTreeOfWorld", "selectTerrainBuilding", "selectedGrid");
                 GameObject grids = EngineHost.Build("GridsItemRoot");
                 for (int row = 0; row < BoardRows; row++)
                 {
@@ -58,12 +66,10 @@ namespace Start
                         manager.AllGridItems.Add(grid);
                     }
                 }
-                // The board pieces' prefabs the scene hands to GameManager, kept under an inactive holder.
-                GameObject prefabs = EngineHost.Build("Prefabs");
-                prefabs.SetActive(false);
-                manager.itemPrefab11 = Template(prefabs, "Item11", Piece("Game.Item11"));
-                manager.itemPrefab22 = Template(prefabs, "Item22", Piece("Game.Item22"));
-                manager.itemPrefabHuman = Template(prefabs, "ItemHuman", Piece("Game.ItemHuman"));
+                // The board pieces' prefabs the scene hands to GameManager.
+                manager.itemPrefab11 = Resources.Load<GameObject>("Scenes/TileScene/Item11");
+                manager.itemPrefab22 = Resources.Load<GameObject>("Scenes/TileScene/Item22");
+                manager.itemPrefabHuman = Resources.Load<GameObject>("Scenes/TileScene/ItemHuman");
                 // The main camera over the board's middle, the one the board code sees the board through.
                 GameObject view = EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");
                 view.tag = "MainCamera";
@@ -76,6 +82,7 @@ namespace Start
                 EngineHost.Build("InputManager", "InputManager");
                 EngineHost.Build("FloaterManager", "FloaterManager");
                 EngineHost.Build("MapLockCondManager", "Game.MapLockCondManager");
+                BuildMap();
                 Spawn("Scenes/TileScene/HomeTileManager", null);
             });
             EngineHost.RegisterScene("HomeScene", () =>
@@ -108,16 +115,70 @@ namespace Start
                 EngineHost.Build("HomeInputManager", "Game.HomeInputManager");
             });
             // The side island is loaded under both spellings the code uses.
-            EngineHost.RegisterScene("SubIslandScene", () => EngineHost.Build("SubIsland", "SubIsland"));
-            EngineHost.RegisterScene("SubislandScene", () => EngineHost.Build("SubIsland", "SubIsland"));
+            EngineHost.RegisterScene("SubIslandScene", BuildSubIsland);
+            EngineHost.RegisterScene("SubislandScene", BuildSubIsland);
             EngineHost.RegisterScene("HomeStarDesignScene", () => EngineHost.Build("HomeStarDesignManager", "Game.HomeStarDesignManager"));
             EngineHost.RegisterScene("HomeCallForIdeasScene", () => EngineHost.Build("HomeCallForIdeasManager", "Game.HomeCallForIdeasManager"));
         }
 
-        /// <summary>A board piece: touched, it runs OnEasyTouchDown; tapped, SimpleClickByET (wired in the scene's prefab).</summary>
-        static string[] Piece(string type)
+        /// <summary>The side island: its camera, map, path finder, hero, NPCs, guides, story events and touch flags (their prefab
+        /// files under Scenes/SubIslandScene), woken in that order.</summary>
+        static void BuildSubIsland()
         {
-            return new[] { type, "HedgehogTeam.EasyTouch.QuickTouch", "HedgehogTeam.EasyTouch.QuickTap", "onTouch = OnEasyTouchDown", "onTap = SimpleClickByET" };
+            foreach (string root in new[] { "SubIslandCamera", "SubIsland", "AstarPath", "SubislandMapMgr", "HeroMgr", "SubNPCMgr", "SubGuideMgr", "SubEventManager", "InputManager" })
+            {
+                Spawn("Scenes/SubIslandScene/" + root, null);
+            }
+            Object.FindObjectOfType<SubIslandCamera>().mainCamera.tag = "MainCamera";
+        }
+
+        /// <summary>The island's map over the board: the area locks' markers, fog shadows, VIP clouds, the shovel.</summary>
+        static void BuildMap()
+        {
+            const int areas = 26;
+            EngineHost.Build("MapVipLandManager", "Game.MapVipLandManager");
+            EngineHost.Build("MergeGiftManager", "Game.MergeGiftManager");
+            EngineHost.Build("Shovel", "Game.Shovel");
+            EngineHost.Build("MapVipLandClick", "Game.MapVipLandClick", "vipAreas[5]: SpriteRenderer BoxCollider2D");
+            // Each area's shadow, and its glass with two particle systems.
+            var shadow = EngineHost.Build("MapShadowManager", "Game.MapShadowManager", "mapShadowArea[" + areas + "]: SpriteRenderer").GetComponent<Game.MapShadowManager>();
+            shadow.mapShadowGlass = new GameObject[areas];
+            for (int i = 0; i < areas; i++)
+            {
+                GameObject glass = EngineHost.Build("mapShadowGlass", "UnityEngine.SpriteRenderer");
+                glass.transform.SetParent(shadow.transform, false);
+                Child(glass, "Glow", "UnityEngine.ParticleSystem");
+                Child(glass, "Burst", "UnityEngine.ParticleSystem");
+                shadow.mapShadowGlass[i] = glass;
+            }
+            // Each locked area's marker (areas 1 and 2 of Data.json's MapLockCond): its tags for a character, the
+            // level, the keys and the home level, in that order.
+            var tips = EngineHost.Build("MapTopTipManager", "Game.MapTopTipManager").GetComponent<Game.MapTopTipManager>();
+            tips.mapIndex = new GameObject[LockedAreas];
+            for (int i = 0; i < LockedAreas; i++)
+            {
+                GameObject marker = EngineHost.Build("mapIndex");
+                marker.transform.SetParent(tips.transform, false);
+                Child(marker, "TagHuman", "Game.MapLockHuman", "UnityEngine.BoxCollider2D", "lockHuman: SpriteRenderer", "unLockHuman: SpriteRenderer");
+                Child(marker, "TagLevel", "Game.MapLockLevel", "UnityEngine.BoxCollider2D");
+                Child(marker, "TagCount", "Game.MapKeyCountItems", "UnityEngine.BoxCollider2D");
+                Child(marker, "TagHome", "Game.MapLockHome", "UnityEngine.BoxCollider2D");
+                tips.mapIndex[i] = marker;
+            }
+        }
+
+        /// <summary>Empties reference fields that the scene leaves empty (the stand-in fills every one with a blank).</summary>
+        static void Unset(Component owner, params string[] fields)
+        {
+            foreach (string name in fields)
+            {
+                FieldInfo field = owner.GetType().GetField(name);
+                if (field.GetValue(owner) is Component blank && blank != null && blank.transform.parent == owner.transform)
+                {
+                    Object.DestroyImmediate(blank.gameObject);
+                }
+                field.SetValue(owner, null);
+            }
         }
 
         /// <summary>An instance of a scene object's prefab file, named as the file.</summary>
@@ -125,13 +186,6 @@ namespace Start
         {
             GameObject go = Object.Instantiate(Resources.Load<GameObject>(path), parent);
             go.name = System.IO.Path.GetFileName(path);
-            return go;
-        }
-
-        static GameObject Template(GameObject holder, string name, params string[] componentTypes)
-        {
-            GameObject go = EngineHost.Build(name, componentTypes);
-            go.transform.SetParent(holder.transform, false);
             return go;
         }
 

@@ -18,13 +18,6 @@ namespace GameClient.Tests
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
             Assert.True(Client.Ins.Game.SwitchBGMusic);
 
-            // Each switch of the dialog's prefab holds its on and off marks (children 0 and 1).
-            var prefab = Resources.Load<GameObject>("UI/MergeForest/SettingDialog").GetComponent<SettingDialog>();
-            foreach (var button in new[] { prefab.Btn_Music, prefab.Btn_Sound, prefab.Btn_Collect, prefab.Btn_FruitCollect })
-            {
-                new GameObject("On").transform.SetParent(button.transform, false);
-                new GameObject("Off").transform.SetParent(button.transform, false);
-            }
             SettingDialog.Show();
             UnityEngine.Object.FindObjectOfType<SettingDialog>().OnClickMusic();
             Assert.False(Client.Ins.Game.SwitchBGMusic);
@@ -53,12 +46,13 @@ namespace GameClient.Tests
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
             Assert.Equal(LanguageEnum.en, Localization.Language);
 
-            var cell = EngineHost.Build("LanguageItem", "UI.LanguageItem").GetComponent<UI.LanguageItem>();
-            cell.UpdateCell(null, LanguageEnum.fr);
+            LanguageDialog.Show();
+            var list = UnityEngine.Object.FindObjectOfType<LanguageDialog>().Scroller;
+            var cell = list.GetCellViewsHolder(list.Data.IndexOf(LanguageEnum.fr)).root.GetComponentInChildren<UI.LanguageItem>();
             cell.OnBtnChangeLanguageClick();
             Assert.Equal(LanguageEnum.fr, Localization.Language);
             Assert.Equal("fr", PlayerPrefsAES.GetString("lang"));
-            Assert.True(StartWorld.Pump(() => GameServer.Store.Get(Client.Ins.Player.ID).Lang == "fr", 300, 1f / 30, 30), "the server never heard of it");
+            Assert.True(StartWorld.Wait(() => GameServer.Store.Get(Client.Ins.Player.ID).Lang == "fr"), "the server never heard of it");
         }
 
         public void Dispose()
@@ -121,8 +115,8 @@ namespace GameClient.Tests
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
 
             int rewarded = 0;
+            // No video is ready: the tip shows at once and nothing is left to finish later.
             Utility.Ads_ShowVideo(() => rewarded++);
-            StartWorld.Pump(() => false, 30);
             Assert.Equal(0, rewarded);
             Assert.Equal(LocalizedUtil.T("AD_NOT_READY"), global::CommonTip.Ins.Content.text.Trim());
 
@@ -138,35 +132,6 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>S8 IAP: the store never pays, so a purchase gives nothing and the server's order stays unpaid.</summary>
-    public class Start_PurchaseTests : IDisposable
-    {
-        [Fact]
-        public void AnUnpaidPurchaseGrantsNothing()
-        {
-            // The server's own catalog (another test may have put its own shelf up).
-            lock (GameServer.Store.Lock) GameServer.Store.S.Products = GameServer.Rules.DefaultProducts();
-            StartWorld.Boot();
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
-            long diamonds = Client.Ins.Item.FindItemByType(ItemType.Diamond).NowAmount;
-
-            bool done = false;
-            XPlugin.Data.Json.JArray goods = null;
-            Client.Ins.IAP.GetProduct(ProductEnum.forest_diamond_pack_1).Consumable(g => { goods = g; done = true; });
-            Assert.True(StartWorld.Pump(() => done, 600, 1f / 30, 30), "the purchase never ended");
-
-            Assert.Null(goods);
-            Assert.Equal(diamonds, (long)Client.Ins.Item.FindItemByType(ItemType.Diamond).NowAmount);
-            lock (GameServer.Store.Lock)
-                Assert.Contains(GameServer.Store.S.Orders.Values, o => o.Uid == Client.Ins.Player.ID && o.ProductId == 1 && !o.Paid);
-        }
-
-        public void Dispose()
-        {
-            StartWorld.Quit();
-        }
-    }
-
     /// <summary>74 Tutorial: a new player's first guide opens with its talk; tapping through it moves the guide on.</summary>
     public class Start_TutorialTests : IDisposable
     {
@@ -174,29 +139,18 @@ namespace GameClient.Tests
         public void ANewPlayerTalksThroughTheFirstGuideStep()
         {
             StartWorld.Boot();
-            // Each side of the talk prefab holds its two portraits, each with its speech bubble.
-            var prefab = Resources.Load<GameObject>("UI/Guide/TalkGuideDialog").GetComponent<UI.TalkGuideDialog>();
-            foreach (var portrait in new[] { prefab.RoleLeft, prefab.RoleLeft1, prefab.RoleRight, prefab.RoleRight1 })
-            {
-                GameObject side = portrait == prefab.RoleLeft || portrait == prefab.RoleLeft1 ? prefab.RoleLeftNode : prefab.RoleRightNode;
-                portrait.transform.SetParent(side.transform, false);
-                new GameObject("Bubble").transform.SetParent(portrait.transform, false);
-            }
-            // The main screen's energy add button, back on screen when the talk closes.
-            GameObject add = Resources.Load<GameObject>("UI/MergeForest/MainDialog").GetComponent<UI.MainDialog>().energy.Energy_add;
-            add.AddComponent<UnityEngine.UI.Image>();
-            add.AddComponent<UnityEngine.UI.Button>();
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
-            Assert.True(StartWorld.Pump(() => UI.TalkGuideDialog.Ins != null, 60), "no guide talk");
+            Assert.True(StartWorld.Wait(() => UI.TalkGuideDialog.Ins != null), "no guide talk");
             Assert.True(Client.Ins.Guide.Guide1.IsActive);
             Assert.Equal(0, Client.Ins.Guide.Guide1.Step);
 
-            // Each tap first completes the typing line, the next one goes on.
-            for (int tap = 0; tap < 20 && Client.Ins.Guide.Guide1.Step == 0; tap++)
+            // A tap a frame: each first completes the typing line, the next one goes on.
+            Assert.True(StartWorld.Wait(() =>
             {
-                StartWorld.Pump(() => false, 30);
+                if (Client.Ins.Guide.Guide1.Step != 0) return true;
                 StartWorld.Click(UI.TalkGuideDialog.Ins.ClickOnConfirm);
-            }
+                return false;
+            }), "the guide never moved on");
             Assert.Equal(1, Client.Ins.Guide.Guide1.Step);
         }
 

@@ -5,11 +5,15 @@
 // line ('#' a comment): "Type" a root component; "field: Type ..." a child named field with those components
 // bound to that serialized field of the first root component having it; "a/b: ..." field b of what a is bound
 // to; "field[N]: ..." N such children for an array or List; "field = Some/Path" a template (that prefab or
-// asset; its component for a component field); "field = \"text\"" a plain value; "/Child/Grand: Type ..." a
+// asset; its component for a component field); "field = ." the object the line is on (its own component); "field = \"text\"" a plain value; "field = null" a reference
+// left empty; "/Child/Grand: Type ..." a
 // child by name (in line order). Serialized reference fields that no line names get a blank placeholder (a
 // child object for a component or GameObject field). A data asset with an "<path>.atlas" file (one sprite name
-// a line) gets those sprites in its Sprite array; other assets (sprites, textures, clips, materials ...) are
+// a line) gets those sprites in its Sprite array, one with an "<path>.asset" file ("field = value" lines) those
+// serialized fields; other assets (sprites, textures, clips, materials ...) are
 // blank placeholder objects. A missing prefab or text file gives null, as Unity does.
+// "/Child/field = value" sets a field of that child's components; a UnityEvent field's value ("button/m_OnClick =
+// Method") is its editor-wired calls (UnityEngine/Core/Events.cs).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -160,6 +164,8 @@ namespace UnityEngine
                 GameObject go = (GameObject)Create(path, typeof(GameObject));
                 return go != null ? go.GetComponent(type) : null;
             }
+            string data = typeof(ScriptableObject).IsAssignableFrom(type) ? Find(path, new[] { ".asset" }) : null;
+            if (data != null) return Prefabs.BuildData(type, name, File.ReadAllLines(data));
             string atlas = typeof(ScriptableObject).IsAssignableFrom(type) ? Find(path, new[] { ".atlas" }) : null;
             if (atlas != null) return Prefabs.BuildAtlas(type, name, File.ReadAllLines(atlas));
             return Prefabs.Placeholder(type, name);
@@ -240,6 +246,7 @@ namespace UnityEngine
             int budget = 400;
             foreach (Component c in go.Walk(true).SelectMany(g => g.m_Components).ToArray())
                 if (!(c is Transform)) Fill(c, 0, ref budget);
+            s_LeftEmpty.Clear();
             if (live)
             {
                 EngineHost.AddRoot(go);
@@ -252,6 +259,9 @@ namespace UnityEngine
 
         /// <summary>What a field path is bound to: a component, object or [Serializable] value, and the object
         /// that holds it (parent of the children made for its own fields).</summary>
+        /// <summary>The fields a prefab file leaves empty ("field = null") while it is built.</summary>
+        static readonly HashSet<(object, FieldInfo)> s_LeftEmpty = new HashSet<(object, FieldInfo)>();
+
         sealed class Bound
         {
             public object Value;
@@ -295,6 +305,12 @@ namespace UnityEngine
                 object target;
                 FieldInfo f = FieldOf(owner, fieldName, out target);
                 if (f == null) throw new Exception("no serialized field '" + fieldName + "'");
+                if (assign && rhs == "null")
+                {
+                    // A reference the designer left empty: no placeholder fills it.
+                    s_LeftEmpty.Add((target, f));
+                    continue;
+                }
                 Type ft = f.FieldType;
                 bool list = ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>);
                 Type et = ft.IsArray ? ft.GetElementType() : list ? ft.GetGenericArguments()[0] : ft;
@@ -303,20 +319,25 @@ namespace UnityEngine
                 {
                     object v;
                     if (assign && typeof(Events.UnityEventBase).IsAssignableFrom(et)) v = Events.UnityEventBase.WithCalls(f.GetValue(target) ?? Activator.CreateInstance(et, true), rhs.Trim('"'));
+                    else if (assign && rhs == ".") v = et == typeof(GameObject) ? owner.Host : typeof(Transform).IsAssignableFrom(et) ? owner.Host.transform : (object)owner.Host.GetComponent(et);
                     else if (assign) v = Value(rhs, et);
                     else if (typeof(Object).IsAssignableFrom(et)) v = MakeBound(fieldName, owner.Host, et, types);
                     else v = count < 0 && f.GetValue(target) != null ? f.GetValue(target) : Activator.CreateInstance(et, true);
                     values.Add(v);
                     made.Add(new Bound(v, v is Component ? ((Component)v).gameObject : v as GameObject ?? owner.Host));
                 }
-                if (ft.IsArray || list)
+                if ((ft.IsArray || list) && count < 0) throw new Exception("'" + fieldName + "' is a list: write " + fieldName + "[N]");
+                if (ft.IsArray)
                 {
-                    if (count < 0) throw new Exception("'" + fieldName + "' is a list: write " + fieldName + "[N]");
                     Array arr = Array.CreateInstance(et, values.Count);
                     for (int i = 0; i < values.Count; i++) arr.SetValue(values[i], i);
-                    object list1 = arr;
-                    if (list) { System.Collections.IList l = (System.Collections.IList)Activator.CreateInstance(ft); foreach (object v in values) l.Add(v); list1 = l; }
-                    f.SetValue(target, list1);
+                    f.SetValue(target, arr);
+                }
+                else if (list)
+                {
+                    IList l = (IList)Activator.CreateInstance(ft);
+                    foreach (object v in values) l.Add(v);
+                    f.SetValue(target, l);
                 }
                 else f.SetValue(target, values[0]);
             }
@@ -462,7 +483,7 @@ namespace UnityEngine
                     if (current == null) f.SetValue(target, Activator.CreateInstance(ft));
                     continue;
                 }
-                if (current != null || depth >= MaxDepth || budget <= 0) continue;
+                if (current != null || depth >= MaxDepth || budget <= 0 || s_LeftEmpty.Contains((target, f))) continue;
                 if (!typeof(Object).IsAssignableFrom(ft))
                 {
                     if (ft.IsValueType || !Cloner.IsSerializable(ft) || typeof(Events.UnityEventBase).IsAssignableFrom(ft) && ft.IsAbstract) continue;
@@ -500,6 +521,23 @@ namespace UnityEngine
                 }
                 if (value != null) f.SetValue(target, value);
             }
+        }
+
+        /// <summary>A data asset whose serialized fields its "field = value" lines set (e.g. a tile's
+        /// `m_DefaultGameObject = RuleTiles/Bush`, the prefab it spawns).</summary>
+        internal static Object BuildData(Type type, string name, IEnumerable<string> lines)
+        {
+            Object asset = Placeholder(type, name);
+            foreach (string raw in lines)
+            {
+                string line = raw.Trim();
+                int eq = line.IndexOf('=');
+                if (line.Length == 0 || line.StartsWith("#") || eq < 0) continue;
+                FieldInfo f = SerializedFields(type).FirstOrDefault(x => x.Name == line.Substring(0, eq).Trim());
+                if (f == null) { Debug.LogError("Asset '" + name + "': no serialized field in '" + line + "'"); continue; }
+                f.SetValue(asset, Value(line.Substring(eq + 1).Trim(), f.FieldType));
+            }
+            return asset;
         }
 
         /// <summary>A data asset whose Sprite array holds blank sprites of the listed names.</summary>

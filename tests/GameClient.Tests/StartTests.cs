@@ -53,7 +53,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => !System.Linq.Enumerable.SequenceEqual(serverSave("GameData"), before) &&
                                               !System.Linq.Enumerable.SequenceEqual(serverSave("ViceIsland"), beforeRim), 1f), "no save reached the server");
 
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            string device = client.Native.GetDeviceID();
             StartWorld.Quit();
 
             // A new install on the same device (a fresh data folder with only the device's id) loads the server's save.
@@ -61,7 +61,7 @@ namespace GameClient.Tests
             {
                 string fresh = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "-client");
                 System.IO.Directory.CreateDirectory(fresh);
-                System.IO.File.Copy(System.IO.Path.Combine(install, "native_device_id"), System.IO.Path.Combine(fresh, "native_device_id"));
+                System.IO.File.WriteAllText(System.IO.Path.Combine(fresh, "native_device_id"), device);
                 return fresh;
             };
             StartWorld.Boot(newInstall());

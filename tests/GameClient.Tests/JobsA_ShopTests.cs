@@ -79,10 +79,17 @@ namespace GameClient.Tests
             packs[1].BuyCoin();
             Assert.Equal(diamonds - 30, IslandStart.Diamonds);
             Assert.Equal(coins + 1700, IslandStart.Coins);
+            // 3500 coins for 50 diamonds, while they last.
+            while (IslandStart.Diamonds >= 50)
+            {
+                packs[2].BuyCoin();
+                diamonds -= 50;
+                coins += 3500;
+            }
 
-            // 3500 coins cost 50 diamonds, more than are left: nothing is bought, the diamond shop opens.
+            // With fewer diamonds left than the pack asks, nothing is bought and the diamond shop opens.
             packs[2].BuyCoin();
-            Assert.True(IslandStart.Until(() => DiamondShopDialog.Ins != null), "no diamond shop; diamonds " + IslandStart.Diamonds + ", coin shop " + (CoinShopDialog.Ins != null));
+            Assert.True(IslandStart.Until(() => DiamondShopDialog.Ins != null), "no diamond shop");
             Assert.Equal(diamonds - 30, IslandStart.Diamonds);
             Assert.Equal(coins + 1700, IslandStart.Coins);
 

@@ -5,13 +5,14 @@
 // line ('#' a comment): "Type" a root component; "field: Type ..." a child named field with those components
 // bound to that serialized field of the first root component having it; "a/b: ..." field b of what a is bound
 // to; "field[N]: ..." N such children for an array or List; "field = Some/Path" a template (that prefab or
-// asset; its component for a component field); "field = ." the object the line is on (its own component); "field = \"text\"" a plain value; "field = null" a reference
-// left empty; "/Child/Grand: Type ..." a
-// child by name (in line order). Serialized reference fields that no line names get a blank placeholder (a
-// child object for a component or GameObject field). A data asset with an "<path>.atlas" file (one sprite name
-// a line) gets those sprites in its Sprite array, one with an "<path>.asset" file ("field = value" lines) those
-// serialized fields; other assets (sprites, textures, clips, materials ...) are
-// blank placeholder objects. A missing prefab or text file gives null, as Unity does.
+// asset; its component for a component field); "field = ." the object the line is on (its own component);
+// "field = \"text\"" a plain value; "field = null" a reference left empty; "field = inactive" (or
+// "/Child = inactive") an object that starts inactive; "/Child/Grand: Type ..." a child by name (in line
+// order). Serialized reference fields that no line names get a blank placeholder (a child object for a
+// component or GameObject field). A data asset with an "<path>.atlas" file (one sprite name a line) gets those
+// sprites in its Sprite array, one with an "<path>.asset" file ("field = value" lines) those serialized fields;
+// other assets (sprites, textures, clips, materials ...) are blank placeholder objects. A missing prefab or
+// text file gives null, as Unity does.
 // "/Child/field = value" sets a field of that child's components; a UnityEvent field's value ("button/m_OnClick =
 // Method") is its editor-wired calls (UnityEngine/Core/Events.cs).
 using System;
@@ -280,6 +281,21 @@ namespace UnityEngine
             Type[] types = assign ? new Type[0] : rhs.Split(new[] { ' ', '\t', ',' }, StringSplitOptions.RemoveEmptyEntries)
                 .Select(n => ResolveType(n) ?? throw new Exception("no component type named '" + n + "'")).ToArray();
             List<Bound> owners = null;
+            if (assign && rhs == "inactive")
+            {
+                // An object the designer left inactive: a "/Child" path, or what a field line made.
+                if (lhs.StartsWith("/"))
+                {
+                    Transform found = root.transform;
+                    foreach (string part in lhs.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries)) found = found.Find(part);
+                    found.gameObject.m_ActiveSelf = false;
+                }
+                else
+                {
+                    foreach (Bound b in bound[lhs]) b.Host.m_ActiveSelf = false;
+                }
+                return;
+            }
             if (lhs.StartsWith("/"))
             {
                 // "/Child/field = value": the last name is a serialized field of the child's components.

@@ -3,6 +3,7 @@
 // `button/m_OnClick = Method`), then the listeners added at run time, in order.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine.Events
@@ -18,7 +19,8 @@ namespace UnityEngine.Events
     {
         internal readonly List<Delegate> m_Calls = new List<Delegate>();
         /// <summary>The editor-wired calls: "Method" or "Method(argument)" (or "Type.Method"), ';' between them,
-        /// each run on the nearest component up from the event's owner that has the method.</summary>
+        /// each run on the nearest component up from the event's owner that has the method; an object argument
+        /// names an object of the owner's hierarchy.</summary>
         [UnityEngine.SerializeField] internal string m_PersistentCalls = "";
         [NonSerialized] UnityEngine.Component m_Owner;
         protected void AddCall(Delegate d) { if (d != null) m_Calls.Add(d); }
@@ -67,11 +69,25 @@ namespace UnityEngine.Events
                 if (target == null) { UnityEngine.Debug.LogError("No method " + call + " up from " + (m_Owner != null ? m_Owner.name : "an unowned event")); continue; }
                 ParameterInfo[] ps = m.GetParameters();
                 object[] values = ps.Length == 0 ? new object[0]
+                    : argument != null && typeof(UnityEngine.Object).IsAssignableFrom(ps[0].ParameterType) ? new object[] { Named(argument, ps[0].ParameterType) }
                     : argument != null ? new[] { Convert.ChangeType(argument, ps[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) }
                     : args.Length == 1 ? args : new object[] { null };
                 try { m.Invoke(target, values); }
                 catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
             }
+        }
+
+        /// <summary>An object argument: the object of that name in the owner's hierarchy (or its component of the type).</summary>
+        object Named(string name, Type type)
+        {
+            UnityEngine.Transform root = m_Owner.transform;
+            while (root.parent != null) root = root.parent;
+            foreach (UnityEngine.Transform t in root.GetComponentsInChildren<UnityEngine.Transform>(true))
+            {
+                if (t.name != name) continue;
+                return type == typeof(UnityEngine.GameObject) ? (object)t.gameObject : t.GetComponent(type);
+            }
+            return null;
         }
 
         UnityEngine.Component Target(string type, string method, out MethodInfo found)
@@ -81,8 +97,10 @@ namespace UnityEngine.Events
                 foreach (UnityEngine.Component c in t.GetComponents<UnityEngine.Component>())
                 {
                     if (c == null || type != null && c.GetType().Name != type && c.GetType().FullName != type) continue;
-                    found = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                    if (found != null && found.GetParameters().Length <= 1) return c;
+                    // Of overloads, the editor's choice is the one with no parameter, else with one.
+                    found = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                        .Where(x => x.Name == method && x.GetParameters().Length <= 1).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
+                    if (found != null) return c;
                 }
             return null;
         }

@@ -135,20 +135,12 @@ namespace DG.Tweening
         }
 
         /// <summary>Sends the tween to its end (an endless tween to the end of its first loop), firing its callbacks.</summary>
-        public static void Complete(this Tween t)
-        {
-            if (t == null || !t.active || t.parent != null || t.complete) return;
-            t.delayComplete = true;
-            t.Goto(t.FullDuration, true);
-        }
 
         public static void Kill(this Tween t, bool complete = false)
         {
             if (t == null || !t.active || t.parent != null) return;
             t.DoKill(complete);
         }
-
-        public static bool IsActive(this Tween t) { return t != null && t.active; }
 
         /// <summary>True while the tween is live, playing (its delay included) and not complete.</summary>
         public static bool IsPlaying(this Tween t) { return t != null && t.active && t.playing && !t.complete; }

@@ -52,7 +52,6 @@ namespace Com.TheFallenGames.OSA.CustomAdapters.GridView
         Action _smoothDone;
 
         public TParams Parameters { get { return _Params; } }
-        public bool IsInitialized { get { return _initialized; } }
 
         protected virtual void Awake() { }
 

@@ -117,15 +117,6 @@ namespace Spine.Unity
         public string initialSkinName = "default";
         internal Skeleton skeleton;
 
-        public Skeleton Skeleton
-        {
-            get
-            {
-                Initialize(false);
-                return skeleton;
-            }
-        }
-
         protected virtual void Awake()
         {
             if (GetComponent<MeshRenderer>() == null) gameObject.AddComponent<MeshRenderer>();

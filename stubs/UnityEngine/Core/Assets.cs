@@ -40,43 +40,14 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
             }
         }
-        public byte[] bytes { get { return m_Bytes; } }
         public override string ToString() { return text; }
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object m_Asset;
-        public Object asset { get { return m_Asset; } }
     }
 
     public static class Resources
     {
         public static Object Load(string path) { return AssetStore.Load(path, typeof(Object)); }
-        public static Object Load(string path, Type systemTypeInstance) { return AssetStore.Load(path, systemTypeInstance); }
         public static T Load<T>(string path) where T : Object { return (T)AssetStore.Load(path, typeof(T)); }
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            ResourceRequest r = new ResourceRequest();
-            r.m_Asset = AssetStore.Load(path, type);
-            r.Complete();
-            return r;
-        }
         public static AsyncOperation UnloadUnusedAssets() { AsyncOperation op = new AsyncOperation(); op.Complete(); return op; }
-    }
-
-    public class AssetBundleRequest : AsyncOperation
-    {
-        internal Object m_Asset;
-        public Object asset { get { return m_Asset; } }
-    }
-
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        internal AssetBundle m_Bundle;
-        public AssetBundle assetBundle { get { return m_Bundle; } }
     }
 
     /// <summary>A bundle file (its content is not read: the assets it names come from the assets folder).</summary>
@@ -100,16 +71,7 @@ namespace UnityEngine
         }
         public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() { return s_Loaded.ToArray(); }
 
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
-        public Object LoadAsset(string name, Type type) { return AssetStore.Load(name, type); }
         public T LoadAsset<T>(string name) where T : Object { return (T)AssetStore.Load(name, typeof(T)); }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
-        public AssetBundleRequest LoadAssetAsync(string name, Type type)
-        {
-            AssetBundleRequest r = new AssetBundleRequest { m_Asset = LoadAsset(name, type) };
-            r.Complete();
-            return r;
-        }
         public void Unload(bool unloadAllLoadedObjects) { s_Loaded.Remove(this); DestroyNow(); }
     }
 

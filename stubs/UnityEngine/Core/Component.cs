@@ -25,7 +25,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public bool TryGetComponent<T>(out T component) { return m_GameObject.TryGetComponent(out component); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
@@ -113,7 +112,6 @@ namespace UnityEngine
             IEnumerator e = Messages.Invoke(this, methodName, null) as IEnumerator;
             return e != null ? StartCoroutine(e) : null;
         }
-        public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutine(this, routine); }
         public void StopCoroutine(Coroutine routine) { if (routine != null) EngineHost.StopCoroutine(routine); }
         public void StopAllCoroutines() { EngineHost.StopCoroutinesOf(this); }
 
@@ -160,17 +158,6 @@ namespace UnityEngine
                     MonoBehaviour mb = target as MonoBehaviour;
                     if (e != null && mb != null && mb.gameObject.activeInHierarchy) EngineHost.StartCoroutine(mb, e);
                 }
-                catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex, target); }
-                return;
-            }
-        }
-
-        internal static void CallWithArg(Component target, string name, object arg)
-        {
-            foreach (MethodInfo m in Find(target.GetType(), name))
-            {
-                if (m.GetParameters().Length != 1) continue;
-                try { m.Invoke(target, new[] { arg }); }
                 catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex, target); }
                 return;
             }

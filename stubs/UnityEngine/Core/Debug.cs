@@ -18,11 +18,8 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write(null, message, null); }
-        public static void Log(object message, Object context) { Write(null, message, context); }
         public static void LogWarning(object message) { Write("Warning: ", message, null); }
-        public static void LogWarning(object message, Object context) { Write("Warning: ", message, context); }
         public static void LogError(object message) { Write("Error: ", message, null); }
-        public static void LogError(object message, Object context) { Write("Error: ", message, context); }
         public static void LogException(Exception exception) { Write("Exception: ", exception, null); }
         public static void LogException(Exception exception, Object context) { Write("Exception: ", exception, context); }
     }

@@ -93,15 +93,8 @@ namespace UnityEngine
         public static bool Loading { get { return SceneManagement.SceneManager.Loading || Networking.UnityWebRequest.s_InFlight > 0; } }
 
         public static bool QuitRequested { get; internal set; }
-        public static bool IsPaused { get; private set; }
 
         /// <summary>Sends OnApplicationPause(paused) and OnApplicationFocus(!paused) to the live components.</summary>
-        public static void SetPaused(bool paused)
-        {
-            IsPaused = paused;
-            foreach (Component c in LiveBehaviours()) Messages.CallWithArg(c, "OnApplicationPause", paused);
-            foreach (Component c in LiveBehaviours()) Messages.CallWithArg(c, "OnApplicationFocus", !paused);
-        }
 
         /// <summary>OnApplicationQuit to the live components, then every object is destroyed, newest first (what
         /// the code written for Unity survives: a dialog opened later goes before the Client, the Client before
@@ -289,11 +282,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in s_Coroutines.ToArray())
-                if (co.m_Owner == owner && (co.m_Routine == routine || co.m_Stack.Contains(routine))) Finish(co);
-        }
         internal static void StopCoroutine(Coroutine routine) { Finish(routine); }
         internal static void StopCoroutinesOf(Component owner)
         {

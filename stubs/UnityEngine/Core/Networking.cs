@@ -245,10 +245,6 @@ namespace UnityEngine
         readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public Dictionary<string, string> headers
-        {
-            get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
-        }
         public byte[] data
         {
             get { return Encoding.UTF8.GetBytes(string.Join("&", m_Fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value)))); }
@@ -269,10 +265,8 @@ namespace UnityEngine
 
         public string url { get { return m_Request.url; } }
         public bool isDone { get { return m_Request.isDone; } }
-        public float progress { get { return m_Request.downloadProgress; } }
         public string error { get { return m_Request.isDone ? m_Request.error : null; } }
         public byte[] bytes { get { return m_Request.isDone && m_Request.downloadHandler.data != null ? m_Request.downloadHandler.data : new byte[0]; } }
-        public string text { get { return m_Request.isDone ? m_Request.downloadHandler.text ?? "" : ""; } }
         /// <summary>A blank placeholder texture once the download has ended well (images aren't decoded).</summary>
         public Texture2D texture
         {

@@ -17,15 +17,11 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle) { m_Handle = handle; }
         internal SceneManager.SceneData Data { get { return SceneManager.Find(m_Handle); } }
 
-        public int handle { get { return m_Handle; } }
         public string name { get { var d = Data; return d != null ? d.name : null; } }
-        public int buildIndex { get { var d = Data; return d != null ? d.buildIndex : -1; } }
         public bool isLoaded { get { var d = Data; return d != null && d.loaded; } }
         public bool IsValid() { return Data != null; }
         public GameObject[] GetRootGameObjects() { var d = Data; return d != null ? d.roots.Where(g => g).ToArray() : new GameObject[0]; }
 
-        public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
-        public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
         public override bool Equals(object o) { return o is Scene && ((Scene)o).m_Handle == m_Handle; }
         public override int GetHashCode() { return m_Handle; }
     }

@@ -68,7 +68,6 @@ namespace UnityEngine
         public bool IsName(string name) { return Animator.StringToHash(name) == m_Hash; }
         public int shortNameHash { get { return m_Hash; } }
         public float normalizedTime { get { return m_NormalizedTime; } }
-        public float length { get { return m_Length; } }
     }
 
     /// <summary>
@@ -91,7 +90,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { m_Params[StringToHash(name)] = value; }
         public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
         public void SetInteger(string name, int value) { m_Params[StringToHash(name)] = value; }
-        public void SetFloat(string name, float value) { m_Params[StringToHash(name)] = value; }
         public void SetTrigger(string name) { m_Params[StringToHash(name)] = true; }
         public void ResetTrigger(string name) { m_Params.Remove(StringToHash(name)); }
 
@@ -160,10 +158,6 @@ namespace UnityEngine
     public struct Keyframe
     {
         public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
-        }
     }
 
     /// <summary>A serialized field of this type that a prefab leaves unset is an empty curve, as Unity's serializer gives.</summary>

@@ -32,13 +32,11 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
 
         [SerializeField] Sprite m_Sprite;
         [SerializeField] float m_FillAmount = 1f;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-        public Type type { get; set; }
         public bool preserveAspect { get; set; }
         public float alphaHitTestMinimumThreshold { get; set; }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
@@ -93,14 +91,6 @@ namespace UnityEngine.UI
         }
 
         /// <summary>The height of the text wrapped to the rect's width.</summary>
-        public virtual float preferredHeight
-        {
-            get
-            {
-                var w = rectTransform != null ? rectTransform.rect.width : 0f;
-                return new TextGenerator().GetPreferredHeight(m_Text, GetGenerationSettings(new Vector2(w, 0f)));
-            }
-        }
     }
 
     public struct UIVertex

@@ -43,9 +43,15 @@ static char *dup_string(const char *s)
 
 static const char *device_id(void)
 {
+    /* Read again when the data folder changes (a new install started in the same process). */
+    static char g_dir[4096];
+    const char *dir = getenv("GAME_DATA_DIR");
+    if (strcmp(g_dir, dir ? dir : "") != 0) {
+        snprintf(g_dir, sizeof g_dir, "%s", dir ? dir : "");
+        g_device_id[0] = 0;
+    }
     if (g_device_id[0])
         return g_device_id;
-    const char *dir = getenv("GAME_DATA_DIR");
     char path[4096];
     snprintf(path, sizeof path, "%s/native_device_id", (dir && dir[0]) ? dir : ".");
     FILE *f = fopen(path, "r");

@@ -121,7 +121,7 @@ namespace UnityEngine
         static List<string> s_Index;
 
         /// <summary>Forgets loaded assets and the file list (a new assets folder, or files added).</summary>
-        internal static void Reset() { s_Cache.Clear(); s_Index = null; }
+        internal static void Reset() { s_Cache.Clear(); s_Index = null; Prefabs.ForgetTypes(); }
 
         internal static Object Load(string path, Type type)
         {
@@ -425,17 +425,20 @@ namespace UnityEngine
 
         static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
 
-        /// <summary>A type by full name (or by plain name when only one type has it) across the loaded assemblies.</summary>
+        internal static void ForgetTypes() { s_Types.Clear(); }
+
+        /// <summary>A type by full name (or by plain name when only one type has it) across the loaded assemblies;
+        /// of an assembly loaded more than once (the hot-fix part), the copy loaded last.</summary>
         internal static Type ResolveType(string name)
         {
             Type found;
             if (s_Types.TryGetValue(name, out found)) return found;
             Type[] all = AppDomain.CurrentDomain.GetAssemblies().SelectMany(SafeTypes).Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
-            found = all.FirstOrDefault(t => t.FullName == name);
+            found = all.LastOrDefault(t => t.FullName == name);
             if (found == null)
             {
                 Type[] byName = all.Where(t => t.Name == name).ToArray();
-                if (byName.Length == 1) found = byName[0];
+                if (byName.Select(t => t.FullName).Distinct().Count() == 1) found = byName.Last();
             }
             if (found != null) s_Types[name] = found;
             return found;

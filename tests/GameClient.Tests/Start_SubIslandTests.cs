@@ -12,8 +12,10 @@ namespace GameClient.Tests
     {
         const string Menu = "CanvasNode/ModMenu/";
 
+        /// <summary>A new player (a device of its own) booted to the main screen with the tutorial behind them.</summary>
         static void BootPastTutorial()
         {
+            typeof(NativeModule).GetField("_deviceID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             StartWorld.Boot();
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
             foreach (var f in typeof(GuideModule).GetFields())
@@ -134,6 +136,79 @@ namespace GameClient.Tests
             Assert.Null(Client.Ins.SubIsland.GetActiveObstacleInfo("bush1"));
             Assert.Null(Client.Ins.SubIsland.GetActiveObstacleInfo("tree1"));
             Assert.Equal(grass + 2, Client.Ins.SubBag.GetSubitemCount(101));
+        }
+
+        // Job 65: a tap on the broken hut opens its repair; short of wood the repair is refused and nothing is
+        // spent; with the tree's wood it spends the materials and the hut stands. Kept after a restart.
+        [Fact]
+        public void Job65_RepairABuilding()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            PassFirstStory();
+            var island = Client.Ins.SubIsland;
+            var bag = Client.Ins.SubBag;
+            int branches = bag.GetSubitemCount(102);
+
+            Tap(Obstacle("hut1"));
+            Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins != null && !island.lockClick, 100), "no repair dialog");
+            StartWorld.Pump(() => false, 10);
+            Assert.Equal(0, BuildRepairDialog.Ins.buildBtnState.nowState);
+            Tap(Menu + "BuildRepairDialog(Clone)/buildBtnState/Short");
+            Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins == null && !island.lockClick, 100));
+            Assert.Equal(2001, island.GetObstacleInfo("hut1").Data.ID);
+            Assert.Equal(branches, bag.GetSubitemCount(102));
+
+            Clear("tree1");
+            branches = bag.GetSubitemCount(102);
+            Tap(Obstacle("hut1"));
+            Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins != null && !island.lockClick, 100), "no repair dialog");
+            StartWorld.Pump(() => false, 10);
+            Assert.Equal(1, BuildRepairDialog.Ins.buildBtnState.nowState);
+            Tap(Menu + "BuildRepairDialog(Clone)/buildBtnState/Ready");
+            Assert.True(StartWorld.Pump(() => island.GetObstacleInfo("hut1").Data.ID == 2002, 100), "the hut was never repaired");
+            Assert.Equal(0, bag.GetSubitemCount(103));
+            Assert.Equal(branches - 3, bag.GetSubitemCount(102));
+            Assert.Equal(2002, island.UpgradedBuild["hut1"]);
+
+            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            GoToIsland();
+            Assert.Equal(2002, Client.Ins.SubIsland.GetObstacleInfo("hut1").Data.ID);
+        }
+
+        // Job 72: the HUD's stamina opens the island's stamina shop; the single pack spends the diamonds on
+        // stamina; the group then costs more diamonds than are left and the diamond shop opens instead.
+        // Kept after a restart.
+        [Fact]
+        public void Job72_BuyStamina()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            PassFirstStory();
+            int stamina = Client.Ins.SubPlayer.GetStamina(), diamonds = Client.Ins.Player.Diamond;
+            Tap(Menu + "SubisLandMainDialog(Clone)/energy");
+            Assert.True(StartWorld.Pump(() => SubPhysicalShopDialog.Ins != null, 100), "no stamina shop");
+            Assert.Equal((diamonds / 2).ToString(), SubPhysicalShopDialog.Ins.Single_TxtNum.text);
+
+            Tap(Menu + "SubPhysicalShopDialog(Clone)/Single_BtnBuy");
+            Assert.True(StartWorld.Pump(() => Client.Ins.SubPlayer.GetStamina() == stamina + diamonds / 2, 300), "no stamina bought");
+            Assert.Equal(diamonds % 2, Client.Ins.Player.Diamond);
+
+            Tap(Menu + "SubPhysicalShopDialog(Clone)/Group_Btn_Bg");
+            Assert.True(StartWorld.Pump(() => DiamondShopDialog.Ins != null, 100), "no diamond shop");
+            Assert.Equal(stamina + diamonds / 2, Client.Ins.SubPlayer.GetStamina());
+            Assert.Equal(0, Client.Ins.SubStamina.ThisWeekBuyGroupTime);
+
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.Equal(diamonds % 2, Client.Ins.Player.Diamond);
+            Assert.Equal(stamina + diamonds / 2, Client.Ins.SubPlayer.GetStamina());
         }
 
         /// <summary>The side island part of the player's save on the server (Storage.setViceIslandData).</summary>

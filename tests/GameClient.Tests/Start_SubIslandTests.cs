@@ -211,6 +211,39 @@ namespace GameClient.Tests
             Assert.Equal(stamina + diamonds / 2, Client.Ins.SubPlayer.GetStamina());
         }
 
+        // Job 69: the story's task shows in the island's list; its detail opens from it; clearing two bushes
+        // and gathering two wood ends it, its reward dialog gives coins and grass, and the task is done.
+        [Fact]
+        public void Job69_SideTaskDoneAndRewarded()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            PassFirstStory();
+            var tasks = Client.Ins.SubTask;
+            Assert.Single(tasks.ViceTaskinfos);
+            Assert.Equal(1, tasks.ViceTaskinfos[0].ID);
+            Tap(Menu + "SubisLandMainDialog(Clone)/taskScroll/Content/cellPrefab(Clone)");
+            Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins != null, 100), "no task detail");
+            StartWorld.Pump(() => false, 60);
+            Tap(Menu + "SubTaskDialog(Clone)/BtnClose");
+            Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins == null, 100));
+
+            long coins = Client.Ins.Player.Coin;
+            Clear("bush1");
+            Clear("bush2");
+            Assert.NotEqual(TaskState.Completed, tasks.GetTaskInfo(1).State);
+            Clear("tree1");
+            Assert.Equal(TaskState.Completed, tasks.GetTaskInfo(1).State);
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
+            StartWorld.Pump(() => false, 30);
+            int grass = Client.Ins.SubBag.GetSubitemCount(101);
+            Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
+            Assert.True(StartWorld.Pump(() => tasks.TaskHasDone(1), 300), "the task was never rewarded");
+            StartWorld.Pump(() => false, 100);
+            Assert.Equal(grass + 5, Client.Ins.SubBag.GetSubitemCount(101));
+            Assert.True(Client.Ins.Player.Coin >= coins + 50);
+        }
+
         /// <summary>The side island part of the player's save on the server (Storage.setViceIslandData).</summary>
         static Auth.PbSubPlayer ServerSubPlayer()
         {

@@ -244,6 +244,51 @@ namespace GameClient.Tests
             Assert.True(Client.Ins.Player.Coin >= coins + 50);
         }
 
+        // Job 71: the stage map's shop button opens the trade shop; an offer whose items the bag lacks is refused; one
+        // the bag holds spends them, gives its stamina and shows as exchanged. Kept after a restart.
+        [Fact]
+        public void Job71_TradeShopExchange()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            PassFirstStory();
+            Tap(Menu + "SubisLandMainDialog(Clone)/ChooseLevelBtn");
+            Tap(Menu + "SubLevelDialog(Clone)/BtnShop");
+            Assert.True(StartWorld.Pump(() => SubisLandShopDialog.Ins != null, 100), "no trade shop");
+            StartWorld.Pump(() => false, 30);
+            var offers = Client.Ins.SubExShopItem.SubExItemInfos;
+            Assert.Equal(3, offers.Count);
+            const string rows = Menu + "SubisLandShopDialog(Clone)/shopContent/SubLandShopItem(Clone)#";
+            var bag = Client.Ins.SubBag;
+            int grass = bag.GetSubitemCount(101), worms = bag.GetSubitemCount(5001);
+
+            // The second offer asks for shells the bag lacks.
+            Tap(rows + "1/ExchangBtn");
+            Assert.Contains("SubExchangeShop_NoItems", TouchScreen.Describe(GameObject.Find("CanvasNode/ModTip")));
+            Assert.False(offers[1].IsExchange);
+            Assert.Equal(grass, bag.GetSubitemCount(101));
+
+            // The first: two grass, two branches and a worm for stamina.
+            Tap(rows + "0/ExchangBtn");
+            Assert.True(offers[0].IsExchange);
+            Assert.Equal(grass - 2, bag.GetSubitemCount(101));
+            Assert.Equal(worms - 1, bag.GetSubitemCount(5001));
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "GetItemDialog(Clone)/BtnTake") != null, 300), "no reward shown");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "GetItemDialog(Clone)/BtnTake");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(rows + "0/ExchangedBtn") != null, 100));
+            Tap(Menu + "SubisLandShopDialog(Clone)/BtnClose");
+            Assert.True(StartWorld.Pump(() => SubisLandShopDialog.Ins == null, 100));
+
+            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.True(Client.Ins.SubExShopItem.SubExItemInfos[0].IsExchange);
+            Assert.Equal(grass - 2, Client.Ins.SubBag.GetSubitemCount(101));
+        }
+
         /// <summary>The side island part of the player's save on the server (Storage.setViceIslandData).</summary>
         static Auth.PbSubPlayer ServerSubPlayer()
         {

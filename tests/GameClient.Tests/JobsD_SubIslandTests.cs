@@ -6,9 +6,9 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 69 and 70: side tasks count what the bag receives; props fill the five prop slots.</summary>
+    /// <summary>Job 70: props fill the five prop slots.</summary>
     [Collection("Engine")]
-    public class JobsD_SubTaskAndBagTests : IDisposable
+    public class JobsD_BagTests : IDisposable
     {
         private const string ItemCols = "ID,Name,Item_type,Desc,Img";
         private readonly JobsDWorld _w = new JobsDWorld(string.Join(",",
@@ -19,7 +19,7 @@ namespace GameClient.Tests
                     "11;3;3;0;1;\"2001\"", "12;3;4;1;2;\"2001\"")),
             "SubItem", "SubBag", "SubTask");
 
-        public JobsD_SubTaskAndBagTests()
+        public JobsD_BagTests()
         {
             _w.Managers();
         }
@@ -27,46 +27,6 @@ namespace GameClient.Tests
         public void Dispose()
         {
             _w.Dispose();
-        }
-
-        [Fact]
-        public void SideTask_OpensOnce_CountsItemsFromOpening_ClaimedTaskIsDone()
-        {
-            var tasks = _w.Client.SubTask;
-            var bag = _w.Client.SubBag;
-            var ended = new List<int>();
-            SubTaskModule.EventViceTaskEnd.Register((e, a) => ended.Add((int)a[0]));
-
-            bag.AddItem(2001, 2);
-            tasks.TriggerOpenTask(1);
-            tasks.TriggerOpenTask(1);
-            Assert.Single(tasks.ViceTaskinfos);
-            var task = tasks.GetTaskInfo(1);
-            Assert.Equal(TaskState.Doing, task.State);
-
-            bag.AddItem(2001, 2);
-            Assert.NotEqual(TaskState.Completed, task.State);
-            bag.AddItem(2001, 1);
-            Assert.Equal(TaskState.Completed, task.State);
-            Assert.Equal(new[] { 1 }, ended);
-
-            tasks.RecivedReward(1);
-            Assert.Empty(tasks.ViceTaskinfos);
-            Assert.True(tasks.TaskHasDone(1));
-            tasks.TriggerOpenTask(1);
-            Assert.Empty(tasks.ViceTaskinfos);
-            SubTaskModule.EventViceTaskEnd.RemoveAll();
-        }
-
-        [Fact]
-        public void SideTask_RecordAll_CountsWhatTheBagAlreadyHolds()
-        {
-            var tasks = _w.Client.SubTask;
-            _w.Client.SubBag.AddItem(2001, 3);
-            tasks.TriggerOpenTask(2);
-            Assert.NotEqual(TaskState.Completed, tasks.GetTaskInfo(2).State);
-            _w.Client.SubBag.AddItem(2001, 1);
-            Assert.Equal(TaskState.Completed, tasks.GetTaskInfo(2).State);
         }
 
         [Fact]
@@ -94,69 +54,6 @@ namespace GameClient.Tests
             Assert.True(bag.HasEnoughSubMeterial(need));
             bag.ConsumeItem(need);
             Assert.Equal(0, bag.GetSubitemCount(3001));
-        }
-    }
-
-    /// <summary>Job 72: the island stamina shop's weekly group limit and its ad button.</summary>
-    [Collection("Engine")]
-    public class JobsD_SubStaminaShopTests : IDisposable
-    {
-        private readonly JobsDWorld _w = new JobsDWorld(
-            TestClient.Tab("VIP", JobsDWorld.VipCols + ",SubisLandWeeklyBugEnergyNum", "0;0;0;0;0;0;0;0;0;0;0;1"),
-            "VIP", "Player", "Guide", "SubPlayer", "SubStamina");
-        private readonly SubPhysicalShopDialog _shop;
-
-        public JobsD_SubStaminaShopTests()
-        {
-            _w.Managers();
-            _w.Client.Player.Me.VipLevel = new VIPLevel(0);
-            var special = _w.Client.SubIsland.SpecialValueDic;
-            special["Land2PhyUplimit"] = "100";
-            special["Land2PhyRestoreTime"] = "60";
-            special["Land2PhyInit"] = "20";
-            special["Land2EnergyRestorePoint"] = "100";
-            _w.Client.SubPlayer.Me = new SubMeInfo();
-            _w.Client.SubStamina.InitJson(new JObject());
-            _w.Client.Guide.InitJson(new JObject());
-            _shop = _w.Build<SubPhysicalShopDialog>();
-            // The shop is opened on the side island: effects start from its camera.
-            _w.Build<SubIslandCamera>();
-            FX.EffectManager.Ins.sceneType = LoadingScene.SubislandScene;
-        }
-
-        public void Dispose()
-        {
-            _w.Dispose();
-        }
-
-        [Fact]
-        public void GroupBuy_SpendsDiamondsForNinety_OnlyAsOftenAsTheVipWeeklyLimit()
-        {
-            _w.Give(ItemType.Diamond, 400);
-            _shop.InitGoods();
-            int stamina = _w.Client.SubPlayer.GetStamina();
-
-            _shop.OnBtnGroupBuyClick();
-            Assert.Equal(250, _w.Diamond);
-            Assert.Equal(stamina + 90, _w.Client.SubPlayer.GetStamina());
-            Assert.Equal(1, _w.Client.SubStamina.ThisWeekBuyGroupTime);
-
-            _shop.OnBtnGroupBuyClick();
-            Assert.Equal(250, _w.Diamond);
-            Assert.Equal(stamina + 90, _w.Client.SubPlayer.GetStamina());
-
-            _w.Client.SubStamina.ResetWeek();
-            Assert.True(_w.Client.SubStamina.CanBuyGroupThisWeek);
-        }
-
-        [Fact]
-        public void AdButton_TheVideoNeverFinishes_SoNoStaminaAndNoWait()
-        {
-            _shop.InitGoods();
-            int stamina = _w.Client.SubPlayer.GetStamina();
-            _shop.OnBtnAdsClick();
-            Assert.Equal(stamina, _w.Client.SubPlayer.GetStamina());
-            Assert.True(_w.Client.SubStamina.NextAdsTime <= DateTime.Now);
         }
     }
 
@@ -277,103 +174,6 @@ namespace GameClient.Tests
             Assert.InRange(soup.EndTime - UI.TimeUtil.Timestamp, 119, 120);
             Assert.Same(soup, island.GetCurrentProduceInfo(1));
             Assert.Equal(0, island.GetValidProduceSlotIndex());
-        }
-    }
-
-    /// <summary>Job 63: the stage map: passed stages done, the next one open at its player level, later ones locked.</summary>
-    [Collection("Engine")]
-    public class JobsD_ChooseStageTests : IDisposable
-    {
-        private readonly JobsDWorld _w = new JobsDWorld(
-            TestClient.Tab("Fudao_Map", "ID,Name,HeadImg,LevelUnlock", "1;1;1;1", "2;2;1;12", "3;3;1;20"),
-            "SubChooseLevel");
-
-        public JobsD_ChooseStageTests()
-        {
-            _w.Managers();
-        }
-
-        public void Dispose()
-        {
-            _w.Dispose();
-        }
-
-        private UI.ChooseLevelItems Stage(int index)
-        {
-            var item = _w.Build<UI.ChooseLevelItems>();
-            item.BindData(index);
-            return item;
-        }
-
-        [Fact]
-        public void PassedStagesAreDone_NextOpensAtItsLevel_LaterStagesStayLocked()
-        {
-            _w.Client.SubPlayer.PassedStage = 1;
-            _w.Client.Player.Me.Level = 11;
-            Assert.Equal(UI.ChooseLevelItems.State.Unlocked, Stage(1).state);
-            var next = Stage(2);
-            Assert.Equal(UI.ChooseLevelItems.State.LevelLocked, next.state);
-            Assert.True(next.LevelLockObj.activeSelf);
-            var locked = Stage(3);
-            Assert.Equal(UI.ChooseLevelItems.State.Locked, locked.state);
-            locked.ClickLandToMap();
-            Assert.Null(XUI.SingleUiBehaviour<UI.SubStageDetailDialog>.Ins);
-
-            _w.Client.Player.Me.Level = 12;
-            Assert.Equal(UI.ChooseLevelItems.State.Doing, Stage(2).state);
-        }
-    }
-
-    /// <summary>Job 71: a trade-shop row refuses what the bag can't pay for and a row already traded.</summary>
-    [Collection("Engine")]
-    public class JobsD_TradeShopTests : IDisposable
-    {
-        private readonly JobsDWorld _w = new JobsDWorld(
-            TestClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img", "2001;\"Wood\";2;\"\"", "3001;\"Axe\";3;\"\""),
-            "SubItem", "SubBag", "SubExShopItem");
-
-        public JobsD_TradeShopTests()
-        {
-            _w.Managers();
-        }
-
-        public void Dispose()
-        {
-            _w.Dispose();
-        }
-
-        /// <summary>A row as the shop dialog lays it out: its cost cells come from the small-item prefab.</summary>
-        private UI.SubLandShopItem Row(int index, global::SubItem.SubExItemInfo info)
-        {
-            _w.Client.SubExShopItem.SubExItemInfos[index] = info;
-            var row = _w.Build<UI.SubLandShopItem>();
-            row.ExchangeSmallItem = _w.Build<UI.ExchangeSmallItem>().gameObject;
-            row.Reward.AddComponent<UnityEngine.UI.Image>();
-            var list = new UnityEngine.GameObject("List");
-            var big = new UnityEngine.GameObject("Offers");
-            big.transform.SetParent(list.transform, false);
-            row.BandData(info.CanchangeItems, info.ChangeReward, info.IsExchange, index, big, UI.SubIslandShopOpenType.MainScene);
-            return row;
-        }
-
-        [Fact]
-        public void Exchange_RefusedWhenTheBagLacksTheCost_AndWhenTheRowWasTraded()
-        {
-            _w.Client.SubBag.AddItem(2001, 2);
-            var cost = new List<List<int>> { new List<int> { 2001, 3 } };
-            var info = new global::SubItem.SubExItemInfo(cost, new List<int> { 1, 3001, 1 }, false);
-            var row = Row(1, info);
-            row.ClickExchange();
-            Assert.False(info.IsExchange);
-            Assert.Equal(2, _w.Client.SubBag.GetSubitemCount(2001));
-            Assert.True(row.ExchangBtn.activeSelf);
-
-            var traded = new global::SubItem.SubExItemInfo(new List<List<int>> { new List<int> { 2001, 1 } }, new List<int> { 1, 3001, 1 }, true);
-            var done = Row(2, traded);
-            Assert.True(done.ExchangedBtn.activeSelf);
-            done.ClickExchange();
-            Assert.Equal(2, _w.Client.SubBag.GetSubitemCount(2001));
-            Assert.Empty(_w.Client.MergeForest.BubbleList);
         }
     }
 

@@ -46,7 +46,7 @@ namespace GameClient.Tests
                 "SubItem", "SubBag", "SubTask", "SubPlayer", "SubIsland", "SubStory", "SubGuide");
             W.Managers();
 
-            // The island's own files: the stage's Up map (extra parameters "{}") and the prefabs its handlers spawn.
+            // The island's own map: the stage's Up map (extra parameters "{}"); the prefabs its handlers spawn are the shipped ones.
             var up = "id,dataId,localPos,tilePos,rotation,unlockId,worldPos,extraParam\n";
             foreach (var o in obstacles)
             {
@@ -54,10 +54,6 @@ namespace GameClient.Tests
                 up += c[0] + "," + c[1] + ",\"(0,0,0)\",\"(" + c[2] + ",0,0)\",\"(0,0,0)\",0,\"(" + c[2] + ",0,0)\",{}\n";
             }
             Write("StreamingAssets/Outputs/UpMap/map_Up_1.csv", up);
-            foreach (var prefab in new[] { "CollectionSmoke", "BuildingUpgrade" })
-                Write("Resources/" + prefab + ".prefab", "Transform\n");
-            Write("Resources/DestroyTips.prefab", "DestroyTips\n");
-            EngineHost.Init(_dir, null);
             Util.GALTAVIOUtil.mapPath = _dir + "/StreamingAssets/Outputs/";
 
             var island = W.Client.SubIsland;
@@ -92,35 +88,6 @@ namespace GameClient.Tests
 
         public SubIslandModule Island => W.Client.SubIsland;
 
-        private HotUpdate _hot;
-        private System.Reflection.Assembly _hotAssembly;
-
-        /// <summary>
-        /// The hero as the island scene holds it (HeroMgr, InitHeroSpawn): the walking body at the start cell, its
-        /// animated model's state machine, and the hot-fix assembly the tap tips come from.
-        /// </summary>
-        public void Hero()
-        {
-            // The tip prefab's script is the hot-fix copy the engine finds first (an earlier start may have loaded
-            // another copy of the hot-fix assembly); the game then looks its type up in that assembly.
-            // The hot-fix assembly is loaded first, as the start does.
-            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(DestroyTips).TypeHandle);
-            var tipObj = Resources.Load<GameObject>("DestroyTips");
-            var tip = Array.Find(tipObj.GetComponents<MonoBehaviour>(), c => c.GetType().Name == "DestroyTips");
-            tip.GetType().GetField("sprs").SetValue(tip, new[] { new Sprite(), new Sprite() });
-            if (HotUpdate.Ins == null) Keep(EngineHost.Build("HotUpdate", "GameClient.HotUpdate"));
-            _hot = HotUpdate.Ins;
-            _hotAssembly = _hot.hotFixAssembly;
-            _hot.hotFixAssembly = tip.GetType().Assembly;
-            var body = Keep(EngineHost.Build("Hero", "Hero", "Pathfinding.AILerp"));
-            var model = Keep(EngineHost.Build("xiaohongmao", "Game.CharacterState"));
-            Island.aILerp = body.GetComponent<Pathfinding.AILerp>();
-            Island.heroModel = model;
-            Island.characterState = model.GetComponent<Game.CharacterState>();
-            Island.InitaILerp();
-            EngineHost.Tick(0.02f);
-        }
-
         private static string[] Stage(string[] rows)
         {
             return Array.ConvertAll(rows ?? new string[0], r => r + ";1");
@@ -134,11 +101,6 @@ namespace GameClient.Tests
             return go;
         }
 
-        private static string Here([System.Runtime.CompilerServices.CallerFilePath] string file = "")
-        {
-            return Path.GetDirectoryName(file);
-        }
-
         private void Write(string rel, string text)
         {
             var path = Path.Combine(_dir, rel);
@@ -150,15 +112,11 @@ namespace GameClient.Tests
         {
             foreach (var go in _objects)
                 if (go != null) UnityEngine.Object.DestroyImmediate(go);
-            if (_hot != null) _hot.hotFixAssembly = _hotAssembly;
             W.Client.SubStory.Clear();
             W.Client.SubGuide.Clear();
-            if (Island.aILerp != null) Island.StopLerp();
             SubEventManager.Ins = null;
             SubIslandModule.ObstacleCheckState.RemoveAll();
             SubIslandModule.itemChangeEvent.RemoveAll();
-            // The shipped assets come back for what runs next.
-            EngineHost.Init(Path.GetFullPath(Path.Combine(Here(), "..", "..", "Assets")), null);
             W.Dispose();
             Util.GALTAVIOUtil.mapPath = Application.streamingAssetsPath + "/Outputs/";
             try { Directory.Delete(_dir, true); } catch (IOException) { }

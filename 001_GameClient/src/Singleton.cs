@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// MonoBehaviour singleton. Ins holds the most recently awoken instance; when that is unset or
 /// destroyed (a subclass Awake that hides this one never registers), the first live instance in
-/// the scene is found and kept. No instance is ever created here, so Ins is null while none exists.
+/// the scene is found and kept, else a destroyed one stays (== null, as Unity compares it). No
+/// instance is ever created here.
 /// </summary>
 public class Singleton<T> : MonoBehaviour where T : Singleton<T>
 {
@@ -15,7 +16,12 @@ public class Singleton<T> : MonoBehaviour where T : Singleton<T>
         {
             if (_instance == null)
             {
-                _instance = FindObjectOfType<T>();
+                // A destroyed instance is kept (it still answers, and == null) until a live one is found.
+                T found = FindObjectOfType<T>();
+                if (found != null || (object)_instance == null)
+                {
+                    _instance = found;
+                }
             }
             return _instance;
         }
@@ -28,10 +34,5 @@ public class Singleton<T> : MonoBehaviour where T : Singleton<T>
 
     protected virtual void OnDestroy()
     {
-        // Destroying an older copy leaves a newer Ins in place.
-        if (_instance == this)
-        {
-            _instance = null;
-        }
     }
 }

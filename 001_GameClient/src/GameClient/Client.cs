@@ -556,8 +556,8 @@ namespace GameClient
             if (dataType == EDataType.GameData)
             {
                 // An item held mid-drag when the app pauses or quits is put back first, so it is
-                // saved at its previous position (there is no board off the main island).
-                if (fromApplicationPauseOrQuit && global::Game.GameManager.Ins != null && global::Game.GameManager.Ins.DraggingItem != null)
+                // saved at its previous position.
+                if (fromApplicationPauseOrQuit && global::Game.GameManager.Ins.DraggingItem != null)
                 {
                     global::Game.GameManager.Ins.DraggingItem.BackToOldPos();
                 }

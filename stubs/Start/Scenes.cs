@@ -70,10 +70,11 @@ namespace Start
                 manager.itemPrefab11 = Resources.Load<GameObject>("Scenes/TileScene/Item11");
                 manager.itemPrefab22 = Resources.Load<GameObject>("Scenes/TileScene/Item22");
                 manager.itemPrefabHuman = Resources.Load<GameObject>("Scenes/TileScene/ItemHuman");
-                // The main camera over the board's middle, the one the board code sees the board through.
+                // The main camera over the first area (cells 682-941, where a new player's pieces lie), the one the
+                // board code sees the board through.
                 GameObject view = EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");
                 view.tag = "MainCamera";
-                view.transform.position = new Vector3((Game.GameManager.COLS - 1) / 2f, (BoardRows - 1) / 2f, -10f);
+                view.transform.position = new Vector3(36.5f, 15.5f, -10f);
                 var camera = view.GetComponent<Camera>();
                 var follow = view.GetComponent<Game.SmoothFollow>();
                 Object.DestroyImmediate(follow.mainCamera.gameObject);

@@ -1,0 +1,103 @@
+using System;
+using Game;
+using UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>Jobs 1-9 from the start: the main island's board of a player past the tutorial.</summary>
+    public class Start_BoardTests : IDisposable
+    {
+        const string Main = "CanvasNode/ModMenu/MainDialog(Clone)/";
+
+        /// <summary>Boots to the main screen with every guide ended (as the tutorial's last step leaves it), then
+        /// starts again, as the player comes back to the board past the tutorial.</summary>
+        static void BootPastTutorial()
+        {
+            StartWorld.Boot();
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+            foreach (var f in typeof(GuideModule).GetFields())
+            {
+                if (f.GetValue(Client.Ins.Guide) is BaseGuide guide) guide.StopGuide();
+            }
+            ModJumpGuide.Ins.BackTo(null, true);
+            ModTask.Ins.BackTo(null, true);
+            Restart();
+        }
+
+        /// <summary>Quits with the game saved and starts again on the same install.</summary>
+        static void Restart()
+        {
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            Client.Ins.SaveLocalGameData(true);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+        }
+
+        static Item At(int cell)
+        {
+            return GameManager.Ins.AllGridItems[cell].gridInfo.CurrentItem;
+        }
+
+        /// <summary>The player's drag of the piece on one cell to another cell, played until the piece has settled.</summary>
+        static void Drag(int from, int to)
+        {
+            TouchScreen.Drag(At(from).gameObject, GameManager.Ins.AllGridItems[to].gameObject);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && !GameManager.Ins.IsDraggingItem()));
+            Assert.True(StartWorld.Wait(() => At(to) != null && Vector3.Distance(At(to).transform.position, GameManager.Ins.AllGridItems[to].centerPos) < 0.01f), "nothing settled on " + to);
+        }
+
+        static string Hud(string path)
+        {
+            return TouchScreen.Find(Main + path).GetComponent<Text>().text;
+        }
+
+        // Job 1: three crops dragged together make one of the next level (its coins and exp reach the HUD); a piece
+        // dragged onto an empty cell moves there, onto an unlike piece swaps with it; kept after a restart.
+        [Fact]
+        public void Job1_DragMergesMovesAndSwaps()
+        {
+            BootPastTutorial();
+            int coins = Client.Ins.Player.Coin;
+            Assert.Equal(coins.ToString(), Hud("coin/text_Coin"));
+            Assert.Equal("0/20", Hud("text_Experience"));
+            Item crop = At(736);
+            Assert.Equal(MergeForestItemType.CropCandy, crop.gameItemInfo.Type);
+
+            Drag(736, 836);
+            Item merged = At(836);
+            Assert.Equal(MergeForestItemType.CropCandy, merged.gameItemInfo.Type);
+            Assert.Equal(2, merged.gameItemInfo.Level);
+            Assert.Null(At(736));
+            Assert.Null(At(886));
+            Assert.True(StartWorld.Wait(() => Hud("coin/text_Coin") == (coins + 4).ToString() && Hud("text_Experience") == "2/20"), "the merge's coins and exp never reached the HUD");
+
+            Drag(836, 737);
+            Assert.Same(merged, At(737));
+            Assert.Null(At(836));
+            Assert.True(GameManager.Ins.EmptyGrids.ContainsKey(836));
+
+            Item token = At(786);
+            Drag(737, 786);
+            Assert.Same(merged, At(786));
+            Assert.NotNull(token.gameItemInfo.CurrentGridItem);
+            Assert.Same(token, token.gameItemInfo.CurrentGridItem.gridInfo.CurrentItem);
+            int tokenCell = token.gameItemInfo.nowIndex;
+
+            Restart();
+            Assert.Equal(2, At(786).gameItemInfo.Level);
+            Assert.Equal(MergeForestItemType.CropCandy, At(786).gameItemInfo.Type);
+            Assert.Equal(MergeForestItemType.SnowWhiteToken, At(tokenCell).gameItemInfo.Type);
+            Assert.Null(At(736));
+            Assert.Equal((coins + 4).ToString(), Hud("coin/text_Coin"));
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+}

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using GameClient;
 using Game;
 using UI;
 using UnityEngine;
@@ -23,6 +25,19 @@ namespace GameClient.Tests
             ModTask.Ins.BackTo(null, true);
             Assert.True(StartWorld.Wait(() => HomeTileManager.Ins != null));
             HomeTileManager.Ins.home.RefreshState();
+        }
+
+        /// <summary>A player's tap on the object, run until the touch is played.</summary>
+        static void Tap(GameObject go)
+        {
+            Assert.True(go.activeInHierarchy, go.name + " is not on screen\n" + TouchScreen.Describe());
+            TouchScreen.Tap(go);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
+        }
+
+        static GameObject Board(string button)
+        {
+            return HomeMainBoard.Ins.transform.Find(button).gameObject;
         }
 
         static void GoHome()
@@ -83,6 +98,70 @@ namespace GameClient.Tests
             Assert.True(Client.Ins.Home.GetDecoratePosInfo(1801001).IsUnlock);
             Assert.Equal(10002, Client.Ins.Home.GetDecoratePosInfo(1801002).DecorateItemID);
             Assert.Equal(exp + 15, Client.Ins.Home.Vo.Exp);
+        }
+
+        // Job 25: the shop (the board's shop button) sells level-1 goods for diamonds and points, each once; the
+        // video refresh waits on an ad that never finishes; the diamond refresh (once the day's videos are
+        // watched) asks 99 diamonds: refused short of them, then new goods. Kept after a restart.
+        [Fact]
+        public void Job25_DecorationShop()
+        {
+            BootPastTutorial();
+            GoHome();
+            var home = Client.Ins.Home;
+            Tap(Board("btnShop"));
+            Assert.True(StartWorld.Wait(() => HomeShopDialog.Ins != null && HomeShopDialog.Ins.CreatePos.childCount == 4), "no goods");
+            int diamonds = Client.Ins.Player.Diamond, points = home.Vo.ExchangePoint;
+            foreach (var item in HomeShopDialog.Ins.CreatePos.GetComponentsInChildren<HomeShopGoodItem>())
+            {
+                Tap(item.BtnBuy);
+                Assert.True(StartWorld.Wait(() => item.BtnBuyGray.activeSelf && !HomeShopDialog.Ins.ClickMask.activeSelf), "not sold out after a buy");
+            }
+            Assert.Equal(diamonds - 10 - 15, Client.Ins.Player.Diamond);
+            Assert.Equal(points - 12 - 20, home.Vo.ExchangePoint);
+            Assert.Equal("" + (points - 32), HomeShopDialog.Ins.Text_DecoratePoint.text);
+            Assert.Equal(1, home.GetTrimBagInfo(1100004).TotalNum);
+            Assert.Equal(1, home.GetDecorateItemBagInfo(10010).TotalNum);
+            Assert.Equal(1, home.GetDecorateItemBagInfo(10009).TotalNum);
+            Assert.Equal(4 + 12 + 5 + 8, home.Vo.Exp);
+
+            // The video refresh: the ad stand-in never finishes one, nothing changes.
+            Tap(HomeShopDialog.Ins.videoRefresh);
+            Assert.Equal(0, Client.Ins.Shop.HomeShopWatchTimes);
+            Assert.True(HomeShopDialog.Ins.CreatePos.GetChild(0).GetComponent<HomeShopGoodItem>().BtnBuyGray.activeSelf);
+
+            // With the day's videos watched the shop offers the diamond refresh.
+            Client.Ins.Shop.HomeShopWatchTimes = Client.Ins.Config.IntControlVideoTimes;
+            Tap(HomeShopDialog.Ins.closeBtn);
+            Assert.True(StartWorld.Wait(() => HomeShopDialog.Ins == null));
+            Tap(Board("btnShop"));
+            Assert.True(StartWorld.Wait(() => HomeShopDialog.Ins != null));
+            Tap(HomeShopDialog.Ins.diamondRefresh);
+            Assert.True(StartWorld.Wait(() => HomeShopRefreshDialog.Ins != null));
+            Tap(HomeShopRefreshDialog.Ins.transform.Find("BtnRefresh").gameObject);
+            Assert.True(StartWorld.Wait(() => DiamondShopDialog.Ins != null), "too few diamonds: no diamond shop");
+            Assert.Equal(diamonds - 25, Client.Ins.Player.Diamond);
+            DiamondShopDialog.Ins.OnClickBack();
+            Assert.True(StartWorld.Wait(() => DiamondShopDialog.Ins == null));
+            Client.Ins.Item.FindItemByType(ItemType.Diamond).ChangeAmount(100);
+            Tap(HomeShopRefreshDialog.Ins.transform.Find("BtnRefresh").gameObject);
+            Assert.True(StartWorld.Wait(() => HomeShopRefreshDialog.Ins == null));
+            Assert.Equal(diamonds - 25 + 100 - 99, Client.Ins.Player.Diamond);
+            Assert.True(StartWorld.Wait(() => HomeShopDialog.Ins.CreatePos.childCount == 4 &&
+                HomeShopDialog.Ins.CreatePos.GetComponentsInChildren<HomeShopGoodItem>().All(i => i.BtnBuy.activeSelf)), "no new goods");
+
+            Tap(HomeShopDialog.Ins.closeBtn);
+            Assert.True(StartWorld.Wait(() => HomeShopDialog.Ins == null));
+            Tap(Board("btnBackMain"));
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.Equal(1, Client.Ins.Home.GetTrimBagInfo(1100004).TotalNum);
+            Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10010).TotalNum);
+            Assert.Equal(points - 32, Client.Ins.Home.Vo.ExchangePoint);
+            Assert.Equal(diamonds - 24, Client.Ins.Player.Diamond);
         }
 
         public void Dispose()

@@ -164,6 +164,73 @@ namespace GameClient.Tests
             Assert.Equal(diamonds - 24, Client.Ins.Player.Diamond);
         }
 
+        static DecorateSellItem SellCell(int id)
+        {
+            return HomeDecorateSellBoard.Ins.OSA_DecorateScroll.GetComponentsInChildren<DecorateSellItem>()
+                .First(c => (c.SellInfo.isTrim ? c.SellInfo.TrimData.ID : c.SellInfo.DecorateData.ID) == id);
+        }
+
+        static void ChooseToSell(int id, int adds)
+        {
+            Tap(SellCell(id).gameObject);
+            Assert.True(StartWorld.Wait(() => HomeChangeSellNumDialog.Ins != null), "no amount dialog");
+            for (int i = 0; i < adds; i++)
+            {
+                Tap(HomeChangeSellNumDialog.Ins.obj_Add);
+            }
+            Tap(HomeChangeSellNumDialog.Ins.btn_Confirm);
+            Assert.True(StartWorld.Wait(() => HomeChangeSellNumDialog.Ins == null));
+        }
+
+        // Job 26: the sell board (the board's sell button) lists the bag; an item with no spare piece only
+        // shows a tip; amounts chosen for two items, up to the spare pieces; the sale turns them into
+        // exchange points. Kept after a restart.
+        [Fact]
+        public void Job26_SellDecorations()
+        {
+            BootPastTutorial();
+            GoHome();
+            var home = Client.Ins.Home;
+            // Pieces the player got before (as the shop or a blind box gives them).
+            for (int i = 0; i < 3; i++)
+            {
+                home.AddOneDecorate(10002);
+            }
+            home.AddOneTrim(1100001);
+            home.AddOneTrim(1100001);
+            home.AddOneTrim(1100004);
+            int points = home.Vo.ExchangePoint;
+
+            Tap(Board("btnReplacement"));
+            Assert.True(StartWorld.Wait(() => HomeDecorateSellBoard.Ins != null));
+            Assert.Equal(3, HomeDecorateSellBoard.Ins.OSA_DecorateScroll.GetComponentsInChildren<DecorateSellItem>().Length);
+            // The only piece of a kind is kept back.
+            Tap(SellCell(1100004).gameObject);
+            Assert.True(StartWorld.Wait(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeInHierarchy), "no tip");
+            Assert.Null(HomeChangeSellNumDialog.Ins);
+
+            ChooseToSell(10002, 2);
+            ChooseToSell(1100001, 1);
+            Assert.Equal("9", HomeDecorateSellBoard.Ins.SellNum.text);
+            Tap(HomeDecorateSellBoard.Ins.btnConfirm);
+            Assert.Equal(points + 2 * 4 + 1, home.Vo.ExchangePoint);
+            Assert.Equal(1, home.GetDecorateItemBagInfo(10002).TotalNum);
+            Assert.Equal(1, home.GetTrimBagInfo(1100001).TotalNum);
+            Assert.Equal("0/1", SellCell(10002).txt_BagNum.text);
+            Tap(HomeDecorateSellBoard.Ins.btnClose);
+            Assert.True(StartWorld.Wait(() => HomeDecorateSellBoard.Ins == null && HomeMainBoard.Ins != null));
+
+            Tap(Board("btnBackMain"));
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.Equal(points + 9, Client.Ins.Home.Vo.ExchangePoint);
+            Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10002).TotalNum);
+            Assert.Equal(1, Client.Ins.Home.GetTrimBagInfo(1100001).TotalNum);
+        }
+
         public void Dispose()
         {
             StartWorld.Quit();

@@ -231,6 +231,61 @@ namespace GameClient.Tests
             Assert.Equal(1, Client.Ins.Home.GetTrimBagInfo(1100001).TotalNum);
         }
 
+        // Job 27: the upgrade dialog (the board's level button) shows the next level's needs; short of them
+        // only the greyed button, which tips; the preview lists what the next level unlocks; with the exp and
+        // materials the upgrade pays them, raises the level and shows the success board. Kept after a restart.
+        [Fact]
+        public void Job27_ManorUpgrade()
+        {
+            BootPastTutorial();
+            GoHome();
+            var home = Client.Ins.Home;
+            Tap(Board("btnLevel"));
+            Assert.True(StartWorld.Wait(() => HomeUpgradeDialog.Ins != null));
+            var dialog = HomeUpgradeDialog.Ins;
+            Assert.Equal("/100", dialog.ExpTextNum[0].text);
+            Assert.Equal("/5", dialog.StoneTextNum[0].text);
+            Assert.False(dialog.obj_BtnUpgrade.activeSelf);
+            Tap(dialog.obj_BtnUpgradeGray);
+            Assert.True(StartWorld.Wait(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeInHierarchy), "no tip");
+            Assert.Equal(1, home.Vo.Level);
+
+            Tap(dialog.transform.Find("BtnPreview").gameObject);
+            Assert.True(StartWorld.Wait(() => DecoratePreviewDialog.Ins != null));
+            Assert.Equal(3, DecoratePreviewDialog.Ins.ScrollContent.childCount);
+            Tap(DecoratePreviewDialog.Ins.transform.Find("BtnClose").gameObject);
+            Assert.True(StartWorld.Wait(() => DecoratePreviewDialog.Ins == null));
+            Tap(dialog.btnClose);
+            Assert.True(StartWorld.Wait(() => HomeUpgradeDialog.Ins == null));
+
+            // The exp and materials the player gathers on the island and at home.
+            home.Vo.Exp += 110;
+            Client.Ins.Bag.AcquireItemInfo(ItemType.Stone).ChangeAmount(6);
+            Client.Ins.Bag.AcquireItemInfo(ItemType.Wood).ChangeAmount(5);
+            int points = home.Vo.ExchangePoint;
+            Tap(Board("btnLevel"));
+            Assert.True(StartWorld.Wait(() => HomeUpgradeDialog.Ins != null));
+            Tap(HomeUpgradeDialog.Ins.obj_BtnUpgrade);
+            Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<HomeUpgradeSuccessBoard>() != null), "no success board");
+            Assert.Equal(2, home.Vo.Level);
+            Assert.Equal(10, home.Vo.Exp);
+            Assert.Equal(1, (int)Client.Ins.Bag.AcquireItemInfo(ItemType.Stone).Amount);
+            Assert.Equal(0, (int)Client.Ins.Bag.AcquireItemInfo(ItemType.Wood).Amount);
+            Assert.Equal(points - 2, home.Vo.ExchangePoint);
+            Assert.Equal("LV.2", HomeMainBoard.Ins.txt_Level.text);
+            Tap(UnityEngine.Object.FindObjectOfType<HomeUpgradeSuccessBoard>().transform.Find("BtnContinue").gameObject);
+            Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<HomeUpgradeSuccessBoard>() == null));
+
+            Tap(Board("btnBackMain"));
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.Equal(2, Client.Ins.Home.Vo.Level);
+            Assert.Equal(points - 2, Client.Ins.Home.Vo.ExchangePoint);
+        }
+
         public void Dispose()
         {
             StartWorld.Quit();

@@ -4,7 +4,7 @@
  * It exports exactly the functions NativeModule declares and answers as a device with no store
  * account: _Init succeeds, sign-in is the visitor login, SNS sign-in is refused, purchases are
  * never granted, no ad is ever ready and a shown ad never completes; everything else does nothing
- * and answers "not done" where NativeModule waits for a callback.
+ * and answers "not done" where NativeModule waits for a callback; a saved photo goes to $GAME_DATA_DIR/Photos.
  * Callbacks go through the two function pointers given to _SetCallback, synchronously, on the
  * calling thread. An empty content string is read by NativeModule (JObject.OptParse) as null,
  * which its callers take as "failed / cancelled".
@@ -15,6 +15,7 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <sys/stat.h>
 
 typedef void (*callback_fn)(int id, const char *content);
 typedef void (*event_fn)(const char *evt, const char *content);
@@ -226,12 +227,23 @@ void _Share(const char *text, const char *image_path, const char *url)
 void _Vibrator(int duration, int amplitude) { (void)duration; (void)amplitude; }
 void _RequestTracking(int cb) { answer(cb, ""); }
 
+/* The device's photo album is $GAME_DATA_DIR/Photos: the image is written there as <file_name>.jpg. */
 void _SavePhoto(int cb, const char *file_name, const unsigned char *image, int size)
 {
-    (void)file_name;
-    (void)image;
-    (void)size;
-    answer(cb, "");
+    const char *dir = getenv("GAME_DATA_DIR");
+    char path[4096];
+    snprintf(path, sizeof path, "%s/Photos", (dir && dir[0]) ? dir : ".");
+    mkdir(path, 0755);
+    snprintf(path, sizeof path, "%s/Photos/%s.jpg", (dir && dir[0]) ? dir : ".", file_name ? file_name : "photo");
+    FILE *f = fopen(path, "wb");
+    if (!f || (size > 0 && fwrite(image, 1, (size_t)size, f) != (size_t)size)) {
+        if (f)
+            fclose(f);
+        answer(cb, "");
+        return;
+    }
+    fclose(f);
+    answer(cb, "{}");
 }
 
 void _CheckCloudArchive(const char *file_name, int cb) { (void)file_name; answer(cb, ""); }

@@ -113,6 +113,8 @@ namespace Start
                 Spawn("Scenes/HomeScene/HomeManager", null).GetComponent<Game.HomeManager>().roomList = rooms;
                 Spawn("Scenes/HomeScene/CameraManager", null).GetComponent<Game.CameraManager>().Camera_Main.tag = "MainCamera";
                 EngineHost.Build("HomeInputManager", "Game.HomeInputManager");
+                // The scene's event system (the photo board's zoom slider asks it what is selected).
+                EngineHost.Build("EventSystem", "UnityEngine.EventSystems.EventSystem");
             });
             // The side island is loaded under both spellings the code uses.
             EngineHost.RegisterScene("SubIslandScene", BuildSubIsland);

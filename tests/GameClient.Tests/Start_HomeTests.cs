@@ -286,6 +286,40 @@ namespace GameClient.Tests
             Assert.Equal(points - 2, Client.Ins.Home.Vo.ExchangePoint);
         }
 
+        // Job 29: photo mode (the board's photo button): the shot is a blank image of the screen's size, kept
+        // while the board is open; the save hands it to the device's album (the data folder's Photos); closing
+        // drops the shot's file and brings the board back.
+        [Fact]
+        public void Job29_PhotoMode()
+        {
+            BootPastTutorial();
+            GoHome();
+            Tap(Board("btnPhoto"));
+            Assert.True(StartWorld.Wait(() => HomePhotoBoard.Ins != null));
+            var board = HomePhotoBoard.Ins;
+            Tap(board.transform.Find("Content_Photo/BtnPhoto").gameObject);
+            Assert.True(board.Content_Save.activeSelf);
+            string shot = System.IO.Directory.GetFiles(Application.persistentDataPath, "MergeForest*.png").Single();
+            byte[] png = System.IO.File.ReadAllBytes(shot);
+            Assert.Equal(0x89, png[0]);
+            Assert.Equal(Screen.width, (png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19]);
+            Assert.Equal(Screen.height, (png[20] << 24) | (png[21] << 16) | (png[22] << 8) | png[23]);
+
+            Assert.True(StartWorld.Wait(() => board.SaveContentButtons.activeSelf));
+            Tap(board.transform.Find("SaveContentButtons/BtnSave").gameObject);
+            Assert.True(StartWorld.Wait(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeInHierarchy), "no saved tip");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            string photo = System.IO.Path.Combine(install, "Photos", System.IO.Path.GetFileNameWithoutExtension(shot) + ".jpg");
+            byte[] jpg = System.IO.File.ReadAllBytes(photo);
+            Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpg.Take(2));
+            Assert.Equal(new byte[] { 0xFF, 0xD9 }, jpg.Skip(jpg.Length - 2));
+
+            Tap(board.transform.Find("SaveContentButtons/BtnClose").gameObject);
+            Assert.True(StartWorld.Wait(() => HomePhotoBoard.Ins == null && HomeMainBoard.Ins != null));
+            Assert.False(System.IO.File.Exists(shot));
+            Assert.True(System.IO.File.Exists(photo));
+        }
+
         public void Dispose()
         {
             StartWorld.Quit();

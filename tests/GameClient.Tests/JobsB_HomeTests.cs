@@ -7,8 +7,8 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 24-28, 30, 33: the manor's rules on the shipped config DB (entering home and restoring a
-    /// spot run from the start: Start_HomeTests).</summary>
+    /// <summary>Jobs 25-28, 30, 33: the manor's rules on the shipped config DB (entering home, restoring a spot
+    /// and decorating run from the start: Start_HomeTests).</summary>
     [Collection("Engine")]
     public class JobsB_HomeTests : System.IDisposable
     {
@@ -24,31 +24,6 @@ namespace GameClient.Tests
         public void Dispose()
         {
             _client.Dispose();
-        }
-
-        // Job 24: swapping furniture on a spot moves items between the spot and the bag, and
-        // giving up the edit (HomeManager.GiveUpChange) restores the snapshot.
-        [Fact]
-        public void Job24_Decorate_SwapAndGiveUpRestoresTheSnapshot()
-        {
-            _home.UnlockDecoratePos(1801001);
-            _home.AddOneDecorate(10006);
-            _home.CreateTemp();
-
-            _home.ChangeDecoratePosItem(1801001, 10006);
-            Assert.Equal(10006, _home.GetDecoratePosInfo(1801001).DecorateItemID);
-            Assert.Equal(1, _home.GetDecorateItemBagInfo(10001).LeftNum);
-            Assert.Equal(0, _home.GetDecorateItemBagInfo(10006).LeftNum);
-
-            var go = new GameObject("HomeManager");
-            go.SetActive(false);
-            var manager = go.AddComponent<HomeManager>();
-            manager.GiveUpChange();
-            Object.DestroyImmediate(go);
-
-            Assert.Equal(10001, _home.GetDecoratePosInfo(1801001).DecorateItemID);
-            Assert.Equal(0, _home.GetDecorateItemBagInfo(10001).LeftNum);
-            Assert.Equal(1, _home.GetDecorateItemBagInfo(10006).LeftNum);
         }
 
         // Job 25: a shop buy with points takes the points first; the first copy of an item

@@ -320,6 +320,61 @@ namespace GameClient.Tests
             Assert.True(System.IO.File.Exists(photo));
         }
 
+        static GameObject DecorateCell(int id)
+        {
+            return HomeDecorateBoard.Ins.OSA_DecorateScroller.GetComponentsInChildren<DecorateItemCell>()
+                .First(c => c.img_Decorate.sprite != null && c.img_Decorate.sprite.name == "decorate_" + id).gameObject;
+        }
+
+        // Job 24: the decorate board (the board's decorate button) lists the floor spot's furniture; nothing
+        // to save yet only tips; a piece from the bag swaps the placed one and is saved; a second swap left
+        // unsaved asks on closing (HomeDecorateExitDialog), and giving it up restores the saved piece. Kept
+        // after a restart.
+        [Fact]
+        public void Job24_DecorateRooms()
+        {
+            BootPastTutorial();
+            GoHome();
+            var home = Client.Ins.Home;
+            StartWorld.Click(HomeManager.Ins.GetDecoratePos(1801001).OnBtnUnlockClick);
+            // Pieces the player got before (as the shop or a blind box gives them).
+            home.AddOneDecorate(10006);
+            home.AddOneDecorate(10009);
+
+            Tap(Board("btnDecorate"));
+            Assert.True(StartWorld.Wait(() => HomeDecorateBoard.Ins != null));
+            var board = HomeDecorateBoard.Ins;
+            Assert.Equal(3, board.OSA_DecorateScroller.GetComponentsInChildren<DecorateItemCell>().Length);
+            Tap(board.obj_SaveGray);
+            Assert.True(StartWorld.Wait(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeInHierarchy), "no tip");
+
+            Tap(DecorateCell(10006));
+            Assert.Equal(10006, home.GetDecoratePosInfo(1801001).DecorateItemID);
+            Assert.Equal(1, home.GetDecorateItemBagInfo(10001).LeftNum);
+            Assert.Equal(0, home.GetDecorateItemBagInfo(10006).LeftNum);
+            Assert.True(board.obj_Save.activeSelf);
+            Tap(board.obj_Save);
+            Assert.True(StartWorld.Wait(() => board.obj_SaveGray.activeSelf));
+
+            Tap(DecorateCell(10009));
+            Assert.Equal(10009, home.GetDecoratePosInfo(1801001).DecorateItemID);
+            Tap(board.Btn_Close);
+            Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<HomeDecorateExitDialog>() != null), "no exit dialog");
+            Tap(UnityEngine.Object.FindObjectOfType<HomeDecorateExitDialog>().transform.Find("BtnGiveUp").gameObject);
+            Assert.True(StartWorld.Wait(() => HomeDecorateBoard.Ins == null && HomeMainBoard.Ins != null));
+            Assert.Equal(10006, home.GetDecoratePosInfo(1801001).DecorateItemID);
+            Assert.Equal(1, home.GetDecorateItemBagInfo(10009).LeftNum);
+
+            Tap(Board("btnBackMain"));
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.Equal(10006, Client.Ins.Home.GetDecoratePosInfo(1801001).DecorateItemID);
+            Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10001).LeftNum);
+        }
+
         public void Dispose()
         {
             StartWorld.Quit();

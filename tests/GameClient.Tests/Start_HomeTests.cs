@@ -8,7 +8,8 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 22-33 from the start: the manor of a player past the tutorial.</summary>
+    /// <summary>Jobs 22-33 from the start: the manor of a player past the tutorial. The class's tests run in one
+    /// process and meet the same player on the server (one device a process): each uses pieces of its own.</summary>
     public class Start_HomeTests : IDisposable
     {
         /// <summary>Boots to the main screen with the tutorial behind the player (as its last step leaves
@@ -194,29 +195,28 @@ namespace GameClient.Tests
             // Pieces the player got before (as the shop or a blind box gives them).
             for (int i = 0; i < 3; i++)
             {
-                home.AddOneDecorate(10002);
+                home.AddOneDecorate(10003);
             }
-            home.AddOneTrim(1100001);
-            home.AddOneTrim(1100001);
-            home.AddOneTrim(1100004);
+            home.AddOneTrim(1100002);
+            home.AddOneTrim(1100002);
+            home.AddOneTrim(1110001);
             int points = home.Vo.ExchangePoint;
 
             Tap(Board("btnReplacement"));
             Assert.True(StartWorld.Wait(() => HomeDecorateSellBoard.Ins != null));
-            Assert.Equal(3, HomeDecorateSellBoard.Ins.OSA_DecorateScroll.GetComponentsInChildren<DecorateSellItem>().Length);
             // The only piece of a kind is kept back.
-            Tap(SellCell(1100004).gameObject);
+            Tap(SellCell(1110001).gameObject);
             Assert.True(StartWorld.Wait(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeInHierarchy), "no tip");
             Assert.Null(HomeChangeSellNumDialog.Ins);
 
-            ChooseToSell(10002, 2);
-            ChooseToSell(1100001, 1);
-            Assert.Equal("9", HomeDecorateSellBoard.Ins.SellNum.text);
+            ChooseToSell(10003, 2);
+            ChooseToSell(1100002, 1);
+            Assert.Equal("14", HomeDecorateSellBoard.Ins.SellNum.text);
             Tap(HomeDecorateSellBoard.Ins.btnConfirm);
-            Assert.Equal(points + 2 * 4 + 1, home.Vo.ExchangePoint);
-            Assert.Equal(1, home.GetDecorateItemBagInfo(10002).TotalNum);
-            Assert.Equal(1, home.GetTrimBagInfo(1100001).TotalNum);
-            Assert.Equal("0/1", SellCell(10002).txt_BagNum.text);
+            Assert.Equal(points + 2 * 6 + 2, home.Vo.ExchangePoint);
+            Assert.Equal(1, home.GetDecorateItemBagInfo(10003).TotalNum);
+            Assert.Equal(1, home.GetTrimBagInfo(1100002).TotalNum);
+            Assert.Equal("0/1", SellCell(10003).txt_BagNum.text);
             Tap(HomeDecorateSellBoard.Ins.btnClose);
             Assert.True(StartWorld.Wait(() => HomeDecorateSellBoard.Ins == null && HomeMainBoard.Ins != null));
 
@@ -226,9 +226,9 @@ namespace GameClient.Tests
             StartWorld.Quit();
             StartWorld.Boot(install);
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
-            Assert.Equal(points + 9, Client.Ins.Home.Vo.ExchangePoint);
-            Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10002).TotalNum);
-            Assert.Equal(1, Client.Ins.Home.GetTrimBagInfo(1100001).TotalNum);
+            Assert.Equal(points + 14, Client.Ins.Home.Vo.ExchangePoint);
+            Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10003).TotalNum);
+            Assert.Equal(1, Client.Ins.Home.GetTrimBagInfo(1100002).TotalNum);
         }
 
         // Job 27: the upgrade dialog (the board's level button) shows the next level's needs; short of them

@@ -12,8 +12,10 @@ namespace GameClient.Tests
     {
         const string Menu = "CanvasNode/ModMenu/";
 
+        /// <summary>A new player (a device of its own) booted to the main screen with the tutorial behind them.</summary>
         static void BootPastTutorial()
         {
+            typeof(NativeModule).GetField("_deviceID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             StartWorld.Boot();
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
             foreach (var f in typeof(GuideModule).GetFields())
@@ -134,6 +136,157 @@ namespace GameClient.Tests
             Assert.Null(Client.Ins.SubIsland.GetActiveObstacleInfo("bush1"));
             Assert.Null(Client.Ins.SubIsland.GetActiveObstacleInfo("tree1"));
             Assert.Equal(grass + 2, Client.Ins.SubBag.GetSubitemCount(101));
+        }
+
+        // Job 65: a tap on the broken hut opens its repair; short of wood the repair is refused and nothing is
+        // spent; with the tree's wood it spends the materials and the hut stands. Kept after a restart.
+        [Fact]
+        public void Job65_RepairABuilding()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            PassFirstStory();
+            var island = Client.Ins.SubIsland;
+            var bag = Client.Ins.SubBag;
+            int branches = bag.GetSubitemCount(102);
+
+            Tap(Obstacle("hut1"));
+            Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins != null && !island.lockClick, 100), "no repair dialog");
+            StartWorld.Pump(() => false, 10);
+            Assert.Equal(0, BuildRepairDialog.Ins.buildBtnState.nowState);
+            Tap(Menu + "BuildRepairDialog(Clone)/buildBtnState/Short");
+            Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins == null && !island.lockClick, 100));
+            Assert.Equal(2001, island.GetObstacleInfo("hut1").Data.ID);
+            Assert.Equal(branches, bag.GetSubitemCount(102));
+
+            Clear("tree1");
+            branches = bag.GetSubitemCount(102);
+            Tap(Obstacle("hut1"));
+            Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins != null && !island.lockClick, 100), "no repair dialog");
+            StartWorld.Pump(() => false, 10);
+            Assert.Equal(1, BuildRepairDialog.Ins.buildBtnState.nowState);
+            Tap(Menu + "BuildRepairDialog(Clone)/buildBtnState/Ready");
+            Assert.True(StartWorld.Pump(() => island.GetObstacleInfo("hut1").Data.ID == 2002, 100), "the hut was never repaired");
+            Assert.Equal(0, bag.GetSubitemCount(103));
+            Assert.Equal(branches - 3, bag.GetSubitemCount(102));
+            Assert.Equal(2002, island.UpgradedBuild["hut1"]);
+
+            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            GoToIsland();
+            Assert.Equal(2002, Client.Ins.SubIsland.GetObstacleInfo("hut1").Data.ID);
+        }
+
+        // Job 72: the HUD's stamina opens the island's stamina shop; the single pack spends the diamonds on
+        // stamina; the group then costs more diamonds than are left and the diamond shop opens instead.
+        // Kept after a restart.
+        [Fact]
+        public void Job72_BuyStamina()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            PassFirstStory();
+            int stamina = Client.Ins.SubPlayer.GetStamina(), diamonds = Client.Ins.Player.Diamond;
+            Tap(Menu + "SubisLandMainDialog(Clone)/energy");
+            Assert.True(StartWorld.Pump(() => SubPhysicalShopDialog.Ins != null, 100), "no stamina shop");
+            Assert.Equal((diamonds / 2).ToString(), SubPhysicalShopDialog.Ins.Single_TxtNum.text);
+
+            Tap(Menu + "SubPhysicalShopDialog(Clone)/Single_BtnBuy");
+            Assert.True(StartWorld.Pump(() => Client.Ins.SubPlayer.GetStamina() == stamina + diamonds / 2, 300), "no stamina bought");
+            Assert.Equal(diamonds % 2, Client.Ins.Player.Diamond);
+
+            Tap(Menu + "SubPhysicalShopDialog(Clone)/Group_Btn_Bg");
+            Assert.True(StartWorld.Pump(() => DiamondShopDialog.Ins != null, 100), "no diamond shop");
+            Assert.Equal(stamina + diamonds / 2, Client.Ins.SubPlayer.GetStamina());
+            Assert.Equal(0, Client.Ins.SubStamina.ThisWeekBuyGroupTime);
+
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.Equal(diamonds % 2, Client.Ins.Player.Diamond);
+            Assert.Equal(stamina + diamonds / 2, Client.Ins.SubPlayer.GetStamina());
+        }
+
+        // Job 69: the story's task shows in the island's list; its detail opens from it; clearing two bushes
+        // and gathering two wood ends it, its reward dialog gives coins and grass, and the task is done.
+        [Fact]
+        public void Job69_SideTaskDoneAndRewarded()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            PassFirstStory();
+            var tasks = Client.Ins.SubTask;
+            Assert.Single(tasks.ViceTaskinfos);
+            Assert.Equal(1, tasks.ViceTaskinfos[0].ID);
+            Tap(Menu + "SubisLandMainDialog(Clone)/taskScroll/Content/cellPrefab(Clone)");
+            Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins != null, 100), "no task detail");
+            StartWorld.Pump(() => false, 60);
+            Tap(Menu + "SubTaskDialog(Clone)/BtnClose");
+            Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins == null, 100));
+
+            long coins = Client.Ins.Player.Coin;
+            Clear("bush1");
+            Clear("bush2");
+            Assert.NotEqual(TaskState.Completed, tasks.GetTaskInfo(1).State);
+            Clear("tree1");
+            Assert.Equal(TaskState.Completed, tasks.GetTaskInfo(1).State);
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
+            StartWorld.Pump(() => false, 30);
+            int grass = Client.Ins.SubBag.GetSubitemCount(101);
+            Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
+            Assert.True(StartWorld.Pump(() => tasks.TaskHasDone(1), 300), "the task was never rewarded");
+            StartWorld.Pump(() => false, 100);
+            Assert.Equal(grass + 5, Client.Ins.SubBag.GetSubitemCount(101));
+            Assert.True(Client.Ins.Player.Coin >= coins + 50);
+        }
+
+        // Job 71: the stage map's shop button opens the trade shop; an offer whose items the bag lacks is refused; one
+        // the bag holds spends them, gives its stamina and shows as exchanged. Kept after a restart.
+        [Fact]
+        public void Job71_TradeShopExchange()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            PassFirstStory();
+            Tap(Menu + "SubisLandMainDialog(Clone)/ChooseLevelBtn");
+            Tap(Menu + "SubLevelDialog(Clone)/BtnShop");
+            Assert.True(StartWorld.Pump(() => SubisLandShopDialog.Ins != null, 100), "no trade shop");
+            StartWorld.Pump(() => false, 30);
+            var offers = Client.Ins.SubExShopItem.SubExItemInfos;
+            Assert.Equal(3, offers.Count);
+            const string rows = Menu + "SubisLandShopDialog(Clone)/shopContent/SubLandShopItem(Clone)#";
+            var bag = Client.Ins.SubBag;
+            int grass = bag.GetSubitemCount(101), worms = bag.GetSubitemCount(5001);
+
+            // The second offer asks for shells the bag lacks.
+            Tap(rows + "1/ExchangBtn");
+            Assert.Contains("SubExchangeShop_NoItems", TouchScreen.Describe(GameObject.Find("CanvasNode/ModTip")));
+            Assert.False(offers[1].IsExchange);
+            Assert.Equal(grass, bag.GetSubitemCount(101));
+
+            // The first: two grass, two branches and a worm for stamina.
+            Tap(rows + "0/ExchangBtn");
+            Assert.True(offers[0].IsExchange);
+            Assert.Equal(grass - 2, bag.GetSubitemCount(101));
+            Assert.Equal(worms - 1, bag.GetSubitemCount(5001));
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "GetItemDialog(Clone)/BtnTake") != null, 300), "no reward shown");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "GetItemDialog(Clone)/BtnTake");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(rows + "0/ExchangedBtn") != null, 100));
+            Tap(Menu + "SubisLandShopDialog(Clone)/BtnClose");
+            Assert.True(StartWorld.Pump(() => SubisLandShopDialog.Ins == null, 100));
+
+            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.True(Client.Ins.SubExShopItem.SubExItemInfos[0].IsExchange);
+            Assert.Equal(grass - 2, Client.Ins.SubBag.GetSubitemCount(101));
         }
 
         /// <summary>The side island part of the player's save on the server (Storage.setViceIslandData).</summary>

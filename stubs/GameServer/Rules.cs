@@ -2,6 +2,7 @@
 // calendars (design contest, world tree, season pass and sweet inventor cycles), cake and guild limits,
 // and the default shop catalog (written to state.json on first start, where a test may edit it).
 using System;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -103,14 +104,40 @@ namespace GameServer
                 (48, "forest_continuous_recharge_pack2", 4.99, new JsonArray(new JsonArray(2, 300))),
                 (49, "forest_first_charge_improve", 0.99, new JsonArray(slot(), slot(), slot())),
             };
+            // The discount gift's packs (info.discount: the tier, info.priority: the order within it; the initial
+            // packs 32-35 and 45 come first) and the custom bundle's select packs (info.customBundleDiscount).
+            var tiers = new JsonObject[50];
+            int[] discounts = { 1, 1, 1, 3, 3, 3, 5, 5, 5 };
+            for (int i = 0; i < 9; i++)
+            {
+                packs = packs.Append((23 + i, "forest_discount_pack_" + (i + 1), 1.99 + i, new JsonArray(new JsonArray(2, 100 * (i + 1)), new JsonArray(1, 500 * (i + 1))))).ToArray();
+                tiers[23 + i] = new JsonObject { ["discount"] = discounts[i], ["priority"] = i % 3 + 1 };
+            }
+            int[] initial = { 32, 33, 34, 35, 45 };
+            for (int i = 0; i < initial.Length; i++)
+            {
+                packs = packs.Append((initial[i], "forest_discount_initial_pack_" + (i + 1), 0.99, new JsonArray(new JsonArray(2, 80), new JsonArray(1, 1000)))).ToArray();
+                tiers[initial[i]] = new JsonObject { ["discount"] = 1, ["priority"] = 11 + i };
+            }
+            double[] selects = { 4.99, 5.99, 7.99, 1.99, 2.99, 3.99, 19.99, 39.99, 72.99 };
+            for (int i = 0; i < selects.Length; i++)
+            {
+                packs = packs.Append((36 + i, "forest_select_pack_" + selects[i].ToString(System.Globalization.CultureInfo.InvariantCulture).Replace('.', '_'), selects[i], new JsonArray(new JsonArray(2, (int)(selects[i] * 100))))).ToArray();
+                tiers[36 + i] = new JsonObject { ["customBundleDiscount"] = discounts[i] };
+            }
             foreach (var p in packs)
             {
+                var info = new JsonObject { ["ptype"] = p.id, ["vipExp"] = (int)Math.Round(p.us * 10), ["name"] = p.name, ["desc"] = "", ["img"] = "" };
+                foreach (var kv in tiers[p.id] ?? new JsonObject())
+                {
+                    info[kv.Key] = kv.Value.GetValue<int>();
+                }
                 arr.Add(new JsonObject
                 {
                     ["id"] = p.id,
                     ["name"] = p.name,
                     ["payload"] = p.payload,
-                    ["info"] = new JsonObject { ["ptype"] = p.id, ["vipExp"] = (int)Math.Round(p.us * 10), ["name"] = p.name, ["desc"] = "", ["img"] = "" },
+                    ["info"] = info,
                     ["usPrice"] = p.us,
                     ["cnPrice"] = Math.Round(p.us * 7),
                     ["appStoreID"] = p.name,

@@ -1,5 +1,6 @@
 using System;
 using GameClient;
+using GameClient.DiscountGift;
 using UI;
 using UnityEngine;
 using Xunit;
@@ -126,6 +127,29 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => MainDialog.Ins.monthCardCombination.gameObject.activeInHierarchy && MainDialog.Ins.Txt_CombinationTime.text.Length > 0));
             Tap(MainDialog.Ins.monthCardCombination.gameObject);
             Assert.True(StartWorld.Pump(() => MonthCardCombinationDialog.Ins != null), "the icon never opened the bundle");
+        }
+
+        // Job 60: from level 6 the discount gift offers the first initial pack; buying it is refused (the offer
+        // stays), the main screen's icon with its countdown opens it again, and the close button shuts it.
+        [Fact]
+        public void Job60_DiscountGift_PurchaseRefused()
+        {
+            BootPastTutorial();
+            Client.Ins.Player.CheckMyLevel(DiscountGiftModule.UnlockLevel);
+            Assert.True(StartWorld.Pump(() => Client.Ins.DiscountGift.productInitDone && Client.Ins.DiscountGift.IsUnlocked));
+            Client.Ins.DiscountGift.RefreshProduct();
+            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins != null), "the discount gift never showed");
+            const string dialog = "CanvasNode/ModMenu/DiscountGiftDialog(Clone)";
+            Assert.Equal("$0.99", TouchScreen.Find(dialog + "/priceText").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("90%", TouchScreen.Find(dialog + "/discountText").GetComponent<UnityEngine.UI.Text>().text);
+            Tap(dialog + "/BtnBuy");
+            Assert.True(StartWorld.Pump(() => !(WaitTip.Ins != null && WaitTip.Ins.gameObject.activeInHierarchy), 3000, 1f / 30, 20));
+            Assert.Equal(ProductEnum.forest_discount_initial_pack_1, Client.Ins.DiscountGift.CurrentSelectProduct);
+            Tap(dialog + "/closeBtnImg");
+            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins == null), "the discount gift never closed");
+            Assert.True(StartWorld.Pump(() => MainDialog.Ins.discountGift.activeInHierarchy && MainDialog.Ins.discountGiftTime.text != "00:00"));
+            Tap(MainDialog.Ins.discountGift);
+            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins != null), "the icon never opened the gift");
         }
 
         public void Dispose()

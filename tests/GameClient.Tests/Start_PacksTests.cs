@@ -16,6 +16,13 @@ namespace GameClient.Tests
         {
             StartWorld.Boot();
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+            EndGuides();
+            Assert.True(StartWorld.Pump(() => Client.Ins.IAP.GetProductList().Count > 0), "no store products");
+        }
+
+        /// <summary>Ends every guide (as the tutorial's last step leaves them) and goes back to the main screen.</summary>
+        static void EndGuides()
+        {
             foreach (var f in typeof(GuideModule).GetFields())
             {
                 if (f.GetValue(Client.Ins.Guide) is BaseGuide guide) guide.StopGuide();
@@ -23,7 +30,6 @@ namespace GameClient.Tests
             ModJumpGuide.Ins.BackTo(null, true);
             ModTask.Ins.BackTo(null, true);
             ModMenu.Ins.BackTo(MainDialog.mainDialogUIGroup, true);
-            Assert.True(StartWorld.Pump(() => Client.Ins.IAP.GetProductList().Count > 0), "no store products");
         }
 
         /// <summary>A player's tap on the object, run until the touch is played.</summary>
@@ -150,6 +156,51 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => MainDialog.Ins.discountGift.activeInHierarchy && MainDialog.Ins.discountGiftTime.text != "00:00"));
             Tap(MainDialog.Ins.discountGift);
             Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins != null), "the icon never opened the gift");
+        }
+
+        // Job 62: the continuous recharge from the main screen's icon: the first card's free reward claimed
+        // (coins and diamonds), the third card refused while the second waits, the second asks for the
+        // first-charge pack.
+        [Fact]
+        public void Job62_ContinuousRecharge_FreeClaimThenFirstChargeAsked()
+        {
+            BootPastTutorial();
+            var shop = Client.Ins.Shop;
+            // Level 6 opens the recharge days.
+            shop.CurRechargeIndex = 0;
+            shop.RechargeStarTime = SUtility.Stamp_NowDateTime;
+            const string dialog = "CanvasNode/ModMenu/ContinuousRechargeDialog(Clone)/trContent/";
+            Assert.True(StartWorld.Pump(() => MainDialog.Ins.goRecharge.activeInHierarchy), "no recharge icon");
+            Tap(MainDialog.Ins.goRecharge);
+            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins != null), "the recharge days never showed");
+            // At level 1 the first card's reward waits for level 3.
+            Tap(dialog + "ContinuousRechargeItem(Clone)#0/btnGetReward");
+            Assert.Equal(LocalizedUtil.T("ContinuousRechargeItem_Free", 3), CommonTip.Ins.Content.text.Trim());
+            Assert.Equal(0, shop.CurRechargeIndex);
+            Tap("CanvasNode/ModMenu/ContinuousRechargeDialog(Clone)/BtnClose");
+            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins == null), "the recharge days never closed");
+            var exp = Client.Ins.Experience;
+            while (exp.NowLevel < 3)
+            {
+                exp.AddExpFly((int)(exp.NowLevelNeedExp() - exp.CurrentLevelReceivedExp()));
+                Assert.True(StartWorld.Pump(() => LevelUpgradeDialog.Ins != null), "no level-up dialog");
+                LevelUpgradeDialog.Ins.OnClickBack();
+                Assert.True(StartWorld.Pump(() => LevelUpgradeDialog.Ins == null));
+                // The level's new guides are past.
+                EndGuides();
+            }
+            Tap(MainDialog.Ins.goRecharge);
+            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins != null), "the recharge days never showed again");
+            long coins = Client.Ins.Player.Coin, diamonds = Client.Ins.Player.Diamond;
+            Tap(dialog + "ContinuousRechargeItem(Clone)#2/btnGetReward");
+            Assert.Equal(LocalizedUtil.T("ContinuousRechargeItem_Tips"), CommonTip.Ins.Content.text.Trim());
+            Tap(dialog + "ContinuousRechargeItem(Clone)#0/btnGetReward");
+            Assert.True(StartWorld.Pump(() => shop.CurRechargeIndex == 1 && Client.Ins.Player.Coin == coins + 500 && Client.Ins.Player.Diamond == diamonds + 20), "the free reward never came");
+            // The claimed card goes; the second is first now.
+            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins.transform.Find("trContent").childCount == 2 && !ContinuousRechargeDialog.Ins.isMoving));
+            Tap(dialog + "ContinuousRechargeItem(Clone)#0/btnGetReward");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find("CanvasNode/ModMenu/ContinuousRechargeTipsDialog(Clone)/goBtnFirst") != null), "the first-charge tip never showed");
+            Assert.Equal(1, shop.CurRechargeIndex);
         }
 
         public void Dispose()

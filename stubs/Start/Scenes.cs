@@ -82,6 +82,19 @@ namespace Start
                 EngineHost.Build("MapLockCondManager", "Game.MapLockCondManager");
                 BuildMap();
                 Spawn("Scenes/TileScene/HomeTileManager", null);
+                // The landmark buildings (IDs 1 to 4 as the TerrainBuilding rows) and the story's special building right of
+                // the first guide's cells, on layers the dragged piece's raycast tests.
+                var buildings = Spawn("Scenes/TileScene/TerrainBuildingManager", null).GetComponent<Game.TerrainBuildingManager>();
+                for (int i = 0; i < buildings.TerrainBuildingArr.Length; i++)
+                {
+                    buildings.TerrainBuildingArr[i].BuildingID = i + 1;
+                    buildings.TerrainBuildingArr[i].tag = "TerrainBuilding";
+                    buildings.TerrainBuildingArr[i].gameObject.layer = 17;
+                }
+                var special = buildings.SpecialBuilding;
+                special.tag = "SpecialBuilding";
+                special.gameObject.layer = 14;
+                special.transform.position = new Vector3(40f, 16f, 0f);
             });
             EngineHost.RegisterScene("HomeScene", () =>
             {

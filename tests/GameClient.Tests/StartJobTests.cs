@@ -132,26 +132,62 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>74 Tutorial: a new player's first guide opens with its talk; tapping through it moves the guide on.</summary>
+    /// <summary>74 Tutorial: a new player's first guide taken by touch from its talk, through the merge the hand points
+    /// at (a drop on another cell refused) and Snow White into her broken home, to GuideSuccessDialog; kept on a restart.</summary>
     public class Start_TutorialTests : IDisposable
     {
-        [Fact]
-        public void ANewPlayerTalksThroughTheFirstGuideStep()
+        static void Touch(Action touch, Func<bool> until, string what)
         {
-            StartWorld.Boot();
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
-            Assert.True(StartWorld.Wait(() => UI.TalkGuideDialog.Ins != null), "no guide talk");
-            Assert.True(Client.Ins.Guide.Guide1.IsActive);
-            Assert.Equal(0, Client.Ins.Guide.Guide1.Step);
+            touch();
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && until()), what);
+        }
 
-            // A tap a frame: each first completes the typing line, the next one goes on.
+        /// <summary>Taps the talk where it shows until the guide has moved past the step.</summary>
+        static void TalkThrough(int step)
+        {
             Assert.True(StartWorld.Wait(() =>
             {
-                if (Client.Ins.Guide.Guide1.Step != 0) return true;
-                StartWorld.Click(UI.TalkGuideDialog.Ins.ClickOnConfirm);
+                if (Client.Ins.Guide.Guide1.Step > step) return true;
+                if (!TouchScreen.Busy && UI.TalkGuideDialog.Ins != null) TouchScreen.Tap(UI.TalkGuideDialog.Ins.transform.Find("Mask").gameObject);
                 return false;
-            }), "the guide never moved on");
+            }), "the talk of step " + step + " never ended");
+        }
+
+        [Fact]
+        public void ANewPlayerTakesTheFirstGuideByTouchToItsSuccess()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "-tutorial");
+            StartWorld.Boot(data);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+            Assert.True(StartWorld.Wait(() => UI.TalkGuideDialog.Ins != null), "no guide talk");
+            Assert.Equal(0, Client.Ins.Guide.Guide1.Step);
+            TalkThrough(0);
+
+            // The hand points from cell 786 to 837; a drop on 836 goes back.
+            Assert.True(StartWorld.Wait(() => GuideHand.Ins != null), "no guide hand");
+            var board = Game.GameManager.Ins.AllGridItems;
+            var token = board[786].gridInfo.CurrentItem;
+            Touch(() => TouchScreen.Drag(token.gameObject, board[836].gameObject), () => board[786].gridInfo.CurrentItem == token, "the refused drop never went back");
             Assert.Equal(1, Client.Ins.Guide.Guide1.Step);
+            Touch(() => TouchScreen.Drag(token.gameObject, board[837].gameObject), () => GameClient.BubbleTipDialog.Ins != null, "the merge gave no bubble");
+            Touch(() => TouchScreen.Tap(GameClient.BubbleTipDialog.Ins.transform.Find("Main/BtnSure").gameObject), () => UI.TalkGuideDialog.Ins != null, "no talk after the bubble");
+            TalkThrough(2);
+
+            // Snow White dragged onto the special building the hand points at once the camera is there.
+            Assert.True(StartWorld.Wait(() => GuideHand.Ins != null), "no guide hand to the building");
+            var snowWhite = Client.Ins.Book.GetFromMap(MergeForestItemType.SnowWhite, 2, false, false);
+            Assert.NotNull(snowWhite);
+            var special = Game.TerrainBuildingManager.Ins.SpecialBuilding;
+            Touch(() => TouchScreen.Drag(snowWhite.item.gameObject, special.gameObject), () => GuideSuccessDialog.Ins != null, "no GuideSuccessDialog");
+            Assert.True(Client.Ins.TerrainBuilding.IsSpecialCharacterPutIntoBuilding);
+            int step = Client.Ins.Guide.Guide1.Step;
+            Touch(() => TouchScreen.Tap(GuideSuccessDialog.Ins.transform.Find("Main/BtnClose").gameObject), () => GuideSuccessDialog.Ins == null, "GuideSuccessDialog never closed");
+
+            StartWorld.Quit();
+            StartWorld.Boot(data);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.True(Client.Ins.TerrainBuilding.IsSpecialCharacterPutIntoBuilding);
+            Assert.True(Client.Ins.Guide.Guide1.Step >= step);
         }
 
         public void Dispose()

@@ -148,7 +148,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() =>
             {
                 if (Client.Ins.Guide.Guide1.Step > step) return true;
-                if (!TouchScreen.Busy && UI.TalkGuideDialog.Ins != null) TouchScreen.Tap(UI.TalkGuideDialog.Ins.transform.Find("Mask").gameObject);
+                if (!TouchScreen.Busy && UI.TalkGuideDialog.Ins != null) TouchScreen.Tap(UI.TalkGuideDialog.Ins.transform.Find("BtnConfirm").gameObject);
                 return false;
             }), "the talk of step " + step + " never ended");
         }

@@ -18,8 +18,11 @@ namespace GameClient.Tests
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
             Assert.True(Client.Ins.Game.SwitchBGMusic);
 
-            SettingDialog.Show();
-            UnityEngine.Object.FindObjectOfType<SettingDialog>().OnClickMusic();
+            // The main screen's settings button, then the music switch, by touch.
+            TouchScreen.Tap(UI.MainDialog.Ins.transform.Find("TopRight/BtnSetting").gameObject);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && UnityEngine.Object.FindObjectOfType<SettingDialog>() != null), "no settings");
+            TouchScreen.Tap(UnityEngine.Object.FindObjectOfType<SettingDialog>().Btn_Music);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy), "the tap never ended");
             Assert.False(Client.Ins.Game.SwitchBGMusic);
             Assert.False(UI.AudioManager.Ins.MusicPlayer.Source.isPlaying);
 
@@ -46,10 +49,14 @@ namespace GameClient.Tests
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
             Assert.Equal(LanguageEnum.en, Localization.Language);
 
-            LanguageDialog.Show();
+            // Settings, its language button, then the French cell, by touch.
+            SettingDialog.Show();
+            TouchScreen.Tap(UnityEngine.Object.FindObjectOfType<SettingDialog>().transform.Find("Main/BtnLanguage").gameObject);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && UnityEngine.Object.FindObjectOfType<LanguageDialog>() != null), "no language list");
             var list = UnityEngine.Object.FindObjectOfType<LanguageDialog>().Scroller;
             var cell = list.GetCellViewsHolder(list.Data.IndexOf(LanguageEnum.fr)).root.GetComponentInChildren<UI.LanguageItem>();
-            cell.OnBtnChangeLanguageClick();
+            TouchScreen.Tap(cell.gameObject);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy), "the tap never ended");
             Assert.Equal(LanguageEnum.fr, Localization.Language);
             Assert.Equal("fr", PlayerPrefsAES.GetString("lang"));
             Assert.True(StartWorld.Wait(() => GameServer.Store.Get(Client.Ins.Player.ID).Lang == "fr"), "the server never heard of it");

@@ -158,6 +158,8 @@ namespace GameClient.Tests
             config["ServerURL"] = server;
             config["MinIORoot"] = server + "/cdn/";
             config["CheckUpdateURL"] = server + "/CheckUpdate";
+            config["LocalServerUrl"] = server;
+            config["TestServerUrl"] = server;
             File.WriteAllText(Path.Combine(dir, "ClientConfig.json"), config.ToString());
             return s_Assets = dir;
         }

@@ -28,8 +28,9 @@ namespace GameClient
         /// </summary>
         public readonly int ProtocolVersion = 5;
 
-        public const string LocalServerUrl = "http://192.168.9.14:10091";
-        public const string TestServerUrl = "http://203.0.113.10:10051";
+        // The fixed addresses of the local and test servers, unless ClientConfig.json's settings of the same names point them elsewhere.
+        public static string LocalServerUrl => Client.Ins.Config["LocalServerUrl"].OptString("http://192.168.9.14:10091");
+        public static string TestServerUrl => Client.Ins.Config["TestServerUrl"].OptString("http://203.0.113.10:10051");
 
         /// <summary>
         /// 发行服URL,使用账号分流

@@ -93,6 +93,43 @@ namespace GameClient.Tests
         }
     }
 
+    /// <summary>S1 boot: a second start takes its bundles from its cache; a new HotFix.dll.bytes on the server (another
+    /// MD5) is downloaded and loaded.</summary>
+    public class Start_HotFixTests : IDisposable
+    {
+        [Fact]
+        public void ASecondStartKeepsItsBundlesAndTakesANewHotFix()
+        {
+            string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "-hotfix");
+            StartWorld.Boot(data);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+            string dll = System.IO.Path.Combine(Application.persistentDataPath, "HotFix", "HotFix.dll.bytes");
+            string bundle = System.IO.Path.Combine(Application.persistentDataPath, "IOS", "main1");
+            byte[] first = System.IO.File.ReadAllBytes(dll);
+            DateTime bundleTime = System.IO.File.GetLastWriteTimeUtc(bundle);
+            StartWorld.Quit();
+
+            // The server's CDN gets another build of the hot-fix part.
+            string cdn = System.IO.Path.Combine(data, "cdn");
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(cdn, "HotFix", "IOS"));
+            byte[] next = new byte[first.Length + 1];
+            first.CopyTo(next, 0);
+            System.IO.File.WriteAllBytes(System.IO.Path.Combine(cdn, "HotFix", "IOS", "HotFix.dll.bytes"), next);
+            GameServer.Program.CdnDir = cdn;
+            StartWorld.Boot(data);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.Equal(next, System.IO.File.ReadAllBytes(dll));
+            Assert.Same(HotUpdate.Ins.hotFixAssembly, Util.GALTAVIOUtil.GetType("UI", "PreviewLock").Assembly);
+            Assert.Equal(bundleTime, System.IO.File.GetLastWriteTimeUtc(bundle));
+        }
+
+        public void Dispose()
+        {
+            GameServer.Program.CdnDir = null;
+            StartWorld.Quit();
+        }
+    }
+
     /// <summary>The start's commands, as a player types them: the screen shows the main screen's HUD with each
     /// object's path; a tap on its diamond shop button opens the diamond shop over it.</summary>
     public class Start_CommandsTests : IDisposable

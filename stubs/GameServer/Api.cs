@@ -63,6 +63,7 @@ namespace GameServer
             var path = req.Path;
             var seg = path.Split('/', StringSplitOptions.RemoveEmptyEntries);
             int i = Array.FindIndex(seg, s => areas.Contains(s));
+            if (seg.Length == 3 && seg[0] == "ucenter" && seg[1] == "user") return SignInApi.Handle(seg[2], ParseParams(req, body));
             if (i < 0 && (path.EndsWith("/CheckUpdate", StringComparison.OrdinalIgnoreCase) || path.IndexOf("update/check", StringComparison.OrdinalIgnoreCase) >= 0))
                 return EventApi.UpdateCheck(ParseParams(req, body));
             if (i < 0 || i + 1 >= seg.Length)

@@ -114,6 +114,8 @@ namespace GameServer
         public int NextPlayerId = 100001, NextGuildId = 1, NextMailId = 1, NextHelpId = 1, NextOrder = 1, NextTeam = 1;
         public Dictionary<int, Player> Players = new Dictionary<int, Player>();
         public Dictionary<string, int> Logins = new Dictionary<string, int>();
+        // The account service stand-in's accounts: by name, or "visitor:<device>"
+        public Dictionary<string, SignInAccount> SignIn = new Dictionary<string, SignInAccount>();
         public Dictionary<int, Guild> Guilds = new Dictionary<int, Guild>();
         // "season:day" -> uid -> score
         public Dictionary<string, Dictionary<int, DesignScore>> Design = new Dictionary<string, Dictionary<int, DesignScore>>();

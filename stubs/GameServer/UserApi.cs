@@ -53,7 +53,8 @@ namespace GameServer
             else if (type.Equals("Npc", StringComparison.OrdinalIgnoreCase)) key = "npc:" + udid;
             else
             {
-                var uid = data["UID"]?.ToString();
+                // The account service's login ("pellatia") names its account by openid.
+                var uid = data["UID"]?.ToString() ?? data["openid"]?.ToString();
                 if (string.IsNullOrEmpty(type) || string.IsNullOrEmpty(uid)) return Reply.Fail("Server_LOGIN_FAIL");
                 key = type + ":" + uid;
             }

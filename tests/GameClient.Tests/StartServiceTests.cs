@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using XPlugin.Data.Json;
 using Xunit;
 
 namespace GameClient.Tests
@@ -48,6 +49,49 @@ namespace GameClient.Tests
             StartWorld.Click(UnityEngine.Object.FindObjectOfType<UI.DisConnectDialog>().OnClickReLogin);
             Assert.True(StartWorld.Wait(() => Client.Ins != null && Client.Ins != before && UI.MainDialog.Ins != null), "the game never came back");
             lock (GameServer.Store.Lock) Assert.Equal(GameServer.Store.Get(Client.Ins.Player.ID).Token, Client.Ins.Player.Me.Token);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>S4 account service: its sign-in view (as LoginModule.Login opens it) by touch against the sign-in
+    /// stand-in: a log in without the agreement is refused; a name registered is handed to the game as its login.</summary>
+    public class Start_AccountServiceTests : IDisposable
+    {
+        [Fact]
+        public void ANameIsRegisteredAndLoggedInThroughTheSignInView()
+        {
+            StartWorld.Boot();
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+            JObject signedIn = null;
+            UI.DalnoNorUI.Show(Client.Ins.Config.PellatiaAppID, data => signedIn = data, UI.DalnoNorUIType.Login);
+            var view = UnityEngine.Object.FindObjectOfType<UI.DalnoNorUI>();
+            Action<string> tap = path =>
+            {
+                TouchScreen.Tap(view.transform.Find(path).gameObject);
+                Assert.True(StartWorld.Wait(() => !TouchScreen.Busy), "the tap never ended");
+            };
+            tap("goLogin/BtnLogin");
+            Assert.Null(signedIn);
+            Assert.True(view.goLogin.activeSelf);
+
+            tap("goLogin/BtnToRegister");
+            tap("togRegiserCheck");
+            Assert.True(view.togRegiserCheck.isOn);
+            TouchScreen.Type(view.inpRegisterUserName, "player_one");
+            TouchScreen.Type(view.inpRegisterPassword, "secret12");
+            TouchScreen.Type(view.inpRegisterCheck, "secret12");
+            tap("goRegister/BtnRegister");
+            Assert.True(StartWorld.Wait(() => view.goBindCard.activeSelf), "the registration never answered");
+            Assert.Equal("player_one", GameClient.DalnoNorLogin.Username);
+            string openId = GameServer.Store.S.SignIn["player_one"].OpenId;
+
+            tap("goBindCard/BtnClose");
+            Assert.Equal("pellatia", signedIn["type"].AsString());
+            Assert.Equal(openId, signedIn["openid"].AsString());
         }
 
         public void Dispose()

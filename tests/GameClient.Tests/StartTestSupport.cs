@@ -160,6 +160,7 @@ namespace GameClient.Tests
             config["CheckUpdateURL"] = server + "/CheckUpdate";
             config["LocalServerUrl"] = server;
             config["TestServerUrl"] = server;
+            config["AccountServiceUrl"] = server;
             File.WriteAllText(Path.Combine(dir, "ClientConfig.json"), config.ToString());
             return s_Assets = dir;
         }

@@ -8,7 +8,7 @@ namespace GameClient
     /// "ClientConfig" (in the repo: Assets/ClientConfig.json), whose keys are the field names
     /// below; a key left out keeps the default written here. That file points the game server
     /// (ServerURL) and the CDN root (MinIORoot) at this machine, and so do its "LocalServerUrl" and
-    /// "TestServerUrl" (read by NewNetWorkModule in place of its fixed addresses).
+    /// "TestServerUrl" (read by NewNetWorkModule in place of its fixed addresses) and "AccountServiceUrl" (DalnoNorLogin).
     /// CDN layout read by ModUpdate and HotUpdate (MinIO): bundles and their MD5 list at
     /// MinIORoot + Version + "/IOS/" + file, the hot-fix files at MinIORoot + Version +
     /// "HotFix/IOS/" + file (no slash after the version).

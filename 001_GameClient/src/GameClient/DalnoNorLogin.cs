@@ -24,6 +24,8 @@ namespace GameClient
         private static string DALNONOR_PASSWORD = "DalnoNor_Password";
         private static string DALNONOR_USERAGREE = "DalnoNor_UserAgree";
 
+        // The account service's address, unless ClientConfig.json's "AccountServiceUrl" points it elsewhere.
+        static string ServiceUrl => Client.Ins.Config["AccountServiceUrl"].OptString("https://open.ixsadex.com");
         public const string TERMS_URL = "https://open.ixsadex.com/ucenter/user/license.html";
         public const string PRIVACY_URL = "https://open.ixsadex.com/ucenter/user/privacy.html";
 
@@ -73,7 +75,7 @@ namespace GameClient
             if (Client.Ins.Config.Log)
                 Debug.Log($"[DalnoNor] QuickLogin: AppID={AppID} Device={Client.Ins.Native.GetDeviceID()} Version={DALNONOR_VERSION}");
             WaitTip.Show(false);
-            HttpManager.SimplePost("https://open.ixsadex.com/ucenter/user/login_with_visitor", form, (e, www) =>
+            HttpManager.SimplePost(ServiceUrl + "/ucenter/user/login_with_visitor", form, (e, www) =>
             {
                 cb(RequestCallback(e, www));
             });
@@ -103,7 +105,7 @@ namespace GameClient
             form.AddField("version", DALNONOR_VERSION);
             if (Client.Ins.Config.Log)
                 Debug.Log($"[DalnoNor] Login: AppID={AppID} Device={Client.Ins.Native.GetDeviceID()} Version={DALNONOR_VERSION} Username={username}");
-            HttpManager.SimplePost("https://open.ixsadex.com/ucenter/user/login_with_username", form, (e, www) =>
+            HttpManager.SimplePost(ServiceUrl + "/ucenter/user/login_with_username", form, (e, www) =>
             {
                 cb(RequestCallback(e, www));
             });
@@ -120,7 +122,7 @@ namespace GameClient
             if (Client.Ins.Config.Log)
                 Debug.Log($"[DalnoNor] Register: AppID={AppID} Device={Client.Ins.Native.GetDeviceID()} Version={DALNONOR_VERSION} Username={username}");
             WaitTip.Show(false);
-            HttpManager.SimplePost("https://open.ixsadex.com/ucenter/user/register_with_username", form, (e, www) =>
+            HttpManager.SimplePost(ServiceUrl + "/ucenter/user/register_with_username", form, (e, www) =>
             {
                 cb(RequestCallback(e, www));
             });
@@ -136,7 +138,7 @@ namespace GameClient
             if (Client.Ins.Config.Log)
                 Debug.Log($"[DalnoNor] BindCard: CardName={cardName} CardID={cardID}");
             WaitTip.Show(false);
-            HttpManager.SimplePost("https://open.ixsadex.com/ucenter/user/bind_card", form, (e, www) =>
+            HttpManager.SimplePost(ServiceUrl + "/ucenter/user/bind_card", form, (e, www) =>
             {
                 WaitTip.Hide();
                 // This is reset before parsing so that any path not reaching a zero code reports

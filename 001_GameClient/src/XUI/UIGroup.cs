@@ -5,7 +5,8 @@ using UnityEngine;
 namespace XUI
 {
     /// <summary>
-    /// One spawned UI object of a group and its stack hooks (every IUIStackBehaviour on its root).
+    /// One spawned UI object of a group and its stack hooks (every IUIStackBehaviour on its root; OnUIShow, then a
+    /// public OnUIShowArgs taking the overlay's arguments one by one).
     /// </summary>
     public class UIGroupItem
     {
@@ -30,6 +31,12 @@ namespace XUI
             foreach (var behaviour in Behaviours)
             {
                 behaviour.OnUIShow(args);
+                // A view that takes its arguments by name and type gets them through its OnUIShowArgs.
+                var typed = behaviour.GetType().GetMethod("OnUIShowArgs");
+                if (typed != null && args != null && typed.GetParameters().Length == args.Length)
+                {
+                    typed.Invoke(behaviour, args);
+                }
             }
         }
 

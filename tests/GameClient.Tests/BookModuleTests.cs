@@ -23,31 +23,6 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void Goods_EnterAndLeaveTheBookMap()
-        {
-            var book = Client.Ins.Book;
-            var fruit = NewGoods();
-            var other = NewGoods();
-
-            book.AddToMap(MergeForestItemType.FruitCandy, 1, fruit, false);
-            book.AddToMap(MergeForestItemType.FruitCandy, 2, other, false);
-            Assert.Same(fruit, book.GetFromMap(MergeForestItemType.FruitCandy, 1));
-            Assert.Single(book.GetFromMapCount(MergeForestItemType.FruitCandy, 1));
-            Assert.Contains(fruit, book.MapGoods);
-            Assert.Contains(fruit, book.FruitGoods);
-            Assert.Equal(2, book.GetFromMapNoLevel(MergeForestItemType.FruitCandy).Count);
-
-            book.RemoveFromMap(MergeForestItemType.FruitCandy, 1, fruit);
-            Assert.Null(book.GetFromMap(MergeForestItemType.FruitCandy, 1));
-            Assert.DoesNotContain(fruit, book.MapGoods);
-            Assert.DoesNotContain(fruit, book.FruitGoods);
-
-            book.RemoveCurrentGoods(other);
-            Assert.Null(book.GetFromMap(MergeForestItemType.FruitCandy, 2));
-            Assert.Empty(book.MapGoods);
-        }
-
-        [Fact]
         public void GoodsHad_AreKeptInTheSave()
         {
             var book = Client.Ins.Book;

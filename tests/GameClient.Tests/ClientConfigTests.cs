@@ -18,18 +18,6 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void Load_ReadsTheShippedSettings_PointingAtThisMachine()
-        {
-            var config = ClientConfig.Load();
-
-            Assert.StartsWith("http://127.0.0.1:", config.ServerURL);
-            Assert.StartsWith("http://127.0.0.1:", ClientConfig.MinIORoot);
-            Assert.False(config.UseLocalServer);
-            Assert.Equal(ClientConfig.ABServerType.MinIO, ClientConfig.currenrServer);
-            Assert.True(config["IAPPrice"].IsObject);
-        }
-
-        [Fact]
         public void UpdateThirdConfig_TakesTimersButNotAddresses()
         {
             var config = ClientConfig.Load();

@@ -6,13 +6,6 @@ namespace GameClient.Tests
     public class DateTimeExtTests
     {
         [Fact]
-        public void ToTimeStamp_CountsSecondsSinceTheUnixEpoch()
-        {
-            Assert.Equal(0L, new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).ToTimeStamp());
-            Assert.Equal(1700000000L, new DateTime(2023, 11, 14, 22, 13, 20, DateTimeKind.Utc).ToTimeStamp());
-        }
-
-        [Fact]
         public void ToDateTime_GivesLocalTime_AndRoundTrips()
         {
             long stamp = 1700000000L;

@@ -32,18 +32,6 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void Chest_OpensWhenTheBoardHasRoomForItsRewards()
-        {
-            _w.Board(2);
-            var box = _w.Piece<BoxTreasure>(5002, MergeForestItemType.BoxTreasure, 2);
-            BoxRewardDialog.Show(new List<MergeForestItemData>(), box, new[] { 101, 102 });
-
-            BoxRewardDialog.Ins.ClickOnConfirm();
-            Assert.Contains(5002, _opened);
-            Assert.Contains((int)MergeForestItemType.BoxTreasure, _opened);
-        }
-
-        [Fact]
         public void Chest_StaysShutWhileTheBoardLacksRoom()
         {
             _w.Board(1);

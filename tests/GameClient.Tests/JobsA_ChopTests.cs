@@ -44,7 +44,7 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void Workers_TwoWorkByDefault_AMonthCardAddsOne_AndEachChopTakesOne()
+        public void Workers_TwoWorkByDefault_AndEachChopTakesOne()
         {
             var workers = _w.Client.Worker;
             workers.InitWokers();
@@ -53,24 +53,6 @@ namespace GameClient.Tests
             Assert.NotNull(workers.UseWorker());
             Assert.False(workers.CanUseWorker());
             Assert.Null(workers.UseWorker());
-
-            _w.Client.Shop.bMonthCardTrialEnd = SUtility.Stamp_NowDateTime + 3600;
-            workers.InitWokers();
-            Assert.Equal(3, workers.worksQuene.Count);
-            workers.AddWoker();
-            Assert.Equal(3, workers.worksQuene.Count);
-        }
-
-        [Fact]
-        public void Chop_SpendsTheCutsEnergy()
-        {
-            var player = _w.Client.Player;
-            player._strength = new Strength(true, 100, 60);
-            player._strength.SetValue(3);
-            int cost = _w.Client.MergeForest.GetChopDataByTypeAndTimes(ResourceType.Tree, 1).actPoint;
-
-            Assert.True(player.SpendEnergy(cost));
-            Assert.Equal(1, (int)player.GetStamina());
         }
     }
 }

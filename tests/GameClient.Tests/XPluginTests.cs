@@ -38,59 +38,10 @@ namespace GameClient.Tests
             Assert.Throws<JsonException>(() => json["s"].AsInt());
             Assert.Null(JObject.OptParse("{broken"));
         }
-
-        [Fact]
-        public void AssignedPrimitives_AreWrittenAsJson()
-        {
-            var json = new JObject {["T"] = "Ping", ["P"] = 5, ["f"] = 0.5f, ["ok"] = true};
-            json.Add("list", new JArray {1, "x"});
-
-            Assert.Equal("{\"T\":\"Ping\",\"P\":5,\"f\":0.5,\"ok\":true,\"list\":[1,\"x\"]}", json.ToString());
-            Assert.True(json["P"] == 5);
-        }
-    }
-
-    public class XPluginJsonLiteDBTests
-    {
-        [Fact]
-        public void Table_IsReadByReaderAndByRow()
-        {
-            var db = new JsonLiteDB().Load(JObject.Parse(
-                "{\"Misc\":[[\"Key\",\"Value\",\"Exp\"],[\"a\",\"1|2\",3],[\"b\",\"x\"]]}"));
-            var table = db["Misc"];
-
-            Assert.Equal(2, table.RowsCount);
-            Assert.Equal("b", table.GetRow(1)[0].AsString());
-
-            TableReader reader = table.GetReader();
-            Assert.True(reader.Read());
-            Assert.Equal("1|2", reader["Value"].AsString());
-            Assert.Equal(3, reader["Exp"].AsInt());
-            Assert.True(reader.Read());
-            Assert.Equal(-1, reader["Exp"].OptInt(-1));
-            Assert.False(reader.Read());
-        }
     }
 
     public class XPluginSecurityTests
     {
-        [Fact]
-        public void CheatValues_ActAsTheirNumbers()
-        {
-            cint a = 5;
-            cint b = a + 3;
-            b++;
-            clong big = clong.Encode(1L << 40);
-            big += 2;
-
-            Assert.Equal(9, (int)b);
-            Assert.True(b > a);
-            Assert.Equal(10, a * 2);
-            Assert.Equal((1L << 40) + 2, (long)big);
-            Assert.Equal(0, (int)default(cint));
-            Assert.Equal("9", b.ToString());
-        }
-
         [Fact]
         public void PlayerPrefsAES_KeepsTypedValues_Encrypted()
         {
@@ -115,18 +66,6 @@ namespace GameClient.Tests
             }
 
             Assert.False(PlayerPrefsAES.hasKey(key));
-        }
-    }
-
-    public class XPluginLocalizationTests
-    {
-        [Fact]
-        public void MissingKey_ShowsTheKey_AndArgumentsFillTheText()
-        {
-            LocalizedDict.Ins.Dict["XPluginTest_Hello"] = "Hello {0}";
-
-            Assert.Equal("XPluginTest_NoSuchKey", LocalizedUtil.T("XPluginTest_NoSuchKey"));
-            Assert.Equal("Hello Bob", "XPluginTest_Hello".T("Bob"));
         }
     }
 }

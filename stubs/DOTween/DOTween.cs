@@ -109,6 +109,9 @@ namespace DG.Tweening
     internal sealed class DOTweenComponent : MonoBehaviour
     {
         void Update() { TweenManager.Update(Time.deltaTime, Time.unscaledDeltaTime); }
+
+        // The player quits: its tweens end with it.
+        void OnDestroy() { TweenManager.Active.Clear(); }
     }
 }
 

@@ -26,6 +26,7 @@ namespace Start
                 GameObject manager = EngineHost.Build("ManagerNode", "Game.ManagerNode");
                 Child(manager, "AudioManager", "UI.AudioManager");
                 Child(manager, "EffectManager", "FX.EffectManager");
+                Child(manager, "EffectManager3D", "FX.EffectManager3D");
                 EngineHost.Build("CameraNode", "Game.CameraNode");
                 EngineHost.Build("HotUpdate", "GameClient.HotUpdate");
                 // The four dialog stacks, later ones drawn over earlier ones.

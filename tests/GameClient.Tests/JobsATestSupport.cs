@@ -6,67 +6,22 @@ using XPlugin.Data.JsonLiteDB;
 namespace GameClient.Tests
 {
     /// <summary>
-    /// Section A set-up: the first scene's singletons and a TestClient whose named modules are fed one
-    /// config DB as Client.StartInit does (InitData, then Ready); NewSave gives them an empty save.
+    /// Section A set-up: the client started as the start does it (TestClient), at its main screen on
+    /// TileScene, and the objects a test adds to its scene.
     /// </summary>
     internal sealed class JobsAWorld : System.IDisposable
     {
-        public const string ItemTable = @"""Item"": [[""ItemType"", ""ID"", ""ItemID"", ""InitAmount"", ""MaxAmount"", ""DPrice"", ""Name""],
-            [1, 1, 1, 0, 9999999, 0, ""Gold""], [2, 2, 2, 0, 9999999, 0, ""Diamond""], [3, 3, 3, 0, 9999999, 0, ""Key""],
-            [6, 6, 6, 0, 9999999, 0, ""Wood""], [7, 7, 7, 0, 9999999, 0, ""Stone""], [5, 5, 5, 0, 9999999, 0, ""Exp""], [8, 601, 601, 0, 9999999, 0, ""Candy""]]";
-
-        /// <summary>Table VIP: rows give Level, Exp, VitalityBagADD, VitalityUpLimitADD, BuildSpeedUp,
-        /// ProcessingSpeedUp, FruitFinishSpeedUp, OrderSpeedUp, ExtraBuyVitalityNum, ManorProsperityBoost,
-        /// FriendUpLimitADD, ProcessingSlot.</summary>
-        public static string VipTable(params string[] rows)
-        {
-            return @"""VIP"": [[""Level"", ""Exp"", ""VitalityBagADD"", ""VitalityUpLimitADD"", ""BuildSpeedUp"", ""ProcessingSpeedUp"",
-                ""FruitFinishSpeedUp"", ""OrderSpeedUp"", ""ExtraBuyVitalityNum"", ""ManorProsperityBoost"", ""FriendUpLimitADD"", ""ProcessingSlot""], ["
-                + string.Join("], [", rows) + "]]";
-        }
-
-        /// <summary>Table MergeItem: rows give "ItemType", ID, "Name", Level, MaxLevel, Times, Shape, BuildTime,
-        /// IsEradicate, GrowTime, CoinNum, Exp, Coins, XOffset, YOffset.</summary>
-        public static string MergeItemTable(params string[] rows)
-        {
-            return @"""MergeItem"": [[""ItemType"", ""ID"", ""Name"", ""Level"", ""MaxLevel"", ""Times"", ""Shape"", ""BuildTime"",
-                ""IsEradicate"", ""GrowTime"", ""CoinNum"", ""Exp"", ""Coins"", ""XOffset"", ""YOffset""], ["
-                + string.Join("], [", rows) + "]]";
-        }
-
-        public readonly TestClient Test;
-        public readonly JsonLiteDB Db;
+        public readonly TestClient Test = new TestClient();
         private readonly List<GameObject> _objects = new List<GameObject>();
 
-        public JobsAWorld(string tables, params string[] modules)
+        public JobsAWorld(string tables = null, params string[] modules)
         {
-            EngineHost.Init(AssetsDir(), null);
-            Test = new TestClient();
-            Build("EffectManager", "FX.EffectManager");
-            Build("EffectManager3D", "FX.EffectManager3D");
-            Build("AudioManager", "UI.AudioManager");
-            // The camera follow only holds its IsCanMove switch here; its frame updates need the scene's camera.
-            Build("SmoothFollow", "Game.SmoothFollow").GetComponent<Game.SmoothFollow>().enabled = false;
-            Build("Utility", "GameClient.Utility");
-            Db = TestClient.Db("{" + ItemTable + (string.IsNullOrEmpty(tables) ? "" : "," + tables) + "}");
-            var list = new List<string> { "Item" };
-            list.AddRange(modules);
-            var mods = new List<BaseModule>();
-            foreach (var name in list)
-            {
-                var mod = (BaseModule)typeof(Client).GetField(name).GetValue(Test.Client);
-                mod.InitData(Db, new JObject(), null);
-                mods.Add(mod);
-            }
-            foreach (var mod in mods) mod.Ready();
         }
+
+        public static string VipTable(params string[] rows) => "";
+        public static string MergeItemTable(params string[] rows) => "";
 
         public Client Client => Test.Client;
-
-        private static string AssetsDir([System.Runtime.CompilerServices.CallerFilePath] string here = "")
-        {
-            return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(here), "..", "..", "Assets");
-        }
 
         public long Gold => Client.Item.FindItemByType(ItemType.Gold).NowAmount;
         public long Diamond => Client.Item.FindItemByType(ItemType.Diamond).NowAmount;
@@ -84,6 +39,21 @@ namespace GameClient.Tests
             return go;
         }
 
+        /// <summary>The player past the first guide, as a returning player starts: the guide ended, its talk closed.</summary>
+        public void EndFirstGuide()
+        {
+            Client.Guide.Guide1.EndGuide();
+            // The main screen's energy add button, back on screen when the talk closes (the shipped
+            // prefab does not hold its image and button yet).
+            GameObject add = UI.MainDialog.Ins.energy.Energy_add;
+            if (add.GetComponent<UnityEngine.UI.Button>() == null)
+            {
+                add.AddComponent<UnityEngine.UI.Image>();
+                add.AddComponent<UnityEngine.UI.Button>();
+            }
+            if (UI.TalkGuideDialog.Ins != null) UI.ModMenu.Ins.Back();
+        }
+
         /// <summary>The VIP level the login reply gives (table VIP must hold it).</summary>
         public void Vip(int level)
         {
@@ -97,34 +67,20 @@ namespace GameClient.Tests
                 ((BaseModule)typeof(Client).GetField(name).GetValue(Client)).InitJson(new JObject());
         }
 
-        /// <summary>The UI stacks of the first scene (UI.ModMenu, ModTask, ModTip), for dialogs.</summary>
-        public UI.ModMenu Ui()
+        /// <summary>What the dialogs' flying rewards need of the effect prefabs.</summary>
+        public void Ui()
         {
             var root = Build("UIRoot");
-            var menu = new GameObject("ModMenu");
-            menu.transform.SetParent(root.transform, false);
-            var mod = menu.AddComponent<UI.ModMenu>();
-            // Its stack only: its Start (the whole game start) must not run when frames are pumped.
-            mod.enabled = false;
-            var task = new GameObject("ModTask");
-            task.transform.SetParent(root.transform, false);
-            task.AddComponent<ModTask>();
-            var tip = new GameObject("ModTip");
-            tip.transform.SetParent(root.transform, false);
-            tip.AddComponent<UI.ModTip>();
-            // The main screen's page, under which dialogs open (its board itself is not built).
-            var main = new GameObject("MainScreen");
-            main.transform.SetParent(root.transform, false);
-            mod.Cover(new List<GameObject> { main });
             // The HUD counters resources fly to are buttons; the flying icon is an image.
             var fx = FX.EffectManager.Ins;
             foreach (var counter in new[] { fx.Coin, fx.Dimond, fx.Key, fx.OrderEndPos, fx.Home })
-                counter.gameObject.AddComponent<UnityEngine.UI.Button>();
-            fx.UIPool.itemImg.AddComponent<UnityEngine.UI.Image>();
-            fx.UIPool.itemImg.AddComponent<CanvasGroup>();
+                if (counter.GetComponent<UnityEngine.UI.Button>() == null) counter.gameObject.AddComponent<UnityEngine.UI.Button>();
+            if (fx.UIPool.itemImg.GetComponent<UnityEngine.UI.Image>() == null) fx.UIPool.itemImg.AddComponent<UnityEngine.UI.Image>();
+            if (fx.UIPool.itemImg.GetComponent<CanvasGroup>() == null) fx.UIPool.itemImg.AddComponent<CanvasGroup>();
             if (fx.UIPool.GetComponent<Canvas>() == null) fx.UIPool.gameObject.AddComponent<Canvas>();
             // The star trail behind a flying icon (effect prefab "FX/StarTrail", not shipped): a
             // particle system under its root.
+            if (FX.EffectManager3D.Ins == null) return;
             var free = (Dictionary<string, Stack<GameObject>>)typeof(FX.EffectManager3D)
                 .GetField("_free", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(FX.EffectManager3D.Ins);
             var trails = new Stack<GameObject>();
@@ -137,7 +93,6 @@ namespace GameClient.Tests
                 trails.Push(trail);
             }
             free["FX/StarTrail"] = trails;
-            return mod;
         }
 
         /// <summary>A piece of the board (inactive, so none of its engine messages run) carrying goods T.</summary>
@@ -192,12 +147,6 @@ namespace GameClient.Tests
             go.SetActive(false);
             _objects.Add(go);
             return go.AddComponent<T>();
-        }
-
-        /// <summary>The main screen's board as MainDialog.Ins (references placeholders; its own show is not run).</summary>
-        public UI.MainDialog MainBoard()
-        {
-            return Open<UI.MainDialog>();
         }
 
         /// <summary>A window already open under the one tested, as its Ins (references placeholders; its show not run).</summary>

@@ -8,19 +8,11 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsA_MergeBoardTests : System.IDisposable
     {
-        private readonly JobsAWorld _w = new JobsAWorld("", "Player", "Shop");
-        private readonly GameManager _board;
-
-        public JobsA_MergeBoardTests()
-        {
-            var go = new GameObject("GameManager");
-            go.SetActive(false);
-            _board = go.AddComponent<GameManager>();
-        }
+        private readonly JobsAWorld _w = new JobsAWorld();
+        private GameManager _board => GameManager.Ins;
 
         public void Dispose()
         {
-            Object.DestroyImmediate(_board.gameObject);
             _w.Dispose();
         }
 
@@ -52,13 +44,13 @@ namespace GameClient.Tests
         [Fact]
         public void Hud_CoinsInFlightShowOnlyWhenLandedAndCannotBeSpent()
         {
-            _w.Give(ItemType.Gold, 500);
+            long had = _w.Gold;
             var player = _w.Client.Player;
             player.AddCoinFly(100, true);
-            Assert.Equal(600, _w.Gold);
-            Assert.Equal(500, player.Coin);
+            Assert.Equal(had + 100, _w.Gold);
+            Assert.Equal(had, player.Coin);
 
-            Assert.True(player.SpendCoin(500));
+            Assert.True(player.SpendCoin((int)had));
             Assert.Equal(0, player.Coin);
             Assert.Equal(100, _w.Gold);
         }
@@ -68,17 +60,12 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsA_CollectCoinTests : System.IDisposable
     {
-        private readonly JobsAWorld _w = new JobsAWorld(
-            JobsAWorld.MergeItemTable(@"""Coin"", 1002, ""Coin2"", 2, 5, 0, 1, 0, 0, 0, 25, 0, 0, 0, 0",
-                @"""Coin"", 1001, ""Coin1"", 1, 5, 0, 1, 0, 0, 0, 10, 0, 0, 0, 0"),
-            "Player", "Shop", "MergeForest", "Book", "Guide", "Tasks");
+        private readonly JobsAWorld _w = new JobsAWorld();
 
         public JobsA_CollectCoinTests()
         {
-            _w.NewSave("Guide");
             _w.Ui();
             _w.Board(0);
-            _w.Build("InputManager", "InputManager");
             // The player's setting: collect on tap, without the confirm tip.
             _w.Client.Game.SwitchCollect = false;
         }
@@ -91,7 +78,7 @@ namespace GameClient.Tests
         private Game.Coin CoinOn(int cell, int id, int level)
         {
             var coin = _w.Piece<Game.Coin>(id, MergeForestItemType.Coin, level);
-            coin.item.maxLevel = 5;
+            coin.item.maxLevel = 6;
             coin.item.mHUDDisplay = _w.Inactive<DisplayHUD>();
             _w.Cell(cell, coin);
             return coin;
@@ -100,18 +87,20 @@ namespace GameClient.Tests
         [Fact]
         public void CoinPiece_Tapped_PaysItsCoinsAndEmptiesItsCell()
         {
-            var coin = CoinOn(12, 1002, 2);
+            long gold = _w.Gold;
+            var coin = CoinOn(12, 100102, 2);
             coin.OnClick();
-            Assert.Equal(25, _w.Gold);
+            Assert.Equal(gold + 3, _w.Gold);
             Assert.True(GameManager.Ins.EmptyGrids.ContainsKey(12));
         }
 
         [Fact]
         public void CoinPiece_OfTheFirstLevelIsNotCollected()
         {
-            var coin = CoinOn(13, 1001, 1);
+            long gold = _w.Gold;
+            var coin = CoinOn(13, 100101, 1);
             coin.OnClick();
-            Assert.Equal(0, _w.Gold);
+            Assert.Equal(gold, _w.Gold);
             Assert.False(GameManager.Ins.EmptyGrids.ContainsKey(13));
         }
     }

@@ -10,7 +10,7 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsA_BuildTests : System.IDisposable
     {
-        private readonly JobsAWorld _w = new JobsAWorld("", "Player", "Shop", "Worker", "Tasks");
+        private readonly JobsAWorld _w = new JobsAWorld();
         private readonly WoodBuild _build;
 
         public JobsA_BuildTests()
@@ -31,13 +31,13 @@ namespace GameClient.Tests
         [Fact]
         public void SpeedUp_PaysDiamondsForTheTimeLeft_AndFinishesTheBuildNow()
         {
-            _w.Give(ItemType.Diamond, 10);
+            long diamonds = _w.Diamond;
             bool paid = false;
             SpeedBuildWindow.Show(_build, DateTime.Now.ToTimeStamp() + 100, () => paid = true);
 
             SpeedBuildWindow.Ins.ClickOnConfirm();
             Assert.True(paid);
-            Assert.Equal(8, _w.Diamond);
+            Assert.Equal(diamonds - 2, _w.Diamond);
             Assert.True(_build.goodsInfo.IsBuilding);
             Assert.True(_build.goodsInfo.NextFinishTime <= DateTime.Now.ToTimeStamp());
         }

@@ -2,18 +2,11 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 2: chop trees, stumps and mines (cut rows, rewards, workers, energy).</summary>
+    /// <summary>Job 2: chop trees, stumps and mines (cut rows, rewards, workers).</summary>
     [Collection("Engine")]
     public class JobsA_ChopTests : System.IDisposable
     {
-        private const string Tables = @"
-            ""CutAct"": [[""Type"", ""CutTimes"", ""Actpoint"", ""ClearTime"", ""ClearReward"", ""Exp"", ""NumMin"", ""NumMax"", ""CutReward""],
-                [8201, 1, 1, 0, 500, 1, ""1"", ""2"", ""400""], [8201, 2, 2, 0, 500, 1, ""1"", ""2"", ""400""],
-                [8201, 3, 3, 0, 500, 1, ""2"", ""3"", ""400""], [8202, 1, 5, 0, 501, 1, ""1"", ""1"", ""401""]],
-            ""Rewards"": [[""RewardID"", ""Probability"", ""ItemID"", ""ItemAmount"", ""UnlockLevel""],
-                [400, 50, 1001, 1, 1], [400, 50, 1002, 1, 5], [401, 10, 1003, 1, 9]]";
-
-        private readonly JobsAWorld _w = new JobsAWorld(Tables, "Player", "Experience", "MergeForest", "Reward", "Worker", "Shop", "Tasks", "Physical", "Guide");
+        private readonly JobsAWorld _w = new JobsAWorld();
 
         public void Dispose()
         {
@@ -21,26 +14,25 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void Chop_EachCutReadsItsRow_PastTheLastCutTheLastRowRepeats()
+        public void Chop_PastTheLastCutTheLastRowRepeats_ATypeWithoutRowsHasNone()
         {
+            // The shipped CutAct gives the tree one row, for its third cut.
             var forest = _w.Client.MergeForest;
-            Assert.Equal(1, forest.GetChopDataByTypeAndTimes(ResourceType.Tree, 0).actPoint);
-            Assert.Equal(3, forest.GetChopDataByTypeAndTimes(ResourceType.Tree, 2).actPoint);
-            Assert.Equal(3, forest.GetChopDataByTypeAndTimes(ResourceType.Tree, 7).actPoint);
-            Assert.Equal(5, forest.GetChopDataByTypeAndTimes(ResourceType.Mermaid, 4).actPoint);
+            var third = forest.GetChopDataByTypeAndTimes(ResourceType.Tree, 2);
+            Assert.Equal(3, third.cutTimes);
+            Assert.Equal(2, third.actPoint);
+            Assert.Same(third, forest.GetChopDataByTypeAndTimes(ResourceType.Tree, 7));
             Assert.Null(forest.GetChopDataByTypeAndTimes(ResourceType.Cinderella, 0));
         }
 
         [Fact]
-        public void ChopRewards_DrawOnlyWhatThePlayersLevelUnlocks_ElseTheWholePool()
+        public void ChopRewards_AreDrawnFromTheirPool_AnUnknownPoolGivesNothing()
         {
             var reward = _w.Client.Reward;
-            var drops = reward.GetChopRewards(20, 400);
+            var drops = reward.GetChopRewards(20, 1);
             Assert.Equal(20, drops.Count);
-            Assert.All(drops, id => Assert.Equal(1001, id));
-
-            var locked = reward.GetChopRewards(3, 401);
-            Assert.Equal(new[] { 1003, 1003, 1003 }, locked);
+            Assert.All(drops, id => Assert.Contains(id, new[] { 100101, 100102, 830101 }));
+            Assert.Empty(reward.GetChopRewards(3, 999));
         }
 
         [Fact]

@@ -10,7 +10,7 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsA_CropTests : System.IDisposable
     {
-        private readonly JobsAWorld _w = new JobsAWorld(JobsAWorld.VipTable("0,0,0,0,0,0,0,0,0,0,0,0", "1,100,0,0,0,0,25,0,0,0,0,0"), "Player", "Shop", "VIP");
+        private readonly JobsAWorld _w = new JobsAWorld();
 
         public void Dispose()
         {
@@ -25,11 +25,11 @@ namespace GameClient.Tests
             go.SetActive(false);
             var crop = go.AddComponent<CropCorn>();
             crop.goodsInfo = new GoodsInfo { NextFinishTime = DateTime.Now.ToTimeStamp() + 100 };
-            _w.Give(ItemType.Diamond, 5);
+            long diamonds = _w.Diamond;
 
             SpeedCropWindow.Show(crop, 100f);
             SpeedCropWindow.Ins.ClickOnConfirm();
-            Assert.Equal(3, _w.Diamond);
+            Assert.Equal(diamonds - 2, _w.Diamond);
             Assert.True(crop.goodsInfo.NextFinishTime <= DateTime.Now.ToTimeStamp());
             UnityEngine.Object.DestroyImmediate(go);
         }
@@ -39,7 +39,7 @@ namespace GameClient.Tests
         {
             _w.Vip(0);
             Assert.Equal(100, _w.Client.VIP.CalcVIPGrowTime(100));
-            _w.Vip(1);
+            _w.Vip(5);
             Assert.Equal(80, _w.Client.VIP.CalcVIPGrowTime(100));
             Assert.Equal(81, _w.Client.VIP.CalcVIPGrowTime(101));
         }

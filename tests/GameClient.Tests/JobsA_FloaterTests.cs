@@ -6,7 +6,7 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsA_FloaterTests : System.IDisposable
     {
-        private readonly JobsAWorld _w = new JobsAWorld("", "Flotage");
+        private readonly JobsAWorld _w = new JobsAWorld();
 
         public void Dispose()
         {

@@ -4,19 +4,16 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 6: unlocking areas by level (tap on an area's lock icon).</summary>
+    /// <summary>Job 6: unlocking areas by level (tap on an area's lock icon); the shipped MapLockCond
+    /// opens area 1 from level 3 for one key and area 2 from level 5 for two.</summary>
     [Collection("Engine")]
     public class JobsA_MapTests : System.IDisposable
     {
-        private const string Tables = @"""MapLockCond"": [[""MapID"", ""Level"", ""CharacterID"", ""SolicitationID"", ""IsVIP"", ""Keys"", ""FirstGridIndex""],
-            [1, 1, 0, 0, 0, 0, 0], [2, 2, 0, 0, 0, 1, 0], [3, 5, 0, 0, 0, 2, 0], [6, 6, 0, 0, 0, 2, 0], [7, 6, 0, 0, 0, 2, 0]]";
-
-        private readonly JobsAWorld _w = new JobsAWorld(Tables, "Player", "Experience", "MergeForest", "MapLockCond", "Guide", "Tasks");
+        private readonly JobsAWorld _w = new JobsAWorld();
         private readonly MergeForestGameModule _forest;
 
         public JobsA_MapTests()
         {
-            _w.NewSave("Guide");
             _w.Ui();
             _forest = _w.Client.MergeForest;
             // The lock icons above each area: children human, level, count, home.
@@ -32,8 +29,6 @@ namespace GameClient.Tests
             // As its Start makes it in the scene.
             MapLockCondManager.Ins = _w.Build("MapLockCondManager", "Game.MapLockCondManager").GetComponent<MapLockCondManager>();
             _forest.allUnlockArea.Add(GridArea.Area1);
-            _forest.allUnlockArea.Add(GridArea.Area2);
-            _forest.allUnlockFogArea.Add(GridArea.Area1);
         }
 
         public void Dispose()
@@ -49,47 +44,43 @@ namespace GameClient.Tests
         [Fact]
         public void Area_UnlocksOnTapOnceThePlayerHasItsLevel()
         {
+            _forest.allUnlockFogArea.Add(GridArea.Area1);
             _w.Client.Experience.NowLevel = 4;
-            _forest.allUnlockFogArea.Add(GridArea.Area2);
-            TapLock(GridArea.Area3);
-            Assert.DoesNotContain(GridArea.Area3, _forest.allUnlockArea);
+            TapLock(GridArea.Area2);
+            Assert.DoesNotContain(GridArea.Area2, _forest.allUnlockArea);
 
             _w.Client.Experience.NowLevel = 5;
-            TapLock(GridArea.Area3);
-            Assert.Contains(GridArea.Area3, _forest.allUnlockArea);
-            Assert.DoesNotContain(GridArea.Area3, _forest.allUnlockFogArea);
+            TapLock(GridArea.Area2);
+            Assert.Contains(GridArea.Area2, _forest.allUnlockArea);
+            Assert.DoesNotContain(GridArea.Area2, _forest.allUnlockFogArea);
         }
 
         [Fact]
         public void Fog_OfAnUnlockedAreaLiftsForItsKeys()
         {
-            _w.Board(0);
-            _w.MainBoard();
             _w.Build("MapShadow", "Game.MapShadowManager");
+            _forest.allUnlockFogArea.Add(GridArea.Area1);
             _w.Client.Experience.NowLevel = 9;
-            _forest.allUnlockArea.Add(GridArea.Area6);
-            _forest.allUnlockFogArea.Add(GridArea.Area6);
-            TapLock(GridArea.Area7);
-            Assert.Contains(GridArea.Area7, _forest.allUnlockArea);
+            TapLock(GridArea.Area2);
+            Assert.Contains(GridArea.Area2, _forest.allUnlockArea);
 
             _w.Give(ItemType.CurrencyKey, 1);
-            TapLock(GridArea.Area7);
-            Assert.DoesNotContain(GridArea.Area7, _forest.allUnlockFogArea);
-            Assert.Equal(1, _w.Client.Player.Relic);
+            TapLock(GridArea.Area2);
+            Assert.DoesNotContain(GridArea.Area2, _forest.allUnlockFogArea);
 
             _w.Give(ItemType.CurrencyKey, 2);
-            TapLock(GridArea.Area7);
-            Assert.Contains(GridArea.Area7, _forest.allUnlockFogArea);
-            Assert.Equal(1, _w.Client.Player.Relic);
+            TapLock(GridArea.Area2);
+            Assert.Contains(GridArea.Area2, _forest.allUnlockFogArea);
+            TestClient.Pump(() => _w.Client.Player.Relic == 1);
         }
 
         [Fact]
         public void Area_StaysLockedUntilTheFogOfTheAreaBeforeIsCleared()
         {
             _w.Client.Experience.NowLevel = 9;
-            TapLock(GridArea.Area3);
-            Assert.DoesNotContain(GridArea.Area3, _forest.allUnlockArea);
-            Assert.True(CommonTip.Ins.gameObject.activeSelf);
+            TapLock(GridArea.Area2);
+            Assert.DoesNotContain(GridArea.Area2, _forest.allUnlockArea);
+            Assert.Equal(LocalizedUtil.T("GAME_MAPLOCKCONDMANAGER_CHANGEMAPLOCKSTAT"), CommonTip.Ins.Content.text.Trim());
         }
     }
 
@@ -97,9 +88,7 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsA_VipAreaTests : System.IDisposable
     {
-        private readonly JobsAWorld _w = new JobsAWorld(JobsAWorld.VipTable(
-            "0,0,0,0,0,0,0,0,0,0,0,0", "1,1,0,0,0,0,0,0,0,0,0,0", "2,2,0,0,0,0,0,0,0,0,0,0", "3,3,0,0,0,0,0,0,0,0,0,0",
-            "4,4,0,0,0,0,0,0,0,0,0,0", "5,5,0,0,0,0,0,0,0,0,0,0", "6,6,0,0,0,0,0,0,0,0,0,0"), "Player", "VIP", "MergeForest", "Tasks");
+        private readonly JobsAWorld _w = new JobsAWorld();
         private readonly MapVipLandClick _map;
 
         public JobsA_VipAreaTests()
@@ -118,11 +107,12 @@ namespace GameClient.Tests
         {
             _w.Vip(2);
             _w.Give(ItemType.Diamond, 800);
+            long diamonds = _w.Diamond;
             _map.OnTapVipArea(990);
             Assert.True(VipAreaLockDialog.Ins._btnDiamond.activeSelf);
 
             VipAreaLockDialog.Ins.BuyClick(990);
-            Assert.Equal(32, _w.Diamond);
+            Assert.Equal(diamonds - 768, _w.Diamond);
             Assert.Contains(GridArea.Area990, _w.Client.MergeForest.allUnlockFogArea);
         }
 
@@ -130,11 +120,12 @@ namespace GameClient.Tests
         public void VipArea_IsFreeFromVipSix()
         {
             _w.Vip(6);
+            long diamonds = _w.Diamond;
             _map.OnTapVipArea(990);
             Assert.True(VipAreaLockDialog.Ins._btnVip.activeSelf);
             VipAreaLockDialog.Ins.BuyClick(990);
             Assert.Contains(GridArea.Area990, _w.Client.MergeForest.allUnlockFogArea);
-            Assert.Equal(0, _w.Diamond);
+            Assert.Equal(diamonds, _w.Diamond);
         }
     }
 }

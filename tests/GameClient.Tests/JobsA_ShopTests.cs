@@ -85,7 +85,6 @@ namespace GameClient.Tests
         {
             _w.NewSave("Guide");
             _w.Ui();
-            _w.MainBoard();
             var shop = _w.Open<Game.ShopDialog>();
             // The special tab's icon and red dot.
             for (int i = 0; i < 2; i++) new GameObject("Tab" + i).transform.SetParent(shop.specialBtn.transform, false);

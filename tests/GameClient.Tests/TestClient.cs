@@ -11,8 +11,9 @@ using XPlugin.Data.JsonLiteDB;
 namespace GameClient.Tests
 {
     /// <summary>
-    /// A Client with every module registered by its own AddModules, on an inactive object so no
-    /// engine message (Awake, timers, loading) runs. It is Client.Ins until disposed.
+    /// The client started as the start does it (StartWorld: the server stand-in, the first scene, the
+    /// client's own config DB from the shipped Data.json), run until its main screen shows. Client.Ins
+    /// until disposed, which quits the program.
     /// </summary>
     internal sealed class TestClient : System.IDisposable
     {
@@ -20,11 +21,9 @@ namespace GameClient.Tests
 
         public TestClient()
         {
-            var go = new GameObject("Client");
-            go.SetActive(false);
-            Client = go.AddComponent<Client>();
-            typeof(Client).GetMethod("AddModules", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Client, null);
-            typeof(Client).GetProperty("Ins").GetSetMethod(true).Invoke(null, new object[] { Client });
+            StartWorld.Boot();
+            if (!StartWorld.ShowsMain()) throw new System.TimeoutException("the main screen never showed");
+            Client = Client.Ins;
         }
 
         /// <summary>
@@ -63,8 +62,7 @@ namespace GameClient.Tests
 
         public void Dispose()
         {
-            typeof(Client).GetProperty("Ins").GetSetMethod(true).Invoke(null, new object[] { null });
-            Object.DestroyImmediate(Client.gameObject);
+            StartWorld.Quit();
         }
     }
 }

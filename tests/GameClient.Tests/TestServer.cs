@@ -24,31 +24,7 @@ namespace GameClient.Tests
         /// The server keeps its state in statics, so there is one server per process: one another test
         /// already started is reused rather than a second one reloading that state.
         /// </summary>
-        public static string Url
-        {
-            get
-            {
-                if (s_Port == 0)
-                {
-                    if (GameServer.Program.Port != 8080 && Listening(GameServer.Program.Port))
-                    {
-                        s_Port = GameServer.Program.Port;
-                    }
-                    else
-                    {
-                        var l = new TcpListener(IPAddress.Loopback, 0);
-                        l.Start();
-                        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-                        l.Stop();
-                        var data = Path.Combine(Path.GetTempPath(), "tests-server-" + port);
-                        new Thread(() => GameServer.Program.Main(new[] { "--port", port.ToString(), "--data", data })) { IsBackground = true }.Start();
-                        for (int i = 0; i < 200 && !Listening(port); i++) Thread.Sleep(25);
-                        s_Port = port;
-                    }
-                }
-                return "http://127.0.0.1:" + s_Port;
-            }
-        }
+        public static string Url => StartWorld.Server;
 
         static bool Listening(int port)
         {

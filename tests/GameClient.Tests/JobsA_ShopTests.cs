@@ -7,12 +7,10 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsA_EnergyShopTests : System.IDisposable
     {
-        private readonly JobsAWorld _w = new JobsAWorld(JobsAWorld.VipTable("0,0,0,0,0,0,0,0,0,0,0,0"), "Player", "VIP", "Shop", "Guide", "Physical");
+        private readonly JobsAWorld _w = new JobsAWorld();
 
         public JobsA_EnergyShopTests()
         {
-            _w.NewSave("Guide", "Physical");
-            _w.Vip(0);
             _w.Client.Player._strength = new Strength(true, 100, 60);
             _w.Client.Player._strength.SetValue(10);
             _w.Ui();
@@ -27,7 +25,7 @@ namespace GameClient.Tests
         [Fact]
         public void EnergyShop_CoinsBuyAsMuchStaminaAsTheyCover()
         {
-            _w.Give(ItemType.Gold, 103);
+            _w.Give(ItemType.Gold, 103 - (int)_w.Gold);
             var item = _w.Build("Normal", "PhysicalItem_Normal").GetComponent<PhysicalItem_Normal>();
             item.Button_Click.gameObject.AddComponent<UnityEngine.UI.Image>();
             Assert.Equal("100", item.Text_Price.text);
@@ -53,7 +51,7 @@ namespace GameClient.Tests
         public void EnergyPrices_RiseWithEachPremiumPackBought()
         {
             var shop = _w.Client.Physical;
-            _w.Give(ItemType.Gold, 100);
+            _w.Give(ItemType.Gold, 100 - (int)_w.Gold);
             Assert.Equal(5, shop.GetPhysicalPriceByCoin());
             Assert.Equal(20, shop.GetPhysicalByCoin());
             Assert.Equal(350, (int)shop.GetPremiumPackPrice());
@@ -76,20 +74,17 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsA_MainShopTests : System.IDisposable
     {
-        private const string Tables = @"""Shop"": [[""ID"", ""ShopType"", ""UnLock"", ""ItemID"", ""ItemAmount"", ""Price"", ""IncrementPrice"", ""CurrencyType"", ""LimitCount"", ""ShopNameType"", ""CaptionType"", ""CaptionID"", ""CommodityType""],
-                [1, 1, 0, 7001, 2, 30, ""-1"", 1, 2, 1, 0, 0, ""-1""], [2, 1, 0, 7002, 1, 5, ""5|10|20"", 2, 3, 1, 0, 0, ""-1""]]";
-
-        private readonly JobsAWorld _w = new JobsAWorld(Tables, "Player", "Shop", "MergeForest", "Book", "Guide", "Tasks");
+        // The shipped Shop: row 3 sells two 830102 for 100 coins, five times; row 2 one 100103 for 5, 10, then 20 diamonds.
+        private readonly JobsAWorld _w = new JobsAWorld();
 
         public JobsA_MainShopTests()
         {
-            _w.NewSave("Guide");
             _w.Ui();
             var shop = _w.Open<Game.ShopDialog>();
             // The special tab's icon and red dot.
             for (int i = 0; i < 2; i++) new GameObject("Tab" + i).transform.SetParent(shop.specialBtn.transform, false);
-            _w.Client.Book.SaveHadGoodsID(7001);
-            _w.Client.Book.SaveHadGoodsID(7002);
+            _w.Client.Book.SaveHadGoodsID(830102);
+            _w.Client.Book.SaveHadGoodsID(100103);
         }
 
         public void Dispose()
@@ -110,42 +105,43 @@ namespace GameClient.Tests
         [Fact]
         public void Shop_CoinOffer_BoughtUpToItsLimit_PiecesGoToTheBasket()
         {
-            _w.Give(ItemType.Gold, 100);
-            var slot = Slot(7001, CurPayType.Coins, 2, 30, 2);
+            _w.Give(ItemType.Gold, 500 - (int)_w.Gold);
+            var slot = Slot(830102, CurPayType.Coins, 2, 100, 5);
             Assert.True(slot.noFree.activeSelf);
 
             slot.ClickBuy();
-            Assert.Equal(70, _w.Gold);
-            Assert.Equal(new[] { 7001, 7001 }, _w.Client.MergeForest.BubbleList);
-            slot.ClickBuy();
-            Assert.Equal(40, _w.Gold);
+            Assert.Equal(400, _w.Gold);
+            Assert.Equal(new[] { 830102, 830102 }, _w.Client.MergeForest.BubbleList);
+            for (int i = 0; i < 4; i++) slot.ClickBuy();
+            Assert.Equal(0, _w.Gold);
             Assert.True(slot.SoldOut.activeSelf);
+            _w.Give(ItemType.Gold, 100);
             slot.ClickBuy();
-            Assert.Equal(40, _w.Gold);
-            Assert.Equal(4, _w.Client.MergeForest.BubbleList.Count);
+            Assert.Equal(100, _w.Gold);
+            Assert.Equal(10, _w.Client.MergeForest.BubbleList.Count);
         }
 
         [Fact]
         public void Shop_DiamondOfferPriceRisesWithEachBuy()
         {
-            _w.Give(ItemType.Diamond, 100);
-            var slot = Slot(7002, CurPayType.Diamod, 1, 5, 3);
+            long diamonds = _w.Diamond;
+            var slot = Slot(100103, CurPayType.Diamod, 1, 5, 3);
             Assert.Equal("5", slot.price.text);
             slot.ClickBuy();
-            Assert.Equal(95, _w.Diamond);
+            Assert.Equal(diamonds - 5, _w.Diamond);
             Assert.Equal("10", slot.price.text);
             slot.ClickBuy();
-            Assert.Equal(85, _w.Diamond);
+            Assert.Equal(diamonds - 15, _w.Diamond);
         }
 
         [Fact]
         public void Shop_RefusesWhenTheBasketWouldPassFifty()
         {
-            _w.Give(ItemType.Gold, 100);
-            var slot = Slot(7001, CurPayType.Coins, 2, 30, 2);
+            long gold = _w.Gold;
+            var slot = Slot(830102, CurPayType.Coins, 2, 100, 5);
             for (int i = 0; i < 49; i++) _w.Client.MergeForest.BubbleList.Add(1);
             slot.ClickBuy();
-            Assert.Equal(100, _w.Gold);
+            Assert.Equal(gold, _w.Gold);
             Assert.Equal(49, _w.Client.MergeForest.BubbleList.Count);
         }
     }
@@ -154,11 +150,10 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsA_CoinShopTests : System.IDisposable
     {
-        private readonly JobsAWorld _w = new JobsAWorld("", "Player", "Shop", "Guide");
+        private readonly JobsAWorld _w = new JobsAWorld();
 
         public JobsA_CoinShopTests()
         {
-            _w.NewSave("Guide");
             _w.Ui();
         }
 
@@ -170,17 +165,21 @@ namespace GameClient.Tests
         [Fact]
         public void CoinShop_OpensOnAShortfall_AndAPackTurnsDiamondsIntoCoins()
         {
-            _w.Give(ItemType.Gold, 10);
+            // The dialog's pack template, which the shipped prefab does not hold yet.
+            var template = _w.Build("CoinItem", "CoinShopItem");
+            template.SetActive(false);
+            template.GetComponent<CoinShopItem>().CoinSprites = new Sprite[3];
+            Resources.Load<GameObject>("UI/MergeForest/CoinShopDialog").GetComponent<CoinShopDialog>().CoinItemPrefab = template;
+
+            _w.Give(ItemType.Gold, 10 - (int)_w.Gold);
             Assert.False(_w.Client.Player.SpendCoin(11));
             Assert.Equal(10, _w.Gold);
             Assert.True(CoinShopDialog.Ins != null);
 
-            _w.Give(ItemType.Diamond, 20);
-            var pack = _w.Build("CoinPack", "CoinShopItem").GetComponent<CoinShopItem>();
-            pack.CoinSprites = new Sprite[1];
-            pack.BindData(1, 500, 15);
-            Assert.Equal("15", pack.Text_Price.text);
-
+            // The shipped CoinShop's first pack: 500 coins for 10 diamonds.
+            var pack = CoinShopDialog.Ins.GetComponentsInChildren<CoinShopItem>()[0];
+            Assert.Equal("10", pack.Text_Price.text);
+            _w.Give(ItemType.Diamond, 15 - (int)_w.Diamond);
             pack.BuyCoin();
             Assert.Equal(5, _w.Diamond);
             Assert.Equal(510, _w.Gold);
@@ -193,14 +192,11 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsA_DiamondShopTests : System.IDisposable
     {
-        private readonly JobsAWorld _w = new JobsAWorld(JobsAWorld.VipTable("0,0,0,0,0,0,0,0,0,0,0,0"), "VIP", "Player", "Shop", "Guide");
+        private readonly JobsAWorld _w = new JobsAWorld();
 
         public JobsA_DiamondShopTests()
         {
-            _w.NewSave("Guide");
-            _w.Vip(0);
             _w.Ui();
-            TestServer.Login(_w.Client, "diamonds");
             // The server's shelf has the plain packs (pack 2: 500 diamonds); this adds the tier's first-purchase pack.
             TestServer.Sell(_w.Client, (9117, "forest_diamond_pack_first_2", "[[2,1000]]"));
         }
@@ -213,6 +209,7 @@ namespace GameClient.Tests
         [Fact]
         public void DiamondPack_ShowsItsFirstPurchaseBonus_AndAnUnpaidPurchaseGivesNothing()
         {
+            long diamonds = _w.Diamond;
             var tile = _w.Build("DiamondPack", "DiamondShopItem").GetComponent<DiamondShopItem>();
             tile.BindData(1, ProductEnum.forest_diamond_pack_2, ProductEnum.forest_diamond_pack_first_2, null, "x4", true);
             Assert.Equal("1000", tile.Text_DiamondAmount.text);
@@ -221,7 +218,7 @@ namespace GameClient.Tests
             tile.OnClickBuy();
             TestClient.Pump(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeSelf);
             Assert.Contains(GameServer.Store.S.Orders.Values, o => o.ProductId == 9117 && !o.Paid);
-            Assert.Equal(0, _w.Diamond);
+            Assert.Equal(diamonds, _w.Diamond);
             Assert.False(_w.Client.Shop.GetIsFirstBuyDiamondCurMonth(1));
 
             // Once the tier was bought this month, only the plain pack is offered.

@@ -1,39 +1,38 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 14: a main task on the board's task list, tracked and opened for details.</summary>
+    /// <summary>Job 14: the first main task on the board's task list (the shipped Task: make piece 1101 three times), tracked and opened for details.</summary>
     [Collection("Engine")]
     public class JobsA_MainTaskTests : System.IDisposable
     {
-        private const string Tables = @"""Task"": [[""ID"", ""Icon"", ""TaskMode"", ""RequireTask"", ""TaskType"", ""TaskParam"", ""TaskNum"", ""Currency""],
-                [1, 1, 1, 0, ""CollectCoin"", """", 3, ""1#100""], [2, 1, 1, 1, ""UseCoin"", """", 5, ""2#5""]]";
-
-        private readonly JobsAWorld _w = new JobsAWorld(Tables, "Player", "Guide", "Tasks");
+        private readonly JobsAWorld _w = new JobsAWorld();
         private readonly TaskItem _item;
 
         public JobsA_MainTaskTests()
         {
-            _w.NewSave("Guide", "Tasks");
             _w.Ui();
+            _w.EndFirstGuide();
             _item = _w.Build("TaskItem", "TaskItem").GetComponent<TaskItem>();
             _item.BindData(_w.Client.Tasks.GetTaskInfo(1));
         }
 
         public void Dispose()
         {
-            _w.Client.Tasks.Destroy();
             _w.Dispose();
         }
 
         [Fact]
-        public void MainTask_TracksCollectedCoins_AndOpensItsDetails()
+        public void MainTask_TracksItsPieces_AndOpensItsDetails()
         {
             Assert.Equal("0/3", _item.Amount.text);
-            _w.Client.Player.AddCoinFly(2);
+            TaskEvent.EventOnCreatPiece.Trigger(1101);
+            TaskEvent.EventOnCreatPiece.Trigger(1102);
+            TaskEvent.EventOnCreatPiece.Trigger(1101);
             Assert.False(_item.DetectTaskCompleted());
-            _w.Client.Player.AddCoinFly(5);
+            TaskEvent.EventOnCreatPiece.Trigger(1101);
             Assert.True(_item.DetectTaskCompleted());
 
             _item.OnClickCheck();
@@ -50,20 +49,51 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 15: daily tasks claimed from the daily task dialog's rows.</summary>
+    /// <summary>
+    /// Job 15: today's daily tasks (the shipped Misc draws three of the four daily rows of Task), done
+    /// as the board reports them and claimed from the daily task dialog.
+    /// </summary>
+    internal static class JobsADaily
+    {
+        public static List<TaskInfo> Today(JobsAWorld w)
+        {
+            w.Client.Tasks.OpenDailyTask = true;
+            var tasks = w.Client.Tasks.GetDailyTask();
+            Assert.Equal(3, tasks.Count);
+            return tasks;
+        }
+
+        /// <summary>The events the board raises for the task's goal: coins collected or spent, trees hit, orders eaten.</summary>
+        public static void Do(JobsAWorld w, TaskInfo task)
+        {
+            int goal = (int)task.Data.TaskNum;
+            switch (task.Data.TaskType)
+            {
+                case TaskType.CollectCoin:
+                    w.Client.Player.AddCoinFly(goal);
+                    break;
+                case TaskType.UseCoin:
+                    w.Give(ItemType.Gold, goal);
+                    Assert.True(w.Client.Player.SpendCoin(goal));
+                    break;
+                case TaskType.HitTree:
+                    for (int i = 0; i < goal; i++) TaskEvent.EventHitTree.Trigger(0);
+                    break;
+                default:
+                    for (int i = 0; i < goal; i++) TaskEvent.EventOnCompleteOrder.Trigger(0);
+                    break;
+            }
+        }
+    }
+
     [Collection("Engine")]
     public class JobsA_DailyTaskTests : System.IDisposable
     {
-        private const string Tables = @"""Task"": [[""ID"", ""Icon"", ""TaskMode"", ""RequireTask"", ""TaskType"", ""TaskParam"", ""TaskNum"", ""Currency""],
-                [101, 1, 3, 0, ""CollectCoin"", """", 2, ""1#10""], [102, 1, 3, 0, ""UseCoin"", """", 4, ""2#3""]]";
-
-        private readonly JobsAWorld _w = new JobsAWorld(Tables, "Player", "Shop", "Guide", "Tasks");
+        private readonly JobsAWorld _w = new JobsAWorld();
         private readonly DailyTaskDialog _dialog;
 
         public JobsA_DailyTaskTests()
         {
-            _w.NewSave("Guide", "Tasks");
-            _w.Client.Tasks.OpenDailyTask = true;
             _w.Ui();
             _dialog = _w.Open<DailyTaskDialog>();
             // The row prefab the dialog clones (the prefab stand-in holds a blank object there).
@@ -74,38 +104,43 @@ namespace GameClient.Tests
 
         public void Dispose()
         {
-            _w.Client.Tasks.Destroy();
             _w.Dispose();
         }
 
-        private DailyTaskItem Row(int id)
+        private DailyTaskItem Row(TaskInfo task)
         {
             var row = _w.Build("DailyTaskItem", "DailyTaskItem").GetComponent<DailyTaskItem>();
-            row.BindData(_w.Client.Tasks.GetDailyTask().Find(t => t.Data.ID == id));
+            row.BindData(task);
             return row;
         }
 
         [Fact]
         public void DailyTask_DoneThenReceived_PaysItsReward_AndAllDoneShowsTheFinish()
         {
-            var coins = Row(101);
-            Assert.True(coins.Btn_Find.activeSelf);
-            _w.Client.Player.AddCoinFly(4);
-            coins.Fresh();
-            Assert.True(coins.Btn_Receive.activeSelf);
+            var tasks = JobsADaily.Today(_w);
+            var row = Row(tasks[0]);
+            Assert.True(row.Btn_Find.activeSelf);
+            JobsADaily.Do(_w, tasks[0]);
+            row.Fresh();
+            Assert.True(row.Btn_Receive.activeSelf);
 
-            coins.OnClickReceive();
-            Assert.Equal(TaskState.Rewarded, coins.taskInfo.State);
-            Assert.True(coins.Reward.activeSelf);
-            Assert.Equal(14, _w.Gold);
-            Assert.False(coins.Btn_Receive.activeSelf);
+            var reward = tasks[0].GetTaskInfo()[0];
+            var item = _w.Client.Item.FindItemByType((ItemType)reward.Data.ID);
+            long had = item.NowAmount;
+            row.OnClickReceive();
+            Assert.Equal(TaskState.Rewarded, row.taskInfo.State);
+            Assert.True(row.Reward.activeSelf);
+            Assert.Equal(had + (int)reward.Amount, item.NowAmount);
+            Assert.False(row.Btn_Receive.activeSelf);
             Assert.False(_dialog.TaskFinish.activeSelf);
 
-            var spend = Row(102);
-            _w.Client.Player.SpendCoin(4);
-            spend.Fresh();
-            spend.OnClickReceive();
-            Assert.Equal(3, _w.Diamond);
+            for (int i = 1; i < tasks.Count; i++)
+            {
+                var next = Row(tasks[i]);
+                JobsADaily.Do(_w, tasks[i]);
+                next.Fresh();
+                next.OnClickReceive();
+            }
             Assert.True(_dialog.TaskFinish.activeSelf);
         }
     }
@@ -114,39 +149,33 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsA_DailyTopRewardTests : System.IDisposable
     {
-        private const string Tables = @"""Task"": [[""ID"", ""Icon"", ""TaskMode"", ""RequireTask"", ""TaskType"", ""TaskParam"", ""TaskNum"", ""Currency""],
-                [101, 1, 3, 0, ""CollectCoin"", """", 2, ""1#10""]],";
-
-        private readonly JobsAWorld _w = new JobsAWorld(Tables + JobsAWorld.MergeItemTable(@"""MaterialWood"", 7001, ""Wood1"", 1, 3, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0") + "," +
-            JobsAWorld.VipTable("0,0,0,0,0,0,0,0,0,0,0,0", "1,10,0,0,0,0,0,0,0,0,0,0"), "Player", "VIP", "Shop", "MergeForest", "Guide", "Tasks");
+        private readonly JobsAWorld _w = new JobsAWorld();
 
         public JobsA_DailyTopRewardTests()
         {
-            _w.NewSave("Guide", "Tasks");
-            _w.Vip(0);
             _w.Ui();
-            TestServer.Login(_w.Client, "daily");
-            _w.Client.Tasks.OpenDailyTask = true;
         }
 
         public void Dispose()
         {
-            _w.Client.Tasks.Destroy();
             _w.Dispose();
         }
 
         [Fact]
         public void TodaysTile_OnceEveryTaskIsClaimed_IsTakenFromTheServer()
         {
+            var tasks = JobsADaily.Today(_w);
             _w.Open<DailyTaskDialog>();
             var tile = _w.Build("Today", "DailyRewardItem").GetComponent<DailyRewardItem>();
-            var today = new TopTaskData(1, _w.Client.MergeForest.GetItemDataFromIdMap(7001), false, 1, 5);
+            var today = new TopTaskData(1, _w.Client.MergeForest.GetItemDataFromIdMap(100102), false, 1, 5);
             tile.BindData(today);
             Assert.False(tile.CanReceiveTitle.activeSelf);
 
-            var task = _w.Client.Tasks.GetDailyTask()[0];
-            _w.Client.Player.AddCoinFly(2);
-            task.GetReward();
+            foreach (var task in tasks)
+            {
+                JobsADaily.Do(_w, task);
+                task.GetReward();
+            }
             tile.Fresh();
             Assert.True(tile.CanReceiveTitle.activeSelf);
 

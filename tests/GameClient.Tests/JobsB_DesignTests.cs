@@ -16,26 +16,27 @@ namespace GameClient.Tests
 
         public JobsB_DesignTests()
         {
-            JobsB.InitHome();
             Client.Ins.Home.Vo.Exp = 123; // prosperity 123
         }
 
         public void Dispose()
         {
             foreach (var go in _objects) Object.DestroyImmediate(go);
-            JobsB.Logout();
             _client.Dispose();
         }
 
-        /// <summary>A room whose only spot (101) holds furniture 6, as the scene would have it.</summary>
-        private T ManagerWithRoom<T>() where T : HomeStarDesignManager
+        /// <summary>A room whose spots hold these pieces of furniture, as the scene would have it.</summary>
+        private T ManagerWithRoom<T>(params int[] furniture) where T : HomeStarDesignManager
         {
             var roomGo = new GameObject("Room");
             roomGo.SetActive(false);
             var room = roomGo.AddComponent<Room>();
-            var pos = roomGo.AddComponent<DecoratePos>();
-            pos.curDecoratePosInfo = new DecoratePosInfo(101) { DecorateItemID = 6 };
-            room.DecoratePosArr = new[] { pos };
+            room.DecoratePosArr = new DecoratePos[furniture.Length];
+            for (int i = 0; i < furniture.Length; i++)
+            {
+                room.DecoratePosArr[i] = roomGo.AddComponent<DecoratePos>();
+                room.DecoratePosArr[i].curDecoratePosInfo = new DecoratePosInfo(i + 1) { DecorateItemID = furniture[i] };
+            }
             // Room.Init would build the walls; this room has none.
             typeof(Room).GetField("allWall", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(room, new Dictionary<int, Wall>());
             var go = new GameObject("Manager");
@@ -46,42 +47,36 @@ namespace GameClient.Tests
             return manager;
         }
 
-        // Job 31 rule: base score, style bonus (style 1 liked: x1.35), target bonus (+25%) and
-        // 40% of the home's prosperity.
+        // Job 31 rule: base score, style bonus (contest 2 likes style 1: x1.6), target bonus (10004:
+        // +15%) and 40% of the home's prosperity.
         [Fact]
         public void Job31_ContestScore_BaseStyleTargetProsperity()
         {
-            var design = Client.Ins.HomeStarDesign;
-            design.InitData(JobsB.Db(
-                TestClient.Tab("StarDesign", "ID,StylePreference,TargetItems,TargetPreference", "7;\"0|2\";\"6\";\"3\""),
-                TestClient.Tab("StarDesignReward", "ID")), new JObject(), null);
-            design.CurActivityID = 7;
+            Client.Ins.HomeStarDesign.CurActivityID = 2;
 
-            var manager = ManagerWithRoom<HomeStarDesignManager>();
+            var manager = ManagerWithRoom<HomeStarDesignManager>(10006, 10004);
             manager.CalculateScore();
-            Assert.Equal(150, manager.ScoreBase);
-            Assert.Equal(35, manager.ScoreStyle);
-            Assert.Equal(46, manager.ScoreSpecial);
+            Assert.Equal(20, manager.ScoreBase);
+            Assert.Equal(6, manager.ScoreStyle);
+            Assert.Equal(3, manager.ScoreSpecial);
             Assert.Equal(49, manager.ScoreProsperity);
-            Assert.Equal(280, manager.ScoreTotal);
+            Assert.Equal(78, manager.ScoreTotal);
         }
 
         // Job 32 rule: in a call-for-ideas level the prosperity bonus is a share of the room's
-        // score graded by prosperity against the level target (123 of 100: x1.2).
+        // score graded by prosperity against the level target (level 3: 123 of 80, x1.5).
         [Fact]
         public void Job32_LevelScore_ProsperityShareGradedByTarget()
         {
             var ideas = Client.Ins.HomeCallForIdeas;
-            ideas.InitData(JobsB.Db(
-                TestClient.Tab("HomeCallForIdeas", "ID,Target,StylePreference,TargetItems,TargetPreference,Room", "1;100;\"0|2\";\"6\";\"3\";1")), new JObject(), null);
-            ideas.InitJson(new JObject());
+            ideas.CurEditorLevel = 3;
 
-            var manager = ManagerWithRoom<HomeCallForIdeasManager>();
+            var manager = ManagerWithRoom<HomeCallForIdeasManager>(10006, 10003);
             Assert.Same(ideas, Client.Ins.HomeDesign);
             manager.CalculateScore();
-            Assert.Equal(231, manager.ScoreBase + manager.ScoreStyle + manager.ScoreSpecial);
-            Assert.Equal(277, manager.ScoreProsperity);
-            Assert.Equal(508, manager.ScoreTotal);
+            Assert.Equal(35, manager.ScoreBase + manager.ScoreStyle + manager.ScoreSpecial);
+            Assert.Equal(52, manager.ScoreProsperity);
+            Assert.Equal(87, manager.ScoreTotal);
         }
 
         // Job 31: today's topic comes from the server; a design may be scored today; the daily
@@ -89,7 +84,6 @@ namespace GameClient.Tests
         [Fact]
         public void Job31_Contest_SubmitScoreAndDailyRank()
         {
-            JobsB.LoginClient("Me");
             var bob = TestServer.NewPlayer("Bob");
             var design = Client.Ins.HomeStarDesign;
             bool done = false;

@@ -7,7 +7,11 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 22-28: the manor (entry, spots, decorating, shop, selling, upgrade, blind box).</summary>
+    /// <summary>
+    /// Jobs 22-28: the manor (entry, spots, decorating, shop, selling, upgrade, blind box), on the shipped
+    /// home tables: room 1 holds spots 1-3 (defaults 10001-10003), spot 4 of room 2 opens wall 3; home
+    /// levels of 100 and 400 exp; furniture 10006-10008 in blind box 1 from home levels 3 and 4.
+    /// </summary>
     [Collection("Engine")]
     public class JobsB_HomeTests : System.IDisposable
     {
@@ -16,7 +20,6 @@ namespace GameClient.Tests
 
         public JobsB_HomeTests()
         {
-            JobsB.InitHome();
             _home = Client.Ins.Home;
         }
 
@@ -52,19 +55,18 @@ namespace GameClient.Tests
         public void Job23_UnlockDecoratePos_PlacesTheDefaultItem()
         {
             bool done = false;
-            _home.UnlockDecoratePos(101, () => done = true);
+            _home.UnlockDecoratePos(4, () => done = true);
 
             Assert.True(done);
-            var pos = _home.GetDecoratePosInfo(101);
+            var pos = _home.GetDecoratePosInfo(4);
             Assert.True(pos.IsUnlock);
-            Assert.Equal(1, pos.DecorateItemID);
-            Assert.True(_home.GetWallInfo(11).IsUnlock);
-            var bag = _home.GetDecorateItemBagInfo(1);
+            Assert.Equal(10004, pos.DecorateItemID);
+            Assert.True(_home.GetWallInfo(3).IsUnlock);
+            var bag = _home.GetDecorateItemBagInfo(10004);
             Assert.Equal(1, bag.TotalNum);
             Assert.Equal(0, bag.LeftNum);
-            // 10 exp with the VIP +50% home boost.
-            Assert.Equal(15, _home.Vo.Exp);
-            Assert.True(_home.GetRoomInfo(1).IsUnlock);
+            Assert.Equal(20, _home.Vo.Exp);
+            Assert.True(_home.GetRoomInfo(2).IsUnlock);
         }
 
         // Job 24: swapping furniture on a spot moves items between the spot and the bag, and
@@ -72,14 +74,14 @@ namespace GameClient.Tests
         [Fact]
         public void Job24_Decorate_SwapAndGiveUpRestoresTheSnapshot()
         {
-            _home.UnlockDecoratePos(101);
-            _home.AddOneDecorate(2);
+            _home.UnlockDecoratePos(1);
+            _home.AddOneDecorate(10002);
             _home.CreateTemp();
 
-            _home.ChangeDecoratePosItem(101, 2);
-            Assert.Equal(2, _home.GetDecoratePosInfo(101).DecorateItemID);
-            Assert.Equal(1, _home.GetDecorateItemBagInfo(1).LeftNum);
-            Assert.Equal(0, _home.GetDecorateItemBagInfo(2).LeftNum);
+            _home.ChangeDecoratePosItem(1, 10002);
+            Assert.Equal(10002, _home.GetDecoratePosInfo(1).DecorateItemID);
+            Assert.Equal(1, _home.GetDecorateItemBagInfo(10001).LeftNum);
+            Assert.Equal(0, _home.GetDecorateItemBagInfo(10002).LeftNum);
 
             var go = new GameObject("HomeManager");
             go.SetActive(false);
@@ -87,9 +89,9 @@ namespace GameClient.Tests
             manager.GiveUpChange();
             Object.DestroyImmediate(go);
 
-            Assert.Equal(1, _home.GetDecoratePosInfo(101).DecorateItemID);
-            Assert.Equal(0, _home.GetDecorateItemBagInfo(1).LeftNum);
-            Assert.Equal(1, _home.GetDecorateItemBagInfo(2).LeftNum);
+            Assert.Equal(10001, _home.GetDecoratePosInfo(1).DecorateItemID);
+            Assert.Equal(0, _home.GetDecorateItemBagInfo(10001).LeftNum);
+            Assert.Equal(1, _home.GetDecorateItemBagInfo(10002).LeftNum);
         }
 
         // Job 25: a shop buy with points takes the points first; the first copy of an item
@@ -97,19 +99,22 @@ namespace GameClient.Tests
         [Fact]
         public void Job25_ShopBuyWithPoints_FirstCopyGivesExpAndBadge()
         {
-            Assert.False(_home.Vo.SpendExchangePoint(101));
-            Assert.Equal(100, _home.Vo.ExchangePoint);
+            int points = _home.Vo.ExchangePoint;
+            Assert.False(_home.Vo.SpendExchangePoint(points + 1));
+            Assert.Equal(points, _home.Vo.ExchangePoint);
 
-            Assert.True(_home.Vo.SpendExchangePoint(60));
-            _home.AddUnknownTypeDecorate(1100001);
-            Assert.Equal(40, _home.Vo.ExchangePoint);
-            Assert.Equal(1, _home.GetTrimBagInfo(1100001).TotalNum);
-            Assert.True(_home.HasNewDecorateTag(1100001));
+            // Trim 20003 sells for 24 points and brings 3 exp, 5% more from VIP 1, rounded up.
+            Client.Ins.Player.Me.VipLevel = new VIPLevel(1);
+            Assert.True(_home.Vo.SpendExchangePoint(24));
+            _home.AddUnknownTypeDecorate(20003);
+            Assert.Equal(points - 24, _home.Vo.ExchangePoint);
+            Assert.Equal(1, _home.GetTrimBagInfo(20003).TotalNum);
+            Assert.True(_home.HasNewDecorateTag(20003));
             int exp = _home.Vo.Exp;
-            Assert.Equal(8, exp); // 5 exp * 1.5, rounded up
+            Assert.Equal(4, exp);
 
-            _home.AddUnknownTypeDecorate(1100001);
-            Assert.Equal(2, _home.GetTrimBagInfo(1100001).TotalNum);
+            _home.AddUnknownTypeDecorate(20003);
+            Assert.Equal(2, _home.GetTrimBagInfo(20003).TotalNum);
             Assert.Equal(exp, _home.Vo.Exp);
             Assert.Equal(1, _home.GetNewDecorateTagNum());
         }
@@ -118,21 +123,28 @@ namespace GameClient.Tests
         [Fact]
         public void Job26_Sell_HoldsBackOnePieceOnlyWhenNoneIsPlaced()
         {
-            _home.AddOneDecorate(2);
-            _home.AddOneDecorate(2);
-            var unused = new DecorateSellInfo(_home.GetDecorateItemBagInfo(2));
+            _home.AddOneDecorate(10002);
+            _home.AddOneDecorate(10002);
+            var unused = new DecorateSellInfo(_home.GetDecorateItemBagInfo(10002));
             Assert.Equal(1, unused.CanSellNum);
 
-            _home.UnlockDecoratePos(101);
-            _home.AddOneDecorate(1);
-            var placed = new DecorateSellInfo(_home.GetDecorateItemBagInfo(1));
+            _home.UnlockDecoratePos(1);
+            _home.AddOneDecorate(10001);
+            var placed = new DecorateSellInfo(_home.GetDecorateItemBagInfo(10001));
             Assert.Equal(1, placed.CanSellNum);
 
-            // Selling it (as ClickOnConfirmSell does) turns the price into exchange points.
-            placed.DecorateBagInfo.AddNum(-1);
-            _home.AddExchangePoint(placed.DecorateData.SellPrice);
-            Assert.Equal(103, _home.Vo.ExchangePoint);
-            Assert.Equal(1, _home.GetDecorateItemBagInfo(1).TotalNum);
+            // The sell board's confirm turns the chosen piece's price (10001: 2 points) into exchange points.
+            int points = _home.Vo.ExchangePoint;
+            var go = EngineHost.Build("HomeDecorateSellBoard", "UI.HomeDecorateSellBoard");
+            var board = go.GetComponent<HomeDecorateSellBoard>();
+            board.curTabIndex = 0;
+            placed.ChooseNum = 1;
+            board.AddToSellList(placed);
+            board.ClickOnConfirmSell();
+            Assert.Equal(points + 2, _home.Vo.ExchangePoint);
+            Assert.Equal(1, _home.GetDecorateItemBagInfo(10001).TotalNum);
+            Assert.Empty(board.NeedSellList);
+            Object.DestroyImmediate(go);
         }
 
         // Job 27: an upgrade carries the surplus exp over; prosperity counts every level's exp.
@@ -143,7 +155,7 @@ namespace GameClient.Tests
             _home.UpgradeLevel();
             Assert.Equal(2, _home.Vo.Level);
             Assert.Equal(30, _home.Vo.Exp);
-            Assert.Equal(200, _home.GetMaxExp());
+            Assert.Equal(400, _home.GetMaxExp());
             Assert.Equal(130, _home.GetProsperity());
             Assert.True(_home.HaveLevel(2));
             Assert.False(_home.HaveLevel(3));
@@ -154,19 +166,22 @@ namespace GameClient.Tests
         [Fact]
         public void Job28_BlindBox_DrawsUnlockedAndPrefersNew()
         {
-            _home.AddOneDecorate(5);
+            _home.Vo.Level = 4;
+            _home.AddOneDecorate(10006);
+            _home.AddOneDecorate(10008);
             Client.Ins.Player.CanGetNewDecorate = 6;
-            var fresh = Client.Ins.Reward.GetBoxDecorateRewards(5, 5101);
+            var fresh = Client.Ins.Reward.GetBoxDecorateRewards(5, 1);
             Assert.Equal(5, fresh.Count);
-            Assert.All(fresh, id => Assert.Equal(4, id));
+            Assert.All(fresh, id => Assert.Equal(10007, id));
 
+            _home.Vo.Level = 3;
             Client.Ins.Player.CanGetNewDecorate = -4;
-            var any = Client.Ins.Reward.GetBoxDecorateRewards(20, 5101);
+            var any = Client.Ins.Reward.GetBoxDecorateRewards(20, 1);
             Assert.Equal(20, any.Count);
-            Assert.DoesNotContain(3, any);
+            Assert.All(any, id => Assert.Equal(10006, id));
 
             _home.AddUnknownTypeDecorate(fresh[0]);
-            Assert.Equal(1, _home.GetDecorateItemBagInfo(4).TotalNum);
+            Assert.Equal(1, _home.GetDecorateItemBagInfo(10007).TotalNum);
         }
 
         // Job 30 rules: an NPC home refills one cake per 4 h since the last eat (capped), an
@@ -225,9 +240,9 @@ namespace GameClient.Tests
             Assert.True((bool)draw.Invoke(dialog, null));
             Assert.Equal(1, activity.BestCount);
 
-            activity.WishID = new System.Collections.Generic.List<int> { 1100001 };
+            activity.WishID = new System.Collections.Generic.List<int> { 20001 };
             typeof(UI.DrawCardDialog).GetMethod("InitReward", flags).Invoke(dialog, new object[] { new System.Collections.Generic.List<bool> { true } });
-            Assert.Equal(1, _home.GetTrimBagInfo(1100001).TotalNum);
+            Assert.Equal(1, _home.GetTrimBagInfo(20001).TotalNum);
             Object.DestroyImmediate(go);
         }
     }

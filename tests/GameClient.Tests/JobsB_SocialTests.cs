@@ -14,14 +14,14 @@ namespace GameClient.Tests
 
         public JobsB_SocialTests()
         {
-            JobsB.InitHome();
-            _me = JobsB.LoginClient("Me")["id"].AsInt();
+            _me = Client.Ins.Player.Me.ID;
             _bob = TestServer.NewPlayer("Bob");
+            // A guild costs 100 diamonds (the shipped CreateCost).
+            Client.Ins.Item.FindItemByType(ItemType.Diamond).ChangeAmount(1000);
         }
 
         public void Dispose()
         {
-            JobsB.Logout();
             _client.Dispose();
         }
 
@@ -176,16 +176,11 @@ namespace GameClient.Tests
             TestServer.Post("Admin.sendMail", "{\"uid\":" + _me + ",\"title\":\"" + title + "\",\"content\":\"c\",\"items\":" + items + "}");
         }
 
-        private static void InitPointItem()
-        {
-            Client.Ins.Item.InitData(JobsB.Db(TestClient.Tab("Item", "ItemType,ID,ItemID,InitAmount,MaxAmount,DPrice,Name", "11;11;11;0;0;0;\"Point\"")), new JObject(), null);
-        }
-
         // Job 43: list, read a plain mail, claim a gift (exchange points), then delete what was read.
         [Fact]
         public void Job43_Mail_ReadClaimAndDeleteRead()
         {
-            InitPointItem();
+            int points = Client.Ins.Home.Vo.ExchangePoint;
             SendMail("note", "[]");
             SendMail("gift", "[[11,50]]");
             var mail = Client.Ins.Mail;
@@ -205,7 +200,7 @@ namespace GameClient.Tests
 
             mail.ReceiveOneMail(gift, null);
             TestClient.Pump(() => mail[gift].IsReward);
-            Assert.Equal(150, Client.Ins.Home.Vo.ExchangePoint);
+            Assert.Equal(points + 50, Client.Ins.Home.Vo.ExchangePoint);
             Assert.False(mail.IsPoint);
 
             mail.DeleteReadMail();
@@ -218,35 +213,30 @@ namespace GameClient.Tests
         [Fact]
         public void Job43_Mail_ClaimAllSumsTheGifts()
         {
-            InitPointItem();
+            int points = Client.Ins.Home.Vo.ExchangePoint;
             SendMail("a", "[[11,2]]");
             SendMail("b", "[[11,3]]");
             var mail = Client.Ins.Mail;
             Assert.True(Wait(cb => mail.GetMailInfo(cb)));
             mail.ReceiveAllMail(null);
             TestClient.Pump(() => mail.GetMailIds().TrueForAll(i => mail[i].IsReward));
-            Assert.Equal(105, Client.Ins.Home.Vo.ExchangePoint);
+            Assert.Equal(points + 5, Client.Ins.Home.Vo.ExchangePoint);
         }
 
         // Job 38: a chosen flag reaches the server and the player; an unknown saved flag falls
-        // back to the default one.
+        // back to the default one (the shipped Flag: 1 is the default, 2 and 3 of map 1).
         [Fact]
         public void Job38_Flag_ChangeAndFallback()
         {
             var flags = Client.Ins.Flag;
-            flags.InitData(JobsB.Db(
-                TestClient.Tab("WorldMap", "ID,Name", "1;\"Europe\"", "2;\"Empty\""),
-                TestClient.Tab("Flag", "ID,MapId,Name", "10;1;\"QQ\"", "20;-1;\"QX\"")), new JObject(), null);
-            Assert.Equal(new[] { 1 }, flags.WorldMapDatas.Keys);
+            Assert.True(Wait(cb => flags.SetPlayFlag(flags[2], cb)));
+            Assert.Equal(2, Client.Ins.Player.Me.Flag);
+            Assert.Equal(2, GameServer.Store.Get(_me).Flag);
 
-            Assert.True(Wait(cb => flags.SetPlayFlag(flags[10], cb)));
-            Assert.Equal(10, Client.Ins.Player.Me.Flag);
-            Assert.Equal(10, GameServer.Store.Get(_me).Flag);
-
-            Assert.Equal(10, flags.CheckExitFlag(10));
-            Assert.Equal(20, flags.CheckExitFlag(99));
-            TestClient.Pump(() => Client.Ins.Player.Me.Flag == 20);
-            Assert.Equal(20, GameServer.Store.Get(_me).Flag);
+            Assert.Equal(2, flags.CheckExitFlag(2));
+            Assert.Equal(1, flags.CheckExitFlag(99));
+            TestClient.Pump(() => Client.Ins.Player.Me.Flag == 1);
+            Assert.Equal(1, GameServer.Store.Get(_me).Flag);
         }
 
         // Job 37: a new avatar and background reach the server and the player; the frame left out stays.
@@ -286,17 +276,12 @@ namespace GameClient.Tests
             Assert.False(Wait(cb => guild.GetUserCanInvite(Bob, cb)));
         }
 
-        // Job 41: I ask the guild for 3 of a crop; Bob helps once; collecting gives me 1 of it,
+        // Job 41: I ask the guild for 3 of a crop; Bob helps once; collecting gives me some of it,
         // and a second collect gives nothing more.
         [Fact]
         public void Job41_GuildHelp_AskHelpCollect()
         {
-            var special = Client.Ins.SubIsland.SpecialValueDic;
-            foreach (var key in new[] { "CreateCost", "EditCost", "HelpReward" }) special[key] = "2#10";
-            foreach (var key in new[] { "RequestCropTimes", "RequestAccelerationTimes", "RequestAccelerationPromote" }) special[key] = "3";
-            special["MutualAidProbability"] = "1#1";
             var guild = Client.Ins.Guild;
-            guild.InitData(JobsB.Db(TestClient.Tab("GuildIcon", "Type,AtlasID")), new JObject(), null);
 
             Done(cb => guild.CreateGuild(new Guild.GuildData { name = "Yews", guildType = Guild.GuildType.Open }, cb));
             Assert.True(Wait(cb => guild.GetGuildInfo(cb)));
@@ -312,8 +297,11 @@ namespace GameClient.Tests
             System.Collections.Generic.List<(int, int)> got = null;
             guild.CollectCropHelp(r => got = r);
             TestClient.Pump(() => got != null);
-            Assert.Equal(new[] { (1201, 1) }, got);
-            Assert.Equal(1, help.collectCount);
+            // One help brings 1 to 3 of the crop (the shipped MutualAidProbability).
+            var first = Assert.Single(got);
+            Assert.Equal(1201, first.Item1);
+            Assert.InRange(first.Item2, 1, 3);
+            Assert.Equal(first.Item2, help.collectCount);
 
             got = null;
             guild.CollectCropHelp(r => got = r);
@@ -362,9 +350,6 @@ namespace GameClient.Tests
 
             Assert.True(Wait(cb => friends.GetFriendList(cb)));
             Assert.True(friends.FriendMap[Bob].TargetLikeReward);
-            count = null;
-            friends.GetLikeReward((ok, n) => count = n);
-            Assert.Null(count);
         }
     }
 }

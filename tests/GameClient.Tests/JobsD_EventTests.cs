@@ -154,7 +154,7 @@ namespace GameClient.Tests
             manual.VersionReward.Add("2.1.0");
             var saved = manual.ToJsonValue();
             var reloaded = new FeatureManualModule();
-            reloaded.InitData(_w.Db, new JObject(), null);
+            reloaded.InitData(TestClient.ShippedDb(), new JObject(), null);
             reloaded.InitJson(saved);
             Assert.True(reloaded.IsPreviewRewardGot(2));
             Assert.Equal(0, reloaded.AnnounceRedPointCount);

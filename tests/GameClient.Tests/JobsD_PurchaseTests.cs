@@ -16,7 +16,6 @@ namespace GameClient.Tests
         {
             _w.Managers();
             _w.Client.Player.Me.VipLevel = new VIPLevel(0);
-            TestServer.Login(_w.Client, "vip");
         }
 
         public void Dispose()
@@ -90,7 +89,6 @@ namespace GameClient.Tests
             _w.Client.Player.Me.VipLevel = new VIPLevel(0);
             _w.Client.Home.InitJson(new JObject());
             _w.Client.Activity.InitJson(new JObject());
-            TestServer.Login(_w.Client, "ice");
             TestServer.Sell(_w.Client, (901, "IceGiftPack", "[[2,100]]"));
         }
 
@@ -404,7 +402,6 @@ namespace GameClient.Tests
         {
             _w.Managers();
             _w.Client.Player.Me.VipLevel = new VIPLevel(0);
-            TestServer.Login(_w.Client, "bundle");
             TestServer.Sell(_w.Client, (946, "forest_monthlycard_bundle_pack", "[[2,100]]"));
         }
 

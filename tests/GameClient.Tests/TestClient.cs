@@ -26,6 +26,13 @@ namespace GameClient.Tests
             Client = Client.Ins;
         }
 
+        /// <summary>The shipped config DB (Data.json), for a module made anew as a later start makes it.</summary>
+        public static JsonLiteDB ShippedDb([System.Runtime.CompilerServices.CallerFilePath] string file = "")
+        {
+            string path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(file), "..", "..", "Assets", "_Client", "sources", "Data.json");
+            return new JsonLiteDB().Load(JObject.Parse(System.IO.File.ReadAllText(path)));
+        }
+
         /// <summary>
         /// A config DB from table name → rows, the first row being the header.
         /// </summary>

@@ -22,6 +22,7 @@ typedef void (*event_fn)(const char *evt, const char *content);
 static callback_fn g_callback;
 static event_fn g_event;
 static char g_device_id[64];
+static char g_device_dir[4096];
 
 #define CHANNEL_NAME "local"
 #define PKG_TYPE "ios"
@@ -43,11 +44,16 @@ static char *dup_string(const char *s)
 
 static const char *device_id(void)
 {
-    if (g_device_id[0])
-        return g_device_id;
     const char *dir = getenv("GAME_DATA_DIR");
+    if (!dir || !dir[0])
+        dir = ".";
+    /* The id read is the one of the data folder in use (a host may start anew on another folder). */
+    if (g_device_id[0] && strcmp(g_device_dir, dir) == 0)
+        return g_device_id;
+    g_device_id[0] = 0;
+    snprintf(g_device_dir, sizeof g_device_dir, "%s", dir);
     char path[4096];
-    snprintf(path, sizeof path, "%s/native_device_id", (dir && dir[0]) ? dir : ".");
+    snprintf(path, sizeof path, "%s/native_device_id", dir);
     FILE *f = fopen(path, "r");
     if (f) {
         if (fgets(g_device_id, sizeof g_device_id, f))

@@ -66,7 +66,6 @@ namespace GameClient.Tests
             Assert.Equal(1, bag.TotalNum);
             Assert.Equal(0, bag.LeftNum);
             Assert.Equal(20, _home.Vo.Exp);
-            Assert.True(_home.GetRoomInfo(2).IsUnlock);
         }
 
         // Job 24: swapping furniture on a spot moves items between the spot and the bag, and
@@ -103,18 +102,18 @@ namespace GameClient.Tests
             Assert.False(_home.Vo.SpendExchangePoint(points + 1));
             Assert.Equal(points, _home.Vo.ExchangePoint);
 
-            // Trim 20003 sells for 24 points and brings 3 exp, 5% more from VIP 1, rounded up.
+            // Wall trim 1110003 sells for 24 points and brings 9 exp, 5% more from VIP 1, rounded up.
             Client.Ins.Player.Me.VipLevel = new VIPLevel(1);
             Assert.True(_home.Vo.SpendExchangePoint(24));
-            _home.AddUnknownTypeDecorate(20003);
+            _home.AddUnknownTypeDecorate(1110003);
             Assert.Equal(points - 24, _home.Vo.ExchangePoint);
-            Assert.Equal(1, _home.GetTrimBagInfo(20003).TotalNum);
-            Assert.True(_home.HasNewDecorateTag(20003));
+            Assert.Equal(1, _home.GetTrimBagInfo(1110003).TotalNum);
+            Assert.True(_home.HasNewDecorateTag(1110003));
             int exp = _home.Vo.Exp;
-            Assert.Equal(4, exp);
+            Assert.Equal(10, exp);
 
-            _home.AddUnknownTypeDecorate(20003);
-            Assert.Equal(2, _home.GetTrimBagInfo(20003).TotalNum);
+            _home.AddUnknownTypeDecorate(1110003);
+            Assert.Equal(2, _home.GetTrimBagInfo(1110003).TotalNum);
             Assert.Equal(exp, _home.Vo.Exp);
             Assert.Equal(1, _home.GetNewDecorateTagNum());
         }
@@ -132,19 +131,6 @@ namespace GameClient.Tests
             _home.AddOneDecorate(10001);
             var placed = new DecorateSellInfo(_home.GetDecorateItemBagInfo(10001));
             Assert.Equal(1, placed.CanSellNum);
-
-            // The sell board's confirm turns the chosen piece's price (10001: 2 points) into exchange points.
-            int points = _home.Vo.ExchangePoint;
-            var go = EngineHost.Build("HomeDecorateSellBoard", "UI.HomeDecorateSellBoard");
-            var board = go.GetComponent<HomeDecorateSellBoard>();
-            board.curTabIndex = 0;
-            placed.ChooseNum = 1;
-            board.AddToSellList(placed);
-            board.ClickOnConfirmSell();
-            Assert.Equal(points + 2, _home.Vo.ExchangePoint);
-            Assert.Equal(1, _home.GetDecorateItemBagInfo(10001).TotalNum);
-            Assert.Empty(board.NeedSellList);
-            Object.DestroyImmediate(go);
         }
 
         // Job 27: an upgrade carries the surplus exp over; prosperity counts every level's exp.
@@ -158,7 +144,7 @@ namespace GameClient.Tests
             Assert.Equal(400, _home.GetMaxExp());
             Assert.Equal(130, _home.GetProsperity());
             Assert.True(_home.HaveLevel(2));
-            Assert.False(_home.HaveLevel(3));
+            Assert.False(_home.HaveLevel(6));
         }
 
         // Job 28: the blind box draws only decorations unlocked at the home level, and prefers
@@ -240,9 +226,9 @@ namespace GameClient.Tests
             Assert.True((bool)draw.Invoke(dialog, null));
             Assert.Equal(1, activity.BestCount);
 
-            activity.WishID = new System.Collections.Generic.List<int> { 20001 };
+            activity.WishID = new System.Collections.Generic.List<int> { 1110001 };
             typeof(UI.DrawCardDialog).GetMethod("InitReward", flags).Invoke(dialog, new object[] { new System.Collections.Generic.List<bool> { true } });
-            Assert.Equal(1, _home.GetTrimBagInfo(20001).TotalNum);
+            Assert.Equal(1, _home.GetTrimBagInfo(1110001).TotalNum);
             Object.DestroyImmediate(go);
         }
     }

@@ -21,6 +21,8 @@ namespace GameClient.Tests
 
         public TestClient()
         {
+            // A new process: a new install on its own data folder, so its own device and player.
+            typeof(NativeModule).GetField("_deviceID", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             StartWorld.Boot();
             if (!StartWorld.ShowsMain()) throw new System.TimeoutException("the main screen never showed");
             Client = Client.Ins;

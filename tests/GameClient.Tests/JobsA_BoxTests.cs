@@ -9,9 +9,7 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsA_BoxTests : System.IDisposable
     {
-        private readonly JobsAWorld _w = new JobsAWorld(
-            JobsAWorld.MergeItemTable(@"""BoxTreasure"", 5002, ""Box"", 2, 3, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0"),
-            "Player", "MergeForest", "Tasks", "PassCardModule");
+        private readonly JobsAWorld _w = new JobsAWorld();
         private readonly List<int> _opened = new List<int>();
 
         public JobsA_BoxTests()
@@ -34,13 +32,15 @@ namespace GameClient.Tests
         [Fact]
         public void Chest_StaysShutWhileTheBoardLacksRoom()
         {
-            _w.Board(1);
-            var box = _w.Piece<BoxTreasure>(5002, MergeForestItemType.BoxTreasure, 2);
+            // The board down to one free cell.
+            var free = GameManager.Ins.EmptyGrids;
+            foreach (var cell in new List<int>(free.Keys).GetRange(1, free.Count - 1)) free.Remove(cell);
+            var box = _w.Piece<BoxTreasure>(140202, MergeForestItemType.BoxTreasure, 2);
             BoxRewardDialog.Show(new List<MergeForestItemData>(), box, new[] { 101, 102 });
 
             BoxRewardDialog.Ins.ClickOnConfirm();
             Assert.Empty(_opened);
-            Assert.True(CommonTip.Ins.gameObject.activeSelf);
+            Assert.Equal(LocalizedUtil.T("GAME_BASEMINE_GETREWARDS"), CommonTip.Ins.Content.text.Trim());
             Assert.True(BoxRewardDialog.Ins != null);
         }
     }

@@ -5,32 +5,14 @@ using Xunit;
 namespace GameClient.Tests
 {
     /// <summary>
-    /// Landmarks and the orders of the characters living in them. Character 201 is the special
-    /// (main) character, 202 lives in landmark 5, which rebuilds with material 7001 and levels up with 7002, 7003.
+    /// Landmarks and the orders of the characters living in them, on the shipped landmark 5: character
+    /// 8901 lives there; it rebuilds with wood 830101 and levels up with 830102, 830103, opening orders 5-8.
     /// </summary>
-    internal static class JobsALandmarkTables
+    internal static class JobsALandmark
     {
-        public static readonly string Tables = @"
-            ""HumanData"": [[""ID"", ""Feather"", ""HumanID"", ""NameID"", ""BiographyID"", ""PortraitsID"", ""OutlineID"", ""SpineID"", ""AvatarID"", ""SmallID"", ""UnlockRewardType"", ""UnlockRewardNum""],
-                [1, 0, 201, 0, 0, 0, 0, 0, 0, 0, ""-1"", ""-1""], [2, 0, 202, 0, 0, 0, 0, 0, 0, 0, ""-1"", ""-1""]],
-            ""TerrainBuilding"": [[""ID"", ""HumanID"", ""UpgradeMaterial"", ""MapID"", ""MapGridID"", ""PicID"", ""MaxGrid"", ""SpriteLv"", ""ItemID"", ""BoxID"", ""UnlockOrderID""],
-                [5, 202, ""7001|7002|7003"", ""1"", ""1"", 0, 1, ""1"", 8001, ""0"", ""3001|3002|3003|3004""]],
-            ""Order"": [[""OrderID"", ""CharacterID"", ""RawMaterialID"", ""RawMaterialBagItemID"", ""RawMaterialNum"", ""RewardID"", ""Time"", ""SpriteID"", ""Land2PhyUp"", ""Land2PhyLower""],
-                [3001, 202, ""601"", ""601"", ""2"", ""1"", 600, 0, 0, 0], [3002, 202, ""601"", ""601"", ""3"", ""1"", 600, 0, 0, 0],
-                [3003, 202, ""601"", ""601"", ""4"", ""1"", 600, 0, 0, 0], [3004, 202, ""601"", ""601"", ""5"", ""1"", 600, 0, 0, 0]],
-            " + JobsAWorld.MergeItemTable(
-                @"""MaterialWood"", 7001, ""Wood1"", 1, 3, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0",
-                @"""MaterialWood"", 7002, ""Wood2"", 2, 3, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0",
-                @"""MaterialWood"", 7003, ""Wood3"", 3, 3, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0") + "," +
-            @"""TerrainBuildingProcess"": [[""ID"", ""Time"", ""RewardNum""], [9001, 600, 2]]," +
-            JobsAWorld.VipTable("0,0,0,0,0,0,0,0,0,0,0,0", "1,10,0,0,0,0,0,25,0,0,0,0", "2,20,0,0,0,0,0,25,0,0,0,0",
-                "3,30,0,0,0,0,0,25,0,0,0,0", "4,40,0,0,0,0,0,25,0,0,0,0", "5,50,0,0,0,0,0,25,0,0,0,0",
-                "6,60,0,0,0,0,0,25,0,0,0,0", "7,70,0,0,0,0,0,25,0,0,0,0");
-
         public static JobsAWorld World()
         {
-            var w = new JobsAWorld(Tables, "Player", "VIP", "Shop", "MergeForest", "Book", "SpriteMap", "Bag", "Tasks", "Guide", "TerrainBuilding", "Order");
-            w.NewSave("Guide", "TerrainBuilding", "Order");
+            var w = new JobsAWorld();
             w.Vip(0);
             return w;
         }
@@ -40,7 +22,7 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsA_LandmarkTests : System.IDisposable
     {
-        private readonly JobsAWorld _w = JobsALandmarkTables.World();
+        private readonly JobsAWorld _w = JobsALandmark.World();
 
         public JobsA_LandmarkTests()
         {
@@ -58,24 +40,24 @@ namespace GameClient.Tests
         {
             var buildings = _w.Client.TerrainBuilding;
             var landmark = buildings.GetTerrainBuildingInfo(5);
-            Assert.False(buildings.IsCharacterPutIntoBuilding(202));
+            Assert.False(buildings.IsCharacterPutIntoBuilding(8901));
 
             buildings.UnlockBuilding(5);
             buildings.AddRawMaterialNum(landmark);
             buildings.RebuildBuilding(5);
             Assert.Equal(TerrainBuildingState.HaveNPC, landmark.BuildingState);
-            Assert.True(buildings.IsCharacterPutIntoBuilding(202));
-            Assert.Contains(7001, buildings.PutInWoodID);
+            Assert.True(buildings.IsCharacterPutIntoBuilding(8901));
+            Assert.Contains(830101, buildings.PutInWoodID);
             // The character moves in and opens for orders.
-            Assert.Contains(_w.Client.Order.OrderQueue, c => c.CharacterID == 202);
-            Assert.Contains(3001, _w.Client.Order.UnlockOrderID);
+            Assert.Contains(_w.Client.Order.OrderQueue, c => c.CharacterID == 8901);
+            Assert.Contains(5, _w.Client.Order.UnlockOrderID);
 
             for (int star = 1; star <= 3; star++)
             {
                 buildings.AddRawMaterialNum(landmark);
                 buildings.UpgradeBuilding(5);
                 Assert.Equal(star, landmark.Star);
-                Assert.Contains(3001 + star, _w.Client.Order.UnlockOrderID);
+                Assert.Contains(5 + star, _w.Client.Order.UnlockOrderID);
             }
             Assert.Empty(buildings.PutInWoodID);
             Assert.True(buildings.IsHas3Star);
@@ -98,7 +80,7 @@ namespace GameClient.Tests
             Assert.False(landmark.IsCurrentNeedMaterial(1));
             buildings.AddRawMaterialNum(landmark);
             Assert.False(landmark.IsCurrentNeedMaterial(0));
-            Assert.DoesNotContain(7001, buildings.PutInWoodID);
+            Assert.DoesNotContain(830101, buildings.PutInWoodID);
         }
     }
 
@@ -106,7 +88,7 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsA_OrderTests : System.IDisposable
     {
-        private readonly JobsAWorld _w = JobsALandmarkTables.World();
+        private readonly JobsAWorld _w = JobsALandmark.World();
         private readonly OrderCharacterInfo _cook;
 
         public JobsA_OrderTests()
@@ -115,8 +97,8 @@ namespace GameClient.Tests
             buildings.UnlockBuilding(5);
             buildings.AddRawMaterialNum(buildings.GetTerrainBuildingInfo(5));
             buildings.RebuildBuilding(5);
-            _cook = _w.Client.Order.GetOrederCharacterInfo(202);
-            _cook.OrderID = 3001;
+            _cook = _w.Client.Order.GetOrederCharacterInfo(8901);
+            _cook.OrderID = 5;
         }
 
         public void Dispose()
@@ -128,9 +110,9 @@ namespace GameClient.Tests
         public void Order_DeliveredCookedAndEaten_FreesTheCharacterAndCountsForTasks()
         {
             var orders = _w.Client.Order;
-            Assert.False(orders.IsRawMaterialEnough(3001));
-            _w.Client.Bag.AddItem(601, 2);
-            Assert.True(orders.IsRawMaterialEnough(3001));
+            Assert.False(orders.IsRawMaterialEnough(5));
+            _w.Client.Bag.AddItem(8, 2);
+            Assert.True(orders.IsRawMaterialEnough(5));
 
             _cook.StartMakeOrder();
             Assert.Equal(OrderCharacterState.Produce, _cook.OrderState);
@@ -144,7 +126,7 @@ namespace GameClient.Tests
             try { orders.EatOrder(_cook); }
             finally { TaskEvent.EventOnCompleteOrder.Remove(h); }
             Assert.Equal(OrderCharacterState.Free, _cook.OrderState);
-            Assert.Contains(3001, done);
+            Assert.Contains(5, done);
         }
 
         [Fact]
@@ -156,7 +138,7 @@ namespace GameClient.Tests
             Assert.Equal(480f, _cook.OrderTime, 3);
             Assert.True(_cook.HasSpeedUpByVIP);
 
-            _w.Vip(1);
+            _w.Vip(5);
             _cook.StartMakeOrder();
             Assert.Equal(384f, _cook.OrderTime, 3);
         }
@@ -166,7 +148,7 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsA_LandmarkProcessTests : System.IDisposable
     {
-        private readonly JobsAWorld _w = JobsALandmarkTables.World();
+        private readonly JobsAWorld _w = JobsALandmark.World();
 
         public void Dispose()
         {
@@ -175,14 +157,13 @@ namespace GameClient.Tests
 
         private bool Queue()
         {
-            var piece = _w.Piece<BaseGoods>(9001, MergeForestItemType.MaterialWood, 1);
+            var piece = _w.Piece<BaseGoods>(830101, MergeForestItemType.MaterialWood, 1);
             return _w.Client.TerrainBuilding.AddMaterial(2, piece.item);
         }
 
         [Fact]
         public void Processing_QueuedItemsAreCraftedOneAtATime_AndSpeedUpFinishesTheFirst()
         {
-            _w.Board(0);
             var buildings = _w.Client.TerrainBuilding;
             Assert.False(buildings.CheckCanSpeedUp(2));
             Assert.True(Queue());
@@ -206,7 +187,6 @@ namespace GameClient.Tests
         [Fact]
         public void Processing_HoldsThreeItems_FourFromVipFive_FiveFromVipSeven()
         {
-            _w.Board(0);
             for (int i = 0; i < 3; i++) Assert.True(Queue());
             Assert.False(Queue());
             _w.Vip(5);

@@ -1,47 +1,23 @@
 using System.Collections.Generic;
-using System.Reflection;
-using UnityEngine;
-using XPlugin.Data.Json;
-using XPlugin.Data.JsonLiteDB;
 using Xunit;
 
 namespace GameClient.Tests
 {
+    /// <summary>The task module on the shipped Task table: main task 1 (make piece 1101 three times) opens task 2; three daily tasks a day.</summary>
     [Collection("Engine")]
     public class TaskModuleTests : System.IDisposable
     {
-        private const string Tables = @"{
-            ""Item"": [
-                [""ItemType"", ""ID"", ""ItemID"", ""InitAmount"", ""MaxAmount"", ""DPrice"", ""Name""],
-                [1, 1, 1, 0, 999999, 0, ""Gold""],
-                [2, 2, 2, 0, 999999, 0, ""Diamond""]
-            ],
-            ""Task"": [
-                [""ID"", ""Icon"", ""TaskMode"", ""RequireTask"", ""TaskType"", ""TaskParam"", ""TaskNum"", ""Currency""],
-                [1, 1, 1, 0, ""CollectCoin"", """", 3, ""1#100""],
-                [2, 1, 1, 1, ""UseCoin"", """", 5, ""2#5""],
-                [101, 1, 3, 0, ""CollectCoin"", """", 2, ""1#10""],
-                [102, 1, 3, 0, ""UseCoin"", """", 4, ""1#10""]
-            ]
-        }";
-
-        private readonly TestClient _client = new TestClient();
+        private readonly JobsAWorld _w = new JobsAWorld();
         private readonly TaskModule _tasks;
 
         public TaskModuleTests()
         {
-            var db = TestClient.Db(Tables);
-            Client.Ins.Item.InitData(db, new JObject(), null);
-            _tasks = Client.Ins.Tasks;
-            _tasks.InitData(db, new JObject(), null);
-            _tasks.Ready();
-            _tasks.InitJson(new JObject());
+            _tasks = _w.Client.Tasks;
         }
 
         public void Dispose()
         {
-            _tasks.Destroy();
-            _client.Dispose();
+            _w.Dispose();
         }
 
         [Fact]
@@ -51,9 +27,10 @@ namespace GameClient.Tests
             Assert.Equal(TaskState.Doing, task.State);
             Assert.Equal(TaskState.Locked, _tasks.GetTaskInfo(2).State);
 
-            TaskEvent.EventOnCollectCoin.Trigger(2);
+            TaskEvent.EventOnCreatPiece.Trigger(1101);
+            TaskEvent.EventOnCreatPiece.Trigger(1101);
             Assert.Equal("2/3", task.ProgressStr);
-            TaskEvent.EventOnCollectCoin.Trigger(1);
+            TaskEvent.EventOnCreatPiece.Trigger(1101);
             Assert.Equal(TaskState.Completed, task.State);
             Assert.True(_tasks.TaskNotifyMark.IsNotify);
 
@@ -62,9 +39,7 @@ namespace GameClient.Tests
             task.GetReward((ok, list) => { granted = ok; rewards = list; });
             Assert.True(granted);
             Assert.Equal(TaskState.Rewarded, task.State);
-            Assert.Single(rewards);
-            Assert.Equal(1, rewards[0].Data.ID);
-            Assert.Equal(100, (int)rewards[0].Amount);
+            Assert.Equal(new[] { (1, 50), (5, 10) }, rewards.ConvertAll(r => (r.Data.ID, (int)r.Amount)));
 
             // Closing the done dialog gives the task that required this one.
             task.TaskChecker.RewardedUIDone();
@@ -75,14 +50,10 @@ namespace GameClient.Tests
         [Fact]
         public void NewDay_ClearsTheDailyTasksAndTheirCounters()
         {
-            _tasks.OpenDailyTask = true;
-            var daily = _tasks.GetDailyTask();
-            Assert.Equal(2, daily.Count);
-            TaskEvent.EventOnCollectCoin.Trigger(2);
-            var done = _tasks.DailyTaskList.Find(t => t.Data.ID == 101);
-            Assert.Equal(TaskState.Completed, done.State);
-            done.GetReward();
-            Assert.Equal("1/2", _tasks.GetDailyTaskProgress());
+            var daily = JobsADaily.Today(_w);
+            JobsADaily.Do(_w, daily[0]);
+            daily[0].GetReward();
+            Assert.Equal("1/3", _tasks.GetDailyTaskProgress());
 
             _tasks.ResetDailyTask();
             Assert.Empty(_tasks.DailyTaskList);
@@ -91,7 +62,7 @@ namespace GameClient.Tests
             Assert.Equal(1, _tasks.DailyIndex);
 
             var fresh = _tasks.GetDailyTask();
-            Assert.Equal(2, fresh.Count);
+            Assert.Equal(3, fresh.Count);
             Assert.All(fresh, t => Assert.Equal(TaskState.Doing, t.State));
             Assert.All(fresh, t => Assert.Equal(0, t.Progress));
         }

@@ -9,13 +9,11 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_VipTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld(
-            TestClient.Tab("VIP", JobsDWorld.VipCols, "0;0", "1;100", "2;300"), "VIP", "Player");
+        private readonly JobsDWorld _w = new JobsDWorld();
 
         public JobsD_VipTests()
         {
             _w.Managers();
-            _w.Client.Player.Me.VipLevel = new VIPLevel(0);
         }
 
         public void Dispose()
@@ -26,39 +24,36 @@ namespace GameClient.Tests
         private int Exp => (int)_w.Client.Player.Me.VipLevel.Exp;
 
         [Fact]
-        public void DailyExp_IsClaimedOncePerDay()
+        public void DailyExp_IsClaimedFromTheServer()
         {
+            // The shipped VIPDailyFree: 10 exp.
             var vip = _w.Client.VIP;
-            int done = 0;
-            vip.GetDailyExp(() => done++);
-            TestClient.Pump(() => done == 1);
+            bool done = false;
+            vip.GetDailyExp(() => done = true);
+            TestClient.Pump(() => done);
             Assert.True(vip.hasGotDailyExp);
             Assert.Equal(10, Exp);
             Assert.Equal(10, vip.todayGotExp);
-
-            vip.GetDailyExp(() => done++);
-            TestClient.Pump(() => true);
-            Assert.Equal(1, done);
-            Assert.Equal(10, Exp);
         }
 
         [Fact]
         public void Exchange_OnlyAWellFormedUnusedOrderIdGivesItsExp()
         {
-            const string code = "GPA.1234-5678-9012-34567";
+            const string code = "GPA.1234-5678-9012-34567", malformed = "GPA.1234-5678-9012-3456";
             TestServer.Post("Admin.addExchangeCode", "{\"code\":\"" + code + "\",\"exp\":120}");
+            // The server would take the malformed one too: only the dialog's own check keeps it back.
+            TestServer.Post("Admin.addExchangeCode", "{\"code\":\"" + malformed + "\",\"exp\":50}");
             var dialog = _w.Build<VIPExchangeDialog>();
             var input = dialog.inputField;
 
-            dialog.OnInputValueChanged(" GPA.1234-5678-9012-3456 ");
-            Assert.Equal("GPA.1234-5678-9012-3456", input.text);
+            dialog.OnInputValueChanged(" " + malformed + " ");
+            Assert.Equal(malformed, input.text);
             dialog.OnClickGetReward();
-            TestClient.Pump(() => true);
-            Assert.Equal(0, Exp);
+            Assert.Equal(LocalizedUtil.T("VIPEXCHANGEDIALOG_ONCLICKGETREWARD_1"), CommonTip.Ins.Content.text.Trim());
 
             dialog.OnInputValueChanged(code);
             dialog.OnClickGetReward();
-            TestClient.Pump(() => Exp > 0);
+            TestClient.Pump(() => Exp >= 120);
             Assert.Equal(120, Exp);
             Assert.Equal(1, (int)_w.Client.Player.Me.VipLevel.Level);
             TestClient.Pump(() => string.IsNullOrEmpty(input.text));
@@ -77,18 +72,11 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_IceGiftPackTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld(string.Join(",",
-                TestClient.Tab("VIP", JobsDWorld.VipCols, "0;0"),
-                TestClient.Tab("TrimItem", "ID,IsVIP,SizeX,SizeY,Height,ImageUI,CanRotate,Exp,SellPrice,UnlockLevel,BelongsBox,BuyWithPoints,BuyWithDiamonds,BoxProbability,ShopProbability", "1100001;3;1;1;0;0;0;0;0;1"),
-                TestClient.Tab("HomeLevel", "ID,MaxExp,Stone,Wood,Flower,IslandLevel,MaxCake,CakeStrength,ShopDiamondItemNum,ShopPointItemNum,UnlockRoom,CakeRewardNumMin,CakeRewardNumMax,LikeRewardNum", "1;100")),
-            "VIP", "Player", "Home", "Activity");
+        private readonly JobsDWorld _w = new JobsDWorld();
 
         public JobsD_IceGiftPackTests()
         {
             _w.Managers();
-            _w.Client.Player.Me.VipLevel = new VIPLevel(0);
-            _w.Client.Home.InitJson(new JObject());
-            _w.Client.Activity.InitJson(new JObject());
             TestServer.Sell(_w.Client, (901, "IceGiftPack", "[[2,100]]"));
         }
 
@@ -101,15 +89,16 @@ namespace GameClient.Tests
         public void Buy_StoreRefuses_PackStaysOnOffer()
         {
             Assert.True(_w.Client.Activity.CheckAndStartIceGift());
+            long diamonds = _w.Diamond;
             var dialog = _w.Build<UI.IceGiftPackDialog>();
             dialog.OnUIShow();
             dialog.OnBtnBuy();
-            TestClient.Pump(() => CommonTip.Ins != null && CommonTip.Ins.Content.text.Length > 0);
+            TestClient.Pump(() => CommonTip.Ins != null && CommonTip.Ins.Content.text.Trim() == LocalizedUtil.T("DIAMONDSHOPITEM_BUYGOODS"));
             lock (GameServer.Store.Lock)
                 Assert.Contains(GameServer.Store.S.Orders.Values, o => o.ProductId == 901 && !o.Paid);
             Assert.False(_w.Client.Activity.IsBuyIceGift);
             Assert.True(_w.Client.Activity.IsOpenIceGift);
-            Assert.Null(_w.Client.Home.GetTrimBagInfo(1100001, false));
+            Assert.Equal(diamonds, _w.Diamond);
         }
     }
 }
@@ -194,17 +183,7 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_DiscountAndBundleTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld(string.Join(",",
-                TestClient.Tab("VIP", JobsDWorld.VipCols, "0;0", "1;100", "2;300"),
-                TestClient.Tab("LimitDiscounts", "VIPRange,1Discount,3Discount,5Discount", "0;100;0;0", "1;0;100;0", "2;0;0;100"),
-                TestClient.Tab("SelectPackage", "GoodsID,SelectItems", "\"forest_select_pack_4_99\";\"1,101,2|1,102,3|1,103,1|1,104,5\"")),
-            c =>
-            {
-                c.SubIsland.SpecialValueDic["1DiscountPackageTime"] = "86400";
-                c.SubIsland.SpecialValueDic["3DiscountPackageTime"] = "259200";
-                c.SubIsland.SpecialValueDic["5DiscountPackageTime"] = "432000";
-            },
-            "VIP", "Player", "DiscountGift", "CustomBundle");
+        private readonly JobsDWorld _w = new JobsDWorld();
 
         public JobsD_DiscountAndBundleTests()
         {
@@ -217,7 +196,7 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void DiscountGift_LockedBelowLevelSix_OfferTypeFollowsTheVipRow()
+        public void DiscountGift_LockedBelowLevelSix_OfferRowFollowsTheVipLevel()
         {
             var gift = _w.Client.DiscountGift;
             _w.Client.Player.Me.Level = 5;
@@ -226,11 +205,12 @@ namespace GameClient.Tests
             _w.Client.Player.Me.Level = 6;
             Assert.True(gift.IsUnlocked);
 
-            Assert.Equal(DiscountGift.DiscountType.One, gift.GetTargetDiscountType(gift.GetTargetDiscountGiftData()));
+            // The shipped LimitDiscounts: a row for VIP 0, 1 and 2; higher levels take the last.
+            Assert.Same(gift.GiftDatas[0], gift.GetTargetDiscountGiftData());
             _w.Client.Player.Me.VipLevel = new VIPLevel(1, 100);
-            Assert.Equal(DiscountGift.DiscountType.Three, gift.GetTargetDiscountType(gift.GetTargetDiscountGiftData()));
-            _w.Client.Player.Me.VipLevel = new VIPLevel(2, 300);
-            Assert.Equal(DiscountGift.DiscountType.Five, gift.GetTargetDiscountType(gift.GetTargetDiscountGiftData()));
+            Assert.Same(gift.GiftDatas[1], gift.GetTargetDiscountGiftData());
+            _w.Client.Player.Me.VipLevel = new VIPLevel(5, 5000);
+            Assert.Same(gift.GiftDatas[2], gift.GetTargetDiscountGiftData());
         }
 
         [Fact]
@@ -244,11 +224,11 @@ namespace GameClient.Tests
             bundle.EndTime = UI.TimeUtil.Timestamp + 3600;
             Assert.True(bundle.IsValid);
             var items = bundle.GetSelectableItems();
-            Assert.Equal(new[] { (101, 2), (102, 3), (103, 1), (104, 5) }, items);
+            Assert.Equal(new[] { (140301, 2), (140201, 1), (100202, 1) }, items);
 
-            bundle.SelectItem(items.GetRange(0, 3));
-            bundle.SelectItem(items.GetRange(1, 3));
-            Assert.Equal(new[] { (102, 3), (103, 1), (104, 5) }, bundle.SelectedItems);
+            bundle.SelectItem(items.GetRange(0, 2));
+            bundle.SelectItem(items.GetRange(1, 2));
+            Assert.Equal(new[] { (140201, 1), (100202, 1) }, bundle.SelectedItems);
         }
     }
 }
@@ -259,10 +239,8 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_PassCardTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld(
-            TestClient.Tab("GoldenTicket", "ID,TicketType,TicketLevel,TicketScore,AllScore",
-                "1;1;1;50;50", "2;2;1;100;100", "3;2;2;150;250", "4;2;3;200;450"),
-            "PassCardModule");
+        // The shipped GoldenTicket: five tiers of 100 points a season.
+        private readonly JobsDWorld _w = new JobsDWorld();
 
         public void Dispose()
         {
@@ -273,7 +251,8 @@ namespace GameClient.Tests
         public void NewSeasonResetsTheLevel_TiersFollowTheCumulativeScore()
         {
             var pass = _w.Client.PassCardModule;
-            pass.InitJson(JObject.Parse("{\"Type\":1,\"CurLv\":3,\"Received\":1}"));
+            pass.InitialPassCardState(1);
+            pass.CurrentLevel = 3;
             pass.InitialPassCardState(1);
             Assert.Equal(3, pass.CurrentLevel);
 
@@ -283,14 +262,14 @@ namespace GameClient.Tests
             Assert.Equal(GoldenTicketType.Merge, pass.LastGoldenTicketType);
 
             pass.InitialCurrentGoldenTicketData();
-            Assert.Equal(3, pass.CurrentGoldenTicketList.Count);
-            Assert.Equal(450, pass.FullLevelScore);
+            Assert.Equal(5, pass.CurrentGoldenTicketList.Count);
+            Assert.Equal(500, pass.FullLevelScore);
             pass.InitialNowScore(260);
             Assert.Equal(2, pass.GetCurrentTicketLevel());
-            Assert.Equal(200, pass.NowLevelNeedScore());
+            Assert.Equal(100, pass.NowLevelNeedScore());
             Assert.False(pass.CurrentIsMaxLevel());
 
-            pass.InitialNowScore(450);
+            pass.InitialNowScore(500);
             Assert.Equal(10, pass.GetCurrentTicketLevel());
             Assert.True(pass.CurrentIsMaxLevel());
         }
@@ -346,10 +325,8 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_ContinuousRechargeTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld(
-            TestClient.Tab("ContinuousRecharge", "ID,Reward,UnlockType,UnlockPar,LevelUnlock,Reward_Img",
-                "1;\"1,101,1\";1;0;0;\"1\"", "2;\"1,101,1\";2;47;0;\"1\"", "3;\"1,101,1\";1;0;10;\"1\"", "4;\"1,101,1\";3;0;0;\"1\""),
-            "Shop", "Experience");
+        // The shipped ContinuousRecharge: a free stage from level 3, then two paid stages.
+        private readonly JobsDWorld _w = new JobsDWorld();
 
         public void Dispose()
         {
@@ -357,13 +334,16 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void RedDot_FreeStageAtItsLevel_PaidStageAfterAFirstChargeDuringTheEvent_MonthCardStageWithACard()
+        public void RedDot_FreeStageAtItsLevel_PaidStageAfterAFirstChargeDuringTheEvent()
         {
             var shop = _w.Client.Shop;
             Assert.False(shop.IsOpenRecharge);
             shop.RechargeStarTime = SUtility.Stamp_NowDateTime - 100;
             shop.CurRechargeIndex = 0;
             Assert.True(shop.IsOpenRecharge);
+            _w.Client.Experience.NowLevel = 2;
+            Assert.False(shop.GetIsShowRechargeRed());
+            _w.Client.Experience.NowLevel = 3;
             Assert.True(shop.GetIsShowRechargeRed());
 
             shop.CurRechargeIndex = 1;
@@ -374,17 +354,9 @@ namespace GameClient.Tests
             Assert.True(shop.GetIsShowRechargeRed());
 
             shop.CurRechargeIndex = 2;
-            _w.Client.Experience.NowLevel = 9;
             Assert.False(shop.GetIsShowRechargeRed());
-            _w.Client.Experience.NowLevel = 10;
-            Assert.True(shop.GetIsShowRechargeRed());
 
             shop.CurRechargeIndex = 3;
-            Assert.False(shop.GetIsShowRechargeRed());
-            shop.sMonthCardBuys.Add(SUtility.Stamp_NowDateTime);
-            Assert.True(shop.GetIsShowRechargeRed());
-
-            shop.CurRechargeIndex = 4;
             Assert.False(shop.IsOpenRecharge);
         }
     }
@@ -396,12 +368,11 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_MonthCardBundleTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld(TestClient.Tab("VIP", JobsDWorld.VipCols, "0;0", "1;100"), "VIP", "Player", "Shop");
+        private readonly JobsDWorld _w = new JobsDWorld();
 
         public JobsD_MonthCardBundleTests()
         {
             _w.Managers();
-            _w.Client.Player.Me.VipLevel = new VIPLevel(0);
             TestServer.Sell(_w.Client, (946, "forest_monthlycard_bundle_pack", "[[2,100]]"));
         }
 

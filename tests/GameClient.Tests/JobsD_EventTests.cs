@@ -9,11 +9,20 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_ActivityTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld(
-            TestClient.Tab("SevenDayGift", "Day,FreeID,BuyID1,BuyID2", "1;\"1|100\";\"2|5\";\"2|10\""),
-            "Tasks", "Activity");
+        private readonly JobsDWorld _w = new JobsDWorld();
+        private readonly ActivityModule _act = new ActivityModule();
 
-        private ActivityModule Act => _w.Client.Activity;
+        public JobsD_ActivityTests()
+        {
+            _act.InitData(TestClient.ShippedDb(), new JObject(), null);
+        }
+
+        /// <summary>The activity module made anew on the shipped tables and loaded from this save, as a later start loads it.</summary>
+        private ActivityModule Load(string save)
+        {
+            _act.InitJson(JObject.Parse(save));
+            return _act;
+        }
 
         public void Dispose()
         {
@@ -29,7 +38,7 @@ namespace GameClient.Tests
         public void Calendar_SevenDayGiftIsEnteredForEightDays_ASecondSlotOnTheSameDayReplacesTheFirst()
         {
             long open = DaysAgo(1);
-            Act.InitJson(JObject.Parse("{\"StartSev\":true,\"OpenTime\":" + open + ",\"Zero\":" + open + "}"));
+            var Act = Load("{\"StartSev\":true,\"OpenTime\":" + open + ",\"Zero\":" + open + "}");
 
             var entry = ActivityModule.ActivityDurationDict[ActivityType.SevenDayGift];
             Assert.False(entry.IsLongTerm);
@@ -50,10 +59,10 @@ namespace GameClient.Tests
         public void SevenDay_RedDotUntilEveryDayUpToTodayIsClaimed_BoughtGiftAddsThePaidRewards()
         {
             long open = DaysAgo(1.5);
-            Act.InitJson(JObject.Parse("{\"StartSev\":true,\"OpenTime\":" + open + ",\"Zero\":" + open + "}"));
+            var Act = Load("{\"StartSev\":true,\"OpenTime\":" + open + ",\"Zero\":" + open + "}");
             Assert.Equal(1, Act.CheckToday());
             Assert.Equal(7, Act.SevenDayGotInfos.Count);
-            Assert.Equal(new[] { 1, 100 }, Act.SevenDayGiftInfos[1].FreeID);
+            Assert.Equal(new[] { 100101, 830101 }, Act.SevenDayGiftInfos[1].FreeID);
 
             Assert.True(Act.IsNeedShowRedTip());
             Act.SevenDayGotInfos[0].FreeGot = true;
@@ -76,12 +85,13 @@ namespace GameClient.Tests
         [Fact]
         public void DanceAndCoin_OpenOnlyAfterBeginnerTasks_DanceTuesdayWednesday_CoinSaturdaySunday()
         {
-            Act.InitJson(JObject.Parse("{\"StartDance\":true,\"Dance\":5}"));
+            var Act = Load("{\"StartDance\":true,\"Dance\":5}");
             Assert.True(Act.StartDance);
             Assert.Equal(5, Act.DanceOpenTime);
+            Assert.False(Act.CheckOpenActive());
             Assert.False(ActivityModule.ActivityDurationDict.ContainsKey(ActivityType.LoseCoin));
 
-            _w.Client.Tasks.InitJson(JObject.Parse("{\"Newbie\":{\"Unlock\":true,\"End\":true}}"));
+            JobsDNewbie.End(_w);
             Assert.True(Act.CheckOpenActive());
 
             var today = DateTime.Now.DayOfWeek;
@@ -98,6 +108,7 @@ namespace GameClient.Tests
         [Fact]
         public void IceGift_OpensThreeDays_ClosesThreeDays_AndNeverAgainOnceBought()
         {
+            var Act = _w.Client.Activity;
             Assert.True(Act.CheckAndStartIceGift());
             Assert.True(Act.IsOpenIceGift);
             Assert.Equal(Act.IceGiftStartTime + 259200, Act.IceGiftEndTime);
@@ -122,11 +133,17 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_FeatureManualTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld(
-            TestClient.Tab("FeatureManual", "ID,Type,Sequence,Title,Text,Pictures,UnlockConditions,UnlockRewards",
-                "1;100;1;1;\"1\";\"1\";\"-1\";\"1#100\"", "2;200;2;1;\"1\";\"1\";\"1#5\";\"1#50\"", "3;200;1;1;\"1\";\"1\";\"1#9\";\"1#50\""),
-            c => c.Config = new ClientConfig { Version = "2.1.0" },
-            "Experience", "FeatureManual");
+        // The shipped FeatureManual: one preview (2), unlocked at level 5.
+        private readonly JobsDWorld _w = new JobsDWorld();
+
+        /// <summary>The module made anew on the shipped tables and loaded from this save, as a later start loads it.</summary>
+        private static FeatureManualModule Load(JObject save)
+        {
+            var manual = new FeatureManualModule();
+            manual.InitData(TestClient.ShippedDb(), new JObject(), null);
+            manual.InitJson(save);
+            return manual;
+        }
 
         public void Dispose()
         {
@@ -136,30 +153,25 @@ namespace GameClient.Tests
         [Fact]
         public void NewVersionShowsTheAnnouncementBadge_PreviewsUnlockByLevel_ClaimedStateIsSaved()
         {
-            var manual = _w.Client.FeatureManual;
             _w.Client.Experience.NowLevel = 4;
-            manual.InitJson(JObject.Parse("{\"VersionReward\":[\"2.0.0\"]}"));
+            var manual = Load(JObject.Parse("{\"VersionReward\":[\"0.9.0\"]}"));
             Assert.Equal(1, manual.AnnounceRedPointCount);
             Assert.Equal(0, manual.PreviewRedPointCount);
-            Assert.Equal(new[] { 3, 2 }, manual.LockedPreviewData.ConvertAll(d => d.ID));
+            Assert.Equal(new[] { 2 }, manual.LockedPreviewData.ConvertAll(d => d.ID));
 
             _w.Client.Experience.NowLevel = 5;
             manual.CheckPreviewUnlockState();
             Assert.True(manual.IsPreviewUnlock(2));
             Assert.False(manual.IsPreviewRewardGot(2));
-            Assert.False(manual.IsPreviewUnlock(3));
-            Assert.Equal(2, manual.TotalRedPointCount);
+            Assert.Equal(1, manual.PreviewRedPointCount);
 
             manual.PreviewReward[2] = true;
-            manual.VersionReward.Add("2.1.0");
-            var saved = manual.ToJsonValue();
-            var reloaded = new FeatureManualModule();
-            reloaded.InitData(TestClient.ShippedDb(), new JObject(), null);
-            reloaded.InitJson(saved);
+            manual.VersionReward.Add(_w.Client.Config.Version);
+            var reloaded = Load(manual.ToJsonValue());
             Assert.True(reloaded.IsPreviewRewardGot(2));
             Assert.Equal(0, reloaded.AnnounceRedPointCount);
             Assert.Equal(0, reloaded.PreviewRedPointCount);
-            Assert.Equal(new[] { 3 }, reloaded.LockedPreviewData.ConvertAll(d => d.ID));
+            Assert.Empty(reloaded.LockedPreviewData);
         }
     }
 
@@ -167,51 +179,81 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_BeginnerTaskTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld(string.Join(",",
-                TestClient.Tab("VIP", JobsDWorld.VipCols, "0;0"),
-                TestClient.Tab("NewbieTask", "ID,Level,Icon,Goal,Desc,Rewards,TaskType,TaskParam",
-                    "1;1;1;2;\"\";\"2#10\";\"CollectCoin\";\"\"", "2;1;1;1;\"\";\"2#5\";\"UseCoin\";\"\"", "3;3;1;1;\"\";\"2#1\";\"CollectCoin\";\"\""),
-                TestClient.Tab("NewbieTaskReward", "Level,Rewards", "1;\"2#100\"")),
-            "VIP", "Player", "Shop", "Tasks");
-
-        public JobsD_BeginnerTaskTests()
-        {
-            _w.Client.Player.Me.VipLevel = new VIPLevel(0);
-        }
+        private readonly JobsDWorld _w = new JobsDWorld();
 
         public void Dispose()
         {
-            _w.Client.Tasks.Destroy();
             _w.Dispose();
         }
 
         [Fact]
         public void TasksCountAfterUnlock_TierChestNeedsEveryTaskClaimed_LastChestEndsTheEvent()
         {
+            // The shipped NewbieTask: tier 1 coins (100 gold) and trees (5 diamonds), chest 200 gold
+            // and 10 diamonds; tier 2 orders (200 gold) and five-merges (10 diamonds), chest 500 gold and 20 diamonds.
             var tasks = _w.Client.Tasks;
-            tasks.InitJson(new JObject());
-            TaskEvent.EventOnCollectCoin.Trigger(2);
+            long gold = _w.Gold, diamonds = _w.Diamond;
+            TaskEvent.EventOnCollectCoin.Trigger(10);
             Assert.Equal(new[] { false, false }, tasks.CheckAllNewbieTaskHaveComplete());
 
             tasks.UnlockNewbieTask();
-            TaskEvent.EventOnCollectCoin.Trigger(2);
+            TaskEvent.EventOnCollectCoin.Trigger(10);
+            JobsDNewbie.Orders();
             Assert.Equal(new[] { true, true }, tasks.CheckAllNewbieTaskHaveComplete());
 
             tasks.NewbieTaskGetReward(1, null);
             tasks.GetNewbieReward(1, null);
-            Assert.Equal(10, _w.Diamond);
-            Assert.False(tasks.newbieRewardGets[1]);
+            Assert.Equal(gold + 100, _w.Gold);
+            Assert.False(tasks.newbieRewardGets.TryGetValue(1, out var got) && got);
 
-            TaskEvent.EventOnUseCoin.Trigger(1);
+            JobsDNewbie.Trees();
             tasks.NewbieTaskGetReward(2, null);
             tasks.GetNewbieReward(1, null);
-            Assert.Equal(115, _w.Diamond);
+            Assert.Equal(gold + 300, _w.Gold);
+            Assert.Equal(diamonds + 15, _w.Diamond);
             Assert.True(tasks.newbieRewardGets[1]);
             Assert.False(tasks.IsNewbieTaskEnd());
 
+            JobsDNewbie.Merges();
             tasks.NewbieTaskGetReward(3, null);
-            tasks.GetNewbieReward(3, null);
-            Assert.Equal(116, _w.Diamond);
+            tasks.NewbieTaskGetReward(4, null);
+            tasks.GetNewbieReward(2, null);
+            Assert.Equal(gold + 1000, _w.Gold);
+            Assert.Equal(diamonds + 45, _w.Diamond);
+            Assert.True(tasks.IsNewbieTaskEnd());
+        }
+    }
+
+    /// <summary>The board's reports that finish the shipped beginner tasks (their rows name no target, so any counts).</summary>
+    internal static class JobsDNewbie
+    {
+        public static void Trees()
+        {
+            for (int i = 0; i < 3; i++) TaskEvent.EventHitTree.Trigger(0);
+        }
+
+        public static void Orders()
+        {
+            for (int i = 0; i < 2; i++) TaskEvent.EventOnCompleteOrder.Trigger(0);
+        }
+
+        public static void Merges()
+        {
+            TaskEvent.EventOnMergeFive.Trigger(0, 5);
+        }
+
+        /// <summary>Every beginner task done and claimed, both chests taken: the event ends.</summary>
+        public static void End(JobsDWorld w)
+        {
+            var tasks = w.Client.Tasks;
+            tasks.UnlockNewbieTask();
+            TaskEvent.EventOnCollectCoin.Trigger(10);
+            Trees();
+            Orders();
+            Merges();
+            for (int id = 1; id <= 4; id++) tasks.NewbieTaskGetReward(id, null);
+            tasks.GetNewbieReward(1, null);
+            tasks.GetNewbieReward(2, null);
             Assert.True(tasks.IsNewbieTaskEnd());
         }
     }
@@ -220,10 +262,8 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_WorldTreeTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld(
-            TestClient.Tab("WorldTreeTask", "TaskID,TaskType,TaskParam,TaskSchedule,RewardsAmount,TaskRewards",
-                "1;8;8;3;2;501", "2;2;2;3;1;501", "3;2;2;3;1;501", "4;2;2;3;1;501", "5;2;2;3;1;501", "6;2;2;3;1;501"),
-            "WorldTree");
+        // The shipped WorldTreeTask: task 1 counts five cuts (trigger 5) for ten of item 300401.
+        private readonly JobsDWorld _w = new JobsDWorld();
 
         public JobsD_WorldTreeTests()
         {
@@ -239,21 +279,20 @@ namespace GameClient.Tests
         public void TaskCountsAfterAreaSix_CompletedTaskPaysItsRewards_ResetDrawsFiveNewOnes()
         {
             var tree = _w.Client.WorldTree;
-            tree.TriggerOpenTask(1);
             var task = tree.TreeWorldTasks[1];
-            tree.TriggerCurrentTask(8, 3);
+            tree.TriggerCurrentTask(5, 5);
             Assert.Equal(TaskState.Doing, task.GetCurrentTaskState(1));
 
             _w.Client.MergeForest.allUnlockFogArea.Add(GridArea.Area6);
-            tree.TriggerCurrentTask(8, 2);
-            tree.TriggerCurrentTask(2, 5);
+            tree.TriggerCurrentTask(5, 2);
+            tree.TriggerCurrentTask(7, 5);
             Assert.Equal(TaskState.Doing, task.GetCurrentTaskState(1));
-            tree.TriggerCurrentTask(8, 5);
+            tree.TriggerCurrentTask(5, 3);
             Assert.Equal(TaskState.Completed, task.GetCurrentTaskState(1));
 
             tree.MergeWorldTree();
             Assert.Equal(TaskState.Rewarded, task.GetCurrentTaskState(1));
-            Assert.Equal(new[] { 501, 501 }, tree.TaskRewardsList);
+            Assert.Equal(System.Linq.Enumerable.Repeat(300401, 10), tree.TaskRewardsList);
             Assert.Equal(1, tree.TaskCompleteAmount);
 
             tree.ResetTheTreeTask();
@@ -266,15 +305,12 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_SweetInventorTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld(
-            TestClient.Tab("ActivitySweet", "ID,Name,Icon,Type,Price,Formula,Reward",
-                "1;\"Sugar\";1;1;1;\"\";\"\"", "2;\"Milk\";1;1;1;\"\";\"\"", "3;\"Candy\";1;4;5;\"1|2\";\"\""),
-            "Guide", "SweetInvention");
+        // The shipped ActivitySweet: ingredients 1 and 2 make sweet 4.
+        private readonly JobsDWorld _w = new JobsDWorld();
 
         public JobsD_SweetInventorTests()
         {
             _w.Managers();
-            _w.Client.Guide.InitJson(new JObject());
         }
 
         public void Dispose()
@@ -296,12 +332,12 @@ namespace GameClient.Tests
             Assert.Null(sweet.CheckMergeItem(1, 1));
             Assert.Null(sweet.CheckMergeItem(2));
             var candy = sweet.CheckMergeItem(2, 1);
-            Assert.Equal(3, candy.ID);
+            Assert.Equal(4, candy.ID);
 
             var made = sweet.MergeItem(InventionModule.MaxGrid, candy, sugar, milk);
             Assert.Equal(0, made.Gird);
             Assert.Single(sweet.GetItemBagList(true));
-            Assert.True(sweet.GetBookUnLock(3, out var rewarded));
+            Assert.True(sweet.GetBookUnLock(4, out var rewarded));
             Assert.False(rewarded);
             Assert.NotNull(XUI.SingleUiBehaviour<UI.SweetOpenNewItemDialog>.Ins);
         }

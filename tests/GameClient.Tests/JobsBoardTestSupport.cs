@@ -9,7 +9,7 @@ namespace GameClient.Tests
     /// The main island's board as TileScene holds it: "GridsItemRoot" with 16 columns of GameManager.COLS
     /// cells (index column*50+row, cell i at world (row, column)), the item prefab of shape 11 in the pool,
     /// a camera looking at the board; then the save loaded as LoadingDialog does (MergeForest.InitGame,
-    /// GameManager.Initial). Built on JobsAWorld; the runner's synchronization context comes back on dispose.
+    /// GameManager.Initial). Built on HandBuiltAWorld; the runner's synchronization context comes back on dispose.
     /// </summary>
     internal sealed class JobsBoardWorld : System.IDisposable
     {
@@ -19,7 +19,7 @@ namespace GameClient.Tests
         public const int Columns = 16;
         public const int Cells = Columns * GameManager.COLS;
 
-        public readonly JobsAWorld W;
+        public readonly HandBuiltAWorld W;
         public readonly GameManager Board;
         private readonly Camera _camera;
         private readonly List<GameObject> _objects = new List<GameObject>();
@@ -32,7 +32,7 @@ namespace GameClient.Tests
             var map = new System.Text.StringBuilder(@"""GoodsMap"": [[""GoodsID"", ""GridIndex"", ""GridArea"", ""IsGrid""]");
             for (int i = 0; i < Cells; i++) map.Append(", [0, ").Append(i).Append(", 0, ").Append(IsCell(i) ? 1 : 0).Append("]");
             map.Append("]");
-            W = new JobsAWorld(map + "," + tables, modules);
+            W = new HandBuiltAWorld(map + "," + tables, modules);
             W.NewSave("Guide");
             W.Ui();
 
@@ -52,7 +52,7 @@ namespace GameClient.Tests
             SmoothFollow.Ins.mainCamera = _camera;
             // The scene's area-lock manager (its own start, which shows the lock icons, not run).
             MapLockCondManager.Ins = W.Inactive<MapLockCondManager>();
-            JobsAWorld.Instance(W.Inactive<MergeGiftManager>());
+            HandBuiltAWorld.Instance(W.Inactive<MergeGiftManager>());
             W.Build("InputManager", "InputManager");
 
             var root = new GameObject("GridsItemRoot");

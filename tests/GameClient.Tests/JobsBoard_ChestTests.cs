@@ -12,7 +12,7 @@ namespace GameClient.Tests
             ""Rewards"": [[""RewardID"", ""Probability"", ""ItemID"", ""ItemAmount"", ""UnlockLevel""], [400, 100, 7001, 1, 1]],";
 
         private readonly JobsBoardWorld _b = new JobsBoardWorld(Tables +
-            JobsAWorld.MergeItemTable(@"""BoxTreasure"", 5002, ""Box"", 2, 3, 0, 11, 0, 0, 0, 0, 0, 0, 0, 0",
+            HandBuiltAWorld.MergeItemTable(@"""BoxTreasure"", 5002, ""Box"", 2, 3, 0, 11, 0, 0, 0, 0, 0, 0, 0, 0",
                 @"""MaterialWood"", 7001, ""Wood1"", 1, 3, 0, 11, 0, 0, 0, 0, 0, 0, 0, 0") + "," + JobsBoardWorld.Sprites(5002, 7001),
             new (int, int, int, int, string)[] { (102, (int)MergeForestItemType.BoxTreasure, 5002, 2, null) },
             "Player", "Shop", "VIP", "MergeForest", "Book", "Guide", "Tasks", "Experience", "Reward", "Box", "PassCardModule");

@@ -13,7 +13,7 @@ namespace GameClient.Tests
             ""Rewards"": [[""RewardID"", ""Probability"", ""ItemID"", ""ItemAmount"", ""UnlockLevel""], [400, 100, 7001, 1, 1]],";
 
         private readonly JobsBoardWorld _b = new JobsBoardWorld(Tables +
-            JobsAWorld.MergeItemTable(@"""TreeMine"", 820101, ""Tree"", 1, 1, 2, 11, 0, 0, 0, 0, 0, 0, 0, 0",
+            HandBuiltAWorld.MergeItemTable(@"""TreeMine"", 820101, ""Tree"", 1, 1, 2, 11, 0, 0, 0, 0, 0, 0, 0, 0",
                 @"""MaterialWood"", 7001, ""Wood1"", 1, 3, 0, 11, 0, 0, 0, 0, 0, 0, 0, 0") + "," + JobsBoardWorld.Sprites(820101, 7001),
             new (int, int, int, int, string)[] { (102, (int)MergeForestItemType.TreeMine, 820101, 1, @"{""CollectTimes"":2,""ChopTimes"":2}") },
             "Player", "Shop", "VIP", "MergeForest", "Book", "Guide", "Tasks", "Experience", "Reward", "Worker", "Physical");

@@ -10,7 +10,7 @@ namespace GameClient.Tests
         private const int Wood = (int)MergeForestItemType.MaterialWood;
 
         private readonly JobsBoardWorld _b = new JobsBoardWorld(
-            JobsAWorld.MergeItemTable(@"""MaterialWood"", 7001, ""Wood1"", 1, 3, 0, 11, 0, 0, 0, 0, 0, 0, 0, 0",
+            HandBuiltAWorld.MergeItemTable(@"""MaterialWood"", 7001, ""Wood1"", 1, 3, 0, 11, 0, 0, 0, 0, 0, 0, 0, 0",
                 @"""MaterialWood"", 7002, ""Wood2"", 2, 3, 0, 11, 0, 0, 0, 0, 0, 0, 0, 0",
                 @"""MaterialWood"", 7003, ""Wood3"", 3, 3, 0, 11, 0, 0, 0, 0, 0, 0, 0, 0") + "," + JobsBoardWorld.Sprites(7001, 7002, 7003),
             new (int, int, int, int, string)[] { (102, Wood, 7001, 1, null), (103, Wood, 7001, 1, null), (107, Wood, 7001, 1, null), (110, Wood, 7002, 2, null) },

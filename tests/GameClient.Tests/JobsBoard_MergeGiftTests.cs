@@ -13,7 +13,7 @@ namespace GameClient.Tests
     public class JobsBoard_MergeGiftTests : System.IDisposable
     {
         private readonly JobsBoardWorld _b = new JobsBoardWorld(
-            JobsAWorld.MergeItemTable(@"""Coin"", 1004, ""Coin4"", 4, 6, 0, 11, 0, 0, 0, 40, 0, 0, 0, 0",
+            HandBuiltAWorld.MergeItemTable(@"""Coin"", 1004, ""Coin4"", 4, 6, 0, 11, 0, 0, 0, 40, 0, 0, 0, 0",
                 @"""MermaidToken"", 800205, ""Token5"", 5, 7, 0, 11, 0, 0, 0, 0, 0, 0, 0, 0") + "," + JobsBoardWorld.Sprites(1004, 800205),
             new (int, int, int, int, string)[] { (102, (int)MergeForestItemType.Coin, 1004, 4, null), (120, (int)MergeForestItemType.MermaidToken, 800205, 5, null) },
             "Player", "Shop", "VIP", "MergeForest", "Book", "Guide", "Tasks", "Experience", "Game");

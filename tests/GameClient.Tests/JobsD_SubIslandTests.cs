@@ -11,11 +11,11 @@ namespace GameClient.Tests
     public class JobsD_SubTaskAndBagTests : IDisposable
     {
         private const string ItemCols = "ID,Name,Item_type,Desc,Img";
-        private readonly JobsDWorld _w = new JobsDWorld(string.Join(",",
-                TestClient.Tab("Land2Item", ItemCols, "2001;\"Wood\";2;\"\"", "3001;\"P1\";3;\"\"", "3002;\"P2\";3;\"\"",
+        private readonly HandBuiltDWorld _w = new HandBuiltDWorld(string.Join(",",
+                HandBuiltClient.Tab("Land2Item", ItemCols, "2001;\"Wood\";2;\"\"", "3001;\"P1\";3;\"\"", "3002;\"P2\";3;\"\"",
                     "3003;\"P3\";3;\"\"", "3004;\"P4\";3;\"\"", "3005;\"P5\";3;\"\"", "3006;\"P6\";3;\"\""),
-                TestClient.Tab("Land2Task", "ID,Task_class,Map_id,Reward,Conditions", "1;1;1;\"1,2001,5\";\"11\"", "2;2;1;\"1,2001,1\";\"12\""),
-                TestClient.Tab("Land2Conditions", "ID,Con_type,Con_max,Record,Task_id,Type_par",
+                HandBuiltClient.Tab("Land2Task", "ID,Task_class,Map_id,Reward,Conditions", "1;1;1;\"1,2001,5\";\"11\"", "2;2;1;\"1,2001,1\";\"12\""),
+                HandBuiltClient.Tab("Land2Conditions", "ID,Con_type,Con_max,Record,Task_id,Type_par",
                     "11;3;3;0;1;\"2001\"", "12;3;4;1;2;\"2001\"")),
             "SubItem", "SubBag", "SubTask");
 
@@ -101,8 +101,8 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_SubStaminaShopTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld(
-            TestClient.Tab("VIP", JobsDWorld.VipCols + ",SubisLandWeeklyBugEnergyNum", "0;0;0;0;0;0;0;0;0;0;0;1"),
+        private readonly HandBuiltDWorld _w = new HandBuiltDWorld(
+            HandBuiltClient.Tab("VIP", HandBuiltDWorld.VipCols + ",SubisLandWeeklyBugEnergyNum", "0;0;0;0;0;0;0;0;0;0;0;1"),
             "VIP", "Player", "Guide", "SubPlayer", "SubStamina");
         private readonly SubPhysicalShopDialog _shop;
 
@@ -150,13 +150,21 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void AdButton_TheVideoNeverFinishes_SoNoStaminaAndNoWait()
+        public void AdButton_WithTheGmSkip_GivesItsStaminaAndWaitsForTheNextAd()
         {
             _shop.InitGoods();
             int stamina = _w.Client.SubPlayer.GetStamina();
-            _shop.OnBtnAdsClick();
-            Assert.Equal(stamina, _w.Client.SubPlayer.GetStamina());
-            Assert.True(_w.Client.SubStamina.NextAdsTime <= DateTime.Now);
+            GMPlayer.JumpAD = true;
+            try
+            {
+                _shop.OnBtnAdsClick();
+            }
+            finally
+            {
+                GMPlayer.JumpAD = false;
+            }
+            Assert.Equal(stamina + _w.Client.SubStamina.StaminaNum_ADS, _w.Client.SubPlayer.GetStamina());
+            Assert.True(_w.Client.SubStamina.NextAdsTime > DateTime.Now);
         }
     }
 
@@ -164,11 +172,11 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_FishingTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld(string.Join(",",
-                TestClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img", "5001;\"Bait\";5;\"\"", "4101;\"Gold fish\";6;\"\"", "4102;\"Carp\";6;\"\""),
-                TestClient.Tab("Fish", "ID,Fish_GameAreaInit,Star,Weight,Length,Guaranteed_Times",
+        private readonly HandBuiltDWorld _w = new HandBuiltDWorld(string.Join(",",
+                HandBuiltClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img", "5001;\"Bait\";5;\"\"", "4101;\"Gold fish\";6;\"\"", "4102;\"Carp\";6;\"\""),
+                HandBuiltClient.Tab("Fish", "ID,Fish_GameAreaInit,Star,Weight,Length,Guaranteed_Times",
                     "4101;3000;3;\"1,2\";\"1,2\";\"3\"", "4102;3000;1;\"1,2\";\"1,2\";\"\""),
-                TestClient.Tab("Bait", "ItemID,Fish_pro", "5001;\"4102,10000\"")),
+                HandBuiltClient.Tab("Bait", "ItemID,Fish_pro", "5001;\"4102,10000\"")),
             c =>
             {
                 var special = c.SubIsland.SpecialValueDic;
@@ -242,8 +250,8 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_BonfireTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld(
-            TestClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img,Time", "6001;\"Bread\";2;\"\";0;60", "6002;\"Soup\";2;\"\";0;120"),
+        private readonly HandBuiltDWorld _w = new HandBuiltDWorld(
+            HandBuiltClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img,Time", "6001;\"Bread\";2;\"\";0;60", "6002;\"Soup\";2;\"\";0;120"),
             "SubItem");
 
         public JobsD_BonfireTests()
@@ -284,8 +292,8 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_ChooseStageTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld(
-            TestClient.Tab("Fudao_Map", "ID,Name,HeadImg,LevelUnlock", "1;1;1;1", "2;2;1;12", "3;3;1;20"),
+        private readonly HandBuiltDWorld _w = new HandBuiltDWorld(
+            HandBuiltClient.Tab("Fudao_Map", "ID,Name,HeadImg,LevelUnlock", "1;1;1;1", "2;2;1;12", "3;3;1;20"),
             "SubChooseLevel");
 
         public JobsD_ChooseStageTests()
@@ -328,8 +336,8 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_TradeShopTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld(
-            TestClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img", "2001;\"Wood\";2;\"\"", "3001;\"Axe\";3;\"\""),
+        private readonly HandBuiltDWorld _w = new HandBuiltDWorld(
+            HandBuiltClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img", "2001;\"Wood\";2;\"\"", "3001;\"Axe\";3;\"\""),
             "SubItem", "SubBag", "SubExShopItem");
 
         public JobsD_TradeShopTests()
@@ -381,8 +389,8 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_NpcSatisfactionTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld(
-            TestClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img,Satisfaction", "7001;\"Cake\";2;\"\";0;15"),
+        private readonly HandBuiltDWorld _w = new HandBuiltDWorld(
+            HandBuiltClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img,Satisfaction", "7001;\"Cake\";2;\"\";0;15"),
             "SubItem", "SubBag", "SubTask");
 
         public JobsD_NpcSatisfactionTests()

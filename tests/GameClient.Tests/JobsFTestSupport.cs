@@ -8,7 +8,7 @@ using XPlugin.Update;
 namespace GameClient.Tests
 {
     /// <summary>
-    /// Section F side-island map as the island scene builds it: the stage's tables fed to the modules (JobsDWorld),
+    /// Section F side-island map as the island scene builds it: the stage's tables fed to the modules (HandBuiltDWorld),
     /// stage 1's Up map file (one obstacle a row: id;dataId;x), SubIslandModule.InitJson, the scene's map manager
     /// (its Awake registers the tilemaps), each obstacle's tile set by SubislandMapMgr.SetTile, then the map's
     /// own path refresh. The map is one row of cells x 0..4; the hero stands at (0,0).
@@ -17,7 +17,7 @@ namespace GameClient.Tests
     {
         public const string BuildCols = "ID,Build_name,Build_type,Build_res,Stamina,Next_build,CanRevive,ReviveInterval,Land_cell,Feet,Drop_item,BuildCost";
 
-        public readonly JobsDWorld W;
+        public readonly HandBuiltDWorld W;
         public readonly SubislandMapMgr MapMgr;
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "jobsF-" + Guid.NewGuid().ToString("N"));
 
@@ -29,20 +29,20 @@ namespace GameClient.Tests
         public JobsFIsland(string[] builds, string[] obstacles, string[] tasks = null, string[] conditions = null,
             string[] steps = null, string[] events = null)
         {
-            W = new JobsDWorld(string.Join(",",
-                    TestClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img", "2001;\"Wood\";2;\"\"", "9001;\"Shell\";2;\"\""),
-                    TestClient.Tab("Land2Task", "ID,Task_class,Map_id,Reward,Conditions", tasks ?? new string[0]),
-                    TestClient.Tab("Land2Conditions", "ID,Con_type,Con_max,Record,Task_id,Type_par", conditions ?? new string[0]),
-                    TestClient.Tab("Fudao_EventStep", "ID,Step_type,Step_type_par,Map", Stage(steps)),
-                    TestClient.Tab("Fudao_Event", "ID,Step,Trigger_type,Trigger_type_par,Map", Stage(events)),
-                    TestClient.Tab("Land2Build", BuildCols, builds),
-                    TestClient.Tab("SpecialValue", "Key,Value", "\"ItemRefreshTime\";\"60\"", "\"HoneyRestoreTime\";\"60\"",
+            W = new HandBuiltDWorld(string.Join(",",
+                    HandBuiltClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img", "2001;\"Wood\";2;\"\"", "9001;\"Shell\";2;\"\""),
+                    HandBuiltClient.Tab("Land2Task", "ID,Task_class,Map_id,Reward,Conditions", tasks ?? new string[0]),
+                    HandBuiltClient.Tab("Land2Conditions", "ID,Con_type,Con_max,Record,Task_id,Type_par", conditions ?? new string[0]),
+                    HandBuiltClient.Tab("Fudao_EventStep", "ID,Step_type,Step_type_par,Map", Stage(steps)),
+                    HandBuiltClient.Tab("Fudao_Event", "ID,Step,Trigger_type,Trigger_type_par,Map", Stage(events)),
+                    HandBuiltClient.Tab("Land2Build", BuildCols, builds),
+                    HandBuiltClient.Tab("SpecialValue", "Key,Value", "\"ItemRefreshTime\";\"60\"", "\"HoneyRestoreTime\";\"60\"",
                         "\"Land2EnergyBoxAD\";\"1,2\"", "\"Land2PhyUplimit\";\"100\"", "\"Land2PhyRestoreTime\";\"60\"", "\"Land2PhyInit\";\"20\"", "\"Land2EnergyRestorePoint\";\"100\"",
                         "\"Land2AutoRefreshItem\";\"9001\"", "\"Land2AutoRefreshTime\";\"60\""),
-                    TestClient.Tab("MerchantItem", "MapId,Items"),
-                    TestClient.Tab("Fudao_Map", "ID,HeadImg,MapBounds,CloudBounds,StartPoint", "1;1;\"0,0,0,5,1,1\";\"0,0,0,0,0,0\";\"0,0,0\""),
-                    TestClient.Tab("Fudao_Produce", "Level,DataId"),
-                    TestClient.Tab("FireExtraDrop", "ItemId")),
+                    HandBuiltClient.Tab("MerchantItem", "MapId,Items"),
+                    HandBuiltClient.Tab("Fudao_Map", "ID,HeadImg,MapBounds,CloudBounds,StartPoint", "1;1;\"0,0,0,5,1,1\";\"0,0,0,0,0,0\";\"0,0,0\""),
+                    HandBuiltClient.Tab("Fudao_Produce", "Level,DataId"),
+                    HandBuiltClient.Tab("FireExtraDrop", "ItemId")),
                 "SubItem", "SubBag", "SubTask", "SubPlayer", "SubIsland", "SubStory", "SubGuide");
             W.Managers();
 

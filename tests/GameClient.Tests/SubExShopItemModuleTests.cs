@@ -6,15 +6,7 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class SubExShopItemModuleTests : System.IDisposable
     {
-        // Item 302 is traded only once side task 77 is done.
-        private const string Tables = @"{
-            ""Land2Item"": [
-                [""ID"", ""Name"", ""Item_type"", ""Desc"", ""Img"", ""From_map"", ""TaskUnlock""],
-                [301, ""wood"", 1, ""d"", 1, ""1"", 0],
-                [302, ""gem"", 1, ""d"", 2, ""1"", 77]
-            ]
-        }";
-
+        // The shipped Land2Item: the pickaxe (3002) is traded only once side task 1 is done.
         private readonly TestClient _client = new TestClient();
 
         public void Dispose()
@@ -25,17 +17,16 @@ namespace GameClient.Tests
         [Fact]
         public void TradeShopItem_UnlocksWithItsSideTask()
         {
-            Client.Ins.SubItem.InitData(TestClient.Db(Tables), new JObject(), null);
             var shop = Client.Ins.SubExShopItem;
 
-            Assert.True(shop.ExShopItemUnlocked(301));
-            Assert.False(shop.ExShopItemUnlocked(302));
+            Assert.True(shop.ExShopItemUnlocked(101));
+            Assert.False(shop.ExShopItemUnlocked(3002));
             Assert.False(shop.ExShopItemUnlocked(999));
 
             var done = new Auth.PbSubTask();
-            done.Opened.Add(77);
+            done.Opened.Add(1);
             Client.Ins.SubTask.InitProtobuf(Google.Protobuf.ByteString.CopyFrom(Google.Protobuf.MessageExtensions.ToByteArray(done)));
-            Assert.True(shop.ExShopItemUnlocked(302));
+            Assert.True(shop.ExShopItemUnlocked(3002));
         }
 
         [Fact]

@@ -14,13 +14,6 @@ namespace GameClient.Tests
         public readonly TestClient Test = new TestClient();
         private readonly List<GameObject> _objects = new List<GameObject>();
 
-        public JobsAWorld(string tables = null, params string[] modules)
-        {
-        }
-
-        public static string VipTable(params string[] rows) => "";
-        public static string MergeItemTable(params string[] rows) => "";
-
         public Client Client => Test.Client;
 
         public long Gold => Client.Item.FindItemByType(ItemType.Gold).NowAmount;
@@ -58,13 +51,6 @@ namespace GameClient.Tests
         public void Vip(int level)
         {
             Client.Player.Me.VipLevel = new VIPLevel(level);
-        }
-
-        /// <summary>An empty save given to these modules, as a first login does.</summary>
-        public void NewSave(params string[] modules)
-        {
-            foreach (var name in modules)
-                ((BaseModule)typeof(Client).GetField(name).GetValue(Client)).InitJson(new JObject());
         }
 
         /// <summary>What the dialogs' flying rewards need of the effect prefabs.</summary>
@@ -120,17 +106,6 @@ namespace GameClient.Tests
             grid.gridInfo = new Game.GridInfo(index) { CurrentItem = piece.item, IsEmpty = false };
             piece.item.gameItemInfo.CurrentGridItem = grid;
             return grid;
-        }
-
-        /// <summary>The board's manager (Game.GameManager.Ins) with this many free cells.</summary>
-        public Game.GameManager Board(int emptyCells)
-        {
-            var board = Instance(Inactive<Game.GameManager>());
-            for (int i = 0; i < emptyCells; i++) board.EmptyGrids[1000 + i] = 1000 + i;
-            board.ObjectPool = Inactive<PelveLor.Pool>();
-            board.gameCamera = new GameObject("GameCamera").AddComponent<Camera>();
-            board.gameCamera.transform.SetParent(board.transform, false);
-            return board;
         }
 
         /// <summary>Makes an inactive scene object its singleton's Ins (as its Awake would in the scene).</summary>

@@ -65,7 +65,6 @@ namespace GameClient.Tests
         public JobsA_CollectCoinTests()
         {
             _w.Ui();
-            _w.Board(0);
             // The player's setting: collect on tap, without the confirm tip.
             _w.Client.Game.SwitchCollect = false;
         }

@@ -14,7 +14,6 @@ namespace GameClient.Tests
             _w.Client.Player._strength = new Strength(true, 100, 60);
             _w.Client.Player._strength.SetValue(10);
             _w.Ui();
-            _w.Board(0);
         }
 
         public void Dispose()

@@ -8,7 +8,7 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsA_ShovelTests : System.IDisposable
     {
-        private readonly JobsAWorld _w = new JobsAWorld("", "MergeForest", "Book", "Tasks");
+        private readonly JobsAWorld _w = new JobsAWorld();
 
         public void Dispose()
         {
@@ -19,7 +19,7 @@ namespace GameClient.Tests
         public void Shovel_ConfirmedOnAPiece_EmptiesItsCell()
         {
             _w.Ui();
-            var board = _w.Board(0);
+            var board = GameManager.Ins;
             var weed = _w.Piece<BaseGoods>(3001, MergeForestItemType.Weeder, 1);
             _w.Client.Book.AddToMap(MergeForestItemType.Weeder, 1, weed, false);
             var cell = _w.Cell(7, weed);

@@ -13,16 +13,6 @@ namespace GameClient.Tests
         public readonly TestClient Test = new TestClient();
         private readonly List<GameObject> _objects = new List<GameObject>();
 
-        public JobsDWorld(string tables = null, params string[] modules)
-        {
-        }
-
-        public JobsDWorld(string tables, Action<Client> before, params string[] modules)
-        {
-        }
-
-        public const string VipCols = "";
-
         public Client Client => Test.Client;
 
         /// <summary>The flying reward icon of the effect pool, as its prefab holds it.</summary>

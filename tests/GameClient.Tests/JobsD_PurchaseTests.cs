@@ -110,7 +110,7 @@ namespace GameClient.Tests
     public class JobsD_PaidPackStateTests : IDisposable
     {
         private const long Day = 86400;
-        private readonly JobsDWorld _w = new JobsDWorld("", "Shop");
+        private readonly JobsDWorld _w = new JobsDWorld();
 
         private ShopModule Shop => _w.Client.Shop;
         private static long Now => SUtility.Stamp_NowDateTime;
@@ -279,7 +279,7 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_MonthCardTrialTests : IDisposable
     {
-        private readonly JobsDWorld _w = new JobsDWorld("", "Shop", "Worker");
+        private readonly JobsDWorld _w = new JobsDWorld();
 
         public JobsD_MonthCardTrialTests()
         {

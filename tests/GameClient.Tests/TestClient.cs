@@ -35,28 +35,6 @@ namespace GameClient.Tests
             return new JsonLiteDB().Load(JObject.Parse(System.IO.File.ReadAllText(path)));
         }
 
-        /// <summary>
-        /// A config DB from table name → rows, the first row being the header.
-        /// </summary>
-        public static JsonLiteDB Db(string json)
-        {
-            return new JsonLiteDB().Load(JObject.Parse(json));
-        }
-
-        /// <summary>"Name":[[cols],[row]...]; a row shorter than the header is padded with 0.</summary>
-        public static string Tab(string name, string cols, params string[] rows)
-        {
-            var names = cols.Split(',');
-            var sb = new System.Text.StringBuilder("\"" + name + "\":[[" + string.Join(",", names.Select(c => "\"" + c + "\"")) + "]");
-            foreach (var row in rows)
-            {
-                var cells = row.Length == 0 ? new List<string>() : row.Split(';').ToList();
-                while (cells.Count < names.Length) cells.Add("0");
-                sb.Append(",[" + string.Join(",", cells) + "]");
-            }
-            return sb.Append("]").ToString();
-        }
-
         /// <summary>Runs frames until done() (10 s at most).</summary>
         public static void Pump(System.Func<bool> done)
         {

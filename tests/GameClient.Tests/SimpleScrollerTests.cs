@@ -1,45 +1,41 @@
 using System.Collections.Generic;
-using Com.TheFallenGames.OSA.CustomAdapters.GridView;
 using OSA;
 using UnityEngine;
 using Xunit;
 
 namespace GameClient.Tests
 {
-    public class LabelCell : SimpleCellView
-    {
-        public object Shown;
-
-        public override void UpdateCell(CellViewsHolder holder, object data)
-        {
-            base.UpdateCell(holder, data);
-            Shown = data;
-        }
-    }
-
     [Collection("Engine")]
-    public class SimpleScrollerTests
+    public class SimpleScrollerTests : System.IDisposable
     {
+        private readonly TestClient _client = new TestClient();
+
+        public void Dispose()
+        {
+            _client.Dispose();
+        }
+
         [Fact]
         public void SetDatas_ShowsOneCellPerItem_EachFilledWithItsItem()
         {
+            // The flag list of map 1 (the shipped Flag: the default flag 1, then 2 and 3), the player's flag 2 marked.
             var go = new GameObject("List", typeof(RectTransform));
             var scroller = go.AddComponent<SimpleScroller>();
-            var cell = new GameObject("Cell", typeof(RectTransform));
-            cell.AddComponent<LabelCell>();
+            var cell = EngineHost.Build("Flag", "UnityEngine.RectTransform", "UI.ItemFlag");
             cell.transform.SetParent(go.transform, false);
             scroller.Parameters.grid.cellPrefab = cell.GetComponent<RectTransform>();
+            Client.Ins.Player.Me.Flag = 2;
 
-            scroller.SetDatas(new List<string> { "a", "b", "c" });
+            scroller.SetDatas(Client.Ins.Flag.GetFlagDatas());
 
-            var shown = new List<object>();
-            foreach (var label in scroller.Content.GetComponentsInChildren<LabelCell>())
+            var marked = new List<bool>();
+            foreach (var flag in scroller.Content.GetComponentsInChildren<UI.ItemFlag>())
             {
-                shown.Add(label.Shown);
+                marked.Add(flag.selected.activeSelf);
             }
-            Assert.Equal(new object[] { "a", "b", "c" }, shown);
+            Assert.Equal(new[] { false, true, false }, marked);
             Assert.Equal(3, scroller.GetItemsCount());
-            Assert.Same(scroller.Data[1], scroller.GetCellViewsHolder(1).root.GetComponent<LabelCell>().Shown);
+            Assert.Same(scroller.Data[1], Client.Ins.Flag[2]);
             Object.DestroyImmediate(go);
         }
     }

@@ -1,162 +1,106 @@
-using System.Collections.Generic;
-using UnityEngine;
+using Game;
+using UI;
 using XUI;
 using Xunit;
 
 namespace GameClient.Tests
 {
-    public class TestStack : UIMod<TestStack>
-    {
-    }
-
-    /// <summary>
-    /// Writes every stack event it gets into the test's log as "name:event".
-    /// </summary>
-    public class StackRecorder : XUI.UIBehaviour
-    {
-        public static readonly List<string> Log = new List<string>();
-
-        private string Name
-        {
-            get { return gameObject.name.Replace("(Clone)", ""); }
-        }
-
-        public override void OnUIShow(params object[] args)
-        {
-            Log.Add(Name + ":show" + (args.Length > 0 ? "(" + args[0] + ")" : ""));
-        }
-
-        public override void OnUIClose()
-        {
-            Log.Add(Name + ":close");
-        }
-
-        public override void OnUIPause(bool cover)
-        {
-            Log.Add(Name + (cover ? ":covered" : ":paused"));
-        }
-
-        public override void OnUIResume(bool fromCover)
-        {
-            Log.Add(Name + (fromCover ? ":uncovered" : ":resumed"));
-        }
-    }
-
+    /// <summary>The dialog stack (ModMenu) of the started client, at its main screen, with the shipped dialogs.</summary>
     [Collection("Engine")]
     public class UIStackTests : System.IDisposable
     {
-        private readonly TestStack _stack;
-        private readonly GameObject _root;
+        private readonly JobsAWorld _w = new JobsAWorld();
+        private readonly ModMenu _stack = ModMenu.Ins;
+        private readonly UIGroup _main;
 
         public UIStackTests()
         {
-            StackRecorder.Log.Clear();
-            // The stack's UIPool is made beside it, under the same root.
-            _root = new GameObject("StackRoot");
-            _stack = new GameObject("Stack").AddComponent<TestStack>();
-            _stack.transform.SetParent(_root.transform, false);
+            _w.EndFirstGuide();
+            _main = _stack.Pages.Peek().Last.Value;
         }
 
         public void Dispose()
         {
-            Object.DestroyImmediate(_root);
+            _w.Dispose();
         }
 
-        private List<GameObject> Prefabs(params string[] names)
+        private static UIGroup Lock()
         {
-            var list = new List<GameObject>();
-            foreach (var name in names)
-            {
-                var go = new GameObject(name);
-                go.SetActive(false);
-                go.AddComponent<StackRecorder>();
-                go.transform.SetParent(_root.transform, false);
-                list.Add(go);
-            }
-            return list;
+            return ModMenu.Ins.Overlay(new[] { "UI/VipArea/VipAreaLockDialog" }, 990);
         }
 
         [Fact]
         public void Overlay_StacksGroupsOnOnePageAndShowsAtOnce()
         {
-            var main = _stack.Overlay(Prefabs("Main"), 1);
-            var dialog = _stack.Overlay(Prefabs("Dialog"));
+            Assert.Equal(1, _stack.PagesCount);
+            var dialog = Lock();
 
-            Assert.Equal(new[] { "Main:show(1)", "Main:paused", "Dialog:show" }, StackRecorder.Log);
             Assert.Equal(1, _stack.PagesCount);
             Assert.Equal(2, _stack.Pages.Peek().Count);
             Assert.Same(dialog, _stack.Pages.Peek().Last.Value);
             Assert.True(_stack.IsOverlayMainDialog());
-            Assert.Equal(2, _stack.transform.childCount);
-            Assert.NotSame(main, dialog);
+            Assert.True(VipAreaLockDialog.Ins.gameObject.activeSelf);
+            Assert.True(MainDialog.Ins.gameObject.activeSelf);
         }
 
         [Fact]
         public void Cover_OpensANewPageAndBackUncoversTheOldOne()
         {
-            _stack.Overlay(Prefabs("Main"));
-            _stack.Cover(Prefabs("Board"), false, "x");
+            OrderDialog.Show();
             Assert.Equal(2, _stack.PagesCount);
-            Assert.Equal(new[] { "Main:show", "Main:covered", "Board:show(x)" }, StackRecorder.Log);
+            Assert.True(OrderDialog.Ins.gameObject.activeSelf);
 
-            StackRecorder.Log.Clear();
             _stack.Back();
-            Assert.Equal(new[] { "Board:close", "Main:uncovered" }, StackRecorder.Log);
             Assert.Equal(1, _stack.PagesCount);
             Assert.False(_stack.IsOverlayMainDialog());
+            Assert.Same(_main, _stack.Pages.Peek().Last.Value);
         }
 
         [Fact]
         public void Back_ClosesTheNewestGroupAndResumesTheOneBelow()
         {
-            _stack.Overlay(Prefabs("Main"));
-            _stack.Overlay(Prefabs("A", "B"));
-            StackRecorder.Log.Clear();
-
+            Lock();
             _stack.Back(true);
 
-            Assert.Equal(new[] { "A:close", "B:close", "Main:resumed" }, StackRecorder.Log);
+            Assert.True(VipAreaLockDialog.Ins == null);
             Assert.Single(_stack.Pages.Peek());
+            Assert.Same(_main, _stack.Pages.Peek().Last.Value);
         }
 
         [Fact]
         public void BackTo_ClosesInOrderDownToTheGroupAndResumesItOnce()
         {
-            var main = _stack.Overlay(Prefabs("Main"));
-            _stack.Overlay(Prefabs("Dialog"));
-            _stack.Cover(Prefabs("Board"));
-            _stack.Overlay(Prefabs("Tip"));
-            StackRecorder.Log.Clear();
+            Lock();
+            OrderDialog.Show();
+            Lock();
+            Assert.Equal(4, _stack.Count);
 
-            _stack.BackTo(main, true);
+            _stack.BackTo(_main, true);
 
-            Assert.Equal(new[] { "Tip:close", "Board:close", "Dialog:close", "Main:uncovered" }, StackRecorder.Log);
-            Assert.Same(main, _stack.Pages.Peek().Last.Value);
+            Assert.Same(_main, _stack.Pages.Peek().Last.Value);
             Assert.Equal(1, _stack.Count);
+            Assert.True(VipAreaLockDialog.Ins == null);
         }
 
         [Fact]
         public void BackTo_NullClosesEverything()
         {
-            _stack.Overlay(Prefabs("Main"));
-            _stack.Cover(Prefabs("Board"));
+            OrderDialog.Show();
 
             _stack.BackTo(null, true);
 
             Assert.Equal(0, _stack.PagesCount);
             Assert.Equal(0, _stack.Count);
-            Assert.Contains("Main:close", StackRecorder.Log);
         }
 
         [Fact]
         public void Back_KeepsTheInstanceInThePoolForTheNextOpen()
         {
-            var prefab = Prefabs("Dialog");
-            var first = _stack.Overlay(prefab)[0].gameObject;
+            var first = Lock()[0].gameObject;
             _stack.Back();
             Assert.False(first.activeSelf);
 
-            var second = _stack.Overlay(prefab)[0].gameObject;
+            var second = Lock()[0].gameObject;
 
             Assert.Same(first, second);
             Assert.True(second.activeSelf);

@@ -62,7 +62,11 @@ namespace Start
                 EngineHost.Build("InputManager", "InputManager");
                 EngineHost.Build("FloaterManager", "FloaterManager");
             });
-            EngineHost.RegisterScene("HomeScene", () => EngineHost.Build("HomeManager", "Game.HomeManager"));
+            EngineHost.RegisterScene("HomeScene", () =>
+            {
+                EngineHost.Build("HomeManager", "Game.HomeManager");
+                EngineHost.Build("CameraManager", "Game.CameraManager");
+            });
             // The side island is loaded under both spellings the code uses.
             EngineHost.RegisterScene("SubIslandScene", () => EngineHost.Build("SubIsland", "SubIsland"));
             EngineHost.RegisterScene("SubislandScene", () => EngineHost.Build("SubIsland", "SubIsland"));

@@ -1,0 +1,143 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UI;
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>Job 29: photo mode in the manor; the shot is kept as a picture file.</summary>
+    [Collection("Engine")]
+    public class JobsG_PhotoTests : IDisposable
+    {
+        private readonly JobsAWorld _w = new JobsAWorld();
+
+        public void Dispose()
+        {
+            _w.Dispose();
+        }
+
+        [Fact]
+        public void Photo_ShotInTheManor_IsKeptAsAPicture()
+        {
+            _w.EndFirstGuide();
+            _w.Client.Home.UnlockHomeFunction();
+            // The way home, as the island's home tile takes it.
+            ModMenu.Ins.BackTo();
+            LoadingDialog.OnShow();
+            LoadingDialog.Ins.StartLoad("HomeScene", LoadingScene.HomeScene, ok => { }, 1);
+            Assert.True(StartWorld.Pump(() => HomeMainBoard.Ins != null, 3000, 1f / 30, 60), "the manor never showed");
+
+            HomeMainBoard.Ins.OnBtnPhotoClick();
+            HomePhotoBoard.Ins.OnBtnPhotoClick();
+            Assert.Single(Directory.GetFiles(Application.persistentDataPath, "MergeForest*.png"));
+            Assert.True(HomePhotoBoard.Ins.Content_Save.activeSelf);
+        }
+    }
+
+    /// <summary>Job 77: the rate-us dialog waits in the dialog queue; five stars (preset) open the store page and close it.</summary>
+    [Collection("Engine")]
+    public class JobsG_RateUsTests : IDisposable
+    {
+        private readonly JobsAWorld _w = new JobsAWorld();
+
+        public void Dispose()
+        {
+            _w.Dispose();
+        }
+
+        [Fact]
+        public void RateUs_WaitsForTheGuideTalk_ThenCommitClosesIt()
+        {
+            RateUsDialog.Show();
+            Assert.Null(UnityEngine.Object.FindObjectOfType<RateUsDialog>());
+
+            _w.EndFirstGuide();
+            _w.Client.DialogQueue.TryDequeue();
+            var dialog = UnityEngine.Object.FindObjectOfType<RateUsDialog>();
+            Assert.NotNull(dialog);
+            Assert.True(dialog.BtnLike.enabled);
+
+            dialog.OnClickCommit();
+            TestClient.Pump(() => UnityEngine.Object.FindObjectOfType<RateUsDialog>() == null);
+            Assert.Equal(1, ModMenu.Ins.Count);
+        }
+    }
+
+    /// <summary>S5: binding a store account; the device (native stand-in) has none, so the sign-in fails and nothing is bound.</summary>
+    [Collection("Engine")]
+    public class JobsS_AccountBindingTests : IDisposable
+    {
+        private readonly JobsAWorld _w = new JobsAWorld();
+
+        public void Dispose()
+        {
+            _w.Dispose();
+        }
+
+        [Fact]
+        public void Binding_OnADeviceWithoutAnAccount_ShowsTheSignInFailure_AndBindsNothing()
+        {
+            _w.EndFirstGuide();
+            _w.Client.BindAccount("Google");
+            TestClient.Pump(() => CommonTip.Ins != null && CommonTip.Ins.Content.text.Trim() == LocalizedUtil.T("LOGIN_FAIL"));
+            lock (GameServer.Store.Lock)
+                Assert.Empty(GameServer.Store.Get(_w.Client.Player.ID).Binds);
+        }
+    }
+
+    /// <summary>D2: the GM switches GMPlayer.OpenMonthCardTrial and GMSubIsland.LogMerchantInfo, as the GM panel calls them.</summary>
+    [Collection("Engine")]
+    public class JobsD2_GmSwitchTests : IDisposable
+    {
+        private readonly JobsAWorld _w = new JobsAWorld();
+
+        public void Dispose()
+        {
+            GMPlayer.OpenMonthCardTrial = false;
+            _w.Dispose();
+        }
+
+        private static void Call(object panel, string switchName)
+        {
+            panel.GetType().GetMethod(switchName, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel, null);
+        }
+
+        [Fact]
+        public void OpenMonthCardTrial_OffersTheTrialBeforeTheFourthLoginDay()
+        {
+            _w.EndFirstGuide();
+            // The popup's open button holds its two labels (not in the shipped prefab yet).
+            var open = Resources.Load<GameObject>("UI/MonthCard/MonthCardLimitDialog").GetComponent<MonthCardLimitDialog>().Btn_open;
+            for (int i = 0; i < 2; i++) new GameObject("Label" + i).transform.SetParent(open.transform, false);
+            // The first 15 minutes' taste of the month card are over, no trial taken yet.
+            var shop = _w.Client.Shop;
+            shop.isOpenMonthCard = true;
+            shop.BMonthCardTrialEnd15Min = SUtility.Stamp_NowDateTime - 60;
+            MainDialog.Ins.ShowMonthCardUsed72();
+            Assert.True(MonthCardLimitDialog.Ins == null);
+
+            GMPlayer.OpenMonthCardTrial = true;
+            MainDialog.Ins.ShowMonthCardUsed72();
+            Assert.True(MonthCardLimitDialog.Ins != null);
+        }
+
+        [Fact]
+        public void LogMerchantInfo_LogsTheIslandsMerchants()
+        {
+            var log = new StringWriter();
+            TextWriter console = Console.Error;
+            Console.SetError(log);
+            try
+            {
+                Call(new GMSubIsland(), "LogMerchantInfo");
+            }
+            finally
+            {
+                Console.SetError(console);
+            }
+            Assert.StartsWith("Error: MerchantInfo->", log.ToString());
+        }
+    }
+}

@@ -1,4 +1,4 @@
-// Fixed rules of the game server stand-in: the oldest client version let in, the clock, the event
+// Fixed rules of the game server stand-in: the client versions it holds, the clock, the event
 // calendars (design contest, world tree, season pass and sweet inventor cycles), cake and guild limits,
 // and the default shop catalog (written to state.json on first start, where a test may edit it).
 using System;
@@ -8,7 +8,7 @@ namespace GameServer
 {
     public static class Rules
     {
-        public const int MaxCake = 3, CakeRecover = 14400, DailyCakeEat = 3;
+        public const int CakeRecover = 14400, DailyCakeEat = 3;
         public const int GuildMaxMembers = 30, HelpCooldown = 4 * 3600, DailyHelps = 10;
         public const int OnlineWindow = 300, FriendMax = 100;
         public const int DesignSeasonDays = 7, TreeCycleDays = 7, TreeGrowDays = 5, TreeTeamSize = 8;
@@ -30,6 +30,9 @@ namespace GameServer
 
         /// <summary>The oldest client version User.CheckUpdate lets in (a test may raise it).</summary>
         public static string MinClientVersion = "0.0";
+
+        /// <summary>The newest main package's version code, which the update check offers.</summary>
+        public static int LatestVersionCode = 1;
 
         public static bool VersionAllowed(string version)
         {
@@ -57,6 +60,23 @@ namespace GameServer
                     ["order"] = i + 1,
                 });
             }
+            // The first-purchase diamond packs (ptype 16-21: twice the gems) and the first tile's initial one (ptype 22).
+            for (int i = 0; i < 7; i++)
+            {
+                int gem = i < 6 ? gems[i] * 2 : gems[0] * 8;
+                string name = i < 6 ? "forest_diamond_pack_first_" + (i + 1) : "forest_diamond_pack_initial_first_1";
+                arr.Add(new JsonObject
+                {
+                    ["id"] = 16 + i,
+                    ["name"] = name,
+                    ["payload"] = new JsonArray(new JsonArray(2, gem)),
+                    ["info"] = new JsonObject { ["ptype"] = 16 + i, ["vipExp"] = (int)Math.Round(us[i % 6] * 10), ["name"] = "Gem_Pack_First_" + (i + 1), ["desc"] = "", ["img"] = "" },
+                    ["usPrice"] = us[i % 6],
+                    ["cnPrice"] = cn[i % 6],
+                    ["appStoreID"] = name,
+                    ["order"] = 16 + i,
+                });
+            }
             // The first-charge / month-card offer: one reward list per claim slot (three).
             var slot = new Func<JsonNode>(() => new JsonArray(new JsonArray(2, 100), new JsonArray(1, 1000)));
             arr.Add(new JsonObject
@@ -70,6 +90,33 @@ namespace GameServer
                 ["appStoreID"] = "forest_special_offer_9_99",
                 ["order"] = 7,
             });
+            // The packs of the event and purchase dialogs (ptype = the client's ProductEnum): the 72-hour
+            // pack holds its goods and its three extra awards, the first-charge pack one list a day, the others one reward list.
+            var packs = new (int id, string name, double us, JsonArray payload)[]
+            {
+                (8, "forest_limited_pack_4_99", 4.99, new JsonArray(new JsonArray(new JsonArray(1, 1000), new JsonArray(2, 50)), new JsonArray(new JsonArray(2, 10), new JsonArray(2, 20), new JsonArray(2, 30)))),
+                (9, "forest_pass_vip_3_99", 3.99, new JsonArray(new JsonArray(2, 300))),
+                (10, "forest_pass_svip_7_99", 7.99, new JsonArray(new JsonArray(2, 600))),
+                (15, "special_offer_special", 9.99, new JsonArray(new JsonArray(2, 200))),
+                (46, "forest_monthlycard_bundle_pack", 9.99, new JsonArray(new JsonArray(2, 900))),
+                (47, "forest_continuous_recharge_pack1", 1.99, new JsonArray(new JsonArray(2, 100))),
+                (48, "forest_continuous_recharge_pack2", 4.99, new JsonArray(new JsonArray(2, 300))),
+                (49, "forest_first_charge_improve", 0.99, new JsonArray(slot(), slot(), slot())),
+            };
+            foreach (var p in packs)
+            {
+                arr.Add(new JsonObject
+                {
+                    ["id"] = p.id,
+                    ["name"] = p.name,
+                    ["payload"] = p.payload,
+                    ["info"] = new JsonObject { ["ptype"] = p.id, ["vipExp"] = (int)Math.Round(p.us * 10), ["name"] = p.name, ["desc"] = "", ["img"] = "" },
+                    ["usPrice"] = p.us,
+                    ["cnPrice"] = Math.Round(p.us * 7),
+                    ["appStoreID"] = p.name,
+                    ["order"] = p.id,
+                });
+            }
             return arr;
         }
     }

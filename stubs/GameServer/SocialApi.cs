@@ -256,6 +256,58 @@ namespace GameServer
             if (!p.Friends.Contains(npc.Id)) p.Friends.Add(npc.Id);
         }
 
+        /// <summary>
+        /// The two other players of the world, made once: Mia (level 12, a level-2 home, master of the guild
+        /// "Maple Lodge" that takes requests, with her own request for wheat and a chat line) and Leo (level 8, in
+        /// no guild). Each new player finds their friend requests, a like from Mia, an invitation to Mia's
+        /// guild and three mails (a gift from the game, a note from Mia, points and wheat from Leo).
+        /// </summary>
+        public static void MeetNeighbours(Player p)
+        {
+            var mia = Neighbour("Mia", 12, 2, 12);
+            var leo = Neighbour("Leo", 8, 3, 13);
+            if (mia.GuildId == 0)
+            {
+                var g = new Guild { Id = Store.S.NextGuildId++, Name = "Maple Lodge", Declaration = "Neighbours welcome", Icon = 1, Background = 1, Country = mia.Flag, Type = 2, Creator = mia.Id };
+                Store.S.Guilds[g.Id] = g;
+                Join(g, mia, 1);
+                g.Helps.Add(new Help { Id = Store.S.NextHelpId++, Uid = mia.Id, Type = 0, ItemId = 9, Count = 3, Time = Rules.Now });
+                g.Chats.Add(new Chat { Uid = mia.Id, Msg = "Welcome to Maple Lodge!", Time = Rules.Now });
+                // Her home as her client's upload would leave it: Auth.PbHome { Level = 2 }.
+                var home = new PbMap();
+                home.Entries["Home"] = Zip.Deflate(new byte[] { 0x08, 0x02 });
+                Store.WriteBlob(mia.Id, "HomeData", home.ToBytes());
+            }
+            p.Requests[mia.Id] = Rules.Now;
+            p.Requests[leo.Id] = Rules.Now;
+            p.LikedBy[mia.Id] = false;
+            p.LikeCount++;
+            Store.S.Guilds[mia.GuildId].Invites[p.Id] = new GuildReq { By = mia.Id, Time = Rules.Now };
+            SendMail(p, "Welcome", "A gift to start with.", new JsonArray(new JsonArray(1, 100), new JsonArray(2, 5)));
+            SendMail(p, "Hello neighbour", "Come and see my home!", null, "Mia");
+            SendMail(p, "From Leo", "Some points for your home, and wheat.", new JsonArray(new JsonArray(11, 20), new JsonArray(9, 2)), "Leo");
+        }
+
+        static Player Neighbour(string name, int level, int flag, int avatar)
+        {
+            var n = Store.All.FirstOrDefault(x => x.Neighbour && x.Name == name);
+            if (n != null) return n;
+            n = new Player { Id = Store.S.NextPlayerId++, Name = name, Neighbour = true, LoginKey = "neighbour:" + name, Level = level, Flag = flag, Avatar = avatar, Created = Rules.Now, CakeClock = Rules.Now, LastSeen = Rules.Now };
+            Store.S.Players[n.Id] = n;
+            return n;
+        }
+
+        /// <summary>The neighbours in no guild ask to join a new guild (joining at once an open one).</summary>
+        static void NeighboursApply(Guild g)
+        {
+            if (g.Type == 3) return;
+            foreach (var n in Store.All.Where(x => x.Neighbour && x.GuildId == 0).ToList())
+            {
+                if (g.Type == 1) Join(g, n);
+                g.Requests[n.Id] = new GuildReq { State = g.Type == 1 ? 2 : 1, By = n.Id, Time = Rules.Now };
+            }
+        }
+
         static IEnumerable<Player> Strangers(Player me, bool withFriends = false) =>
             Store.All.Where(p => !p.Npc && p.Id != me.Id && (withFriends || (!me.Friends.Contains(p.Id) && !p.Requests.ContainsKey(me.Id))));
 
@@ -311,17 +363,27 @@ namespace GameServer
             return Reply.Ok(o);
         }
 
-        /// <summary>Cakes recover one per Rules.CakeRecover seconds up to Rules.MaxCake.</summary>
+        /// <summary>The MaxCake of the owner's home level (HomeLevel table; the level is the Home save's PbHome.Level, field 1).</summary>
+        static int MaxCake(Player p)
+        {
+            PbMap.Load(p.Id, "HomeData").Entries.TryGetValue("Home", out var home);
+            int level = home == null ? 1 : Math.Max(1, (int)PbMap.VarintField(Zip.Inflate(home), 1));
+            var row = GameConfig.Table("HomeLevel").FirstOrDefault(r => GameConfig.Int(r, "ID") == level);
+            return row == null ? 0 : GameConfig.Int(row, "MaxCake");
+        }
+
+        /// <summary>Cakes recover one per Rules.CakeRecover seconds up to the home's MaxCake.</summary>
         static int Cakes(Player p)
         {
             var now = Rules.Now;
-            if (p.CakeNum >= Rules.MaxCake) { p.CakeNum = Rules.MaxCake; p.CakeClock = now; return p.CakeNum; }
-            while (p.CakeNum < Rules.MaxCake && now - p.CakeClock >= Rules.CakeRecover)
+            int max = MaxCake(p);
+            if (p.CakeNum >= max) { p.CakeNum = max; p.CakeClock = now; return p.CakeNum; }
+            while (p.CakeNum < max && now - p.CakeClock >= Rules.CakeRecover)
             {
                 p.CakeNum++;
                 p.CakeClock += Rules.CakeRecover;
             }
-            if (p.CakeNum >= Rules.MaxCake) p.CakeClock = now;
+            if (p.CakeNum >= max) p.CakeClock = now;
             return p.CakeNum;
         }
 
@@ -331,14 +393,15 @@ namespace GameServer
             var o = new JsonObject
             {
                 ["cakeNum"] = n,
-                ["restoreCakeTime"] = n >= Rules.MaxCake ? 0 : Rules.CakeRecover - (Rules.Now - owner.CakeClock),
+                ["restoreCakeTime"] = n >= MaxCake(owner) ? 0 : Rules.CakeRecover - (Rules.Now - owner.CakeClock),
                 ["CakeEatToday"] = viewer.AteFrom.Contains(owner.Id),
             };
             if (owner.Id == viewer.Id)
             {
                 o["eatCakeInfo"] = Api.Arr(owner.CakeEaters.Select(Store.Get).Where(e => e != null)
                     .Select(e => (JsonNode)new JsonObject { ["eatCakeLevel"] = e.Level, ["avatar"] = e.Avatar?.DeepClone(), ["name"] = e.Name }));
-                o["rewardClearTime"] = 0;
+                // The rewards wait until the day ends (Api.Touch clears them).
+                o["rewardClearTime"] = owner.CakeEaters.Count == 0 ? 0 : (Rules.DayIndex + 1) * 86400L + Rules.Epoch - Rules.Now;
             }
             return o;
         }
@@ -351,7 +414,7 @@ namespace GameServer
             if (!f.Npc)
             {
                 if (Cakes(f) <= 0) throw new GameError("Home_NoCake");
-                if (f.CakeNum == Rules.MaxCake) f.CakeClock = Rules.Now;
+                if (f.CakeNum == MaxCake(f)) f.CakeClock = Rules.Now;
                 f.CakeNum--;
                 f.CakeEaters.Add(c.Me.Id);
                 f.Visitors[c.Me.Id] = new Visit { Time = Rules.Now, Eat = true };
@@ -430,6 +493,7 @@ namespace GameServer
             };
             Store.S.Guilds[g.Id] = g;
             Join(g, c.Me, 1);
+            NeighboursApply(g);
             return Reply.Ok(GuildJson(g, c.Me));
         }
 
@@ -519,6 +583,8 @@ namespace GameServer
                 ItemUid = itemUid,
                 Time = Rules.Now,
             };
+            // The helps the client counts as given at once (randomCount), up to the count asked.
+            help.HelpCount = Math.Min(help.Count, Math.Max(0, c.Int("randomCount")));
             g.Helps.Add(help);
             return Reply.Ok(HelpJson(help, c.Me));
         }

@@ -10,8 +10,12 @@ namespace Start
     {
         public const string First = "InitialScene";
 
-        /// <summary>The board of TileScene: rows of GameManager.COLS grids, one per row of the GoodsMap table.</summary>
+        /// <summary>The board of TileScene: rows of GameManager.COLS grids, one per row of the GoodsMap table, grid i
+        /// ("Row{i / COLS}/Grid{i}") at world (i % COLS, i / COLS).</summary>
         const int BoardRows = 20;
+
+        /// <summary>The areas past the first that the map shows a lock marker for.</summary>
+        const int LockedAreas = 2;
 
         static readonly FieldInfo GridIndex = typeof(Game.GridInfo).GetField("index", BindingFlags.Instance | BindingFlags.NonPublic);
 
@@ -25,8 +29,12 @@ namespace Start
                 GameObject canvas = EngineHost.Build("CanvasNode", "Game.CanvasNode");
                 GameObject manager = EngineHost.Build("ManagerNode", "Game.ManagerNode");
                 Child(manager, "AudioManager", "UI.AudioManager");
-                Child(manager, "EffectManager", "FX.EffectManager");
+                // The flying icon the effects pool clones is an image that fades (its pool a canvas of its own).
+                // The word that rises where something is collected on an island: an icon and its amount.
+                Child(manager, "EffectManager", "FX.EffectManager", "UIPool: FX.UICanvasPool UnityEngine.Canvas", "UIPool/itemImg: UnityEngine.UI.Image UnityEngine.CanvasGroup",
+                    "islandObjectPool/CollecetTipItem3D: FX.CollectTipItem3D");
                 Child(manager, "EffectManager3D", "FX.EffectManager3D");
+                Child(manager, "TipsManager", "TipsManager");
                 EngineHost.Build("CameraNode", "Game.CameraNode");
                 EngineHost.Build("HotUpdate", "GameClient.HotUpdate");
                 // The four dialog stacks, later ones drawn over earlier ones.
@@ -38,6 +46,8 @@ namespace Start
             EngineHost.RegisterScene("TileScene", () =>
             {
                 var manager = EngineHost.Build("GameManager", "Game.GameManager").GetComponent<Game.GameManager>();
+                // What the player has picked is set at play, not held by the scene.
+                Unset(manager, "selectedGoods", "ChopShowGoods", "PickShowGoods", "SelectedItem", "DraggingItem", "selectTreeOfWorld", "selectTerrainBuilding", "selectedGrid");
                 GameObject grids = EngineHost.Build("GridsItemRoot");
                 for (int row = 0; row < BoardRows; row++)
                 {
@@ -45,39 +55,137 @@ namespace Start
                     line.transform.SetParent(grids.transform, false);
                     for (int col = 0; col < Game.GameManager.COLS; col++)
                     {
-                        var grid = EngineHost.Build("Grid", "Game.GridItem").GetComponent<Game.GridItem>();
+                        // Each grid one cell from the next, on the grid layer (9) that the board's raycasts test.
+                        var grid = EngineHost.Build("Grid" + manager.AllGridItems.Count, "Game.GridItem", "UnityEngine.BoxCollider2D").GetComponent<Game.GridItem>();
                         grid.transform.SetParent(line.transform, false);
+                        grid.transform.position = new Vector3(col, row, 0f);
+                        grid.tag = "GridItem";
+                        grid.gameObject.layer = 9;
                         // The scene's serialized index of each grid (set as the deserializer would, not through the setter).
                         GridIndex.SetValue(grid.gridInfo, manager.AllGridItems.Count);
                         manager.AllGridItems.Add(grid);
                     }
                 }
-                // The board pieces' prefabs the scene hands to GameManager, kept under an inactive holder.
-                GameObject prefabs = EngineHost.Build("Prefabs");
-                prefabs.SetActive(false);
-                manager.itemPrefab11 = Template(prefabs, "Item11", "Game.Item11");
-                manager.itemPrefab22 = Template(prefabs, "Item22", "Game.Item22");
-                manager.itemPrefabHuman = Template(prefabs, "ItemHuman", "Game.ItemHuman");
-                EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");
+                // The board pieces' prefabs the scene hands to GameManager.
+                manager.itemPrefab11 = Resources.Load<GameObject>("Scenes/TileScene/Item11");
+                manager.itemPrefab22 = Resources.Load<GameObject>("Scenes/TileScene/Item22");
+                manager.itemPrefabHuman = Resources.Load<GameObject>("Scenes/TileScene/ItemHuman");
+                // The main camera over the board's middle, the one the board code sees the board through.
+                GameObject view = EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");
+                view.tag = "MainCamera";
+                view.transform.position = new Vector3((Game.GameManager.COLS - 1) / 2f, (BoardRows - 1) / 2f, -10f);
+                var camera = view.GetComponent<Camera>();
+                var follow = view.GetComponent<Game.SmoothFollow>();
+                Object.DestroyImmediate(follow.mainCamera.gameObject);
+                Object.DestroyImmediate(manager.gameCamera.gameObject);
+                follow.mainCamera = manager.gameCamera = camera;
                 EngineHost.Build("InputManager", "InputManager");
                 EngineHost.Build("FloaterManager", "FloaterManager");
+                EngineHost.Build("MapLockCondManager", "Game.MapLockCondManager");
+                BuildMap();
+                Spawn("Scenes/TileScene/HomeTileManager", null);
             });
             EngineHost.RegisterScene("HomeScene", () =>
             {
-                EngineHost.Build("HomeManager", "Game.HomeManager");
-                EngineHost.Build("CameraManager", "Game.CameraManager");
+                // The rooms with their decoration spots (instances of one spot prefab, each with its ID), then
+                // the manager that lists them.
+                var rooms = new System.Collections.Generic.List<Game.Room>();
+                foreach (int[] spots in new[] { new[] { 1801001, 1801002, 1801003, 1801004 }, new[] { 1802001, 1802002 } })
+                {
+                    var room = Spawn("Scenes/HomeScene/Room" + (rooms.Count + 1), null).GetComponent<Game.Room>();
+                    // Unity's serializer keeps no nested arrays: the room's collision grid starts unallocated.
+                    room.CollisionArea = null;
+                    // The grid steps of each wall: the floor's two axes and the walls' rise, on the isometric view.
+                    foreach (Game.Wall wall in new[] { room.wall_Floor, room.wall_Front, room.wall_Right })
+                    {
+                        wall.transX1.localPosition = new Vector3(wall.wallType == Game.WallType.WallFront ? 0 : 0.5f, wall.wallType == Game.WallType.WallFront ? 0.5f : 0.25f, 0);
+                        wall.transY1.localPosition = new Vector3(wall.wallType == Game.WallType.WallRight ? 0 : -0.5f, wall.wallType == Game.WallType.WallRight ? 0.5f : 0.25f, 0);
+                    }
+                    room.DecoratePosArr = new Game.DecoratePos[spots.Length];
+                    for (int i = 0; i < spots.Length; i++)
+                    {
+                        room.DecoratePosArr[i] = Spawn("Scenes/HomeScene/DecoratePos", room.transform).GetComponent<Game.DecoratePos>();
+                        room.DecoratePosArr[i].DecoratePosID = spots[i];
+                        room.DecoratePosArr[i].name = "DecoratePos" + spots[i];
+                    }
+                    rooms.Add(room);
+                }
+                Spawn("Scenes/HomeScene/HomeManager", null).GetComponent<Game.HomeManager>().roomList = rooms;
+                Spawn("Scenes/HomeScene/CameraManager", null).GetComponent<Game.CameraManager>().Camera_Main.tag = "MainCamera";
+                EngineHost.Build("HomeInputManager", "Game.HomeInputManager");
             });
             // The side island is loaded under both spellings the code uses.
-            EngineHost.RegisterScene("SubIslandScene", () => EngineHost.Build("SubIsland", "SubIsland"));
-            EngineHost.RegisterScene("SubislandScene", () => EngineHost.Build("SubIsland", "SubIsland"));
+            EngineHost.RegisterScene("SubIslandScene", BuildSubIsland);
+            EngineHost.RegisterScene("SubislandScene", BuildSubIsland);
             EngineHost.RegisterScene("HomeStarDesignScene", () => EngineHost.Build("HomeStarDesignManager", "Game.HomeStarDesignManager"));
             EngineHost.RegisterScene("HomeCallForIdeasScene", () => EngineHost.Build("HomeCallForIdeasManager", "Game.HomeCallForIdeasManager"));
         }
 
-        static GameObject Template(GameObject holder, string name, params string[] componentTypes)
+        /// <summary>The side island: its camera, map, path finder, hero, NPCs, guides, story events and touch flags (their prefab
+        /// files under Scenes/SubIslandScene), woken in that order.</summary>
+        static void BuildSubIsland()
         {
-            GameObject go = EngineHost.Build(name, componentTypes);
-            go.transform.SetParent(holder.transform, false);
+            foreach (string root in new[] { "SubIslandCamera", "SubIsland", "AstarPath", "SubislandMapMgr", "HeroMgr", "SubNPCMgr", "SubGuideMgr", "SubEventManager", "InputManager" })
+            {
+                Spawn("Scenes/SubIslandScene/" + root, null);
+            }
+            Object.FindObjectOfType<SubIslandCamera>().mainCamera.tag = "MainCamera";
+        }
+
+        /// <summary>The island's map over the board: the area locks' markers, fog shadows, VIP clouds, the shovel.</summary>
+        static void BuildMap()
+        {
+            const int areas = 26;
+            EngineHost.Build("MapVipLandManager", "Game.MapVipLandManager");
+            EngineHost.Build("MergeGiftManager", "Game.MergeGiftManager");
+            EngineHost.Build("Shovel", "Game.Shovel");
+            EngineHost.Build("MapVipLandClick", "Game.MapVipLandClick", "vipAreas[5]: SpriteRenderer BoxCollider2D");
+            // Each area's shadow, and its glass with two particle systems.
+            var shadow = EngineHost.Build("MapShadowManager", "Game.MapShadowManager", "mapShadowArea[" + areas + "]: SpriteRenderer").GetComponent<Game.MapShadowManager>();
+            shadow.mapShadowGlass = new GameObject[areas];
+            for (int i = 0; i < areas; i++)
+            {
+                GameObject glass = EngineHost.Build("mapShadowGlass", "UnityEngine.SpriteRenderer");
+                glass.transform.SetParent(shadow.transform, false);
+                Child(glass, "Glow", "UnityEngine.ParticleSystem");
+                Child(glass, "Burst", "UnityEngine.ParticleSystem");
+                shadow.mapShadowGlass[i] = glass;
+            }
+            // Each locked area's marker (areas 1 and 2 of Data.json's MapLockCond): its tags for a character, the
+            // level, the keys and the home level, in that order.
+            var tips = EngineHost.Build("MapTopTipManager", "Game.MapTopTipManager").GetComponent<Game.MapTopTipManager>();
+            tips.mapIndex = new GameObject[LockedAreas];
+            for (int i = 0; i < LockedAreas; i++)
+            {
+                GameObject marker = EngineHost.Build("mapIndex");
+                marker.transform.SetParent(tips.transform, false);
+                Child(marker, "TagHuman", "Game.MapLockHuman", "UnityEngine.BoxCollider2D", "lockHuman: SpriteRenderer", "unLockHuman: SpriteRenderer");
+                Child(marker, "TagLevel", "Game.MapLockLevel", "UnityEngine.BoxCollider2D");
+                Child(marker, "TagCount", "Game.MapKeyCountItems", "UnityEngine.BoxCollider2D");
+                Child(marker, "TagHome", "Game.MapLockHome", "UnityEngine.BoxCollider2D");
+                tips.mapIndex[i] = marker;
+            }
+        }
+
+        /// <summary>Empties reference fields that the scene leaves empty (the stand-in fills every one with a blank).</summary>
+        static void Unset(Component owner, params string[] fields)
+        {
+            foreach (string name in fields)
+            {
+                FieldInfo field = owner.GetType().GetField(name);
+                if (field.GetValue(owner) is Component blank && blank != null && blank.transform.parent == owner.transform)
+                {
+                    Object.DestroyImmediate(blank.gameObject);
+                }
+                field.SetValue(owner, null);
+            }
+        }
+
+        /// <summary>An instance of a scene object's prefab file, named as the file.</summary>
+        static GameObject Spawn(string path, Transform parent)
+        {
+            GameObject go = Object.Instantiate(Resources.Load<GameObject>(path), parent);
+            go.name = System.IO.Path.GetFileName(path);
             return go;
         }
 

@@ -165,20 +165,6 @@ namespace GameClient.Tests
             fx.UIPool.itemImg.AddComponent<UnityEngine.UI.Image>();
             fx.UIPool.itemImg.AddComponent<CanvasGroup>();
             if (fx.UIPool.GetComponent<Canvas>() == null) fx.UIPool.gameObject.AddComponent<Canvas>();
-            // The star trail behind a flying icon (effect prefab "FX/StarTrail", not shipped): a
-            // particle system under its root.
-            var free = (Dictionary<string, Stack<GameObject>>)typeof(FX.EffectManager3D)
-                .GetField("_free", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(FX.EffectManager3D.Ins);
-            var trails = new Stack<GameObject>();
-            for (int i = 0; i < 8; i++)
-            {
-                var trail = new GameObject("StarTrail");
-                trail.transform.SetParent(root.transform, false);
-                new GameObject("Particles", typeof(ParticleSystem)).transform.SetParent(trail.transform, false);
-                trail.SetActive(false);
-                trails.Push(trail);
-            }
-            free["FX/StarTrail"] = trails;
             return mod;
         }
 

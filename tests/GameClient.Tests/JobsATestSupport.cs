@@ -32,19 +32,10 @@ namespace GameClient.Tests
             return go;
         }
 
-        /// <summary>The player past the first guide, as a returning player starts: the guide ended, its talk closed.</summary>
+        /// <summary>The player past the tutorial, as a returning player starts (IslandStart.PastTutorial).</summary>
         public void EndFirstGuide()
         {
-            Client.Guide.Guide1.EndGuide();
-            // The main screen's energy add button, back on screen when the talk closes (the shipped
-            // prefab does not hold its image and button yet).
-            GameObject add = UI.MainDialog.Ins.energy.Energy_add;
-            if (add.GetComponent<UnityEngine.UI.Button>() == null)
-            {
-                add.AddComponent<UnityEngine.UI.Image>();
-                add.AddComponent<UnityEngine.UI.Button>();
-            }
-            if (UI.TalkGuideDialog.Ins != null) UI.ModMenu.Ins.Back();
+            IslandStart.PastTutorial();
         }
 
         /// <summary>The VIP level the login reply gives (table VIP must hold it).</summary>
@@ -64,21 +55,6 @@ namespace GameClient.Tests
             if (fx.UIPool.itemImg.GetComponent<UnityEngine.UI.Image>() == null) fx.UIPool.itemImg.AddComponent<UnityEngine.UI.Image>();
             if (fx.UIPool.itemImg.GetComponent<CanvasGroup>() == null) fx.UIPool.itemImg.AddComponent<CanvasGroup>();
             if (fx.UIPool.GetComponent<Canvas>() == null) fx.UIPool.gameObject.AddComponent<Canvas>();
-            // The star trail behind a flying icon (effect prefab "FX/StarTrail", not shipped): a
-            // particle system under its root.
-            if (FX.EffectManager3D.Ins == null) return;
-            var free = (Dictionary<string, Stack<GameObject>>)typeof(FX.EffectManager3D)
-                .GetField("_free", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(FX.EffectManager3D.Ins);
-            var trails = new Stack<GameObject>();
-            for (int i = 0; i < 8; i++)
-            {
-                var trail = new GameObject("StarTrail");
-                trail.transform.SetParent(root.transform, false);
-                new GameObject("Particles", typeof(ParticleSystem)).transform.SetParent(trail.transform, false);
-                trail.SetActive(false);
-                trails.Push(trail);
-            }
-            free["FX/StarTrail"] = trails;
         }
 
         /// <summary>A piece of the board (inactive, so none of its engine messages run) carrying goods T.</summary>
@@ -124,10 +100,15 @@ namespace GameClient.Tests
             return go.AddComponent<T>();
         }
 
-        /// <summary>A window already open under the one tested, as its Ins (references placeholders; its show not run).</summary>
+        /// <summary>A window already open under the one tested, as its Ins: its shipped prefab file (found by the
+        /// dialog's name), else one built from its type (its show not run).</summary>
         public T Open<T>() where T : XUI.SingleUiBehaviour<T>
         {
-            var window = Build(typeof(T).Name, typeof(T).FullName).GetComponent<T>();
+            var prefab = Resources.Load<GameObject>(typeof(T).Name);
+            var go = prefab != null ? (GameObject)Object.Instantiate(prefab) : null;
+            if (go != null) _objects.Add(go);
+            var window = go != null ? go.GetComponent<T>() : null;
+            if (window == null) window = Build(typeof(T).Name, typeof(T).FullName).GetComponent<T>();
             typeof(XUI.SingleUiBehaviour<T>).GetProperty("Ins").GetSetMethod(true).Invoke(null, new object[] { window });
             return window;
         }

@@ -6,7 +6,7 @@ namespace GameClient.Tests
 {
     /// <summary>
     /// Landmarks and the orders of the characters living in them, on the shipped landmark 5: character
-    /// 8901 lives there; it rebuilds with wood 830101 and levels up with 830102, 830103, opening orders 5-8.
+    /// 8904 lives there; it rebuilds with wood 830101 and levels up with 830102, 830103, opening orders 5-8.
     /// </summary>
     internal static class JobsALandmark
     {
@@ -40,16 +40,16 @@ namespace GameClient.Tests
         {
             var buildings = _w.Client.TerrainBuilding;
             var landmark = buildings.GetTerrainBuildingInfo(5);
-            Assert.False(buildings.IsCharacterPutIntoBuilding(8901));
+            Assert.False(buildings.IsCharacterPutIntoBuilding(8904));
 
             buildings.UnlockBuilding(5);
             buildings.AddRawMaterialNum(landmark);
             buildings.RebuildBuilding(5);
             Assert.Equal(TerrainBuildingState.HaveNPC, landmark.BuildingState);
-            Assert.True(buildings.IsCharacterPutIntoBuilding(8901));
+            Assert.True(buildings.IsCharacterPutIntoBuilding(8904));
             Assert.Contains(830101, buildings.PutInWoodID);
             // The character moves in and opens for orders.
-            Assert.Contains(_w.Client.Order.OrderQueue, c => c.CharacterID == 8901);
+            Assert.Contains(_w.Client.Order.OrderQueue, c => c.CharacterID == 8904);
             Assert.Contains(5, _w.Client.Order.UnlockOrderID);
 
             for (int star = 1; star <= 3; star++)
@@ -97,7 +97,7 @@ namespace GameClient.Tests
             buildings.UnlockBuilding(5);
             buildings.AddRawMaterialNum(buildings.GetTerrainBuildingInfo(5));
             buildings.RebuildBuilding(5);
-            _cook = _w.Client.Order.GetOrederCharacterInfo(8901);
+            _cook = _w.Client.Order.GetOrederCharacterInfo(8904);
             _cook.OrderID = 5;
         }
 

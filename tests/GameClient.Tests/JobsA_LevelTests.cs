@@ -1,44 +1,50 @@
+using System;
+using GameClient;
 using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 16: reaching a level shows the level-up dialog, which pays the level's rewards.</summary>
-    [Collection("Engine")]
-    public class JobsA_LevelTests : System.IDisposable
+    /// <summary>Job 16: reaching a level shows the level-up dialog with its rewards, tells the server, and level 7 opens the side island.</summary>
+    public class Start_LevelTests : IDisposable
     {
-        private readonly JobsAWorld _w = new JobsAWorld();
-
-        public JobsA_LevelTests()
+        [Fact]
+        public void LevelUpShowsItsRewards_TellsTheServer_AndLevelSevenOpensTheSideIsland()
         {
-            _w.Ui();
-            _w.EndFirstGuide();
+            IslandStart.Boot();
+            IslandStart.PastTutorial();
+            var exp = Client.Ins.Experience;
+            Assert.Equal(1, exp.NowLevel);
+            long coins = IslandStart.Coins, diamonds = IslandStart.Diamonds;
+
+            exp.AddExpFly((int)(exp.NowLevelNeedExp() - exp.CurrentLevelReceivedExp()));
+            Assert.Equal(2, exp.NowLevel);
+            Assert.True(IslandStart.Until(() => LevelUpgradeDialog.Ins != null), "no level-up dialog");
+            // Level 2 pays 100 coins and 4 diamonds (LevelExp) and raises the energy cap.
+            Assert.Equal(coins + 100, IslandStart.Coins);
+            Assert.Equal(diamonds + 4, IslandStart.Diamonds);
+            Assert.Equal(110, (int)Client.Ins.Player.GetMaxStamina());
+            Assert.True(IslandStart.Until(() => GameServer.Store.Get(Client.Ins.Player.ID).Level == 2), "the server never heard of it");
+            LevelUpgradeDialog.Ins.OnClickBack();
+            Assert.True(IslandStart.Until(() => LevelUpgradeDialog.Ins == null), "the dialog stayed");
+
+            Assert.Equal(0, Client.Ins.Player.unlockSubIslandTime);
+            while (exp.NowLevel < 7)
+            {
+                exp.AddExpFly((int)(exp.NowLevelNeedExp() - exp.CurrentLevelReceivedExp()));
+                Assert.True(IslandStart.Shows(() => LevelUpgradeDialog.Ins != null), "no level-up dialog");
+                LevelUpgradeDialog.Ins.OnClickBack();
+                IslandStart.Until(() => LevelUpgradeDialog.Ins == null);
+            }
+            Assert.NotEqual(0, Client.Ins.Player.unlockSubIslandTime);
+
+            IslandStart.Restart();
+            Assert.Equal(7, Client.Ins.Experience.NowLevel);
+            Assert.NotEqual(0, Client.Ins.Player.unlockSubIslandTime);
         }
 
         public void Dispose()
         {
-            _w.Dispose();
-        }
-
-        [Fact]
-        public void LevelUp_ShowsTheDialogAndPaysTheNewLevelsRewards()
-        {
-            // The shipped LevelExp: level 2 from 20 exp, paying 100 coins and 4 diamonds, 110 energy.
-            var exp = _w.Client.Experience;
-            long gold = _w.Gold, diamonds = _w.Diamond;
-            exp.AddExpFly(19);
-            Assert.Equal(1, exp.NowLevel);
-            Assert.True(LevelUpgradeDialog.Ins == null);
-
-            exp.AddExpFly(1);
-            Assert.Equal(2, exp.NowLevel);
-            Assert.True(LevelUpgradeDialog.Ins != null);
-            Assert.Equal(diamonds + 4, _w.Diamond);
-            Assert.Equal(gold + 100, _w.Gold);
-            // The new level raises the energy cap, and the server is told.
-            Assert.Equal(110, (int)_w.Client.Player.GetMaxStamina());
-            TestClient.Pump(() => _w.Client.Player.Me.Level == 2);
-            lock (GameServer.Store.Lock)
-                Assert.Contains(GameServer.Store.S.Players.Values, p => p.Id == _w.Client.Player.Me.ID && p.Level == 2);
+            StartWorld.Quit();
         }
     }
 }

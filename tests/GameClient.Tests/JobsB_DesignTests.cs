@@ -25,18 +25,15 @@ namespace GameClient.Tests
             _client.Dispose();
         }
 
-        /// <summary>A room whose spots hold these pieces of furniture, as the scene would have it.</summary>
-        private T ManagerWithRoom<T>(params int[] furniture) where T : HomeStarDesignManager
+        /// <summary>A room whose only spot (1801001) holds furniture 10001 (base score 10, style 2), as the scene would have it.</summary>
+        private T ManagerWithRoom<T>() where T : HomeStarDesignManager
         {
             var roomGo = new GameObject("Room");
             roomGo.SetActive(false);
             var room = roomGo.AddComponent<Room>();
-            room.DecoratePosArr = new DecoratePos[furniture.Length];
-            for (int i = 0; i < furniture.Length; i++)
-            {
-                room.DecoratePosArr[i] = roomGo.AddComponent<DecoratePos>();
-                room.DecoratePosArr[i].curDecoratePosInfo = new DecoratePosInfo(i + 1) { DecorateItemID = furniture[i] };
-            }
+            var pos = roomGo.AddComponent<DecoratePos>();
+            pos.curDecoratePosInfo = new DecoratePosInfo(1801001) { DecorateItemID = 10001 };
+            room.DecoratePosArr = new[] { pos };
             // Room.Init would build the walls; this room has none.
             typeof(Room).GetField("allWall", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(room, new Dictionary<int, Wall>());
             var go = new GameObject("Manager");
@@ -47,36 +44,36 @@ namespace GameClient.Tests
             return manager;
         }
 
-        // Job 31 rule: base score, style bonus (contest 2 likes style 1: x1.6), target bonus (10004:
-        // +15%) and 40% of the home's prosperity.
+        // Job 31 rule: base score, style bonus (style 2 loved on day theme 1: x1.35), target bonus
+        // (10001 a target: +10%) and 40% of the home's prosperity.
         [Fact]
         public void Job31_ContestScore_BaseStyleTargetProsperity()
         {
-            Client.Ins.HomeStarDesign.CurActivityID = 2;
+            var design = Client.Ins.HomeStarDesign;
+            design.CurActivityID = 1;
 
-            var manager = ManagerWithRoom<HomeStarDesignManager>(10006, 10004);
+            var manager = ManagerWithRoom<HomeStarDesignManager>();
             manager.CalculateScore();
-            Assert.Equal(20, manager.ScoreBase);
-            Assert.Equal(6, manager.ScoreStyle);
-            Assert.Equal(3, manager.ScoreSpecial);
+            Assert.Equal(10, manager.ScoreBase);
+            Assert.Equal(3, manager.ScoreStyle);
+            Assert.Equal(1, manager.ScoreSpecial);
             Assert.Equal(49, manager.ScoreProsperity);
-            Assert.Equal(78, manager.ScoreTotal);
+            Assert.Equal(63, manager.ScoreTotal);
         }
 
         // Job 32 rule: in a call-for-ideas level the prosperity bonus is a share of the room's
-        // score graded by prosperity against the level target (level 3: 123 of 80, x1.5).
+        // score graded by prosperity against the level target (123 of level 1's 30: x1.5).
         [Fact]
         public void Job32_LevelScore_ProsperityShareGradedByTarget()
         {
             var ideas = Client.Ins.HomeCallForIdeas;
-            ideas.CurEditorLevel = 3;
 
-            var manager = ManagerWithRoom<HomeCallForIdeasManager>(10006, 10003);
+            var manager = ManagerWithRoom<HomeCallForIdeasManager>();
             Assert.Same(ideas, Client.Ins.HomeDesign);
             manager.CalculateScore();
-            Assert.Equal(35, manager.ScoreBase + manager.ScoreStyle + manager.ScoreSpecial);
-            Assert.Equal(52, manager.ScoreProsperity);
-            Assert.Equal(87, manager.ScoreTotal);
+            Assert.Equal(11, manager.ScoreBase + manager.ScoreStyle + manager.ScoreSpecial);
+            Assert.Equal(16, manager.ScoreProsperity);
+            Assert.Equal(27, manager.ScoreTotal);
         }
 
         // Job 31: today's topic comes from the server; a design may be scored today; the daily

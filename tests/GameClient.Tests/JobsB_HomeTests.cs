@@ -7,11 +7,8 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>
-    /// Jobs 22-28: the manor (entry, spots, decorating, shop, selling, upgrade, blind box), on the shipped
-    /// home tables: room 1 holds spots 1-3 (defaults 10001-10003), spot 4 of room 2 opens wall 3; home
-    /// levels of 100 and 400 exp; furniture 10006-10008 in blind box 1 from home levels 3 and 4.
-    /// </summary>
+    /// <summary>Jobs 24-28, 30, 33: the manor's rules on the shipped config DB (entering home and restoring a
+    /// spot run from the start: Start_HomeTests).</summary>
     [Collection("Engine")]
     public class JobsB_HomeTests : System.IDisposable
     {
@@ -28,59 +25,19 @@ namespace GameClient.Tests
             _client.Dispose();
         }
 
-        // Job 22: the island tile opens the way home only once home is unlocked.
-        [Fact]
-        public void Job22_HomeTile_ShowsTheWayHomeOnceUnlocked()
-        {
-            var go = new GameObject("HomeTile");
-            var tile = go.AddComponent<HomeTile>();
-            tile.obj_GoHome = new GameObject("GoHome");
-            tile.obj_GoHome.AddComponent<BoxCollider2D>().enabled = false;
-
-            _home.UnlockHomeFunction();
-            tile.Init();
-            Assert.True(tile.obj_GoHome.activeSelf);
-            Assert.True(tile.boxCollider.enabled);
-
-            // A closed gate ignores the tap: the tile stays clickable, no scene load starts.
-            tile.isCanGoinHome(false);
-            tile.OnBtnGoHomeClick();
-            Assert.True(tile.boxCollider.enabled);
-            Object.DestroyImmediate(go);
-            Object.DestroyImmediate(tile.obj_GoHome);
-        }
-
-        // Job 23: restoring a spot places its default furniture, opens its walls and gives the exp.
-        [Fact]
-        public void Job23_UnlockDecoratePos_PlacesTheDefaultItem()
-        {
-            bool done = false;
-            _home.UnlockDecoratePos(4, () => done = true);
-
-            Assert.True(done);
-            var pos = _home.GetDecoratePosInfo(4);
-            Assert.True(pos.IsUnlock);
-            Assert.Equal(10004, pos.DecorateItemID);
-            Assert.True(_home.GetWallInfo(3).IsUnlock);
-            var bag = _home.GetDecorateItemBagInfo(10004);
-            Assert.Equal(1, bag.TotalNum);
-            Assert.Equal(0, bag.LeftNum);
-            Assert.Equal(20, _home.Vo.Exp);
-        }
-
         // Job 24: swapping furniture on a spot moves items between the spot and the bag, and
         // giving up the edit (HomeManager.GiveUpChange) restores the snapshot.
         [Fact]
         public void Job24_Decorate_SwapAndGiveUpRestoresTheSnapshot()
         {
-            _home.UnlockDecoratePos(1);
-            _home.AddOneDecorate(10002);
+            _home.UnlockDecoratePos(1801001);
+            _home.AddOneDecorate(10006);
             _home.CreateTemp();
 
-            _home.ChangeDecoratePosItem(1, 10002);
-            Assert.Equal(10002, _home.GetDecoratePosInfo(1).DecorateItemID);
+            _home.ChangeDecoratePosItem(1801001, 10006);
+            Assert.Equal(10006, _home.GetDecoratePosInfo(1801001).DecorateItemID);
             Assert.Equal(1, _home.GetDecorateItemBagInfo(10001).LeftNum);
-            Assert.Equal(0, _home.GetDecorateItemBagInfo(10002).LeftNum);
+            Assert.Equal(0, _home.GetDecorateItemBagInfo(10006).LeftNum);
 
             var go = new GameObject("HomeManager");
             go.SetActive(false);
@@ -88,9 +45,9 @@ namespace GameClient.Tests
             manager.GiveUpChange();
             Object.DestroyImmediate(go);
 
-            Assert.Equal(10001, _home.GetDecoratePosInfo(1).DecorateItemID);
+            Assert.Equal(10001, _home.GetDecoratePosInfo(1801001).DecorateItemID);
             Assert.Equal(0, _home.GetDecorateItemBagInfo(10001).LeftNum);
-            Assert.Equal(1, _home.GetDecorateItemBagInfo(10002).LeftNum);
+            Assert.Equal(1, _home.GetDecorateItemBagInfo(10006).LeftNum);
         }
 
         // Job 25: a shop buy with points takes the points first; the first copy of an item
@@ -98,22 +55,19 @@ namespace GameClient.Tests
         [Fact]
         public void Job25_ShopBuyWithPoints_FirstCopyGivesExpAndBadge()
         {
-            int points = _home.Vo.ExchangePoint;
-            Assert.False(_home.Vo.SpendExchangePoint(points + 1));
-            Assert.Equal(points, _home.Vo.ExchangePoint);
+            Assert.False(_home.Vo.SpendExchangePoint(101));
+            Assert.Equal(100, _home.Vo.ExchangePoint);
 
-            // Wall trim 1110003 sells for 24 points and brings 9 exp, 5% more from VIP 1, rounded up.
-            Client.Ins.Player.Me.VipLevel = new VIPLevel(1);
-            Assert.True(_home.Vo.SpendExchangePoint(24));
-            _home.AddUnknownTypeDecorate(1110003);
-            Assert.Equal(points - 24, _home.Vo.ExchangePoint);
-            Assert.Equal(1, _home.GetTrimBagInfo(1110003).TotalNum);
-            Assert.True(_home.HasNewDecorateTag(1110003));
+            Assert.True(_home.Vo.SpendExchangePoint(60));
+            _home.AddUnknownTypeDecorate(1100001);
+            Assert.Equal(40, _home.Vo.ExchangePoint);
+            Assert.Equal(1, _home.GetTrimBagInfo(1100001).TotalNum);
+            Assert.True(_home.HasNewDecorateTag(1100001));
             int exp = _home.Vo.Exp;
-            Assert.Equal(10, exp);
+            Assert.Equal(3, exp);
 
-            _home.AddUnknownTypeDecorate(1110003);
-            Assert.Equal(2, _home.GetTrimBagInfo(1110003).TotalNum);
+            _home.AddUnknownTypeDecorate(1100001);
+            Assert.Equal(2, _home.GetTrimBagInfo(1100001).TotalNum);
             Assert.Equal(exp, _home.Vo.Exp);
             Assert.Equal(1, _home.GetNewDecorateTagNum());
         }
@@ -127,7 +81,7 @@ namespace GameClient.Tests
             var unused = new DecorateSellInfo(_home.GetDecorateItemBagInfo(10002));
             Assert.Equal(1, unused.CanSellNum);
 
-            _home.UnlockDecoratePos(1);
+            _home.UnlockDecoratePos(1801001);
             _home.AddOneDecorate(10001);
             var placed = new DecorateSellInfo(_home.GetDecorateItemBagInfo(10001));
             Assert.Equal(1, placed.CanSellNum);
@@ -143,31 +97,31 @@ namespace GameClient.Tests
             Assert.Equal(30, _home.Vo.Exp);
             Assert.Equal(400, _home.GetMaxExp());
             Assert.Equal(130, _home.GetProsperity());
-            Assert.True(_home.HaveLevel(2));
+            Assert.True(_home.HaveLevel(5));
             Assert.False(_home.HaveLevel(6));
         }
 
-        // Job 28: the blind box draws only decorations unlocked at the home level, and prefers
-        // ones never had when the player's "new decoration" chance is certain.
+        // Job 28: the blind box (box 1) draws only decorations unlocked at the home level, and
+        // prefers ones never had when the player's "new decoration" chance is certain.
         [Fact]
         public void Job28_BlindBox_DrawsUnlockedAndPrefersNew()
         {
             _home.Vo.Level = 4;
             _home.AddOneDecorate(10006);
-            _home.AddOneDecorate(10008);
+            _home.AddOneDecorate(10007);
             Client.Ins.Player.CanGetNewDecorate = 6;
             var fresh = Client.Ins.Reward.GetBoxDecorateRewards(5, 1);
             Assert.Equal(5, fresh.Count);
-            Assert.All(fresh, id => Assert.Equal(10007, id));
+            Assert.All(fresh, id => Assert.Equal(10008, id));
 
-            _home.Vo.Level = 3;
+            // The box's trims (1110002, 1110003) come at home level 5.
             Client.Ins.Player.CanGetNewDecorate = -4;
             var any = Client.Ins.Reward.GetBoxDecorateRewards(20, 1);
             Assert.Equal(20, any.Count);
-            Assert.All(any, id => Assert.Equal(10006, id));
+            Assert.All(any, id => Assert.Contains(id, new[] { 10006, 10007, 10008 }));
 
             _home.AddUnknownTypeDecorate(fresh[0]);
-            Assert.Equal(1, _home.GetDecorateItemBagInfo(10007).TotalNum);
+            Assert.Equal(1, _home.GetDecorateItemBagInfo(10008).TotalNum);
         }
 
         // Job 30 rules: an NPC home refills one cake per 4 h since the last eat (capped), an
@@ -226,9 +180,9 @@ namespace GameClient.Tests
             Assert.True((bool)draw.Invoke(dialog, null));
             Assert.Equal(1, activity.BestCount);
 
-            activity.WishID = new System.Collections.Generic.List<int> { 1110001 };
+            activity.WishID = new System.Collections.Generic.List<int> { 1100001 };
             typeof(UI.DrawCardDialog).GetMethod("InitReward", flags).Invoke(dialog, new object[] { new System.Collections.Generic.List<bool> { true } });
-            Assert.Equal(1, _home.GetTrimBagInfo(1110001).TotalNum);
+            Assert.Equal(1, _home.GetTrimBagInfo(1100001).TotalNum);
             Object.DestroyImmediate(go);
         }
     }

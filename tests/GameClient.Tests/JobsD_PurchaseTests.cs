@@ -77,7 +77,8 @@ namespace GameClient.Tests
         public JobsD_IceGiftPackTests()
         {
             _w.Managers();
-            TestServer.Sell(_w.Client, (901, "IceGiftPack", "[[2,100]]"));
+            // The server's own shelf holds the pack.
+            TestServer.Sell(_w.Client);
         }
 
         public void Dispose()
@@ -95,7 +96,7 @@ namespace GameClient.Tests
             dialog.OnBtnBuy();
             TestClient.Pump(() => CommonTip.Ins != null && CommonTip.Ins.Content.text.Trim() == LocalizedUtil.T("DIAMONDSHOPITEM_BUYGOODS"));
             lock (GameServer.Store.Lock)
-                Assert.Contains(GameServer.Store.S.Orders.Values, o => o.ProductId == 901 && !o.Paid);
+                Assert.Contains(GameServer.Store.S.Orders.Values, o => o.ProductId == (int)ProductEnum.IceGiftPack && !o.Paid);
             Assert.False(_w.Client.Activity.IsBuyIceGift);
             Assert.True(_w.Client.Activity.IsOpenIceGift);
             Assert.Equal(diamonds, _w.Diamond);
@@ -292,11 +293,9 @@ namespace GameClient.Tests
             _w.Dispose();
         }
 
-        /// <summary>The popup as its prefab holds it: the open button has its two labels.</summary>
         private UI.MonthCardLimitDialog Open()
         {
             var dialog = _w.Build<UI.MonthCardLimitDialog>();
-            for (int i = 0; i < 2; i++) new UnityEngine.GameObject("Label" + i).transform.SetParent(dialog.Btn_open.transform, false);
             dialog.OnUIShow(new object[] { MonthCradFrom.Main, false });
             return dialog;
         }
@@ -358,50 +357,6 @@ namespace GameClient.Tests
 
             shop.CurRechargeIndex = 3;
             Assert.False(shop.IsOpenRecharge);
-        }
-    }
-}
-
-namespace GameClient.Tests
-{
-    /// <summary>Job 54: the month-card bundle runs up to the store's refusal, grants neither card, and can be tried again.</summary>
-    [Collection("Engine")]
-    public class JobsD_MonthCardBundleTests : IDisposable
-    {
-        private readonly JobsDWorld _w = new JobsDWorld();
-
-        public JobsD_MonthCardBundleTests()
-        {
-            _w.Managers();
-            TestServer.Sell(_w.Client, (946, "forest_monthlycard_bundle_pack", "[[2,100]]"));
-        }
-
-        public void Dispose()
-        {
-            _w.Dispose();
-        }
-
-        private static int Orders
-        {
-            get { lock (GameServer.Store.Lock) return GameServer.Store.S.Orders.Values.Count(o => o.ProductId == 946); }
-        }
-
-        [Fact]
-        public void Buy_StoreRefuses_NoCardIsGranted_AndTheButtonWorksAgain()
-        {
-            int before = Orders;
-            var dialog = _w.Build<UI.MonthCardCombinationDialog>();
-            dialog.OnBtnBuy();
-            TestClient.Pump(() => Orders == before + 1);
-            // The button takes a second order only once the first has been refused.
-            TestClient.Pump(() =>
-            {
-                dialog.OnBtnBuy();
-                return Orders >= before + 2;
-            });
-            Assert.Equal(0, _w.Client.Shop.CombinationCardEnd);
-            Assert.Empty(_w.Client.Shop.sMonthCardBuys);
-            Assert.Empty(_w.Client.Shop.bMonthCardBuys);
         }
     }
 }

@@ -61,7 +61,7 @@ namespace GameClient.Tests
 
             dialog.OnClickCommit();
             TestClient.Pump(() => UnityEngine.Object.FindObjectOfType<RateUsDialog>() == null);
-            Assert.Equal(1, ModMenu.Ins.Count);
+            Assert.Equal(1, System.Linq.Enumerable.Sum(ModMenu.Ins.Pages, p => p.Count));
         }
     }
 
@@ -108,9 +108,6 @@ namespace GameClient.Tests
         public void OpenMonthCardTrial_OffersTheTrialBeforeTheFourthLoginDay()
         {
             _w.EndFirstGuide();
-            // The popup's open button holds its two labels (not in the shipped prefab yet).
-            var open = Resources.Load<GameObject>("UI/MonthCard/MonthCardLimitDialog").GetComponent<MonthCardLimitDialog>().Btn_open;
-            for (int i = 0; i < 2; i++) new GameObject("Label" + i).transform.SetParent(open.transform, false);
             // The first 15 minutes' taste of the month card are over, no trial taken yet.
             var shop = _w.Client.Shop;
             shop.isOpenMonthCard = true;

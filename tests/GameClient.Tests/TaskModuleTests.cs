@@ -67,4 +67,38 @@ namespace GameClient.Tests
             Assert.All(fresh, t => Assert.Equal(0, t.Progress));
         }
     }
+
+    /// <summary>Today's daily tasks (the shipped Misc draws three of the four daily rows of Task), done as the board reports them.</summary>
+    internal static class JobsADaily
+    {
+        public static List<TaskInfo> Today(JobsAWorld w)
+        {
+            w.Client.Tasks.OpenDailyTask = true;
+            var tasks = w.Client.Tasks.GetDailyTask();
+            Assert.Equal(3, tasks.Count);
+            return tasks;
+        }
+
+        /// <summary>The events the board raises for the task's goal: coins collected or spent, trees hit, orders eaten.</summary>
+        public static void Do(JobsAWorld w, TaskInfo task)
+        {
+            int goal = (int)task.Data.TaskNum;
+            switch (task.Data.TaskType)
+            {
+                case TaskType.CollectCoin:
+                    w.Client.Player.AddCoinFly(goal);
+                    break;
+                case TaskType.UseCoin:
+                    w.Give(ItemType.Gold, goal);
+                    Assert.True(w.Client.Player.SpendCoin(goal));
+                    break;
+                case TaskType.HitTree:
+                    for (int i = 0; i < goal; i++) TaskEvent.EventHitTree.Trigger(0);
+                    break;
+                default:
+                    for (int i = 0; i < goal; i++) TaskEvent.EventOnCompleteOrder.Trigger(0);
+                    break;
+            }
+        }
+    }
 }

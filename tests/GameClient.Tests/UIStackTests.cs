@@ -73,12 +73,12 @@ namespace GameClient.Tests
             Lock();
             OrderDialog.Show();
             Lock();
-            Assert.Equal(4, _stack.Count);
+            Assert.Equal(4, System.Linq.Enumerable.Sum(_stack.Pages, p => p.Count));
 
             _stack.BackTo(_main, true);
 
             Assert.Same(_main, _stack.Pages.Peek().Last.Value);
-            Assert.Equal(1, _stack.Count);
+            Assert.Equal(1, System.Linq.Enumerable.Sum(_stack.Pages, p => p.Count));
             Assert.True(VipAreaLockDialog.Ins == null);
         }
 
@@ -90,17 +90,16 @@ namespace GameClient.Tests
             _stack.BackTo(null, true);
 
             Assert.Equal(0, _stack.PagesCount);
-            Assert.Equal(0, _stack.Count);
         }
 
         [Fact]
         public void Back_KeepsTheInstanceInThePoolForTheNextOpen()
         {
-            var first = Lock()[0].gameObject;
+            var first = System.Linq.Enumerable.First(Lock()).gameObject;
             _stack.Back();
             Assert.False(first.activeSelf);
 
-            var second = Lock()[0].gameObject;
+            var second = System.Linq.Enumerable.First(Lock()).gameObject;
 
             Assert.Same(first, second);
             Assert.True(second.activeSelf);

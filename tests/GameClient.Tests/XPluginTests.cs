@@ -62,7 +62,7 @@ namespace GameClient.Tests
             }
             finally
             {
-                PlayerPrefsAES.DeleteKey(key);
+                UnityEngine.PlayerPrefs.DeleteKey(key);
             }
 
             Assert.False(PlayerPrefsAES.hasKey(key));

@@ -9,8 +9,8 @@
 //   EngineHost.Tick(float dt)                           runs one frame of dt seconds
 //   EngineHost.Build(string name, params string[] componentTypes) a live root object built like a prefab file
 //                                                       (inside a scene builder, woken once the scene is built)
-//   EngineHost.SetPaused(bool) / EngineHost.QuitRequested / EngineHost.Shutdown()
-// One frame: pending scene loads, FixedUpdate, Start, Update, coroutines, Invoke, LateUpdate, end-of-frame
+//   EngineHost.SetPaused(bool) / EngineHost.QuitRequested / EngineHost.Loading / EngineHost.Shutdown()
+// One frame: pending scene loads, the touch screen's next step (TouchScreen), FixedUpdate, Start, Update, coroutines, Invoke, LateUpdate, end-of-frame
 // coroutines, then the objects Destroy()ed during the frame are destroyed.
 using System;
 using System.Collections;
@@ -89,6 +89,9 @@ namespace UnityEngine
         /// <summary>A live root object with these components (type names as in a prefab file), references filled.</summary>
         public static GameObject Build(string name, params string[] componentTypes) { return Prefabs.Build(name, componentTypes, true); }
 
+        /// <summary>A scene load or a web request is under way.</summary>
+        public static bool Loading { get { return SceneManagement.SceneManager.Loading || Networking.UnityWebRequest.s_InFlight > 0; } }
+
         public static bool QuitRequested { get; internal set; }
         public static bool IsPaused { get; private set; }
 
@@ -100,11 +103,14 @@ namespace UnityEngine
             foreach (Component c in LiveBehaviours()) Messages.CallWithArg(c, "OnApplicationFocus", !paused);
         }
 
-        /// <summary>OnApplicationQuit to the live components, then every object is destroyed.</summary>
+        /// <summary>OnApplicationQuit to the live components, then every object is destroyed, newest first (what
+        /// the code written for Unity survives: a dialog opened later goes before the Client, the Client before
+        /// the Utility it was made after).</summary>
         public static void Shutdown()
         {
             foreach (Component c in LiveBehaviours()) Messages.Call(c, "OnApplicationQuit");
-            foreach (GameObject root in Roots().ToArray()) Object.DestroyImmediate(root);
+            foreach (GameObject go in Roots().SelectMany(r => r.Walk(true)).OrderByDescending(g => g.GetInstanceID()).ToArray())
+                if (go) Object.DestroyImmediate(go);
         }
 
         /// <summary>Queues an action for the main thread (run at the start of the next frame).</summary>
@@ -126,6 +132,7 @@ namespace UnityEngine
             foreach (Action a in posted) Guard(a);
 
             SceneManagement.SceneManager.ProcessPending();
+            TouchScreen.NextFrame();
 
             s_FixedAccumulator += Time.deltaTime;
             int steps = 0;

@@ -126,13 +126,17 @@ namespace XPlugin.Data.Json
                 case IDictionary dict:
                     var obj = new JObject();
                     foreach (DictionaryEntry entry in dict)
+                    {
                         obj[Convert.ToString(entry.Key, CultureInfo.InvariantCulture)] = Create(entry.Value);
+                    }
                     return obj;
                 case IEnumerable seq:
                     return new JArray(seq);
                 case IConvertible conv:
                     if (conv.GetTypeCode() >= TypeCode.SByte && conv.GetTypeCode() <= TypeCode.UInt64)
+                    {
                         return new JToken(Convert.ToInt64(conv, CultureInfo.InvariantCulture));
+                    }
                     break;
             }
 
@@ -143,18 +147,26 @@ namespace XPlugin.Data.Json
         {
             // Goes through the float's shortest text so 0.1f is stored as 0.1, not 0.100000001490116.
             if (float.IsNaN(f) || float.IsInfinity(f))
+            {
                 return new JToken((double)f);
+            }
             return new JToken(double.Parse(f.ToString("R", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture));
         }
 
         private static long ClampToLong(double d)
         {
             if (double.IsNaN(d))
+            {
                 return 0;
+            }
             if (d >= long.MaxValue)
+            {
                 return long.MaxValue;
+            }
             if (d <= long.MinValue)
+            {
                 return long.MinValue;
+            }
             return (long)d;
         }
 
@@ -167,7 +179,9 @@ namespace XPlugin.Data.Json
         {
             var reader = new JsonReader(json);
             if (!reader.Read())
+            {
                 throw new JsonException("Empty JSON text");
+            }
             var token = ReadValue(reader);
             reader.Read(); // checks nothing follows the value
             return token;
@@ -179,7 +193,9 @@ namespace XPlugin.Data.Json
         public static JToken OptParse(string json)
         {
             if (string.IsNullOrEmpty(json))
+            {
                 return null;
+            }
             try
             {
                 return Parse(json);
@@ -207,7 +223,9 @@ namespace XPlugin.Data.Json
                 case JsonToken.ArrayStart:
                     var arr = new JArray();
                     while (reader.Read() && reader.Token != JsonToken.ArrayEnd)
+                    {
                         arr.Add(ReadValue(reader));
+                    }
                     return arr;
                 case JsonToken.Int:
                     return new JToken((int)reader.Value);
@@ -242,16 +260,10 @@ namespace XPlugin.Data.Json
         public bool IsValid => !IsNull;
 
         public bool IsNone => type == JType.None;
-        public bool IsBool => type == JType.Bool;
         public bool IsNumber => type == JType.Number;
         public bool IsString => type == JType.String;
         public bool IsObject => type == JType.Object;
         public bool IsArray => type == JType.Array;
-
-        /// <summary>
-        /// True for a whole number read or written as one.
-        /// </summary>
-        public bool IsInteger => type == JType.Number && isInteger;
 
         /// <summary>
         /// True for null/None, an empty string and an object or array without items.
@@ -297,8 +309,6 @@ namespace XPlugin.Data.Json
 
         public virtual int Count => 0;
 
-        public virtual ICollection<string> Keys => new List<string>();
-
         public virtual IEnumerator<JToken> GetEnumerator()
         {
             yield break;
@@ -316,7 +326,9 @@ namespace XPlugin.Data.Json
         public int OptInt(int def = 0)
         {
             if (type != JType.Number)
+            {
                 return def;
+            }
             return isInteger ? unchecked((int)longValue) : (int)doubleValue;
         }
 
@@ -328,11 +340,6 @@ namespace XPlugin.Data.Json
         public float OptFloat(float def = 0f)
         {
             return type == JType.Number ? (float)doubleValue : def;
-        }
-
-        public double OptDouble(double def = 0d)
-        {
-            return type == JType.Number ? doubleValue : def;
         }
 
         public bool OptBool(bool def = false)
@@ -388,7 +395,9 @@ namespace XPlugin.Data.Json
             }
 
             if (type == JType.String && Enum.TryParse(stringValue, true, out value))
+            {
                 return true;
+            }
             value = default(T);
             return false;
         }
@@ -430,7 +439,9 @@ namespace XPlugin.Data.Json
         public string AsString()
         {
             if (type == JType.Null)
+            {
                 return null;
+            }
             Expect(JType.String);
             return stringValue;
         }
@@ -450,14 +461,18 @@ namespace XPlugin.Data.Json
         public T AsEnum<T>() where T : struct, Enum
         {
             if (!TryEnum(out T value))
+            {
                 throw new JsonException(Describe() + " is not a " + typeof(T).Name);
+            }
             return value;
         }
 
         private void Expect(JType wanted)
         {
             if (type != wanted)
+            {
                 throw new JsonException(Describe() + " is not a " + wanted);
+            }
         }
 
         private string Describe()
@@ -482,9 +497,13 @@ namespace XPlugin.Data.Json
                     return boolValue;
                 case JType.Number:
                     if (!isInteger)
+                    {
                         return doubleValue;
+                    }
                     if (longValue >= int.MinValue && longValue <= int.MaxValue)
+                    {
                         return (int)longValue;
+                    }
                     return longValue;
                 case JType.String:
                     return stringValue;
@@ -506,11 +525,6 @@ namespace XPlugin.Data.Json
             return this as JObject;
         }
 
-        public JArray GetArray()
-        {
-            return this as JArray;
-        }
-
         #endregion
 
         #region Conversions
@@ -519,15 +533,10 @@ namespace XPlugin.Data.Json
         public static implicit operator JToken(int value) => new JToken(value);
         public static implicit operator JToken(long value) => new JToken(value);
         public static implicit operator JToken(float value) => FromFloat(value);
-        public static implicit operator JToken(double value) => new JToken(value);
         public static implicit operator JToken(string value) => new JToken(value);
 
         public static explicit operator int(JToken token) => token.AsInt();
-        public static explicit operator long(JToken token) => token.AsLong();
-        public static explicit operator float(JToken token) => token.AsFloat();
-        public static explicit operator double(JToken token) => token.AsDouble();
         public static explicit operator bool(JToken token) => token.AsBool();
-        public static explicit operator string(JToken token) => token?.AsString();
 
         #endregion
 
@@ -541,9 +550,13 @@ namespace XPlugin.Data.Json
         public static bool operator ==(JToken a, JToken b)
         {
             if (ReferenceEquals(a, b))
+            {
                 return true;
+            }
             if (ReferenceEquals(a, null) || ReferenceEquals(b, null))
+            {
                 return false;
+            }
             return a.ValueEquals(b);
         }
 
@@ -578,9 +591,13 @@ namespace XPlugin.Data.Json
         private bool ValueEquals(JToken other)
         {
             if (IsNull && other.IsNull)
+            {
                 return true;
+            }
             if (type != other.type)
+            {
                 return false;
+            }
             switch (type)
             {
                 case JType.Bool:
@@ -639,9 +656,13 @@ namespace XPlugin.Data.Json
                     break;
                 case JType.Number:
                     if (isInteger)
+                    {
                         writer.Write(longValue);
+                    }
                     else
+                    {
                         writer.Write(doubleValue);
+                    }
                     break;
                 case JType.String:
                     writer.Write(stringValue);

@@ -16,14 +16,12 @@ namespace GameClient.Tests
 
         public JobsB_DesignTests()
         {
-            JobsB.InitShippedHome();
             Client.Ins.Home.Vo.Exp = 123; // prosperity 123
         }
 
         public void Dispose()
         {
             foreach (var go in _objects) Object.DestroyImmediate(go);
-            JobsB.Logout();
             _client.Dispose();
         }
 
@@ -52,7 +50,6 @@ namespace GameClient.Tests
         public void Job31_ContestScore_BaseStyleTargetProsperity()
         {
             var design = Client.Ins.HomeStarDesign;
-            design.InitData(JobsB.ShippedDb(), new JObject(), null);
             design.CurActivityID = 1;
 
             var manager = ManagerWithRoom<HomeStarDesignManager>();
@@ -70,8 +67,6 @@ namespace GameClient.Tests
         public void Job32_LevelScore_ProsperityShareGradedByTarget()
         {
             var ideas = Client.Ins.HomeCallForIdeas;
-            ideas.InitData(JobsB.ShippedDb(), new JObject(), null);
-            ideas.InitJson(new JObject());
 
             var manager = ManagerWithRoom<HomeCallForIdeasManager>();
             Assert.Same(ideas, Client.Ins.HomeDesign);
@@ -86,7 +81,6 @@ namespace GameClient.Tests
         [Fact]
         public void Job31_Contest_SubmitScoreAndDailyRank()
         {
-            JobsB.LoginClient("Me");
             var bob = TestServer.NewPlayer("Bob");
             var design = Client.Ins.HomeStarDesign;
             bool done = false;

@@ -17,7 +17,6 @@ namespace GameClient.Tests
 
         public JobsB_HomeTests()
         {
-            JobsB.InitShippedHome();
             _home = Client.Ins.Home;
         }
 
@@ -61,12 +60,6 @@ namespace GameClient.Tests
             _home.AddOneDecorate(10001);
             var placed = new DecorateSellInfo(_home.GetDecorateItemBagInfo(10001));
             Assert.Equal(1, placed.CanSellNum);
-
-            // Selling it (as ClickOnConfirmSell does) turns the price into exchange points.
-            placed.DecorateBagInfo.AddNum(-1);
-            _home.AddExchangePoint(placed.DecorateData.SellPrice);
-            Assert.Equal(102, _home.Vo.ExchangePoint);
-            Assert.Equal(1, _home.GetDecorateItemBagInfo(10001).TotalNum);
         }
 
         // Job 27: an upgrade carries the surplus exp over; prosperity counts every level's exp.

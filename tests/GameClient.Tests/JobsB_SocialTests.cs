@@ -14,14 +14,12 @@ namespace GameClient.Tests
 
         public JobsB_SocialTests()
         {
-            JobsB.InitHome();
-            _me = JobsB.LoginClient("Me")["id"].AsInt();
+            _me = Client.Ins.Player.Me.ID;
             _bob = TestServer.NewPlayer("Bob");
         }
 
         public void Dispose()
         {
-            JobsB.Logout();
             _client.Dispose();
         }
 

@@ -203,6 +203,25 @@ namespace GameClient.Tests
             Assert.Equal(1, shop.CurRechargeIndex);
         }
 
+        // Job 57: the month cards' opening also opens the first-charge pack; its icon opens the hot-fix dialog
+        // with the three days' rewards; buying is refused (no claim opens) and the close button shuts it.
+        [Fact]
+        public void Job57_FirstCharge_PurchaseRefused()
+        {
+            BootPastTutorial();
+            Client.Ins.Shop.UnlockFirstCharge();
+            Assert.True(StartWorld.Pump(() => MainDialog.Ins.firstCharge.gameObject.activeInHierarchy), "no first-charge icon");
+            Tap(MainDialog.Ins.firstCharge.gameObject);
+            const string dialog = "CanvasNode/ModMenu/FirstChargeDialog(Clone)";
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "/btnState/Buy") != null), "the first-charge pack never showed");
+            Assert.Equal(2, TouchScreen.Find(dialog + "/layouts#0").transform.childCount);
+            BuyRefused(dialog + "/btnState/Buy");
+            Assert.Equal(0, Client.Ins.Shop.firstChargeBuyTime);
+            Assert.Empty(Client.Ins.Shop.firstChargeGetTime);
+            Tap(dialog + "/closeBtn");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog) == null), "the first-charge pack never closed");
+        }
+
         public void Dispose()
         {
             StartWorld.Quit();

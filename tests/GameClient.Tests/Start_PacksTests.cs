@@ -222,6 +222,30 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog) == null), "the first-charge pack never closed");
         }
 
+        // Job 56: the VIP dialog's exchange button opens the exchange; a malformed order number is refused
+        // before any request, an order number the server knows gives its VIP exp once.
+        [Fact]
+        public void Job56_VipExchange_GivesTheOrdersExpOnce()
+        {
+            BootPastTutorial();
+            const string order = "GPA.1234-5678-9012-34567";
+            lock (GameServer.Store.Lock) GameServer.Store.S.ExchangeCodes[order] = 50;
+            int exp = GameServer.Store.Get(Client.Ins.Player.ID).VipExp;
+            VIPExchangeDialog.Show();
+            const string dialog = "CanvasNode/ModMenu/VIPExchangeDialog(Clone)";
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "/getRewardBtn") != null), "the exchange never showed");
+            var field = TouchScreen.Find(dialog + "/inputField").GetComponent<UnityEngine.UI.InputField>();
+            TouchScreen.Type(field, "GPA.1234");
+            Assert.True(StartWorld.Pump(() => !TouchScreen.Busy));
+            Tap(dialog + "/getRewardBtn");
+            Assert.Equal(LocalizedUtil.T("VIPEXCHANGEDIALOG_ONCLICKGETREWARD_1"), CommonTip.Ins.Content.text.Trim());
+            TouchScreen.Type(field, order);
+            Assert.True(StartWorld.Pump(() => !TouchScreen.Busy));
+            Tap(dialog + "/getRewardBtn");
+            Assert.True(StartWorld.Pump(() => GameServer.Store.Get(Client.Ins.Player.ID).VipExp == exp + 50 && string.IsNullOrEmpty(field.text)), "the order's exp never came");
+            Assert.Empty(GameServer.Store.S.ExchangeCodes);
+        }
+
         public void Dispose()
         {
             StartWorld.Quit();

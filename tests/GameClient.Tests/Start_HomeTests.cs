@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using GameClient;
 using Game;
 using UI;
 using UnityEngine;
@@ -6,7 +8,8 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 22-33 from the start: the manor of a player past the tutorial.</summary>
+    /// <summary>Jobs 22-33 from the start: the manor of a player past the tutorial. The class's tests run in one
+    /// process and meet the same player on the server (one device a process): each uses pieces of its own.</summary>
     public class Start_HomeTests : IDisposable
     {
         /// <summary>Boots to the main screen with the tutorial behind the player (as its last step leaves
@@ -23,6 +26,19 @@ namespace GameClient.Tests
             ModTask.Ins.BackTo(null, true);
             Assert.True(StartWorld.Wait(() => HomeTileManager.Ins != null));
             HomeTileManager.Ins.home.RefreshState();
+        }
+
+        /// <summary>A player's tap on the object, run until the touch is played.</summary>
+        static void Tap(GameObject go)
+        {
+            Assert.True(go.activeInHierarchy, go.name + " is not on screen\n" + TouchScreen.Describe());
+            TouchScreen.Tap(go);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
+        }
+
+        static GameObject Board(string button)
+        {
+            return HomeMainBoard.Ins.transform.Find(button).gameObject;
         }
 
         static void GoHome()
@@ -83,6 +99,280 @@ namespace GameClient.Tests
             Assert.True(Client.Ins.Home.GetDecoratePosInfo(1801001).IsUnlock);
             Assert.Equal(10002, Client.Ins.Home.GetDecoratePosInfo(1801002).DecorateItemID);
             Assert.Equal(exp + 15, Client.Ins.Home.Vo.Exp);
+        }
+
+        // Job 25: the shop (the board's shop button) sells level-1 goods for diamonds and points, each once; the
+        // video refresh waits on an ad that never finishes; the diamond refresh (once the day's videos are
+        // watched) asks 99 diamonds: refused short of them, then new goods. Kept after a restart.
+        [Fact]
+        public void Job25_DecorationShop()
+        {
+            BootPastTutorial();
+            GoHome();
+            var home = Client.Ins.Home;
+            Tap(Board("btnShop"));
+            Assert.True(StartWorld.Wait(() => HomeShopDialog.Ins != null && HomeShopDialog.Ins.CreatePos.childCount == 4), "no goods");
+            int diamonds = Client.Ins.Player.Diamond, points = home.Vo.ExchangePoint;
+            foreach (var item in HomeShopDialog.Ins.CreatePos.GetComponentsInChildren<HomeShopGoodItem>())
+            {
+                Tap(item.BtnBuy);
+                Assert.True(StartWorld.Wait(() => item.BtnBuyGray.activeSelf && !HomeShopDialog.Ins.ClickMask.activeSelf), "not sold out after a buy");
+            }
+            Assert.Equal(diamonds - 10 - 15, Client.Ins.Player.Diamond);
+            Assert.Equal(points - 12 - 20, home.Vo.ExchangePoint);
+            Assert.Equal("" + (points - 32), HomeShopDialog.Ins.Text_DecoratePoint.text);
+            Assert.Equal(1, home.GetTrimBagInfo(1100004).TotalNum);
+            Assert.Equal(1, home.GetDecorateItemBagInfo(10010).TotalNum);
+            Assert.Equal(1, home.GetDecorateItemBagInfo(10009).TotalNum);
+            Assert.Equal(4 + 12 + 5 + 8, home.Vo.Exp);
+
+            // The video refresh: the ad stand-in never finishes one, nothing changes.
+            Tap(HomeShopDialog.Ins.videoRefresh);
+            Assert.Equal(0, Client.Ins.Shop.HomeShopWatchTimes);
+            Assert.True(HomeShopDialog.Ins.CreatePos.GetChild(0).GetComponent<HomeShopGoodItem>().BtnBuyGray.activeSelf);
+
+            // With the day's videos watched the shop offers the diamond refresh.
+            Client.Ins.Shop.HomeShopWatchTimes = Client.Ins.Config.IntControlVideoTimes;
+            Tap(HomeShopDialog.Ins.closeBtn);
+            Assert.True(StartWorld.Wait(() => HomeShopDialog.Ins == null));
+            Tap(Board("btnShop"));
+            Assert.True(StartWorld.Wait(() => HomeShopDialog.Ins != null));
+            Tap(HomeShopDialog.Ins.diamondRefresh);
+            Assert.True(StartWorld.Wait(() => HomeShopRefreshDialog.Ins != null));
+            Tap(HomeShopRefreshDialog.Ins.transform.Find("BtnRefresh").gameObject);
+            Assert.True(StartWorld.Wait(() => DiamondShopDialog.Ins != null), "too few diamonds: no diamond shop");
+            Assert.Equal(diamonds - 25, Client.Ins.Player.Diamond);
+            DiamondShopDialog.Ins.OnClickBack();
+            Assert.True(StartWorld.Wait(() => DiamondShopDialog.Ins == null));
+            Client.Ins.Item.FindItemByType(ItemType.Diamond).ChangeAmount(100);
+            Tap(HomeShopRefreshDialog.Ins.transform.Find("BtnRefresh").gameObject);
+            Assert.True(StartWorld.Wait(() => HomeShopRefreshDialog.Ins == null));
+            Assert.Equal(diamonds - 25 + 100 - 99, Client.Ins.Player.Diamond);
+            Assert.True(StartWorld.Wait(() => HomeShopDialog.Ins.CreatePos.childCount == 4 &&
+                HomeShopDialog.Ins.CreatePos.GetComponentsInChildren<HomeShopGoodItem>().All(i => i.BtnBuy.activeSelf)), "no new goods");
+
+            Tap(HomeShopDialog.Ins.closeBtn);
+            Assert.True(StartWorld.Wait(() => HomeShopDialog.Ins == null));
+            Tap(Board("btnBackMain"));
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.Equal(1, Client.Ins.Home.GetTrimBagInfo(1100004).TotalNum);
+            Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10010).TotalNum);
+            Assert.Equal(points - 32, Client.Ins.Home.Vo.ExchangePoint);
+            Assert.Equal(diamonds - 24, Client.Ins.Player.Diamond);
+        }
+
+        static DecorateSellItem SellCell(int id)
+        {
+            return HomeDecorateSellBoard.Ins.OSA_DecorateScroll.GetComponentsInChildren<DecorateSellItem>()
+                .First(c => (c.SellInfo.isTrim ? c.SellInfo.TrimData.ID : c.SellInfo.DecorateData.ID) == id);
+        }
+
+        static void ChooseToSell(int id, int adds)
+        {
+            Tap(SellCell(id).gameObject);
+            Assert.True(StartWorld.Wait(() => HomeChangeSellNumDialog.Ins != null), "no amount dialog");
+            for (int i = 0; i < adds; i++)
+            {
+                Tap(HomeChangeSellNumDialog.Ins.obj_Add);
+            }
+            Tap(HomeChangeSellNumDialog.Ins.btn_Confirm);
+            Assert.True(StartWorld.Wait(() => HomeChangeSellNumDialog.Ins == null));
+        }
+
+        // Job 26: the sell board (the board's sell button) lists the bag; an item with no spare piece only
+        // shows a tip; amounts chosen for two items, up to the spare pieces; the sale turns them into
+        // exchange points. Kept after a restart.
+        [Fact]
+        public void Job26_SellDecorations()
+        {
+            BootPastTutorial();
+            GoHome();
+            var home = Client.Ins.Home;
+            // Pieces the player got before (as the shop or a blind box gives them).
+            for (int i = 0; i < 3; i++)
+            {
+                home.AddOneDecorate(10003);
+            }
+            home.AddOneTrim(1100002);
+            home.AddOneTrim(1100002);
+            home.AddOneTrim(1110001);
+            int points = home.Vo.ExchangePoint;
+
+            Tap(Board("btnReplacement"));
+            Assert.True(StartWorld.Wait(() => HomeDecorateSellBoard.Ins != null));
+            // The only piece of a kind is kept back.
+            Tap(SellCell(1110001).gameObject);
+            Assert.True(StartWorld.Wait(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeInHierarchy), "no tip");
+            Assert.Null(HomeChangeSellNumDialog.Ins);
+
+            ChooseToSell(10003, 2);
+            ChooseToSell(1100002, 1);
+            Assert.Equal("14", HomeDecorateSellBoard.Ins.SellNum.text);
+            Tap(HomeDecorateSellBoard.Ins.btnConfirm);
+            Assert.Equal(points + 2 * 6 + 2, home.Vo.ExchangePoint);
+            Assert.Equal(1, home.GetDecorateItemBagInfo(10003).TotalNum);
+            Assert.Equal(1, home.GetTrimBagInfo(1100002).TotalNum);
+            Assert.Equal("0/1", SellCell(10003).txt_BagNum.text);
+            Tap(HomeDecorateSellBoard.Ins.btnClose);
+            Assert.True(StartWorld.Wait(() => HomeDecorateSellBoard.Ins == null && HomeMainBoard.Ins != null));
+
+            Tap(Board("btnBackMain"));
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.Equal(points + 14, Client.Ins.Home.Vo.ExchangePoint);
+            Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10003).TotalNum);
+            Assert.Equal(1, Client.Ins.Home.GetTrimBagInfo(1100002).TotalNum);
+        }
+
+        // Job 27: the upgrade dialog (the board's level button) shows the next level's needs; short of them
+        // only the greyed button, which tips; the preview lists what the next level unlocks; with the exp and
+        // materials the upgrade pays them, raises the level and shows the success board. Kept after a restart.
+        [Fact]
+        public void Job27_ManorUpgrade()
+        {
+            BootPastTutorial();
+            GoHome();
+            var home = Client.Ins.Home;
+            Tap(Board("btnLevel"));
+            Assert.True(StartWorld.Wait(() => HomeUpgradeDialog.Ins != null));
+            var dialog = HomeUpgradeDialog.Ins;
+            Assert.Equal("/100", dialog.ExpTextNum[0].text);
+            Assert.Equal("/5", dialog.StoneTextNum[0].text);
+            Assert.False(dialog.obj_BtnUpgrade.activeSelf);
+            Tap(dialog.obj_BtnUpgradeGray);
+            Assert.True(StartWorld.Wait(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeInHierarchy), "no tip");
+            Assert.Equal(1, home.Vo.Level);
+
+            Tap(dialog.transform.Find("BtnPreview").gameObject);
+            Assert.True(StartWorld.Wait(() => DecoratePreviewDialog.Ins != null));
+            Assert.Equal(3, DecoratePreviewDialog.Ins.ScrollContent.childCount);
+            Tap(DecoratePreviewDialog.Ins.transform.Find("BtnClose").gameObject);
+            Assert.True(StartWorld.Wait(() => DecoratePreviewDialog.Ins == null));
+            Tap(dialog.btnClose);
+            Assert.True(StartWorld.Wait(() => HomeUpgradeDialog.Ins == null));
+
+            // The exp and materials the player gathers on the island and at home.
+            home.Vo.Exp += 110;
+            Client.Ins.Bag.AcquireItemInfo(ItemType.Stone).ChangeAmount(6);
+            Client.Ins.Bag.AcquireItemInfo(ItemType.Wood).ChangeAmount(5);
+            int points = home.Vo.ExchangePoint;
+            Tap(Board("btnLevel"));
+            Assert.True(StartWorld.Wait(() => HomeUpgradeDialog.Ins != null));
+            Tap(HomeUpgradeDialog.Ins.obj_BtnUpgrade);
+            Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<HomeUpgradeSuccessBoard>() != null), "no success board");
+            Assert.Equal(2, home.Vo.Level);
+            Assert.Equal(10, home.Vo.Exp);
+            Assert.Equal(1, (int)Client.Ins.Bag.AcquireItemInfo(ItemType.Stone).Amount);
+            Assert.Equal(0, (int)Client.Ins.Bag.AcquireItemInfo(ItemType.Wood).Amount);
+            Assert.Equal(points - 2, home.Vo.ExchangePoint);
+            Assert.Equal("LV.2", HomeMainBoard.Ins.txt_Level.text);
+            Tap(UnityEngine.Object.FindObjectOfType<HomeUpgradeSuccessBoard>().transform.Find("BtnContinue").gameObject);
+            Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<HomeUpgradeSuccessBoard>() == null));
+
+            Tap(Board("btnBackMain"));
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.Equal(2, Client.Ins.Home.Vo.Level);
+            Assert.Equal(points - 2, Client.Ins.Home.Vo.ExchangePoint);
+        }
+
+        // Job 29: photo mode (the board's photo button): the shot is a blank image of the screen's size, kept
+        // while the board is open; the save hands it to the device's album (the data folder's Photos); closing
+        // drops the shot's file and brings the board back.
+        [Fact]
+        public void Job29_PhotoMode()
+        {
+            BootPastTutorial();
+            GoHome();
+            Tap(Board("btnPhoto"));
+            Assert.True(StartWorld.Wait(() => HomePhotoBoard.Ins != null));
+            var board = HomePhotoBoard.Ins;
+            Tap(board.transform.Find("Content_Photo/BtnPhoto").gameObject);
+            Assert.True(board.Content_Save.activeSelf);
+            string shot = System.IO.Directory.GetFiles(Application.persistentDataPath, "MergeForest*.png").Single();
+            byte[] png = System.IO.File.ReadAllBytes(shot);
+            Assert.Equal(0x89, png[0]);
+            Assert.Equal(Screen.width, (png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19]);
+            Assert.Equal(Screen.height, (png[20] << 24) | (png[21] << 16) | (png[22] << 8) | png[23]);
+
+            Assert.True(StartWorld.Wait(() => board.SaveContentButtons.activeSelf));
+            Tap(board.transform.Find("SaveContentButtons/BtnSave").gameObject);
+            Assert.True(StartWorld.Wait(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeInHierarchy), "no saved tip");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            string photo = System.IO.Path.Combine(install, "Photos", System.IO.Path.GetFileNameWithoutExtension(shot) + ".jpg");
+            byte[] jpg = System.IO.File.ReadAllBytes(photo);
+            Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpg.Take(2));
+            Assert.Equal(new byte[] { 0xFF, 0xD9 }, jpg.Skip(jpg.Length - 2));
+
+            Tap(board.transform.Find("SaveContentButtons/BtnClose").gameObject);
+            Assert.True(StartWorld.Wait(() => HomePhotoBoard.Ins == null && HomeMainBoard.Ins != null));
+            Assert.False(System.IO.File.Exists(shot));
+            Assert.True(System.IO.File.Exists(photo));
+        }
+
+        static GameObject DecorateCell(int id)
+        {
+            return HomeDecorateBoard.Ins.OSA_DecorateScroller.GetComponentsInChildren<DecorateItemCell>()
+                .First(c => c.img_Decorate.sprite != null && c.img_Decorate.sprite.name == "decorate_" + id).gameObject;
+        }
+
+        // Job 24: the decorate board (the board's decorate button) lists the floor spot's furniture; nothing
+        // to save yet only tips; a piece from the bag swaps the placed one and is saved; a second swap left
+        // unsaved asks on closing (HomeDecorateExitDialog), and giving it up restores the saved piece. Kept
+        // after a restart.
+        [Fact]
+        public void Job24_DecorateRooms()
+        {
+            BootPastTutorial();
+            GoHome();
+            var home = Client.Ins.Home;
+            StartWorld.Click(HomeManager.Ins.GetDecoratePos(1801001).OnBtnUnlockClick);
+            // Pieces the player got before (as the shop or a blind box gives them).
+            home.AddOneDecorate(10006);
+            home.AddOneDecorate(10009);
+
+            Tap(Board("btnDecorate"));
+            Assert.True(StartWorld.Wait(() => HomeDecorateBoard.Ins != null));
+            var board = HomeDecorateBoard.Ins;
+            Assert.Equal(3, board.OSA_DecorateScroller.GetComponentsInChildren<DecorateItemCell>().Length);
+            Tap(board.obj_SaveGray);
+            Assert.True(StartWorld.Wait(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeInHierarchy), "no tip");
+
+            Tap(DecorateCell(10006));
+            Assert.Equal(10006, home.GetDecoratePosInfo(1801001).DecorateItemID);
+            Assert.Equal(1, home.GetDecorateItemBagInfo(10001).LeftNum);
+            Assert.Equal(0, home.GetDecorateItemBagInfo(10006).LeftNum);
+            Assert.True(board.obj_Save.activeSelf);
+            Tap(board.obj_Save);
+            Assert.True(StartWorld.Wait(() => board.obj_SaveGray.activeSelf));
+
+            Tap(DecorateCell(10009));
+            Assert.Equal(10009, home.GetDecoratePosInfo(1801001).DecorateItemID);
+            Tap(board.Btn_Close);
+            Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<HomeDecorateExitDialog>() != null), "no exit dialog");
+            Tap(UnityEngine.Object.FindObjectOfType<HomeDecorateExitDialog>().transform.Find("BtnGiveUp").gameObject);
+            Assert.True(StartWorld.Wait(() => HomeDecorateBoard.Ins == null && HomeMainBoard.Ins != null));
+            Assert.Equal(10006, home.GetDecoratePosInfo(1801001).DecorateItemID);
+            Assert.Equal(1, home.GetDecorateItemBagInfo(10009).LeftNum);
+
+            Tap(Board("btnBackMain"));
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.Equal(10006, Client.Ins.Home.GetDecoratePosInfo(1801001).DecorateItemID);
+            Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10001).LeftNum);
         }
 
         public void Dispose()

@@ -203,6 +203,49 @@ namespace GameClient.Tests
             Assert.Equal(1, shop.CurRechargeIndex);
         }
 
+        // Job 57: the month cards' opening also opens the first-charge pack; its icon opens the hot-fix dialog
+        // with the three days' rewards; buying is refused (no claim opens) and the close button shuts it.
+        [Fact]
+        public void Job57_FirstCharge_PurchaseRefused()
+        {
+            BootPastTutorial();
+            Client.Ins.Shop.UnlockFirstCharge();
+            Assert.True(StartWorld.Pump(() => MainDialog.Ins.firstCharge.gameObject.activeInHierarchy), "no first-charge icon");
+            Tap(MainDialog.Ins.firstCharge.gameObject);
+            const string dialog = "CanvasNode/ModMenu/FirstChargeDialog(Clone)";
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "/btnState/Buy") != null), "the first-charge pack never showed");
+            Assert.Equal(2, TouchScreen.Find(dialog + "/layouts#0").transform.childCount);
+            BuyRefused(dialog + "/btnState/Buy");
+            Assert.Equal(0, Client.Ins.Shop.firstChargeBuyTime);
+            Assert.Empty(Client.Ins.Shop.firstChargeGetTime);
+            Tap(dialog + "/closeBtn");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog) == null), "the first-charge pack never closed");
+        }
+
+        // Job 56: the VIP dialog's exchange button opens the exchange; a malformed order number is refused
+        // before any request, an order number the server knows gives its VIP exp once.
+        [Fact]
+        public void Job56_VipExchange_GivesTheOrdersExpOnce()
+        {
+            BootPastTutorial();
+            const string order = "GPA.1234-5678-9012-34567";
+            lock (GameServer.Store.Lock) GameServer.Store.S.ExchangeCodes[order] = 50;
+            int exp = GameServer.Store.Get(Client.Ins.Player.ID).VipExp;
+            VIPExchangeDialog.Show();
+            const string dialog = "CanvasNode/ModMenu/VIPExchangeDialog(Clone)";
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "/getRewardBtn") != null), "the exchange never showed");
+            var field = TouchScreen.Find(dialog + "/inputField").GetComponent<UnityEngine.UI.InputField>();
+            TouchScreen.Type(field, "GPA.1234");
+            Assert.True(StartWorld.Pump(() => !TouchScreen.Busy));
+            Tap(dialog + "/getRewardBtn");
+            Assert.Equal(LocalizedUtil.T("VIPEXCHANGEDIALOG_ONCLICKGETREWARD_1"), CommonTip.Ins.Content.text.Trim());
+            TouchScreen.Type(field, order);
+            Assert.True(StartWorld.Pump(() => !TouchScreen.Busy));
+            Tap(dialog + "/getRewardBtn");
+            Assert.True(StartWorld.Pump(() => GameServer.Store.Get(Client.Ins.Player.ID).VipExp == exp + 50 && string.IsNullOrEmpty(field.text)), "the order's exp never came");
+            Assert.Empty(GameServer.Store.S.ExchangeCodes);
+        }
+
         public void Dispose()
         {
             StartWorld.Quit();

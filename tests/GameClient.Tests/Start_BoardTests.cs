@@ -95,6 +95,54 @@ namespace GameClient.Tests
             Assert.Equal((coins + 4).ToString(), Hud("coin/text_Coin"));
         }
 
+        /// <summary>A player's tap on what the path shows, played through.</summary>
+        static void Tap(string path)
+        {
+            GameObject go = TouchScreen.Find(path);
+            Assert.True(go != null, "nothing on screen at " + path + "\n" + TouchScreen.Describe());
+            TouchScreen.Tap(go);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
+        }
+
+        /// <summary>Drags the shovel from the main screen's remove button onto a cell.</summary>
+        static void Shovel(int cell)
+        {
+            TouchScreen.Drag(TouchScreen.Find(Main + "Btn_Shovel"), GameManager.Ins.AllGridItems[cell].gameObject);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
+        }
+
+        const string ShovelDialog = "CanvasNode/ModMenu/ShovelDialog(Clone)";
+
+        // Job 8: the remove button explains the shovel; the shovel dragged onto a crop (which it can't remove) asks
+        // nothing, onto a wood piece asks, and once confirmed the piece is gone. Kept after a restart.
+        [Fact]
+        public void Job8_ShovelRemovesAPieceOnceConfirmed()
+        {
+            BootPastTutorial();
+            Tap(Main + "Btn_Shovel");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find("CanvasNode/ModMenu/RemoveExplainDialog(Clone)") != null), "the shovel's explanation never showed");
+            Tap("CanvasNode/ModMenu/RemoveExplainDialog(Clone)/content/BtnOK");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find("CanvasNode/ModMenu/RemoveExplainDialog(Clone)") == null), "the explanation never closed");
+
+            Item crop = At(685);
+            Shovel(685);
+            StartWorld.Pump(() => false, 30);
+            Assert.Null(TouchScreen.Find(ShovelDialog));
+            Assert.Same(crop, At(685));
+
+            Item wood = At(784);
+            Assert.Equal(MergeForestItemType.Wood, wood.gameItemInfo.Type);
+            Shovel(784);
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(ShovelDialog) != null), "the shovel never asked");
+            Tap(ShovelDialog + "/MainContent/BtnConfirm");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(ShovelDialog) == null && At(784) == null), "the wood was never removed");
+            Assert.True(GameManager.Ins.EmptyGrids.ContainsKey(784));
+
+            Restart();
+            Assert.Null(At(784));
+            Assert.Equal(MergeForestItemType.CropWheat, At(685).gameItemInfo.Type);
+        }
+
         public void Dispose()
         {
             StartWorld.Quit();

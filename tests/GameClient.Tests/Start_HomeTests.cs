@@ -9,7 +9,7 @@ using Xunit;
 namespace GameClient.Tests
 {
     /// <summary>Jobs 22-33 from the start: the manor of a player past the tutorial. The class's tests run in one
-    /// process and meet the same player on the server (one device a process): each uses pieces of its own.</summary>
+    /// process and meet the same player on the server (one device a process), in xunit's fixed order.</summary>
     public class Start_HomeTests : IDisposable
     {
         /// <summary>Boots to the main screen with the tutorial behind the player (as its last step leaves

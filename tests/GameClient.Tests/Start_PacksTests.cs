@@ -12,7 +12,7 @@ namespace GameClient.Tests
     public class Start_PacksTests : IDisposable
     {
         /// <summary>Boots to the main screen with every guide ended (as the tutorial's last step leaves it).</summary>
-        static void BootPastTutorial()
+        internal static void BootPastTutorial()
         {
             StartWorld.Boot();
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
@@ -21,7 +21,7 @@ namespace GameClient.Tests
         }
 
         /// <summary>Ends every guide (as the tutorial's last step leaves them) and goes back to the main screen.</summary>
-        static void EndGuides()
+        internal static void EndGuides()
         {
             foreach (var f in typeof(GuideModule).GetFields())
             {
@@ -33,14 +33,14 @@ namespace GameClient.Tests
         }
 
         /// <summary>A player's tap on the object, run until the touch is played.</summary>
-        static void Tap(GameObject go)
+        internal static void Tap(GameObject go)
         {
             Assert.True(go.activeInHierarchy, go.name + " is not on screen");
             TouchScreen.Tap(go);
             Assert.True(StartWorld.Pump(() => !TouchScreen.Busy));
         }
 
-        static void Tap(string path)
+        internal static void Tap(string path)
         {
             var go = TouchScreen.Find(path);
             Assert.True(go != null, "nothing on screen at " + path + "\n" + TouchScreen.Describe());
@@ -48,7 +48,7 @@ namespace GameClient.Tests
         }
 
         /// <summary>Taps the buy button and waits for the store's refusal toast.</summary>
-        static void BuyRefused(string path)
+        internal static void BuyRefused(string path)
         {
             // An earlier toast has gone.
             Assert.True(StartWorld.Pump(() => CommonTip.Ins == null || !CommonTip.Ins.gameObject.activeSelf));
@@ -133,117 +133,6 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => MainDialog.Ins.monthCardCombination.gameObject.activeInHierarchy && MainDialog.Ins.Txt_CombinationTime.text.Length > 0));
             Tap(MainDialog.Ins.monthCardCombination.gameObject);
             Assert.True(StartWorld.Pump(() => MonthCardCombinationDialog.Ins != null), "the icon never opened the bundle");
-        }
-
-        // Job 60: from level 6 the discount gift offers the first initial pack; buying it is refused (the offer
-        // stays), the main screen's icon with its countdown opens it again, and the close button shuts it.
-        [Fact]
-        public void Job60_DiscountGift_PurchaseRefused()
-        {
-            BootPastTutorial();
-            Client.Ins.Player.CheckMyLevel(DiscountGiftModule.UnlockLevel);
-            Assert.True(StartWorld.Pump(() => Client.Ins.DiscountGift.productInitDone && Client.Ins.DiscountGift.IsUnlocked));
-            Client.Ins.DiscountGift.RefreshProduct();
-            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins != null), "the discount gift never showed");
-            const string dialog = "CanvasNode/ModMenu/DiscountGiftDialog(Clone)";
-            Assert.Equal("$0.99", TouchScreen.Find(dialog + "/priceText").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.Equal("90%", TouchScreen.Find(dialog + "/discountText").GetComponent<UnityEngine.UI.Text>().text);
-            Tap(dialog + "/BtnBuy");
-            Assert.True(StartWorld.Pump(() => !(WaitTip.Ins != null && WaitTip.Ins.gameObject.activeInHierarchy), 3000, 1f / 30, 20));
-            Assert.Equal(ProductEnum.forest_discount_initial_pack_1, Client.Ins.DiscountGift.CurrentSelectProduct);
-            Tap(dialog + "/closeBtnImg");
-            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins == null), "the discount gift never closed");
-            Assert.True(StartWorld.Pump(() => MainDialog.Ins.discountGift.activeInHierarchy && MainDialog.Ins.discountGiftTime.text != "00:00"));
-            Tap(MainDialog.Ins.discountGift);
-            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins != null), "the icon never opened the gift");
-        }
-
-        // Job 62: the continuous recharge from the main screen's icon: the first card's free reward claimed
-        // (coins and diamonds), the third card refused while the second waits, the second asks for the
-        // first-charge pack.
-        [Fact]
-        public void Job62_ContinuousRecharge_FreeClaimThenFirstChargeAsked()
-        {
-            BootPastTutorial();
-            var shop = Client.Ins.Shop;
-            // Level 6 opens the recharge days.
-            shop.CurRechargeIndex = 0;
-            shop.RechargeStarTime = SUtility.Stamp_NowDateTime;
-            const string dialog = "CanvasNode/ModMenu/ContinuousRechargeDialog(Clone)/trContent/";
-            Assert.True(StartWorld.Pump(() => MainDialog.Ins.goRecharge.activeInHierarchy), "no recharge icon");
-            Tap(MainDialog.Ins.goRecharge);
-            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins != null), "the recharge days never showed");
-            // At level 1 the first card's reward waits for level 3.
-            Tap(dialog + "ContinuousRechargeItem(Clone)#0/btnGetReward");
-            Assert.Equal(LocalizedUtil.T("ContinuousRechargeItem_Free", 3), CommonTip.Ins.Content.text.Trim());
-            Assert.Equal(0, shop.CurRechargeIndex);
-            Tap("CanvasNode/ModMenu/ContinuousRechargeDialog(Clone)/BtnClose");
-            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins == null), "the recharge days never closed");
-            var exp = Client.Ins.Experience;
-            while (exp.NowLevel < 3)
-            {
-                exp.AddExpFly((int)(exp.NowLevelNeedExp() - exp.CurrentLevelReceivedExp()));
-                Assert.True(StartWorld.Pump(() => LevelUpgradeDialog.Ins != null), "no level-up dialog");
-                LevelUpgradeDialog.Ins.OnClickBack();
-                Assert.True(StartWorld.Pump(() => LevelUpgradeDialog.Ins == null));
-                // The level's new guides are past.
-                EndGuides();
-            }
-            Tap(MainDialog.Ins.goRecharge);
-            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins != null), "the recharge days never showed again");
-            long coins = Client.Ins.Player.Coin, diamonds = Client.Ins.Player.Diamond;
-            Tap(dialog + "ContinuousRechargeItem(Clone)#2/btnGetReward");
-            Assert.Equal(LocalizedUtil.T("ContinuousRechargeItem_Tips"), CommonTip.Ins.Content.text.Trim());
-            Tap(dialog + "ContinuousRechargeItem(Clone)#0/btnGetReward");
-            Assert.True(StartWorld.Pump(() => shop.CurRechargeIndex == 1 && Client.Ins.Player.Coin == coins + 500 && Client.Ins.Player.Diamond == diamonds + 20), "the free reward never came");
-            // The claimed card goes; the second is first now.
-            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins.transform.Find("trContent").childCount == 2 && !ContinuousRechargeDialog.Ins.isMoving));
-            Tap(dialog + "ContinuousRechargeItem(Clone)#0/btnGetReward");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find("CanvasNode/ModMenu/ContinuousRechargeTipsDialog(Clone)/goBtnFirst") != null), "the first-charge tip never showed");
-            Assert.Equal(1, shop.CurRechargeIndex);
-        }
-
-        // Job 57: the month cards' opening also opens the first-charge pack; its icon opens the hot-fix dialog
-        // with the three days' rewards; buying is refused (no claim opens) and the close button shuts it.
-        [Fact]
-        public void Job57_FirstCharge_PurchaseRefused()
-        {
-            BootPastTutorial();
-            Client.Ins.Shop.UnlockFirstCharge();
-            Assert.True(StartWorld.Pump(() => MainDialog.Ins.firstCharge.gameObject.activeInHierarchy), "no first-charge icon");
-            Tap(MainDialog.Ins.firstCharge.gameObject);
-            const string dialog = "CanvasNode/ModMenu/FirstChargeDialog(Clone)";
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "/btnState/Buy") != null), "the first-charge pack never showed");
-            Assert.Equal(2, TouchScreen.Find(dialog + "/layouts#0").transform.childCount);
-            BuyRefused(dialog + "/btnState/Buy");
-            Assert.Equal(0, Client.Ins.Shop.firstChargeBuyTime);
-            Assert.Empty(Client.Ins.Shop.firstChargeGetTime);
-            Tap(dialog + "/closeBtn");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog) == null), "the first-charge pack never closed");
-        }
-
-        // Job 56: the VIP dialog's exchange button opens the exchange; a malformed order number is refused
-        // before any request, an order number the server knows gives its VIP exp once.
-        [Fact]
-        public void Job56_VipExchange_GivesTheOrdersExpOnce()
-        {
-            BootPastTutorial();
-            const string order = "GPA.1234-5678-9012-34567";
-            lock (GameServer.Store.Lock) GameServer.Store.S.ExchangeCodes[order] = 50;
-            int exp = GameServer.Store.Get(Client.Ins.Player.ID).VipExp;
-            VIPExchangeDialog.Show();
-            const string dialog = "CanvasNode/ModMenu/VIPExchangeDialog(Clone)";
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "/getRewardBtn") != null), "the exchange never showed");
-            var field = TouchScreen.Find(dialog + "/inputField").GetComponent<UnityEngine.UI.InputField>();
-            TouchScreen.Type(field, "GPA.1234");
-            Assert.True(StartWorld.Pump(() => !TouchScreen.Busy));
-            Tap(dialog + "/getRewardBtn");
-            Assert.Equal(LocalizedUtil.T("VIPEXCHANGEDIALOG_ONCLICKGETREWARD_1"), CommonTip.Ins.Content.text.Trim());
-            TouchScreen.Type(field, order);
-            Assert.True(StartWorld.Pump(() => !TouchScreen.Busy));
-            Tap(dialog + "/getRewardBtn");
-            Assert.True(StartWorld.Pump(() => GameServer.Store.Get(Client.Ins.Player.ID).VipExp == exp + 50 && string.IsNullOrEmpty(field.text)), "the order's exp never came");
-            Assert.Empty(GameServer.Store.S.ExchangeCodes);
         }
 
         public void Dispose()

@@ -1,0 +1,85 @@
+using System;
+using GameClient;
+using GameClient.DiscountGift;
+using UI;
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>Jobs 56, 57 and 60 from the start: the purchase dialogs reached from the main screen, the store
+    /// refusing (billing stands in unpaid), and their free parts.</summary>
+    public class Start_PurchaseDialogTests : IDisposable
+    {
+        // Job 60: from level 6 the discount gift offers the first initial pack; buying it is refused (the offer
+        // stays), the main screen's icon with its countdown opens it again, and the close button shuts it.
+        [Fact]
+        public void Job60_DiscountGift_PurchaseRefused()
+        {
+            Start_PacksTests.BootPastTutorial();
+            Client.Ins.Player.CheckMyLevel(DiscountGiftModule.UnlockLevel);
+            Assert.True(StartWorld.Pump(() => Client.Ins.DiscountGift.productInitDone && Client.Ins.DiscountGift.IsUnlocked));
+            Client.Ins.DiscountGift.RefreshProduct();
+            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins != null), "the discount gift never showed");
+            const string dialog = "CanvasNode/ModMenu/DiscountGiftDialog(Clone)";
+            Assert.Equal("$0.99", TouchScreen.Find(dialog + "/priceText").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("90%", TouchScreen.Find(dialog + "/discountText").GetComponent<UnityEngine.UI.Text>().text);
+            Start_PacksTests.Tap(dialog + "/BtnBuy");
+            Assert.True(StartWorld.Pump(() => !(WaitTip.Ins != null && WaitTip.Ins.gameObject.activeInHierarchy), 3000, 1f / 30, 20));
+            Assert.Equal(ProductEnum.forest_discount_initial_pack_1, Client.Ins.DiscountGift.CurrentSelectProduct);
+            Start_PacksTests.Tap(dialog + "/closeBtnImg");
+            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins == null), "the discount gift never closed");
+            Assert.True(StartWorld.Pump(() => MainDialog.Ins.discountGift.activeInHierarchy && MainDialog.Ins.discountGiftTime.text != "00:00"));
+            Start_PacksTests.Tap(MainDialog.Ins.discountGift);
+            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins != null), "the icon never opened the gift");
+        }
+
+        // Job 57: the month cards' opening also opens the first-charge pack; its icon opens the hot-fix dialog
+        // with the three days' rewards; buying is refused (no claim opens) and the close button shuts it.
+        [Fact]
+        public void Job57_FirstCharge_PurchaseRefused()
+        {
+            Start_PacksTests.BootPastTutorial();
+            Client.Ins.Shop.UnlockFirstCharge();
+            Assert.True(StartWorld.Pump(() => MainDialog.Ins.firstCharge.gameObject.activeInHierarchy), "no first-charge icon");
+            Start_PacksTests.Tap(MainDialog.Ins.firstCharge.gameObject);
+            const string dialog = "CanvasNode/ModMenu/FirstChargeDialog(Clone)";
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "/btnState/Buy") != null), "the first-charge pack never showed");
+            Assert.Equal(2, TouchScreen.Find(dialog + "/layouts#0").transform.childCount);
+            Start_PacksTests.BuyRefused(dialog + "/btnState/Buy");
+            Assert.Equal(0, Client.Ins.Shop.firstChargeBuyTime);
+            Assert.Empty(Client.Ins.Shop.firstChargeGetTime);
+            Start_PacksTests.Tap(dialog + "/closeBtn");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog) == null), "the first-charge pack never closed");
+        }
+
+        // Job 56: the VIP dialog's exchange button opens the exchange; a malformed order number is refused
+        // before any request, an order number the server knows gives its VIP exp once.
+        [Fact]
+        public void Job56_VipExchange_GivesTheOrdersExpOnce()
+        {
+            Start_PacksTests.BootPastTutorial();
+            const string order = "GPA.1234-5678-9012-34567";
+            lock (GameServer.Store.Lock) GameServer.Store.S.ExchangeCodes[order] = 50;
+            int exp = GameServer.Store.Get(Client.Ins.Player.ID).VipExp;
+            VIPExchangeDialog.Show();
+            const string dialog = "CanvasNode/ModMenu/VIPExchangeDialog(Clone)";
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "/getRewardBtn") != null), "the exchange never showed");
+            var field = TouchScreen.Find(dialog + "/inputField").GetComponent<UnityEngine.UI.InputField>();
+            TouchScreen.Type(field, "GPA.1234");
+            Assert.True(StartWorld.Pump(() => !TouchScreen.Busy));
+            Start_PacksTests.Tap(dialog + "/getRewardBtn");
+            Assert.Equal(LocalizedUtil.T("VIPEXCHANGEDIALOG_ONCLICKGETREWARD_1"), CommonTip.Ins.Content.text.Trim());
+            TouchScreen.Type(field, order);
+            Assert.True(StartWorld.Pump(() => !TouchScreen.Busy));
+            Start_PacksTests.Tap(dialog + "/getRewardBtn");
+            Assert.True(StartWorld.Pump(() => GameServer.Store.Get(Client.Ins.Player.ID).VipExp == exp + 50 && string.IsNullOrEmpty(field.text)), "the order's exp never came");
+            Assert.Empty(GameServer.Store.S.ExchangeCodes);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+}

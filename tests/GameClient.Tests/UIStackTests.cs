@@ -43,12 +43,17 @@ namespace GameClient.Tests
             Assert.True(MainDialog.Ins.gameObject.activeSelf);
         }
 
+        private static UIGroup Page()
+        {
+            return ModMenu.Ins.Cover(new[] { "UI/VipArea/VipAreaLockDialog" }, false, 990);
+        }
+
         [Fact]
         public void Cover_OpensANewPageAndBackUncoversTheOldOne()
         {
-            OrderDialog.Show();
+            Page();
             Assert.Equal(2, _stack.PagesCount);
-            Assert.True(OrderDialog.Ins.gameObject.activeSelf);
+            Assert.True(VipAreaLockDialog.Ins.gameObject.activeSelf);
 
             _stack.Back();
             Assert.Equal(1, _stack.PagesCount);
@@ -71,7 +76,7 @@ namespace GameClient.Tests
         public void BackTo_ClosesInOrderDownToTheGroupAndResumesItOnce()
         {
             Lock();
-            OrderDialog.Show();
+            Page();
             Lock();
             Assert.Equal(4, System.Linq.Enumerable.Sum(_stack.Pages, p => p.Count));
 
@@ -85,7 +90,7 @@ namespace GameClient.Tests
         [Fact]
         public void BackTo_NullClosesEverything()
         {
-            OrderDialog.Show();
+            Page();
 
             _stack.BackTo(null, true);
 

@@ -9,7 +9,7 @@
  * calling thread. An empty content string is read by NativeModule (JObject.OptParse) as null,
  * which its callers take as "failed / cancelled".
  * Returned strings are malloc'd: the .NET marshaller frees them with free().
- * The device id is kept in $GAME_DATA_DIR/native_device_id (current folder when unset), one per folder.
+ * The device id is kept in $GAME_DATA_DIR/native_device_id (current folder when unset).
  * Build: cc -shared -fPIC -o lib__Internal.so native.c   (stubs/Native/Native.csproj runs it).
  */
 #include <stdio.h>
@@ -41,20 +41,13 @@ static char *dup_string(const char *s)
     return r;
 }
 
-static char g_device_dir[4096];
-
 static const char *device_id(void)
 {
-    const char *dir = getenv("GAME_DATA_DIR");
-    if (!dir || !dir[0])
-        dir = ".";
-    /* Another data folder is another device (the tests start several in one process). */
-    if (g_device_id[0] && strcmp(g_device_dir, dir) == 0)
+    if (g_device_id[0])
         return g_device_id;
-    g_device_id[0] = 0;
-    snprintf(g_device_dir, sizeof g_device_dir, "%s", dir);
+    const char *dir = getenv("GAME_DATA_DIR");
     char path[4096];
-    snprintf(path, sizeof path, "%s/native_device_id", dir);
+    snprintf(path, sizeof path, "%s/native_device_id", (dir && dir[0]) ? dir : ".");
     FILE *f = fopen(path, "r");
     if (f) {
         if (fgets(g_device_id, sizeof g_device_id, f))

@@ -65,6 +65,8 @@ namespace GameClient.Tests
             // A new process for what the program keeps per process: the analytics centre's folders, the
             // hot-fix part loaded.
             typeof(XPlugin.XGameCenter.XGameCenter).GetProperty("AppConfig").SetValue(null, null);
+            // ... nor the requests the earlier world had under way (their answers would land in this one).
+            ((System.Collections.IList)typeof(XPlugin.Http.HttpManager).GetField("requests", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
             HotUpdate.IsHotFixLoaded = false;
             // The engine makes this thread its main thread (its context runs posted work only in
             // frames); Quit gives the test runner's context back.

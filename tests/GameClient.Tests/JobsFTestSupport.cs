@@ -8,7 +8,7 @@ using XPlugin.Update;
 namespace GameClient.Tests
 {
     /// <summary>
-    /// Section F side-island map as the island scene builds it: the stage's tables fed to the modules (JobsDWorld),
+    /// Section F side-island map as the island scene builds it: the stage's tables fed to the modules (HandBuiltDWorld),
     /// stage 1's Up map file (one obstacle a row: id;dataId;x), SubIslandModule.InitJson, the scene's map manager
     /// (its Awake registers the tilemaps), each obstacle's tile set by SubislandMapMgr.SetTile, then the map's
     /// own path refresh. The map is one row of cells x 0..4; the hero stands at (0,0).
@@ -17,7 +17,7 @@ namespace GameClient.Tests
     {
         public const string BuildCols = "ID,Build_name,Build_type,Build_res,Stamina,Next_build,CanRevive,ReviveInterval,Land_cell,Feet,Drop_item,BuildCost";
 
-        public readonly JobsDWorld W;
+        public readonly HandBuiltDWorld W;
         public readonly SubislandMapMgr MapMgr;
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "jobsF-" + Guid.NewGuid().ToString("N"));
 
@@ -29,24 +29,24 @@ namespace GameClient.Tests
         public JobsFIsland(string[] builds, string[] obstacles, string[] tasks = null, string[] conditions = null,
             string[] steps = null, string[] events = null)
         {
-            W = new JobsDWorld(string.Join(",",
-                    TestClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img", "2001;\"Wood\";2;\"\"", "9001;\"Shell\";2;\"\""),
-                    TestClient.Tab("Land2Task", "ID,Task_class,Map_id,Reward,Conditions", tasks ?? new string[0]),
-                    TestClient.Tab("Land2Conditions", "ID,Con_type,Con_max,Record,Task_id,Type_par", conditions ?? new string[0]),
-                    TestClient.Tab("Fudao_EventStep", "ID,Step_type,Step_type_par,Map", Stage(steps)),
-                    TestClient.Tab("Fudao_Event", "ID,Step,Trigger_type,Trigger_type_par,Map", Stage(events)),
-                    TestClient.Tab("Land2Build", BuildCols, builds),
-                    TestClient.Tab("SpecialValue", "Key,Value", "\"ItemRefreshTime\";\"60\"", "\"HoneyRestoreTime\";\"60\"",
+            W = new HandBuiltDWorld(string.Join(",",
+                    HandBuiltClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img", "2001;\"Wood\";2;\"\"", "9001;\"Shell\";2;\"\""),
+                    HandBuiltClient.Tab("Land2Task", "ID,Task_class,Map_id,Reward,Conditions", tasks ?? new string[0]),
+                    HandBuiltClient.Tab("Land2Conditions", "ID,Con_type,Con_max,Record,Task_id,Type_par", conditions ?? new string[0]),
+                    HandBuiltClient.Tab("Fudao_EventStep", "ID,Step_type,Step_type_par,Map", Stage(steps)),
+                    HandBuiltClient.Tab("Fudao_Event", "ID,Step,Trigger_type,Trigger_type_par,Map", Stage(events)),
+                    HandBuiltClient.Tab("Land2Build", BuildCols, builds),
+                    HandBuiltClient.Tab("SpecialValue", "Key,Value", "\"ItemRefreshTime\";\"60\"", "\"HoneyRestoreTime\";\"60\"",
                         "\"Land2EnergyBoxAD\";\"1,2\"", "\"Land2PhyUplimit\";\"100\"", "\"Land2PhyRestoreTime\";\"60\"", "\"Land2PhyInit\";\"20\"", "\"Land2EnergyRestorePoint\";\"100\"",
                         "\"Land2AutoRefreshItem\";\"9001\"", "\"Land2AutoRefreshTime\";\"60\""),
-                    TestClient.Tab("MerchantItem", "MapId,Items"),
-                    TestClient.Tab("Fudao_Map", "ID,HeadImg,MapBounds,CloudBounds,StartPoint", "1;1;\"0,0,0,5,1,1\";\"0,0,0,0,0,0\";\"0,0,0\""),
-                    TestClient.Tab("Fudao_Produce", "Level,DataId"),
-                    TestClient.Tab("FireExtraDrop", "ItemId")),
+                    HandBuiltClient.Tab("MerchantItem", "MapId,Items"),
+                    HandBuiltClient.Tab("Fudao_Map", "ID,HeadImg,MapBounds,CloudBounds,StartPoint", "1;1;\"0,0,0,5,1,1\";\"0,0,0,0,0,0\";\"0,0,0\""),
+                    HandBuiltClient.Tab("Fudao_Produce", "Level,DataId"),
+                    HandBuiltClient.Tab("FireExtraDrop", "ItemId")),
                 "SubItem", "SubBag", "SubTask", "SubPlayer", "SubIsland", "SubStory", "SubGuide");
             W.Managers();
 
-            // The island's own files: the stage's Up map (extra parameters "{}") and the prefabs its handlers spawn.
+            // The island's own map: the stage's Up map (extra parameters "{}"); the prefabs its handlers spawn are the shipped ones.
             var up = "id,dataId,localPos,tilePos,rotation,unlockId,worldPos,extraParam\n";
             foreach (var o in obstacles)
             {
@@ -54,10 +54,6 @@ namespace GameClient.Tests
                 up += c[0] + "," + c[1] + ",\"(0,0,0)\",\"(" + c[2] + ",0,0)\",\"(0,0,0)\",0,\"(" + c[2] + ",0,0)\",{}\n";
             }
             Write("StreamingAssets/Outputs/UpMap/map_Up_1.csv", up);
-            foreach (var prefab in new[] { "CollectionSmoke", "BuildingUpgrade" })
-                Write("Resources/" + prefab + ".prefab", "Transform\n");
-            Write("Resources/DestroyTips.prefab", "DestroyTips\n");
-            EngineHost.Init(_dir, null);
             Util.GALTAVIOUtil.mapPath = _dir + "/StreamingAssets/Outputs/";
 
             var island = W.Client.SubIsland;
@@ -92,35 +88,6 @@ namespace GameClient.Tests
 
         public SubIslandModule Island => W.Client.SubIsland;
 
-        private HotUpdate _hot;
-        private System.Reflection.Assembly _hotAssembly;
-
-        /// <summary>
-        /// The hero as the island scene holds it (HeroMgr, InitHeroSpawn): the walking body at the start cell, its
-        /// animated model's state machine, and the hot-fix assembly the tap tips come from.
-        /// </summary>
-        public void Hero()
-        {
-            // The tip prefab's script is the hot-fix copy the engine finds first (an earlier start may have loaded
-            // another copy of the hot-fix assembly); the game then looks its type up in that assembly.
-            // The hot-fix assembly is loaded first, as the start does.
-            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(DestroyTips).TypeHandle);
-            var tipObj = Resources.Load<GameObject>("DestroyTips");
-            var tip = Array.Find(tipObj.GetComponents<MonoBehaviour>(), c => c.GetType().Name == "DestroyTips");
-            tip.GetType().GetField("sprs").SetValue(tip, new[] { new Sprite(), new Sprite() });
-            if (HotUpdate.Ins == null) Keep(EngineHost.Build("HotUpdate", "GameClient.HotUpdate"));
-            _hot = HotUpdate.Ins;
-            _hotAssembly = _hot.hotFixAssembly;
-            _hot.hotFixAssembly = tip.GetType().Assembly;
-            var body = Keep(EngineHost.Build("Hero", "Hero", "Pathfinding.AILerp"));
-            var model = Keep(EngineHost.Build("xiaohongmao", "Game.CharacterState"));
-            Island.aILerp = body.GetComponent<Pathfinding.AILerp>();
-            Island.heroModel = model;
-            Island.characterState = model.GetComponent<Game.CharacterState>();
-            Island.InitaILerp();
-            EngineHost.Tick(0.02f);
-        }
-
         private static string[] Stage(string[] rows)
         {
             return Array.ConvertAll(rows ?? new string[0], r => r + ";1");
@@ -134,11 +101,6 @@ namespace GameClient.Tests
             return go;
         }
 
-        private static string Here([System.Runtime.CompilerServices.CallerFilePath] string file = "")
-        {
-            return Path.GetDirectoryName(file);
-        }
-
         private void Write(string rel, string text)
         {
             var path = Path.Combine(_dir, rel);
@@ -150,15 +112,11 @@ namespace GameClient.Tests
         {
             foreach (var go in _objects)
                 if (go != null) UnityEngine.Object.DestroyImmediate(go);
-            if (_hot != null) _hot.hotFixAssembly = _hotAssembly;
             W.Client.SubStory.Clear();
             W.Client.SubGuide.Clear();
-            if (Island.aILerp != null) Island.StopLerp();
             SubEventManager.Ins = null;
             SubIslandModule.ObstacleCheckState.RemoveAll();
             SubIslandModule.itemChangeEvent.RemoveAll();
-            // The shipped assets come back for what runs next.
-            EngineHost.Init(Path.GetFullPath(Path.Combine(Here(), "..", "..", "Assets")), null);
             W.Dispose();
             Util.GALTAVIOUtil.mapPath = Application.streamingAssetsPath + "/Outputs/";
             try { Directory.Delete(_dir, true); } catch (IOException) { }

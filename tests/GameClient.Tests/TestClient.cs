@@ -11,8 +11,9 @@ using XPlugin.Data.JsonLiteDB;
 namespace GameClient.Tests
 {
     /// <summary>
-    /// A Client with every module registered by its own AddModules, on an inactive object so no
-    /// engine message (Awake, timers, loading) runs. It is Client.Ins until disposed.
+    /// The client started as the start does it (StartWorld: the server stand-in, the first scene, the
+    /// client's own config DB from the shipped Data.json), run until its main screen shows. Client.Ins
+    /// until disposed, which quits the program.
     /// </summary>
     internal sealed class TestClient : System.IDisposable
     {
@@ -20,33 +21,18 @@ namespace GameClient.Tests
 
         public TestClient()
         {
-            var go = new GameObject("Client");
-            go.SetActive(false);
-            Client = go.AddComponent<Client>();
-            typeof(Client).GetMethod("AddModules", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Client, null);
-            typeof(Client).GetProperty("Ins").GetSetMethod(true).Invoke(null, new object[] { Client });
+            // A new process: a new install on its own data folder, so its own device and player.
+            typeof(NativeModule).GetField("_deviceID", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            StartWorld.Boot();
+            if (!StartWorld.ShowsMain()) throw new System.TimeoutException("the main screen never showed");
+            Client = Client.Ins;
         }
 
-        /// <summary>
-        /// A config DB from table name → rows, the first row being the header.
-        /// </summary>
-        public static JsonLiteDB Db(string json)
+        /// <summary>The shipped config DB (Data.json), for a module made anew as a later start makes it.</summary>
+        public static JsonLiteDB ShippedDb([System.Runtime.CompilerServices.CallerFilePath] string file = "")
         {
-            return new JsonLiteDB().Load(JObject.Parse(json));
-        }
-
-        /// <summary>"Name":[[cols],[row]...]; a row shorter than the header is padded with 0.</summary>
-        public static string Tab(string name, string cols, params string[] rows)
-        {
-            var names = cols.Split(',');
-            var sb = new System.Text.StringBuilder("\"" + name + "\":[[" + string.Join(",", names.Select(c => "\"" + c + "\"")) + "]");
-            foreach (var row in rows)
-            {
-                var cells = row.Length == 0 ? new List<string>() : row.Split(';').ToList();
-                while (cells.Count < names.Length) cells.Add("0");
-                sb.Append(",[" + string.Join(",", cells) + "]");
-            }
-            return sb.Append("]").ToString();
+            string path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(file), "..", "..", "Assets", "_Client", "sources", "Data.json");
+            return new JsonLiteDB().Load(JObject.Parse(System.IO.File.ReadAllText(path)));
         }
 
         /// <summary>Runs frames until done() (10 s at most).</summary>
@@ -63,8 +49,7 @@ namespace GameClient.Tests
 
         public void Dispose()
         {
-            typeof(Client).GetProperty("Ins").GetSetMethod(true).Invoke(null, new object[] { null });
-            Object.DestroyImmediate(Client.gameObject);
+            StartWorld.Quit();
         }
     }
 }

@@ -5,12 +5,14 @@
 // line ('#' a comment): "Type" a root component; "field: Type ..." a child named field with those components
 // bound to that serialized field of the first root component having it; "a/b: ..." field b of what a is bound
 // to; "field[N]: ..." N such children for an array or List; "field = Some/Path" a template (that prefab or
-// asset; its component for a component field); "field = \"text\"" a plain value; "field = null" a reference
-// left empty; "/Child/Grand: Type ..." a
-// child by name (in line order). Serialized reference fields that no line names get a blank placeholder (a
-// child object for a component or GameObject field). A data asset with an "<path>.atlas" file (one sprite name
-// a line) gets those sprites in its Sprite array; other assets (sprites, textures, clips, materials ...) are
-// blank placeholder objects. A missing prefab or text file gives null, as Unity does.
+// asset; its component for a component field); "field = ." the object the line is on (its own component);
+// "field = \"text\"" a plain value; "field = null" a reference left empty; "field = inactive" (or
+// "/Child = inactive") an object that starts inactive; "/Child/Grand: Type ..." a child by name (in line
+// order). Serialized reference fields that no line names get a blank placeholder (a child object for a
+// component or GameObject field). A data asset with an "<path>.atlas" file (one sprite name a line) gets those
+// sprites in its Sprite array, one with an "<path>.asset" file ("field = value" lines) those serialized fields;
+// other assets (sprites, textures, clips, materials ...) are blank placeholder objects. A missing prefab or
+// text file gives null, as Unity does.
 // "/Child/field = value" sets a field of that child's components; a UnityEvent field's value ("button/m_OnClick =
 // Method") is its editor-wired calls (UnityEngine/Core/Events.cs).
 using System;
@@ -38,43 +40,14 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
             }
         }
-        public byte[] bytes { get { return m_Bytes; } }
         public override string ToString() { return text; }
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object m_Asset;
-        public Object asset { get { return m_Asset; } }
     }
 
     public static class Resources
     {
         public static Object Load(string path) { return AssetStore.Load(path, typeof(Object)); }
-        public static Object Load(string path, Type systemTypeInstance) { return AssetStore.Load(path, systemTypeInstance); }
         public static T Load<T>(string path) where T : Object { return (T)AssetStore.Load(path, typeof(T)); }
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            ResourceRequest r = new ResourceRequest();
-            r.m_Asset = AssetStore.Load(path, type);
-            r.Complete();
-            return r;
-        }
         public static AsyncOperation UnloadUnusedAssets() { AsyncOperation op = new AsyncOperation(); op.Complete(); return op; }
-    }
-
-    public class AssetBundleRequest : AsyncOperation
-    {
-        internal Object m_Asset;
-        public Object asset { get { return m_Asset; } }
-    }
-
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        internal AssetBundle m_Bundle;
-        public AssetBundle assetBundle { get { return m_Bundle; } }
     }
 
     /// <summary>A bundle file (its content is not read: the assets it names come from the assets folder).</summary>
@@ -98,16 +71,7 @@ namespace UnityEngine
         }
         public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() { return s_Loaded.ToArray(); }
 
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
-        public Object LoadAsset(string name, Type type) { return AssetStore.Load(name, type); }
         public T LoadAsset<T>(string name) where T : Object { return (T)AssetStore.Load(name, typeof(T)); }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
-        public AssetBundleRequest LoadAssetAsync(string name, Type type)
-        {
-            AssetBundleRequest r = new AssetBundleRequest { m_Asset = LoadAsset(name, type) };
-            r.Complete();
-            return r;
-        }
         public void Unload(bool unloadAllLoadedObjects) { s_Loaded.Remove(this); DestroyNow(); }
     }
 
@@ -120,7 +84,7 @@ namespace UnityEngine
         static List<string> s_Index;
 
         /// <summary>Forgets loaded assets and the file list (a new assets folder, or files added).</summary>
-        internal static void Reset() { s_Cache.Clear(); s_Index = null; }
+        internal static void Reset() { s_Cache.Clear(); s_Index = null; Prefabs.ForgetTypes(); }
 
         internal static Object Load(string path, Type type)
         {
@@ -163,6 +127,8 @@ namespace UnityEngine
                 GameObject go = (GameObject)Create(path, typeof(GameObject));
                 return go != null ? go.GetComponent(type) : null;
             }
+            string data = typeof(ScriptableObject).IsAssignableFrom(type) ? Find(path, new[] { ".asset" }) : null;
+            if (data != null) return Prefabs.BuildData(type, name, File.ReadAllLines(data));
             string atlas = typeof(ScriptableObject).IsAssignableFrom(type) ? Find(path, new[] { ".atlas" }) : null;
             if (atlas != null) return Prefabs.BuildAtlas(type, name, File.ReadAllLines(atlas));
             return Prefabs.Placeholder(type, name);
@@ -277,6 +243,21 @@ namespace UnityEngine
             Type[] types = assign ? new Type[0] : rhs.Split(new[] { ' ', '\t', ',' }, StringSplitOptions.RemoveEmptyEntries)
                 .Select(n => ResolveType(n) ?? throw new Exception("no component type named '" + n + "'")).ToArray();
             List<Bound> owners = null;
+            if (assign && rhs == "inactive")
+            {
+                // An object the designer left inactive: a "/Child" path, or what a field line made.
+                if (lhs.StartsWith("/"))
+                {
+                    Transform found = root.transform;
+                    foreach (string part in lhs.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries)) found = found.Find(part);
+                    found.gameObject.m_ActiveSelf = false;
+                }
+                else
+                {
+                    foreach (Bound b in bound[lhs]) b.Host.m_ActiveSelf = false;
+                }
+                return;
+            }
             if (lhs.StartsWith("/"))
             {
                 // "/Child/field = value": the last name is a serialized field of the child's components.
@@ -316,20 +297,25 @@ namespace UnityEngine
                 {
                     object v;
                     if (assign && typeof(Events.UnityEventBase).IsAssignableFrom(et)) v = Events.UnityEventBase.WithCalls(f.GetValue(target) ?? Activator.CreateInstance(et, true), rhs.Trim('"'));
+                    else if (assign && rhs == ".") v = et == typeof(GameObject) ? owner.Host : typeof(Transform).IsAssignableFrom(et) ? owner.Host.transform : (object)owner.Host.GetComponent(et);
                     else if (assign) v = Value(rhs, et);
                     else if (typeof(Object).IsAssignableFrom(et)) v = MakeBound(fieldName, owner.Host, et, types);
                     else v = count < 0 && f.GetValue(target) != null ? f.GetValue(target) : Activator.CreateInstance(et, true);
                     values.Add(v);
                     made.Add(new Bound(v, v is Component ? ((Component)v).gameObject : v as GameObject ?? owner.Host));
                 }
-                if (ft.IsArray || list)
+                if ((ft.IsArray || list) && count < 0) throw new Exception("'" + fieldName + "' is a list: write " + fieldName + "[N]");
+                if (ft.IsArray)
                 {
-                    if (count < 0) throw new Exception("'" + fieldName + "' is a list: write " + fieldName + "[N]");
                     Array arr = Array.CreateInstance(et, values.Count);
                     for (int i = 0; i < values.Count; i++) arr.SetValue(values[i], i);
-                    object list1 = arr;
-                    if (list) { System.Collections.IList l = (System.Collections.IList)Activator.CreateInstance(ft); foreach (object v in values) l.Add(v); list1 = l; }
-                    f.SetValue(target, list1);
+                    f.SetValue(target, arr);
+                }
+                else if (list)
+                {
+                    IList l = (IList)Activator.CreateInstance(ft);
+                    foreach (object v in values) l.Add(v);
+                    f.SetValue(target, l);
                 }
                 else f.SetValue(target, values[0]);
             }
@@ -417,17 +403,20 @@ namespace UnityEngine
 
         static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
 
-        /// <summary>A type by full name (or by plain name when only one type has it) across the loaded assemblies.</summary>
+        internal static void ForgetTypes() { s_Types.Clear(); }
+
+        /// <summary>A type by full name (or by plain name when only one type has it) across the loaded assemblies;
+        /// of an assembly loaded more than once (the hot-fix part), the copy loaded last.</summary>
         internal static Type ResolveType(string name)
         {
             Type found;
             if (s_Types.TryGetValue(name, out found)) return found;
             Type[] all = AppDomain.CurrentDomain.GetAssemblies().SelectMany(SafeTypes).Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
-            found = all.FirstOrDefault(t => t.FullName == name);
+            found = all.LastOrDefault(t => t.FullName == name);
             if (found == null)
             {
                 Type[] byName = all.Where(t => t.Name == name).ToArray();
-                if (byName.Length == 1) found = byName[0];
+                if (byName.Select(t => t.FullName).Distinct().Count() == 1) found = byName.Last();
             }
             if (found != null) s_Types[name] = found;
             return found;
@@ -513,6 +502,23 @@ namespace UnityEngine
                 }
                 if (value != null) f.SetValue(target, value);
             }
+        }
+
+        /// <summary>A data asset whose serialized fields its "field = value" lines set (e.g. a tile's
+        /// `m_DefaultGameObject = RuleTiles/Bush`, the prefab it spawns).</summary>
+        internal static Object BuildData(Type type, string name, IEnumerable<string> lines)
+        {
+            Object asset = Placeholder(type, name);
+            foreach (string raw in lines)
+            {
+                string line = raw.Trim();
+                int eq = line.IndexOf('=');
+                if (line.Length == 0 || line.StartsWith("#") || eq < 0) continue;
+                FieldInfo f = SerializedFields(type).FirstOrDefault(x => x.Name == line.Substring(0, eq).Trim());
+                if (f == null) { Debug.LogError("Asset '" + name + "': no serialized field in '" + line + "'"); continue; }
+                f.SetValue(asset, Value(line.Substring(eq + 1).Trim(), f.FieldType));
+            }
+            return asset;
         }
 
         /// <summary>A data asset whose Sprite array holds blank sprites of the listed names.</summary>

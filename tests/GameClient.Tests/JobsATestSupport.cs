@@ -100,19 +100,6 @@ namespace GameClient.Tests
             return go.AddComponent<T>();
         }
 
-        /// <summary>A window already open under the one tested, as its Ins: its shipped prefab file (found by the
-        /// dialog's name), else one built from its type (its show not run).</summary>
-        public T Open<T>() where T : XUI.SingleUiBehaviour<T>
-        {
-            var prefab = Resources.Load<GameObject>(typeof(T).Name);
-            var go = prefab != null ? (GameObject)Object.Instantiate(prefab) : null;
-            if (go != null) _objects.Add(go);
-            var window = go != null ? go.GetComponent<T>() : null;
-            if (window == null) window = Build(typeof(T).Name, typeof(T).FullName).GetComponent<T>();
-            typeof(XUI.SingleUiBehaviour<T>).GetProperty("Ins").GetSetMethod(true).Invoke(null, new object[] { window });
-            return window;
-        }
-
         public void Dispose()
         {
             _objects.Reverse();

@@ -70,10 +70,11 @@ namespace Start
                 manager.itemPrefab11 = Resources.Load<GameObject>("Scenes/TileScene/Item11");
                 manager.itemPrefab22 = Resources.Load<GameObject>("Scenes/TileScene/Item22");
                 manager.itemPrefabHuman = Resources.Load<GameObject>("Scenes/TileScene/ItemHuman");
-                // The main camera over the board's middle, the one the board code sees the board through.
+                // The main camera over the first area (cells 682-941, where a new player's pieces lie), the one the
+                // board code sees the board through.
                 GameObject view = EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");
                 view.tag = "MainCamera";
-                view.transform.position = new Vector3((Game.GameManager.COLS - 1) / 2f, (BoardRows - 1) / 2f, -10f);
+                view.transform.position = new Vector3(36.5f, 15.5f, -10f);
                 var camera = view.GetComponent<Camera>();
                 var follow = view.GetComponent<Game.SmoothFollow>();
                 Object.DestroyImmediate(follow.mainCamera.gameObject);
@@ -84,6 +85,19 @@ namespace Start
                 EngineHost.Build("MapLockCondManager", "Game.MapLockCondManager");
                 BuildMap();
                 Spawn("Scenes/TileScene/HomeTileManager", null);
+                // The landmark buildings (IDs 1 to 4 as the TerrainBuilding rows) and the story's special building right of
+                // the first guide's cells, on layers the dragged piece's raycast tests.
+                var buildings = Spawn("Scenes/TileScene/TerrainBuildingManager", null).GetComponent<Game.TerrainBuildingManager>();
+                for (int i = 0; i < buildings.TerrainBuildingArr.Length; i++)
+                {
+                    buildings.TerrainBuildingArr[i].BuildingID = i + 1;
+                    buildings.TerrainBuildingArr[i].tag = "TerrainBuilding";
+                    buildings.TerrainBuildingArr[i].gameObject.layer = 17;
+                }
+                var special = buildings.SpecialBuilding;
+                special.tag = "SpecialBuilding";
+                special.gameObject.layer = 14;
+                special.transform.position = new Vector3(40f, 16f, 0f);
             });
             EngineHost.RegisterScene("HomeScene", () =>
             {
@@ -113,6 +127,8 @@ namespace Start
                 Spawn("Scenes/HomeScene/HomeManager", null).GetComponent<Game.HomeManager>().roomList = rooms;
                 Spawn("Scenes/HomeScene/CameraManager", null).GetComponent<Game.CameraManager>().Camera_Main.tag = "MainCamera";
                 EngineHost.Build("HomeInputManager", "Game.HomeInputManager");
+                // The scene's event system (the photo board's zoom slider asks it what is selected).
+                EngineHost.Build("EventSystem", "UnityEngine.EventSystems.EventSystem");
             });
             // The side island is loaded under both spellings the code uses.
             EngineHost.RegisterScene("SubIslandScene", BuildSubIsland);

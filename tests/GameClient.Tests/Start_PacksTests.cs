@@ -1,5 +1,6 @@
 using System;
 using GameClient;
+using GameClient.DiscountGift;
 using UI;
 using UnityEngine;
 using Xunit;
@@ -11,10 +12,17 @@ namespace GameClient.Tests
     public class Start_PacksTests : IDisposable
     {
         /// <summary>Boots to the main screen with every guide ended (as the tutorial's last step leaves it).</summary>
-        static void BootPastTutorial()
+        internal static void BootPastTutorial()
         {
             StartWorld.Boot();
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+            EndGuides();
+            Assert.True(StartWorld.Pump(() => Client.Ins.IAP.GetProductList().Count > 0), "no store products");
+        }
+
+        /// <summary>Ends every guide (as the tutorial's last step leaves them) and goes back to the main screen.</summary>
+        internal static void EndGuides()
+        {
             foreach (var f in typeof(GuideModule).GetFields())
             {
                 if (f.GetValue(Client.Ins.Guide) is BaseGuide guide) guide.StopGuide();
@@ -22,18 +30,17 @@ namespace GameClient.Tests
             ModJumpGuide.Ins.BackTo(null, true);
             ModTask.Ins.BackTo(null, true);
             ModMenu.Ins.BackTo(MainDialog.mainDialogUIGroup, true);
-            Assert.True(StartWorld.Pump(() => Client.Ins.IAP.GetProductList().Count > 0), "no store products");
         }
 
         /// <summary>A player's tap on the object, run until the touch is played.</summary>
-        static void Tap(GameObject go)
+        internal static void Tap(GameObject go)
         {
             Assert.True(go.activeInHierarchy, go.name + " is not on screen");
             TouchScreen.Tap(go);
             Assert.True(StartWorld.Pump(() => !TouchScreen.Busy));
         }
 
-        static void Tap(string path)
+        internal static void Tap(string path)
         {
             var go = TouchScreen.Find(path);
             Assert.True(go != null, "nothing on screen at " + path + "\n" + TouchScreen.Describe());
@@ -41,7 +48,7 @@ namespace GameClient.Tests
         }
 
         /// <summary>Taps the buy button and waits for the store's refusal toast.</summary>
-        static void BuyRefused(string path)
+        internal static void BuyRefused(string path)
         {
             // An earlier toast has gone.
             Assert.True(StartWorld.Pump(() => CommonTip.Ins == null || !CommonTip.Ins.gameObject.activeSelf));

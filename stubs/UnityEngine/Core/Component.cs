@@ -46,6 +46,8 @@ namespace UnityEngine
             {
                 m_Awoken = true;
                 EngineHost.Register(this);
+                // The editor-wired calls of the events in its fields run from this component up.
+                Events.UnityEventBase.SetOwner(this);
                 Messages.Call(this, "Awake");
                 if (m_Destroyed || !gameObject.activeInHierarchy) return;
             }

@@ -63,10 +63,11 @@ namespace UnityEngine.Events
                 int dot = call.LastIndexOf('.');
                 string type = dot > 0 ? call.Substring(0, dot) : null, method = call.Substring(dot + 1);
                 MethodInfo m;
-                UnityEngine.Component target = Target(type, method, out m);
+                UnityEngine.Component target = Target(type, method, args.Length, out m);
                 if (target == null) { UnityEngine.Debug.LogError("No method " + call + " up from " + (m_Owner != null ? m_Owner.name : "an unowned event")); continue; }
                 ParameterInfo[] ps = m.GetParameters();
                 object[] values = ps.Length == 0 ? new object[0]
+                    : argument == null && ps.Length == args.Length ? args
                     : argument != null && typeof(UnityEngine.Object).IsAssignableFrom(ps[0].ParameterType) ? new object[] { Named(argument, ps[0].ParameterType) }
                     : argument != null ? new[] { Convert.ChangeType(argument, ps[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) }
                     : args.Length == 1 ? args : new object[] { null };
@@ -88,16 +89,17 @@ namespace UnityEngine.Events
             return null;
         }
 
-        UnityEngine.Component Target(string type, string method, out MethodInfo found)
+        UnityEngine.Component Target(string type, string method, int argc, out MethodInfo found)
         {
             found = null;
             for (UnityEngine.Transform t = m_Owner != null ? m_Owner.transform : null; t != null; t = t.parent)
                 foreach (UnityEngine.Component c in t.GetComponents<UnityEngine.Component>())
                 {
                     if (c == null || type != null && c.GetType().Name != type && c.GetType().FullName != type) continue;
-                    // Of overloads, the editor's choice is the one with no parameter, else with one.
+                    // Of overloads, the editor's choice is the one with no parameter, else with one (or, a dynamic
+                    // call, with the event's own arguments).
                     found = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                        .Where(x => x.Name == method && x.GetParameters().Length <= 1).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
+                        .Where(x => x.Name == method && (x.GetParameters().Length <= 1 || x.GetParameters().Length == argc)).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
                     if (found != null) return c;
                 }
             return null;

@@ -50,7 +50,9 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
 
         public ToggleEvent onValueChanged = new ToggleEvent();
-        ToggleGroup m_Group; // not serialized-filled: a toggle starts with no group, as in Unity
+        // Not serialized-filled (a toggle starts with no group, as in Unity): the group the editor set is written in a
+        // prefab file as a ToggleGroup on the toggle's parent, which the toggle joins as it wakes.
+        ToggleGroup m_Group;
         [SerializeField] bool m_IsOn;
 
         public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
@@ -72,6 +74,7 @@ namespace UnityEngine.UI
         protected override void OnEnable()
         {
             base.OnEnable();
+            if (m_Group == null && transform.parent != null) m_Group = transform.parent.GetComponent<ToggleGroup>();
             if (m_Group != null) m_Group.RegisterToggle(this);
         }
 

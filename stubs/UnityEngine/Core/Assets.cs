@@ -6,7 +6,7 @@
 // bound to that serialized field of the first root component having it; "a/b: ..." field b of what a is bound
 // to; "field[N]: ..." N such children for an array or List; "field = Some/Path" a template (that prefab or
 // asset; its component for a component field); "field = ." the object the line is on (its own component);
-// "field = \"text\"" a plain value; "field = null" a reference left empty; "field = inactive" (or
+// "field = \"text\"" a plain value; "field = /Child/Path" that object of the prefab (a child made by a "/Child" line); "field = null" a reference left empty; "field = inactive" (or
 // "/Child = inactive") an object that starts inactive; "/Child/Grand: Type ..." a child by name (in line
 // order). Serialized reference fields that no line names get a blank placeholder (a child object for a
 // component or GameObject field). A data asset with an "<path>.atlas" file (one sprite name a line) gets those
@@ -298,6 +298,7 @@ namespace UnityEngine
                     object v;
                     if (assign && typeof(Events.UnityEventBase).IsAssignableFrom(et)) v = Events.UnityEventBase.WithCalls(f.GetValue(target) ?? Activator.CreateInstance(et, true), rhs.Trim('"'));
                     else if (assign && rhs == ".") v = et == typeof(GameObject) ? owner.Host : typeof(Transform).IsAssignableFrom(et) ? owner.Host.transform : (object)owner.Host.GetComponent(et);
+                    else if (assign && rhs.StartsWith("/")) v = At(root, rhs, et);
                     else if (assign) v = Value(rhs, et);
                     else if (typeof(Object).IsAssignableFrom(et)) v = MakeBound(fieldName, owner.Host, et, types);
                     else v = count < 0 && f.GetValue(target) != null ? f.GetValue(target) : Activator.CreateInstance(et, true);
@@ -320,6 +321,17 @@ namespace UnityEngine
                 else f.SetValue(target, values[0]);
             }
             if (!assign) bound[lhs] = made;
+        }
+
+        /// <summary>"field = /Child/Path": that object of the prefab (its component of the field's type).</summary>
+        static object At(GameObject root, string path, Type et)
+        {
+            Transform t = root.transform;
+            foreach (string part in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                t = t.Find(part) ?? throw new Exception("no child '" + part + "' in " + path);
+            }
+            return et == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(et) ? t : (object)(t.GetComponent(et) ?? t.gameObject.AddComponentSilently(et));
         }
 
         /// <summary>The bindings that a field path's last field belongs to: the root's components, or what its

@@ -157,7 +157,7 @@ namespace UnityEngine
         }
 
         // ---- live components ----
-        internal static void Register(Component c) { if (c is MonoBehaviour) s_Behaviours.Add(c); }
+        internal static void Register(Component c) { if (c is MonoBehaviour || c is Animator) s_Behaviours.Add(c); } // an Animator's Update sends its clips' events
         internal static void Unregister(Component c) { s_Behaviours.Remove(c); s_Started.Remove(c); }
 
         /// <summary>Awoken, active and enabled MonoBehaviours, snapshot (those destroyed meanwhile are skipped).</summary>

@@ -1,5 +1,5 @@
 // Stand-in for Unity's animation, particle and audio types (engine host, not rebuilt): Animator (parameters kept,
-// the played state's normalized time runs on game time), AnimatorOverrideController, Animation/AnimationState/AnimationClip, AnimationCurve
+// the played state's normalized time runs on game time, a trigger's clip events are sent), AnimatorOverrideController, Animation/AnimationState/AnimationClip, AnimationCurve
 // (Evaluate computed from its keys), ParticleSystem (play state and main module kept), AudioClip, AudioSource.
 // Plain data: nothing moves on screen and nothing is heard.
 using System.Collections.Generic;
@@ -90,7 +90,36 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { m_Params[StringToHash(name)] = value; }
         public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
         public void SetInteger(string name, int value) { m_Params[StringToHash(name)] = value; }
-        public void SetTrigger(string name) { m_Params[StringToHash(name)] = true; }
+        public void SetTrigger(string name)
+        {
+            m_Params[StringToHash(name)] = true;
+            foreach (string e in (m_TriggerEvents ?? "").Split(';'))
+            {
+                // "Trigger=Method@seconds": the clip that the trigger plays calls Method at that time.
+                int eq = e.IndexOf('='), at = e.IndexOf('@');
+                if (eq > 0 && at > eq && e.Substring(0, eq).Trim() == name)
+                {
+                    m_Pending.Add((Time.time + float.Parse(e.Substring(at + 1), System.Globalization.CultureInfo.InvariantCulture), e.Substring(eq + 1, at - eq - 1).Trim()));
+                }
+            }
+        }
+
+        /// <summary>The animation events of the clips that triggers play, as the editor set them: "Trigger=Method@seconds",
+        /// ';' between them (a prefab file's `m_TriggerEvents = "Open=OnAnimOpenFinish@1"`). Each is sent to the
+        /// Animator's object once its time has run.</summary>
+        [SerializeField] string m_TriggerEvents = "";
+        readonly List<(float at, string method)> m_Pending = new List<(float at, string method)>();
+
+        void Update()
+        {
+            for (int i = 0; i < m_Pending.Count; i++)
+            {
+                if (m_Pending[i].at > Time.time) continue;
+                string method = m_Pending[i].method;
+                m_Pending.RemoveAt(i--);
+                gameObject.SendMessage(method);
+            }
+        }
         public void ResetTrigger(string name) { m_Params.Remove(StringToHash(name)); }
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }

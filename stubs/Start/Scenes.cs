@@ -26,7 +26,8 @@ namespace Start
                 GameObject utility = EngineHost.Build("UtilityNode", "Game.UtilityNode");
                 Child(utility, "Utility", "GameClient.Utility");
                 Child(utility, "CommonUIPool", "Poolings.CommonUIPool");
-                GameObject canvas = EngineHost.Build("CanvasNode", "Game.CanvasNode");
+                // The UI root is named "Canvas": the code finds it by that name (PackageItem, the island guides' paths).
+                GameObject canvas = EngineHost.Build("Canvas", "Game.CanvasNode");
                 GameObject manager = EngineHost.Build("ManagerNode", "Game.ManagerNode");
                 Child(manager, "AudioManager", "UI.AudioManager");
                 // The flying icon the effects pool clones is an image that fades (its pool a canvas of its own).

@@ -10,7 +10,7 @@ namespace GameClient.Tests
     /// <summary>Jobs 1-9 from the start: the main island's board of a player past the tutorial.</summary>
     public class Start_BoardTests : IDisposable
     {
-        const string Main = "CanvasNode/ModMenu/MainDialog(Clone)/";
+        const string Main = "Canvas/ModMenu/MainDialog(Clone)/";
 
         /// <summary>Boots to the main screen with every guide ended (as the tutorial's last step leaves it), then
         /// starts again, as the player comes back to the board past the tutorial.</summary>
@@ -111,7 +111,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
         }
 
-        const string ShovelDialog = "CanvasNode/ModMenu/ShovelDialog(Clone)";
+        const string ShovelDialog = "Canvas/ModMenu/ShovelDialog(Clone)";
 
         // Job 8: the remove button explains the shovel; the shovel dragged onto a crop (which it can't remove) asks
         // nothing, onto a wood piece asks, and once confirmed the piece is gone. Kept after a restart.
@@ -120,9 +120,9 @@ namespace GameClient.Tests
         {
             BootPastTutorial();
             Tap(Main + "Btn_Shovel");
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find("CanvasNode/ModMenu/RemoveExplainDialog(Clone)") != null), "the shovel's explanation never showed");
-            Tap("CanvasNode/ModMenu/RemoveExplainDialog(Clone)/content/BtnOK");
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find("CanvasNode/ModMenu/RemoveExplainDialog(Clone)") == null), "the explanation never closed");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find("Canvas/ModMenu/RemoveExplainDialog(Clone)") != null), "the shovel's explanation never showed");
+            Tap("Canvas/ModMenu/RemoveExplainDialog(Clone)/content/BtnOK");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find("Canvas/ModMenu/RemoveExplainDialog(Clone)") == null), "the explanation never closed");
 
             Item crop = At(685);
             Shovel(685);

@@ -10,7 +10,7 @@ namespace GameClient.Tests
     /// <summary>Jobs 63-73 from the start: the side island of a player past the tutorial.</summary>
     public class Start_SubIslandTests : IDisposable
     {
-        const string Menu = "CanvasNode/ModMenu/";
+        const string Menu = "Canvas/ModMenu/";
 
         /// <summary>A new player (a device of its own) booted to the main screen with the tutorial behind them.</summary>
         static void BootPastTutorial()
@@ -264,7 +264,7 @@ namespace GameClient.Tests
 
             // The second offer asks for shells the bag lacks.
             Tap(rows + "1/ExchangBtn");
-            Assert.Contains("SubExchangeShop_NoItems", TouchScreen.Describe(GameObject.Find("CanvasNode/ModTip")));
+            Assert.Contains("SubExchangeShop_NoItems", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
             Assert.False(offers[1].IsExchange);
             Assert.Equal(grass, bag.GetSubitemCount(101));
 
@@ -322,7 +322,7 @@ namespace GameClient.Tests
             Tap(Menu + "SubisLandMainDialog(Clone)/ChooseLevelBtn");
             Tap(Menu + "SubLevelDialog(Clone)/Tags#2");
             Assert.Null(SubStageDetailDialog.Ins);
-            Assert.Contains("SubMap_Unlock", TouchScreen.Describe(GameObject.Find("CanvasNode/ModTip")));
+            Assert.Contains("SubMap_Unlock", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
             Tap(Menu + "SubLevelDialog(Clone)/Tags#1");
             Assert.True(SubStageDetailDialog.Ins != null, "stage 2 showed no detail");
             Tap(Menu + "SubStageDetailDialog(Clone)/BtnEnter");

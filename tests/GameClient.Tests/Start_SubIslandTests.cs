@@ -289,6 +289,62 @@ namespace GameClient.Tests
             Assert.Equal(grass - 2, Client.Ins.SubBag.GetSubitemCount(101));
         }
 
+        // Job 70: the side task's pickaxe goes to the bag and the prop bar's first slot; the HUD's bag lists the
+        // resources with their amounts (the pickaxe, on the bar, in neither tab); grass dragged onto the bar stays out
+        // of it. Kept after a restart.
+        [Fact]
+        public void Job70_BagAndThePropBar()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            PassFirstStory();
+            var island = Client.Ins.SubIsland;
+            var bag = Client.Ins.SubBag;
+            Clear("bush1");
+            Clear("bush2");
+            Clear("tree1");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
+            Assert.True(StartWorld.Pump(() => bag.GetSubitemCount(3002) == 1, 300), "no pickaxe from the task");
+            Assert.Equal(3002, island.CurPropList[0].Data.Id);
+
+            const string dialog = Menu + "SubPackageDialog(Clone)/";
+            Tap(Menu + "SubisLandMainDialog(Clone)/bag");
+            Assert.True(StartWorld.Pump(() => PackageDialog.Ins != null, 100), "no bag");
+            StartWorld.Pump(() => false, 30);
+            var cellOf = new System.Collections.Generic.Dictionary<int, PackageItem>();
+            foreach (PackageItem cell in PackageDialog.Ins.GetComponentsInChildren<PackageItem>(true))
+            {
+                cellOf[cell.SubItemData.Id] = cell;
+            }
+            Assert.Equal(bag.GetSubitemCount(101).ToString(), cellOf[101].txtNum.text);
+            Assert.True(cellOf[101].gameObject.activeSelf);
+            Assert.False(cellOf[3002].gameObject.activeSelf);
+            Assert.Equal("1", PackageDialog.Ins.BagPropItems[0].TextCount.text);
+
+            // Grass is no prop: dropped on the bar it goes nowhere.
+            TouchScreen.Drag(cellOf[101].gameObject, TouchScreen.Find(dialog + "BagPropItems#0"));
+            StartWorld.Pump(() => !TouchScreen.Busy);
+            Assert.Single(island.CurPropList);
+            Assert.Equal(3002, island.CurPropList[0].Data.Id);
+
+            Tap(dialog + "propBtnState/Off");
+            Assert.False(cellOf[101].gameObject.activeSelf);
+            Assert.False(cellOf[3002].gameObject.activeSelf);
+            Tap(dialog + "BtnClose");
+            Assert.True(StartWorld.Pump(() => PackageDialog.Ins == null, 100), "the bag never closed");
+
+            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            GoToIsland();
+            Assert.Equal(3002, Client.Ins.SubIsland.CurPropList[0].Data.Id);
+            Assert.Equal(1, Client.Ins.SubBag.GetSubitemCount(3002));
+        }
+
         /// <summary>The side island part of the player's save on the server (Storage.setViceIslandData).</summary>
         static Auth.PbSubPlayer ServerSubPlayer()
         {

@@ -6,11 +6,12 @@
 // bound to that serialized field of the first root component having it; "a/b: ..." field b of what a is bound
 // to; "field[N]: ..." N such children for an array or List; "field = Some/Path" a template (that prefab or
 // asset; its component for a component field); "field = ." the object the line is on (its own component);
-// "field = \"text\"" a plain value; "field = null" a reference left empty; "field = inactive" (or
-// "/Child = inactive") an object that starts inactive; "/Child/Grand: Type ..." a child by name (in line
-// order). Serialized reference fields that no line names get a blank placeholder (a child object for a
-// component or GameObject field). A data asset with an "<path>.atlas" file (one sprite name a line) gets those
-// sprites in its Sprite array, one with an "<path>.asset" file ("field = value" lines) those serialized fields;
+// "field = \"text\"" a plain value; "field = /Child/Grand" that object of this file (an earlier line made it);
+// "field = null" a reference left empty; "field = inactive" (or "/Child = inactive") an object that starts
+// inactive; "/Child/Grand: Type ..." a child by name (in line order). Serialized reference fields that no line
+// names get a blank placeholder (a child object for a component or GameObject field). A data asset with an
+// "<path>.atlas" file (one sprite name a line) gets those sprites in its Sprite array, one with an "<path>.asset"
+// file ("field = value" lines) those serialized fields;
 // other assets (sprites, textures, clips, materials ...) are blank placeholder objects. A missing prefab or
 // text file gives null, as Unity does.
 // "/Child/field = value" sets a field of that child's components; a UnityEvent field's value ("button/m_OnClick =
@@ -298,6 +299,7 @@ namespace UnityEngine
                     object v;
                     if (assign && typeof(Events.UnityEventBase).IsAssignableFrom(et)) v = Events.UnityEventBase.WithCalls(f.GetValue(target) ?? Activator.CreateInstance(et, true), rhs.Trim('"'));
                     else if (assign && rhs == ".") v = et == typeof(GameObject) ? owner.Host : typeof(Transform).IsAssignableFrom(et) ? owner.Host.transform : (object)owner.Host.GetComponent(et);
+                    else if (assign && rhs.StartsWith("/")) v = InFile(root, rhs, et);
                     else if (assign) v = Value(rhs, et);
                     else if (typeof(Object).IsAssignableFrom(et)) v = MakeBound(fieldName, owner.Host, et, types);
                     else v = count < 0 && f.GetValue(target) != null ? f.GetValue(target) : Activator.CreateInstance(et, true);
@@ -320,6 +322,14 @@ namespace UnityEngine
                 else f.SetValue(target, values[0]);
             }
             if (!assign) bound[lhs] = made;
+        }
+
+        /// <summary>"field = /Child/Grand": the object of this file at that path (its component of the field's type).</summary>
+        static object InFile(GameObject root, string path, Type type)
+        {
+            Transform t = root.transform;
+            foreach (string part in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries)) t = t.Find(part) ?? throw new Exception("no child '" + path + "'");
+            return type == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(type) ? t : (object)t.GetComponent(type);
         }
 
         /// <summary>The bindings that a field path's last field belongs to: the root's components, or what its

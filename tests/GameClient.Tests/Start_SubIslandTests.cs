@@ -345,6 +345,101 @@ namespace GameClient.Tests
             Assert.Equal(1, Client.Ins.SubBag.GetSubitemCount(3002));
         }
 
+        // Job 68: the side task's end opens fishing (story 210); the rock on the fishing spot cleared, the bubble shows;
+        // the first tap gives the instructions, read to the last page; the next goes fishing. Casting with no bait chosen
+        // is refused; a worm chosen on the wheel, the cast spends it and the stamina; the float kept in the safe zone
+        // lands a fish. Kept after a restart.
+        [Fact]
+        public void Job68_FishingCatchAFish()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            PassFirstStory();
+            var island = Client.Ins.SubIsland;
+            var bag = Client.Ins.SubBag;
+            Clear("bush1");
+            Clear("bush2");
+            Clear("tree1");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
+            TalkThrough();
+            Assert.True(StartWorld.Pump(() => Client.Ins.SubPlayer.UnlockFishing, 600), "fishing never opened");
+            Assert.True(island.fishingBubble == null || !island.fishingBubble.gameObject.activeSelf);
+            Clear("rock1");
+            Assert.True(StartWorld.Pump(() => island.fishingBubble != null && island.fishingBubble.gameObject.activeSelf, 300), "no fishing bubble");
+
+            string bubble = TouchScreen.PathOf(island.fishingBubble.gameObject);
+            Tap(bubble);
+            const string guide = Menu + "SubFishingInstructionDialog(Clone)/";
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide + "BtnRight") != null, 100), "no instructions");
+            Assert.Null(TouchScreen.Find(guide + "closeBtn"));
+            Tap(guide + "BtnRight");
+            Tap(guide + "BtnRight");
+            Tap(guide + "closeBtn");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "SubFishingInstructionDialog(Clone)") == null, 100), "the instructions never closed");
+
+            Tap(bubble);
+            const string dialog = Menu + "SubFishingDialog(Clone)/";
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "startBtnObj/startFishBtn") != null, 300), "no fishing");
+            int worms = bag.GetSubitemCount(5001), stamina = Client.Ins.SubPlayer.GetStamina();
+            Tap(dialog + "startBtnObj/startFishBtn");
+            Assert.Contains("FishingNoChoiceBaitTip", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
+            Assert.Equal(worms, bag.GetSubitemCount(5001));
+
+            Tap(dialog + "plusBtn");
+            int slot = Client.Ins.SubFishing.GetBaitBtnIndexList()[0];
+            Tap(dialog + "baitBtnParent/BaitBtn" + slot);
+            Assert.Equal(5001, Client.Ins.SubFishing.currentBaitId);
+            Tap(dialog + "startBtnObj/startFishBtn");
+            Assert.Equal(worms - 1, bag.GetSubitemCount(5001));
+            Assert.Equal(stamina - 5, Client.Ins.SubPlayer.GetStamina());
+            Assert.True(StartWorld.Pump(() => Client.Ins.SubFishing.FishingStarted, 200), "the fish never bit");
+
+            // The player's finger holds the reel button while the float is under the safe zone's middle, and lets go
+            // above it, until the catch ends.
+            var reel = TouchScreen.Find(dialog + "fishBtnObj/fishBtn");
+            var finger = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+            bool held = false;
+            Assert.True(StartWorld.Pump(() =>
+            {
+                var fishing = SubFishingDialog.Ins;
+                bool low = fishing.fishFloatSlider.value < (fishing.hitMinValue + fishing.hitMaxValue) / 2;
+                if (Client.Ins.SubFishing.FishingStarted && low != held)
+                {
+                    held = low;
+                    if (held)
+                    {
+                        UnityEngine.EventSystems.ExecuteEvents.Execute(reel, finger, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+                    }
+                    else
+                    {
+                        UnityEngine.EventSystems.ExecuteEvents.Execute(reel, finger, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+                    }
+                }
+                return !Client.Ins.SubFishing.FishingStarted;
+            }, 900), "the catch never ended");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "GetFishDialog(Clone)/BtnTake") != null, 100), "no fish caught");
+            Assert.Equal(1, bag.GetSubitemCount(4101) + bag.GetSubitemCount(4102));
+            StartWorld.Pump(() => false, 45);
+            Tap(Menu + "GetFishDialog(Clone)/BtnTake");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "closeBtn") != null, 100));
+            Tap(dialog + "closeBtn");
+            Assert.True(StartWorld.Pump(() => !SubFishingDialog.isShowing, 100), "fishing never closed");
+
+            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            GoToIsland();
+            Assert.True(Client.Ins.SubPlayer.UnlockFishing);
+            Assert.True(Client.Ins.SubPlayer.FishGuideEnd);
+            Assert.Equal(worms - 1, Client.Ins.SubBag.GetSubitemCount(5001));
+            Assert.Equal(1, Client.Ins.SubBag.GetSubitemCount(4101) + Client.Ins.SubBag.GetSubitemCount(4102));
+            Assert.True(StartWorld.Pump(() => Client.Ins.SubIsland.fishingBubble != null && Client.Ins.SubIsland.fishingBubble.gameObject.activeSelf, 300), "no fishing bubble after the restart");
+        }
+
         /// <summary>The side island part of the player's save on the server (Storage.setViceIslandData).</summary>
         static Auth.PbSubPlayer ServerSubPlayer()
         {

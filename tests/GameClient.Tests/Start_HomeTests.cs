@@ -48,12 +48,29 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => HomeMainBoard.Ins != null && HomeManager.HasInit), "home never showed");
         }
 
+        /// <summary>Boots past the tutorial and goes home by the island's home tile.</summary>
+        static void BootAtHome()
+        {
+            BootPastTutorial();
+            GoHome();
+        }
+
+        /// <summary>The board's back button to the island, then a restart of the start with the same data folder.</summary>
+        static void LeaveHomeAndRestart()
+        {
+            Tap(Board("btnBackMain"));
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+        }
+
         // Job 22: the tile takes the player home, the board's back button back to the island.
         [Fact]
         public void Job22_EnterAndLeaveHome()
         {
-            BootPastTutorial();
-            GoHome();
+            BootAtHome();
             Assert.Equal("HomeScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.Equal(2, HomeManager.Ins.roomList.Count);
 
@@ -68,8 +85,7 @@ namespace GameClient.Tests
         [Fact]
         public void Job23_RestoreADecorationSpot()
         {
-            BootPastTutorial();
-            GoHome();
+            BootAtHome();
             var home = Client.Ins.Home;
             DecoratePos floor = HomeManager.Ins.GetDecoratePos(1801001);
             DecoratePos terrace = HomeManager.Ins.GetDecoratePos(1801004);
@@ -90,12 +106,7 @@ namespace GameClient.Tests
             Assert.Equal(exp + 5 + 10, home.Vo.Exp);
 
             // Back on the island, as a player leaves home, then a restart.
-            StartWorld.Click(HomeMainBoard.Ins.OnBtnBackClick);
-            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            LeaveHomeAndRestart();
             Assert.True(Client.Ins.Home.GetDecoratePosInfo(1801001).IsUnlock);
             Assert.Equal(10002, Client.Ins.Home.GetDecoratePosInfo(1801002).DecorateItemID);
             Assert.Equal(exp + 15, Client.Ins.Home.Vo.Exp);
@@ -107,8 +118,7 @@ namespace GameClient.Tests
         [Fact]
         public void Job25_DecorationShop()
         {
-            BootPastTutorial();
-            GoHome();
+            BootAtHome();
             var home = Client.Ins.Home;
             Tap(Board("btnShop"));
             Assert.True(StartWorld.Wait(() => HomeShopDialog.Ins != null && HomeShopDialog.Ins.CreatePos.childCount == 4), "no goods");
@@ -153,12 +163,7 @@ namespace GameClient.Tests
 
             Tap(HomeShopDialog.Ins.closeBtn);
             Assert.True(StartWorld.Wait(() => HomeShopDialog.Ins == null));
-            Tap(Board("btnBackMain"));
-            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            LeaveHomeAndRestart();
             Assert.Equal(1, Client.Ins.Home.GetTrimBagInfo(1100004).TotalNum);
             Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10010).TotalNum);
             Assert.Equal(points - 32, Client.Ins.Home.Vo.ExchangePoint);
@@ -189,8 +194,7 @@ namespace GameClient.Tests
         [Fact]
         public void Job26_SellDecorations()
         {
-            BootPastTutorial();
-            GoHome();
+            BootAtHome();
             var home = Client.Ins.Home;
             // Pieces the player got before (as the shop or a blind box gives them).
             for (int i = 0; i < 3; i++)
@@ -220,12 +224,7 @@ namespace GameClient.Tests
             Tap(HomeDecorateSellBoard.Ins.btnClose);
             Assert.True(StartWorld.Wait(() => HomeDecorateSellBoard.Ins == null && HomeMainBoard.Ins != null));
 
-            Tap(Board("btnBackMain"));
-            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            LeaveHomeAndRestart();
             Assert.Equal(points + 14, Client.Ins.Home.Vo.ExchangePoint);
             Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10003).TotalNum);
             Assert.Equal(1, Client.Ins.Home.GetTrimBagInfo(1100002).TotalNum);
@@ -237,8 +236,7 @@ namespace GameClient.Tests
         [Fact]
         public void Job27_ManorUpgrade()
         {
-            BootPastTutorial();
-            GoHome();
+            BootAtHome();
             var home = Client.Ins.Home;
             Tap(Board("btnLevel"));
             Assert.True(StartWorld.Wait(() => HomeUpgradeDialog.Ins != null));
@@ -276,12 +274,7 @@ namespace GameClient.Tests
             Tap(UnityEngine.Object.FindObjectOfType<HomeUpgradeSuccessBoard>().transform.Find("BtnContinue").gameObject);
             Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<HomeUpgradeSuccessBoard>() == null));
 
-            Tap(Board("btnBackMain"));
-            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            LeaveHomeAndRestart();
             Assert.Equal(2, Client.Ins.Home.Vo.Level);
             Assert.Equal(points - 2, Client.Ins.Home.Vo.ExchangePoint);
         }
@@ -292,8 +285,7 @@ namespace GameClient.Tests
         [Fact]
         public void Job29_PhotoMode()
         {
-            BootPastTutorial();
-            GoHome();
+            BootAtHome();
             Tap(Board("btnPhoto"));
             Assert.True(StartWorld.Wait(() => HomePhotoBoard.Ins != null));
             var board = HomePhotoBoard.Ins;
@@ -333,8 +325,7 @@ namespace GameClient.Tests
         [Fact]
         public void Job24_DecorateRooms()
         {
-            BootPastTutorial();
-            GoHome();
+            BootAtHome();
             var home = Client.Ins.Home;
             StartWorld.Click(HomeManager.Ins.GetDecoratePos(1801001).OnBtnUnlockClick);
             // Pieces the player got before (as the shop or a blind box gives them).
@@ -365,12 +356,7 @@ namespace GameClient.Tests
             Assert.Equal(10006, home.GetDecoratePosInfo(1801001).DecorateItemID);
             Assert.Equal(1, home.GetDecorateItemBagInfo(10009).LeftNum);
 
-            Tap(Board("btnBackMain"));
-            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            LeaveHomeAndRestart();
             Assert.Equal(10006, Client.Ins.Home.GetDecoratePosInfo(1801001).DecorateItemID);
             Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10001).LeftNum);
         }

@@ -143,6 +143,7 @@ namespace UnityEngine
 
             RunCoroutines(false);
             RunInvokes();
+            Animator.RunEvents();
 
             foreach (Component c in LiveBehaviours())
                 if (s_Started.Contains(c)) Messages.Call(c, "LateUpdate");

@@ -1,5 +1,5 @@
 // Stand-in for Unity's animation, particle and audio types (engine host, not rebuilt): Animator (parameters kept,
-// the played state's normalized time runs on game time), AnimatorOverrideController, Animation/AnimationState/AnimationClip, AnimationCurve
+// the played state's normalized time runs on game time, the clips' events that a prefab declares), AnimatorOverrideController, Animation/AnimationState/AnimationClip, AnimationCurve
 // (Evaluate computed from its keys), ParticleSystem (play state and main module kept), AudioClip, AudioSource.
 // Plain data: nothing moves on screen and nothing is heard.
 using System.Collections.Generic;
@@ -73,12 +73,45 @@ namespace UnityEngine
     /// <summary>
     /// Keeps its parameters and the state last played; it runs no state machine. The played state's normalized
     /// time runs on game time at speed over the length of the controller's clip of that name (1 s without one).
+    /// A clip's animation events are declared in the prefab as m_Events = "State: Method@seconds, ...; State2: ...":
+    /// once a state of that name is played (or a trigger, or a bool set true, of that name), each method runs as
+    /// a message to the animator's object after that much game time, if the animator is still active then.
     /// </summary>
     public class Animator : Behaviour
     {
         readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
         string m_StateName;
         float m_StartTime, m_StartNormalized;
+        [SerializeField] string m_Events = "";
+        static readonly List<KeyValuePair<float, KeyValuePair<Animator, string>>> s_Pending = new List<KeyValuePair<float, KeyValuePair<Animator, string>>>();
+
+        void Enter(string state)
+        {
+            if (string.IsNullOrEmpty(m_Events)) return;
+            foreach (string part in m_Events.Split(';'))
+            {
+                int colon = part.IndexOf(':');
+                if (colon < 0 || part.Substring(0, colon).Trim() != state) continue;
+                foreach (string e in part.Substring(colon + 1).Split(','))
+                {
+                    string[] at = e.Split('@');
+                    float delay = at.Length > 1 ? float.Parse(at[1], System.Globalization.CultureInfo.InvariantCulture) / (speed > 0f ? speed : 1f) : 0f;
+                    s_Pending.Add(new KeyValuePair<float, KeyValuePair<Animator, string>>(Time.time + delay, new KeyValuePair<Animator, string>(this, at[0].Trim())));
+                }
+            }
+        }
+
+        /// <summary>Called by the player loop after Update: the events whose time has come.</summary>
+        internal static void RunEvents()
+        {
+            foreach (var e in s_Pending.ToArray())
+            {
+                if (e.Key > Time.time) continue;
+                s_Pending.Remove(e);
+                Animator a = e.Value.Key;
+                if (a && a.isActiveAndEnabled) a.gameObject.SendMessage(e.Value.Value);
+            }
+        }
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
@@ -87,16 +120,17 @@ namespace UnityEngine
 
         T Get<T>(int id) { object v; return m_Params.TryGetValue(id, out v) && v is T ? (T)v : default(T); }
 
-        public void SetBool(string name, bool value) { m_Params[StringToHash(name)] = value; }
+        public void SetBool(string name, bool value) { m_Params[StringToHash(name)] = value; if (value) Enter(name); }
         public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
         public void SetInteger(string name, int value) { m_Params[StringToHash(name)] = value; }
-        public void SetTrigger(string name) { m_Params[StringToHash(name)] = true; }
+        public void SetTrigger(string name) { m_Params[StringToHash(name)] = true; Enter(name); }
         public void ResetTrigger(string name) { m_Params.Remove(StringToHash(name)); }
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }
         public void Play(string stateName, int layer, float normalizedTime)
         {
             m_StateName = stateName; m_StartTime = Time.time; m_StartNormalized = normalizedTime;
+            Enter(stateName);
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

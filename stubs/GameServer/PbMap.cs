@@ -131,7 +131,12 @@ namespace GameServer
                     ulong v = Varint(msg, ref pos);
                     if ((int)(tag >> 3) == field) value = v;
                 }
-                else if (wire == 2) pos += (int)Varint(msg, ref pos);
+                else if (wire == 2)
+                {
+                    // The length is read first: "pos += Varint(ref pos)" would add it to pos before the read.
+                    int len = (int)Varint(msg, ref pos);
+                    pos += len;
+                }
                 else if (wire == 1) pos += 8;
                 else if (wire == 5) pos += 4;
                 else throw new InvalidDataException("bad wire type");

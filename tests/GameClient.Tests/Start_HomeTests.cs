@@ -361,6 +361,48 @@ namespace GameClient.Tests
             Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10001).LeftNum);
         }
 
+        // Job 30: the terrace's cake (the terrace restored at manor level 2); another player eats from it; a tap on
+        // the cake brings the server's cake info and the reward marker; the marker collects the reward
+        // (Home.getCakeReward): the box opens (its clip's event shows continue), continue adds the points and
+        // closes. Kept after a restart, the reward gone on the server.
+        [Fact]
+        public void Job30_CakeReward()
+        {
+            BootAtHome();
+            var home = Client.Ins.Home;
+            // Set-up: a manor at level 2 (job 27).
+            home.Vo.Level = 2;
+            StartWorld.Click(HomeManager.Ins.GetDecoratePos(1801004).OnBtnUnlockClick);
+            var cake = HomeManager.Ins.cake;
+            Assert.True(cake.gameObject.activeInHierarchy);
+            Assert.False(cake.obj_CakeReward.activeSelf);
+            var zoe = TestServer.NewPlayer("Zoe");
+            TestServer.Post("Friend.stealVeGeTables", "{\"uid\":" + Client.Ins.Player.ID + "}", zoe["token"].AsString());
+
+            Tap(cake.obj_CakeFull);
+            Assert.True(StartWorld.Wait(() => cake.obj_CakeReward.activeSelf), "no reward marker");
+            long points = home.Vo.ExchangePoint;
+            Tap(cake.obj_CakeReward);
+            HomeCakeRewardDialog dialog = null;
+            Assert.True(StartWorld.Wait(() => (dialog = UnityEngine.Object.FindObjectOfType<HomeCakeRewardDialog>()) != null), "no reward dialog");
+            Assert.False(dialog.BtnContinue.activeSelf);
+            Assert.Equal("Zoe", dialog.txt_FriendName.text);
+            Assert.InRange(home.Vo.ExchangePoint, points + 1, points + 3);
+            Assert.True(StartWorld.Wait(() => dialog.BtnContinue.activeSelf), "the box never stood open");
+            Tap(dialog.BtnContinue);
+            Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<HomeCakeRewardDialog>() == null), "the reward never closed");
+            Assert.False(cake.obj_CakeReward.activeSelf);
+            points = home.Vo.ExchangePoint;
+            lock (GameServer.Store.Lock)
+            {
+                Assert.Empty(GameServer.Store.Get(Client.Ins.Player.ID).CakeEaters);
+            }
+
+            LeaveHomeAndRestart();
+            Assert.Equal(points, Client.Ins.Home.Vo.ExchangePoint);
+            Assert.Empty(Client.Ins.Home.Vo.eatCakeRewardInfoList);
+        }
+
         public void Dispose()
         {
             StartWorld.Quit();

@@ -14,7 +14,9 @@
 // other assets (sprites, textures, clips, materials ...) are blank placeholder objects. A missing prefab or
 // text file gives null, as Unity does.
 // "/Child/field = value" sets a field of that child's components; a UnityEvent field's value ("button/m_OnClick =
-// Method") is its editor-wired calls (UnityEngine/Core/Events.cs).
+// Method") is its editor-wired calls (UnityEngine/Core/Events.cs). "field[i]/member ..." is a line about the i-th
+// element that "field[N]" made (a [Serializable] struct's member too); "field = /Child/Path" the object at that
+// path in the prefab (its component of the field's type), whose fields later "field/member" lines set.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -229,6 +231,8 @@ namespace UnityEngine
         {
             public object Value;
             public GameObject Host;
+            /// <summary>Stores a changed struct element back into its array or list.</summary>
+            public Action<object> WriteBack;
             public Bound(object value, GameObject host) { Value = value; Host = host; }
         }
 
@@ -270,10 +274,10 @@ namespace UnityEngine
                 owners = new List<Bound> { new Bound(t.gameObject, t.gameObject) };
                 lhs = parts[parts.Length - 1];
             }
-            int count = -1, bracket = lhs.IndexOf('[');
+            int count = -1, bracket = lhs.IndexOf('[', lhs.LastIndexOf('/') + 1);
             if (bracket >= 0)
             {
-                count = int.Parse(lhs.Substring(bracket + 1, lhs.IndexOf(']') - bracket - 1));
+                count = int.Parse(lhs.Substring(bracket + 1, lhs.IndexOf(']', bracket) - bracket - 1));
                 lhs = lhs.Substring(0, bracket);
             }
             var made = new List<Bound>();
@@ -297,6 +301,7 @@ namespace UnityEngine
                 {
                     object v;
                     if (assign && typeof(Events.UnityEventBase).IsAssignableFrom(et)) v = Events.UnityEventBase.WithCalls(f.GetValue(target) ?? Activator.CreateInstance(et, true), rhs.Trim('"'));
+                    else if (assign && rhs.StartsWith("/")) v = InPrefab(root, rhs, et);
                     else if (assign && rhs == ".") v = et == typeof(GameObject) ? owner.Host : typeof(Transform).IsAssignableFrom(et) ? owner.Host.transform : (object)owner.Host.GetComponent(et);
                     else if (assign) v = Value(rhs, et);
                     else if (typeof(Object).IsAssignableFrom(et)) v = MakeBound(fieldName, owner.Host, et, types);
@@ -305,21 +310,34 @@ namespace UnityEngine
                     made.Add(new Bound(v, v is Component ? ((Component)v).gameObject : v as GameObject ?? owner.Host));
                 }
                 if ((ft.IsArray || list) && count < 0) throw new Exception("'" + fieldName + "' is a list: write " + fieldName + "[N]");
+                int first = made.Count - values.Count;
                 if (ft.IsArray)
                 {
                     Array arr = Array.CreateInstance(et, values.Count);
-                    for (int i = 0; i < values.Count; i++) arr.SetValue(values[i], i);
+                    for (int i = 0; i < values.Count; i++)
+                    {
+                        int at = i;
+                        arr.SetValue(values[i], i);
+                        if (et.IsValueType) made[first + i].WriteBack = v => arr.SetValue(v, at);
+                    }
                     f.SetValue(target, arr);
                 }
                 else if (list)
                 {
                     IList l = (IList)Activator.CreateInstance(ft);
                     foreach (object v in values) l.Add(v);
+                    for (int i = 0; et.IsValueType && i < values.Count; i++)
+                    {
+                        int at = i;
+                        made[first + i].WriteBack = v => l[at] = v;
+                    }
                     f.SetValue(target, l);
                 }
                 else f.SetValue(target, values[0]);
+                // A member of a struct element: the element is a copy, stored back.
+                if (target.GetType().IsValueType) owner.WriteBack?.Invoke(target);
             }
-            if (!assign) bound[lhs] = made;
+            if (!assign || rhs.StartsWith("/")) bound[lhs] = made;
         }
 
         /// <summary>The bindings that a field path's last field belongs to: the root's components, or what its
@@ -329,8 +347,28 @@ namespace UnityEngine
             int slash = path.LastIndexOf('/');
             if (slash < 0) return new List<Bound> { new Bound(null, root) };
             string parent = path.Substring(0, slash);
+            int bracket = parent.IndexOf('[', parent.LastIndexOf('/') + 1);
+            if (!bound.ContainsKey(parent) && bracket > 0 && parent.EndsWith("]"))
+            {
+                // "field[i]/...": the i-th element that "field[N]" made.
+                int i = int.Parse(parent.Substring(bracket + 1, parent.Length - bracket - 2));
+                bound[parent] = new List<Bound> { bound[parent.Substring(0, bracket)][i] };
+            }
             if (!bound.ContainsKey(parent)) Apply(root, parent + ":", bound);
             return bound[parent];
+        }
+
+        /// <summary>"/Child/Path": that object of the prefab, or its component of the type.</summary>
+        static object InPrefab(GameObject root, string path, Type type)
+        {
+            Transform t = root.transform;
+            foreach (string part in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                t = t.Find(part) ?? throw new Exception("no object '" + path + "' in the prefab");
+            }
+            if (type == typeof(GameObject)) return t.gameObject;
+            if (typeof(Transform).IsAssignableFrom(type)) return t;
+            return t.GetComponent(type) ?? throw new Exception("'" + path + "' has no " + type.Name);
         }
 
         /// <summary>The serialized field of that name on the bound value, else on the first component of its

@@ -229,6 +229,13 @@ namespace UnityEngine
             // An event's copy keeps its persistent calls, not the listeners added at run time.
             if (value is Events.UnityEventBase) return Events.UnityEventBase.WithCalls(Activator.CreateInstance(value.GetType()), ((Events.UnityEventBase)value).m_PersistentCalls);
             Type vt = value.GetType();
+            // A project's [Serializable] struct (e.g. a tab and its page) has its references remapped too.
+            if (vt.IsValueType && !vt.IsPrimitive && !vt.IsEnum && !engineType && depth < 7 && vt.Assembly != typeof(Object).Assembly && vt.Assembly != typeof(object).Assembly)
+            {
+                object copy = Activator.CreateInstance(vt);
+                CopyFields(value, copy, map, depth + 1);
+                return copy;
+            }
             if (vt.IsValueType || value is string) return value;
             Array arr = value as Array;
             if (arr != null)

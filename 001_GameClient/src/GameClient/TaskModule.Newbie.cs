@@ -87,6 +87,7 @@ namespace GameClient
                     info.state = TaskState.Doing;
             }
             RestoreNewbieCheckers();
+            ActivityModule.SetLongTermActivity(ActivityType.NewbieTask);
             MarkDirty();
         }
 
@@ -106,6 +107,11 @@ namespace GameClient
                 DisableNewbieCheckers();
             else
                 RestoreNewbieCheckers();
+            // The activity panel's beginner-task tab shows while the unlocked tasks last.
+            if (_isNewbieTaskUnlock && !_isNewbieTaskEnd)
+                ActivityModule.SetLongTermActivity(ActivityType.NewbieTask);
+            else
+                ActivityModule.RemoveActivity(ActivityType.NewbieTask);
         }
 
         /// <summary>

@@ -35,6 +35,48 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => ActivityDialog.Ins == null), "the panel never closed");
         }
 
+        // Job 45: coins bought in the coin shop finish the first beginner task; on its tab the tier's chest is only
+        // previewed while a task is left, the task's claim gives its coins; kept after a restart.
+        [Fact]
+        public void Job45_BeginnerTasks_TaskDoneAndClaimed()
+        {
+            Start_PacksTests.BootPastTutorial();
+            Client.Ins.Tasks.UnlockNewbieTask();
+            Start_PacksTests.Tap("CanvasNode/ModMenu/MainDialog(Clone)/coin/coins");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find("CanvasNode/ModMenu/CoinShopDialog(Clone)/CreatePos/CoinShopItem(Clone)#0/Button_Buy") != null), "no coin shop");
+            Start_PacksTests.Tap("CanvasNode/ModMenu/CoinShopDialog(Clone)/CreatePos/CoinShopItem(Clone)#0/Button_Buy");
+            Start_PacksTests.Tap("CanvasNode/ModMenu/CoinShopDialog(Clone)/Button_Close");
+            Assert.True(StartWorld.Pump(() => CoinShopDialog.Ins == null), "the coin shop never closed");
+
+            Start_PacksTests.Tap("CanvasNode/ModMenu/MainDialog(Clone)/activity");
+            Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null), "the activity panel never showed");
+            Start_PacksTests.Tap(Dialog + "/Tabs/NewbieTask");
+            const string page = Dialog + "/Pages/NewbieTask/";
+            Assert.Equal("0/2", TouchScreen.Find(page + "progressText").GetComponent<UnityEngine.UI.Text>().text);
+            long coins = Client.Ins.Player.Coin;
+            // A tier with a task left: the chest only shows what it holds.
+            Start_PacksTests.Tap(page + "rewardIcon");
+            Assert.NotNull(TouchScreen.Find(page + "rewardMask"));
+            Assert.False(Client.Ins.Tasks.newbieRewardGets[1]);
+            Assert.Null(TouchScreen.Find(page + "content/newbieTaskLinePre(Clone)#1/btnState/Claim"));
+            Start_PacksTests.Tap(page + "content/newbieTaskLinePre(Clone)#0/btnState/Claim");
+            Assert.True(StartWorld.Pump(() => Client.Ins.Player.Coin == coins + 100), "the task's coins never came");
+            Assert.Equal("1/2", TouchScreen.Find(page + "progressText").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.NotNull(TouchScreen.Find(page + "content/newbieTaskLinePre(Clone)#0/btnState/Done"));
+
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            Client.Ins.SaveLocalGameData(true);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Start_PacksTests.EndGuides();
+            Start_PacksTests.Tap("CanvasNode/ModMenu/MainDialog(Clone)/activity");
+            Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null), "the activity panel never showed again");
+            Start_PacksTests.Tap(Dialog + "/Tabs/NewbieTask");
+            Assert.Equal("1/2", TouchScreen.Find(page + "progressText").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.NotNull(TouchScreen.Find(page + "content/newbieTaskLinePre(Clone)#0/btnState/Done"));
+        }
+
         public void Dispose()
         {
             StartWorld.Quit();

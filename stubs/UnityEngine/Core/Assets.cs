@@ -443,17 +443,21 @@ namespace UnityEngine
 
         internal static void ForgetTypes() { s_Types.Clear(); }
 
-        /// <summary>A type by full name (or by plain name when only one type has it) across the loaded assemblies;
+        /// <summary>A type by full name (or by plain name when only one type has it; "Name, Assembly" of that assembly) across the loaded assemblies;
         /// of an assembly loaded more than once (the hot-fix part), the copy loaded last.</summary>
         internal static Type ResolveType(string name)
         {
             Type found;
             if (s_Types.TryGetValue(name, out found)) return found;
-            Type[] all = AppDomain.CurrentDomain.GetAssemblies().SelectMany(SafeTypes).Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
-            found = all.LastOrDefault(t => t.FullName == name);
+            // "Type, Assembly": the type of that assembly (two assemblies may hold the same name).
+            int comma = name.IndexOf(',');
+            string assembly = comma > 0 ? name.Substring(comma + 1).Trim() : null;
+            Type[] all = AppDomain.CurrentDomain.GetAssemblies().Where(a => assembly == null || a.GetName().Name == assembly).SelectMany(SafeTypes).Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
+            string typeName = comma > 0 ? name.Substring(0, comma).Trim() : name;
+            found = all.LastOrDefault(t => t.FullName == typeName);
             if (found == null)
             {
-                Type[] byName = all.Where(t => t.Name == name).ToArray();
+                Type[] byName = all.Where(t => t.Name == typeName).ToArray();
                 if (byName.Select(t => t.FullName).Distinct().Count() == 1) found = byName.Last();
             }
             if (found != null) s_Types[name] = found;

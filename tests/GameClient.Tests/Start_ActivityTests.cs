@@ -57,6 +57,7 @@ namespace GameClient.Tests
             // A tier with a task left: the chest only shows what it holds.
             Start_PacksTests.Tap(page + "rewardIcon");
             Assert.NotNull(TouchScreen.Find(page + "rewardMask"));
+            Assert.Equal("X200", TouchScreen.Find(page + "rewardContent/NewbieRewardItem(Clone)#0/amountText").GetComponent<UnityEngine.UI.Text>().text);
             Assert.False(Client.Ins.Tasks.newbieRewardGets[1]);
             Assert.Null(TouchScreen.Find(page + "content/newbieTaskLinePre(Clone)#1/btnState/Claim"));
             Start_PacksTests.Tap(page + "content/newbieTaskLinePre(Clone)#0/btnState/Claim");

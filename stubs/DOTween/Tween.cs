@@ -272,8 +272,17 @@ namespace DG.Tweening.Core
 
         internal override void Startup()
         {
-            startValue = plugin.ReadStart(this);
-            changeValue = plugin.Change(this);
+            try
+            {
+                startValue = plugin.ReadStart(this);
+                changeValue = plugin.Change(this);
+            }
+            catch (Exception e)
+            {
+                // Safe mode too: a target destroyed before the tween started ends the tween.
+                Debug.LogWarning("A tween's target could not be read; the tween is killed: " + e.Message);
+                if (parent == null) DoKill(false); else active = false;
+            }
         }
 
         internal override void Apply(int loop, float p, bool fireCallbacks)

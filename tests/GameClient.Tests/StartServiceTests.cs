@@ -99,4 +99,27 @@ namespace GameClient.Tests
             StartWorld.Quit();
         }
     }
+
+    /// <summary>D2 GM Restart: the GM panel's restart logs out, wipes the local save and starts the game again, which
+    /// logs the same device in and shows the main screen.</summary>
+    public class Start_RestartTests : IDisposable
+    {
+        [Fact]
+        public void TheGmRestartComesBackToTheMainScreen()
+        {
+            StartWorld.Boot();
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+            long id = Client.Ins.Player.ID;
+            Client before = Client.Ins;
+            // As the GM panel calls it, from a touch inside a frame.
+            StartWorld.Click(() => typeof(GMPlayer).GetMethod("Restart", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(new GMPlayer(), null));
+            Assert.True(StartWorld.Wait(() => Client.Ins != null && Client.Ins != before && UI.MainDialog.Ins != null), "the game never came back");
+            Assert.Equal(id, Client.Ins.Player.ID);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
 }

@@ -3,9 +3,9 @@
 // asks (POST <server>/<Area>/<action>, e.g. /User/Login) from state it keeps in memory and in a data
 // folder, and serves the CDN files (GET .../HotFix/IOS/..., .../IOS/...).
 // Start: dotnet run --project stubs/GameServer -- [--port 8080] [--data DIR] [--cdn DIR]
-//        [--hotfix HotFix.dll] [--config Data.json]   (data defaults to a temp folder;
-// the last two to the newest 002_UI/bin/**/HotFix.dll and Assets/_Client/sources/Data.json of the
-// repo it runs in).
+//        [--hotfix HotFix.dll] [--config Data.json] [--min-version V]   (data defaults to a temp folder;
+// hotfix and config to the newest 002_UI/bin/**/HotFix.dll and Assets/_Client/sources/Data.json of the
+// repo it runs in; a client older than V is told to update, by default none).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,6 +37,7 @@ namespace GameServer
                     case "--cdn": CdnDir = args[i + 1]; break;
                     case "--hotfix": HotFixFile = args[i + 1]; break;
                     case "--config": ConfigFile = args[i + 1]; break;
+                    case "--min-version": Rules.MinClientVersion = args[i + 1]; break;
                     default: Console.Error.WriteLine("unknown argument " + args[i]); return 2;
                 }
             }

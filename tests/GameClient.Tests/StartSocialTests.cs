@@ -335,29 +335,29 @@ namespace GameClient.Tests
 
             var me = Client.Ins.Player.Me;
             int before = me.Avatar.OptInt();
-            StartWorld.Click(Item(dialog.TransAvatarContent, 3).OnClick);
-            Assert.Equal(LocalizedUtil.T("AvatarTip_3"), global::CommonTip.Ins.Content.text.Trim());
+            StartWorld.Click(Item(dialog.TransAvatarContent, 900003).OnClick);
+            Assert.Equal(LocalizedUtil.T("AvatarTip_900003"), global::CommonTip.Ins.Content.text.Trim());
             Assert.Equal(before, me.Avatar.OptInt());
             // Each choice sends the whole set as the client holds it: one at a time, as a player taps.
-            StartWorld.Click(Item(dialog.TransAvatarContent, 2).OnClick);
-            Social.Until(() => me.Avatar.OptInt() == 2, "no new avatar");
+            StartWorld.Click(Item(dialog.TransAvatarContent, 900002).OnClick);
+            Social.Until(() => me.Avatar.OptInt() == 900002, "no new avatar");
             StartWorld.Click(() => dialog.OnClickSelect(1));
-            StartWorld.Click(Item(dialog.TransAvatarContent, 103).OnClick);
-            Social.Until(() => me.AvatarFrame == 103, "no new frame");
+            StartWorld.Click(Item(dialog.TransAvatarContent, 900103).OnClick);
+            Social.Until(() => me.AvatarFrame == 900103, "no new frame");
             StartWorld.Click(() => dialog.OnClickSelect(2));
-            var background = Item(dialog.TransBGContent, 203);
+            var background = Item(dialog.TransBGContent, 900203);
             Assert.True(background.gameObject.activeSelf);
             StartWorld.Click(background.OnClick);
-            Social.Until(() => me.AvatarBG == 203, "no new background");
+            Social.Until(() => me.AvatarBG == 900203, "no new background");
             Assert.True(background.ImgUse.gameObject.activeSelf);
-            Social.Until(() => Social.Me.AvatarBG == 203, "the server never heard of it");
-            Assert.Equal("2", Social.Me.Avatar.ToJsonString());
-            Assert.Equal(103, Social.Me.AvatarFrame);
+            Social.Until(() => Social.Me.AvatarBG == 900203, "the server never heard of it");
+            Assert.Equal("900002", Social.Me.Avatar.ToJsonString());
+            Assert.Equal(900103, Social.Me.AvatarFrame);
 
             // Read back from the server.
-            Assert.Equal(2, Client.Ins.Player.Me.Avatar.OptInt());
-            Assert.Equal(103, Client.Ins.Player.Me.AvatarFrame);
-            Assert.Equal(203, Client.Ins.Player.Me.AvatarBG);
+            Assert.Equal(900002, Client.Ins.Player.Me.Avatar.OptInt());
+            Assert.Equal(900103, Client.Ins.Player.Me.AvatarFrame);
+            Assert.Equal(900203, Client.Ins.Player.Me.AvatarBG);
         }
 
         public void Dispose()

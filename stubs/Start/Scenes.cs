@@ -38,7 +38,8 @@ namespace Start
                 EngineHost.Build("CameraNode", "Game.CameraNode");
                 EngineHost.Build("HotUpdate", "GameClient.HotUpdate");
                 // The four dialog stacks, later ones drawn over earlier ones.
-                Child(canvas, "ModMenu", "UI.ModMenu");
+                // ModMenu's loading cover is not one of its children: the board takes taps only while MainDialog is its one child.
+                Child(canvas, "ModMenu", "UI.ModMenu", "goLoading = null");
                 Child(canvas, "ModTask", "ModTask");
                 Child(canvas, "ModJumpGuide", "UI.ModJumpGuide");
                 Child(canvas, "ModTip", "UI.ModTip");
@@ -85,6 +86,7 @@ namespace Start
                 EngineHost.Build("MapLockCondManager", "Game.MapLockCondManager");
                 BuildMap();
                 Spawn("Scenes/TileScene/HomeTileManager", null);
+                Spawn("Scenes/TileScene/WorkerManager", null);
                 // The landmark buildings (IDs 1 to 4 as the TerrainBuilding rows) and the story's special building right of
                 // the first guide's cells, on layers the dragged piece's raycast tests.
                 var buildings = Spawn("Scenes/TileScene/TerrainBuildingManager", null).GetComponent<Game.TerrainBuildingManager>();

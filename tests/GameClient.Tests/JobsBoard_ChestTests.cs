@@ -1,48 +1,89 @@
+using System.Collections.Generic;
 using Game;
+using UI;
 using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 5 on a built board: a chest piece's own tap opens its reward list; confirming drops the pieces.</summary>
+    /// <summary>Job 5 on the shipped board: the free box on cell 884 (Box row 1: two or three pieces of reward pool 1).</summary>
     [Collection("Engine")]
     public class JobsBoard_ChestTests : System.IDisposable
     {
-        private const string Tables = @"
-            ""Box"": [[""BoxID"", ""RewardID"", ""NumMin"", ""NumMax""], [5002, 400, 2, 2]],
-            ""Rewards"": [[""RewardID"", ""Probability"", ""ItemID"", ""ItemAmount"", ""UnlockLevel""], [400, 100, 7001, 1, 1]],";
+        private readonly JobsAWorld _w = new JobsAWorld();
 
-        private readonly JobsBoardWorld _b = new JobsBoardWorld(Tables +
-            HandBuiltAWorld.MergeItemTable(@"""BoxTreasure"", 5002, ""Box"", 2, 3, 0, 11, 0, 0, 0, 0, 0, 0, 0, 0",
-                @"""MaterialWood"", 7001, ""Wood1"", 1, 3, 0, 11, 0, 0, 0, 0, 0, 0, 0, 0") + "," + JobsBoardWorld.Sprites(5002, 7001),
-            new (int, int, int, int, string)[] { (102, (int)MergeForestItemType.BoxTreasure, 5002, 2, null) },
-            "Player", "Shop", "VIP", "MergeForest", "Book", "Guide", "Tasks", "Experience", "Reward", "Box", "PassCardModule");
+        public JobsBoard_ChestTests()
+        {
+            _w.EndFirstGuide();
+        }
 
         public void Dispose()
         {
-            _b.Dispose();
+            _w.Dispose();
+        }
+
+        /// <summary>The player's tap on a piece (EasyTouch's simple tap, where the piece stands on screen).</summary>
+        private static void Tap(Item piece)
+        {
+            UnityEngine.Input.mousePosition = GameManager.Ins.gameCamera.WorldToScreenPoint(piece.transform.position);
+            piece.SimpleClickByET(new HedgehogTeam.EasyTouch.Gesture());
+        }
+
+        private static Item At(int cell)
+        {
+            return GameManager.Ins.AllGridItems[cell].gridInfo.CurrentItem;
+        }
+
+        /// <summary>The pieces on the board whose id is one of ids.</summary>
+        private static int Count(params int[] ids)
+        {
+            int n = 0;
+            foreach (var grid in GameManager.Ins.AllGridItems)
+            {
+                if (grid.gridInfo.CurrentItem != null && System.Array.IndexOf(ids, grid.gridInfo.CurrentItem.gameItemInfo.ID) >= 0)
+                {
+                    n++;
+                }
+            }
+            return n;
         }
 
         [Fact]
-        public void Chest_TappedAndConfirmed_LeavesTheBoardForItsRewardPieces()
+        public void Box_TappedAndConfirmed_LeavesTheBoardForItsRewardPieces()
         {
-            // The dialog prefab's reward row (its stand-in holds a blank object there): an icon.
-            var dialog = UnityEngine.Resources.Load<UnityEngine.GameObject>("UI/BoxRewardDialog").GetComponent<UI.BoxRewardDialog>();
-            dialog.ItemPrefab.AddComponent<UI.RewardItem>().Icon = dialog.ItemPrefab.AddComponent<UnityEngine.UI.Image>();
+            var box = At(884);
+            Assert.Equal(MergeForestItemType.FreeBox, box.gameItemInfo.Type);
+            int[] pool = { 100101, 100102, 830101 };
+            int before = Count(pool), rolled = box.goods.goodsInfo.RewardsArr.Length;
+            Assert.InRange(rolled, 2, 3);
 
-            _b.Tap(102);
-            Assert.NotNull(UI.BoxRewardDialog.Ins);
+            Tap(box);
+            TestClient.Pump(() => BoxRewardDialog.Ins != null && !UnityEngine.TouchScreen.Busy);
+            BoxRewardDialog.Ins.ClickOnConfirm();
+            TestClient.Pump(() => At(884) == null || At(884).gameItemInfo.ID != 140301);
+            Assert.Equal(before + rolled, Count(pool));
+            Assert.Equal(0, Count(140301));
+        }
 
-            UI.BoxRewardDialog.Ins.ClickOnConfirm();
-            TestClient.Pump(() => _b.At(102) == null || _b.At(102).gameItemInfo.ID != 5002);
-            int wood = 0, chests = 0;
-            foreach (var grid in _b.Board.AllGridItems)
+        [Fact]
+        public void Box_StaysShutWhileTheBoardLacksRoom()
+        {
+            var opened = new List<int>();
+            System.Action<ClientEvent, object[]> onOpen = (e, args) => opened.Add((int)args[0]);
+            TaskEvent.EventOnOpenChest.Register(onOpen);
+            // The board down to one free cell.
+            var free = GameManager.Ins.EmptyGrids;
+            foreach (var cell in new List<int>(free.Keys).GetRange(1, free.Count - 1))
             {
-                var piece = grid.gridInfo.CurrentItem;
-                if (piece != null && piece.gameItemInfo.ID == 7001) wood++;
-                if (piece != null && piece.gameItemInfo.ID == 5002) chests++;
+                free.Remove(cell);
             }
-            Assert.Equal(2, wood);
-            Assert.Equal(0, chests);
+            Tap(At(884));
+            TestClient.Pump(() => BoxRewardDialog.Ins != null && !UnityEngine.TouchScreen.Busy);
+
+            BoxRewardDialog.Ins.ClickOnConfirm();
+            TaskEvent.EventOnOpenChest.Remove(onOpen);
+            Assert.Empty(opened);
+            Assert.Equal(LocalizedUtil.T("GAME_BASEMINE_GETREWARDS"), CommonTip.Ins.Content.text.Trim());
+            Assert.True(BoxRewardDialog.Ins != null);
         }
     }
 }

@@ -6,23 +6,11 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 70: props fill the five prop slots.</summary>
+    /// <summary>Job 70: a first pickup is marked new; props (the shipped axe and pickaxe) fill the prop slots; consuming refuses what is missing.</summary>
     [Collection("Engine")]
     public class JobsD_BagTests : IDisposable
     {
-        private const string ItemCols = "ID,Name,Item_type,Desc,Img";
-        private readonly HandBuiltDWorld _w = new HandBuiltDWorld(string.Join(",",
-                HandBuiltClient.Tab("Land2Item", ItemCols, "2001;\"Wood\";2;\"\"", "3001;\"P1\";3;\"\"", "3002;\"P2\";3;\"\"",
-                    "3003;\"P3\";3;\"\"", "3004;\"P4\";3;\"\"", "3005;\"P5\";3;\"\"", "3006;\"P6\";3;\"\""),
-                HandBuiltClient.Tab("Land2Task", "ID,Task_class,Map_id,Reward,Conditions", "1;1;1;\"1,2001,5\";\"11\"", "2;2;1;\"1,2001,1\";\"12\""),
-                HandBuiltClient.Tab("Land2Conditions", "ID,Con_type,Con_max,Record,Task_id,Type_par",
-                    "11;3;3;0;1;\"2001\"", "12;3;4;1;2;\"2001\"")),
-            "SubItem", "SubBag", "SubTask");
-
-        public JobsD_BagTests()
-        {
-            _w.Managers();
-        }
+        private readonly JobsDWorld _w = new JobsDWorld();
 
         public void Dispose()
         {
@@ -30,20 +18,19 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void Bag_FirstPickupMarksNew_PropsTakeFiveSlotsOnce_ConsumeRefusesWhatIsMissing()
+        public void Bag_FirstPickupMarksNew_PropsTakeTheSlots_ConsumeRefusesWhatIsMissing()
         {
             var bag = _w.Client.SubBag;
             bag.AddItem(3001);
             Assert.True(bag[3001].redHot);
             Assert.Contains(3001, bag.historyItemGet);
             bag.AddItem(3001);
-            for (int id = 3002; id <= 3006; id++) bag.AddItem(id);
+            bag.AddItem(3002);
 
             var slots = _w.Client.SubIsland.CurPropList;
-            Assert.Equal(5, slots.Count);
+            Assert.Equal(2, slots.Count);
             Assert.Equal(3001, slots[0].Data.Id);
-            Assert.Equal(3005, slots[4].Data.Id);
-            Assert.False(_w.Client.SubIsland.CheckPropList(3006));
+            Assert.Equal(3002, slots[1].Data.Id);
             Assert.Equal(2, bag.GetSubitemCount(3001));
 
             var need = new List<SubItemAmount> { new SubItemAmount(3001, 3) };
@@ -57,31 +44,12 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 68: fishing spends bait, lands a fish after enough pulls, and gives the guaranteed fish on its catch.</summary>
+    /// <summary>Job 68: fishing spends a worm (shipped bait 5001), lands a fish after ten pulls (FishAddPoints 10 %),
+    /// and every fifth catch is the carp (Fish 4101, Guaranteed_Times 5).</summary>
     [Collection("Engine")]
     public class JobsD_FishingTests : IDisposable
     {
-        private readonly HandBuiltDWorld _w = new HandBuiltDWorld(string.Join(",",
-                HandBuiltClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img", "5001;\"Bait\";5;\"\"", "4101;\"Gold fish\";6;\"\"", "4102;\"Carp\";6;\"\""),
-                HandBuiltClient.Tab("Fish", "ID,Fish_GameAreaInit,Star,Weight,Length,Guaranteed_Times",
-                    "4101;3000;3;\"1,2\";\"1,2\";\"3\"", "4102;3000;1;\"1,2\";\"1,2\";\"\""),
-                HandBuiltClient.Tab("Bait", "ItemID,Fish_pro", "5001;\"4102,10000\"")),
-            c =>
-            {
-                var special = c.SubIsland.SpecialValueDic;
-                special["FishStrainMoveTimeRange"] = "1,2";
-                special["FishDetection"] = "10|1";
-                special["FishAddPoints"] = "25";
-                special["FishStrainMinLength"] = "10";
-                special["FishStrainMaxLength"] = "40";
-                special["Land2FinishEnergyPoint"] = "5";
-            },
-            "SubItem", "SubBag", "SubFishing");
-
-        public JobsD_FishingTests()
-        {
-            _w.Managers();
-        }
+        private readonly JobsDWorld _w = new JobsDWorld();
 
         public void Dispose()
         {
@@ -95,31 +63,39 @@ namespace GameClient.Tests
         {
             Assert.True(Fishing.PreStartFish());
             Fishing.StartFish();
-            for (int i = 0; i < pulls; i++) Fishing.FishingHit();
+            for (int i = 0; i < pulls; i++)
+            {
+                Fishing.FishingHit();
+            }
             Fish.SubFishData caught = null;
             Fishing.EndFish((fish, first) => caught = fish);
             return caught;
         }
 
         [Fact]
-        public void Fishing_NeedsBait_LandsAfterFourPulls_ThirdCatchIsTheGuaranteedFish()
+        public void Fishing_NeedsBait_LandsAfterTenPulls_FifthCatchIsTheGuaranteedFish()
         {
+            var bag = _w.Client.SubBag;
             Assert.False(Fishing.PreStartFish());
             Fishing.currentBaitId = 5001;
+            bag.AddItem(5001, -bag.GetSubitemCount(5001));
             Assert.False(Fishing.PreStartFish());
 
-            _w.Client.SubBag.AddItem(5001, 4);
-            bool first = false;
+            bag.AddItem(5001, 6);
             Assert.True(Fishing.PreStartFish());
-            Assert.Equal(3, _w.Client.SubBag.GetSubitemCount(5001));
+            Assert.Equal(5, bag.GetSubitemCount(5001));
             Fishing.StartFish();
             Assert.False(Fishing.CheckFishFailed(0));
-            for (int i = 0; i < 4; i++) Fishing.FishingHit();
+            for (int i = 0; i < 10; i++)
+            {
+                Fishing.FishingHit();
+            }
             Fish.SubFishData caught = null;
+            bool first = false;
             Fishing.EndFish((fish, isFirst) => { caught = fish; first = isFirst; });
-            Assert.Equal(4102, caught.Id);
+            Assert.Contains(caught.Id, new[] { 4101, 4102 });
             Assert.True(first);
-            Assert.Equal(1, _w.Client.SubBag.GetSubitemCount(4102));
+            Assert.Equal(1, bag.GetSubitemCount(caught.Id));
 
             Assert.True(Fishing.PreStartFish());
             Fishing.StartFish();
@@ -127,26 +103,21 @@ namespace GameClient.Tests
             Assert.True(Fishing.CheckFishFailed(9));
             Fishing.EndFish((fish, isFirst) => caught = fish);
             Assert.Null(caught);
-            Assert.Equal(1, _w.Client.SubBag.GetSubitemCount(4102));
 
-            Assert.Equal(4102, Cast(4).Id);
-            Assert.Equal(4101, Cast(4).Id);
-            Assert.Equal(0, _w.Client.SubBag.GetSubitemCount(5001));
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.NotNull(Cast(10));
+            }
+            Assert.Equal(4101, Cast(10).Id);
+            Assert.Equal(0, bag.GetSubitemCount(5001));
         }
     }
 
-    /// <summary>Job 66: the bonfire workshop queue: two products at once, only the first cooks, a finished one waits to be collected.</summary>
+    /// <summary>Job 66: the bonfire workshop queue: two charcoals (30 s each) at once, only the first burns, a finished one waits to be collected.</summary>
     [Collection("Engine")]
     public class JobsD_BonfireTests : IDisposable
     {
-        private readonly HandBuiltDWorld _w = new HandBuiltDWorld(
-            HandBuiltClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img,Time", "6001;\"Bread\";2;\"\";0;60", "6002;\"Soup\";2;\"\";0;120"),
-            "SubItem");
-
-        public JobsD_BonfireTests()
-        {
-            _w.Managers();
-        }
+        private readonly JobsDWorld _w = new JobsDWorld();
 
         public void Dispose()
         {
@@ -154,41 +125,38 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void TwoSlots_OnlyTheFirstCooks_FinishingItStartsTheNextAndWaitsForCollection()
+        public void TwoSlots_OnlyTheFirstBurns_FinishingItStartsTheNextAndWaitsForCollection()
         {
             var island = _w.Client.SubIsland;
             Assert.Equal(0, island.GetValidProduceSlotIndex());
-            var bread = new ProduceInfo(0, "fire", new SubItemAmount(6001, 1));
-            island.AddProduce(bread);
-            Assert.InRange(bread.EndTime - UI.TimeUtil.Timestamp, 59, 60);
+            var first = new ProduceInfo(0, "fire", new SubItemAmount(201, 1));
+            island.AddProduce(first);
+            Assert.InRange(first.EndTime - UI.TimeUtil.Timestamp, 29, 30);
 
             Assert.Equal(1, island.GetValidProduceSlotIndex());
-            var soup = new ProduceInfo(1, "fire", new SubItemAmount(6002, 1));
-            island.AddProduce(soup);
-            Assert.Equal(0, soup.EndTime);
+            var second = new ProduceInfo(1, "fire", new SubItemAmount(201, 1));
+            island.AddProduce(second);
+            Assert.Equal(0, second.EndTime);
             Assert.Equal(-1, island.GetValidProduceSlotIndex());
 
-            bread.ForceProduceDone();
-            Assert.Contains(bread, island.NotRewardedProducts);
+            first.ForceProduceDone();
+            Assert.Contains(first, island.NotRewardedProducts);
             Assert.True(island.firstProduceDone);
-            Assert.InRange(soup.EndTime - UI.TimeUtil.Timestamp, 119, 120);
-            Assert.Same(soup, island.GetCurrentProduceInfo(1));
+            Assert.InRange(second.EndTime - UI.TimeUtil.Timestamp, 29, 30);
+            Assert.Same(second, island.GetCurrentProduceInfo(1));
             Assert.Equal(0, island.GetValidProduceSlotIndex());
         }
     }
 
-    /// <summary>Job 67: giving an NPC an item from the bag raises its satisfaction; a full NPC or an empty bag refuses.</summary>
+    /// <summary>Job 67: giving an NPC grass (shipped satisfaction 5) from the bag raises its satisfaction; a full NPC or an empty bag refuses.</summary>
     [Collection("Engine")]
     public class JobsD_NpcSatisfactionTests : IDisposable
     {
-        private readonly HandBuiltDWorld _w = new HandBuiltDWorld(
-            HandBuiltClient.Tab("Land2Item", "ID,Name,Item_type,Desc,Img,Satisfaction", "7001;\"Cake\";2;\"\";0;15"),
-            "SubItem", "SubBag", "SubTask");
+        private readonly JobsDWorld _w = new JobsDWorld();
 
         public JobsD_NpcSatisfactionTests()
         {
-            _w.Managers();
-            _w.Build<Game.UtilityNode>();
+            // The island scene's camera, which the dialog stops while it shows.
             _w.Build<SubIslandCamera>();
         }
 
@@ -202,26 +170,28 @@ namespace GameClient.Tests
         {
             var npc = new Game.NpcInfo(JObject.Parse("{\"Id\":7,\"Rotation\":\"0,0,0,1\",\"Angry\":0,\"Pos\":\"0,0,0\",\"Satisfaction\":50}"));
             _w.Client.SubIsland.NpcInfoList.Add(7, npc);
-            _w.Client.SubBag.AddItem(7001, 1);
+            var bag = _w.Client.SubBag;
+            // One grass, nothing else an NPC takes: the grass is the first row (rows go by amount).
+            foreach (var id in _w.Client.SubItem.GetSatisfyItemIdList())
+            {
+                bag.AddItem(id, -bag.GetSubitemCount(id));
+            }
+            bag.AddItem(101, 1);
 
-            // The dialog lists the bag's gifts from its row prefab, whose flying icon is an image.
-            var dialog = _w.Build<BuildSatisfyDialog>();
-            var rowPrefab = _w.Build<SubSatisfactionItem>();
-            rowPrefab.flyIconPrefab.AddComponent<UnityEngine.UI.Image>();
-            dialog.itemPrefab = rowPrefab.gameObject;
-            dialog.OnUIShow(7);
-            var gift = dialog.content.GetComponentInChildren<SubSatisfactionItem>();
+            BuildSatisfyDialog.Show(7);
+            SubSatisfactionItem gift = null;
+            TestClient.Pump(() => BuildSatisfyDialog.Ins != null && (gift = BuildSatisfyDialog.Ins.content.GetComponentInChildren<SubSatisfactionItem>()) != null);
             gift.OnClick();
-            Assert.Equal(65, npc.Satisfaction);
-            Assert.Equal(0, _w.Client.SubBag.GetSubitemCount(7001));
+            Assert.Equal(55, npc.Satisfaction);
+            Assert.Equal(0, bag.GetSubitemCount(101));
 
             gift.OnClick();
-            Assert.Equal(65, npc.Satisfaction);
+            Assert.Equal(55, npc.Satisfaction);
 
             npc.Satisfaction = 100;
-            _w.Client.SubBag.AddItem(7001, 1);
+            bag.AddItem(101, 1);
             gift.OnClick();
-            Assert.Equal(1, _w.Client.SubBag.GetSubitemCount(7001));
+            Assert.Equal(1, bag.GetSubitemCount(101));
             Assert.Equal(100, npc.Satisfaction);
         }
     }

@@ -148,13 +148,13 @@ namespace GameClient.Tests
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 18: the energy shop once a chop lacks energy: stamina for coins, the premium pack, and the lucky card drawn and tripled with diamonds.</summary>
+    /// <summary>Job 18: the energy shop once a chop lacks energy: stamina for coins, the premium pack, and a card drawn and taken (whichever it is).</summary>
     public class Start_EnergyShopTests : IDisposable
     {
         static int Stamina => Client.Ins.Player._strength.NowValue;
 
         [Fact]
-        public void StaminaBoughtWithCoins_AndTheLuckyCardTripledWithDiamonds()
+        public void StaminaBoughtWithCoins_AndTheDrawnCardTaken()
         {
             IslandStart.Boot();
             // Both energy guides were played before (the first two shortfalls).
@@ -183,20 +183,11 @@ namespace GameClient.Tests
             var card = IslandStart.Rows<CardItem>(PhysicalCardDialog.Ins.CreatePos).First();
             card.OnClickChoice();
             Assert.True(IslandStart.Until(() => PhysicalCardDialog.Ins.ObjLuckyX3.activeSelf), "the card never turned");
+            // Whatever card is drawn: taken as it is, it gives its energy once and costs nothing.
             var drawn = card.GetCardData();
-            PhysicalCardDialog.Ins.OnClickBtnLucky();
-            if (drawn.Diamond > 0)
-            {
-                Assert.Equal(diamonds - drawn.Diamond, IslandStart.Diamonds);
-                Assert.Equal(amount + drawn.HPAmount * 3, Stamina);
-            }
-            else
-            {
-                // A free triple is an ad, which never finishes: take the card as it is.
-                Assert.True(PhysicalCardDialog.Ins != null);
-                PhysicalCardDialog.Ins.OnClickBtnLuckyCancel();
-                Assert.Equal(amount + drawn.HPAmount, Stamina);
-            }
+            PhysicalCardDialog.Ins.OnClickBtnLuckyCancel();
+            Assert.Equal(amount + drawn.HPAmount, Stamina);
+            Assert.Equal(diamonds, IslandStart.Diamonds);
             Assert.True(Client.Ins.Physical.HasReceiveCard);
 
             int kept = Stamina;

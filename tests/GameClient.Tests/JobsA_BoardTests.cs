@@ -64,7 +64,6 @@ namespace GameClient.Tests
 
         public JobsA_CollectCoinTests()
         {
-            _w.Ui();
             // The player's setting: collect on tap, without the confirm tip.
             _w.Client.Game.SwitchCollect = false;
         }
@@ -74,33 +73,28 @@ namespace GameClient.Tests
             _w.Dispose();
         }
 
-        private Game.Coin CoinOn(int cell, int id, int level)
-        {
-            var coin = _w.Piece<Game.Coin>(id, MergeForestItemType.Coin, level);
-            coin.item.maxLevel = 6;
-            coin.item.mHUDDisplay = _w.Inactive<DisplayHUD>();
-            _w.Cell(cell, coin);
-            return coin;
-        }
-
         [Fact]
         public void CoinPiece_Tapped_PaysItsCoinsAndEmptiesItsCell()
         {
             long gold = _w.Gold;
-            var coin = CoinOn(12, 100102, 2);
-            coin.OnClick();
+            // A coin of level 2 as the GM panel puts one on the board.
+            var coin = GameManager.Ins.SpawnItemForGMConsole(100102);
+            int cell = coin.gameItemInfo.nowIndex;
+            coin.goods.OnClick();
             Assert.Equal(gold + 3, _w.Gold);
-            Assert.True(GameManager.Ins.EmptyGrids.ContainsKey(12));
+            Assert.True(GameManager.Ins.EmptyGrids.ContainsKey(cell));
         }
 
         [Fact]
         public void CoinPiece_OfTheFirstLevelIsNotCollected()
         {
             long gold = _w.Gold;
-            var coin = CoinOn(13, 100101, 1);
-            coin.OnClick();
+            // The shipped board's coin of level 1.
+            var coin = GameManager.Ins.AllGridItems[733].gridInfo.CurrentItem;
+            Assert.Equal(100101, coin.gameItemInfo.ID);
+            coin.goods.OnClick();
             Assert.Equal(gold, _w.Gold);
-            Assert.False(GameManager.Ins.EmptyGrids.ContainsKey(13));
+            Assert.False(GameManager.Ins.EmptyGrids.ContainsKey(733));
         }
     }
 }

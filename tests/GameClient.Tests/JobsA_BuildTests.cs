@@ -15,16 +15,12 @@ namespace GameClient.Tests
 
         public JobsA_BuildTests()
         {
-            _w.Ui();
-            var go = new GameObject("WoodBuild");
-            go.SetActive(false);
-            _build = go.AddComponent<WoodBuild>();
-            _build.goodsInfo = new GoodsInfo();
+            // The shipped board's wood piece.
+            _build = (WoodBuild)GameManager.Ins.AllGridItems[784].gridInfo.CurrentItem.goods;
         }
 
         public void Dispose()
         {
-            UnityEngine.Object.DestroyImmediate(_build.gameObject);
             _w.Dispose();
         }
 

@@ -20,18 +20,15 @@ namespace GameClient.Tests
         [Fact]
         public void Crop_FinishedWithDiamonds_IsReadyNow()
         {
-            _w.Ui();
-            var go = new GameObject("Crop");
-            go.SetActive(false);
-            var crop = go.AddComponent<CropCorn>();
-            crop.goodsInfo = new GoodsInfo { NextFinishTime = DateTime.Now.ToTimeStamp() + 100 };
+            // The shipped board's candy crop, growing for 100 s more.
+            var crop = GameManager.Ins.AllGridItems[736].gridInfo.CurrentItem.goods;
+            crop.goodsInfo.NextFinishTime = DateTime.Now.ToTimeStamp() + 100;
             long diamonds = _w.Diamond;
 
             SpeedCropWindow.Show(crop, 100f);
             SpeedCropWindow.Ins.ClickOnConfirm();
             Assert.Equal(diamonds - 2, _w.Diamond);
             Assert.True(crop.goodsInfo.NextFinishTime <= DateTime.Now.ToTimeStamp());
-            UnityEngine.Object.DestroyImmediate(go);
         }
 
         [Fact]

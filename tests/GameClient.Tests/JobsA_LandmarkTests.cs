@@ -157,8 +157,8 @@ namespace GameClient.Tests
 
         private bool Queue()
         {
-            var piece = _w.Piece<BaseGoods>(830101, MergeForestItemType.MaterialWood, 1);
-            return _w.Client.TerrainBuilding.AddMaterial(2, piece.item);
+            // A wood piece as the GM panel puts one on the board.
+            return _w.Client.TerrainBuilding.AddMaterial(2, GameManager.Ins.SpawnItemForGMConsole(830101));
         }
 
         [Fact]

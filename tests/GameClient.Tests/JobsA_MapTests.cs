@@ -4,8 +4,8 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 6: unlocking areas by level (tap on an area's lock icon); the shipped MapLockCond
-    /// opens area 1 from level 3 for one key and area 2 from level 5 for two.</summary>
+    /// <summary>Job 6: unlocking areas by level (tap on an area's lock icon, TileScene's MapLockCondManager and
+    /// markers); the shipped MapLockCond opens area 1 from level 3 for one key and area 2 from level 5 for two.</summary>
     [Collection("Engine")]
     public class JobsA_MapTests : System.IDisposable
     {
@@ -14,20 +14,7 @@ namespace GameClient.Tests
 
         public JobsA_MapTests()
         {
-            _w.Ui();
             _forest = _w.Client.MergeForest;
-            // The lock icons above each area: children human, level, count, home.
-            var tips = JobsAWorld.Instance(_w.Inactive<MapTopTipManager>());
-            tips.mapIndex = new GameObject[7];
-            for (int i = 0; i < tips.mapIndex.Length; i++)
-            {
-                tips.mapIndex[i] = new GameObject("Map" + (i + 1));
-                tips.mapIndex[i].transform.SetParent(tips.transform, false);
-                for (int c = 0; c < 4; c++)
-                    new GameObject("Tag" + c).transform.SetParent(tips.mapIndex[i].transform, false);
-            }
-            // As its Start makes it in the scene.
-            MapLockCondManager.Ins = _w.Build("MapLockCondManager", "Game.MapLockCondManager").GetComponent<MapLockCondManager>();
             _forest.allUnlockArea.Add(GridArea.Area1);
         }
 
@@ -58,7 +45,6 @@ namespace GameClient.Tests
         [Fact]
         public void Fog_OfAnUnlockedAreaLiftsForItsKeys()
         {
-            _w.Build("MapShadow", "Game.MapShadowManager");
             _forest.allUnlockFogArea.Add(GridArea.Area1);
             _w.Client.Experience.NowLevel = 9;
             TapLock(GridArea.Area2);
@@ -93,8 +79,7 @@ namespace GameClient.Tests
 
         public JobsA_VipAreaTests()
         {
-            _w.Ui();
-            _map = _w.Build("VipLands", "Game.MapVipLandClick").GetComponent<MapVipLandClick>();
+            _map = Object.FindObjectOfType<MapVipLandClick>();
         }
 
         public void Dispose()

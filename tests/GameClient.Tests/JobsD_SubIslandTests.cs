@@ -6,7 +6,8 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 70: a first pickup is marked new; props (the shipped axe and pickaxe) fill the prop slots; consuming refuses what is missing.</summary>
+    /// <summary>Job 70's rules past the bar (Start_SubIslandTests puts the pickaxe on it from the start): a first pickup is
+    /// marked new; consuming refuses what the bag lacks.</summary>
     [Collection("Engine")]
     public class JobsD_BagTests : IDisposable
     {
@@ -18,19 +19,13 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void Bag_FirstPickupMarksNew_PropsTakeTheSlots_ConsumeRefusesWhatIsMissing()
+        public void Bag_FirstPickupMarksNew_ConsumeRefusesWhatIsMissing()
         {
             var bag = _w.Client.SubBag;
             bag.AddItem(3001);
             Assert.True(bag[3001].redHot);
             Assert.Contains(3001, bag.historyItemGet);
             bag.AddItem(3001);
-            bag.AddItem(3002);
-
-            var slots = _w.Client.SubIsland.CurPropList;
-            Assert.Equal(2, slots.Count);
-            Assert.Equal(3001, slots[0].Data.Id);
-            Assert.Equal(3002, slots[1].Data.Id);
             Assert.Equal(2, bag.GetSubitemCount(3001));
 
             var need = new List<SubItemAmount> { new SubItemAmount(3001, 3) };
@@ -44,8 +39,9 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 68: fishing spends a worm (shipped bait 5001), lands a fish after ten pulls (FishAddPoints 10 %),
-    /// and every fifth catch is the carp (Fish 4101, Guaranteed_Times 5).</summary>
+    /// <summary>Job 68's rules past a catch (Start_SubIslandTests lands one from the start): a cast that can no longer
+    /// reach the goal spends its worm and lands nothing; every fifth catch is the carp (Fish 4101, Guaranteed_Times 5),
+    /// which the worm (Bait 5001) otherwise gives only 7 times in 10.</summary>
     [Collection("Engine")]
     public class JobsD_FishingTests : IDisposable
     {
@@ -58,7 +54,7 @@ namespace GameClient.Tests
 
         private SubFishingModule Fishing => _w.Client.SubFishing;
 
-        /// <summary>Casts, then pulls the given number of times on the float; the catch or null.</summary>
+        /// <summary>Casts, then pulls the given number of times on the float (ten make the goal); the catch or null.</summary>
         private Fish.SubFishData Cast(int pulls)
         {
             Assert.True(Fishing.PreStartFish());
@@ -73,42 +69,29 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void Fishing_NeedsBait_LandsAfterTenPulls_FifthCatchIsTheGuaranteedFish()
+        public void ACastShortOfPullsLandsNothing_EveryFifthCatchIsTheGuaranteedFish()
         {
             var bag = _w.Client.SubBag;
-            Assert.False(Fishing.PreStartFish());
             Fishing.currentBaitId = 5001;
-            bag.AddItem(5001, -bag.GetSubitemCount(5001));
-            Assert.False(Fishing.PreStartFish());
-
-            bag.AddItem(5001, 6);
-            Assert.True(Fishing.PreStartFish());
-            Assert.Equal(5, bag.GetSubitemCount(5001));
-            Fishing.StartFish();
-            Assert.False(Fishing.CheckFishFailed(0));
-            for (int i = 0; i < 10; i++)
-            {
-                Fishing.FishingHit();
-            }
-            Fish.SubFishData caught = null;
-            bool first = false;
-            Fishing.EndFish((fish, isFirst) => { caught = fish; first = isFirst; });
-            Assert.Contains(caught.Id, new[] { 4101, 4102 });
-            Assert.True(first);
-            Assert.Equal(1, bag.GetSubitemCount(caught.Id));
+            bag.AddItem(5001, 51 - bag.GetSubitemCount(5001));
 
             Assert.True(Fishing.PreStartFish());
             Fishing.StartFish();
             Fishing.FishingHit();
             Assert.True(Fishing.CheckFishFailed(9));
-            Fishing.EndFish((fish, isFirst) => caught = fish);
+            Fish.SubFishData caught = null;
+            Fishing.EndFish((fish, first) => caught = fish);
             Assert.Null(caught);
+            Assert.Equal(50, bag.GetSubitemCount(5001));
 
-            for (int i = 0; i < 3; i++)
+            for (int round = 0; round < 10; round++)
             {
-                Assert.NotNull(Cast(10));
+                for (int i = 0; i < 4; i++)
+                {
+                    Assert.Contains(Cast(10).Id, new[] { 4101, 4102 });
+                }
+                Assert.Equal(4101, Cast(10).Id);
             }
-            Assert.Equal(4101, Cast(10).Id);
             Assert.Equal(0, bag.GetSubitemCount(5001));
         }
     }

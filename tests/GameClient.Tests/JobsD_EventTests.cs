@@ -265,10 +265,6 @@ namespace GameClient.Tests
         // The shipped WorldTreeTask: task 1 counts five cuts (trigger 5) for ten of item 300401.
         private readonly JobsDWorld _w = new JobsDWorld();
 
-        public JobsD_WorldTreeTests()
-        {
-            _w.Managers();
-        }
 
         public void Dispose()
         {
@@ -308,10 +304,6 @@ namespace GameClient.Tests
         // The shipped ActivitySweet: ingredients 1 and 2 make sweet 4.
         private readonly JobsDWorld _w = new JobsDWorld();
 
-        public JobsD_SweetInventorTests()
-        {
-            _w.Managers();
-        }
 
         public void Dispose()
         {

@@ -11,10 +11,6 @@ namespace GameClient.Tests
     {
         private readonly JobsDWorld _w = new JobsDWorld();
 
-        public JobsD_VipTests()
-        {
-            _w.Managers();
-        }
 
         public void Dispose()
         {
@@ -76,7 +72,6 @@ namespace GameClient.Tests
 
         public JobsD_IceGiftPackTests()
         {
-            _w.Managers();
             // The server's own shelf holds the pack.
             TestServer.Sell(_w.Client);
         }
@@ -282,11 +277,6 @@ namespace GameClient.Tests
     {
         private readonly JobsDWorld _w = new JobsDWorld();
 
-        public JobsD_MonthCardTrialTests()
-        {
-            _w.Managers();
-            _w.Build<Game.SmoothFollow>();
-        }
 
         public void Dispose()
         {

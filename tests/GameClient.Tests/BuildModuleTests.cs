@@ -1,9 +1,9 @@
 using Game;
-using UnityEngine;
 using Xunit;
 
 namespace GameClient.Tests
 {
+    /// <summary>Job 3's fast workers: the pieces (MergeItem 1602) that build for their budget of seconds.</summary>
     [Collection("Engine")]
     public class BuildModuleTests : System.IDisposable
     {
@@ -14,12 +14,10 @@ namespace GameClient.Tests
             _client.Dispose();
         }
 
+        /// <summary>A fast worker as the GM panel puts one on the board, with the budget given.</summary>
         private static FastWorkMan NewWorker(long seconds)
         {
-            var go = new GameObject("FastWorkMan");
-            go.SetActive(false);
-            var man = go.AddComponent<FastWorkMan>();
-            man.goodsInfo = new GoodsInfo();
+            var man = (FastWorkMan)GameManager.Ins.SpawnItemForGMConsole(160201).goods;
             man.goodsInfo.AllTimes = seconds;
             return man;
         }
@@ -33,27 +31,27 @@ namespace GameClient.Tests
 
             var small = NewWorker(300);
             var big = NewWorker(3600);
-            build.AddFastWorkMan(7, small);
-            build.AddFastWorkMan(8, big);
+            int smallId = small.item.gameItemInfo.UID, bigId = big.item.gameItemInfo.UID;
+            // A worker on the board offers itself once it has settled.
+            TestClient.Pump(() => build.GetFastWorkMan(smallId) != null && build.GetFastWorkMan(bigId) != null);
             Assert.True(build.IsCanUseFastWork());
             // The worker whose budget covers the build most closely is taken.
-            Assert.Equal(8, build.GetOneWorkerManUID(600));
-            Assert.Equal(7, build.GetOneWorkerManUID(200));
-            Assert.Same(big, build.GetFastWorkMan(8));
+            Assert.Equal(bigId, build.GetOneWorkerManUID(600));
+            Assert.Equal(smallId, build.GetOneWorkerManUID(200));
 
             // Out on a build (as StartWork marks it), a worker is not offered again.
             big.FastBuilding = true;
-            Assert.Equal(7, build.GetOneWorkerManUID(600));
+            Assert.Equal(smallId, build.GetOneWorkerManUID(600));
             small.FastBuilding = true;
             Assert.False(build.IsCanUseFastWork());
 
             // Back from the build with budget left, it is offered again.
             big.FastBuilding = false;
-            Assert.Equal(8, build.GetOneWorkerManUID(600));
+            Assert.Equal(bigId, build.GetOneWorkerManUID(600));
 
             // Used up, it leaves the list.
-            build.RemoveFormMaps(8);
-            Assert.Null(build.GetFastWorkMan(8));
+            build.RemoveFormMaps(bigId);
+            Assert.Null(build.GetFastWorkMan(bigId));
             Assert.Equal(-1, build.GetOneWorkerManUID(600));
         }
     }

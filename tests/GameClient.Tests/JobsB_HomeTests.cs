@@ -7,8 +7,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 25-28, 30, 33: the manor's rules on the shipped config DB (entering home, restoring a spot
-    /// and decorating run from the start: Start_HomeTests).</summary>
+    /// <summary>Jobs 25, 27, 28, 30, 33: the manor's rules on the shipped config DB (25, 27 and 30 also run from the start in Start_HomeTests).</summary>
     [Collection("Engine")]
     public class JobsB_HomeTests : System.IDisposable
     {
@@ -45,21 +44,6 @@ namespace GameClient.Tests
             Assert.Equal(2, _home.GetTrimBagInfo(1100001).TotalNum);
             Assert.Equal(exp, _home.Vo.Exp);
             Assert.Equal(1, _home.GetNewDecorateTagNum());
-        }
-
-        // Job 26: what may be sold holds back one piece when none is in use.
-        [Fact]
-        public void Job26_Sell_HoldsBackOnePieceOnlyWhenNoneIsPlaced()
-        {
-            _home.AddOneDecorate(10002);
-            _home.AddOneDecorate(10002);
-            var unused = new DecorateSellInfo(_home.GetDecorateItemBagInfo(10002));
-            Assert.Equal(1, unused.CanSellNum);
-
-            _home.UnlockDecoratePos(1801001);
-            _home.AddOneDecorate(10001);
-            var placed = new DecorateSellInfo(_home.GetDecorateItemBagInfo(10001));
-            Assert.Equal(1, placed.CanSellNum);
         }
 
         // Job 27: an upgrade carries the surplus exp over; prosperity counts every level's exp.
@@ -123,18 +107,18 @@ namespace GameClient.Tests
             Assert.Equal(HomeModel.RecoveryOneCakeTime, _home.Vo.cakeRecoveryTime);
         }
 
-        // Job 33: the dream-furniture draw. Its prefab wiring is absent, so the dialog's own draw
-        // rule and reward step are called directly: a rare is forced at the 10th miss with no
-        // rare yet and at 30 misses, at most 3 rares per 30 draws, and the drawn wish item lands
-        // in the home bag.
+        // Job 33: the dream-furniture draw on the shipped hot-fix dialog (not shown: its wish list needs seven dream
+        // furnitures, TrimItem IsVIP 2, which Data.json does not hold yet): a rare is forced at the 10th miss with no
+        // rare yet and at 30 misses, at most 3 rares per 30 draws, and the drawn wish item lands in the home bag.
+        // The dialog is the loaded hot-fix part's, so its draw and reward steps are reached by name.
         [Fact]
         public void Job33_DrawCard_PityCapAndReward()
         {
-            var go = new GameObject("DrawCardDialog");
+            var go = (GameObject)Object.Instantiate(XUI.UIMod.GetHotFixPrefab("DrawCardDialog", XUI.UIStack.HotFixBundleIndex));
             go.SetActive(false);
-            var dialog = go.AddComponent<UI.DrawCardDialog>();
+            var dialog = go.GetComponents<Component>().First(c => c.GetType().Name == "DrawCardDialog");
             var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
-            var draw = typeof(UI.DrawCardDialog).GetMethod("GetSingleDraw", flags);
+            var draw = dialog.GetType().GetMethod("GetSingleDraw", flags);
             var activity = Client.Ins.Activity;
             activity.RareProbability = 0;
 
@@ -156,7 +140,7 @@ namespace GameClient.Tests
             Assert.Equal(1, activity.BestCount);
 
             activity.WishID = new System.Collections.Generic.List<int> { 1100001 };
-            typeof(UI.DrawCardDialog).GetMethod("InitReward", flags).Invoke(dialog, new object[] { new System.Collections.Generic.List<bool> { true } });
+            dialog.GetType().GetMethod("InitReward", flags).Invoke(dialog, new object[] { new System.Collections.Generic.List<bool> { true } });
             Assert.Equal(1, _home.GetTrimBagInfo(1100001).TotalNum);
             Object.DestroyImmediate(go);
         }

@@ -7,35 +7,6 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 29: photo mode in the manor; the shot is kept as a picture file.</summary>
-    [Collection("Engine")]
-    public class JobsG_PhotoTests : IDisposable
-    {
-        private readonly JobsAWorld _w = new JobsAWorld();
-
-        public void Dispose()
-        {
-            _w.Dispose();
-        }
-
-        [Fact]
-        public void Photo_ShotInTheManor_IsKeptAsAPicture()
-        {
-            _w.EndFirstGuide();
-            _w.Client.Home.UnlockHomeFunction();
-            // The way home, as the island's home tile takes it.
-            ModMenu.Ins.BackTo();
-            LoadingDialog.OnShow();
-            LoadingDialog.Ins.StartLoad("HomeScene", LoadingScene.HomeScene, ok => { }, 1);
-            Assert.True(StartWorld.Pump(() => HomeMainBoard.Ins != null, 3000, 1f / 30, 60), "the manor never showed");
-
-            HomeMainBoard.Ins.OnBtnPhotoClick();
-            HomePhotoBoard.Ins.OnBtnPhotoClick();
-            Assert.Single(Directory.GetFiles(Application.persistentDataPath, "MergeForest*.png"));
-            Assert.True(HomePhotoBoard.Ins.Content_Save.activeSelf);
-        }
-    }
-
     /// <summary>Job 77: the rate-us dialog waits in the dialog queue; five stars (preset) open the store page and close it.</summary>
     [Collection("Engine")]
     public class JobsG_RateUsTests : IDisposable

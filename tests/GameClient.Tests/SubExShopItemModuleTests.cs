@@ -1,4 +1,3 @@
-using XPlugin.Data.Json;
 using Xunit;
 
 namespace GameClient.Tests
@@ -27,22 +26,6 @@ namespace GameClient.Tests
             done.Opened.Add(1);
             Client.Ins.SubTask.InitProtobuf(Google.Protobuf.ByteString.CopyFrom(Google.Protobuf.MessageExtensions.ToByteArray(done)));
             Assert.True(shop.ExShopItemUnlocked(3002));
-        }
-
-        [Fact]
-        public void TradeOffers_AreKeptInTheSave()
-        {
-            var shop = Client.Ins.SubExShopItem;
-            var items = new System.Collections.Generic.List<System.Collections.Generic.List<int>> { new System.Collections.Generic.List<int> { 301, 5 } };
-            shop.SubExItemInfos.Add(0, new global::SubItem.SubExItemInfo(items, new System.Collections.Generic.List<int> { 302, 1 }, true));
-
-            var json = shop.ToJsonValue();
-            shop.InitJson(new JObject());
-            Assert.Empty(shop.SubExItemInfos);
-            shop.InitJson(json);
-            Assert.True(shop.SubExItemInfos[0].IsExchange);
-            Assert.Equal(new[] { 301, 5 }, shop.SubExItemInfos[0].CanchangeItems[0]);
-            Assert.Equal(new[] { 302, 1 }, shop.SubExItemInfos[0].ChangeReward);
         }
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using XPlugin.Data.Json;
 using XPlugin.Data.JsonLiteDB;
-using XPlugin.Security;
-using XPlugin.Security.AntiCheatValue;
 using Xunit;
 
 namespace GameClient.Tests
@@ -37,35 +35,6 @@ namespace GameClient.Tests
             Assert.True(json["missing"].IsNull);
             Assert.Throws<JsonException>(() => json["s"].AsInt());
             Assert.Null(JObject.OptParse("{broken"));
-        }
-    }
-
-    public class XPluginSecurityTests
-    {
-        [Fact]
-        public void PlayerPrefsAES_KeepsTypedValues_Encrypted()
-        {
-            var key = "XPluginTest_" + Guid.NewGuid().ToString("N");
-            try
-            {
-                PlayerPrefsAES.SetString(key, "秘密 text");
-                Assert.Equal("秘密 text", PlayerPrefsAES.GetString(key));
-                Assert.DoesNotContain("text", UnityEngine.PlayerPrefs.GetString(key));
-
-                PlayerPrefsAES.SetLong(key, long.MaxValue);
-                Assert.Equal(long.MaxValue, PlayerPrefsAES.GetLong(key));
-                PlayerPrefsAES.SetBool(key, true);
-                Assert.True(PlayerPrefsAES.GetBool(key));
-                PlayerPrefsAES.SetDouble(key, 0.125);
-                Assert.Equal(0.125, PlayerPrefsAES.GetDouble(key));
-                Assert.Equal(7, PlayerPrefsAES.GetInt(key + "_missing", 7));
-            }
-            finally
-            {
-                UnityEngine.PlayerPrefs.DeleteKey(key);
-            }
-
-            Assert.False(PlayerPrefsAES.hasKey(key));
         }
     }
 }

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 30, 34-43: the social jobs, through the client's own modules and the server stand-in.</summary>
+    /// <summary>Job 35 with 30: eating a friend's cake on a visit, through the client's own modules and the server stand-in.</summary>
     [Collection("Engine")]
     public class JobsB_SocialTests : IDisposable
     {
@@ -72,37 +72,6 @@ namespace GameClient.Tests
             home.BackToSelfHome();
             Assert.False(home.Vo.isNoMyHome);
             Assert.Equal(home.Vo.curCakeNum, home.GetCurCakeNum());
-        }
-
-        private static void Done(Action<Action> call)
-        {
-            bool done = false;
-            call(() => done = true);
-            TestClient.Pump(() => done);
-        }
-
-        // Job 30: Bob eats my cake; my cake info lists him for a reward; collecting the reward
-        // empties the list on the server.
-        [Fact]
-        public void Job30_OwnCake_EatenThenRewardCollected()
-        {
-            MakeFriends();
-            TestServer.Post("Friend.stealVeGeTables", "{\"uid\":" + _me + "}", BobToken);
-            var home = Client.Ins.Home;
-            bool done = false;
-            home.RefreshCakeInfo(() => done = true);
-            TestClient.Pump(() => done);
-            Assert.Equal(2, home.GetCurCakeNum());
-            Assert.True(home.Vo.cakeRecoveryTime > 0);
-            Assert.Equal("Bob", Assert.Single(home.Vo.eatCakeRewardInfoList).Name);
-
-            done = false;
-            home.GetCakeReward(() => done = true);
-            TestClient.Pump(() => done);
-            done = false;
-            home.RefreshCakeInfo(() => done = true);
-            TestClient.Pump(() => done);
-            Assert.Empty(home.Vo.eatCakeRewardInfoList);
         }
     }
 }

@@ -35,16 +35,10 @@ namespace GameClient.Tests
             return new JsonLiteDB().Load(JObject.Parse(System.IO.File.ReadAllText(path)));
         }
 
-        /// <summary>Runs frames until done() (10 s at most).</summary>
+        /// <summary>Runs frames until done() (StartWorld.Wait's generous limit); a timeout when it never holds.</summary>
         public static void Pump(System.Func<bool> done)
         {
-            var end = System.DateTime.UtcNow.AddSeconds(10);
-            while (!done())
-            {
-                if (System.DateTime.UtcNow > end) throw new System.TimeoutException("no answer");
-                EngineHost.Tick(0.02f);
-                System.Threading.Thread.Sleep(2);
-            }
+            if (!StartWorld.Wait(done, 0.02f)) throw new System.TimeoutException("no answer");
         }
 
         public void Dispose()

@@ -6,9 +6,11 @@
 // bound to that serialized field of the first root component having it; "a/b: ..." field b of what a is bound
 // to; "field[N]: ..." N such children for an array or List; "field = Some/Path" a template (that prefab or
 // asset; its component for a component field); "field = ." the object the line is on (its own component);
-// "field = \"text\"" a plain value; "field = /Child/Grand" that object of this file (an earlier line made it);
+// "field = \"text\"" a plain value; "field = /Child/Grand" that object of this file (an earlier line made it;
+// "list[N] = /A, /B, ..." one each);
 // "field = null" a reference left empty; "field = inactive" (or "/Child = inactive") an object that starts
-// inactive; "/Child/Grand: Type ..." a child by name (in line order). Serialized reference fields that no line
+// inactive; "/Child/Grand: Type ..." a child by name (in line order), "/Child/list[N]: ..." a list field of its
+// components (then "/Child/list/field = ..."). Serialized reference fields that no line
 // names get a blank placeholder (a child object for a component or GameObject field). A data asset with an
 // "<path>.atlas" file (one sprite name a line) gets those sprites in its Sprite array, one with an "<path>.asset"
 // file ("field = value" lines) those serialized fields;
@@ -259,17 +261,29 @@ namespace UnityEngine
                 }
                 return;
             }
+            string boundKey = null;
             if (lhs.StartsWith("/"))
             {
-                // "/Child/field = value": the last name is a serialized field of the child's components.
+                // "/Child/field = value": the last name is a serialized field of the child's components;
+                // "/Child/list[N]: Types" a list field of them, "/Child/list/field = value" a field of what that made.
                 string[] parts = lhs.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-                Transform t = root.transform;
-                for (int p = 0; p < parts.Length - (assign ? 1 : 0); p++)
-                    t = t.Find(parts[p]) ?? NewChild(parts[p], t.gameObject, false).transform;
-                foreach (Type type in types) if (t.gameObject.GetComponent(type) == null) t.gameObject.AddComponentSilently(type);
-                if (!assign) return;
-                owners = new List<Bound> { new Bound(t.gameObject, t.gameObject) };
-                lhs = parts[parts.Length - 1];
+                string last = parts[parts.Length - 1], prefix = lhs.Substring(0, lhs.LastIndexOf('/'));
+                boundKey = prefix + "/" + (last.IndexOf('[') >= 0 ? last.Substring(0, last.IndexOf('[')) : last);
+                if (bound.ContainsKey(prefix))
+                {
+                    owners = bound[prefix];
+                }
+                else
+                {
+                    bool listField = !assign && last.IndexOf('[') >= 0;
+                    Transform t = root.transform;
+                    for (int p = 0; p < parts.Length - (assign || listField ? 1 : 0); p++)
+                        t = t.Find(parts[p]) ?? NewChild(parts[p], t.gameObject, false).transform;
+                    if (!listField) foreach (Type type in types) if (t.gameObject.GetComponent(type) == null) t.gameObject.AddComponentSilently(type);
+                    if (!assign && !listField) return;
+                    owners = new List<Bound> { new Bound(t.gameObject, t.gameObject) };
+                }
+                lhs = last;
             }
             int count = -1, bracket = lhs.IndexOf('[');
             if (bracket >= 0)
@@ -299,7 +313,7 @@ namespace UnityEngine
                     object v;
                     if (assign && typeof(Events.UnityEventBase).IsAssignableFrom(et)) v = Events.UnityEventBase.WithCalls(f.GetValue(target) ?? Activator.CreateInstance(et, true), rhs.Trim('"'));
                     else if (assign && rhs == ".") v = et == typeof(GameObject) ? owner.Host : typeof(Transform).IsAssignableFrom(et) ? owner.Host.transform : (object)owner.Host.GetComponent(et);
-                    else if (assign && rhs.StartsWith("/")) v = InFile(root, rhs, et);
+                    else if (assign && rhs.StartsWith("/")) v = InFile(root, rhs.Split(',')[Math.Min(i, rhs.Split(',').Length - 1)].Trim(), et);
                     else if (assign) v = Value(rhs, et);
                     else if (typeof(Object).IsAssignableFrom(et)) v = MakeBound(fieldName, owner.Host, et, types);
                     else v = count < 0 && f.GetValue(target) != null ? f.GetValue(target) : Activator.CreateInstance(et, true);
@@ -321,7 +335,7 @@ namespace UnityEngine
                 }
                 else f.SetValue(target, values[0]);
             }
-            if (!assign) bound[lhs] = made;
+            if (!assign) bound[boundKey ?? lhs] = made;
         }
 
         /// <summary>"field = /Child/Grand": the object of this file at that path (its component of the field's type).</summary>

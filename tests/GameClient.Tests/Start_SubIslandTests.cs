@@ -440,6 +440,78 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => Client.Ins.SubIsland.fishingBubble != null && Client.Ins.SubIsland.fishingBubble.gameObject.activeSelf, 300), "no fishing bubble after the restart");
         }
 
+        // Job 67: stage 2's first story brings NPC 500001 with its satisfy bubble and opens side task 4; a tap on the bubble
+        // lists the items it takes; an item the bag lacks is refused; two grass given raise its satisfaction to 10, which
+        // ends task 4, whose reward is taken. Kept after a restart (the NPC itself stays only on a stage not passed yet,
+        // and this story passes stage 2).
+        [Fact]
+        public void Job67_NpcSatisfaction()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            PassFirstStory();
+            Tap(Menu + "SubisLandMainDialog(Clone)/ChooseLevelBtn");
+            Tap(Menu + "SubLevelDialog(Clone)/Tags#1");
+            Tap(Menu + "SubStageDetailDialog(Clone)/BtnEnter");
+            var island = Client.Ins.SubIsland;
+            Assert.True(StartWorld.Pump(() => SubisLandMainDialog.Ins != null && island.loadMapDone && island.CurrentStage == 2, 3000, 1f / 30, 30), "stage 2 never showed");
+            TalkThrough();
+            // Its two new tasks (3, then 4), each taken to the list.
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)/btnClose") != null, 300), "the story opened no task");
+                StartWorld.Pump(() => false, 30);
+                Tap(Menu + "AddTaskDialog(Clone)/btnClose");
+                StartWorld.Pump(() => false, 60);
+            }
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)") == null), "the new tasks never flew to the list");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find("Npc500001(Clone)/bubbleManager/Satisfy") != null, 300), "no NPC asking");
+
+            Tap("Npc500001(Clone)/bubbleManager/Satisfy");
+            const string dialog = Menu + "BuildSatisfyDialog(Clone)/";
+            Assert.True(StartWorld.Pump(() => BuildSatisfyDialog.Ins != null, 100), "no satisfaction dialog");
+            StartWorld.Pump(() => false, 30);
+            var bag = Client.Ins.SubBag;
+            var cells = BuildSatisfyDialog.Ins.content.GetComponentsInChildren<SubSatisfactionItem>();
+            Assert.Equal(Client.Ins.SubItem.GetSatisfyItemIdList().Count, cells.Length);
+            Assert.Equal(bag.GetSubitemCount(101).ToString(), cells[0].count.text);
+            int grass = bag.GetSubitemCount(101), torches = bag.GetSubitemCount(105);
+            Assert.Equal(0, torches);
+
+            // The last cell holds none: refused.
+            Tap(TouchScreen.PathOf(cells[cells.Length - 1].gameObject));
+            Assert.Contains("SatisfactionItemLack", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
+            Assert.Equal(0, island.GetNpcInfo(500001).Satisfaction);
+
+            long coins = Client.Ins.Player.Coin;
+            Tap(dialog + "content/SubSatisfactionItem(Clone)#0");
+            Tap(dialog + "content/SubSatisfactionItem(Clone)#0");
+            Assert.Equal(grass - 2, bag.GetSubitemCount(101));
+            Assert.Equal(10, island.GetNpcInfo(500001).Satisfaction);
+            Assert.Equal(TaskState.Completed, Client.Ins.SubTask.GetTaskInfo(4).State);
+            StartWorld.Pump(() => false, 30);
+            Tap(dialog + "BtnClose");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
+            StartWorld.Pump(() => false, 30);
+            int branches = bag.GetSubitemCount(102);
+            Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
+            Assert.True(StartWorld.Pump(() => Client.Ins.SubTask.TaskHasDone(4), 300), "the task was never rewarded");
+            StartWorld.Pump(() => false, 100);
+            Assert.Equal(branches + 2, bag.GetSubitemCount(102));
+            Assert.True(Client.Ins.Player.Coin >= coins + 30);
+
+            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            GoToIsland();
+            Assert.Equal(2, Client.Ins.SubIsland.CurrentStage);
+            Assert.True(Client.Ins.SubTask.TaskHasDone(4));
+            Assert.Equal(grass - 2, Client.Ins.SubBag.GetSubitemCount(101));
+            Assert.Equal(branches + 2, Client.Ins.SubBag.GetSubitemCount(102));
+        }
+
         /// <summary>The side island part of the player's save on the server (Storage.setViceIslandData).</summary>
         static Auth.PbSubPlayer ServerSubPlayer()
         {

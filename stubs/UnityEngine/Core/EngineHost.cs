@@ -133,6 +133,7 @@ namespace UnityEngine
             {
                 s_FixedAccumulator -= Time.fixedDeltaTime;
                 foreach (Component c in LiveBehaviours()) if (s_Started.Contains(c)) Messages.Call(c, "FixedUpdate");
+                Physics2D.StepTriggers();
             }
             s_FixedAccumulator = Math.Min(s_FixedAccumulator, Time.fixedDeltaTime);
 

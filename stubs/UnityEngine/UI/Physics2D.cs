@@ -1,6 +1,8 @@
 // Stand-in for Unity's 2D physics queries (engine host, not rebuilt): Collider2D, BoxCollider2D,
 // PolygonCollider2D, RaycastHit2D and the Physics2D queries the project calls, answered over the enabled colliders
-// that exist (point-in-shape in each collider's own space). No bodies, forces or contact messages.
+// that exist (point-in-shape in each collider's own space). No bodies or forces; the trigger messages
+// (OnTriggerEnter2D/Exit2D) go to an object whose component handles them when its collider's box starts or stops
+// overlapping another enabled collider's box (checked each fixed step).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -22,6 +24,21 @@ namespace UnityEngine
         }
 
         internal abstract bool Contains(Vector2 local);
+
+        /// <summary>The shape's corners in the collider's own space.</summary>
+        internal abstract Vector2[] Corners();
+
+        /// <summary>The world box around the shape (x, y of its lowest and highest corners).</summary>
+        internal Rect WorldBox()
+        {
+            float x0 = float.MaxValue, y0 = float.MaxValue, x1 = float.MinValue, y1 = float.MinValue;
+            foreach (Vector2 c in Corners())
+            {
+                Vector3 w = transform.TransformPoint(new Vector3(c.x + offset.x, c.y + offset.y, 0f));
+                x0 = Mathf.Min(x0, w.x); y0 = Mathf.Min(y0, w.y); x1 = Mathf.Max(x1, w.x); y1 = Mathf.Max(y1, w.y);
+            }
+            return Rect.MinMaxRect(x0, y0, x1, y1);
+        }
     }
 
     public sealed class BoxCollider2D : Collider2D
@@ -31,6 +48,12 @@ namespace UnityEngine
         internal override bool Contains(Vector2 p)
         {
             return Mathf.Abs(p.x) <= size.x * 0.5f && Mathf.Abs(p.y) <= size.y * 0.5f;
+        }
+
+        internal override Vector2[] Corners()
+        {
+            Vector2 h = size * 0.5f;
+            return new[] { new Vector2(-h.x, -h.y), new Vector2(h.x, h.y) };
         }
     }
 
@@ -54,6 +77,8 @@ namespace UnityEngine
             }
             set { m_Points = value; }
         }
+
+        internal override Vector2[] Corners() { return points; }
 
         internal override bool Contains(Vector2 p)
         {
@@ -82,6 +107,51 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
 
         static bool InMask(Collider2D c, int layerMask) { return (layerMask & (1 << c.gameObject.layer)) != 0; }
+
+        static readonly HashSet<(Collider2D, Collider2D)> s_Touching = new HashSet<(Collider2D, Collider2D)>();
+
+        /// <summary>One fixed step's trigger messages: each enabled collider on an object with a trigger handler, against
+        /// every other enabled collider; Enter when their boxes start to overlap, Exit when they stop (or one goes).</summary>
+        internal static void StepTriggers()
+        {
+            var live = Live();
+            var now = new HashSet<(Collider2D, Collider2D)>();
+            foreach (var a in live)
+            {
+                if (!HandlesTriggers(a.gameObject)) continue;
+                Rect box = a.WorldBox();
+                foreach (var b in live) if (b != a && b.gameObject != a.gameObject && Overlap(box, b.WorldBox())) now.Add((a, b));
+            }
+            foreach (var pair in now) if (!s_Touching.Contains(pair)) SendTrigger(pair.Item1, "OnTriggerEnter2D", pair.Item2);
+            foreach (var pair in s_Touching) if (!now.Contains(pair) && pair.Item1 != null) SendTrigger(pair.Item1, "OnTriggerExit2D", pair.Item2);
+            s_Touching.Clear();
+            s_Touching.UnionWith(now);
+        }
+
+        static bool Overlap(Rect a, Rect b) { return a.xMin <= b.xMax && b.xMin <= a.xMax && a.yMin <= b.yMax && b.yMin <= a.yMax; }
+
+        static readonly Dictionary<System.Type, bool> s_Handlers = new Dictionary<System.Type, bool>();
+
+        static bool HandlesTriggers(GameObject go)
+        {
+            foreach (var c in go.GetComponents<MonoBehaviour>())
+            {
+                if (c == null) continue;
+                bool handles;
+                if (!s_Handlers.TryGetValue(c.GetType(), out handles))
+                {
+                    handles = c.GetType().GetMethod("OnTriggerEnter2D", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) != null;
+                    s_Handlers[c.GetType()] = handles;
+                }
+                if (handles) return true;
+            }
+            return false;
+        }
+
+        static void SendTrigger(Collider2D to, string message, Collider2D other)
+        {
+            foreach (var c in to.GetComponents<MonoBehaviour>()) if (c != null && c.isActiveAndEnabled) Messages.Send(c, message, other);
+        }
 
         static List<Collider2D> Live()
         {

@@ -512,6 +512,56 @@ namespace GameClient.Tests
             Assert.Equal(branches + 2, Client.Ins.SubBag.GetSubitemCount(102));
         }
 
+        // Job 66: a tap on the bonfire opens its workshop; charcoal dragged out of the bar onto a slot is queued for two
+        // grass, twice; a third finds both slots taken and is refused; the first is finished at once (free the first
+        // time); the dialog closed, the second made shows its bubble over the bonfire and a tap collects it. Kept after a
+        // restart.
+        [Fact]
+        public void Job66_BonfireWorkshop()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            PassFirstStory();
+            var island = Client.Ins.SubIsland;
+            var bag = Client.Ins.SubBag;
+            Tap(Obstacle("fire1"));
+            const string dialog = Menu + "BuildOutputDialog(Clone)/";
+            Assert.True(StartWorld.Pump(() => BuildOutputDialog.Ins != null && BuildOutputDialog.Ins.loadDone && TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0") != null, 300), "no workshop");
+            StartWorld.Pump(() => false, 30);
+            int grass = bag.GetSubitemCount(101);
+            for (int i = 1; i <= 2; i++)
+            {
+                TouchScreen.Drag(TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0"), TouchScreen.Find(dialog + "SlotList#0"));
+                StartWorld.Pump(() => !TouchScreen.Busy);
+                StartWorld.Pump(() => false, 30);
+                Assert.Equal(i, island.ProduceQueue.Count);
+                Assert.Equal(grass - 2 * i, bag.GetSubitemCount(101));
+            }
+            TouchScreen.Drag(TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0"), TouchScreen.Find(dialog + "SlotList#0"));
+            StartWorld.Pump(() => !TouchScreen.Busy);
+            Assert.Contains("BUILDOUTPUTDIALOG_ONPRODUCTDRAGEND_1", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
+            Assert.Equal(2, island.ProduceQueue.Count);
+            Assert.Equal(grass - 4, bag.GetSubitemCount(101));
+            // The first made is finished at once, free the first time; the second is made while the dialog is closed.
+            Tap(dialog + "SlotList#0/forceDoneBtn");
+            Assert.True(StartWorld.Pump(() => bag.GetSubitemCount(201) == 1, 300), "the first charcoal was never finished");
+            StartWorld.Pump(() => false, 90);
+            Tap(dialog + "BtnClose");
+            Assert.True(StartWorld.Pump(() => BuildOutputDialog.Ins == null, 100), "the workshop never closed");
+            Assert.True(StartWorld.Pump(() => island.buildOutputBubbles.TryGetValue("fire1", out var b) && b != null && b.gameObject.activeInHierarchy, 300, 1f / 30, 45), "no charcoal made");
+            Tap(TouchScreen.PathOf(island.buildOutputBubbles["fire1"].gameObject));
+            Assert.True(StartWorld.Pump(() => bag.GetSubitemCount(201) == 2, 300), "the charcoal was never collected");
+            StartWorld.Pump(() => false, 60);
+
+            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.Equal(2, Client.Ins.SubBag.GetSubitemCount(201));
+            Assert.Equal(grass - 4, Client.Ins.SubBag.GetSubitemCount(101));
+        }
+
         /// <summary>The side island part of the player's save on the server (Storage.setViceIslandData).</summary>
         static Auth.PbSubPlayer ServerSubPlayer()
         {

@@ -16,7 +16,8 @@
 // file ("field = value" lines) those serialized fields;
 // other assets (sprites, textures, clips, materials ...) are blank placeholder objects. A missing prefab or
 // text file gives null, as Unity does.
-// "/Child/field = value" sets a field of that child's components; a UnityEvent field's value ("button/m_OnClick =
+// "/Child/field = value" sets a field of that child's components ("/Child/localPosition = x,y" where it is placed
+// in its parent); a UnityEvent field's value ("button/m_OnClick =
 // Method") is its editor-wired calls (UnityEngine/Core/Events.cs).
 using System;
 using System.Collections;
@@ -295,6 +296,13 @@ namespace UnityEngine
             foreach (Bound owner in owners ?? Owners(root, lhs, bound))
             {
                 string fieldName = lhs.Substring(lhs.LastIndexOf('/') + 1);
+                if (assign && fieldName == "localPosition")
+                {
+                    // Where the designer placed the object in its parent ("x,y" or "x,y,z").
+                    float[] xyz = rhs.Trim('"').Split(',').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    owner.Host.transform.localPosition = new Vector3(xyz[0], xyz[1], xyz.Length > 2 ? xyz[2] : 0f);
+                    continue;
+                }
                 object target;
                 FieldInfo f = FieldOf(owner, fieldName, out target);
                 if (f == null) throw new Exception("no serialized field '" + fieldName + "'");

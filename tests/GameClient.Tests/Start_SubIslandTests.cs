@@ -562,6 +562,35 @@ namespace GameClient.Tests
             Assert.Equal(grass - 4, Client.Ins.SubBag.GetSubitemCount(101));
         }
 
+        // Job 73: the island's stories as a player meets them: stage 1's first start runs story 1 (talk, camera, task 1,
+        // items); the rock broken runs story 5 (worms found under it, given without a dialog). Kept after a restart.
+        [Fact]
+        public void Job73_StoriesOnStartAndOnABrokenObstacle()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            var stories = Client.Ins.SubStory;
+            Assert.False(stories.GetStory(1).HasDone);
+            PassFirstStory();
+            Assert.True(stories.GetStory(1).HasDone);
+            Assert.False(stories.GetStory(5).HasDone);
+            int worms = Client.Ins.SubBag.GetSubitemCount(5001);
+            Clear("rock1");
+            Assert.True(StartWorld.Pump(() => stories.GetStory(5).HasDone, 300), "the rock's story never ran");
+            Assert.Equal(worms + 2, Client.Ins.SubBag.GetSubitemCount(5001));
+            Assert.Null(TouchScreen.Find(Menu + "GetItemDialog(Clone)"));
+
+            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            GoToIsland();
+            Assert.True(Client.Ins.SubStory.GetStory(1).HasDone);
+            Assert.True(Client.Ins.SubStory.GetStory(5).HasDone);
+            Assert.Equal(worms + 2, Client.Ins.SubBag.GetSubitemCount(5001));
+        }
+
         /// <summary>The side island part of the player's save on the server (Storage.setViceIslandData).</summary>
         static Auth.PbSubPlayer ServerSubPlayer()
         {

@@ -98,6 +98,7 @@ namespace GameServer
                 (8, "forest_limited_pack_4_99", 4.99, new JsonArray(new JsonArray(new JsonArray(1, 1000), new JsonArray(2, 50)), new JsonArray(new JsonArray(2, 10), new JsonArray(2, 20), new JsonArray(2, 30)))),
                 (9, "forest_pass_vip_3_99", 3.99, new JsonArray(new JsonArray(2, 300))),
                 (10, "forest_pass_svip_7_99", 7.99, new JsonArray(new JsonArray(2, 600))),
+                (11, "SevenDayGift_12_99", 12.99, new JsonArray(new JsonArray(2, 120))),
                 (15, "special_offer_special", 9.99, new JsonArray(new JsonArray(2, 200))),
                 (46, "forest_monthlycard_bundle_pack", 9.99, new JsonArray(new JsonArray(2, 900))),
                 (47, "forest_continuous_recharge_pack1", 1.99, new JsonArray(new JsonArray(2, 100))),

@@ -113,6 +113,7 @@ public class VIPDialog : SingleUiBehaviour<VIPDialog>
     }
     public override void OnUIClose()
     {
+        base.OnUIClose();
         Game.UtilityNode.Ins.pool.Clean(true);
         Client.Ins.DialogQueue.TryDequeue();
         if (Client.Ins.Player.FromAvatar)

@@ -58,10 +58,22 @@ namespace GameClient
             return GetExpByLevel(level + 1) - GetExpByLevel(level);
         }
 
+        /// <summary>
+        /// Takes the level and exp the server answered; a change is told as AddExp tells it.
+        /// </summary>
         public void SetValue(int level, int exp)
         {
+            int oldLevel = Level, oldExp = Exp;
             Level = Math.Max(MinLevel, Math.Min(level, MaxLevel));
             Exp = exp;
+            if ((int)Level != oldLevel || exp != oldExp)
+            {
+                OnExpChange?.Invoke(oldLevel, Level, exp - oldExp);
+            }
+            if ((int)Level != oldLevel)
+            {
+                OnLevelChange?.Invoke(oldLevel, Level);
+            }
         }
 
         /// <summary>

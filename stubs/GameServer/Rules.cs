@@ -106,7 +106,7 @@ namespace GameServer
                 (49, "forest_first_charge_improve", 0.99, new JsonArray(slot(), slot(), slot())),
             };
             // The discount gift's packs (info.discount: the tier, info.priority: the order within it; the initial
-            // packs 32-35 and 45 come first).
+            // packs 32-35 and 45 come first) and the custom bundle's select packs (info.customBundleDiscount).
             var tiers = new JsonObject[50];
             int[] discounts = { 1, 1, 1, 3, 3, 3, 5, 5, 5 };
             for (int i = 0; i < 9; i++)
@@ -119,6 +119,12 @@ namespace GameServer
             {
                 packs = packs.Append((initial[i], "forest_discount_initial_pack_" + (i + 1), 0.99, new JsonArray(new JsonArray(2, 80), new JsonArray(1, 1000)))).ToArray();
                 tiers[initial[i]] = new JsonObject { ["discount"] = 1, ["priority"] = 11 + i };
+            }
+            double[] selects = { 4.99, 5.99, 7.99, 1.99, 2.99, 3.99, 19.99, 39.99, 72.99 };
+            for (int i = 0; i < selects.Length; i++)
+            {
+                packs = packs.Append((36 + i, "forest_select_pack_" + selects[i].ToString(System.Globalization.CultureInfo.InvariantCulture).Replace('.', '_'), selects[i], new JsonArray(new JsonArray(2, (int)(selects[i] * 100))))).ToArray();
+                tiers[36 + i] = new JsonObject { ["customBundleDiscount"] = discounts[i] };
             }
             foreach (var p in packs)
             {

@@ -62,7 +62,7 @@ namespace GameClient.Tests
             var Act = Load("{\"StartSev\":true,\"OpenTime\":" + open + ",\"Zero\":" + open + "}");
             Assert.Equal(1, Act.CheckToday());
             Assert.Equal(7, Act.SevenDayGotInfos.Count);
-            Assert.Equal(new[] { 100101, 830101 }, Act.SevenDayGiftInfos[1].FreeID);
+            Assert.Equal(new[] { 1, 500 }, Act.SevenDayGiftInfos[1].FreeID);
 
             Assert.True(Act.IsNeedShowRedTip());
             Act.SevenDayGotInfos[0].FreeGot = true;

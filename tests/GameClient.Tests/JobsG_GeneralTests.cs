@@ -65,28 +65,6 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>S5: binding a store account; the device (native stand-in) has none, so the sign-in fails and nothing is bound.</summary>
-    [Collection("Engine")]
-    public class JobsS_AccountBindingTests : IDisposable
-    {
-        private readonly JobsAWorld _w = new JobsAWorld();
-
-        public void Dispose()
-        {
-            _w.Dispose();
-        }
-
-        [Fact]
-        public void Binding_OnADeviceWithoutAnAccount_ShowsTheSignInFailure_AndBindsNothing()
-        {
-            _w.EndFirstGuide();
-            _w.Client.BindAccount("Google");
-            TestClient.Pump(() => CommonTip.Ins != null && CommonTip.Ins.Content.text.Trim() == LocalizedUtil.T("LOGIN_FAIL"));
-            lock (GameServer.Store.Lock)
-                Assert.Empty(GameServer.Store.Get(_w.Client.Player.ID).Binds);
-        }
-    }
-
     /// <summary>D2: the GM switches GMPlayer.OpenMonthCardTrial and GMSubIsland.LogMerchantInfo, as the GM panel calls them.</summary>
     [Collection("Engine")]
     public class JobsD2_GmSwitchTests : IDisposable

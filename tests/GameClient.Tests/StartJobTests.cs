@@ -140,7 +140,8 @@ namespace GameClient.Tests
     }
 
     /// <summary>74 Tutorial: a new player's first guide taken by touch from its talk, through the merge the hand points
-    /// at (a drop on another cell refused) and Snow White into her broken home, to GuideSuccessDialog; kept on a restart.</summary>
+    /// at (a drop on another cell refused) and Snow White into her broken home, to GuideSuccessDialog, then the way home
+    /// and the floor spot there; kept on a restart.</summary>
     public class Start_TutorialTests : IDisposable
     {
         static void Touch(Action touch, Func<bool> until, string what)
@@ -187,13 +188,23 @@ namespace GameClient.Tests
             var special = Game.TerrainBuildingManager.Ins.SpecialBuilding;
             Touch(() => TouchScreen.Drag(snowWhite.item.gameObject, special.gameObject), () => GuideSuccessDialog.Ins != null, "no GuideSuccessDialog");
             Assert.True(Client.Ins.TerrainBuilding.IsSpecialCharacterPutIntoBuilding);
-            int step = Client.Ins.Guide.Guide1.Step;
             Touch(() => TouchScreen.Tap(GuideSuccessDialog.Ins.transform.Find("Main/BtnClose").gameObject), () => GuideSuccessDialog.Ins == null, "GuideSuccessDialog never closed");
+
+            // The talks and the cartoon's ending, then the mask over the way home: its tap goes home, where the
+            // mask is over the floor spot; its tap restores the floor.
+            TalkThrough(9);
+            Assert.True(StartWorld.Wait(() => BlackTipMask.Ins != null), "no mask over the way home");
+            Touch(() => TouchScreen.Tap(Game.HomeTileManager.Ins.home.obj_GoHome), () => UI.HomeMainBoard.Ins != null && BlackTipMask.Ins != null, "the way home led nowhere");
+            Touch(() => TouchScreen.Tap(Game.HomeManager.Ins.GetDecoratePos(1801001).obj_BtnUnlock), () => Client.Ins.Guide.Guide1.Step >= 13, "the floor spot's tap never took the guide on");
+            Assert.Equal(10001, Client.Ins.Home.GetDecoratePosInfo(1801001).DecorateItemID);
+            int step = Client.Ins.Guide.Guide1.Step;
 
             StartWorld.Quit();
             StartWorld.Boot(data);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            // The guide is in the manor, so the game comes back there.
+            Assert.True(StartWorld.Wait(() => UI.HomeMainBoard.Ins != null), "the manor never showed again");
             Assert.True(Client.Ins.TerrainBuilding.IsSpecialCharacterPutIntoBuilding);
+            Assert.Equal(10001, Client.Ins.Home.GetDecoratePosInfo(1801001).DecorateItemID);
             Assert.True(Client.Ins.Guide.Guide1.Step >= step);
         }
 

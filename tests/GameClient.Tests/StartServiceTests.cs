@@ -122,4 +122,29 @@ namespace GameClient.Tests
             StartWorld.Quit();
         }
     }
+
+    /// <summary>S5 account binding: the settings' Google offer by touch; the device (native stand-in) has no store
+    /// account, so the sign-in fails with its tip, nothing is bound and the offers stay.</summary>
+    public class Start_AccountBindingTests : IDisposable
+    {
+        [Fact]
+        public void TheGoogleOfferOnADeviceWithoutAnAccountBindsNothing()
+        {
+            StartWorld.Boot();
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+            TouchScreen.Tap(UI.MainDialog.Ins.transform.Find("TopRight/BtnSetting").gameObject);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && UnityEngine.Object.FindObjectOfType<SettingDialog>() != null), "no settings");
+            var settings = UnityEngine.Object.FindObjectOfType<SettingDialog>();
+            TouchScreen.Tap(settings.ObjGoogleLogin);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && global::CommonTip.Ins != null && global::CommonTip.Ins.gameObject.activeSelf), "no answer shown");
+            Assert.Equal("Sign-in failed.", global::CommonTip.Ins.Content.text.Trim());
+            lock (GameServer.Store.Lock) Assert.Empty(GameServer.Store.Get(Client.Ins.Player.ID).Binds);
+            Assert.True(settings.ObjGoogleLogin.activeSelf);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
 }

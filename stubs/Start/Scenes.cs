@@ -99,6 +99,16 @@ namespace Start
                 special.tag = "SpecialBuilding";
                 special.gameObject.layer = 14;
                 special.transform.position = new Vector3(40f, 16f, 0f);
+                // The order characters (the Order table's CharacterIDs) by the first landmarks, the main character by
+                // the special building.
+                var orders = Spawn("Scenes/TileScene/OrderManager", null).GetComponent<Game.OrderManager>();
+                int[] characters = { 8900, 8902, 8904 };
+                for (int i = 0; i < orders.OrderCharacterArr.Length; i++)
+                {
+                    orders.OrderCharacterArr[i].CharacterID = characters[i];
+                    orders.OrderCharacterArr[i].transform.position = new Vector3(37f - 4 * i, 17f, 0f);
+                }
+                orders.mainCharacter.transform.position = new Vector3(42f, 17f, 0f);
             });
             EngineHost.RegisterScene("HomeScene", () =>
             {

@@ -39,6 +39,9 @@ namespace Start
                 EngineHost.Build("HotUpdate", "GameClient.HotUpdate");
                 // The four dialog stacks, later ones drawn over earlier ones.
                 Child(canvas, "ModMenu", "UI.ModMenu");
+                // The loading cover ModMenu hides once the client is ready lies beside the stacks: ModMenu's own
+                // children are its dialogs (the board counts them to tell a dialog is open).
+                canvas.transform.Find("ModMenu").GetComponent<UI.ModMenu>().goLoading.transform.SetParent(canvas.transform, false);
                 Child(canvas, "ModTask", "ModTask");
                 Child(canvas, "ModJumpGuide", "UI.ModJumpGuide");
                 Child(canvas, "ModTip", "UI.ModTip");

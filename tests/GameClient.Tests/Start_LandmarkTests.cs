@@ -1,0 +1,134 @@
+using System;
+using System.Linq;
+using Game;
+using GameClient;
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>The landmark of the first area (landmark 1) rebuilt by a player past the tutorial: Pinocchio, a new
+    /// player's piece, tapped and put in, the rebuild bubble tapped; his orders open.</summary>
+    internal static class LandmarkStart
+    {
+        const int Landmark = 1, Pinocchio = 890101, PinocchioCell = 889;
+
+        public static TerrainBuildingInfo Info => Client.Ins.TerrainBuilding.GetTerrainBuildingInfo(Landmark);
+
+        /// <summary>Boots with every guide ended (as the tutorial's last step leaves it) and starts again, as the player
+        /// comes back to the board past the tutorial.</summary>
+        public static void BootPastTutorial()
+        {
+            IslandStart.Boot();
+            foreach (var f in typeof(GuideModule).GetFields())
+            {
+                if (f.GetValue(Client.Ins.Guide) is BaseGuide guide) guide.StopGuide();
+            }
+            UI.ModJumpGuide.Ins.BackTo(null, true);
+            ModTask.Ins.BackTo(null, true);
+            Client.Ins.SaveLocalGameData(true);
+            IslandStart.Restart();
+        }
+
+        public static void Tap(GameObject target, Func<bool> until, string what)
+        {
+            TouchScreen.Tap(target);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && until()), what);
+        }
+
+        /// <summary>Taps Pinocchio, his put-in tip's button, then the landmark's rebuild bubble.</summary>
+        public static void Rebuild()
+        {
+            var piece = GameManager.Ins.AllGridItems[PinocchioCell].gridInfo.CurrentItem;
+            Assert.Equal(Pinocchio, piece.gameItemInfo.goodsInfo.id);
+            Assert.Equal(TerrainBuildingState.Unlock, Info.BuildingState);
+            Tap(piece.gameObject, () => UnityEngine.Object.FindObjectOfType<PutNPCTips>() != null, "Pinocchio's tap showed no put-in tip");
+            var tip = UnityEngine.Object.FindObjectOfType<PutNPCTips>();
+            Assert.True(tip.BtnPut.activeSelf);
+            var building = TerrainBuildingManager.Ins.GetTerrainBuilding(Landmark);
+            Tap(tip.BtnPut, () => Info.RawMaterialNum == 1 && building.obj_UpgradeBubble.obj_BubbleBtnRebuild.activeInHierarchy, "Pinocchio never went in");
+            Assert.Null(GameManager.Ins.AllGridItems[PinocchioCell].gridInfo.CurrentItem);
+            Tap(building.obj_UpgradeBubble.obj_BubbleBtnRebuild, () => UI.TerrainBuildingUpgradeSuccessDialog.Ins != null, "the rebuild never showed its success");
+            Assert.True(StartWorld.Wait(() => Info.BuildingState == TerrainBuildingState.HaveNPC), "the landmark was never rebuilt");
+        }
+    }
+
+    /// <summary>Job 11: a landmark rebuilt from the board; kept after a restart.</summary>
+    public class Start_LandmarkTests : IDisposable
+    {
+        [Fact]
+        public void PinocchioPutIntoTheFirstLandmark_RebuildsIt_AndOpensHisOrders()
+        {
+            LandmarkStart.BootPastTutorial();
+            LandmarkStart.Rebuild();
+            Assert.Contains(1, Client.Ins.Order.UnlockOrderID);
+            Assert.Contains(Client.Ins.Order.OrderQueue, c => c.CharacterID == 890101);
+            // The landmark now asks for its first star's wood.
+            Assert.Contains(830103, Client.Ins.TerrainBuilding.PutInWoodID);
+
+            IslandStart.Restart();
+            Assert.Equal(TerrainBuildingState.HaveNPC, LandmarkStart.Info.BuildingState);
+            Assert.Contains(1, Client.Ins.Order.UnlockOrderID);
+            Assert.True(TerrainBuildingManager.Ins.GetTerrainBuilding(1).obj_HaveNPC.activeSelf);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>Job 10: the rebuilt landmark's character orders from the order page: a missing ingredient bought with
+    /// diamonds, the dish made, sped up with diamonds; kept after a restart.</summary>
+    public class Start_OrderTests : IDisposable
+    {
+        const string Page = "CanvasNode/ModMenu/OrderDialog(Clone)/", Buy = "CanvasNode/ModTip/BuyFoodMaterialDialog(Clone)",
+            SpeedUp = "CanvasNode/ModMenu/CommonSpeedUpDialog(Clone)";
+
+        static string Text(string path) => TouchScreen.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+
+        [Fact]
+        public void AnOrderIsMadeWithABoughtIngredient_AndSpedUp()
+        {
+            LandmarkStart.BootPastTutorial();
+            LandmarkStart.Rebuild();
+            while (UI.ModMenu.Ins.Pages.Peek().Count > 1) UI.ModMenu.Ins.Back();
+            LandmarkStart.Tap(TouchScreen.Find("CanvasNode/ModMenu/MainDialog(Clone)/BtnOrder"), () => UI.OrderDialog.Ins != null, "no order page");
+            // Pinocchio's order 1: one candy (none in the bag).
+            var cook = Client.Ins.Order.OrderQueue.Single(c => c.CharacterID == 890101);
+            Assert.Equal(1, cook.OrderID);
+            Assert.Equal(OrderCharacterState.Ready, cook.OrderState);
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Page + "RawMaterialItemList/txt_TotalNum") != null), "no ingredient shown");
+            Assert.Equal("/1", Text(Page + "RawMaterialItemList/txt_TotalNum"));
+            Assert.Equal("0", Text(Page + "RawMaterialItemList/txt_NeedNumRed"));
+
+            // Making it without the candy offers to buy it.
+            long diamonds = IslandStart.Diamonds;
+            LandmarkStart.Tap(UI.OrderDialog.Ins.obj_BtnMake, () => TouchScreen.Find(Buy) != null, "no offer to buy the candy");
+            Assert.Equal(OrderCharacterState.Ready, cook.OrderState);
+            Assert.Equal("1", Text(Buy + "/txt_DiamondPrice"));
+            LandmarkStart.Tap(TouchScreen.Find(Buy + "/BtnBuy"), () => TouchScreen.Find(Buy) == null, "the buy dialog never closed");
+            Assert.Equal(diamonds - 1, IslandStart.Diamonds);
+            Assert.Equal(1, (int)Client.Ins.Bag.AcquireItemInfo(8).Amount);
+
+            LandmarkStart.Tap(UI.OrderDialog.Ins.obj_BtnMake, () => cook.OrderState == OrderCharacterState.Produce, "the dish was never made");
+            Assert.Equal(0, (int)Client.Ins.Bag.AcquireItemInfo(8).Amount);
+            Assert.True(StartWorld.Wait(() => UI.OrderDialog.Ins.obj_BtnSpeedUp.activeInHierarchy), "no speed-up button");
+            LandmarkStart.Tap(UI.OrderDialog.Ins.obj_BtnSpeedUp, () => TouchScreen.Find(SpeedUp) != null, "no speed-up dialog");
+            long before = IslandStart.Diamonds;
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(SpeedUp + "/obj_BtnSpeedUp") != null), "no diamond speed-up");
+            LandmarkStart.Tap(TouchScreen.Find(SpeedUp + "/obj_BtnSpeedUp"), () => cook.OrderState == OrderCharacterState.Finish, "the speed-up never finished the dish");
+            Assert.True(IslandStart.Diamonds < before);
+            long paid = IslandStart.Diamonds;
+
+            IslandStart.Restart();
+            Assert.Equal(paid, IslandStart.Diamonds);
+            Assert.Equal(OrderCharacterState.Finish, Client.Ins.Order.OrderQueue.Single(c => c.CharacterID == 890101).OrderState);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+}

@@ -114,6 +114,9 @@ namespace GameClient.Tests
             LandmarkStart.Tap(UI.OrderDialog.Ins.obj_BtnMake, () => cook.OrderState == OrderCharacterState.Produce, "the dish was never made");
             Assert.Equal(0, (int)Client.Ins.Bag.AcquireItemInfo(8).Amount);
             Assert.True(StartWorld.Wait(() => UI.OrderDialog.Ins.obj_BtnSpeedUp.activeInHierarchy), "no speed-up button");
+            // The dish's time counts down.
+            string left = Text(Page + "txt_TimeNormal");
+            Assert.True(StartWorld.Wait(() => Text(Page + "txt_TimeNormal") != left), "the time left never ran");
             LandmarkStart.Tap(UI.OrderDialog.Ins.obj_BtnSpeedUp, () => TouchScreen.Find(SpeedUp) != null, "no speed-up dialog");
             long before = IslandStart.Diamonds;
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(SpeedUp + "/obj_BtnSpeedUp") != null), "no diamond speed-up");

@@ -4,7 +4,8 @@
 // a GameObject is a prefab file "<path>.prefab" in the format of the project's prefab text files, one entry a
 // line ('#' a comment): "Type" a root component; "field: Type ..." a child named field with those components
 // bound to that serialized field of the first root component having it; "a/b: ..." field b of what a is bound
-// to; "field[N]: ..." N such children for an array or List; "field = Some/Path" a template (that prefab or
+// to; "field[N]: ..." N such children (or values) for an array or List, "field[i]/x = value" a field of the i-th
+// (an array of structs gets a value per element); "field = Some/Path" a template (that prefab or
 // asset; its component for a component field); "field = ." the object the line is on (its own component);
 // "field = \"text\"" a plain value; "field = null" a reference left empty; "field = inactive" (or
 // "/Child = inactive") an object that starts inactive; "/Child/Grand: Type ..." a child by name (in line
@@ -229,6 +230,8 @@ namespace UnityEngine
         {
             public object Value;
             public GameObject Host;
+            /// <summary>Puts a changed struct value back into its array or list element.</summary>
+            public Action<object> Store;
             public Bound(object value, GameObject host) { Value = value; Host = host; }
         }
 
@@ -270,7 +273,7 @@ namespace UnityEngine
                 owners = new List<Bound> { new Bound(t.gameObject, t.gameObject) };
                 lhs = parts[parts.Length - 1];
             }
-            int count = -1, bracket = lhs.IndexOf('[');
+            int count = -1, bracket = lhs.IndexOf('[', lhs.LastIndexOf('/') + 1);
             if (bracket >= 0)
             {
                 count = int.Parse(lhs.Substring(bracket + 1, lhs.IndexOf(']') - bracket - 1));
@@ -308,7 +311,12 @@ namespace UnityEngine
                 if (ft.IsArray)
                 {
                     Array arr = Array.CreateInstance(et, values.Count);
-                    for (int i = 0; i < values.Count; i++) arr.SetValue(values[i], i);
+                    for (int i = 0; i < values.Count; i++)
+                    {
+                        int at = i;
+                        arr.SetValue(values[i], i);
+                        made[made.Count - values.Count + i].Store = v => arr.SetValue(v, at);
+                    }
                     f.SetValue(target, arr);
                 }
                 else if (list)
@@ -317,7 +325,11 @@ namespace UnityEngine
                     foreach (object v in values) l.Add(v);
                     f.SetValue(target, l);
                 }
-                else f.SetValue(target, values[0]);
+                else
+                {
+                    f.SetValue(target, values[0]);
+                    if (owner.Store != null && target == owner.Value && target.GetType().IsValueType) owner.Store(target);
+                }
             }
             if (!assign) bound[lhs] = made;
         }
@@ -329,6 +341,12 @@ namespace UnityEngine
             int slash = path.LastIndexOf('/');
             if (slash < 0) return new List<Bound> { new Bound(null, root) };
             string parent = path.Substring(0, slash);
+            int index = parent.EndsWith("]") ? parent.LastIndexOf('[') : -1;
+            if (index > parent.LastIndexOf('/'))
+            {
+                // "field[i]/x": the i-th element that the "field[N]" line made.
+                return new List<Bound> { bound[parent.Substring(0, index)][int.Parse(parent.Substring(index + 1, parent.Length - index - 2))] };
+            }
             if (!bound.ContainsKey(parent)) Apply(root, parent + ":", bound);
             return bound[parent];
         }

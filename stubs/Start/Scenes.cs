@@ -26,7 +26,8 @@ namespace Start
                 GameObject utility = EngineHost.Build("UtilityNode", "Game.UtilityNode");
                 Child(utility, "Utility", "GameClient.Utility");
                 Child(utility, "CommonUIPool", "Poolings.CommonUIPool");
-                GameObject canvas = EngineHost.Build("CanvasNode", "Game.CanvasNode");
+                // The UI root is named "Canvas": the code finds it by that name (PackageItem, the island guides' paths).
+                GameObject canvas = EngineHost.Build("Canvas", "Game.CanvasNode");
                 GameObject manager = EngineHost.Build("ManagerNode", "Game.ManagerNode");
                 Child(manager, "AudioManager", "UI.AudioManager");
                 // The flying icon the effects pool clones is an image that fades (its pool a canvas of its own).
@@ -38,10 +39,8 @@ namespace Start
                 EngineHost.Build("CameraNode", "Game.CameraNode");
                 EngineHost.Build("HotUpdate", "GameClient.HotUpdate");
                 // The four dialog stacks, later ones drawn over earlier ones.
-                Child(canvas, "ModMenu", "UI.ModMenu");
-                // The loading cover ModMenu hides once the client is ready lies beside the stacks: ModMenu's own
-                // children are its dialogs (the board counts them to tell a dialog is open).
-                canvas.transform.Find("ModMenu").GetComponent<UI.ModMenu>().goLoading.transform.SetParent(canvas.transform, false);
+                // ModMenu's loading cover is not one of its children: the board takes taps only while MainDialog is its one child.
+                Child(canvas, "ModMenu", "UI.ModMenu", "goLoading = null");
                 Child(canvas, "ModTask", "ModTask");
                 Child(canvas, "ModJumpGuide", "UI.ModJumpGuide");
                 Child(canvas, "ModTip", "UI.ModTip");
@@ -88,6 +87,7 @@ namespace Start
                 EngineHost.Build("MapLockCondManager", "Game.MapLockCondManager");
                 BuildMap();
                 Spawn("Scenes/TileScene/HomeTileManager", null);
+                Spawn("Scenes/TileScene/WorkerManager", null);
                 // The landmark buildings (IDs 1 to 4 as the TerrainBuilding rows) and the story's special building right of
                 // the first guide's cells, on layers the dragged piece's raycast tests.
                 var buildings = Spawn("Scenes/TileScene/TerrainBuildingManager", null).GetComponent<Game.TerrainBuildingManager>();

@@ -39,6 +39,9 @@ namespace Start
                 EngineHost.Build("HotUpdate", "GameClient.HotUpdate");
                 // The four dialog stacks, later ones drawn over earlier ones.
                 Child(canvas, "ModMenu", "UI.ModMenu");
+                // The loading picture that ModMenu hides once the client is up is none of its children (a child
+                // counts as an open dialog: GameManager.GetClick would refuse every tap on the board).
+                Unset(canvas.transform.Find("ModMenu").GetComponent<UI.ModMenu>(), "goLoading");
                 Child(canvas, "ModTask", "ModTask");
                 Child(canvas, "ModJumpGuide", "UI.ModJumpGuide");
                 Child(canvas, "ModTip", "UI.ModTip");
@@ -192,6 +195,10 @@ namespace Start
                 if (field.GetValue(owner) is Component blank && blank != null && blank.transform.parent == owner.transform)
                 {
                     Object.DestroyImmediate(blank.gameObject);
+                }
+                if (field.GetValue(owner) is GameObject blankObject && blankObject != null && blankObject.transform.parent == owner.transform)
+                {
+                    Object.DestroyImmediate(blankObject);
                 }
                 field.SetValue(owner, null);
             }

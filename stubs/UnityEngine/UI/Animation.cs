@@ -74,7 +74,7 @@ namespace UnityEngine
     /// Keeps its parameters and the state last played; it runs no state machine. The played state's normalized
     /// time runs on game time at speed over the length of the controller's clip of that name (1 s without one).
     /// A clip's animation events are declared in the prefab as m_Events = "State: Method@seconds, ...; State2: ...":
-    /// once a state of that name is played (or a trigger, or a bool set true, of that name), each method runs as
+    /// once a state of that name is played (or a trigger, a bool set true or an int set nonzero, of that name), each method runs as
     /// a message to the animator's object after that much game time, if the animator is still active then.
     /// </summary>
     public class Animator : Behaviour
@@ -122,7 +122,7 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { m_Params[StringToHash(name)] = value; if (value) Enter(name); }
         public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
-        public void SetInteger(string name, int value) { m_Params[StringToHash(name)] = value; }
+        public void SetInteger(string name, int value) { m_Params[StringToHash(name)] = value; if (value != 0) Enter(name); }
         public void SetTrigger(string name) { m_Params[StringToHash(name)] = true; Enter(name); }
         public void ResetTrigger(string name) { m_Params.Remove(StringToHash(name)); }
 

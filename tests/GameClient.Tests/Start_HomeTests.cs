@@ -403,6 +403,59 @@ namespace GameClient.Tests
             Assert.Empty(Client.Ins.Home.Vo.eatCakeRewardInfoList);
         }
 
+        /// <summary>Quits with the game saved and starts again on the same install (on the island).</summary>
+        static void Restart()
+        {
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            Client.Ins.SaveLocalGameData(true);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+        }
+
+        static int InBag(int id)
+        {
+            var home = Client.Ins.Home;
+            return home.Vo.DecorateItemBagInfoDict.ContainsKey(id) ? home.Vo.DecorateItemBagInfoDict[id].TotalNum
+                : home.Vo.TrimBagInfoDict.ContainsKey(id) ? home.Vo.TrimBagInfoDict[id].TotalNum : 0;
+        }
+
+        // Job 28: the decoration box on the island's board shows what it may hold; closing keeps it; opening
+        // gives one or two of the normal box's level-1 decorations (GetNewDecorateDialog: continue opens the
+        // gift, its clip shows the contents as new, continue closes) and the box leaves the board. Kept after
+        // a restart.
+        [Fact]
+        public void Job28_DecorationBlindBox()
+        {
+            BootPastTutorial();
+            Restart();
+            Item box = GameManager.Ins.AllGridItems[941].gridInfo.CurrentItem;
+            Assert.Equal(MergeForestItemType.BoxAdornmentNormal, box.gameItemInfo.Type);
+            Tap(box.gameObject);
+            Assert.True(StartWorld.Wait(() => BoxDecorateRewardDialog.Ins != null), "no box dialog");
+            Assert.Equal(2, BoxDecorateRewardDialog.Ins.Content.childCount);
+            Tap(BoxDecorateRewardDialog.Ins.Btn_Close.gameObject);
+            Assert.True(StartWorld.Wait(() => BoxDecorateRewardDialog.Ins == null), "the box dialog never closed");
+            Assert.Same(box, GameManager.Ins.AllGridItems[941].gridInfo.CurrentItem);
+
+            Tap(box.gameObject);
+            Assert.True(StartWorld.Wait(() => BoxDecorateRewardDialog.Ins != null), "no box dialog");
+            Tap(BoxDecorateRewardDialog.Ins.Btn_Confirm.gameObject);
+            Assert.True(StartWorld.Wait(() => GetNewDecorateDialog.Ins != null), "no gift");
+            int got = InBag(10009) + InBag(1100005);
+            Assert.InRange(got, 1, 2);
+            var gift = GetNewDecorateDialog.Ins;
+            Tap(gift.transform.Find("BtnContinue").gameObject);
+            Assert.True(StartWorld.Wait(() => gift.NewTag[0].activeSelf), "the gift never showed its contents");
+            Tap(gift.transform.Find("BtnContinue").gameObject);
+            Assert.True(StartWorld.Wait(() => GetNewDecorateDialog.Ins == null), "the gift never closed");
+            Assert.True(StartWorld.Wait(() => GameManager.Ins.AllGridItems[941].gridInfo.CurrentItem == null), "the box stayed on the board");
+
+            Restart();
+            Assert.Equal(got, InBag(10009) + InBag(1100005));
+            Assert.Null(GameManager.Ins.AllGridItems[941].gridInfo.CurrentItem);
+        }
+
         public void Dispose()
         {
             StartWorld.Quit();

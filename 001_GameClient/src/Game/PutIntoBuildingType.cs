@@ -11,12 +11,13 @@ namespace Game
 
     /// <summary>
     /// The two decoration boxes of the board, as the reward library of their decorations (the
-    /// BelongsBox column of the decoration and trim tables holds the box's item type).
+    /// BelongsBox column of the decoration and trim tables: 0 the normal box, 1 the rare one, as
+    /// GetNewDecorateDialog and BaseGoods.GetBoxCanOpenCount read them; -1 in no box).
     /// </summary>
     public static class MergeForestBoxType
     {
-        public const int BoxAdornment_Normal = (int)GameClient.MergeForestItemType.BoxAdornmentNormal;
-        public const int BoxAdornment_Rare = (int)GameClient.MergeForestItemType.BoxAdornmentRare;
+        public const int BoxAdornment_Normal = 0;
+        public const int BoxAdornment_Rare = 1;
     }
 
     /// <summary>

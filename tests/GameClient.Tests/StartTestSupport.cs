@@ -68,6 +68,8 @@ namespace GameClient.Tests
             // ... nor the requests the earlier world had under way (their answers would land in this one).
             ((System.Collections.IList)typeof(XPlugin.Http.HttpManager).GetField("requests", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
             HotUpdate.IsHotFixLoaded = false;
+            // ... nor a reload that a trip home set (a reload skips loading the language tables).
+            Client.IsReload = false;
             // The engine makes this thread its main thread (its context runs posted work only in
             // frames); Quit gives the test runner's context back.
             s_Runner = SynchronizationContext.Current;

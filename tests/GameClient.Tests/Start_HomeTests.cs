@@ -125,6 +125,7 @@ namespace GameClient.Tests
             int diamonds = Client.Ins.Player.Diamond, points = home.Vo.ExchangePoint;
             foreach (var item in HomeShopDialog.Ins.CreatePos.GetComponentsInChildren<HomeShopGoodItem>())
             {
+                Assert.DoesNotContain("DECORATE_", item.Text_Name.text);
                 Tap(item.BtnBuy);
                 Assert.True(StartWorld.Wait(() => item.BtnBuyGray.activeSelf && !HomeShopDialog.Ins.ClickMask.activeSelf), "not sold out after a buy");
             }
@@ -335,6 +336,7 @@ namespace GameClient.Tests
             Tap(Board("btnDecorate"));
             Assert.True(StartWorld.Wait(() => HomeDecorateBoard.Ins != null));
             var board = HomeDecorateBoard.Ins;
+            Assert.Equal("Living room", board.Txt_RoomName.text);
             Assert.Equal(3, board.OSA_DecorateScroller.GetComponentsInChildren<DecorateItemCell>().Length);
             Tap(board.obj_SaveGray);
             Assert.True(StartWorld.Wait(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeInHierarchy), "no tip");

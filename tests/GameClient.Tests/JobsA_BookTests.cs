@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using GameClient;
+using UnityEngine;
 using Xunit;
 
 namespace GameClient.Tests
@@ -31,6 +32,12 @@ namespace GameClient.Tests
             // A second tap on a claimed entry pays nothing.
             found[0].ClickGetReward();
             Assert.Equal(paid, IslandStart.Coins);
+
+            // The people tab swaps the rows for the characters' pages, and is the chosen tab.
+            var book = Game.SpriteMapDialog.Ins;
+            TouchScreen.Tap(book.transform.Find("mainMap/PeopleBtn").gameObject);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && book.transform.Find("tempBtns/PeopleBtn") != null
+                && IslandStart.Rows<Game.MapPeoBigItems>(book).Length > 0 && IslandStart.Rows<Game.MapSmallItems>(book).Length == 0), "the people tab never showed");
 
             IslandStart.Restart();
             Assert.Equal(paid, IslandStart.Coins);

@@ -212,11 +212,21 @@ namespace GameClient.Tests
             IslandStart.Boot();
             IslandStart.PastTutorial();
             UI.MainDialog.Ins.OnBtnShopClick();
-            // The material tab lists the pieces found on the board: candy seeds for coins, wood 1 for diamonds.
             Game.ShopItems Slot(int id) => IslandStart.Rows<Game.ShopItems>(Game.ShopDialog.Ins).FirstOrDefault(i => i.shopItemID == id);
-            Assert.True(IslandStart.Until(() => Game.ShopDialog.Ins != null && Slot(110101) != null && Slot(830101) != null), "no shop items");
+            // With a free piece unclaimed the shop opens on the special tab: the free box goes to the basket once.
+            Assert.True(IslandStart.Until(() => Game.ShopDialog.Ins != null && Slot(140301) != null), "no free item");
+            Assert.True(Slot(140301).Free.activeSelf);
             long coins = IslandStart.Coins, diamonds = IslandStart.Diamonds;
             int basket = Client.Ins.MergeForest.BubbleList.Count;
+            Slot(140301).ClickBuy();
+            Slot(140301).ClickBuy();
+            Assert.Equal(basket + 1, Client.Ins.MergeForest.BubbleList.Count);
+            Assert.Equal(coins, IslandStart.Coins);
+            basket++;
+
+            // The material tab lists the pieces found on the board: candy seeds for coins, wood 1 for diamonds.
+            TouchScreen.Tap(Game.ShopDialog.Ins.transform.Find("materialBtn").gameObject);
+            Assert.True(IslandStart.Until(() => !TouchScreen.Busy && Slot(110101) != null && Slot(830101) != null), "no material tab");
 
             Slot(110101).ClickBuy();
             Assert.Equal(coins - 100, IslandStart.Coins);

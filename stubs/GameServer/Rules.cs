@@ -98,6 +98,7 @@ namespace GameServer
                 (8, "forest_limited_pack_4_99", 4.99, new JsonArray(new JsonArray(new JsonArray(1, 1000), new JsonArray(2, 50)), new JsonArray(new JsonArray(2, 10), new JsonArray(2, 20), new JsonArray(2, 30)))),
                 (9, "forest_pass_vip_3_99", 3.99, new JsonArray(new JsonArray(2, 300))),
                 (10, "forest_pass_svip_7_99", 7.99, new JsonArray(new JsonArray(2, 600))),
+                (11, "SevenDayGift_12_99", 12.99, new JsonArray(new JsonArray(2, 120))),
                 (15, "special_offer_special", 9.99, new JsonArray(new JsonArray(2, 200))),
                 (46, "forest_monthlycard_bundle_pack", 9.99, new JsonArray(new JsonArray(2, 900))),
                 (47, "forest_continuous_recharge_pack1", 1.99, new JsonArray(new JsonArray(2, 100))),
@@ -105,7 +106,7 @@ namespace GameServer
                 (49, "forest_first_charge_improve", 0.99, new JsonArray(slot(), slot(), slot())),
             };
             // The discount gift's packs (info.discount: the tier, info.priority: the order within it; the initial
-            // packs 32-35 and 45 come first).
+            // packs 32-35 and 45 come first) and the custom bundle's select packs (info.customBundleDiscount).
             var tiers = new JsonObject[50];
             int[] discounts = { 1, 1, 1, 3, 3, 3, 5, 5, 5 };
             for (int i = 0; i < 9; i++)
@@ -118,6 +119,12 @@ namespace GameServer
             {
                 packs = packs.Append((initial[i], "forest_discount_initial_pack_" + (i + 1), 0.99, new JsonArray(new JsonArray(2, 80), new JsonArray(1, 1000)))).ToArray();
                 tiers[initial[i]] = new JsonObject { ["discount"] = 1, ["priority"] = 11 + i };
+            }
+            double[] selects = { 4.99, 5.99, 7.99, 1.99, 2.99, 3.99, 19.99, 39.99, 72.99 };
+            for (int i = 0; i < selects.Length; i++)
+            {
+                packs = packs.Append((36 + i, "forest_select_pack_" + selects[i].ToString(System.Globalization.CultureInfo.InvariantCulture).Replace('.', '_'), selects[i], new JsonArray(new JsonArray(2, (int)(selects[i] * 100))))).ToArray();
+                tiers[36 + i] = new JsonObject { ["customBundleDiscount"] = discounts[i] };
             }
             foreach (var p in packs)
             {

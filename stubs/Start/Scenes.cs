@@ -99,14 +99,15 @@ namespace Start
                 special.tag = "SpecialBuilding";
                 special.gameObject.layer = 14;
                 special.transform.position = new Vector3(40f, 16f, 0f);
-                // The order characters (the Order table's CharacterIDs) by the first landmarks, the main character by
-                // the special building.
+                // The order characters (the Order table's CharacterIDs): first the story's special character at the
+                // special building, then those of the landmarks; the main character beside them.
                 var orders = Spawn("Scenes/TileScene/OrderManager", null).GetComponent<Game.OrderManager>();
-                int[] characters = { 8900, 8902, 8904 };
+                int[] characters = { 890002, 8900, 8902, 8904 };
                 for (int i = 0; i < orders.OrderCharacterArr.Length; i++)
                 {
                     orders.OrderCharacterArr[i].CharacterID = characters[i];
-                    orders.OrderCharacterArr[i].transform.position = new Vector3(37f - 4 * i, 17f, 0f);
+                    orders.OrderCharacterArr[i].IsSpecialCharatcer = i == 0;
+                    orders.OrderCharacterArr[i].transform.position = i == 0 ? new Vector3(40f, 17f, 0f) : new Vector3(38f - 4 * i, 17f, 0f);
                 }
                 orders.mainCharacter.transform.position = new Vector3(42f, 17f, 0f);
             });

@@ -88,6 +88,16 @@ namespace Start
                 BuildMap();
                 Spawn("Scenes/TileScene/HomeTileManager", null);
                 Spawn("Scenes/TileScene/WorkerManager", null);
+                // The mines (node i is MineralID i) at their cells (mine 0 at cell 838, its MineralDep row's), tagged as the
+                // dragged piece's raycast tells them.
+                var mines = Spawn("Scenes/TileScene/MineralDepManager", null).GetComponent<Game.MineralDepManager>();
+                int[] mineCells = { 838 };
+                for (int i = 0; i < mines.mineralDepNode.Length; i++)
+                {
+                    mines.mineralDepNode[i].GetComponent<Game.MineralDepItem>().MineralID = i;
+                    mines.mineralDepNode[i].tag = "Mineral";
+                    mines.mineralDepNode[i].transform.position = new Vector3(mineCells[i] % Game.GameManager.COLS, mineCells[i] / Game.GameManager.COLS, 0f);
+                }
                 // The landmark buildings (IDs 1 to 4 as the TerrainBuilding rows) and the story's special building right of
                 // the first guide's cells, on layers the dragged piece's raycast tests.
                 var buildings = Spawn("Scenes/TileScene/TerrainBuildingManager", null).GetComponent<Game.TerrainBuildingManager>();

@@ -16,36 +16,36 @@ namespace GameClient.Tests
         [Fact]
         public void Mine_WorkRoundTimerEndsAfterItsLevelsTime_AndKeepsThatEnd()
         {
-            var mine = _w.Client.MineralDep.MineralDepInfo[1];
-            Assert.Equal(MineralDepState.Lock, mine.MineralDepState);
-            Assert.Equal(3, mine.GetAllCutCount(1));
-            Assert.Equal(2, mine.GetCutPowers(1));
+            var mine = _w.Client.MineralDep.MineralDepInfo[0];
+            Assert.Equal(MineralDepState.UnLock, mine.MineralDepState);
+            Assert.Equal(3, mine.GetAllCutCount(0));
+            Assert.Equal(2, mine.GetCutPowers(0));
 
             Utility.Ins.ServerTime = 1000;
-            Assert.Equal(1060, mine.MineralCutEndTime(1));
+            Assert.Equal(1060, mine.MineralCutEndTime(0));
             Utility.Ins.ServerTime = 1030;
-            Assert.Equal(1060, mine.MineralCutEndTime(1));
+            Assert.Equal(1060, mine.MineralCutEndTime(0));
 
             mine.MineralStarLevel = 1;
             mine.ClearTimes = 1;
             mine.RemineTime = 0;
             mine.MineralCutTime = 0;
-            Assert.Equal(4, mine.GetAllCutCount(1));
-            Assert.Equal(2, mine.GetCutPowers(1));
-            Assert.Equal(1180, mine.MineralCutEndTime(1));
+            Assert.Equal(4, mine.GetAllCutCount(0));
+            Assert.Equal(2, mine.GetCutPowers(0));
+            Assert.Equal(1180, mine.MineralCutEndTime(0));
         }
 
         [Fact]
         public void MineTime_MonthCardThenVipBuildSpeedShortenIt()
         {
-            var mine = _w.Client.MineralDep.MineralDepInfo[1];
+            var mine = _w.Client.MineralDep.MineralDepInfo[0];
             _w.Client.MergeForest.MonthTicketPerTime = 0.2f;
             _w.Client.Shop.bMonthCardTrialEnd = SUtility.Stamp_NowDateTime + 3600;
-            Assert.Equal(48, mine.GetNowCutTime(1));
+            Assert.Equal(48, mine.GetNowCutTime(0));
 
             mine.RemineTime = 0;
             _w.Vip(5);
-            Assert.Equal(39, mine.GetNowCutTime(1));
+            Assert.Equal(39, mine.GetNowCutTime(0));
         }
     }
 }

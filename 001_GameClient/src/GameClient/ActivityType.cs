@@ -15,7 +15,9 @@ namespace GameClient
         HomeStarDesign = 7,
         SweetInvention = 8,
         DrawCard = 9,
-        LoseCoin = 10,
-        LoseDance = 11,
+        // The gold blessing and the song of abundance (dance) under the names ActivityModule
+        // registers their weeks with; CalendarPrefab's tap reads them as GoldBlessing and RichSing.
+        LoseCoin = GoldBlessing,
+        LoseDance = RichSing,
     }
 }

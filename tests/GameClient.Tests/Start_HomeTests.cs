@@ -458,6 +458,78 @@ namespace GameClient.Tests
             Assert.Null(GameManager.Ins.AllGridItems[941].gridInfo.CurrentItem);
         }
 
+        const string Draw = "Canvas/ModTip/DrawCardDialog(Clone)/";
+
+        /// <summary>The object at the path once it shows.</summary>
+        static GameObject Shown(string path)
+        {
+            GameObject go = null;
+            Assert.True(StartWorld.Wait(() => (go = TouchScreen.Find(path)) != null), path + " never showed\n" + TouchScreen.Describe());
+            return go;
+        }
+
+        static int DreamTrims()
+        {
+            return Client.Ins.Home.Config.TrimDataDict.Values.Where(t => t.IsVIP == 2 || t.BelongsBox == 1).Sum(t => Client.Ins.Home.Vo.TrimBagInfoDict.ContainsKey(t.ID) ? Client.Ins.Home.Vo.TrimBagInfoDict[t.ID].TotalNum : 0);
+        }
+
+        /// <summary>Opens the drawn box once the curtain has risen (the dialog lets it be tapped), then turns the
+        /// cards and leaves the result with continue.</summary>
+        static void OpenTheBoxAndContinue()
+        {
+            Component dialog = Shown(Draw).GetComponents<Component>().First(c => c.GetType().Name == "DrawCardDialog");
+            var ready = dialog.GetType().GetField("isCanClickBox", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            Assert.True(StartWorld.Wait(() => (bool)ready.GetValue(dialog)), "the box never became tappable");
+            Tap(Shown(Draw + "trAni/DrawCardAni(Clone)/BoxButton"));
+            Shown(Draw + "Reward/Continue");
+            Tap(Shown(Draw + "Reward"));
+            Tap(Shown(Draw + "Reward"));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Draw + "Reward") == null), "the result never closed");
+        }
+
+        // Job 33: the dream-furniture draw on the island (the hot-fix DrawCardDialog, as Guide24 opens it
+        // once the design contest has opened at level 7): the first draw is the guided free one; x1 then
+        // takes the new player's ticket, then 50 diamonds; x10 short of 450 diamonds draws nothing; each draw
+        // puts a trim in the bag and 500 points per card. Kept after a restart.
+        [Fact]
+        public void Job33_DreamFurnitureDraw()
+        {
+            BootPastTutorial();
+            Restart();
+            var home = Client.Ins.Home;
+            long points = home.Vo.ExchangePoint;
+            int diamonds = Client.Ins.Player.Diamond;
+            StartWorld.Click(() => HotUpdateUIManager.ShowUIDialog("DrawCardDialog"));
+            // The guided draw's arrow (and the guide's mask) come a second later.
+            Shown(Draw + "arrow");
+            Tap(Shown(Draw + "Content/BtnFree"));
+            OpenTheBoxAndContinue();
+            Assert.Equal(1, DreamTrims());
+            Assert.Equal(diamonds, Client.Ins.Player.Diamond);
+            // The new player's draw ticket pays the next x1, then diamonds do.
+            Assert.Equal("1/1", Shown(Draw + "Content/BtnSingle/Ticket/Text").GetComponent<UnityEngine.UI.Text>().text);
+            Tap(Shown(Draw + "Content/BtnSingle"));
+            OpenTheBoxAndContinue();
+            Assert.Equal(2, DreamTrims());
+            Assert.Equal(diamonds, Client.Ins.Player.Diamond);
+            Assert.Equal("50", Shown(Draw + "Content/BtnSingle/Price/Text").GetComponent<UnityEngine.UI.Text>().text);
+            Tap(Shown(Draw + "Content/BtnSingle"));
+            OpenTheBoxAndContinue();
+            Assert.Equal(3, DreamTrims());
+            Assert.Equal(diamonds - 50, Client.Ins.Player.Diamond);
+            Assert.Equal(points + 1500, home.Vo.ExchangePoint);
+
+            // x10 asks 450 diamonds: short of them nothing is drawn.
+            Tap(Shown(Draw + "Content/BtnTen"));
+            Assert.Null(TouchScreen.Find(Draw + "trAni/DrawCardAni(Clone)"));
+            Assert.Equal(3, DreamTrims());
+            Assert.Equal(diamonds - 50, Client.Ins.Player.Diamond);
+
+            Restart();
+            Assert.Equal(3, DreamTrims());
+            Assert.True(Client.Ins.Activity.DrawStartTime > 0);
+        }
+
         public void Dispose()
         {
             StartWorld.Quit();

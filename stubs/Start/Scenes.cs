@@ -39,10 +39,8 @@ namespace Start
                 EngineHost.Build("CameraNode", "Game.CameraNode");
                 EngineHost.Build("HotUpdate", "GameClient.HotUpdate");
                 // The four dialog stacks, later ones drawn over earlier ones.
-                Child(canvas, "ModMenu", "UI.ModMenu");
-                // The loading picture that ModMenu hides once the client is up is none of its children (a child
-                // counts as an open dialog: GameManager.GetClick would refuse every tap on the board).
-                Unset(canvas.transform.Find("ModMenu").GetComponent<UI.ModMenu>(), "goLoading");
+                // ModMenu's loading cover is not one of its children: the board takes taps only while MainDialog is its one child.
+                Child(canvas, "ModMenu", "UI.ModMenu", "goLoading = null");
                 Child(canvas, "ModTask", "ModTask");
                 Child(canvas, "ModJumpGuide", "UI.ModJumpGuide");
                 Child(canvas, "ModTip", "UI.ModTip");
@@ -89,6 +87,7 @@ namespace Start
                 EngineHost.Build("MapLockCondManager", "Game.MapLockCondManager");
                 BuildMap();
                 Spawn("Scenes/TileScene/HomeTileManager", null);
+                Spawn("Scenes/TileScene/WorkerManager", null);
                 // The landmark buildings (IDs 1 to 4 as the TerrainBuilding rows) and the story's special building right of
                 // the first guide's cells, on layers the dragged piece's raycast tests.
                 var buildings = Spawn("Scenes/TileScene/TerrainBuildingManager", null).GetComponent<Game.TerrainBuildingManager>();
@@ -102,6 +101,16 @@ namespace Start
                 special.tag = "SpecialBuilding";
                 special.gameObject.layer = 14;
                 special.transform.position = new Vector3(40f, 16f, 0f);
+                // The order characters (the Order table's CharacterIDs) by the first landmarks, the main character by
+                // the special building.
+                var orders = Spawn("Scenes/TileScene/OrderManager", null).GetComponent<Game.OrderManager>();
+                int[] characters = { 8900, 8902, 8904 };
+                for (int i = 0; i < orders.OrderCharacterArr.Length; i++)
+                {
+                    orders.OrderCharacterArr[i].CharacterID = characters[i];
+                    orders.OrderCharacterArr[i].transform.position = new Vector3(37f - 4 * i, 17f, 0f);
+                }
+                orders.mainCharacter.transform.position = new Vector3(42f, 17f, 0f);
             });
             EngineHost.RegisterScene("HomeScene", () =>
             {

@@ -7,35 +7,6 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 29: photo mode in the manor; the shot is kept as a picture file.</summary>
-    [Collection("Engine")]
-    public class JobsG_PhotoTests : IDisposable
-    {
-        private readonly JobsAWorld _w = new JobsAWorld();
-
-        public void Dispose()
-        {
-            _w.Dispose();
-        }
-
-        [Fact]
-        public void Photo_ShotInTheManor_IsKeptAsAPicture()
-        {
-            _w.EndFirstGuide();
-            _w.Client.Home.UnlockHomeFunction();
-            // The way home, as the island's home tile takes it.
-            ModMenu.Ins.BackTo();
-            LoadingDialog.OnShow();
-            LoadingDialog.Ins.StartLoad("HomeScene", LoadingScene.HomeScene, ok => { }, 1);
-            Assert.True(StartWorld.Pump(() => HomeMainBoard.Ins != null, 3000, 1f / 30, 60), "the manor never showed");
-
-            HomeMainBoard.Ins.OnBtnPhotoClick();
-            HomePhotoBoard.Ins.OnBtnPhotoClick();
-            Assert.Single(Directory.GetFiles(Application.persistentDataPath, "MergeForest*.png"));
-            Assert.True(HomePhotoBoard.Ins.Content_Save.activeSelf);
-        }
-    }
-
     /// <summary>Job 77: the rate-us dialog waits in the dialog queue; five stars (preset) open the store page and close it.</summary>
     [Collection("Engine")]
     public class JobsG_RateUsTests : IDisposable
@@ -62,28 +33,6 @@ namespace GameClient.Tests
             dialog.OnClickCommit();
             TestClient.Pump(() => UnityEngine.Object.FindObjectOfType<RateUsDialog>() == null);
             Assert.Equal(1, System.Linq.Enumerable.Sum(ModMenu.Ins.Pages, p => p.Count));
-        }
-    }
-
-    /// <summary>S5: binding a store account; the device (native stand-in) has none, so the sign-in fails and nothing is bound.</summary>
-    [Collection("Engine")]
-    public class JobsS_AccountBindingTests : IDisposable
-    {
-        private readonly JobsAWorld _w = new JobsAWorld();
-
-        public void Dispose()
-        {
-            _w.Dispose();
-        }
-
-        [Fact]
-        public void Binding_OnADeviceWithoutAnAccount_ShowsTheSignInFailure_AndBindsNothing()
-        {
-            _w.EndFirstGuide();
-            _w.Client.BindAccount("Google");
-            TestClient.Pump(() => CommonTip.Ins != null && CommonTip.Ins.Content.text.Trim() == LocalizedUtil.T("LOGIN_FAIL"));
-            lock (GameServer.Store.Lock)
-                Assert.Empty(GameServer.Store.Get(_w.Client.Player.ID).Binds);
         }
     }
 

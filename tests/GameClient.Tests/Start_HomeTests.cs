@@ -336,8 +336,8 @@ namespace GameClient.Tests
             Tap(Board("btnDecorate"));
             Assert.True(StartWorld.Wait(() => HomeDecorateBoard.Ins != null));
             var board = HomeDecorateBoard.Ins;
+            Assert.True(StartWorld.Wait(() => board.OSA_DecorateScroller.GetComponentsInChildren<DecorateItemCell>().Length == 3), "the floor's furniture never listed");
             Assert.Equal("Living room", board.Txt_RoomName.text);
-            Assert.Equal(3, board.OSA_DecorateScroller.GetComponentsInChildren<DecorateItemCell>().Length);
             Tap(board.obj_SaveGray);
             Assert.True(StartWorld.Wait(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeInHierarchy), "no tip");
 

@@ -330,6 +330,8 @@ namespace GameClient.Tests
             var home = Client.Ins.Home;
             StartWorld.Click(HomeManager.Ins.GetDecoratePos(1801001).OnBtnUnlockClick);
             // Pieces the player got before (as the shop or a blind box gives them).
+            // The class's boots meet the same player on the server (the shop's job may have sold a 10009).
+            int spare = home.Vo.DecorateItemBagInfoDict.ContainsKey(10009) ? home.Vo.DecorateItemBagInfoDict[10009].LeftNum : 0;
             home.AddOneDecorate(10006);
             home.AddOneDecorate(10009);
 
@@ -356,7 +358,7 @@ namespace GameClient.Tests
             Tap(UnityEngine.Object.FindObjectOfType<HomeDecorateExitDialog>().transform.Find("BtnGiveUp").gameObject);
             Assert.True(StartWorld.Wait(() => HomeDecorateBoard.Ins == null && HomeMainBoard.Ins != null));
             Assert.Equal(10006, home.GetDecoratePosInfo(1801001).DecorateItemID);
-            Assert.Equal(1, home.GetDecorateItemBagInfo(10009).LeftNum);
+            Assert.Equal(spare + 1, home.GetDecorateItemBagInfo(10009).LeftNum);
 
             LeaveHomeAndRestart();
             Assert.Equal(10006, Client.Ins.Home.GetDecoratePosInfo(1801001).DecorateItemID);
@@ -442,10 +444,12 @@ namespace GameClient.Tests
 
             Tap(box.gameObject);
             Assert.True(StartWorld.Wait(() => BoxDecorateRewardDialog.Ins != null), "no box dialog");
+            // The class's boots meet the same player on the server: count what the box adds.
+            int had = InBag(10009) + InBag(1100005);
             Tap(BoxDecorateRewardDialog.Ins.Btn_Confirm.gameObject);
             Assert.True(StartWorld.Wait(() => GetNewDecorateDialog.Ins != null), "no gift");
             int got = InBag(10009) + InBag(1100005);
-            Assert.InRange(got, 1, 2);
+            Assert.InRange(got - had, 1, 2);
             var gift = GetNewDecorateDialog.Ins;
             Tap(gift.transform.Find("BtnContinue").gameObject);
             Assert.True(StartWorld.Wait(() => gift.NewTag[0].activeSelf), "the gift never showed its contents");

@@ -39,6 +39,9 @@ namespace Start
                 EngineHost.Build("HotUpdate", "GameClient.HotUpdate");
                 // The four dialog stacks, later ones drawn over earlier ones.
                 Child(canvas, "ModMenu", "UI.ModMenu");
+                // The loading cover ModMenu hides once the client is up sits beside the stacks, not in ModMenu: the
+                // board takes a tap only while MainDialog is ModMenu's one child (GameManager.GetClick).
+                canvas.transform.Find("ModMenu").GetComponent<UI.ModMenu>().goLoading.transform.SetParent(canvas.transform, false);
                 Child(canvas, "ModTask", "ModTask");
                 Child(canvas, "ModJumpGuide", "UI.ModJumpGuide");
                 Child(canvas, "ModTip", "UI.ModTip");
@@ -85,6 +88,7 @@ namespace Start
                 EngineHost.Build("MapLockCondManager", "Game.MapLockCondManager");
                 BuildMap();
                 Spawn("Scenes/TileScene/HomeTileManager", null);
+                Spawn("Scenes/TileScene/WorkerManager", null);
                 // The landmark buildings (IDs 1 to 4 as the TerrainBuilding rows) and the story's special building right of
                 // the first guide's cells, on layers the dragged piece's raycast tests.
                 var buildings = Spawn("Scenes/TileScene/TerrainBuildingManager", null).GetComponent<Game.TerrainBuildingManager>();

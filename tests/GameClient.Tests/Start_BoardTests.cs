@@ -95,6 +95,62 @@ namespace GameClient.Tests
             Assert.Equal((coins + 4).ToString(), Hud("coin/text_Coin"));
         }
 
+        // Job 2: a tree stump tapped shows its chop bar; its button spends the energy and sends a worker, whose round
+        // leaves the stump's rewards to tap, dropped as pieces on the board. With too little energy another stump's
+        // button opens the energy shop instead. Kept after a restart.
+        [Fact]
+        public void Job2_ChopsATreeStump()
+        {
+            BootPastTutorial();
+            Item stump = At(683);
+            Assert.Equal(MergeForestItemType.TreeStump, stump.gameItemInfo.Type);
+            int energy = (int)Client.Ins.Player.GetStamina();
+            int workers = Client.Ins.Worker.worksQuene.Count;
+            Tap(TouchScreen.PathOf(ChopBar(stump).NoTime.gameObject));
+            Assert.Equal(energy - 2, (int)Client.Ins.Player.GetStamina());
+            Assert.Equal(workers - 1, Client.Ins.Worker.worksQuene.Count);
+
+            // Too little energy for the next stump: its button opens the energy shop, and nothing is spent.
+            Client.Ins.Player._strength.SetValue(1);
+            // The first two shortages are the energy guides' (GuideModule.CheckGuidByEnergy; ended here), the third
+            // opens the shop.
+            Item other = At(684);
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Null(TouchScreen.Find(EnergyShop));
+                Tap(TouchScreen.PathOf(ChopBar(other).NoTime.gameObject));
+            }
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(EnergyShop) != null), "the energy shop never opened");
+            Assert.Equal(1, (int)Client.Ins.Player.GetStamina());
+            Assert.False(other.goods.goodsInfo.IsChopping);
+            Tap(EnergyShop + "/BtnClose");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(EnergyShop) == null), "the energy shop never closed");
+
+            Assert.True(StartWorld.Wait(() => Client.Ins.Worker.worksQuene.Count == workers && stump.goods.goodsInfo.IsCanGetReward), "the worker's round never ended");
+            Assert.Equal(1, stump.goods.goodsInfo.LeftChopTimes);
+            Assert.Equal(2, other.goods.goodsInfo.LeftChopTimes);
+            int pieces = GameManager.Ins.ItemUIDMaps.Count;
+            Tap(TouchScreen.PathOf(stump.gameObject));
+            Assert.True(StartWorld.Wait(() => GameManager.Ins.ItemUIDMaps.Count > pieces && !stump.goods.goodsInfo.IsCanGetReward), "the stump dropped nothing");
+            int count = GameManager.Ins.ItemUIDMaps.Count;
+
+            Restart();
+            Assert.Equal(1, At(683).goods.goodsInfo.LeftChopTimes);
+            Assert.Equal(count, GameManager.Ins.ItemUIDMaps.Count);
+        }
+
+        const string EnergyShop = "CanvasNode/ModMenu/PhysicalShopDialog(Clone)";
+
+        /// <summary>Taps a piece that is chopped, and gives the chop bar it shows.</summary>
+        static ChopTips ChopBar(Item piece)
+        {
+            // The player's pause: for half a second after a tip's button the board takes no tap.
+            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
+            TouchScreen.Tap(piece.gameObject);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && piece.GetComponentInChildren<ChopTips>() != null), "no chop bar on " + piece.gameItemInfo.Type);
+            return piece.GetComponentInChildren<ChopTips>();
+        }
+
         /// <summary>A player's tap on what the path shows, played through.</summary>
         static void Tap(string path)
         {

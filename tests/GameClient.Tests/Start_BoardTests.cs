@@ -141,6 +141,79 @@ namespace GameClient.Tests
 
         const string EnergyShop = "CanvasNode/ModMenu/PhysicalShopDialog(Clone)";
 
+        const string BoxDialog = "CanvasNode/ModMenu/BoxRewardDialog(Clone)";
+
+        // Job 5: the free chest tapped lists what it may give; closed, it stays; opened, it leaves the pieces it rolled on
+        // the board. Kept after a restart.
+        [Fact]
+        public void Job5_OpensTheFreeChest()
+        {
+            BootPastTutorial();
+            Item box = At(884);
+            Assert.Equal(MergeForestItemType.FreeBox, box.gameItemInfo.Type);
+            int[] rolled = (int[])box.goods.goodsInfo.RewardsArr.Clone();
+            Assert.InRange(rolled.Length, 2, 3);
+            int pieces = GameManager.Ins.ItemUIDMaps.Count;
+
+            Tap(TouchScreen.PathOf(box.gameObject));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) != null), "the chest's rewards never showed");
+            // Reward 1 of the Rewards table: a coin, a bigger coin, a wood.
+            Assert.Equal(3, TouchScreen.Find(BoxDialog + "/Content").transform.childCount);
+            Tap(BoxDialog + "/Btn_Close");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) == null), "the chest's rewards never closed");
+            Assert.Same(box, At(884));
+
+            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
+            Tap(TouchScreen.PathOf(box.gameObject));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) != null), "the chest's rewards never showed again");
+            Tap(BoxDialog + "/Btn_Confirm");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) == null && GameManager.Ins.ItemUIDMaps.Count >= pieces - 1 + rolled.Length), "the chest never opened");
+            Assert.Null(At(884));
+            var dropped = new System.Collections.Generic.List<int>();
+            foreach (Item piece in GameManager.Ins.ItemUIDMaps.Values)
+            {
+                dropped.Add(piece.gameItemInfo.ID);
+            }
+            foreach (int id in rolled)
+            {
+                Assert.True(dropped.Remove(id), id + " never dropped");
+            }
+
+            Restart();
+            Assert.Null(At(884));
+            Assert.Equal(pieces - 1 + rolled.Length, GameManager.Ins.ItemUIDMaps.Count);
+        }
+
+        // Job 1, collecting: a coin above level 1 (a chest or a chop drops one; put on the board here, as the drops are
+        // random) tapped shows what it gives, and that tip tapped adds its coins and frees the cell; a level 1 coin
+        // is not collected. Kept after a restart.
+        [Fact]
+        public void Job1_TapCollectsACoin()
+        {
+            BootPastTutorial();
+            int coins = Client.Ins.Player.Coin;
+            Item small = At(733);
+            Assert.Equal(MergeForestItemType.Coin, small.gameItemInfo.Type);
+            Tap(TouchScreen.PathOf(small.gameObject));
+            StartWorld.Pump(() => false, 30);
+            Assert.Null(small.GetComponentInChildren<CollectCurrencyTips>());
+            Assert.Same(small, At(733));
+
+            GameManager.Ins.CreateNewItem(MergeForestItemType.Coin, 2, GameManager.Ins.AllGridItems[735], GameManager.Ins.AllGridItems[735].centerPos);
+            Assert.True(StartWorld.Wait(() => At(735) != null && !InputManager.Ins.IsTouchOnUI));
+            Item coin = At(735);
+            Tap(TouchScreen.PathOf(coin.gameObject));
+            Assert.True(StartWorld.Wait(() => coin.GetComponentInChildren<CollectCurrencyTips>() != null), "the coin showed nothing to collect");
+            CollectCurrencyTips tip = coin.GetComponentInChildren<CollectCurrencyTips>();
+            Assert.Equal("x3", tip.Text_CoinCount.text);
+            Tap(TouchScreen.PathOf(tip.gameObject));
+            Assert.True(StartWorld.Wait(() => At(735) == null && Hud("coin/text_Coin") == (coins + 3).ToString()), "the coin was never collected");
+
+            Restart();
+            Assert.Null(At(735));
+            Assert.Equal((coins + 3).ToString(), Hud("coin/text_Coin"));
+        }
+
         /// <summary>Taps a piece that is chopped, and gives the chop bar it shows.</summary>
         static ChopTips ChopBar(Item piece)
         {

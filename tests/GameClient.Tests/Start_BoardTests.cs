@@ -4,6 +4,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameClient.Tests.Start_BoardTests;
 
 namespace GameClient.Tests
 {
@@ -14,7 +15,7 @@ namespace GameClient.Tests
 
         /// <summary>Boots to the main screen with every guide ended (as the tutorial's last step leaves it), then
         /// starts again, as the player comes back to the board past the tutorial.</summary>
-        static void BootPastTutorial()
+        internal static void BootPastTutorial()
         {
             StartWorld.Boot();
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
@@ -28,7 +29,7 @@ namespace GameClient.Tests
         }
 
         /// <summary>Quits with the game saved and starts again on the same install.</summary>
-        static void Restart()
+        internal static void Restart()
         {
             string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
             Client.Ins.SaveLocalGameData(true);
@@ -37,7 +38,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
         }
 
-        static Item At(int cell)
+        internal static Item At(int cell)
         {
             return GameManager.Ins.AllGridItems[cell].gridInfo.CurrentItem;
         }
@@ -50,7 +51,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => At(to) != null && Vector3.Distance(At(to).transform.position, GameManager.Ins.AllGridItems[to].centerPos) < 0.01f), "nothing settled on " + to);
         }
 
-        static string Hud(string path)
+        internal static string Hud(string path)
         {
             return TouchScreen.Find(Main + path).GetComponent<Text>().text;
         }
@@ -215,17 +216,17 @@ namespace GameClient.Tests
         }
 
         /// <summary>Taps a piece that is chopped, and gives the chop bar it shows.</summary>
-        static ChopTips ChopBar(Item piece)
+        internal static ChopTips ChopBar(Item piece)
         {
             // The player's pause: for half a second after a tip's button the board takes no tap.
-            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
+            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI && GameManager.isCanOption && !GameManager.Ins.GetClick()));
             TouchScreen.Tap(piece.gameObject);
             Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && piece.GetComponentInChildren<ChopTips>() != null), "no chop bar on " + piece.gameItemInfo.Type);
             return piece.GetComponentInChildren<ChopTips>();
         }
 
         /// <summary>A player's tap on what the path shows, played through.</summary>
-        static void Tap(string path)
+        internal static void Tap(string path)
         {
             GameObject go = TouchScreen.Find(path);
             Assert.True(go != null, "nothing on screen at " + path + "\n" + TouchScreen.Describe());
@@ -243,7 +244,8 @@ namespace GameClient.Tests
         const string ShovelDialog = "CanvasNode/ModMenu/ShovelDialog(Clone)";
 
         // Job 8: the remove button explains the shovel; the shovel dragged onto a crop (which it can't remove) asks
-        // nothing, onto a wood piece asks, and once confirmed the piece is gone. Kept after a restart.
+        // nothing, onto a wood piece asks, and once confirmed the piece is gone; a second piece the same way. Kept
+        // after a restart.
         [Fact]
         public void Job8_ShovelRemovesAPieceOnceConfirmed()
         {
@@ -267,9 +269,114 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(ShovelDialog) == null && At(784) == null), "the wood was never removed");
             Assert.True(GameManager.Ins.EmptyGrids.ContainsKey(784));
 
+            // A second time, the tree seed: the dialog asks again and its buttons take the tap.
+            Assert.Equal(MergeForestItemType.TreeSeed, At(936).gameItemInfo.Type);
+            Shovel(936);
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(ShovelDialog) != null), "the shovel never asked again");
+            Tap(ShovelDialog + "/MainContent/BtnConfirm");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(ShovelDialog) == null && At(936) == null), "the tree seed was never removed");
+
             Restart();
             Assert.Null(At(784));
+            Assert.Null(At(936));
             Assert.Equal(MergeForestItemType.CropWheat, At(685).gameItemInfo.Type);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>Job 3 from the start: a timer finished early (a class of its own, as each Start_ class runs in a
+    /// process of its own: board tests in one process saw a later merge miss the HUD).</summary>
+    public class Start_BoardBuildTests : IDisposable
+    {
+        const string SpeedWindow = "CanvasNode/ModMenu/SpeedBuildWindow(Clone)";
+
+        // Job 3: a stump's last chop runs on a timer; the stump tapped while it runs offers to finish it for diamonds,
+        // and that spends them and ends the chop at once. Kept after a restart.
+        [Fact]
+        public void Job3_FinishesTheLastChopWithDiamonds()
+        {
+            BootPastTutorial();
+            Item stump = At(683);
+            int workers = Client.Ins.Worker.worksQuene.Count;
+            Tap(TouchScreen.PathOf(ChopBar(stump).NoTime.gameObject));
+            Assert.True(StartWorld.Wait(() => Client.Ins.Worker.worksQuene.Count == workers && stump.goods.goodsInfo.IsCanGetReward), "the worker's round never ended");
+            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
+            Tap(TouchScreen.PathOf(stump.gameObject));
+            Assert.True(StartWorld.Wait(() => !stump.goods.goodsInfo.IsCanGetReward), "the stump's rewards were never taken");
+            ChopTips last = ChopBar(stump);
+            Tap(TouchScreen.PathOf(last.Short.gameObject));
+            Assert.True(StartWorld.Wait(() => stump.goods.goodsInfo.IsChopping && stump.goods.goodsInfo.NextFinishTime > 0), "the last chop never started");
+            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
+            Tap(TouchScreen.PathOf(stump.gameObject));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(SpeedWindow) != null), "no speed-up offered");
+            int diamonds = Client.Ins.Player.Diamond;
+            int cost = int.Parse(TouchScreen.Find(SpeedWindow + "/Text_Diamond").GetComponent<Text>().text);
+            Tap(SpeedWindow + "/NormalSpeedUp/BtnConfirm");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(SpeedWindow) == null && !stump.goods.goodsInfo.IsChopping), "the chop never finished");
+            Assert.Equal(diamonds - cost, Client.Ins.Player.Diamond);
+            Assert.Equal(0, stump.goods.goodsInfo.LeftChopTimes);
+            Assert.True(stump.goods.goodsInfo.IsCanGetReward);
+
+            Restart();
+            Assert.Equal(0, At(683).goods.goodsInfo.LeftChopTimes);
+            Assert.True(At(683).goods.goodsInfo.IsCanGetReward);
+            Assert.Equal((diamonds - cost).ToString(), Hud("diamond/text_Diamond"));
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>Job 4 from the start: crops (a class of its own, as Start_BoardBuildTests).</summary>
+    public class Start_BoardCropTests : IDisposable
+    {
+        const string CropWindow = "CanvasNode/ModMenu/SpeedCropWindow(Clone)";
+
+        // Job 4: a ripe crop tapped drops its fruit until none is left, then grows again; tapped while it grows it shows
+        // the time left, and that tip tapped offers to finish the growth for diamonds (free under 30 seconds), which
+        // ripens it at once. Kept after a restart.
+        [Fact]
+        public void Job4_HarvestsACropAndFinishesItsGrowthWithDiamonds()
+        {
+            BootPastTutorial();
+            Item crop = At(685);
+            Assert.Equal(MergeForestItemType.CropWheat, crop.gameItemInfo.Type);
+            var plant = (BasePlant)crop.goods;
+            Assert.True(StartWorld.Wait(() => plant.goodsInfo.IsCanCollect), "the crop is not ripe");
+            int times = plant.goodsInfo.LeftCollectTimes;
+            int pieces = GameManager.Ins.ItemUIDMaps.Count;
+            for (int i = 0; i < 10 && plant.goodsInfo.IsCanCollect; i++)
+            {
+                Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
+                Tap(TouchScreen.PathOf(crop.gameObject));
+                StartWorld.Pump(() => false, 15);
+            }
+            Assert.False(plant.goodsInfo.IsCanCollect);
+            Assert.Equal(times - 1, plant.goodsInfo.LeftCollectTimes);
+            Assert.True(StartWorld.Wait(() => GameManager.Ins.ItemUIDMaps.Count > pieces), "no fruit dropped");
+
+            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
+            Tap(TouchScreen.PathOf(crop.gameObject));
+            Assert.True(StartWorld.Wait(() => crop.GetComponentInChildren<PickTips>() != null), "no time left shown");
+            Tap(TouchScreen.PathOf(crop.GetComponentInChildren<PickTips>().gameObject));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(CropWindow) != null), "no speed-up offered");
+            // The wheat grows in 30 seconds, which is free to finish (SUtility.DiamonedByLeftTime).
+            int diamonds = Client.Ins.Player.Diamond;
+            Assert.Equal("Free", TouchScreen.Find(CropWindow + "/Text_Diamond").GetComponent<Text>().text);
+            Tap(CropWindow + "/BtnConfirm");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(CropWindow) == null && plant.goodsInfo.IsCanCollect), "the crop never ripened");
+            Assert.Equal(diamonds, Client.Ins.Player.Diamond);
+
+            Restart();
+            Assert.Equal(times - 1, ((BasePlant)At(685).goods).goodsInfo.LeftCollectTimes);
+            Assert.True(((BasePlant)At(685).goods).goodsInfo.IsCanCollect);
+            Assert.Equal(diamonds.ToString(), Hud("diamond/text_Diamond"));
         }
 
         public void Dispose()

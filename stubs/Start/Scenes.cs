@@ -26,7 +26,8 @@ namespace Start
                 GameObject utility = EngineHost.Build("UtilityNode", "Game.UtilityNode");
                 Child(utility, "Utility", "GameClient.Utility");
                 Child(utility, "CommonUIPool", "Poolings.CommonUIPool");
-                GameObject canvas = EngineHost.Build("CanvasNode", "Game.CanvasNode");
+                // The UI root is named "Canvas": the code finds it by that name (PackageItem, the island guides' paths).
+                GameObject canvas = EngineHost.Build("Canvas", "Game.CanvasNode");
                 GameObject manager = EngineHost.Build("ManagerNode", "Game.ManagerNode");
                 Child(manager, "AudioManager", "UI.AudioManager");
                 // The flying icon the effects pool clones is an image that fades (its pool a canvas of its own).
@@ -38,10 +39,8 @@ namespace Start
                 EngineHost.Build("CameraNode", "Game.CameraNode");
                 EngineHost.Build("HotUpdate", "GameClient.HotUpdate");
                 // The four dialog stacks, later ones drawn over earlier ones.
-                Child(canvas, "ModMenu", "UI.ModMenu");
-                // The loading cover ModMenu hides once the client is up sits beside the stacks, not in ModMenu: the
-                // board takes a tap only while MainDialog is ModMenu's one child (GameManager.GetClick).
-                canvas.transform.Find("ModMenu").GetComponent<UI.ModMenu>().goLoading.transform.SetParent(canvas.transform, false);
+                // ModMenu's loading cover is not one of its children: the board takes taps only while MainDialog is its one child.
+                Child(canvas, "ModMenu", "UI.ModMenu", "goLoading = null");
                 Child(canvas, "ModTask", "ModTask");
                 Child(canvas, "ModJumpGuide", "UI.ModJumpGuide");
                 Child(canvas, "ModTip", "UI.ModTip");
@@ -102,6 +101,17 @@ namespace Start
                 special.tag = "SpecialBuilding";
                 special.gameObject.layer = 14;
                 special.transform.position = new Vector3(40f, 16f, 0f);
+                // The order characters (the Order table's CharacterIDs): first the story's special character at the
+                // special building, then those of the landmarks; the main character beside them.
+                var orders = Spawn("Scenes/TileScene/OrderManager", null).GetComponent<Game.OrderManager>();
+                int[] characters = { 890002, 890101, 8902, 8904 };
+                for (int i = 0; i < orders.OrderCharacterArr.Length; i++)
+                {
+                    orders.OrderCharacterArr[i].CharacterID = characters[i];
+                    orders.OrderCharacterArr[i].IsSpecialCharatcer = i == 0;
+                    orders.OrderCharacterArr[i].transform.position = i == 0 ? new Vector3(40f, 17f, 0f) : new Vector3(38f - 4 * i, 17f, 0f);
+                }
+                orders.mainCharacter.transform.position = new Vector3(42f, 17f, 0f);
             });
             EngineHost.RegisterScene("HomeScene", () =>
             {
@@ -196,6 +206,10 @@ namespace Start
                 if (field.GetValue(owner) is Component blank && blank != null && blank.transform.parent == owner.transform)
                 {
                     Object.DestroyImmediate(blank.gameObject);
+                }
+                if (field.GetValue(owner) is GameObject blankObject && blankObject != null && blankObject.transform.parent == owner.transform)
+                {
+                    Object.DestroyImmediate(blankObject);
                 }
                 field.SetValue(owner, null);
             }

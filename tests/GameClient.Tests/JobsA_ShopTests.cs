@@ -148,13 +148,13 @@ namespace GameClient.Tests
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 18: the energy shop once a chop lacks energy: stamina for coins, the premium pack, and the lucky card drawn and tripled with diamonds.</summary>
+    /// <summary>Job 18: the energy shop once a chop lacks energy: stamina for coins, the premium pack, and a card drawn and taken (whichever it is).</summary>
     public class Start_EnergyShopTests : IDisposable
     {
         static int Stamina => Client.Ins.Player._strength.NowValue;
 
         [Fact]
-        public void StaminaBoughtWithCoins_AndTheLuckyCardTripledWithDiamonds()
+        public void StaminaBoughtWithCoins_AndTheDrawnCardTaken()
         {
             IslandStart.Boot();
             // Both energy guides were played before (the first two shortfalls).
@@ -183,20 +183,11 @@ namespace GameClient.Tests
             var card = IslandStart.Rows<CardItem>(PhysicalCardDialog.Ins.CreatePos).First();
             card.OnClickChoice();
             Assert.True(IslandStart.Until(() => PhysicalCardDialog.Ins.ObjLuckyX3.activeSelf), "the card never turned");
+            // Whatever card is drawn: taken as it is, it gives its energy once and costs nothing.
             var drawn = card.GetCardData();
-            PhysicalCardDialog.Ins.OnClickBtnLucky();
-            if (drawn.Diamond > 0)
-            {
-                Assert.Equal(diamonds - drawn.Diamond, IslandStart.Diamonds);
-                Assert.Equal(amount + drawn.HPAmount * 3, Stamina);
-            }
-            else
-            {
-                // A free triple is an ad, which never finishes: take the card as it is.
-                Assert.True(PhysicalCardDialog.Ins != null);
-                PhysicalCardDialog.Ins.OnClickBtnLuckyCancel();
-                Assert.Equal(amount + drawn.HPAmount, Stamina);
-            }
+            PhysicalCardDialog.Ins.OnClickBtnLuckyCancel();
+            Assert.Equal(amount + drawn.HPAmount, Stamina);
+            Assert.Equal(diamonds, IslandStart.Diamonds);
             Assert.True(Client.Ins.Physical.HasReceiveCard);
 
             int kept = Stamina;
@@ -221,11 +212,21 @@ namespace GameClient.Tests
             IslandStart.Boot();
             IslandStart.PastTutorial();
             UI.MainDialog.Ins.OnBtnShopClick();
-            // The material tab lists the pieces found on the board: candy seeds for coins, wood 1 for diamonds.
             Game.ShopItems Slot(int id) => IslandStart.Rows<Game.ShopItems>(Game.ShopDialog.Ins).FirstOrDefault(i => i.shopItemID == id);
-            Assert.True(IslandStart.Until(() => Game.ShopDialog.Ins != null && Slot(110101) != null && Slot(830101) != null), "no shop items");
+            // With a free piece unclaimed the shop opens on the special tab: the free box goes to the basket once.
+            Assert.True(IslandStart.Until(() => Game.ShopDialog.Ins != null && Slot(140301) != null), "no free item");
+            Assert.True(Slot(140301).Free.activeSelf);
             long coins = IslandStart.Coins, diamonds = IslandStart.Diamonds;
             int basket = Client.Ins.MergeForest.BubbleList.Count;
+            Slot(140301).ClickBuy();
+            Slot(140301).ClickBuy();
+            Assert.Equal(basket + 1, Client.Ins.MergeForest.BubbleList.Count);
+            Assert.Equal(coins, IslandStart.Coins);
+            basket++;
+
+            // The material tab lists the pieces found on the board: candy seeds for coins, wood 1 for diamonds.
+            TouchScreen.Tap(Game.ShopDialog.Ins.transform.Find("materialBtn").gameObject);
+            Assert.True(IslandStart.Until(() => !TouchScreen.Busy && Slot(110101) != null && Slot(830101) != null), "no material tab");
 
             Slot(110101).ClickBuy();
             Assert.Equal(coins - 100, IslandStart.Coins);

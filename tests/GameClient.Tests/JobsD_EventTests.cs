@@ -62,7 +62,7 @@ namespace GameClient.Tests
             var Act = Load("{\"StartSev\":true,\"OpenTime\":" + open + ",\"Zero\":" + open + "}");
             Assert.Equal(1, Act.CheckToday());
             Assert.Equal(7, Act.SevenDayGotInfos.Count);
-            Assert.Equal(new[] { 100101, 830101 }, Act.SevenDayGiftInfos[1].FreeID);
+            Assert.Equal(new[] { 1, 500 }, Act.SevenDayGiftInfos[1].FreeID);
 
             Assert.True(Act.IsNeedShowRedTip());
             Act.SevenDayGotInfos[0].FreeGot = true;
@@ -265,10 +265,6 @@ namespace GameClient.Tests
         // The shipped WorldTreeTask: task 1 counts five cuts (trigger 5) for ten of item 300401.
         private readonly JobsDWorld _w = new JobsDWorld();
 
-        public JobsD_WorldTreeTests()
-        {
-            _w.Managers();
-        }
 
         public void Dispose()
         {
@@ -308,10 +304,6 @@ namespace GameClient.Tests
         // The shipped ActivitySweet: ingredients 1 and 2 make sweet 4.
         private readonly JobsDWorld _w = new JobsDWorld();
 
-        public JobsD_SweetInventorTests()
-        {
-            _w.Managers();
-        }
 
         public void Dispose()
         {

@@ -99,4 +99,52 @@ namespace GameClient.Tests
             StartWorld.Quit();
         }
     }
+
+    /// <summary>D2 GM Restart: the GM panel's restart logs out, wipes the local save and starts the game again, which
+    /// logs the same device in and shows the main screen.</summary>
+    public class Start_RestartTests : IDisposable
+    {
+        [Fact]
+        public void TheGmRestartComesBackToTheMainScreen()
+        {
+            StartWorld.Boot();
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+            long id = Client.Ins.Player.ID;
+            Client before = Client.Ins;
+            // As the GM panel calls it, from a touch inside a frame.
+            StartWorld.Click(() => typeof(GMPlayer).GetMethod("Restart", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(new GMPlayer(), null));
+            Assert.True(StartWorld.Wait(() => Client.Ins != null && Client.Ins != before && UI.MainDialog.Ins != null), "the game never came back");
+            Assert.Equal(id, Client.Ins.Player.ID);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>S5 account binding: the settings' Google offer by touch; the device (native stand-in) has no store
+    /// account, so the sign-in fails with its tip, nothing is bound and the offers stay.</summary>
+    public class Start_AccountBindingTests : IDisposable
+    {
+        [Fact]
+        public void TheGoogleOfferOnADeviceWithoutAnAccountBindsNothing()
+        {
+            StartWorld.Boot();
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+            TouchScreen.Tap(UI.MainDialog.Ins.transform.Find("TopRight/BtnSetting").gameObject);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && UnityEngine.Object.FindObjectOfType<SettingDialog>() != null), "no settings");
+            var settings = UnityEngine.Object.FindObjectOfType<SettingDialog>();
+            TouchScreen.Tap(settings.ObjGoogleLogin);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && global::CommonTip.Ins != null && global::CommonTip.Ins.gameObject.activeSelf), "no answer shown");
+            Assert.Equal("Sign-in failed.", global::CommonTip.Ins.Content.text.Trim());
+            lock (GameServer.Store.Lock) Assert.Empty(GameServer.Store.Get(Client.Ins.Player.ID).Binds);
+            Assert.True(settings.ObjGoogleLogin.activeSelf);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
 }

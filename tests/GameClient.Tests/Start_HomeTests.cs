@@ -48,12 +48,29 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => HomeMainBoard.Ins != null && HomeManager.HasInit), "home never showed");
         }
 
+        /// <summary>Boots past the tutorial and goes home by the island's home tile.</summary>
+        static void BootAtHome()
+        {
+            BootPastTutorial();
+            GoHome();
+        }
+
+        /// <summary>The board's back button to the island, then a restart of the start with the same data folder.</summary>
+        static void LeaveHomeAndRestart()
+        {
+            Tap(Board("btnBackMain"));
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+        }
+
         // Job 22: the tile takes the player home, the board's back button back to the island.
         [Fact]
         public void Job22_EnterAndLeaveHome()
         {
-            BootPastTutorial();
-            GoHome();
+            BootAtHome();
             Assert.Equal("HomeScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.Equal(2, HomeManager.Ins.roomList.Count);
 
@@ -68,8 +85,7 @@ namespace GameClient.Tests
         [Fact]
         public void Job23_RestoreADecorationSpot()
         {
-            BootPastTutorial();
-            GoHome();
+            BootAtHome();
             var home = Client.Ins.Home;
             DecoratePos floor = HomeManager.Ins.GetDecoratePos(1801001);
             DecoratePos terrace = HomeManager.Ins.GetDecoratePos(1801004);
@@ -90,12 +106,7 @@ namespace GameClient.Tests
             Assert.Equal(exp + 5 + 10, home.Vo.Exp);
 
             // Back on the island, as a player leaves home, then a restart.
-            StartWorld.Click(HomeMainBoard.Ins.OnBtnBackClick);
-            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            LeaveHomeAndRestart();
             Assert.True(Client.Ins.Home.GetDecoratePosInfo(1801001).IsUnlock);
             Assert.Equal(10002, Client.Ins.Home.GetDecoratePosInfo(1801002).DecorateItemID);
             Assert.Equal(exp + 15, Client.Ins.Home.Vo.Exp);
@@ -107,14 +118,14 @@ namespace GameClient.Tests
         [Fact]
         public void Job25_DecorationShop()
         {
-            BootPastTutorial();
-            GoHome();
+            BootAtHome();
             var home = Client.Ins.Home;
             Tap(Board("btnShop"));
             Assert.True(StartWorld.Wait(() => HomeShopDialog.Ins != null && HomeShopDialog.Ins.CreatePos.childCount == 4), "no goods");
             int diamonds = Client.Ins.Player.Diamond, points = home.Vo.ExchangePoint;
             foreach (var item in HomeShopDialog.Ins.CreatePos.GetComponentsInChildren<HomeShopGoodItem>())
             {
+                Assert.DoesNotContain("DECORATE_", item.Text_Name.text);
                 Tap(item.BtnBuy);
                 Assert.True(StartWorld.Wait(() => item.BtnBuyGray.activeSelf && !HomeShopDialog.Ins.ClickMask.activeSelf), "not sold out after a buy");
             }
@@ -153,12 +164,7 @@ namespace GameClient.Tests
 
             Tap(HomeShopDialog.Ins.closeBtn);
             Assert.True(StartWorld.Wait(() => HomeShopDialog.Ins == null));
-            Tap(Board("btnBackMain"));
-            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            LeaveHomeAndRestart();
             Assert.Equal(1, Client.Ins.Home.GetTrimBagInfo(1100004).TotalNum);
             Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10010).TotalNum);
             Assert.Equal(points - 32, Client.Ins.Home.Vo.ExchangePoint);
@@ -189,8 +195,7 @@ namespace GameClient.Tests
         [Fact]
         public void Job26_SellDecorations()
         {
-            BootPastTutorial();
-            GoHome();
+            BootAtHome();
             var home = Client.Ins.Home;
             // Pieces the player got before (as the shop or a blind box gives them).
             for (int i = 0; i < 3; i++)
@@ -220,12 +225,7 @@ namespace GameClient.Tests
             Tap(HomeDecorateSellBoard.Ins.btnClose);
             Assert.True(StartWorld.Wait(() => HomeDecorateSellBoard.Ins == null && HomeMainBoard.Ins != null));
 
-            Tap(Board("btnBackMain"));
-            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            LeaveHomeAndRestart();
             Assert.Equal(points + 14, Client.Ins.Home.Vo.ExchangePoint);
             Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10003).TotalNum);
             Assert.Equal(1, Client.Ins.Home.GetTrimBagInfo(1100002).TotalNum);
@@ -237,8 +237,7 @@ namespace GameClient.Tests
         [Fact]
         public void Job27_ManorUpgrade()
         {
-            BootPastTutorial();
-            GoHome();
+            BootAtHome();
             var home = Client.Ins.Home;
             Tap(Board("btnLevel"));
             Assert.True(StartWorld.Wait(() => HomeUpgradeDialog.Ins != null));
@@ -276,12 +275,7 @@ namespace GameClient.Tests
             Tap(UnityEngine.Object.FindObjectOfType<HomeUpgradeSuccessBoard>().transform.Find("BtnContinue").gameObject);
             Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<HomeUpgradeSuccessBoard>() == null));
 
-            Tap(Board("btnBackMain"));
-            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            LeaveHomeAndRestart();
             Assert.Equal(2, Client.Ins.Home.Vo.Level);
             Assert.Equal(points - 2, Client.Ins.Home.Vo.ExchangePoint);
         }
@@ -292,8 +286,7 @@ namespace GameClient.Tests
         [Fact]
         public void Job29_PhotoMode()
         {
-            BootPastTutorial();
-            GoHome();
+            BootAtHome();
             Tap(Board("btnPhoto"));
             Assert.True(StartWorld.Wait(() => HomePhotoBoard.Ins != null));
             var board = HomePhotoBoard.Ins;
@@ -333,8 +326,7 @@ namespace GameClient.Tests
         [Fact]
         public void Job24_DecorateRooms()
         {
-            BootPastTutorial();
-            GoHome();
+            BootAtHome();
             var home = Client.Ins.Home;
             StartWorld.Click(HomeManager.Ins.GetDecoratePos(1801001).OnBtnUnlockClick);
             // Pieces the player got before (as the shop or a blind box gives them).
@@ -344,6 +336,7 @@ namespace GameClient.Tests
             Tap(Board("btnDecorate"));
             Assert.True(StartWorld.Wait(() => HomeDecorateBoard.Ins != null));
             var board = HomeDecorateBoard.Ins;
+            Assert.Equal("Living room", board.Txt_RoomName.text);
             Assert.Equal(3, board.OSA_DecorateScroller.GetComponentsInChildren<DecorateItemCell>().Length);
             Tap(board.obj_SaveGray);
             Assert.True(StartWorld.Wait(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeInHierarchy), "no tip");
@@ -365,14 +358,104 @@ namespace GameClient.Tests
             Assert.Equal(10006, home.GetDecoratePosInfo(1801001).DecorateItemID);
             Assert.Equal(1, home.GetDecorateItemBagInfo(10009).LeftNum);
 
-            Tap(Board("btnBackMain"));
-            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the island never showed again");
+            LeaveHomeAndRestart();
+            Assert.Equal(10006, Client.Ins.Home.GetDecoratePosInfo(1801001).DecorateItemID);
+            Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10001).LeftNum);
+        }
+
+        // Job 30: the terrace's cake (the terrace restored at manor level 2); another player eats from it; a tap on
+        // the cake brings the server's cake info and the reward marker; the marker collects the reward
+        // (Home.getCakeReward): the box opens (its clip's event shows continue), continue adds the points and
+        // closes. Kept after a restart, the reward gone on the server.
+        [Fact]
+        public void Job30_CakeReward()
+        {
+            BootAtHome();
+            var home = Client.Ins.Home;
+            // Set-up: a manor at level 2 (job 27).
+            home.Vo.Level = 2;
+            StartWorld.Click(HomeManager.Ins.GetDecoratePos(1801004).OnBtnUnlockClick);
+            var cake = HomeManager.Ins.cake;
+            Assert.True(cake.gameObject.activeInHierarchy);
+            Assert.False(cake.obj_CakeReward.activeSelf);
+            var zoe = TestServer.NewPlayer("Zoe");
+            TestServer.Post("Friend.stealVeGeTables", "{\"uid\":" + Client.Ins.Player.ID + "}", zoe["token"].AsString());
+
+            Tap(cake.obj_CakeFull);
+            Assert.True(StartWorld.Wait(() => cake.obj_CakeReward.activeSelf), "no reward marker");
+            long points = home.Vo.ExchangePoint;
+            Tap(cake.obj_CakeReward);
+            HomeCakeRewardDialog dialog = null;
+            Assert.True(StartWorld.Wait(() => (dialog = UnityEngine.Object.FindObjectOfType<HomeCakeRewardDialog>()) != null), "no reward dialog");
+            Assert.False(dialog.BtnContinue.activeSelf);
+            Assert.Equal("Zoe", dialog.txt_FriendName.text);
+            Assert.InRange(home.Vo.ExchangePoint, points + 1, points + 3);
+            Assert.True(StartWorld.Wait(() => dialog.BtnContinue.activeSelf), "the box never stood open");
+            Tap(dialog.BtnContinue);
+            Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<HomeCakeRewardDialog>() == null), "the reward never closed");
+            Assert.False(cake.obj_CakeReward.activeSelf);
+            points = home.Vo.ExchangePoint;
+            lock (GameServer.Store.Lock)
+            {
+                Assert.Empty(GameServer.Store.Get(Client.Ins.Player.ID).CakeEaters);
+            }
+
+            LeaveHomeAndRestart();
+            Assert.Equal(points, Client.Ins.Home.Vo.ExchangePoint);
+            Assert.Empty(Client.Ins.Home.Vo.eatCakeRewardInfoList);
+        }
+
+        /// <summary>Quits with the game saved and starts again on the same install (on the island).</summary>
+        static void Restart()
+        {
             string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            Client.Ins.SaveLocalGameData(true);
             StartWorld.Quit();
             StartWorld.Boot(install);
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
-            Assert.Equal(10006, Client.Ins.Home.GetDecoratePosInfo(1801001).DecorateItemID);
-            Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10001).LeftNum);
+        }
+
+        static int InBag(int id)
+        {
+            var home = Client.Ins.Home;
+            return home.Vo.DecorateItemBagInfoDict.ContainsKey(id) ? home.Vo.DecorateItemBagInfoDict[id].TotalNum
+                : home.Vo.TrimBagInfoDict.ContainsKey(id) ? home.Vo.TrimBagInfoDict[id].TotalNum : 0;
+        }
+
+        // Job 28: the decoration box on the island's board shows what it may hold; closing keeps it; opening
+        // gives one or two of the normal box's level-1 decorations (GetNewDecorateDialog: continue opens the
+        // gift, its clip shows the contents as new, continue closes) and the box leaves the board. Kept after
+        // a restart.
+        [Fact]
+        public void Job28_DecorationBlindBox()
+        {
+            BootPastTutorial();
+            Restart();
+            Item box = GameManager.Ins.AllGridItems[941].gridInfo.CurrentItem;
+            Assert.Equal(MergeForestItemType.BoxAdornmentNormal, box.gameItemInfo.Type);
+            Tap(box.gameObject);
+            Assert.True(StartWorld.Wait(() => BoxDecorateRewardDialog.Ins != null), "no box dialog");
+            Assert.Equal(2, BoxDecorateRewardDialog.Ins.Content.childCount);
+            Tap(BoxDecorateRewardDialog.Ins.Btn_Close.gameObject);
+            Assert.True(StartWorld.Wait(() => BoxDecorateRewardDialog.Ins == null), "the box dialog never closed");
+            Assert.Same(box, GameManager.Ins.AllGridItems[941].gridInfo.CurrentItem);
+
+            Tap(box.gameObject);
+            Assert.True(StartWorld.Wait(() => BoxDecorateRewardDialog.Ins != null), "no box dialog");
+            Tap(BoxDecorateRewardDialog.Ins.Btn_Confirm.gameObject);
+            Assert.True(StartWorld.Wait(() => GetNewDecorateDialog.Ins != null), "no gift");
+            int got = InBag(10009) + InBag(1100005);
+            Assert.InRange(got, 1, 2);
+            var gift = GetNewDecorateDialog.Ins;
+            Tap(gift.transform.Find("BtnContinue").gameObject);
+            Assert.True(StartWorld.Wait(() => gift.NewTag[0].activeSelf), "the gift never showed its contents");
+            Tap(gift.transform.Find("BtnContinue").gameObject);
+            Assert.True(StartWorld.Wait(() => GetNewDecorateDialog.Ins == null), "the gift never closed");
+            Assert.True(StartWorld.Wait(() => GameManager.Ins.AllGridItems[941].gridInfo.CurrentItem == null), "the box stayed on the board");
+
+            Restart();
+            Assert.Equal(got, InBag(10009) + InBag(1100005));
+            Assert.Null(GameManager.Ins.AllGridItems[941].gridInfo.CurrentItem);
         }
 
         public void Dispose()

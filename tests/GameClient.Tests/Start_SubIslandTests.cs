@@ -10,7 +10,7 @@ namespace GameClient.Tests
     /// <summary>Jobs 63-73 from the start: the side island of a player past the tutorial.</summary>
     public class Start_SubIslandTests : IDisposable
     {
-        const string Menu = "CanvasNode/ModMenu/";
+        const string Menu = "Canvas/ModMenu/";
 
         /// <summary>A new player (a device of its own) booted to the main screen with the tutorial behind them.</summary>
         static void BootPastTutorial()
@@ -264,7 +264,7 @@ namespace GameClient.Tests
 
             // The second offer asks for shells the bag lacks.
             Tap(rows + "1/ExchangBtn");
-            Assert.Contains("SubExchangeShop_NoItems", TouchScreen.Describe(GameObject.Find("CanvasNode/ModTip")));
+            Assert.Contains("SubExchangeShop_NoItems", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
             Assert.False(offers[1].IsExchange);
             Assert.Equal(grass, bag.GetSubitemCount(101));
 
@@ -287,6 +287,308 @@ namespace GameClient.Tests
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
             Assert.True(Client.Ins.SubExShopItem.SubExItemInfos[0].IsExchange);
             Assert.Equal(grass - 2, Client.Ins.SubBag.GetSubitemCount(101));
+        }
+
+        // Job 70: the side task's pickaxe goes to the bag and the prop bar's first slot; the HUD's bag lists the
+        // resources with their amounts (the pickaxe, on the bar, in neither tab); grass dragged onto the bar stays out
+        // of it. Kept after a restart.
+        [Fact]
+        public void Job70_BagAndThePropBar()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            PassFirstStory();
+            var island = Client.Ins.SubIsland;
+            var bag = Client.Ins.SubBag;
+            Clear("bush1");
+            Clear("bush2");
+            Clear("tree1");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
+            Assert.True(StartWorld.Pump(() => bag.GetSubitemCount(3002) == 1, 300), "no pickaxe from the task");
+            Assert.Equal(3002, island.CurPropList[0].Data.Id);
+
+            const string dialog = Menu + "SubPackageDialog(Clone)/";
+            Tap(Menu + "SubisLandMainDialog(Clone)/bag");
+            Assert.True(StartWorld.Pump(() => PackageDialog.Ins != null, 100), "no bag");
+            StartWorld.Pump(() => false, 30);
+            var cellOf = new System.Collections.Generic.Dictionary<int, PackageItem>();
+            foreach (PackageItem cell in PackageDialog.Ins.GetComponentsInChildren<PackageItem>(true))
+            {
+                cellOf[cell.SubItemData.Id] = cell;
+            }
+            Assert.Equal(bag.GetSubitemCount(101).ToString(), cellOf[101].txtNum.text);
+            Assert.True(cellOf[101].gameObject.activeSelf);
+            Assert.False(cellOf[3002].gameObject.activeSelf);
+            Assert.Equal("1", PackageDialog.Ins.BagPropItems[0].TextCount.text);
+
+            // Grass is no prop: dropped on the bar it goes nowhere.
+            TouchScreen.Drag(cellOf[101].gameObject, TouchScreen.Find(dialog + "BagPropItems#0"));
+            StartWorld.Pump(() => !TouchScreen.Busy);
+            Assert.Single(island.CurPropList);
+            Assert.Equal(3002, island.CurPropList[0].Data.Id);
+
+            Tap(dialog + "propBtnState/Off");
+            Assert.False(cellOf[101].gameObject.activeSelf);
+            Assert.False(cellOf[3002].gameObject.activeSelf);
+            Tap(dialog + "BtnClose");
+            Assert.True(StartWorld.Pump(() => PackageDialog.Ins == null, 100), "the bag never closed");
+
+            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            GoToIsland();
+            Assert.Equal(3002, Client.Ins.SubIsland.CurPropList[0].Data.Id);
+            Assert.Equal(1, Client.Ins.SubBag.GetSubitemCount(3002));
+        }
+
+        // Job 68: the side task's end opens fishing (story 210); the rock on the fishing spot cleared, the bubble shows;
+        // the first tap gives the instructions, read to the last page; the next goes fishing. Casting with no bait chosen
+        // is refused; a worm chosen on the wheel, the cast spends it and the stamina; the float kept in the safe zone
+        // lands a fish. Kept after a restart.
+        [Fact]
+        public void Job68_FishingCatchAFish()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            PassFirstStory();
+            var island = Client.Ins.SubIsland;
+            var bag = Client.Ins.SubBag;
+            Clear("bush1");
+            Clear("bush2");
+            Clear("tree1");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
+            TalkThrough();
+            Assert.True(StartWorld.Pump(() => Client.Ins.SubPlayer.UnlockFishing, 600), "fishing never opened");
+            Assert.True(island.fishingBubble == null || !island.fishingBubble.gameObject.activeSelf);
+            Clear("rock1");
+            Assert.True(StartWorld.Pump(() => island.fishingBubble != null && island.fishingBubble.gameObject.activeSelf, 300), "no fishing bubble");
+
+            string bubble = TouchScreen.PathOf(island.fishingBubble.gameObject);
+            Tap(bubble);
+            const string guide = Menu + "SubFishingInstructionDialog(Clone)/";
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide + "BtnRight") != null, 100), "no instructions");
+            Assert.Null(TouchScreen.Find(guide + "closeBtn"));
+            Tap(guide + "BtnRight");
+            Tap(guide + "BtnRight");
+            Tap(guide + "closeBtn");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "SubFishingInstructionDialog(Clone)") == null, 100), "the instructions never closed");
+
+            Tap(bubble);
+            const string dialog = Menu + "SubFishingDialog(Clone)/";
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "startBtnObj/startFishBtn") != null, 300), "no fishing");
+            int worms = bag.GetSubitemCount(5001), stamina = Client.Ins.SubPlayer.GetStamina();
+            Tap(dialog + "startBtnObj/startFishBtn");
+            Assert.Contains("FishingNoChoiceBaitTip", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
+            Assert.Equal(worms, bag.GetSubitemCount(5001));
+
+            Tap(dialog + "plusBtn");
+            int slot = Client.Ins.SubFishing.GetBaitBtnIndexList()[0];
+            Tap(dialog + "baitBtnParent/BaitBtn" + slot);
+            Assert.Equal(5001, Client.Ins.SubFishing.currentBaitId);
+            Tap(dialog + "startBtnObj/startFishBtn");
+            Assert.Equal(worms - 1, bag.GetSubitemCount(5001));
+            Assert.Equal(stamina - 5, Client.Ins.SubPlayer.GetStamina());
+            Assert.True(StartWorld.Pump(() => Client.Ins.SubFishing.FishingStarted, 200), "the fish never bit");
+
+            // The player's finger holds the reel button while the float is under the safe zone's middle, and lets go
+            // above it, until the catch ends.
+            var reel = TouchScreen.Find(dialog + "fishBtnObj/fishBtn");
+            var finger = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+            bool held = false;
+            Assert.True(StartWorld.Pump(() =>
+            {
+                var fishing = SubFishingDialog.Ins;
+                bool low = fishing.fishFloatSlider.value < (fishing.hitMinValue + fishing.hitMaxValue) / 2;
+                if (Client.Ins.SubFishing.FishingStarted && low != held)
+                {
+                    held = low;
+                    if (held)
+                    {
+                        UnityEngine.EventSystems.ExecuteEvents.Execute(reel, finger, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+                    }
+                    else
+                    {
+                        UnityEngine.EventSystems.ExecuteEvents.Execute(reel, finger, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+                    }
+                }
+                return !Client.Ins.SubFishing.FishingStarted;
+            }, 900), "the catch never ended");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "GetFishDialog(Clone)/BtnTake") != null, 100), "no fish caught");
+            Assert.Equal(1, bag.GetSubitemCount(4101) + bag.GetSubitemCount(4102));
+            StartWorld.Pump(() => false, 45);
+            Tap(Menu + "GetFishDialog(Clone)/BtnTake");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "closeBtn") != null, 100));
+            Tap(dialog + "closeBtn");
+            Assert.True(StartWorld.Pump(() => !SubFishingDialog.isShowing, 100), "fishing never closed");
+
+            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            GoToIsland();
+            Assert.True(Client.Ins.SubPlayer.UnlockFishing);
+            Assert.True(Client.Ins.SubPlayer.FishGuideEnd);
+            Assert.Equal(worms - 1, Client.Ins.SubBag.GetSubitemCount(5001));
+            Assert.Equal(1, Client.Ins.SubBag.GetSubitemCount(4101) + Client.Ins.SubBag.GetSubitemCount(4102));
+            Assert.True(StartWorld.Pump(() => Client.Ins.SubIsland.fishingBubble != null && Client.Ins.SubIsland.fishingBubble.gameObject.activeSelf, 300), "no fishing bubble after the restart");
+        }
+
+        // Job 67: stage 2's first story brings NPC 500001 with its satisfy bubble and opens side task 4; a tap on the bubble
+        // lists the items it takes; an item the bag lacks is refused; two grass given raise its satisfaction to 10, which
+        // ends task 4, whose reward is taken. Kept after a restart (the NPC itself stays only on a stage not passed yet,
+        // and this story passes stage 2).
+        [Fact]
+        public void Job67_NpcSatisfaction()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            PassFirstStory();
+            Tap(Menu + "SubisLandMainDialog(Clone)/ChooseLevelBtn");
+            Tap(Menu + "SubLevelDialog(Clone)/Tags#1");
+            Tap(Menu + "SubStageDetailDialog(Clone)/BtnEnter");
+            var island = Client.Ins.SubIsland;
+            Assert.True(StartWorld.Pump(() => SubisLandMainDialog.Ins != null && island.loadMapDone && island.CurrentStage == 2, 3000, 1f / 30, 30), "stage 2 never showed");
+            TalkThrough();
+            // Its two new tasks (3, then 4), each taken to the list.
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)/btnClose") != null, 300), "the story opened no task");
+                StartWorld.Pump(() => false, 30);
+                Tap(Menu + "AddTaskDialog(Clone)/btnClose");
+                StartWorld.Pump(() => false, 60);
+            }
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)") == null), "the new tasks never flew to the list");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find("Npc500001(Clone)/bubbleManager/Satisfy") != null, 300), "no NPC asking");
+
+            Tap("Npc500001(Clone)/bubbleManager/Satisfy");
+            const string dialog = Menu + "BuildSatisfyDialog(Clone)/";
+            Assert.True(StartWorld.Pump(() => BuildSatisfyDialog.Ins != null, 100), "no satisfaction dialog");
+            StartWorld.Pump(() => false, 30);
+            var bag = Client.Ins.SubBag;
+            var cells = BuildSatisfyDialog.Ins.content.GetComponentsInChildren<SubSatisfactionItem>();
+            Assert.Equal(Client.Ins.SubItem.GetSatisfyItemIdList().Count, cells.Length);
+            Assert.Equal(bag.GetSubitemCount(101).ToString(), cells[0].count.text);
+            int grass = bag.GetSubitemCount(101), torches = bag.GetSubitemCount(105);
+            Assert.Equal(0, torches);
+
+            // The last cell holds none: refused.
+            Tap(TouchScreen.PathOf(cells[cells.Length - 1].gameObject));
+            Assert.Contains("SatisfactionItemLack", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
+            Assert.Equal(0, island.GetNpcInfo(500001).Satisfaction);
+
+            long coins = Client.Ins.Player.Coin;
+            Tap(dialog + "content/SubSatisfactionItem(Clone)#0");
+            Tap(dialog + "content/SubSatisfactionItem(Clone)#0");
+            Assert.Equal(grass - 2, bag.GetSubitemCount(101));
+            Assert.Equal(10, island.GetNpcInfo(500001).Satisfaction);
+            Assert.Equal(TaskState.Completed, Client.Ins.SubTask.GetTaskInfo(4).State);
+            StartWorld.Pump(() => false, 30);
+            Tap(dialog + "BtnClose");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
+            StartWorld.Pump(() => false, 30);
+            int branches = bag.GetSubitemCount(102);
+            Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
+            Assert.True(StartWorld.Pump(() => Client.Ins.SubTask.TaskHasDone(4), 300), "the task was never rewarded");
+            StartWorld.Pump(() => false, 100);
+            Assert.Equal(branches + 2, bag.GetSubitemCount(102));
+            Assert.True(Client.Ins.Player.Coin >= coins + 30);
+
+            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            GoToIsland();
+            Assert.Equal(2, Client.Ins.SubIsland.CurrentStage);
+            Assert.True(Client.Ins.SubTask.TaskHasDone(4));
+            Assert.Equal(grass - 2, Client.Ins.SubBag.GetSubitemCount(101));
+            Assert.Equal(branches + 2, Client.Ins.SubBag.GetSubitemCount(102));
+        }
+
+        // Job 66: a tap on the bonfire opens its workshop; charcoal dragged out of the bar onto a slot is queued for two
+        // grass, twice; a third finds both slots taken and is refused; the first is finished at once (free the first
+        // time); the dialog closed, the second made shows its bubble over the bonfire and a tap collects it. Kept after a
+        // restart.
+        [Fact]
+        public void Job66_BonfireWorkshop()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            PassFirstStory();
+            var island = Client.Ins.SubIsland;
+            var bag = Client.Ins.SubBag;
+            Tap(Obstacle("fire1"));
+            const string dialog = Menu + "BuildOutputDialog(Clone)/";
+            Assert.True(StartWorld.Pump(() => BuildOutputDialog.Ins != null && BuildOutputDialog.Ins.loadDone && TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0") != null, 300), "no workshop");
+            StartWorld.Pump(() => false, 30);
+            int grass = bag.GetSubitemCount(101);
+            for (int i = 1; i <= 2; i++)
+            {
+                TouchScreen.Drag(TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0"), TouchScreen.Find(dialog + "SlotList#0"));
+                StartWorld.Pump(() => !TouchScreen.Busy);
+                StartWorld.Pump(() => false, 30);
+                Assert.Equal(i, island.ProduceQueue.Count);
+                Assert.Equal(grass - 2 * i, bag.GetSubitemCount(101));
+            }
+            TouchScreen.Drag(TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0"), TouchScreen.Find(dialog + "SlotList#0"));
+            StartWorld.Pump(() => !TouchScreen.Busy);
+            Assert.Contains("BUILDOUTPUTDIALOG_ONPRODUCTDRAGEND_1", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
+            Assert.Equal(2, island.ProduceQueue.Count);
+            Assert.Equal(grass - 4, bag.GetSubitemCount(101));
+            // The first made is finished at once, free the first time; the second is made while the dialog is closed.
+            Tap(dialog + "SlotList#0/forceDoneBtn");
+            Assert.True(StartWorld.Pump(() => bag.GetSubitemCount(201) == 1, 300), "the first charcoal was never finished");
+            StartWorld.Pump(() => false, 90);
+            Tap(dialog + "BtnClose");
+            Assert.True(StartWorld.Pump(() => BuildOutputDialog.Ins == null, 100), "the workshop never closed");
+            Assert.True(StartWorld.Pump(() => island.buildOutputBubbles.TryGetValue("fire1", out var b) && b != null && b.gameObject.activeInHierarchy, 300, 1f / 30, 45), "no charcoal made");
+            Tap(TouchScreen.PathOf(island.buildOutputBubbles["fire1"].gameObject));
+            Assert.True(StartWorld.Pump(() => bag.GetSubitemCount(201) == 2, 300), "the charcoal was never collected");
+            StartWorld.Pump(() => false, 60);
+
+            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.Equal(2, Client.Ins.SubBag.GetSubitemCount(201));
+            Assert.Equal(grass - 4, Client.Ins.SubBag.GetSubitemCount(101));
+        }
+
+        // Job 73: the island's stories as a player meets them: stage 1's first start runs story 1 (talk, camera, task 1,
+        // items); the rock broken runs story 5 (worms found under it, given without a dialog). Kept after a restart.
+        [Fact]
+        public void Job73_StoriesOnStartAndOnABrokenObstacle()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            var stories = Client.Ins.SubStory;
+            Assert.False(stories.GetStory(1).HasDone);
+            PassFirstStory();
+            Assert.True(stories.GetStory(1).HasDone);
+            Assert.False(stories.GetStory(5).HasDone);
+            int worms = Client.Ins.SubBag.GetSubitemCount(5001);
+            Clear("rock1");
+            Assert.True(StartWorld.Pump(() => stories.GetStory(5).HasDone, 300), "the rock's story never ran");
+            Assert.Equal(worms + 2, Client.Ins.SubBag.GetSubitemCount(5001));
+            Assert.Null(TouchScreen.Find(Menu + "GetItemDialog(Clone)"));
+
+            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            GoToIsland();
+            Assert.True(Client.Ins.SubStory.GetStory(1).HasDone);
+            Assert.True(Client.Ins.SubStory.GetStory(5).HasDone);
+            Assert.Equal(worms + 2, Client.Ins.SubBag.GetSubitemCount(5001));
         }
 
         /// <summary>The side island part of the player's save on the server (Storage.setViceIslandData).</summary>
@@ -322,7 +624,7 @@ namespace GameClient.Tests
             Tap(Menu + "SubisLandMainDialog(Clone)/ChooseLevelBtn");
             Tap(Menu + "SubLevelDialog(Clone)/Tags#2");
             Assert.Null(SubStageDetailDialog.Ins);
-            Assert.Contains("SubMap_Unlock", TouchScreen.Describe(GameObject.Find("CanvasNode/ModTip")));
+            Assert.Contains("SubMap_Unlock", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
             Tap(Menu + "SubLevelDialog(Clone)/Tags#1");
             Assert.True(SubStageDetailDialog.Ins != null, "stage 2 showed no detail");
             Tap(Menu + "SubStageDetailDialog(Clone)/BtnEnter");

@@ -140,9 +140,9 @@ namespace GameClient.Tests
             Assert.Equal(count, GameManager.Ins.ItemUIDMaps.Count);
         }
 
-        const string EnergyShop = "CanvasNode/ModMenu/PhysicalShopDialog(Clone)";
+        const string EnergyShop = "Canvas/ModMenu/PhysicalShopDialog(Clone)";
 
-        const string BoxDialog = "CanvasNode/ModMenu/BoxRewardDialog(Clone)";
+        const string BoxDialog = "Canvas/ModMenu/BoxRewardDialog(Clone)";
 
         // Job 5: the free chest tapped lists what it may give; closed, it stays; opened, it leaves the pieces it rolled on
         // the board. Kept after a restart.
@@ -292,7 +292,7 @@ namespace GameClient.Tests
     /// process of its own: board tests in one process saw a later merge miss the HUD).</summary>
     public class Start_BoardBuildTests : IDisposable
     {
-        const string SpeedWindow = "CanvasNode/ModMenu/SpeedBuildWindow(Clone)";
+        const string SpeedWindow = "Canvas/ModMenu/SpeedBuildWindow(Clone)";
 
         // Job 3: a stump's last chop runs on a timer; the stump tapped while it runs offers to finish it for diamonds,
         // and that spends them and ends the chop at once. Kept after a restart.
@@ -336,7 +336,7 @@ namespace GameClient.Tests
     /// <summary>Job 4 from the start: crops (a class of its own, as Start_BoardBuildTests).</summary>
     public class Start_BoardCropTests : IDisposable
     {
-        const string CropWindow = "CanvasNode/ModMenu/SpeedCropWindow(Clone)";
+        const string CropWindow = "Canvas/ModMenu/SpeedCropWindow(Clone)";
 
         // Job 4: a ripe crop tapped drops its fruit until none is left, then grows again; tapped while it grows it shows
         // the time left, and that tip tapped offers to finish the growth for diamonds (free under 30 seconds), which

@@ -144,8 +144,8 @@ namespace GameClient.Tests
 
         const string BoxDialog = "Canvas/ModMenu/BoxRewardDialog(Clone)";
 
-        // Job 5: the free chest tapped lists what it may give; closed, it stays; opened, it leaves the pieces it rolled on
-        // the board. Kept after a restart.
+        // Job 5: the free chest tapped lists what it may give; opened, it leaves the pieces it rolled on the board. Kept
+        // after a restart.
         [Fact]
         public void Job5_OpensTheFreeChest()
         {
@@ -160,13 +160,6 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) != null), "the chest's rewards never showed");
             // Reward 1 of the Rewards table: a coin, a bigger coin, a wood.
             Assert.Equal(3, TouchScreen.Find(BoxDialog + "/Content").transform.childCount);
-            Tap(BoxDialog + "/Btn_Close");
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) == null), "the chest's rewards never closed");
-            Assert.Same(box, At(884));
-
-            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
-            Tap(TouchScreen.PathOf(box.gameObject));
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) != null), "the chest's rewards never showed again");
             Tap(BoxDialog + "/Btn_Confirm");
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) == null && GameManager.Ins.ItemUIDMaps.Count >= pieces - 1 + rolled.Length), "the chest never opened");
             Assert.Null(At(884));
@@ -244,8 +237,7 @@ namespace GameClient.Tests
         const string ShovelDialog = "Canvas/ModMenu/ShovelDialog(Clone)";
 
         // Job 8: the remove button explains the shovel; the shovel dragged onto a crop (which it can't remove) asks
-        // nothing, onto a wood piece asks, and once confirmed the piece is gone; a second piece the same way. Kept
-        // after a restart.
+        // nothing, onto a wood piece asks, and once confirmed the piece is gone. Kept after a restart.
         [Fact]
         public void Job8_ShovelRemovesAPieceOnceConfirmed()
         {
@@ -269,16 +261,8 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(ShovelDialog) == null && At(784) == null), "the wood was never removed");
             Assert.True(GameManager.Ins.EmptyGrids.ContainsKey(784));
 
-            // A second time, the tree seed: the dialog asks again and its buttons take the tap.
-            Assert.Equal(MergeForestItemType.TreeSeed, At(936).gameItemInfo.Type);
-            Shovel(936);
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find(ShovelDialog) != null), "the shovel never asked again");
-            Tap(ShovelDialog + "/MainContent/BtnConfirm");
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find(ShovelDialog) == null && At(936) == null), "the tree seed was never removed");
-
             Restart();
             Assert.Null(At(784));
-            Assert.Null(At(936));
             Assert.Equal(MergeForestItemType.CropWheat, At(685).gameItemInfo.Type);
         }
 

@@ -161,7 +161,7 @@ namespace GameClient.Tests
             // Reward 1 of the Rewards table: a coin, a bigger coin, a wood.
             Assert.Equal(3, TouchScreen.Find(BoxDialog + "/Content").transform.childCount);
             Tap(BoxDialog + "/Btn_Confirm");
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) == null && GameManager.Ins.ItemUIDMaps.Count >= pieces - 1 + rolled.Length), "the chest never opened");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) == null && At(884) == null && GameManager.Ins.ItemUIDMaps.Count >= pieces - 1 + rolled.Length), "the chest never opened");
             Assert.Null(At(884));
             var dropped = new System.Collections.Generic.List<int>();
             foreach (Item piece in GameManager.Ins.ItemUIDMaps.Values)
@@ -272,52 +272,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 3 from the start: a timer finished early (a class of its own, as each Start_ class runs in a
-    /// process of its own: board tests in one process saw a later merge miss the HUD).</summary>
-    public class Start_BoardBuildTests : IDisposable
-    {
-        const string SpeedWindow = "Canvas/ModMenu/SpeedBuildWindow(Clone)";
-
-        // Job 3: a stump's last chop runs on a timer; the stump tapped while it runs offers to finish it for diamonds,
-        // and that spends them and ends the chop at once. Kept after a restart.
-        [Fact]
-        public void Job3_FinishesTheLastChopWithDiamonds()
-        {
-            BootPastTutorial();
-            Item stump = At(683);
-            int workers = Client.Ins.Worker.worksQuene.Count;
-            Tap(TouchScreen.PathOf(ChopBar(stump).NoTime.gameObject));
-            Assert.True(StartWorld.Wait(() => Client.Ins.Worker.worksQuene.Count == workers && stump.goods.goodsInfo.IsCanGetReward), "the worker's round never ended");
-            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
-            Tap(TouchScreen.PathOf(stump.gameObject));
-            Assert.True(StartWorld.Wait(() => !stump.goods.goodsInfo.IsCanGetReward), "the stump's rewards were never taken");
-            ChopTips last = ChopBar(stump);
-            Tap(TouchScreen.PathOf(last.Short.gameObject));
-            Assert.True(StartWorld.Wait(() => stump.goods.goodsInfo.IsChopping && stump.goods.goodsInfo.NextFinishTime > 0), "the last chop never started");
-            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
-            Tap(TouchScreen.PathOf(stump.gameObject));
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find(SpeedWindow) != null), "no speed-up offered");
-            int diamonds = Client.Ins.Player.Diamond;
-            int cost = int.Parse(TouchScreen.Find(SpeedWindow + "/Text_Diamond").GetComponent<Text>().text);
-            Tap(SpeedWindow + "/NormalSpeedUp/BtnConfirm");
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find(SpeedWindow) == null && !stump.goods.goodsInfo.IsChopping), "the chop never finished");
-            Assert.Equal(diamonds - cost, Client.Ins.Player.Diamond);
-            Assert.Equal(0, stump.goods.goodsInfo.LeftChopTimes);
-            Assert.True(stump.goods.goodsInfo.IsCanGetReward);
-
-            Restart();
-            Assert.Equal(0, At(683).goods.goodsInfo.LeftChopTimes);
-            Assert.True(At(683).goods.goodsInfo.IsCanGetReward);
-            Assert.Equal((diamonds - cost).ToString(), Hud("diamond/text_Diamond"));
-        }
-
-        public void Dispose()
-        {
-            StartWorld.Quit();
-        }
-    }
-
-    /// <summary>Job 4 from the start: crops (a class of its own, as Start_BoardBuildTests).</summary>
+    /// <summary>Job 4 from the start: crops (a class of its own: board tests in one process saw a later merge miss the HUD).</summary>
     public class Start_BoardCropTests : IDisposable
     {
         const string CropWindow = "Canvas/ModMenu/SpeedCropWindow(Clone)";

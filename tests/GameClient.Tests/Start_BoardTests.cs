@@ -4,6 +4,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameClient.Tests.Start_BoardTests;
 
 namespace GameClient.Tests
 {
@@ -14,7 +15,7 @@ namespace GameClient.Tests
 
         /// <summary>Boots to the main screen with every guide ended (as the tutorial's last step leaves it), then
         /// starts again, as the player comes back to the board past the tutorial.</summary>
-        static void BootPastTutorial()
+        internal static void BootPastTutorial()
         {
             StartWorld.Boot();
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
@@ -28,7 +29,7 @@ namespace GameClient.Tests
         }
 
         /// <summary>Quits with the game saved and starts again on the same install.</summary>
-        static void Restart()
+        internal static void Restart()
         {
             string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
             Client.Ins.SaveLocalGameData(true);
@@ -37,7 +38,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
         }
 
-        static Item At(int cell)
+        internal static Item At(int cell)
         {
             return GameManager.Ins.AllGridItems[cell].gridInfo.CurrentItem;
         }
@@ -50,7 +51,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => At(to) != null && Vector3.Distance(At(to).transform.position, GameManager.Ins.AllGridItems[to].centerPos) < 0.01f), "nothing settled on " + to);
         }
 
-        static string Hud(string path)
+        internal static string Hud(string path)
         {
             return TouchScreen.Find(Main + path).GetComponent<Text>().text;
         }
@@ -95,8 +96,130 @@ namespace GameClient.Tests
             Assert.Equal((coins + 4).ToString(), Hud("coin/text_Coin"));
         }
 
+        // Job 2: a tree stump tapped shows its chop bar; its button spends the energy and sends a worker, whose round
+        // leaves the stump's rewards to tap, dropped as pieces on the board. With too little energy another stump's
+        // button opens the energy shop instead. Kept after a restart.
+        [Fact]
+        public void Job2_ChopsATreeStump()
+        {
+            BootPastTutorial();
+            Item stump = At(683);
+            Assert.Equal(MergeForestItemType.TreeStump, stump.gameItemInfo.Type);
+            int energy = (int)Client.Ins.Player.GetStamina();
+            int workers = Client.Ins.Worker.worksQuene.Count;
+            Tap(TouchScreen.PathOf(ChopBar(stump).NoTime.gameObject));
+            Assert.Equal(energy - 2, (int)Client.Ins.Player.GetStamina());
+            Assert.Equal(workers - 1, Client.Ins.Worker.worksQuene.Count);
+
+            // Too little energy for the next stump: its button opens the energy shop, and nothing is spent.
+            Client.Ins.Player._strength.SetValue(1);
+            // The first two shortages are the energy guides' (GuideModule.CheckGuidByEnergy; ended here), the third
+            // opens the shop.
+            Item other = At(684);
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Null(TouchScreen.Find(EnergyShop));
+                Tap(TouchScreen.PathOf(ChopBar(other).NoTime.gameObject));
+            }
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(EnergyShop) != null), "the energy shop never opened");
+            Assert.Equal(1, (int)Client.Ins.Player.GetStamina());
+            Assert.False(other.goods.goodsInfo.IsChopping);
+            Tap(EnergyShop + "/BtnClose");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(EnergyShop) == null), "the energy shop never closed");
+
+            Assert.True(StartWorld.Wait(() => Client.Ins.Worker.worksQuene.Count == workers && stump.goods.goodsInfo.IsCanGetReward), "the worker's round never ended");
+            Assert.Equal(1, stump.goods.goodsInfo.LeftChopTimes);
+            Assert.Equal(2, other.goods.goodsInfo.LeftChopTimes);
+            int pieces = GameManager.Ins.ItemUIDMaps.Count;
+            Tap(TouchScreen.PathOf(stump.gameObject));
+            Assert.True(StartWorld.Wait(() => GameManager.Ins.ItemUIDMaps.Count > pieces && !stump.goods.goodsInfo.IsCanGetReward), "the stump dropped nothing");
+            int count = GameManager.Ins.ItemUIDMaps.Count;
+
+            Restart();
+            Assert.Equal(1, At(683).goods.goodsInfo.LeftChopTimes);
+            Assert.Equal(count, GameManager.Ins.ItemUIDMaps.Count);
+        }
+
+        const string EnergyShop = "Canvas/ModMenu/PhysicalShopDialog(Clone)";
+
+        const string BoxDialog = "Canvas/ModMenu/BoxRewardDialog(Clone)";
+
+        // Job 5: the free chest tapped lists what it may give; opened, it leaves the pieces it rolled on the board. Kept
+        // after a restart.
+        [Fact]
+        public void Job5_OpensTheFreeChest()
+        {
+            BootPastTutorial();
+            Item box = At(884);
+            Assert.Equal(MergeForestItemType.FreeBox, box.gameItemInfo.Type);
+            int[] rolled = (int[])box.goods.goodsInfo.RewardsArr.Clone();
+            Assert.InRange(rolled.Length, 2, 3);
+            int pieces = GameManager.Ins.ItemUIDMaps.Count;
+
+            Tap(TouchScreen.PathOf(box.gameObject));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) != null), "the chest's rewards never showed");
+            // Reward 1 of the Rewards table: a coin, a bigger coin, a wood.
+            Assert.Equal(3, TouchScreen.Find(BoxDialog + "/Content").transform.childCount);
+            Tap(BoxDialog + "/Btn_Confirm");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) == null && At(884) == null && GameManager.Ins.ItemUIDMaps.Count >= pieces - 1 + rolled.Length), "the chest never opened");
+            Assert.Null(At(884));
+            var dropped = new System.Collections.Generic.List<int>();
+            foreach (Item piece in GameManager.Ins.ItemUIDMaps.Values)
+            {
+                dropped.Add(piece.gameItemInfo.ID);
+            }
+            foreach (int id in rolled)
+            {
+                Assert.True(dropped.Remove(id), id + " never dropped");
+            }
+
+            Restart();
+            Assert.Null(At(884));
+            Assert.Equal(pieces - 1 + rolled.Length, GameManager.Ins.ItemUIDMaps.Count);
+        }
+
+        // Job 1, collecting: a coin above level 1 (a chest or a chop drops one; put on the board here, as the drops are
+        // random) tapped shows what it gives, and that tip tapped adds its coins and frees the cell; a level 1 coin
+        // is not collected. Kept after a restart.
+        [Fact]
+        public void Job1_TapCollectsACoin()
+        {
+            BootPastTutorial();
+            int coins = Client.Ins.Player.Coin;
+            Item small = At(733);
+            Assert.Equal(MergeForestItemType.Coin, small.gameItemInfo.Type);
+            Tap(TouchScreen.PathOf(small.gameObject));
+            StartWorld.Pump(() => false, 30);
+            Assert.Null(small.GetComponentInChildren<CollectCurrencyTips>());
+            Assert.Same(small, At(733));
+
+            GameManager.Ins.CreateNewItem(MergeForestItemType.Coin, 2, GameManager.Ins.AllGridItems[735], GameManager.Ins.AllGridItems[735].centerPos);
+            Assert.True(StartWorld.Wait(() => At(735) != null && !InputManager.Ins.IsTouchOnUI));
+            Item coin = At(735);
+            Tap(TouchScreen.PathOf(coin.gameObject));
+            Assert.True(StartWorld.Wait(() => coin.GetComponentInChildren<CollectCurrencyTips>() != null), "the coin showed nothing to collect");
+            CollectCurrencyTips tip = coin.GetComponentInChildren<CollectCurrencyTips>();
+            Assert.Equal("x3", tip.Text_CoinCount.text);
+            Tap(TouchScreen.PathOf(tip.gameObject));
+            Assert.True(StartWorld.Wait(() => At(735) == null && Hud("coin/text_Coin") == (coins + 3).ToString()), "the coin was never collected");
+
+            Restart();
+            Assert.Null(At(735));
+            Assert.Equal((coins + 3).ToString(), Hud("coin/text_Coin"));
+        }
+
+        /// <summary>Taps a piece that is chopped, and gives the chop bar it shows.</summary>
+        internal static ChopTips ChopBar(Item piece)
+        {
+            // The player's pause: for half a second after a tip's button the board takes no tap.
+            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI && GameManager.isCanOption && !GameManager.Ins.GetClick()));
+            TouchScreen.Tap(piece.gameObject);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && piece.GetComponentInChildren<ChopTips>() != null), "no chop bar on " + piece.gameItemInfo.Type);
+            return piece.GetComponentInChildren<ChopTips>();
+        }
+
         /// <summary>A player's tap on what the path shows, played through.</summary>
-        static void Tap(string path)
+        internal static void Tap(string path)
         {
             GameObject go = TouchScreen.Find(path);
             Assert.True(go != null, "nothing on screen at " + path + "\n" + TouchScreen.Describe());
@@ -141,6 +264,58 @@ namespace GameClient.Tests
             Restart();
             Assert.Null(At(784));
             Assert.Equal(MergeForestItemType.CropWheat, At(685).gameItemInfo.Type);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>Job 4 from the start: crops (a class of its own: board tests in one process saw a later merge miss the HUD).</summary>
+    public class Start_BoardCropTests : IDisposable
+    {
+        const string CropWindow = "Canvas/ModMenu/SpeedCropWindow(Clone)";
+
+        // Job 4: a ripe crop tapped drops its fruit until none is left, then grows again; tapped while it grows it shows
+        // the time left, and that tip tapped offers to finish the growth for diamonds (free under 30 seconds), which
+        // ripens it at once. Kept after a restart.
+        [Fact]
+        public void Job4_HarvestsACropAndFinishesItsGrowthWithDiamonds()
+        {
+            BootPastTutorial();
+            Item crop = At(685);
+            Assert.Equal(MergeForestItemType.CropWheat, crop.gameItemInfo.Type);
+            var plant = (BasePlant)crop.goods;
+            Assert.True(StartWorld.Wait(() => plant.goodsInfo.IsCanCollect), "the crop is not ripe");
+            int times = plant.goodsInfo.LeftCollectTimes;
+            int pieces = GameManager.Ins.ItemUIDMaps.Count;
+            for (int i = 0; i < 10 && plant.goodsInfo.IsCanCollect; i++)
+            {
+                Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
+                Tap(TouchScreen.PathOf(crop.gameObject));
+                StartWorld.Pump(() => false, 15);
+            }
+            Assert.False(plant.goodsInfo.IsCanCollect);
+            Assert.Equal(times - 1, plant.goodsInfo.LeftCollectTimes);
+            Assert.True(StartWorld.Wait(() => GameManager.Ins.ItemUIDMaps.Count > pieces), "no fruit dropped");
+
+            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
+            Tap(TouchScreen.PathOf(crop.gameObject));
+            Assert.True(StartWorld.Wait(() => crop.GetComponentInChildren<PickTips>() != null), "no time left shown");
+            Tap(TouchScreen.PathOf(crop.GetComponentInChildren<PickTips>().gameObject));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(CropWindow) != null), "no speed-up offered");
+            // The wheat grows in 30 seconds, which is free to finish (SUtility.DiamonedByLeftTime).
+            int diamonds = Client.Ins.Player.Diamond;
+            Assert.Equal("Free", TouchScreen.Find(CropWindow + "/Text_Diamond").GetComponent<Text>().text);
+            Tap(CropWindow + "/BtnConfirm");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(CropWindow) == null && plant.goodsInfo.IsCanCollect), "the crop never ripened");
+            Assert.Equal(diamonds, Client.Ins.Player.Diamond);
+
+            Restart();
+            Assert.Equal(times - 1, ((BasePlant)At(685).goods).goodsInfo.LeftCollectTimes);
+            Assert.True(((BasePlant)At(685).goods).goodsInfo.IsCanCollect);
+            Assert.Equal(diamonds.ToString(), Hud("diamond/text_Diamond"));
         }
 
         public void Dispose()

@@ -141,7 +141,7 @@ namespace GameClient.Tests
 
     /// <summary>74 Tutorial: a new player's first guide taken by touch from its talk, through the merge the hand points
     /// at (a drop on another cell refused) and Snow White into her broken home, to GuideSuccessDialog, then the way home
-    /// and the floor spot there; kept on a restart.</summary>
+    /// and the floor spot there; kept on a restart; then back on the board the crop merges and the harvest.</summary>
     public class Start_TutorialTests : IDisposable
     {
         static void Touch(Action touch, Func<bool> until, string what)
@@ -206,6 +206,31 @@ namespace GameClient.Tests
             Assert.True(Client.Ins.TerrainBuilding.IsSpecialCharacterPutIntoBuilding);
             Assert.Equal(10001, Client.Ins.Home.GetDecoratePosInfo(1801001).DecorateItemID);
             Assert.True(Client.Ins.Guide.Guide1.Step >= step);
+
+            // The manor's talk, its way back, the crop merges the hand points at, the harvest and its talk.
+            TalkThrough(13);
+            Touch(() => TouchScreen.Tap(UI.HomeMainBoard.Ins.btnBackMain), () => Client.Ins.Guide.Guide1.Step >= 16 && Game.GameManager.Ins != null, "the way back to the board never took the guide on");
+            // Step 16 is set up by the new task's notice (NewTaskDialog) that step 15's TutorialStep event should
+            // bring; the Task table holds no TutorialStep task, so in one session the guide waits there. A restart
+            // sets the step up.
+            StartWorld.Quit();
+            StartWorld.Boot(data);
+            Assert.True(StartWorld.Wait(() => GuideHand.Ins != null && Client.Ins.Guide.Guide1.Step == 16), "no hand over the crops");
+            board = Game.GameManager.Ins.AllGridItems;
+            var guide = Client.Ins.Guide.Guide1;
+            Touch(() => TouchScreen.Drag(board[736].gridInfo.CurrentItem.gameObject, board[836].gameObject), () => guide.Step >= 17, "the first crop merge");
+            Touch(() => TouchScreen.Drag(board[guide.MergeItemIndex].gridInfo.CurrentItem.gameObject, board[838].gameObject), () => guide.Step >= 18, "the second crop merge");
+            Touch(() => TouchScreen.Drag(board[guide.MergeItemIndex].gridInfo.CurrentItem.gameObject, board[787].gameObject), () => guide.Step >= 19, "the third crop merge");
+            Assert.True(StartWorld.Wait(() =>
+            {
+                if (guide.Step > 20) return true;
+                if (TouchScreen.Busy) return false;
+                var crop = Client.Ins.Book.GetFromMap(MergeForestItemType.CropCandy, 4, false, false);
+                if (crop != null) TouchScreen.Tap(crop.item.gameObject);
+                return false;
+            }), "the harvest never took the guide on");
+            TalkThrough(21);
+            Assert.True(guide.Step >= 23);
         }
 
         public void Dispose()

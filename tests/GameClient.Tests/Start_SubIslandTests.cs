@@ -127,11 +127,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => SubAdTreasureDialog.Ins == null, 100));
             Assert.NotNull(island.GetActiveObstacleInfo("adchest1"));
 
-            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            LeaveIslandAndRestart();
             GoToIsland();
             Assert.Null(Client.Ins.SubIsland.GetActiveObstacleInfo("bush1"));
             Assert.Null(Client.Ins.SubIsland.GetActiveObstacleInfo("tree1"));
@@ -171,11 +167,7 @@ namespace GameClient.Tests
             Assert.Equal(branches - 3, bag.GetSubitemCount(102));
             Assert.Equal(2002, island.UpgradedBuild["hut1"]);
 
-            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            LeaveIslandAndRestart();
             GoToIsland();
             Assert.Equal(2002, Client.Ins.SubIsland.GetObstacleInfo("hut1").Data.ID);
         }
@@ -203,10 +195,7 @@ namespace GameClient.Tests
             Assert.Equal(stamina + diamonds / 2, Client.Ins.SubPlayer.GetStamina());
             Assert.Equal(0, Client.Ins.SubStamina.ThisWeekBuyGroupTime);
 
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Restart();
             Assert.Equal(diamonds % 2, Client.Ins.Player.Diamond);
             Assert.Equal(stamina + diamonds / 2, Client.Ins.SubPlayer.GetStamina());
         }
@@ -280,11 +269,7 @@ namespace GameClient.Tests
             Tap(Menu + "SubisLandShopDialog(Clone)/BtnClose");
             Assert.True(StartWorld.Pump(() => SubisLandShopDialog.Ins == null, 100));
 
-            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            LeaveIslandAndRestart();
             Assert.True(Client.Ins.SubExShopItem.SubExItemInfos[0].IsExchange);
             Assert.Equal(grass - 2, Client.Ins.SubBag.GetSubitemCount(101));
         }
@@ -295,17 +280,9 @@ namespace GameClient.Tests
         [Fact]
         public void Job70_BagAndThePropBar()
         {
-            BootPastTutorial();
-            GoToIsland();
-            PassFirstStory();
+            FinishFirstSideTask();
             var island = Client.Ins.SubIsland;
             var bag = Client.Ins.SubBag;
-            Clear("bush1");
-            Clear("bush2");
-            Clear("tree1");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
-            StartWorld.Pump(() => false, 30);
-            Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
             Assert.True(StartWorld.Pump(() => bag.GetSubitemCount(3002) == 1, 300), "no pickaxe from the task");
             Assert.Equal(3002, island.CurPropList[0].Data.Id);
 
@@ -335,11 +312,7 @@ namespace GameClient.Tests
             Tap(dialog + "BtnClose");
             Assert.True(StartWorld.Pump(() => PackageDialog.Ins == null, 100), "the bag never closed");
 
-            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            LeaveIslandAndRestart();
             GoToIsland();
             Assert.Equal(3002, Client.Ins.SubIsland.CurPropList[0].Data.Id);
             Assert.Equal(1, Client.Ins.SubBag.GetSubitemCount(3002));
@@ -352,17 +325,9 @@ namespace GameClient.Tests
         [Fact]
         public void Job68_FishingCatchAFish()
         {
-            BootPastTutorial();
-            GoToIsland();
-            PassFirstStory();
+            FinishFirstSideTask();
             var island = Client.Ins.SubIsland;
             var bag = Client.Ins.SubBag;
-            Clear("bush1");
-            Clear("bush2");
-            Clear("tree1");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
-            StartWorld.Pump(() => false, 30);
-            Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
             TalkThrough();
             Assert.True(StartWorld.Pump(() => Client.Ins.SubPlayer.UnlockFishing, 600), "fishing never opened");
             Assert.True(island.fishingBubble == null || !island.fishingBubble.gameObject.activeSelf);
@@ -427,11 +392,7 @@ namespace GameClient.Tests
             Tap(dialog + "closeBtn");
             Assert.True(StartWorld.Pump(() => !SubFishingDialog.isShowing, 100), "fishing never closed");
 
-            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            LeaveIslandAndRestart();
             GoToIsland();
             Assert.True(Client.Ins.SubPlayer.UnlockFishing);
             Assert.True(Client.Ins.SubPlayer.FishGuideEnd);
@@ -500,11 +461,7 @@ namespace GameClient.Tests
             Assert.Equal(branches + 2, bag.GetSubitemCount(102));
             Assert.True(Client.Ins.Player.Coin >= coins + 30);
 
-            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            LeaveIslandAndRestart();
             GoToIsland();
             Assert.Equal(2, Client.Ins.SubIsland.CurrentStage);
             Assert.True(Client.Ins.SubTask.TaskHasDone(4));
@@ -553,11 +510,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => bag.GetSubitemCount(201) == 2, 300), "the charcoal was never collected");
             StartWorld.Pump(() => false, 60);
 
-            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            LeaveIslandAndRestart();
             Assert.Equal(2, Client.Ins.SubBag.GetSubitemCount(201));
             Assert.Equal(grass - 4, Client.Ins.SubBag.GetSubitemCount(101));
         }
@@ -580,11 +533,7 @@ namespace GameClient.Tests
             Assert.Equal(worms + 2, Client.Ins.SubBag.GetSubitemCount(5001));
             Assert.Null(TouchScreen.Find(Menu + "GetItemDialog(Clone)"));
 
-            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            LeaveIslandAndRestart();
             GoToIsland();
             Assert.True(Client.Ins.SubStory.GetStory(1).HasDone);
             Assert.True(Client.Ins.SubStory.GetStory(5).HasDone);
@@ -605,6 +554,37 @@ namespace GameClient.Tests
         {
             Tap(button);
             Assert.True(StartWorld.Pump(() => MainDialog.Ins != null && GameManager.Ins != null, 3000, 1f / 30, 30), "the main island never showed again");
+        }
+
+        /// <summary>A restart of the start with the same data folder, to the main screen.</summary>
+        static void Restart()
+        {
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+        }
+
+        /// <summary>The island's way home, then a restart.</summary>
+        static void LeaveIslandAndRestart()
+        {
+            BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
+            Restart();
+        }
+
+        /// <summary>Past the tutorial to the island's first stage, its story passed and side task 1 done (the two
+        /// bushes and the tree cleared), its reward dialog closed.</summary>
+        static void FinishFirstSideTask()
+        {
+            BootPastTutorial();
+            GoToIsland();
+            PassFirstStory();
+            Clear("bush1");
+            Clear("bush2");
+            Clear("tree1");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
         }
 
         // Job 63: the main screen's island button takes the player to the side island's last stage; its first
@@ -636,10 +616,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => ServerSubPlayer()?.LastEnterStage == 2, 300, 1f), "the stage never reached the server");
             Assert.Equal(1, ServerSubPlayer().PassedStage);
 
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Restart();
             GoToIsland();
             Assert.Equal(2, Client.Ins.SubIsland.CurrentStage);
             Assert.Equal(1, Client.Ins.SubPlayer.PassedStage);

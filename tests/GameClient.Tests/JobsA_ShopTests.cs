@@ -148,7 +148,7 @@ namespace GameClient.Tests
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 18: the energy shop once a chop lacks energy: stamina for coins, the premium pack, and a card drawn and taken (whichever it is).</summary>
+    /// <summary>Job 18: the energy shop once a chop lacks energy: stamina for coins, the premium pack, and a card drawn and taken (whichever it is) inside the day's card windows.</summary>
     public class Start_EnergyShopTests : IDisposable
     {
         static int Stamina => Client.Ins.Player._strength.NowValue;
@@ -177,23 +177,33 @@ namespace GameClient.Tests
             Assert.True(IslandStart.Until(() => CoinShopDialog.Ins != null), "no coin shop");
             Assert.Equal(amount, Stamina);
 
+            // The card is dealt only inside the day's windows (from 08:00 on the day's lists): outside them the row
+            // deals none.
+            bool window = Client.Ins.Physical.DetectCardTimeExpired();
             IslandStart.Rows<PhysicalItem_Card>(PhysicalShopDialog.Ins).Single().OnClickBuy();
-            Assert.True(IslandStart.Until(() => PhysicalCardDialog.Ins != null), "no card draw");
-            Assert.True(IslandStart.Until(() => !PhysicalCardDialog.Ins.DisableClick.activeSelf), "the cards were never dealt");
-            var card = IslandStart.Rows<CardItem>(PhysicalCardDialog.Ins.CreatePos).First();
-            card.OnClickChoice();
-            Assert.True(IslandStart.Until(() => PhysicalCardDialog.Ins.ObjLuckyX3.activeSelf), "the card never turned");
-            // Whatever card is drawn: taken as it is, it gives its energy once and costs nothing.
-            var drawn = card.GetCardData();
-            PhysicalCardDialog.Ins.OnClickBtnLuckyCancel();
-            Assert.Equal(amount + drawn.HPAmount, Stamina);
-            Assert.Equal(diamonds, IslandStart.Diamonds);
-            Assert.True(Client.Ins.Physical.HasReceiveCard);
+            if (!window)
+            {
+                Assert.False(StartWorld.Pump(() => PhysicalCardDialog.Ins != null, 60), "a card dealt outside its window");
+            }
+            else
+            {
+                Assert.True(IslandStart.Until(() => PhysicalCardDialog.Ins != null), "no card draw");
+                Assert.True(IslandStart.Until(() => !PhysicalCardDialog.Ins.DisableClick.activeSelf), "the cards were never dealt");
+                var card = IslandStart.Rows<CardItem>(PhysicalCardDialog.Ins.CreatePos).First();
+                card.OnClickChoice();
+                Assert.True(IslandStart.Until(() => PhysicalCardDialog.Ins.ObjLuckyX3.activeSelf), "the card never turned");
+                // Whatever card is drawn: taken as it is, it gives its energy once and costs nothing.
+                var drawn = card.GetCardData();
+                PhysicalCardDialog.Ins.OnClickBtnLuckyCancel();
+                Assert.Equal(amount + drawn.HPAmount, Stamina);
+                Assert.Equal(diamonds, IslandStart.Diamonds);
+            }
+            Assert.Equal(window, Client.Ins.Physical.HasReceiveCard);
 
             int kept = Stamina;
             IslandStart.Restart();
             Assert.Equal(kept, Stamina);
-            Assert.True(Client.Ins.Physical.HasReceiveCard);
+            Assert.Equal(window, Client.Ins.Physical.HasReceiveCard);
         }
 
         public void Dispose()

@@ -217,10 +217,6 @@ namespace Start
                 {
                     Object.DestroyImmediate(blank.gameObject);
                 }
-                if (field.GetValue(owner) is GameObject blankObject && blankObject != null && blankObject.transform.parent == owner.transform)
-                {
-                    Object.DestroyImmediate(blankObject);
-                }
                 field.SetValue(owner, null);
             }
         }

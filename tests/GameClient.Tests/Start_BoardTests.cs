@@ -237,7 +237,8 @@ namespace GameClient.Tests
         const string ShovelDialog = "Canvas/ModMenu/ShovelDialog(Clone)";
 
         // Job 8: the remove button explains the shovel; the shovel dragged onto a crop (which it can't remove) asks
-        // nothing, onto a wood piece asks, and once confirmed the piece is gone. Kept after a restart.
+        // nothing, onto a wood piece asks, and once confirmed the piece is gone; a second piece the same way. Kept
+        // after a restart.
         [Fact]
         public void Job8_ShovelRemovesAPieceOnceConfirmed()
         {
@@ -261,8 +262,16 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(ShovelDialog) == null && At(784) == null), "the wood was never removed");
             Assert.True(GameManager.Ins.EmptyGrids.ContainsKey(784));
 
+            // A second time, the tree seed: the dialog asks again and its buttons take the tap.
+            Assert.Equal(MergeForestItemType.TreeSeed, At(936).gameItemInfo.Type);
+            Shovel(936);
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(ShovelDialog) != null), "the shovel never asked again");
+            Tap(ShovelDialog + "/MainContent/BtnConfirm");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(ShovelDialog) == null && At(936) == null), "the tree seed was never removed");
+
             Restart();
             Assert.Null(At(784));
+            Assert.Null(At(936));
             Assert.Equal(MergeForestItemType.CropWheat, At(685).gameItemInfo.Type);
         }
 

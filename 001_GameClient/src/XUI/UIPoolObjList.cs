@@ -1,54 +1,34 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace XUI
 {
     /// <summary>
-    /// The kept (despawned) instances of one prefab. Spawn reuses the most recently kept one that
-    /// still exists, else instantiates the prefab under the given parent.
+    /// The instances of one prefab that UIPool hands out. No closed instance is handed out again: a
+    /// dialog's close effect leaves its buttons off and its main part shrunk to nothing
+    /// (EffectManager.PopupDialogClose) and nothing turns them back on, and dialogs add to what they
+    /// hold on each show (LevelUpgradeDialog's reward list, granted again at the next level), so each
+    /// Spawn instantiates the prefab under the given parent and each Despawn destroys the instance.
     /// </summary>
     public class UIPoolObjList
     {
-        private readonly Stack<GameObject> _free = new Stack<GameObject>();
-
         public GameObject Spawn(GameObject prefab, Transform parent)
         {
-            while (_free.Count > 0)
-            {
-                var ins = _free.Pop();
-                // Instances destroyed elsewhere while kept are skipped.
-                if (ins != null)
-                {
-                    return ins;
-                }
-            }
             return Object.Instantiate(prefab, parent);
         }
 
         /// <summary>
-        /// A destroyed instance is not kept; the pool destroys it itself.
+        /// With destroy the pool destroys the instance itself.
         /// </summary>
         public void Despawn(GameObject ins, bool destroy)
         {
-            if (!destroy && ins != null && !_free.Contains(ins))
+            if (!destroy && ins != null)
             {
-                _free.Push(ins);
+                Object.Destroy(ins);
             }
         }
 
         public void Clean(bool destroy)
         {
-            if (destroy)
-            {
-                foreach (var ins in _free)
-                {
-                    if (ins != null)
-                    {
-                        Object.Destroy(ins);
-                    }
-                }
-            }
-            _free.Clear();
         }
     }
 }

@@ -281,6 +281,61 @@ namespace GameClient.Tests
         }
     }
 
+    /// <summary>Job 3 from the start: the speed-up for diamonds (a class of its own).</summary>
+    public class Start_BoardBuildTests : IDisposable
+    {
+        const string SpeedWindow = "Canvas/ModMenu/SpeedBuildWindow(Clone)";
+
+        static readonly string[] Progress = { "Canvas/ModTask/TaskDoneDialog(Clone)/btnContinue", "Canvas/ModMenu/LevelUpgradeDialog(Clone)/BtnContinue", "Canvas/ModTask/NewTaskDialog(Clone)/Mask" };
+
+        // Job 3: a stump's last chop runs on a timer; the stump tapped while it runs offers to finish it for diamonds,
+        // and that spends them and ends the chop at once. Kept after a restart.
+        [Fact]
+        public void Job3_FinishesTheLastChopWithDiamonds()
+        {
+            BootPastTutorial();
+            Item stump = At(683);
+            int workers = Client.Ins.Worker.worksQuene.Count;
+            Tap(TouchScreen.PathOf(ChopBar(stump).NoTime.gameObject));
+            Assert.True(StartWorld.Wait(() => Client.Ins.Worker.worksQuene.Count == workers && stump.goods.goodsInfo.IsCanGetReward), "the worker's round never ended");
+            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
+            Tap(TouchScreen.PathOf(stump.gameObject));
+            Assert.True(StartWorld.Wait(() => !stump.goods.goodsInfo.IsCanGetReward), "the stump's rewards were never taken");
+            // Three pieces made finish the first main task (Task 1: CreatPiece x3). When the random drops were enough, its
+            // done dialog, the level its exp brings and the next task's notice open over the board and take the player's taps
+            // first.
+            string shown;
+            while ((shown = Array.Find(Progress, p => TouchScreen.Find(p) != null)) != null)
+            {
+                Tap(shown);
+                Assert.True(StartWorld.Wait(() => TouchScreen.Find(shown) == null && (!GameManager.Ins.GetClick() || Array.Exists(Progress, p => TouchScreen.Find(p) != null))), shown + " never closed");
+            }
+            ChopTips last = ChopBar(stump);
+            Tap(TouchScreen.PathOf(last.Short.gameObject));
+            Assert.True(StartWorld.Wait(() => stump.goods.goodsInfo.IsChopping && stump.goods.goodsInfo.NextFinishTime > 0), "the last chop never started");
+            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
+            Tap(TouchScreen.PathOf(stump.gameObject));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(SpeedWindow) != null), "no speed-up offered");
+            int diamonds = Client.Ins.Player.Diamond;
+            int cost = int.Parse(TouchScreen.Find(SpeedWindow + "/Text_Diamond").GetComponent<Text>().text);
+            Tap(SpeedWindow + "/NormalSpeedUp/BtnDiamond");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(SpeedWindow) == null && !stump.goods.goodsInfo.IsChopping), "the chop never finished");
+            Assert.Equal(diamonds - cost, Client.Ins.Player.Diamond);
+            Assert.Equal(0, stump.goods.goodsInfo.LeftChopTimes);
+            Assert.True(stump.goods.goodsInfo.IsCanGetReward);
+
+            Restart();
+            Assert.Equal(0, At(683).goods.goodsInfo.LeftChopTimes);
+            Assert.True(At(683).goods.goodsInfo.IsCanGetReward);
+            Assert.Equal((diamonds - cost).ToString(), Hud("diamond/text_Diamond"));
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
     /// <summary>Job 4 from the start: crops (a class of its own: board tests in one process saw a later merge miss the HUD).</summary>
     public class Start_BoardCropTests : IDisposable
     {

@@ -11,11 +11,12 @@ namespace Start
         public const string First = "InitialScene";
 
         /// <summary>The board of TileScene: rows of GameManager.COLS grids, one per row of the GoodsMap table, grid i
-        /// ("Row{i / COLS}/Grid{i}") at world (i % COLS, i / COLS).</summary>
-        const int BoardRows = 20;
+        /// ("Row{i / COLS}/Grid{i}") at world (i % COLS, i / COLS). The top row is a border of no cells (area 1 lies
+        /// on the row below it), as the fill that frees an opened area's cells stops only at such cells.</summary>
+        const int BoardRows = 21;
 
-        /// <summary>The areas past the first that the map shows a lock marker for.</summary>
-        const int LockedAreas = 2;
+        /// <summary>The areas past the first that the map shows a lock marker for (areas 1-3 of Data.json's MapLockCond).</summary>
+        const int LockedAreas = 3;
 
         static readonly FieldInfo GridIndex = typeof(Game.GridInfo).GetField("index", BindingFlags.Instance | BindingFlags.NonPublic);
 
@@ -191,18 +192,18 @@ namespace Start
                 Child(glass, "Burst", "UnityEngine.ParticleSystem");
                 shadow.mapShadowGlass[i] = glass;
             }
-            // Each locked area's marker (areas 1 and 2 of Data.json's MapLockCond): its tags for a character, the
-            // level, the keys and the home level, in that order.
+            // Each locked area's marker (areas 1 to 3 of Data.json's MapLockCond): its tags for a character, the
+            // level, the keys and the home level, in that order, each tapped through EasyTouch's QuickTap.
             var tips = EngineHost.Build("MapTopTipManager", "Game.MapTopTipManager").GetComponent<Game.MapTopTipManager>();
             tips.mapIndex = new GameObject[LockedAreas];
             for (int i = 0; i < LockedAreas; i++)
             {
                 GameObject marker = EngineHost.Build("mapIndex");
                 marker.transform.SetParent(tips.transform, false);
-                Child(marker, "TagHuman", "Game.MapLockHuman", "UnityEngine.BoxCollider2D", "lockHuman: SpriteRenderer", "unLockHuman: SpriteRenderer");
-                Child(marker, "TagLevel", "Game.MapLockLevel", "UnityEngine.BoxCollider2D");
-                Child(marker, "TagCount", "Game.MapKeyCountItems", "UnityEngine.BoxCollider2D");
-                Child(marker, "TagHome", "Game.MapLockHome", "UnityEngine.BoxCollider2D");
+                Child(marker, "TagHuman", "Game.MapLockHuman", "UnityEngine.BoxCollider2D", "lockHuman: SpriteRenderer", "unLockHuman: SpriteRenderer", "HedgehogTeam.EasyTouch.QuickTap", "onTap = ClickHumanNode");
+                Child(marker, "TagLevel", "Game.MapLockLevel", "UnityEngine.BoxCollider2D", "HedgehogTeam.EasyTouch.QuickTap", "onTap = ClickLevelNode");
+                Child(marker, "TagCount", "Game.MapKeyCountItems", "UnityEngine.BoxCollider2D", "HedgehogTeam.EasyTouch.QuickTap", "onTap = ClickKeyNode");
+                Child(marker, "TagHome", "Game.MapLockHome", "UnityEngine.BoxCollider2D", "HedgehogTeam.EasyTouch.QuickTap", "onTap = ClickHomeNode");
                 tips.mapIndex[i] = marker;
             }
         }

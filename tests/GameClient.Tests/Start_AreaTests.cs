@@ -1,0 +1,85 @@
+using System;
+using Game;
+using GameClient;
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>Job 6: the map's locked areas opened by their markers' taps (MapTopTipManager's tags): area 1 from
+    /// level 3, its fog lifted for a key; area 2 from level 5 for two keys, which shows area 3's marker. Kept after a
+    /// restart.</summary>
+    public class Start_AreaTests : IDisposable
+    {
+        static MergeForestGameModule Forest => Client.Ins.MergeForest;
+
+        /// <summary>Area n's marker tag (0 character, 1 level, 2 keys, 3 home level).</summary>
+        static GameObject Tag(int area, int tag) => MapTopTipManager.Ins.mapIndex[area - 1].transform.GetChild(tag).gameObject;
+
+        /// <summary>The exp of merges until the level is reached, each level-up's dialog closed as the player closes it.</summary>
+        static void Reach(int level)
+        {
+            while (Client.Ins.Experience.NowLevel < level)
+            {
+                int now = Client.Ins.Experience.NowLevel;
+                Client.Ins.Experience.ExpFly(Client.Ins.Experience.NextLevelExp(), MapTopTipManager.Ins.transform);
+                Assert.True(IslandStart.Shows(() => Client.Ins.Experience.NowLevel > now && UI.ModMenu.Ins.Pages.Peek().Count == 1 && Client.Ins.DialogQueue.queueCount == 0), "no level " + (now + 1));
+            }
+        }
+
+        static void Tap(GameObject tag)
+        {
+            TouchScreen.Tap(tag);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
+            StartWorld.Pump(() => false, 30);
+        }
+
+        [Fact]
+        public void AreasOpenByLevelTheirFogLiftsForKeys()
+        {
+            LandmarkStart.BootPastTutorial();
+            Assert.Equal(1, Client.Ins.Experience.NowLevel);
+            Assert.True(Tag(1, 1).activeInHierarchy);
+            Assert.False(MapTopTipManager.Ins.mapIndex[1].activeSelf);
+
+            // Below level 3 the tap leaves area 1 locked.
+            Tap(Tag(1, 1));
+            Assert.DoesNotContain(GridArea.Area1, Forest.allUnlockArea);
+
+            Reach(3);
+            Tap(Tag(1, 1));
+            Assert.Contains(GridArea.Area1, Forest.allUnlockArea);
+            Assert.True(Tag(1, 2).activeInHierarchy);
+            Assert.False(Tag(1, 1).activeSelf);
+
+            // With no key the fog stays.
+            Tap(Tag(1, 2));
+            Assert.DoesNotContain(GridArea.Area1, Forest.allUnlockFogArea);
+
+            Client.Ins.Player.AddRelic(3);
+            Tap(Tag(1, 2));
+            Assert.True(StartWorld.Wait(() => Client.Ins.Player.Relic == 2 && !MapTopTipManager.Ins.mapIndex[0].activeSelf), "the fog of area 1 never lifted");
+            Assert.Contains(GridArea.Area1, Forest.allUnlockFogArea);
+
+            // Area 2 asks level 5 and two keys; once open, area 3's marker shows.
+            Assert.True(MapTopTipManager.Ins.mapIndex[1].activeSelf);
+            Reach(5);
+            Tap(Tag(2, 1));
+            Assert.Contains(GridArea.Area2, Forest.allUnlockArea);
+            Tap(Tag(2, 2));
+            Assert.True(StartWorld.Wait(() => Client.Ins.Player.Relic == 0 && !MapTopTipManager.Ins.mapIndex[1].activeSelf), "the fog of area 2 never lifted");
+            Assert.True(MapTopTipManager.Ins.mapIndex[2].activeSelf);
+
+            IslandStart.Restart();
+            Assert.Contains(GridArea.Area2, Forest.allUnlockFogArea);
+            Assert.Equal(0, Client.Ins.Player.Relic);
+            Assert.Equal(5, Client.Ins.Experience.NowLevel);
+            Assert.True(Tag(3, 1).activeInHierarchy);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+}

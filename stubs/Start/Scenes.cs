@@ -180,7 +180,11 @@ namespace Start
             EngineHost.Build("MapVipLandManager", "Game.MapVipLandManager");
             EngineHost.Build("MergeGiftManager", "Game.MergeGiftManager");
             EngineHost.Build("Shovel", "Game.Shovel");
-            EngineHost.Build("MapVipLandClick", "Game.MapVipLandClick", "vipAreas[5]: SpriteRenderer BoxCollider2D");
+            // The VIP areas' clouds (990-994, the first over cell 768 where the VIP guide takes the camera), each tapped
+            // through EasyTouch's QuickTap to offer its area.
+            EngineHost.Build("MapVipLandClick", "Game.MapVipLandClick", "vipAreas[5]: SpriteRenderer BoxCollider2D HedgehogTeam.EasyTouch.QuickTap",
+                "vipAreas[0]/onTap = OnTapVipArea(990)", "vipAreas[1]/onTap = OnTapVipArea(991)", "vipAreas[2]/onTap = OnTapVipArea(992)",
+                "vipAreas[3]/onTap = OnTapVipArea(993)", "vipAreas[4]/onTap = OnTapVipArea(994)", "vipAreas[0]/localPosition = 18,15");
             // Each area's shadow, and its glass with two particle systems.
             var shadow = EngineHost.Build("MapShadowManager", "Game.MapShadowManager", "mapShadowArea[" + areas + "]: SpriteRenderer").GetComponent<Game.MapShadowManager>();
             shadow.mapShadowGlass = new GameObject[areas];

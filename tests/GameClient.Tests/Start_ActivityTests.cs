@@ -24,6 +24,7 @@ namespace GameClient.Tests
             Assert.Null(TouchScreen.Find(Dialog + "/Pages/NewbieTask"));
             // The beginner tasks last: their bar runs across the whole week.
             Assert.Equal(7, TouchScreen.Find(Dialog + "/Pages/Calendar/Scroll_Item/m_Content/CalendarItem(Clone)").GetComponentsInChildren<UnityEngine.UI.Button>().Length);
+            Assert.Equal("Beginner Tasks", TouchScreen.Find(Dialog + "/Pages/Calendar/Scroll_Item/m_Content/CalendarItem(Clone)/TransName/CalendarName_NewbieTask(Clone)/Txt_Name").GetComponent<UnityEngine.UI.Text>().text);
             Start_PacksTests.Tap(Dialog + "/Pages/Calendar/Scroll_Item/m_Content/CalendarItem(Clone)/ImgEveryday#2");
             Assert.Equal(ActivityType.NewbieTask, ActivityDialog.Ins.GetCurTab());
             Assert.NotNull(TouchScreen.Find(Dialog + "/Pages/NewbieTask/content"));

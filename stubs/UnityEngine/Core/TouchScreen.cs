@@ -67,7 +67,8 @@ namespace UnityEngine
         }
 
         /// <summary>Press on one object, move over a few frames to the other's screen point (begin drag, drag,
-        /// EasyTouch's drag start and drag), release there (end drag, drag end, touch up).</summary>
+        /// EasyTouch's drag start and drag, the other's pointer enter), release there (end drag, its pointer exit,
+        /// drag end, touch up).</summary>
         public static void Drag(GameObject from, GameObject to)
         {
             Vector2 start = ScreenPoint(from), end = ScreenPoint(to);
@@ -96,6 +97,8 @@ namespace UnityEngine
                         if (press != drag) ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
                     }
                     ExecuteEvents.Execute(drag, data, ExecuteEvents.dragHandler);
+                    // The finger has come over the other object: it gets its pointer enter.
+                    if (step == DragFrames) ExecuteEvents.ExecuteHierarchy(to, data, ExecuteEvents.pointerEnterHandler);
                     Gesture(step == 1 ? EasyTouch.EvtType.On_DragStart : EasyTouch.EvtType.On_Drag, from, data.delta);
                 });
             }
@@ -105,6 +108,8 @@ namespace UnityEngine
                 data.delta = Vector2.zero;
                 if (press == drag) ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
                 ExecuteEvents.Execute(drag, data, ExecuteEvents.endDragHandler);
+                // A lifted finger leaves what it was over.
+                ExecuteEvents.ExecuteHierarchy(to, data, ExecuteEvents.pointerExitHandler);
                 Gesture(EasyTouch.EvtType.On_DragEnd, from, Vector2.zero);
             });
             s_Steps.Enqueue(() => Gesture(EasyTouch.EvtType.On_TouchUp, from, Vector2.zero));

@@ -1,0 +1,119 @@
+using System;
+using System.Linq;
+using GameClient;
+using GameClient.DiscountGift;
+using UI;
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>Job 47 from the start: the sweet inventor on the activity calendar, its tasks, its bench and book.</summary>
+    public class Start_SweetTests : IDisposable
+    {
+        const string Dialog = "Canvas/ModMenu/ActivityDialog(Clone)";
+        const string Page = Dialog + "/Pages/SweetInvention/";
+        const string Bag = "Canvas/ModMenu/SweetBagDialog(Clone)/";
+
+        // Job 47: a level-8 player on the third day played (set-up) boots into the server's sweet week. Its calendar
+        // bar chooses its page; an unfinished task's chest only shows a hint, the login task's gives sugar and milk.
+        // On the bench milk dragged onto sugar makes the sweet, which the book finds. Closing the bench uploads it; after a restart the sweet is still on the bench.
+        [Fact]
+        public void Job47_SweetInventor_TaskItemsCombineIntoTheSweet_KeptAfterRestart()
+        {
+            Start_PacksTests.BootPastTutorial();
+            int exp = 0;
+            while (Client.Ins.Experience.CalCurLevel(exp) < 8) exp += 10;
+            Client.Ins.Experience.InitExp(exp, 0);
+            Client.Ins.Game.SweetActivityOpenTimes = 3;
+            Restart();
+            Assert.True(StartWorld.Pump(() => ActivityModule.ActivityDurationDict.ContainsKey(ActivityType.SweetInvention)), "the sweet week never opened");
+            // From level 6 the continuous recharge greets the player once.
+            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins != null), "no continuous recharge at level 8");
+            Start_PacksTests.Tap("Canvas/ModMenu/ContinuousRechargeDialog(Clone)/BtnClose");
+            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins == null), "the continuous recharge never closed");
+            // ... and the discount gift.
+            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins != null), "no discount gift at level 8");
+            Start_PacksTests.Tap("Canvas/ModMenu/DiscountGiftDialog(Clone)/closeBtnImg");
+            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins == null), "the discount gift never closed");
+
+            Start_PacksTests.Tap("Canvas/ModMenu/MainDialog(Clone)/activity");
+            Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null && ActivityDialog.Ins.GetCurTab() == ActivityType.Calendar), "the activity panel never showed" + Client.Ins.DialogQueue.queueCount + TouchScreen.Describe());
+            var bar = TouchScreen.Find(Dialog + "/Pages/Calendar/Scroll_Item/m_Content").GetComponentsInChildren<CalendarItem>()
+                .Single(r => r.TransName.Find("CalendarName_SweetInvention(Clone)") != null);
+            Assert.Equal("Sweet Inventor", bar.TransName.GetComponentInChildren<UnityEngine.UI.Text>().text);
+            Start_PacksTests.Tap(bar.ImgEveryday[((int)DateTime.Now.DayOfWeek + 6) % 7].gameObject);
+            Assert.Equal(ActivityType.SweetInvention, ActivityDialog.Ins.GetCurTab());
+            Assert.Contains(":", Text(Page + "TxtRemain"));
+            Assert.True(StartWorld.Pump(() => Text(Page + "TxtHelp").EndsWith("(0/0)")), "the friends' gifts never showed");
+
+            // Task 2 (ten merges) is unfinished: its chest only shows the hint bubble.
+            Assert.Equal(LocalizedUtil.T("SWEET_TASK_2") + " (0/10)", Text(Page + "TaskScroll/Content/SweetTaskItem(Clone)#1/TxtName"));
+            Start_PacksTests.Tap(Page + "TaskScroll/Content/SweetTaskItem(Clone)#1/Reward");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Page + "TipBubbles/TipBubble_Task(Clone)") != null), "no hint for the unfinished task");
+            Assert.Empty(Client.Ins.SweetInvention.BagMap);
+
+            // The login task's chest: sugar and milk on the bench.
+            Start_PacksTests.Tap(Page + "TaskScroll/Content/SweetTaskItem(Clone)#0/Reward");
+            Assert.Equal(new[] { 1, 2 }, Client.Ins.SweetInvention.GetItemBagList(true).Select(b => b.ID).OrderBy(i => i));
+            Assert.NotNull(TouchScreen.Find(Page + "TaskScroll/Content/SweetTaskItem(Clone)#0/RewardGot"));
+
+            // The bench: milk dragged onto sugar.
+            Start_PacksTests.Tap(Page + "ObjBtnGoto");
+            Assert.True(StartWorld.Pump(() => SweetBagDialog.Ins != null), "the bench never showed");
+            Assert.NotNull(TouchScreen.Find(Bag + "Grids#0/Icon"));
+            Assert.NotNull(TouchScreen.Find(Bag + "Grids#1/Icon"));
+            TouchScreen.Drag(TouchScreen.Find(Bag + "Grids#1"), TouchScreen.Find(Bag + "Grids#0"));
+            Assert.True(StartWorld.Pump(() => !TouchScreen.Busy));
+            Assert.True(StartWorld.Pump(() => SweetOpenNewItemDialog.Ins != null), "the sweet was never made");
+            var made = Client.Ins.SweetInvention.GetItemBagList(true).Single();
+            Assert.Equal(4, made.ID);
+            Assert.True(Client.Ins.SweetInvention.GetBookUnLock(4, out _));
+            CloseFound();
+            Start_PacksTests.Tap(Bag + "BtnClose");
+            Assert.True(StartWorld.Pump(() => SweetBagDialog.Ins == null), "the bench never closed");
+
+            Restart();
+            Assert.True(StartWorld.Pump(() => Client.Ins.SweetInvention.BagMap.Count > 0), "the bench never came back");
+            Assert.Equal(made.Gird, Client.Ins.SweetInvention.GetItemBagList(true).Single(b => b.ID == 4).Gird);
+            Start_PacksTests.Tap("Canvas/ModMenu/MainDialog(Clone)/activity");
+            Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null), "the activity panel never showed again");
+            Start_PacksTests.Tap(Dialog + "/Tabs/SweetInvention");
+            Assert.NotNull(TouchScreen.Find(Page + "TaskScroll/Content/SweetTaskItem(Clone)#0/RewardGot"));
+            Start_PacksTests.Tap(Page + "ObjBtnGoto");
+            Assert.True(StartWorld.Pump(() => SweetBagDialog.Ins != null), "the bench never showed again");
+            Assert.Null(SweetTipDialog.Ins);
+            Assert.NotNull(TouchScreen.Find(Bag + "Grids#" + made.Gird + "/Icon"));
+        }
+
+        static string Text(string path)
+        {
+            var go = TouchScreen.Find(path);
+            Assert.True(go != null, "nothing on screen at " + path);
+            return go.GetComponent<UnityEngine.UI.Text>().text;
+        }
+
+        static void CloseFound()
+        {
+            Assert.True(StartWorld.Pump(() => SweetOpenNewItemDialog.Ins != null), "no find shown");
+            var shown = SweetOpenNewItemDialog.Ins;
+            Start_PacksTests.Tap("Canvas/ModMenu/GetSweetDialog(Clone)/Main");
+            Assert.True(StartWorld.Pump(() => SweetOpenNewItemDialog.Ins != shown), "the find never closed");
+        }
+
+        static void Restart()
+        {
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            Client.Ins.SaveLocalGameData(true);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Start_PacksTests.EndGuides();
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+}

@@ -196,6 +196,15 @@ namespace GameServer
                 foreach (var f in c.Me.Friends.Select(Store.Get).Where(f => f != null && !f.Npc))
                 {
                     var day = SweetRequests(Sweet(cy.id, f.Id), cy.day);
+                    // A neighbour asks each day for the week's first sweet and its tool.
+                    if (f.Neighbour && day.Items.Count == 0)
+                    {
+                        foreach (var r in GameConfig.Table("ActivitySweet").Where(r => r["Type"]?.ToString() == "Sweet").Take(1)
+                                     .Concat(GameConfig.Table("ActivitySweet").Where(r => r["Type"]?.ToString() == "Tool").Take(1)))
+                        {
+                            day.Items.Add(new JsonObject { ["itemId"] = GameConfig.Int(r, "ID"), ["giveId"] = 0 });
+                        }
+                    }
                     if (day.Items.Count == 0) continue;
                     var o = Api.User(f, c.Me);
                     o["day"] = cy.day;

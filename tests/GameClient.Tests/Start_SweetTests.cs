@@ -15,30 +15,16 @@ namespace GameClient.Tests
         const string Page = Dialog + "/Pages/SweetInvention/";
         const string Bag = "Canvas/ModMenu/SweetBagDialog(Clone)/";
 
-        // Job 47: a level-8 player on the third day played (set-up) boots into the server's sweet week. Its calendar
-        // bar chooses its page; an unfinished task's chest only shows a hint, the login task's gives sugar and milk.
-        // On the bench milk dragged onto sugar makes the sweet, which the book finds. Closing the bench uploads it; after a restart the sweet is still on the bench.
+        // Job 47: in the server's sweet week, its calendar bar chooses its page; an unfinished task's chest only shows
+        // a hint, the login task's gives sugar and milk. On the bench milk dragged onto sugar makes the sweet, which the
+        // book finds. Closing the bench uploads it; after a restart the sweet is still on the bench. A friend's wish for
+        // it takes it.
         [Fact]
-        public void Job47_SweetInventor_TaskItemsCombineIntoTheSweet_KeptAfterRestart()
+        public void Job47_SweetInventor_TaskItemsCombineIntoTheSweet_KeptAndGiven()
         {
-            Start_PacksTests.BootPastTutorial();
-            int exp = 0;
-            while (Client.Ins.Experience.CalCurLevel(exp) < 8) exp += 10;
-            Client.Ins.Experience.InitExp(exp, 0);
-            Client.Ins.Game.SweetActivityOpenTimes = 3;
-            Restart();
-            Assert.True(StartWorld.Pump(() => ActivityModule.ActivityDurationDict.ContainsKey(ActivityType.SweetInvention)), "the sweet week never opened");
-            // From level 6 the continuous recharge greets the player once.
-            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins != null), "no continuous recharge at level 8");
-            Start_PacksTests.Tap("Canvas/ModMenu/ContinuousRechargeDialog(Clone)/BtnClose");
-            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins == null), "the continuous recharge never closed");
-            // ... and the discount gift.
-            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins != null), "no discount gift at level 8");
-            Start_PacksTests.Tap("Canvas/ModMenu/DiscountGiftDialog(Clone)/closeBtnImg");
-            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins == null), "the discount gift never closed");
-
+            BootIntoTheSweetWeek();
             Start_PacksTests.Tap("Canvas/ModMenu/MainDialog(Clone)/activity");
-            Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null && ActivityDialog.Ins.GetCurTab() == ActivityType.Calendar), "the activity panel never showed" + Client.Ins.DialogQueue.queueCount + TouchScreen.Describe());
+            Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null && ActivityDialog.Ins.GetCurTab() == ActivityType.Calendar), "the activity panel never showed");
             var bar = TouchScreen.Find(Dialog + "/Pages/Calendar/Scroll_Item/m_Content").GetComponentsInChildren<CalendarItem>()
                 .Single(r => r.TransName.Find("CalendarName_SweetInvention(Clone)") != null);
             Assert.Equal("Sweet Inventor", bar.TransName.GetComponentInChildren<UnityEngine.UI.Text>().text);
@@ -84,6 +70,57 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => SweetBagDialog.Ins != null), "the bench never showed again");
             Assert.Null(SweetTipDialog.Ins);
             Assert.NotNull(TouchScreen.Find(Bag + "Grids#" + made.Gird + "/Icon"));
+            Start_PacksTests.Tap(Bag + "BtnClose");
+            Assert.True(StartWorld.Pump(() => SweetBagDialog.Ins == null), "the bench never closed again");
+
+            // Giving: Mia (a friend: set-up) wishes for the sweet and the whisk. The whisk's tap sends nothing (the
+            // player has none; a request would have gone out before the sweet's). The sweet is given: it leaves the
+            // bench and Mia's wish shows it given by the player, on the server too.
+            GameServer.Player me, mia;
+            lock (GameServer.Store.Lock)
+            {
+                me = GameServer.Store.Get(Client.Ins.Player.ID);
+                mia = GameServer.Store.All.Single(p => p.Neighbour && p.Name == "Mia");
+                me.Friends.Add(mia.Id);
+                mia.Friends.Add(me.Id);
+            }
+            Start_PacksTests.Tap(Page + "BtnHelp");
+            const string wish = "Canvas/ModMenu/SweetHelpDialog(Clone)/FriendPanel/FriendScroll/Content/cellPrefab(Clone)";
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(wish + "/WantItems#1") != null), "no friend's wish");
+            Assert.Equal("Mia", Text(wish + "/TxtName"));
+            Start_PacksTests.Tap(wish + "/WantItems#1");
+            Start_PacksTests.Tap(wish + "/WantItems#0");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(wish + "/WantItems#0/Cleave") != null), "the gift was never sent");
+            Assert.False(Client.Ins.SweetInvention.IsHaveGift(4));
+            Assert.Null(TouchScreen.Find(wish + "/WantItems#1/Cleave"));
+            lock (GameServer.Store.Lock)
+            {
+                var given = GameServer.Store.S.Sweet.Single(kv => kv.Key.EndsWith(":" + mia.Id)).Value.Received.Single();
+                Assert.Equal(new[] { me.Id, 4 }, new[] { given.From, given.ItemId });
+            }
+            Start_PacksTests.Tap("Canvas/ModMenu/SweetHelpDialog(Clone)/BtnClose");
+            Assert.True(StartWorld.Pump(() => SweetHelpDialog.Ins == null), "the help never closed");
+        }
+
+        /// <summary>Set-up: a level-8 player on the third day played, restarted into the server's sweet week; the
+        /// continuous recharge and the discount gift that greet a level-6 player closed.</summary>
+        static void BootIntoTheSweetWeek()
+        {
+            Start_PacksTests.BootPastTutorial();
+            int exp = 0;
+            while (Client.Ins.Experience.CalCurLevel(exp) < 8) exp += 10;
+            Client.Ins.Experience.InitExp(exp, 0);
+            Client.Ins.Game.SweetActivityOpenTimes = 3;
+            Restart();
+            Assert.True(StartWorld.Pump(() => ActivityModule.ActivityDurationDict.ContainsKey(ActivityType.SweetInvention)), "the sweet week never opened");
+            // From level 6 the continuous recharge greets the player once.
+            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins != null), "no continuous recharge at level 8");
+            Start_PacksTests.Tap("Canvas/ModMenu/ContinuousRechargeDialog(Clone)/BtnClose");
+            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins == null), "the continuous recharge never closed");
+            // ... and the discount gift.
+            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins != null), "no discount gift at level 8");
+            Start_PacksTests.Tap("Canvas/ModMenu/DiscountGiftDialog(Clone)/closeBtnImg");
+            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins == null), "the discount gift never closed");
         }
 
         static string Text(string path)

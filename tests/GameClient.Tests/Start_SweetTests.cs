@@ -18,7 +18,7 @@ namespace GameClient.Tests
         // Job 47: in the server's sweet week, its calendar bar chooses its page; an unfinished task's chest only shows
         // a hint, the login task's gives sugar and milk. On the bench milk dragged onto sugar makes the sweet, which the
         // book finds. Closing the bench uploads it; after a restart the sweet is still on the bench. A friend's wish for
-        // it takes it.
+        // it takes it, for good.
         [Fact]
         public void Job47_SweetInventor_TaskItemsCombineIntoTheSweet_KeptAndGiven()
         {
@@ -100,6 +100,11 @@ namespace GameClient.Tests
             }
             Start_PacksTests.Tap("Canvas/ModMenu/SweetHelpDialog(Clone)/BtnClose");
             Assert.True(StartWorld.Pump(() => SweetHelpDialog.Ins == null), "the help never closed");
+
+            // The given sweet stays gone after a restart.
+            Restart();
+            Assert.True(StartWorld.Pump(() => Client.Ins.SweetInvention.TaskList.Count > 0), "the sweet week never came back");
+            Assert.False(Client.Ins.SweetInvention.IsHaveGift(4));
         }
 
         /// <summary>Set-up: a level-8 player on the third day played, restarted into the server's sweet week; the

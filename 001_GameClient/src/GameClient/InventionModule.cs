@@ -1175,9 +1175,10 @@ namespace GameClient
                     if (ret.Success)
                     {
                         HelpNum++;
-                        // On success one unit is taken from the local bag and HelpNum goes up by
-                        // 1.
+                        // On success one unit is taken from the local bag, which is uploaded, and
+                        // HelpNum goes up by 1.
                         SendItemToFriend(ItemDatas[itemId]);
+                        SaveSweetData();
                         SweetHelpEvent.Trigger();
                     }
                     else

@@ -274,9 +274,10 @@ namespace GameClient.Tests
             Assert.Equal(grass - 2, Client.Ins.SubBag.GetSubitemCount(101));
         }
 
-        // Job 70: the side task's pickaxe goes to the bag and the prop bar's first slot; the HUD's bag lists the
-        // resources with their amounts (the pickaxe, on the bar, in neither tab); grass dragged onto the bar stays out
-        // of it. Kept after a restart.
+        // Job 70: the side task's pickaxe and torch go to the bag and the prop bar's first slots; the HUD's bag lists the
+        // resources with their amounts (the props, on the bar, in neither tab); grass dragged onto the bar stays out
+        // of it. The torch dragged from the bar onto the hut (nothing there to burn) is not used; onto the rock, the
+        // hero burns it down for the torch. Kept after a restart.
         [Fact]
         public void Job70_BagAndThePropBar()
         {
@@ -303,7 +304,7 @@ namespace GameClient.Tests
             // Grass is no prop: dropped on the bar it goes nowhere.
             TouchScreen.Drag(cellOf[101].gameObject, TouchScreen.Find(dialog + "BagPropItems#0"));
             StartWorld.Pump(() => !TouchScreen.Busy);
-            Assert.Single(island.CurPropList);
+            Assert.Equal(2, island.CurPropList.Count);
             Assert.Equal(3002, island.CurPropList[0].Data.Id);
 
             Tap(dialog + "propBtnState/Off");
@@ -312,10 +313,34 @@ namespace GameClient.Tests
             Tap(dialog + "BtnClose");
             Assert.True(StartWorld.Pump(() => PackageDialog.Ins == null, 100), "the bag never closed");
 
+            // The side task's end opens the next story: its talk first.
+            TalkThrough();
+            // The torch, the bar's second slot, dragged onto the hut: the hut has no burning cost, so nothing is used.
+            const string torch = Menu + "SubisLandMainDialog(Clone)/Bottom/PropBar/Slot1";
+            Assert.Equal(105, island.CurPropList[1].Data.Id);
+            Assert.Equal("1", TouchScreen.Find(torch).GetComponent<PropItem>().TextCount.text);
+            int stones = bag.GetSubitemCount(104);
+            TouchScreen.Drag(TouchScreen.Find(torch), TouchScreen.Find(Obstacle("hut1")));
+            StartWorld.Pump(() => !TouchScreen.Busy);
+            StartWorld.Pump(() => false, 60);
+            Assert.False(island.lockAction);
+            Assert.Equal(1, bag.GetSubitemCount(105));
+            // Onto the rock: the hero burns it down for a torch, and its stones drop.
+            TouchScreen.Drag(TouchScreen.Find(torch), TouchScreen.Find(Obstacle("rock1")));
+            StartWorld.Pump(() => !TouchScreen.Busy);
+            Assert.True(StartWorld.Pump(() => island.GetActiveObstacleInfo("rock1") == null && !island.lockAction, 900), "the rock never burnt");
+            StartWorld.Pump(() => false, 60);
+            Assert.Equal(0, bag.GetSubitemCount(105));
+            Assert.Equal(stones + 2, bag.GetSubitemCount(104));
+            Assert.Equal("0", TouchScreen.Find(torch).GetComponent<PropItem>().TextCount.text);
+
             LeaveIslandAndRestart();
             GoToIsland();
             Assert.Equal(3002, Client.Ins.SubIsland.CurPropList[0].Data.Id);
             Assert.Equal(1, Client.Ins.SubBag.GetSubitemCount(3002));
+            Assert.Equal(105, Client.Ins.SubIsland.CurPropList[1].Data.Id);
+            Assert.Equal(0, Client.Ins.SubBag.GetSubitemCount(105));
+            Assert.Null(Client.Ins.SubIsland.GetActiveObstacleInfo("rock1"));
         }
 
         // Job 68: the side task's end opens fishing (story 210); the rock on the fishing spot cleared, the bubble shows;

@@ -457,6 +457,7 @@ namespace GameClient.Tests
             const string dialog = Menu + "BuildSatisfyDialog(Clone)/";
             Assert.True(StartWorld.Pump(() => BuildSatisfyDialog.Ins != null, 100), "no satisfaction dialog");
             StartWorld.Pump(() => false, 30);
+            Assert.Equal("npc_500001", BuildSatisfyDialog.Ins.characterIcon.sprite.name);
             var bag = Client.Ins.SubBag;
             var cells = BuildSatisfyDialog.Ins.content.GetComponentsInChildren<SubSatisfactionItem>();
             Assert.Equal(Client.Ins.SubItem.GetSatisfyItemIdList().Count, cells.Length);

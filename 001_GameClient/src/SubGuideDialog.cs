@@ -59,6 +59,7 @@ public class SubGuideDialog : SingleUiBehaviour<SubGuideDialog>
 
     public override void OnUIClose()
     {
+        base.OnUIClose();
         SetTouchEnable(true);
     }
 

@@ -12,8 +12,9 @@ namespace GameClient.Tests
     {
         const string Menu = "Canvas/ModMenu/";
 
-        /// <summary>A new player (a device of its own) booted to the main screen with the tutorial behind them.</summary>
-        static void BootPastTutorial()
+        /// <summary>A new player (a device of its own) booted to the main screen with the tutorial behind them, and
+        /// unless told otherwise the island's guides too (Job73_IslandGuide1LeadsANewPlayer follows guide 1).</summary>
+        static void BootPastTutorial(bool islandGuides = false)
         {
             typeof(NativeModule).GetField("_deviceID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             StartWorld.Boot();
@@ -24,6 +25,13 @@ namespace GameClient.Tests
             }
             ModJumpGuide.Ins.BackTo(null, true);
             ModTask.Ins.BackTo(null, true);
+            foreach (var stage in Client.Ins.SubGuide.GuideList.Values)
+            {
+                foreach (SubGuide guide in stage.Values)
+                {
+                    guide.HasDone = guide.HasDone || !islandGuides;
+                }
+            }
         }
 
         /// <summary>The player's finger on the object at path (as the start's `tap`), played to its end.</summary>
@@ -564,6 +572,43 @@ namespace GameClient.Tests
             Assert.True(Client.Ins.SubStory.GetStory(1).HasDone);
             Assert.True(Client.Ins.SubStory.GetStory(5).HasDone);
             Assert.Equal(worms + 2, Client.Ins.SubBag.GetSubitemCount(5001));
+        }
+
+        // Job 73: a new player's first story ends its talk with guide 1, which spotlights the first bush: the first tap
+        // on the guide shows the bush's cost, the second sends the hero to clear it, and the guide ends; then the story's
+        // task is shown. Kept after a restart (the guide does not come back).
+        [Fact]
+        public void Job73_IslandGuide1LeadsANewPlayer()
+        {
+            BootPastTutorial(true);
+            GoToIsland();
+            var island = Client.Ins.SubIsland;
+            TalkThrough();
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "GetItemDialog(Clone)/BtnTake") != null, 300), "the story gave nothing");
+            Tap(Menu + "GetItemDialog(Clone)/BtnTake");
+            const string guide = Menu + "SubGuideDialog(Clone)/guideClick";
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide) != null, 300), "no guide");
+            Assert.Equal(1, Client.Ins.SubGuide.inProcessingGuideId);
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "501"), SubGuideDialog.Ins.content.text);
+            Tap(guide);
+            Assert.Equal("bush1", island.lastClick);
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide) != null, 100), "no second tip");
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "502"), SubGuideDialog.Ins.content.text);
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => island.GetActiveObstacleInfo("bush1") == null && Client.Ins.SubGuide.inProcessingGuideId == 0, 900), "the guide never ended");
+            Assert.True(Client.Ins.SubGuide[1].HasDone);
+            Assert.Equal(2, Client.Ins.SubGuide.currentGuideId);
+            // Under the guide, the story's task.
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)/btnClose") != null, 300), "the story opened no task");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "AddTaskDialog(Clone)/btnClose");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)") == null), "the new task never flew to the list");
+
+            LeaveIslandAndRestart();
+            GoToIsland();
+            Assert.True(Client.Ins.SubGuide[1].HasDone);
+            StartWorld.Pump(() => false, 60);
+            Assert.Null(TouchScreen.Find(Menu + "SubGuideDialog(Clone)"));
         }
 
         /// <summary>The side island part of the player's save on the server (Storage.setViceIslandData).</summary>

@@ -144,8 +144,8 @@ namespace GameClient.Tests
 
         const string BoxDialog = "Canvas/ModMenu/BoxRewardDialog(Clone)";
 
-        // Job 5: the free chest tapped lists what it may give; opened, it leaves the pieces it rolled on the board. Kept
-        // after a restart.
+        // Job 5: the free chest tapped lists what it may give; closed, it stays; opened, it leaves the pieces it rolled on
+        // the board. Kept after a restart.
         [Fact]
         public void Job5_OpensTheFreeChest()
         {
@@ -154,20 +154,23 @@ namespace GameClient.Tests
             Assert.Equal(MergeForestItemType.FreeBox, box.gameItemInfo.Type);
             int[] rolled = (int[])box.goods.goodsInfo.RewardsArr.Clone();
             Assert.InRange(rolled.Length, 2, 3);
-            int pieces = GameManager.Ins.ItemUIDMaps.Count;
+            int pieces = OnBoard().Count;
 
             Tap(TouchScreen.PathOf(box.gameObject));
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) != null), "the chest's rewards never showed");
             // Reward 1 of the Rewards table: a coin, a bigger coin, a wood.
             Assert.Equal(3, TouchScreen.Find(BoxDialog + "/Content").transform.childCount);
+            Tap(BoxDialog + "/Btn_Close");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) == null), "the chest's rewards never closed");
+            Assert.Same(box, At(884));
+
+            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
+            Tap(TouchScreen.PathOf(box.gameObject));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) != null), "the chest's rewards never showed again");
+            Assert.Equal(3, TouchScreen.Find(BoxDialog + "/Content").transform.childCount);
             Tap(BoxDialog + "/Btn_Confirm");
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) == null && At(884) == null && GameManager.Ins.ItemUIDMaps.Count >= pieces - 1 + rolled.Length), "the chest never opened");
-            Assert.Null(At(884));
-            var dropped = new System.Collections.Generic.List<int>();
-            foreach (Item piece in GameManager.Ins.ItemUIDMaps.Values)
-            {
-                dropped.Add(piece.gameItemInfo.ID);
-            }
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) == null && At(884) == null && OnBoard().Count == pieces - 1 + rolled.Length), "the chest never opened");
+            var dropped = OnBoard().ConvertAll(piece => piece.gameItemInfo.ID);
             foreach (int id in rolled)
             {
                 Assert.True(dropped.Remove(id), id + " never dropped");
@@ -175,7 +178,23 @@ namespace GameClient.Tests
 
             Restart();
             Assert.Null(At(884));
-            Assert.Equal(pieces - 1 + rolled.Length, GameManager.Ins.ItemUIDMaps.Count);
+            Assert.Equal(pieces - 1 + rolled.Length, OnBoard().Count);
+        }
+
+        /// <summary>The pieces on the board's cells. (GameManager.ItemUIDMaps is no count of them: an opened box leaves
+        /// its UID there, on the pooled object that its first dropped piece reuses, until the next start.)</summary>
+        static System.Collections.Generic.List<Item> OnBoard()
+        {
+            var list = new System.Collections.Generic.List<Item>();
+            foreach (GridItem grid in GameManager.Ins.AllGridItems)
+            {
+                Item piece = grid.gridInfo.CurrentItem;
+                if (piece != null && !list.Contains(piece))
+                {
+                    list.Add(piece);
+                }
+            }
+            return list;
         }
 
         // Job 1, collecting: a coin above level 1 (a chest or a chop drops one; put on the board here, as the drops are

@@ -160,6 +160,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) != null), "the chest's rewards never showed");
             // Reward 1 of the Rewards table: a coin, a bigger coin, a wood.
             Assert.Equal(3, TouchScreen.Find(BoxDialog + "/Content").transform.childCount);
+            Assert.Equal("Coin_2", TouchScreen.Find(BoxDialog + "/Content/RewardItem(Clone)#1/Icon").GetComponent<Image>().sprite.name);
             Tap(BoxDialog + "/Btn_Close");
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) == null), "the chest's rewards never closed");
             Assert.Same(box, At(884));
@@ -307,8 +308,8 @@ namespace GameClient.Tests
 
         static readonly string[] Progress = { "Canvas/ModTask/TaskDoneDialog(Clone)/btnContinue", "Canvas/ModMenu/LevelUpgradeDialog(Clone)/BtnContinue", "Canvas/ModTask/NewTaskDialog(Clone)/Mask" };
 
-        // Job 3: a stump's last chop runs on a timer; the stump tapped while it runs offers to finish it for diamonds,
-        // and that spends them and ends the chop at once. Kept after a restart.
+        // Job 3: a stump's last chop runs on a timer; the stump tapped while it runs offers to finish it for diamonds;
+        // short of them it opens the diamond shop, else it spends them and ends the chop at once. Kept after a restart.
         [Fact]
         public void Job3_FinishesTheLastChopWithDiamonds()
         {
@@ -337,6 +338,18 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(SpeedWindow) != null), "no speed-up offered");
             int diamonds = Client.Ins.Player.Diamond;
             int cost = int.Parse(TouchScreen.Find(SpeedWindow + "/Text_Diamond").GetComponent<Text>().text);
+
+            // Short of diamonds, the button opens the diamond shop and the chop goes on.
+            var held = Client.Ins.Item.FindItemByType(ItemType.Diamond);
+            held.ChangeAmount(cost - 1 - diamonds);
+            Tap(SpeedWindow + "/NormalSpeedUp/BtnDiamond");
+            Assert.True(StartWorld.Wait(() => DiamondShopDialog.Ins != null), "too few diamonds: no diamond shop");
+            Assert.True(stump.goods.goodsInfo.IsChopping);
+            Assert.Equal(cost - 1, Client.Ins.Player.Diamond);
+            Tap("Canvas/ModMenu/DiamondShopDialog(Clone)/BtnClose");
+            Assert.True(StartWorld.Wait(() => DiamondShopDialog.Ins == null), "the diamond shop never closed");
+            held.ChangeAmount(diamonds - cost + 1);
+
             Tap(SpeedWindow + "/NormalSpeedUp/BtnDiamond");
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(SpeedWindow) == null && !stump.goods.goodsInfo.IsChopping), "the chop never finished");
             Assert.Equal(diamonds - cost, Client.Ins.Player.Diamond);

@@ -1,6 +1,7 @@
 // Stand-in for the player's hands and eyes on the device (the host's part, not rebuilt): the start's commands,
-// one a line, each run between two frames: `screen [PATH]`, `tap PATH`, `drag PATH PATH`, `type PATH TEXT`,
-// `wait N`, `quit`. The touches and the screen are the engine stand-in's (UnityEngine/Core/TouchScreen.cs).
+// one a line, each run between two frames: `screen [PATH]`, `tap PATH`, `hold PATH` (the finger stays down),
+// `lift`, `drag PATH PATH`, `type PATH TEXT`, `wait N`, `quit`. The touches and the screen are the engine
+// stand-in's (UnityEngine/Core/TouchScreen.cs).
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,7 +10,7 @@ namespace Start
 {
     public static class Commands
     {
-        const string Usage = "commands: screen [PATH], tap PATH, drag PATH PATH, type PATH TEXT, wait N, quit";
+        const string Usage = "commands: screen [PATH], tap PATH, hold PATH, lift, drag PATH PATH, type PATH TEXT, wait N, quit";
 
         /// <summary>Runs one command, writing what it shows; returns the frames to run before the next command.</summary>
         public static int Run(string line, TextWriter output)
@@ -29,6 +30,12 @@ namespace Start
                     return 0;
                 case "tap":
                     if ((go = Find(rest, output)) != null) TouchScreen.Tap(go);
+                    return 0;
+                case "hold":
+                    if ((go = Find(rest, output)) != null) TouchScreen.Hold(go);
+                    return 0;
+                case "lift":
+                    TouchScreen.Lift();
                     return 0;
                 case "drag":
                     // Names may hold spaces: the split where both sides are objects.

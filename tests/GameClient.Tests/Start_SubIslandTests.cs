@@ -394,10 +394,9 @@ namespace GameClient.Tests
             Assert.Equal(stamina - 5, Client.Ins.SubPlayer.GetStamina());
             Assert.True(StartWorld.Pump(() => Client.Ins.SubFishing.FishingStarted, 200), "the fish never bit");
 
-            // The player's finger holds the reel button while the float is under the safe zone's middle, and lets go
-            // above it, until the catch ends.
+            // The player's finger holds the reel button (the start's `hold`, then `lift`) while the float is under the
+            // safe zone's middle, and lifts above it, until the catch ends.
             var reel = TouchScreen.Find(dialog + "fishBtnObj/fishBtn");
-            var finger = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
             bool held = false;
             Assert.True(StartWorld.Pump(() =>
             {
@@ -408,11 +407,11 @@ namespace GameClient.Tests
                     held = low;
                     if (held)
                     {
-                        UnityEngine.EventSystems.ExecuteEvents.Execute(reel, finger, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+                        TouchScreen.Hold(reel);
                     }
                     else
                     {
-                        UnityEngine.EventSystems.ExecuteEvents.Execute(reel, finger, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+                        TouchScreen.Lift();
                     }
                 }
                 return !Client.Ins.SubFishing.FishingStarted;

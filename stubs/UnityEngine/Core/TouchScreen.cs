@@ -1,11 +1,11 @@
 // Stand-in for the device's touch screen and keyboard (the Unity player's part, not rebuilt): the host hands it
-// a player's finger and typing - tap an object, drag one object onto another, type into a field - and it plays
-// them over the next frames as Unity delivers them: Input's pointer (position, button down/held/up), the event
-// system's pointer events to the first handler up from the touched object, and EasyTouch's gestures with the
-// touched object picked. A world object is touched at its screen point through the main camera, a UI object at
-// its rect's centre. Describe() tells what the screen shows: the active objects by path, with their text, sprite
-// and control state. A path is object names from a scene root joined by '/'; "Name#N" is the N-th (from 0) of
-// the active siblings of that name.
+// a player's finger and typing - tap an object, hold a finger on one and lift it, drag one object onto another,
+// type into a field - and it plays them over the next frames as Unity delivers them: Input's pointer (position,
+// button down/held/up), the event system's pointer events to the first handler up from the touched object, and
+// EasyTouch's gestures with the touched object picked. A world object is touched at its screen point through the
+// main camera, a UI object at its rect's centre. Describe() tells what the screen shows: the active objects by
+// path, with their text, sprite and control state. A path is object names from a scene root joined by '/';
+// "Name#N" is the N-th (from 0) of the active siblings of that name.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,6 +23,8 @@ namespace UnityEngine
         static readonly Queue<Action> s_Steps = new Queue<Action>();
         internal static bool s_Held, s_Down, s_Up;
         static GameObject s_Touched;
+        static GameObject s_HoldTarget, s_HoldPress;
+        static PointerEventData s_HoldData;
 
         /// <summary>Touches are still being played.</summary>
         public static bool Busy { get { return s_Steps.Count > 0; } }
@@ -64,6 +66,38 @@ namespace UnityEngine
                 Gesture(EasyTouch.EvtType.On_SimpleTap, target, Vector2.zero);
             });
             s_Steps.Enqueue(() => Gesture(EasyTouch.EvtType.On_TouchUp, target, Vector2.zero));
+        }
+
+        /// <summary>A finger put down on the object and left there until Lift (e.g. on a button that acts while pressed):
+        /// down, EasyTouch's touch start.</summary>
+        public static void Hold(GameObject target)
+        {
+            Vector2 at = ScreenPoint(target);
+            s_Steps.Enqueue(() =>
+            {
+                s_HoldData = Press(target, at);
+                s_HoldTarget = target;
+                s_HoldPress = ExecuteEvents.ExecuteHierarchy(target, s_HoldData, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+                Gesture(EasyTouch.EvtType.On_TouchStart, target, Vector2.zero);
+            });
+        }
+
+        /// <summary>The finger that Hold put down lifted: up and click, EasyTouch's touch up.</summary>
+        public static void Lift()
+        {
+            s_Steps.Enqueue(() =>
+            {
+                if (s_HoldTarget == null) return;
+                Release();
+                ExecuteEvents.Execute(s_HoldPress, s_HoldData, ExecuteEvents.pointerUpHandler);
+                if (s_HoldPress != null && s_HoldPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(s_HoldTarget))
+                {
+                    ExecuteEvents.Execute(s_HoldPress, s_HoldData, ExecuteEvents.pointerClickHandler);
+                }
+                Gesture(EasyTouch.EvtType.On_TouchUp, s_HoldTarget, Vector2.zero);
+                s_HoldTarget = s_HoldPress = null;
+                s_HoldData = null;
+            });
         }
 
         /// <summary>Press on one object, move over a few frames to the other's screen point (begin drag, drag,

@@ -53,7 +53,7 @@ namespace GameClient.Tests
             var box = At(884);
             Assert.Equal(MergeForestItemType.FreeBox, box.gameItemInfo.Type);
             int[] pool = { 100101, 100102, 830101 };
-            int before = Count(pool), rolled = box.goods.goodsInfo.RewardsArr.Length;
+            int before = Count(pool), chests = Count(140301), rolled = box.goods.goodsInfo.RewardsArr.Length;
             Assert.InRange(rolled, 2, 3);
 
             Tap(box);
@@ -61,7 +61,7 @@ namespace GameClient.Tests
             BoxRewardDialog.Ins.ClickOnConfirm();
             TestClient.Pump(() => At(884) == null || At(884).gameItemInfo.ID != 140301);
             Assert.Equal(before + rolled, Count(pool));
-            Assert.Equal(0, Count(140301));
+            Assert.Equal(chests - 1, Count(140301));
         }
 
         [Fact]

@@ -198,9 +198,10 @@ namespace GameClient.Tests
             return list;
         }
 
-        // Job 1, collecting: a coin above level 1 (a chest or a chop drops one; put on the board here, as the drops are
-        // random) tapped shows what it gives, and that tip tapped adds its coins and frees the cell; a level 1 coin
-        // is not collected. Kept after a restart.
+        // Job 1, collecting: a coin above level 1 tapped shows what it gives, and that tip tapped adds its coins and frees
+        // the cell; a level 1 coin is not collected. Kept after a restart. The coin is put on the board here: the shipped
+        // board has two level 1 coins, and the chest and the stumps drop coins by draw only (Rewards library 1: Coin_1
+        // 50, Coin_2 30, Wood_1 20), so no path of play gives one every time.
         [Fact]
         public void Job1_TapCollectsACoin()
         {

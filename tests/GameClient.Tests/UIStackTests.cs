@@ -98,7 +98,7 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void Back_KeepsTheInstanceInThePoolForTheNextOpen()
+        public void Back_DestroysTheInstance_TheNextOpenIsAFreshOne()
         {
             var first = System.Linq.Enumerable.First(Lock()).gameObject;
             _stack.Back();
@@ -106,9 +106,10 @@ namespace GameClient.Tests
 
             var second = System.Linq.Enumerable.First(Lock()).gameObject;
 
-            Assert.Same(first, second);
+            Assert.NotSame(first, second);
             Assert.True(second.activeSelf);
             Assert.Same(_stack.transform, second.transform.parent);
+            TestClient.Pump(() => first == null);
         }
     }
 }

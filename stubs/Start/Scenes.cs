@@ -73,6 +73,8 @@ namespace Start
                 manager.itemPrefab11 = Resources.Load<GameObject>("Scenes/TileScene/Item11");
                 manager.itemPrefab22 = Resources.Load<GameObject>("Scenes/TileScene/Item22");
                 manager.itemPrefabHuman = Resources.Load<GameObject>("Scenes/TileScene/ItemHuman");
+                // The floaters' bubble.
+                manager.FlotateBubblePrefab = Resources.Load<GameObject>("Scenes/TileScene/FlotageGoodsBubble");
                 // The main camera over the first area (cells 682-941, where a new player's pieces lie), the one the
                 // board code sees the board through.
                 GameObject view = EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");

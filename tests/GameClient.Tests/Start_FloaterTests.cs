@@ -1,0 +1,60 @@
+using System;
+using System.Linq;
+using Game;
+using GameClient;
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>Job 9: from level 6 bubbles drift over the board after a start (none below it); a tap on one drops
+    /// the crop it carries on the board. Kept after a restart.</summary>
+    public class Start_FloaterTests : IDisposable
+    {
+        static FlotageGoodsBubble[] Bubbles => UnityEngine.Object.FindObjectsOfType<FlotageGoodsBubble>();
+
+        static int Crops => GameManager.Ins.AllGridItems.Count(g => g.gridInfo.CurrentItem != null && g.gridInfo.CurrentItem.gameItemInfo.Type == MergeForestItemType.CropCandy);
+
+        /// <summary>The exp of merges until the level is reached, each level-up's dialog closed as the player closes it.</summary>
+        static void Reach(int level)
+        {
+            while (Client.Ins.Experience.NowLevel < level)
+            {
+                int now = Client.Ins.Experience.NowLevel;
+                Client.Ins.Experience.ExpFly(Client.Ins.Experience.NextLevelExp(), MainDialogTransform);
+                Assert.True(IslandStart.Shows(() => Client.Ins.Experience.NowLevel > now && UI.ModMenu.Ins.Pages.Peek().Count == 1 && Client.Ins.DialogQueue.queueCount == 0), "no level " + (now + 1));
+            }
+        }
+
+        static Transform MainDialogTransform => UI.MainDialog.Ins.transform;
+
+        [Fact]
+        public void FromLevelSixABubbleTappedDropsItsCrop()
+        {
+            LandmarkStart.BootPastTutorial();
+            Reach(5);
+            IslandStart.Restart();
+            // Below level 6 no bubble comes.
+            StartWorld.Pump(() => Bubbles.Length > 0, 2400);
+            Assert.Empty(Bubbles);
+
+            Reach(6);
+            IslandStart.Restart();
+            Assert.True(StartWorld.Wait(() => Bubbles.Any(b => b.gameObject.activeInHierarchy)), "no bubble came");
+            var bubble = Bubbles.First(b => b.gameObject.activeInHierarchy);
+            int crops = Crops;
+            LandmarkStart.Tap(bubble.BobbleImage.gameObject, () => Crops == crops + 1, "the bubble's crop never dropped");
+            Assert.Equal(1, Client.Ins.Flotage.CommonStarGotCount);
+
+            Client.Ins.SaveLocalGameData(true);
+            IslandStart.Restart();
+            Assert.Equal(crops + 1, Crops);
+            Assert.Equal(1, Client.Ins.Flotage.CommonStarGotCount);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+}

@@ -86,7 +86,8 @@ namespace Start
                 Object.DestroyImmediate(manager.gameCamera.gameObject);
                 follow.mainCamera = manager.gameCamera = camera;
                 EngineHost.Build("InputManager", "InputManager");
-                EngineHost.Build("FloaterManager", "FloaterManager");
+                // The floaters' stars.
+                EngineHost.Build("FloaterManager", "FloaterManager", "PrefabColorfulStar = Scenes/TileScene/ColorfulStar", "PrefabOptionalStar = Scenes/TileScene/OptionalStar");
                 EngineHost.Build("MapLockCondManager", "Game.MapLockCondManager");
                 BuildMap();
                 Spawn("Scenes/TileScene/HomeTileManager", null);

@@ -7,13 +7,17 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 9: from level 6 bubbles drift over the board after a start (none below it); a tap on one drops
-    /// the crop it carries on the board. Kept after a restart.</summary>
+    /// <summary>Job 9: from level 6 bubbles and a colourful star drift over the board after a start (none below it); a
+    /// tap on the star drops a decoration box, on a bubble the crop it carries. Kept after a restart.</summary>
     public class Start_FloaterTests : IDisposable
     {
         static FlotageGoodsBubble[] Bubbles => UnityEngine.Object.FindObjectsOfType<FlotageGoodsBubble>();
 
-        static int Crops => GameManager.Ins.AllGridItems.Count(g => g.gridInfo.CurrentItem != null && g.gridInfo.CurrentItem.gameItemInfo.Type == MergeForestItemType.CropCandy);
+        static int Pieces(MergeForestItemType type) => GameManager.Ins.AllGridItems.Count(g => g.gridInfo.CurrentItem != null && g.gridInfo.CurrentItem.gameItemInfo.Type == type);
+
+        static int Crops => Pieces(MergeForestItemType.CropCandy) + Pieces(MergeForestItemType.CropWheat) + Pieces(MergeForestItemType.CropStrawberry);
+
+        static int Boxes => Pieces(MergeForestItemType.BoxAdornmentNormal);
 
         /// <summary>The exp of merges until the level is reached, each level-up's dialog closed as the player closes it.</summary>
         static void Reach(int level)
@@ -40,6 +44,11 @@ namespace GameClient.Tests
 
             Reach(6);
             IslandStart.Restart();
+            var star = UnityEngine.Object.FindObjectsOfType<ColorfulStar>().Single(s => s.gameObject.activeInHierarchy);
+            int boxes = Boxes;
+            LandmarkStart.Tap(star.BobbleImage.gameObject, () => Boxes == boxes + 1, "the star's box never dropped");
+            Assert.Equal(1, Client.Ins.Flotage.ColorfulStarGotCount);
+
             Assert.True(StartWorld.Wait(() => Bubbles.Any(b => b.gameObject.activeInHierarchy)), "no bubble came");
             var bubble = Bubbles.First(b => b.gameObject.activeInHierarchy);
             int crops = Crops;
@@ -49,6 +58,7 @@ namespace GameClient.Tests
             Client.Ins.SaveLocalGameData(true);
             IslandStart.Restart();
             Assert.Equal(crops + 1, Crops);
+            Assert.Equal(boxes + 1, Boxes);
             Assert.Equal(1, Client.Ins.Flotage.CommonStarGotCount);
         }
 

@@ -8,7 +8,8 @@ using Xunit;
 namespace GameClient.Tests
 {
     /// <summary>Job 9: from level 6 bubbles and a colourful star drift over the board after a start (none below it); a
-    /// tap on the star drops a decoration box, on a bubble the crop it carries. Kept after a restart.</summary>
+    /// tap on the star drops a decoration box, on a bubble the crop it carries.
+    /// Kept after a restart.</summary>
     public class Start_FloaterTests : IDisposable
     {
         static FlotageGoodsBubble[] Bubbles => UnityEngine.Object.FindObjectsOfType<FlotageGoodsBubble>();
@@ -30,6 +31,21 @@ namespace GameClient.Tests
             }
         }
 
+        /// <summary>A floater that is still there a frame after it was seen: one that starts past its end point leaves at
+        /// once (the board's stand-in lies right of the floaters' end points), and the player taps one that drifts.</summary>
+        static T Drifting<T>(Func<T[]> all) where T : Component
+        {
+            T seen = null;
+            Assert.True(StartWorld.Wait(() =>
+            {
+                T now = all().FirstOrDefault(f => f.gameObject.activeInHierarchy);
+                bool drifting = now != null && now == seen;
+                seen = now;
+                return drifting;
+            }), "no " + typeof(T).Name + " came");
+            return seen;
+        }
+
         static Transform MainDialogTransform => UI.MainDialog.Ins.transform;
 
         [Fact]
@@ -44,13 +60,12 @@ namespace GameClient.Tests
 
             Reach(6);
             IslandStart.Restart();
-            var star = UnityEngine.Object.FindObjectsOfType<ColorfulStar>().Single(s => s.gameObject.activeInHierarchy);
+            ColorfulStar star = Drifting(UnityEngine.Object.FindObjectsOfType<ColorfulStar>);
             int boxes = Boxes;
             LandmarkStart.Tap(star.BobbleImage.gameObject, () => Boxes == boxes + 1, "the star's box never dropped");
             Assert.Equal(1, Client.Ins.Flotage.ColorfulStarGotCount);
 
-            Assert.True(StartWorld.Wait(() => Bubbles.Any(b => b.gameObject.activeInHierarchy)), "no bubble came");
-            var bubble = Bubbles.First(b => b.gameObject.activeInHierarchy);
+            FlotageGoodsBubble bubble = Drifting(() => Bubbles);
             int crops = Crops;
             LandmarkStart.Tap(bubble.BobbleImage.gameObject, () => Crops == crops + 1, "the bubble's crop never dropped");
             Assert.Equal(1, Client.Ins.Flotage.CommonStarGotCount);
@@ -60,6 +75,7 @@ namespace GameClient.Tests
             Assert.Equal(crops + 1, Crops);
             Assert.Equal(boxes + 1, Boxes);
             Assert.Equal(1, Client.Ins.Flotage.CommonStarGotCount);
+
         }
 
         public void Dispose()

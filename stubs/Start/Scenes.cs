@@ -41,7 +41,8 @@ namespace Start
                 EngineHost.Build("HotUpdate", "GameClient.HotUpdate");
                 // The four dialog stacks, later ones drawn over earlier ones.
                 // ModMenu's loading cover is not one of its children: the board takes taps only while MainDialog is its one child.
-                Child(canvas, "ModMenu", "UI.ModMenu", "goLoading = null");
+                // ModMenu stands where the island guides' paths find its dialogs: Canvas/GameArea/SafeArea/Menu/Group.
+                Child(Child(Child(Child(canvas, "GameArea"), "SafeArea"), "Menu"), "Group", "UI.ModMenu", "goLoading = null");
                 Child(canvas, "ModTask", "ModTask");
                 Child(canvas, "ModJumpGuide", "UI.ModJumpGuide");
                 Child(canvas, "ModTip", "UI.ModTip");
@@ -234,9 +235,11 @@ namespace Start
             return go;
         }
 
-        static void Child(GameObject parent, string name, params string[] componentTypes)
+        static GameObject Child(GameObject parent, string name, params string[] componentTypes)
         {
-            EngineHost.Build(name, componentTypes).transform.SetParent(parent.transform, false);
+            GameObject child = EngineHost.Build(name, componentTypes);
+            child.transform.SetParent(parent.transform, false);
+            return child;
         }
     }
 }

@@ -46,7 +46,7 @@ namespace GameClient.Tests
 
             gift.GetType().GetMethod("OnClick", System.Type.EmptyTypes).Invoke(gift, null);
             Component dialog = null;
-            TestClient.Pump(() => (dialog = Named(TouchScreen.Find("Canvas/ModMenu/MergeGiftPackDialog(Clone)"), "MergeGiftPackDialog")) != null);
+            TestClient.Pump(() => (dialog = Named(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/MergeGiftPackDialog(Clone)"), "MergeGiftPackDialog")) != null);
             Assert.True(Field<GameObject>(dialog, "ObjBtnVideo").activeSelf);
             Assert.False(Field<GameObject>(dialog, "ObjBtnBuy").activeSelf);
 

@@ -139,12 +139,12 @@ namespace GameClient.Tests
         {
             StartWorld.Boot();
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
-            const string button = "Canvas/ModMenu/MainDialog(Clone)/diamond/Dimonds";
+            const string button = "Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/diamond/Dimonds";
             Assert.Contains(button + "  [button]", Run("screen"));
 
             Run("tap " + button);
             Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && XUI.SingleUiBehaviour<DiamondShopDialog>.Ins != null), "no shop opened");
-            Assert.Contains("\n  Canvas/ModMenu/DiamondShopDialog(Clone)\n", Run("screen Canvas/ModMenu"));
+            Assert.Contains("\n  Canvas/GameArea/SafeArea/Menu/Group/DiamondShopDialog(Clone)\n", Run("screen Canvas/GameArea/SafeArea/Menu/Group"));
         }
 
         static string Run(string command)

@@ -9,7 +9,7 @@ namespace GameClient.Tests
     /// <summary>Jobs 44-50 from the start: the activity panel and its tabs, the events' dialogs.</summary>
     public class Start_ActivityTests : IDisposable
     {
-        const string Dialog = "Canvas/ModMenu/ActivityDialog(Clone)";
+        const string Dialog = "Canvas/GameArea/SafeArea/Menu/Group/ActivityDialog(Clone)";
 
         // Job 44: the main screen's activity button opens the panel on the weekly calendar; the beginner
         // tasks (opened by the tutorial) have their tab and a bar across the week, whose tap chooses their page.
@@ -19,7 +19,7 @@ namespace GameClient.Tests
             Start_PacksTests.BootPastTutorial();
             // Guide6 opens the beginner tasks.
             Client.Ins.Tasks.UnlockNewbieTask();
-            Start_PacksTests.Tap("Canvas/ModMenu/MainDialog(Clone)/activity");
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity");
             Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null && ActivityDialog.Ins.GetCurTab() == ActivityType.Calendar), "the activity panel never showed");
             Assert.Null(TouchScreen.Find(Dialog + "/Pages/NewbieTask"));
             // The beginner tasks last: their bar runs across the whole week.
@@ -43,13 +43,13 @@ namespace GameClient.Tests
         {
             Start_PacksTests.BootPastTutorial();
             Client.Ins.Tasks.UnlockNewbieTask();
-            Start_PacksTests.Tap("Canvas/ModMenu/MainDialog(Clone)/coin/coins");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find("Canvas/ModMenu/CoinShopDialog(Clone)/CreatePos/CoinShopItem(Clone)#0/Button_Buy") != null), "no coin shop");
-            Start_PacksTests.Tap("Canvas/ModMenu/CoinShopDialog(Clone)/CreatePos/CoinShopItem(Clone)#0/Button_Buy");
-            Start_PacksTests.Tap("Canvas/ModMenu/CoinShopDialog(Clone)/Button_Close");
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/coin/coins");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/CoinShopDialog(Clone)/CreatePos/CoinShopItem(Clone)#0/Button_Buy") != null), "no coin shop");
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/CoinShopDialog(Clone)/CreatePos/CoinShopItem(Clone)#0/Button_Buy");
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/CoinShopDialog(Clone)/Button_Close");
             Assert.True(StartWorld.Pump(() => CoinShopDialog.Ins == null), "the coin shop never closed");
 
-            Start_PacksTests.Tap("Canvas/ModMenu/MainDialog(Clone)/activity");
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity");
             Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null), "the activity panel never showed");
             Start_PacksTests.Tap(Dialog + "/Tabs/NewbieTask");
             const string page = Dialog + "/Pages/NewbieTask/";
@@ -72,7 +72,7 @@ namespace GameClient.Tests
             StartWorld.Boot(install);
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
             Start_PacksTests.EndGuides();
-            Start_PacksTests.Tap("Canvas/ModMenu/MainDialog(Clone)/activity");
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity");
             Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null), "the activity panel never showed again");
             Start_PacksTests.Tap(Dialog + "/Tabs/NewbieTask");
             Assert.Equal("1/2", TouchScreen.Find(page + "progressText").GetComponent<UnityEngine.UI.Text>().text);

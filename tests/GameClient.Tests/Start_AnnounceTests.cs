@@ -9,7 +9,7 @@ namespace GameClient.Tests
     /// <summary>Job 50 from the start: the hot-fix announcements, previews and feature manual.</summary>
     public class Start_AnnounceTests : IDisposable
     {
-        const string Dialog = "Canvas/ModMenu/AnnounceDialog(Clone)";
+        const string Dialog = "Canvas/GameArea/SafeArea/Menu/Group/AnnounceDialog(Clone)";
 
         // Job 50: the main screen's next-feature button opens the previews: the daily tasks' card waits for level 5
         // (its reward only shown); the news tab's version reward is taken once (diamonds); the manual's main page
@@ -18,7 +18,7 @@ namespace GameClient.Tests
         public void Job50_Announce_PreviewNewsRewardManual()
         {
             Start_PacksTests.BootPastTutorial();
-            Start_PacksTests.Tap("Canvas/ModMenu/MainDialog(Clone)/PrefabPreviewLock");
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/PrefabPreviewLock");
             Assert.True(StartWorld.Pump(() => TouchScreen.Find(Dialog + "/Contents/Preview") != null), "the previews never showed");
             Assert.True(StartWorld.Pump(() => TouchScreen.Find(Dialog + "/Contents/Preview/TransContent/PreviewItem(Clone)/ObjGoalUnComplete") != null), "no preview card");
             Assert.Equal("Reach level 5", TouchScreen.Find(Dialog + "/Contents/Preview/TransContent/PreviewItem(Clone)/TxtGoal").GetComponent<UnityEngine.UI.Text>().text);
@@ -43,7 +43,7 @@ namespace GameClient.Tests
             StartWorld.Boot(install);
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
             Start_PacksTests.EndGuides();
-            Start_PacksTests.Tap("Canvas/ModMenu/MainDialog(Clone)/PrefabPreviewLock");
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/PrefabPreviewLock");
             Assert.True(StartWorld.Pump(() => TouchScreen.Find(Dialog + "/Contents/Preview") != null), "the previews never showed again");
             Start_PacksTests.Tap(Dialog + "/Tabs/Announce");
             Assert.True(StartWorld.Pump(() => TouchScreen.Find(Dialog + "/Contents/Announce/ObjRewardOpen") != null), "the news' reward was not kept");

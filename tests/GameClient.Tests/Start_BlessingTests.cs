@@ -10,7 +10,7 @@ namespace GameClient.Tests
     /// <summary>Job 49 from the start: the gold blessing on the activity calendar.</summary>
     public class Start_BlessingTests : IDisposable
     {
-        const string Dialog = "Canvas/ModMenu/ActivityDialog(Clone)";
+        const string Dialog = "Canvas/GameArea/SafeArea/Menu/Group/ActivityDialog(Clone)";
 
         // Job 49: a player whose beginner tasks are over (set-up: both chests taken, as their last claim leaves
         // them; a completed order is one of the tasks) boots into this week's events. The gold blessing runs
@@ -34,7 +34,7 @@ namespace GameClient.Tests
             Assert.True(Client.Ins.Tasks.IsNewbieTaskEnd());
             var weekend = DateTime.Now.DayOfWeek == DayOfWeek.Saturday || DateTime.Now.DayOfWeek == DayOfWeek.Sunday;
             Assert.Equal(weekend, Client.Ins.Activity.StartCoin);
-            const string coin = "Canvas/ModMenu/GoldCoinDialog(Clone)/";
+            const string coin = "Canvas/GameArea/SafeArea/Menu/Group/GoldCoinDialog(Clone)/";
             if (weekend)
             {
                 // While it runs, the blessing pops up over the main screen once, counting to its end.
@@ -44,7 +44,7 @@ namespace GameClient.Tests
                 Assert.True(StartWorld.Pump(() => GoldCoinDialog.Ins == null), "the gold blessing never closed");
             }
 
-            Start_PacksTests.Tap("Canvas/ModMenu/MainDialog(Clone)/activity");
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity");
             Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null && ActivityDialog.Ins.GetCurTab() == ActivityType.Calendar), "the activity panel never showed");
             // The blessing's row: its bar covers Saturday and Sunday (the week's last two cells).
             var rows = TouchScreen.Find(Dialog + "/Pages/Calendar/Scroll_Item/m_Content").GetComponentsInChildren<CalendarItem>();

@@ -11,7 +11,7 @@ namespace GameClient.Tests
     /// <summary>Jobs 1-9 from the start: the main island's board of a player past the tutorial.</summary>
     public class Start_BoardTests : IDisposable
     {
-        const string Main = "Canvas/ModMenu/MainDialog(Clone)/";
+        const string Main = "Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/";
 
         /// <summary>Boots to the main screen with every guide ended (as the tutorial's last step leaves it), then
         /// starts again, as the player comes back to the board past the tutorial.</summary>
@@ -140,9 +140,9 @@ namespace GameClient.Tests
             Assert.Equal(count, GameManager.Ins.ItemUIDMaps.Count);
         }
 
-        const string EnergyShop = "Canvas/ModMenu/PhysicalShopDialog(Clone)";
+        const string EnergyShop = "Canvas/GameArea/SafeArea/Menu/Group/PhysicalShopDialog(Clone)";
 
-        const string BoxDialog = "Canvas/ModMenu/BoxRewardDialog(Clone)";
+        const string BoxDialog = "Canvas/GameArea/SafeArea/Menu/Group/BoxRewardDialog(Clone)";
 
         // Job 5: the free chest tapped lists what it may give; opened, it leaves the pieces it rolled on the board. Kept
         // after a restart.
@@ -234,7 +234,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
         }
 
-        const string ShovelDialog = "Canvas/ModMenu/ShovelDialog(Clone)";
+        const string ShovelDialog = "Canvas/GameArea/SafeArea/Menu/Group/ShovelDialog(Clone)";
 
         // Job 8: the remove button explains the shovel; the shovel dragged onto a crop (which it can't remove) asks
         // nothing, onto a wood piece asks, and once confirmed the piece is gone. Kept after a restart.
@@ -243,9 +243,9 @@ namespace GameClient.Tests
         {
             BootPastTutorial();
             Tap(Main + "Btn_Shovel");
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find("Canvas/ModMenu/RemoveExplainDialog(Clone)") != null), "the shovel's explanation never showed");
-            Tap("Canvas/ModMenu/RemoveExplainDialog(Clone)/content/BtnOK");
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find("Canvas/ModMenu/RemoveExplainDialog(Clone)") == null), "the explanation never closed");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/RemoveExplainDialog(Clone)") != null), "the shovel's explanation never showed");
+            Tap("Canvas/GameArea/SafeArea/Menu/Group/RemoveExplainDialog(Clone)/content/BtnOK");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/RemoveExplainDialog(Clone)") == null), "the explanation never closed");
 
             Item crop = At(685);
             Shovel(685);
@@ -275,7 +275,7 @@ namespace GameClient.Tests
     /// <summary>Job 4 from the start: crops (a class of its own: board tests in one process saw a later merge miss the HUD).</summary>
     public class Start_BoardCropTests : IDisposable
     {
-        const string CropWindow = "Canvas/ModMenu/SpeedCropWindow(Clone)";
+        const string CropWindow = "Canvas/GameArea/SafeArea/Menu/Group/SpeedCropWindow(Clone)";
 
         // Job 4: a ripe crop tapped drops its fruit until none is left, then grows again; tapped while it grows it shows
         // the time left, and that tip tapped offers to finish the growth for diamonds (free under 30 seconds), which

@@ -9,7 +9,7 @@ namespace GameClient.Tests
     /// <summary>Job 61 from the start (a process of its own: it raises the player's level).</summary>
     public class Start_CustomBundleTests : IDisposable
     {
-        const string Dialog = "Canvas/ModMenu/CustomBundleDialog(Clone)";
+        const string Dialog = "Canvas/GameArea/SafeArea/Menu/Group/CustomBundleDialog(Clone)";
 
         // Job 61: once the discount gift's sale is over, the next start offers the custom bundle: buying with no
         // rewards chosen is refused, three rewards are chosen in the choice dialog, the purchase is refused
@@ -22,8 +22,8 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => Client.Ins.DiscountGift.productInitDone && Client.Ins.DiscountGift.IsUnlocked));
             // As the level-up to 6 does: the first discount gift.
             Client.Ins.DiscountGift.RefreshProduct();
-            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins != null), "the discount gift never showed\n" + TouchScreen.Describe(TouchScreen.Find("Canvas/ModMenu")));
-            Start_PacksTests.Tap("Canvas/ModMenu/DiscountGiftDialog(Clone)/closeBtnImg");
+            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins != null), "the discount gift never showed\n" + TouchScreen.Describe(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group")));
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/DiscountGiftDialog(Clone)/closeBtnImg");
             Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins == null), "the discount gift never closed");
             // A day later: the discount gift's sale is over.
             Client.Ins.DiscountGift.SaleCloseTime = TimeUtil.Timestamp - 1;
@@ -39,7 +39,7 @@ namespace GameClient.Tests
             Assert.Equal(LocalizedUtil.T("SelectPackage_Buy_Tips"), CommonTip.Ins.Content.text.Trim());
 
             Start_PacksTests.Tap(Dialog + "/itemParent/CustomBundleItem(Clone)#0");
-            const string select = "Canvas/ModMenu/CustomBundleSelectDialog(Clone)";
+            const string select = "Canvas/GameArea/SafeArea/Menu/Group/CustomBundleSelectDialog(Clone)";
             Assert.True(StartWorld.Pump(() => TouchScreen.Find(select + "/scroller/Content/cellPrefab(Clone)#2") != null), "the choice never showed");
             Console.WriteLine(TouchScreen.Describe(TouchScreen.Find(select)));
             for (int i = 0; i < 3; i++)

@@ -82,8 +82,8 @@ namespace GameClient.Tests
     /// diamonds, the dish made, sped up with diamonds; kept after a restart.</summary>
     public class Start_OrderTests : IDisposable
     {
-        const string Page = "Canvas/ModMenu/OrderDialog(Clone)/", Buy = "Canvas/ModTip/BuyFoodMaterialDialog(Clone)",
-            SpeedUp = "Canvas/ModMenu/CommonSpeedUpDialog(Clone)";
+        const string Page = "Canvas/GameArea/SafeArea/Menu/Group/OrderDialog(Clone)/", Buy = "Canvas/ModTip/BuyFoodMaterialDialog(Clone)",
+            SpeedUp = "Canvas/GameArea/SafeArea/Menu/Group/CommonSpeedUpDialog(Clone)";
 
         static string Text(string path) => TouchScreen.Find(path).GetComponent<UnityEngine.UI.Text>().text;
 
@@ -93,7 +93,7 @@ namespace GameClient.Tests
             LandmarkStart.BootPastTutorial();
             LandmarkStart.Rebuild();
             while (UI.ModMenu.Ins.Pages.Peek().Count > 1) UI.ModMenu.Ins.Back();
-            LandmarkStart.Tap(TouchScreen.Find("Canvas/ModMenu/MainDialog(Clone)/BtnOrder"), () => UI.OrderDialog.Ins != null, "no order page");
+            LandmarkStart.Tap(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/BtnOrder"), () => UI.OrderDialog.Ins != null, "no order page");
             // Pinocchio's order 1: one candy (none in the bag).
             var cook = Client.Ins.Order.OrderQueue.Single(c => c.CharacterID == 890101);
             Assert.Equal(1, cook.OrderID);

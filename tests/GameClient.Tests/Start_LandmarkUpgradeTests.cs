@@ -28,7 +28,7 @@ namespace GameClient.Tests
             LandmarkStart.Tap(wood.transform.Find("BuildTips(Clone)/NormalBuild").gameObject, () => info.IsBuilding && !InputManager.Ins.IsTouchOnUI, "the wood was never built");
             LandmarkStart.Tap(wood.gameObject, () => UI.SpeedBuildWindow.Ins != null, "no speed-up window");
             long diamonds = IslandStart.Diamonds;
-            LandmarkStart.Tap(TouchScreen.Find("Canvas/ModMenu/SpeedBuildWindow(Clone)/NormalSpeedUp/BtnDiamond"), () => info.IsBuildFinish && !InputManager.Ins.IsTouchOnUI && UI.ModMenu.Ins.Pages.Peek().Count == 1, "the speed-up never finished the wood");
+            LandmarkStart.Tap(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/SpeedBuildWindow(Clone)/NormalSpeedUp/BtnDiamond"), () => info.IsBuildFinish && !InputManager.Ins.IsTouchOnUI && UI.ModMenu.Ins.Pages.Peek().Count == 1, "the speed-up never finished the wood");
             Assert.True(IslandStart.Diamonds < diamonds);
 
             // Built, the wood offers itself to the landmark; put in, the landmark offers its upgrade.

@@ -32,7 +32,7 @@ namespace GameClient.Tests
             // Tapped while repairing, the mine offers to finish it with diamonds.
             LandmarkStart.Tap(Find(Mine), () => MineralSpeedCampDialog.Ins != null, "no speed-up dialog");
             long diamonds = IslandStart.Diamonds;
-            LandmarkStart.Tap(Find("Canvas/ModMenu/MineralSpeedCampDialog(Clone)/Normal/BtnBuy"), () => Info.MineralDepState == MineralDepState.Mining && MineralSpeedCampDialog.Ins == null, "the speed-up never finished the repair");
+            LandmarkStart.Tap(Find("Canvas/GameArea/SafeArea/Menu/Group/MineralSpeedCampDialog(Clone)/Normal/BtnBuy"), () => Info.MineralDepState == MineralDepState.Mining && MineralSpeedCampDialog.Ins == null, "the speed-up never finished the repair");
             Assert.True(IslandStart.Diamonds < diamonds);
 
             // A round of work: its energy, a worker, then the output waits on the mine and drops on a tap.

@@ -66,7 +66,7 @@ namespace GameClient.Tests
             BootPastTutorial();
             Client.Ins.Shop.UnlockMonthCard();
             Assert.True(StartWorld.Pump(() => MonthCardDialog.Ins != null && MonthCardDialog.Ins.main.gameObject.activeSelf), "the month card dialog never showed");
-            const string dialog = "Canvas/ModMenu/MonthCardDialog(Clone)";
+            const string dialog = "Canvas/GameArea/SafeArea/Menu/Group/MonthCardDialog(Clone)";
             BuyRefused(dialog + "/buyBtn2/Buy");
             BuyRefused(dialog + "/buyBtn1/Buy");
             Assert.Empty(Client.Ins.Shop.sMonthCardBuys);
@@ -84,7 +84,7 @@ namespace GameClient.Tests
             int workers = Client.Ins.Worker.GetWorkerNum();
             Client.Ins.Shop.UnlockMonthCard();
             Assert.True(StartWorld.Pump(() => MonthCardDialog.Ins != null && MonthCardDialog.Ins.main.gameObject.activeSelf), "the month card dialog never showed");
-            Tap("Canvas/ModMenu/MonthCardDialog(Clone)/closeBtn");
+            Tap("Canvas/GameArea/SafeArea/Menu/Group/MonthCardDialog(Clone)/closeBtn");
             Assert.True(StartWorld.Pump(() => MonthCardLimitDialog.Ins != null && MonthCardLimitDialog.Ins.Using.activeSelf), "the trial dialog never showed");
             long end = Client.Ins.Shop.bMonthCardTrialEnd;
             Assert.InRange(end - SUtility.Stamp_NowDateTime, 259190, 259200);
@@ -94,7 +94,7 @@ namespace GameClient.Tests
             Tap("Canvas/ModTip/MonthCardLimitDialog(Clone)/Btn_open");
             Assert.True(StartWorld.Pump(() => MonthCardLimitDialog.Ins == null && MonthCardDialog.Ins != null && MonthCardDialog.Ins.main.gameObject.activeSelf), "the cards never showed again");
             Assert.True(MonthCardDialog.Ins.buyBtn2.transform.GetChild(1).gameObject.activeSelf);
-            Tap("Canvas/ModMenu/MonthCardDialog(Clone)/closeBtn");
+            Tap("Canvas/GameArea/SafeArea/Menu/Group/MonthCardDialog(Clone)/closeBtn");
             Assert.True(StartWorld.Pump(() => MonthCardDialog.Ins == null && MonthCardLimitDialog.Ins == null));
             Assert.True(MainDialog.Ins.monthCard.gameObject.activeInHierarchy);
 
@@ -119,7 +119,7 @@ namespace GameClient.Tests
             shop.bMonthCardTrialEnd = SUtility.Stamp_NowDateTime - 1;
             Assert.True(StartWorld.Pump(() => MonthCardCombinationDialog.Ins != null && MonthCardCombinationDialog.Ins.canvasMain.alpha > 0.99f), "the bundle never showed");
             Assert.InRange(shop.CombinationCardEnd - SUtility.Stamp_NowDateTime, 3590, 3600);
-            const string dialog = "Canvas/ModMenu/MonthCardCombinationDialog(Clone)";
+            const string dialog = "Canvas/GameArea/SafeArea/Menu/Group/MonthCardCombinationDialog(Clone)";
             Assert.StartsWith("$9.99", TouchScreen.Find(dialog + "/txtPrice").GetComponent<UnityEngine.UI.Text>().text);
 
             Tap(dialog + "/canvasMain/BtnBuy");

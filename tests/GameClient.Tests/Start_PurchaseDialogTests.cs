@@ -22,7 +22,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => Client.Ins.DiscountGift.productInitDone && Client.Ins.DiscountGift.IsUnlocked));
             Client.Ins.DiscountGift.RefreshProduct();
             Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins != null), "the discount gift never showed");
-            const string dialog = "Canvas/ModMenu/DiscountGiftDialog(Clone)";
+            const string dialog = "Canvas/GameArea/SafeArea/Menu/Group/DiscountGiftDialog(Clone)";
             Assert.Equal("$0.99", TouchScreen.Find(dialog + "/priceText").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal("90%", TouchScreen.Find(dialog + "/discountText").GetComponent<UnityEngine.UI.Text>().text);
             Start_PacksTests.Tap(dialog + "/BtnBuy");
@@ -44,7 +44,7 @@ namespace GameClient.Tests
             Client.Ins.Shop.UnlockFirstCharge();
             Assert.True(StartWorld.Pump(() => MainDialog.Ins.firstCharge.gameObject.activeInHierarchy), "no first-charge icon");
             Start_PacksTests.Tap(MainDialog.Ins.firstCharge.gameObject);
-            const string dialog = "Canvas/ModMenu/FirstChargeDialog(Clone)";
+            const string dialog = "Canvas/GameArea/SafeArea/Menu/Group/FirstChargeDialog(Clone)";
             Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "/btnState/Buy") != null), "the first-charge pack never showed");
             Assert.Equal(2, TouchScreen.Find(dialog + "/layouts#0").transform.childCount);
             Start_PacksTests.BuyRefused(dialog + "/btnState/Buy");
@@ -64,7 +64,7 @@ namespace GameClient.Tests
             Client.Ins.Shop.UnlockFirstCharge();
             Assert.True(StartWorld.Pump(() => MainDialog.Ins.firstCharge.gameObject.activeInHierarchy), "no first-charge icon");
             Start_PacksTests.Tap(MainDialog.Ins.firstCharge.gameObject);
-            const string dialog = "Canvas/ModMenu/FirstChargeDialog(Clone)";
+            const string dialog = "Canvas/GameArea/SafeArea/Menu/Group/FirstChargeDialog(Clone)";
             Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "/btnState/Buy") != null), "the first-charge pack never showed");
             Start_PacksTests.BuyRefused(dialog + "/btnState/Buy");
             lock (GameServer.Store.Lock) Assert.False(GameServer.Store.S.Orders.Values.Last(o => o.Uid == Client.Ins.Player.ID).Paid);
@@ -110,7 +110,7 @@ namespace GameClient.Tests
             lock (GameServer.Store.Lock) GameServer.Store.S.ExchangeCodes[order] = 50;
             int exp = GameServer.Store.Get(Client.Ins.Player.ID).VipExp;
             VIPExchangeDialog.Show();
-            const string dialog = "Canvas/ModMenu/VIPExchangeDialog(Clone)";
+            const string dialog = "Canvas/GameArea/SafeArea/Menu/Group/VIPExchangeDialog(Clone)";
             Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "/getRewardBtn") != null), "the exchange never showed");
             var field = TouchScreen.Find(dialog + "/inputField").GetComponent<UnityEngine.UI.InputField>();
             TouchScreen.Type(field, "GPA.1234");

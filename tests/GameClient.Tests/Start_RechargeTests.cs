@@ -20,7 +20,7 @@ namespace GameClient.Tests
             // Level 6 opens the recharge days.
             shop.CurRechargeIndex = 0;
             shop.RechargeStarTime = SUtility.Stamp_NowDateTime;
-            const string dialog = "Canvas/ModMenu/ContinuousRechargeDialog(Clone)/trContent/";
+            const string dialog = "Canvas/GameArea/SafeArea/Menu/Group/ContinuousRechargeDialog(Clone)/trContent/";
             Assert.True(StartWorld.Pump(() => MainDialog.Ins.goRecharge.activeInHierarchy), "no recharge icon");
             Start_PacksTests.Tap(MainDialog.Ins.goRecharge);
             Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins != null), "the recharge days never showed");
@@ -28,7 +28,7 @@ namespace GameClient.Tests
             Start_PacksTests.Tap(dialog + "ContinuousRechargeItem(Clone)#0/btnGetReward");
             Assert.Equal(LocalizedUtil.T("ContinuousRechargeItem_Free", 3), CommonTip.Ins.Content.text.Trim());
             Assert.Equal(0, shop.CurRechargeIndex);
-            Start_PacksTests.Tap("Canvas/ModMenu/ContinuousRechargeDialog(Clone)/BtnClose");
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/ContinuousRechargeDialog(Clone)/BtnClose");
             Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins == null), "the recharge days never closed");
             var exp = Client.Ins.Experience;
             while (exp.NowLevel < 3)
@@ -50,7 +50,7 @@ namespace GameClient.Tests
             // The claimed card goes; the second is first now.
             Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins.transform.Find("trContent").childCount == 2 && !ContinuousRechargeDialog.Ins.isMoving));
             Start_PacksTests.Tap(dialog + "ContinuousRechargeItem(Clone)#0/btnGetReward");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find("Canvas/ModMenu/ContinuousRechargeTipsDialog(Clone)/goBtnFirst") != null), "the first-charge tip never showed");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/ContinuousRechargeTipsDialog(Clone)/goBtnFirst") != null), "the first-charge tip never showed");
             Assert.Equal(1, shop.CurRechargeIndex);
         }
 

@@ -10,7 +10,7 @@ namespace GameClient.Tests
     /// durations are static).</summary>
     public class Start_SevenDayGiftTests : IDisposable
     {
-        const string Dialog = "Canvas/ModMenu/ActivityDialog(Clone)";
+        const string Dialog = "Canvas/GameArea/SafeArea/Menu/Group/ActivityDialog(Clone)";
 
         // Job 46: level 6 starts the seven-day gift; its main-screen icon opens the gift's tab: the first day's
         // free reward claimed, the premium row refused while the bundle is not bought, the bundle's purchase

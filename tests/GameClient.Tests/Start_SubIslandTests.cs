@@ -10,7 +10,7 @@ namespace GameClient.Tests
     /// <summary>Jobs 63-73 from the start: the side island of a player past the tutorial.</summary>
     public class Start_SubIslandTests : IDisposable
     {
-        const string Menu = "Canvas/ModMenu/";
+        const string Menu = "Canvas/GameArea/SafeArea/Menu/Group/";
 
         /// <summary>A new player (a device of its own) booted to the main screen with the tutorial behind them, and
         /// unless told otherwise the island's guides too (Job73_IslandGuide1LeadsANewPlayer follows guide 1).</summary>

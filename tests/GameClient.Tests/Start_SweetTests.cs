@@ -11,9 +11,9 @@ namespace GameClient.Tests
     /// <summary>Job 47 from the start: the sweet inventor on the activity calendar, its tasks, its bench and book.</summary>
     public class Start_SweetTests : IDisposable
     {
-        const string Dialog = "Canvas/ModMenu/ActivityDialog(Clone)";
+        const string Dialog = "Canvas/GameArea/SafeArea/Menu/Group/ActivityDialog(Clone)";
         const string Page = Dialog + "/Pages/SweetInvention/";
-        const string Bag = "Canvas/ModMenu/SweetBagDialog(Clone)/";
+        const string Bag = "Canvas/GameArea/SafeArea/Menu/Group/SweetBagDialog(Clone)/";
 
         // Job 47: in the server's sweet week, its calendar bar chooses its page; an unfinished task's chest only shows
         // a hint, the login task's gives sugar and milk. On the bench milk dragged onto sugar makes the sweet, which the
@@ -23,7 +23,7 @@ namespace GameClient.Tests
         public void Job47_SweetInventor_TaskItemsCombineIntoTheSweet_KeptAndGiven()
         {
             BootIntoTheSweetWeek();
-            Start_PacksTests.Tap("Canvas/ModMenu/MainDialog(Clone)/activity");
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity");
             Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null && ActivityDialog.Ins.GetCurTab() == ActivityType.Calendar), "the activity panel never showed");
             var bar = TouchScreen.Find(Dialog + "/Pages/Calendar/Scroll_Item/m_Content").GetComponentsInChildren<CalendarItem>()
                 .Single(r => r.TransName.Find("CalendarName_SweetInvention(Clone)") != null);
@@ -62,7 +62,7 @@ namespace GameClient.Tests
             Restart();
             Assert.True(StartWorld.Pump(() => Client.Ins.SweetInvention.BagMap.Count > 0), "the bench never came back");
             Assert.Equal(made.Gird, Client.Ins.SweetInvention.GetItemBagList(true).Single(b => b.ID == 4).Gird);
-            Start_PacksTests.Tap("Canvas/ModMenu/MainDialog(Clone)/activity");
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity");
             Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null), "the activity panel never showed again");
             Start_PacksTests.Tap(Dialog + "/Tabs/SweetInvention");
             Assert.NotNull(TouchScreen.Find(Page + "TaskScroll/Content/SweetTaskItem(Clone)#0/RewardGot"));
@@ -85,7 +85,7 @@ namespace GameClient.Tests
                 mia.Friends.Add(me.Id);
             }
             Start_PacksTests.Tap(Page + "BtnHelp");
-            const string wish = "Canvas/ModMenu/SweetHelpDialog(Clone)/FriendPanel/FriendScroll/Content/cellPrefab(Clone)";
+            const string wish = "Canvas/GameArea/SafeArea/Menu/Group/SweetHelpDialog(Clone)/FriendPanel/FriendScroll/Content/cellPrefab(Clone)";
             Assert.True(StartWorld.Pump(() => TouchScreen.Find(wish + "/WantItems#1") != null), "no friend's wish");
             Assert.Equal("Mia", Text(wish + "/TxtName"));
             Start_PacksTests.Tap(wish + "/WantItems#1");
@@ -98,7 +98,7 @@ namespace GameClient.Tests
                 var given = GameServer.Store.S.Sweet.Single(kv => kv.Key.EndsWith(":" + mia.Id)).Value.Received.Single();
                 Assert.Equal(new[] { me.Id, 4 }, new[] { given.From, given.ItemId });
             }
-            Start_PacksTests.Tap("Canvas/ModMenu/SweetHelpDialog(Clone)/BtnClose");
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/SweetHelpDialog(Clone)/BtnClose");
             Assert.True(StartWorld.Pump(() => SweetHelpDialog.Ins == null), "the help never closed");
 
             // The given sweet stays gone after a restart.
@@ -120,11 +120,11 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => ActivityModule.ActivityDurationDict.ContainsKey(ActivityType.SweetInvention)), "the sweet week never opened");
             // From level 6 the continuous recharge greets the player once.
             Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins != null), "no continuous recharge at level 8");
-            Start_PacksTests.Tap("Canvas/ModMenu/ContinuousRechargeDialog(Clone)/BtnClose");
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/ContinuousRechargeDialog(Clone)/BtnClose");
             Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins == null), "the continuous recharge never closed");
             // ... and the discount gift.
             Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins != null), "no discount gift at level 8");
-            Start_PacksTests.Tap("Canvas/ModMenu/DiscountGiftDialog(Clone)/closeBtnImg");
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/DiscountGiftDialog(Clone)/closeBtnImg");
             Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins == null), "the discount gift never closed");
         }
 
@@ -139,7 +139,7 @@ namespace GameClient.Tests
         {
             Assert.True(StartWorld.Pump(() => SweetOpenNewItemDialog.Ins != null), "no find shown");
             var shown = SweetOpenNewItemDialog.Ins;
-            Start_PacksTests.Tap("Canvas/ModMenu/GetSweetDialog(Clone)/Main");
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/GetSweetDialog(Clone)/Main");
             Assert.True(StartWorld.Pump(() => SweetOpenNewItemDialog.Ins != shown), "the find never closed");
         }
 

@@ -12,7 +12,7 @@ namespace GameClient.Tests
     /// Kept after a restart.</summary>
     public class Start_VipAreaTests : IDisposable
     {
-        const string Dialog = "Canvas/ModMenu/VipAreaLockDialog(Clone)/";
+        const string Dialog = "Canvas/GameArea/SafeArea/Menu/Group/VipAreaLockDialog(Clone)/";
 
         static MergeForestGameModule Forest => Client.Ins.MergeForest;
 
@@ -44,13 +44,13 @@ namespace GameClient.Tests
             Tap(TouchScreen.Find(Dialog + "Btn_RightUpper"), () => VipAreaHadItemsDialog.Ins != null, "no list of the area's pieces");
             var rows = VipAreaHadItemsDialog.Ins.content.GetComponentsInChildren<VipSmallItems>();
             Assert.Equal(new[] { "3", "2", "1" }, rows.Select(r => r.itemCount.text).ToArray());
-            Tap(TouchScreen.Find("Canvas/ModMenu/VipAreaHadItemsDialog(Clone)/BtnClose"), () => VipAreaHadItemsDialog.Ins == null, "the list never closed");
+            Tap(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/VipAreaHadItemsDialog(Clone)/BtnClose"), () => VipAreaHadItemsDialog.Ins == null, "the list never closed");
 
             // Too few diamonds: the diamond shop, the area still under its cloud.
             long diamonds = IslandStart.Diamonds;
             Assert.True(diamonds < 768);
             Tap(TouchScreen.Find(Dialog + "_btnDiamond"), () => DiamondShopDialog.Ins != null, "too few diamonds: no diamond shop");
-            Tap(TouchScreen.Find("Canvas/ModMenu/DiamondShopDialog(Clone)/BtnClose"), () => DiamondShopDialog.Ins == null, "the diamond shop never closed");
+            Tap(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/DiamondShopDialog(Clone)/BtnClose"), () => DiamondShopDialog.Ins == null, "the diamond shop never closed");
             Assert.DoesNotContain(GridArea.Area990, Forest.allUnlockFogArea);
             Assert.Equal(diamonds, IslandStart.Diamonds);
 

@@ -9,7 +9,7 @@ namespace GameClient.Tests
     /// <summary>Job 55 from the start: the VIP page (a process of its own: the VIP dialog's page keeps static state).</summary>
     public class Start_VipTests : IDisposable
     {
-        const string Dialog = "Canvas/ModMenu/VIPDialog(Clone)";
+        const string Dialog = "Canvas/GameArea/SafeArea/Menu/Group/VIPDialog(Clone)";
 
         // Job 55: the avatar's card leads to the VIP page: the privileges of VIP 1 and, by the arrow, VIP 2; VIP 1's
         // package asks for VIP 1 first; today's exp box gives the server's daily exp once (its ad for more never
@@ -27,9 +27,9 @@ namespace GameClient.Tests
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
             Start_PacksTests.EndGuides();
 
-            Start_PacksTests.Tap("Canvas/ModMenu/MainDialog(Clone)/ImgAvatar");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find("Canvas/ModMenu/UserOwnerInfoDialog(Clone)/BtnVIP") != null), "no user card");
-            Start_PacksTests.Tap("Canvas/ModMenu/UserOwnerInfoDialog(Clone)/BtnVIP");
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/ImgAvatar");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/UserOwnerInfoDialog(Clone)/BtnVIP") != null), "no user card");
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/UserOwnerInfoDialog(Clone)/BtnVIP");
             Assert.True(StartWorld.Pump(() => VIPDialog.Ins != null && TouchScreen.Find(Dialog + "/getRewardBtn") != null), "the VIP page never showed");
             Assert.Equal("0", Text("levelText"));
             Assert.Equal("90/100", Text("levelSliderText"));
@@ -44,7 +44,7 @@ namespace GameClient.Tests
 
             // Today's box: the server's daily exp, once.
             Start_PacksTests.Tap(Dialog + "/getRewardBtn");
-            const string gain = "Canvas/ModMenu/GetVIPExpDialog(Clone)";
+            const string gain = "Canvas/GameArea/SafeArea/Menu/Group/GetVIPExpDialog(Clone)";
             Assert.True(StartWorld.Pump(() => TouchScreen.Find(gain + "/extraObj/BtnOk") != null), "the daily exp never came");
             Assert.Equal("X10", TouchScreen.Find(gain + "/amountText").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal(100, GameServer.Store.Get(Client.Ins.Player.ID).VipExp);
@@ -60,12 +60,12 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => Text("levelText") == "1" && Text("levelSliderText") == "0/200"), "the page never reached VIP 1");
             // The level-up dialog waits in the queue for the page to close.
             Start_PacksTests.Tap(Dialog + "/BtnClose");
-            const string levelUp = "Canvas/ModMenu/VIPLevelUpDialog(Clone)";
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(levelUp + "/BtnOk") != null), "no level-up dialog\n" + TouchScreen.Describe(TouchScreen.Find("Canvas/ModMenu")));
+            const string levelUp = "Canvas/GameArea/SafeArea/Menu/Group/VIPLevelUpDialog(Clone)";
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(levelUp + "/BtnOk") != null), "no level-up dialog\n" + TouchScreen.Describe(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group")));
             Assert.Equal("1", TouchScreen.Find(levelUp + "/levelText").GetComponent<UnityEngine.UI.Text>().text);
             Assert.True(StartWorld.Pump(() => TouchScreen.Find(levelUp + "/attributeScroller/Content/cellPrefab(Clone)#0/valueLabel") != null), "no privileges on the level-up dialog");
             Start_PacksTests.Tap(levelUp + "/BtnOk");
-            Assert.True(StartWorld.Pump(() => VIPDialog.Ins != null && TouchScreen.Find(Dialog + "/packageViewParent/VIPPackageView(Clone)/canBuyObj") != null), "the page at VIP 1 never showed\n" + TouchScreen.Describe(TouchScreen.Find("Canvas/ModMenu")));
+            Assert.True(StartWorld.Pump(() => VIPDialog.Ins != null && TouchScreen.Find(Dialog + "/packageViewParent/VIPPackageView(Clone)/canBuyObj") != null), "the page at VIP 1 never showed\n" + TouchScreen.Describe(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group")));
             Assert.Equal("1", Text("levelText"));
             Assert.True(Client.Ins.VIP.hasGotDailyExp);
         }

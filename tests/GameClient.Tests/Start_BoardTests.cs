@@ -305,9 +305,9 @@ namespace GameClient.Tests
     /// <summary>Job 3 from the start: the speed-up for diamonds (a class of its own).</summary>
     public class Start_BoardBuildTests : IDisposable
     {
-        const string SpeedWindow = "Canvas/ModMenu/SpeedBuildWindow(Clone)";
+        const string SpeedWindow = "Canvas/GameArea/SafeArea/Menu/Group/SpeedBuildWindow(Clone)";
 
-        static readonly string[] Progress = { "Canvas/ModTask/TaskDoneDialog(Clone)/btnContinue", "Canvas/ModMenu/LevelUpgradeDialog(Clone)/BtnContinue", "Canvas/ModTask/NewTaskDialog(Clone)/Mask" };
+        static readonly string[] Progress = { "Canvas/ModTask/TaskDoneDialog(Clone)/btnContinue", "Canvas/GameArea/SafeArea/Menu/Group/LevelUpgradeDialog(Clone)/BtnContinue", "Canvas/ModTask/NewTaskDialog(Clone)/Mask" };
 
         // Job 3: a stump's last chop runs on a timer; the stump tapped while it runs offers to finish it for diamonds;
         // short of them it opens the diamond shop, else it spends them and ends the chop at once. Kept after a restart.
@@ -347,7 +347,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => DiamondShopDialog.Ins != null), "too few diamonds: no diamond shop");
             Assert.True(stump.goods.goodsInfo.IsChopping);
             Assert.Equal(cost - 1, Client.Ins.Player.Diamond);
-            Tap("Canvas/ModMenu/DiamondShopDialog(Clone)/BtnClose");
+            Tap("Canvas/GameArea/SafeArea/Menu/Group/DiamondShopDialog(Clone)/BtnClose");
             Assert.True(StartWorld.Wait(() => DiamondShopDialog.Ins == null), "the diamond shop never closed");
             held.ChangeAmount(diamonds - cost + 1);
 

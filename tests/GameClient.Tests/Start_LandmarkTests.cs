@@ -79,7 +79,8 @@ namespace GameClient.Tests
     }
 
     /// <summary>Job 10: the rebuilt landmark's character orders from the order page: a missing ingredient bought with
-    /// diamonds, the dish made, sped up with diamonds; kept after a restart.</summary>
+    /// diamonds, the dish made, sped up with diamonds, eaten by the main character (stamina, rewards); kept after a
+    /// restart.</summary>
     public class Start_OrderTests : IDisposable
     {
         const string Page = "Canvas/ModMenu/OrderDialog(Clone)/", Buy = "Canvas/ModTip/BuyFoodMaterialDialog(Clone)",
@@ -124,9 +125,20 @@ namespace GameClient.Tests
             Assert.True(IslandStart.Diamonds < before);
             long paid = IslandStart.Diamonds;
 
+            // The main character eats it from his finish tip: stamina (the order's 2-5) and its rewards on the
+            // board (a coin and a diamond piece); the cook waits free for his next order.
+            int stamina = Client.Ins.SubPlayer.GetStamina(), pieces = Client.Ins.Book.MapGoods.Count;
+            while (UI.ModMenu.Ins.Pages.Peek().Count > 1) UI.ModMenu.Ins.Back();
+            var tip = TouchScreen.Find("OrderManager/mainCharacter/FinishTips#0");
+            Assert.True(StartWorld.Wait(() => tip.activeInHierarchy && Game.SmoothFollow.Ins.IsCanMove), "no finished order at the main character");
+            LandmarkStart.Tap(tip, () => cook.OrderState == OrderCharacterState.Free && Client.Ins.Book.MapGoods.Count == pieces + 2, "the order was never eaten");
+            Assert.InRange(Client.Ins.SubPlayer.GetStamina() - stamina, 2, 5);
+            int eaten = Client.Ins.SubPlayer.GetStamina();
+
             IslandStart.Restart();
             Assert.Equal(paid, IslandStart.Diamonds);
-            Assert.Equal(OrderCharacterState.Finish, Client.Ins.Order.OrderQueue.Single(c => c.CharacterID == 890101).OrderState);
+            Assert.Equal(eaten, Client.Ins.SubPlayer.GetStamina());
+            Assert.DoesNotContain(Client.Ins.Order.OrderQueue, c => c.CharacterID == 890101 && c.OrderState == OrderCharacterState.Finish);
         }
 
         public void Dispose()

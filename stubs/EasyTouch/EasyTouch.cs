@@ -3,7 +3,8 @@
 // types it compares with, and the on/off switches. The engine's touch screen (UnityEngine/Core/TouchScreen.cs)
 // raises the gestures of a tap or drag with the touched object picked: with nothing raised, current is an idle
 // gesture (EvtType.None, nothing picked); RaiseEvent makes a gesture current until the end of the next frame.
-// QuickTouch and QuickTap are the components a prefab wires to its own methods (onTouch, onTap).
+// QuickTouch and QuickTap are the components a prefab wires to its own methods (onTouch, onTap); a scene object's
+// fire only for a touch on its own collider, as EasyTouch picks the object the touch hits.
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -72,6 +73,18 @@ namespace HedgehogTeam.EasyTouch
             if (s_Instance == null) s_Instance = this;
         }
 
+        /// <summary>Whether the touched object is a quick component's own: under a UI object, any of its children; a
+        /// scene object is picked by the collider the touch hits (the nearest one up from the touched object), so a
+        /// child with a collider of its own (a tip's button on a board piece) takes the touch alone.</summary>
+        internal static bool IsOverMe(Component quick, GameObject picked)
+        {
+            if (picked == null || !picked.transform.IsChildOf(quick.transform)) return false;
+            if (quick.transform is RectTransform) return true;
+            Transform hit = picked.transform;
+            while (hit != quick.transform && hit.GetComponent<Collider2D>() == null) hit = hit.parent;
+            return hit == quick.transform;
+        }
+
         void Update()
         {
             if (s_Raised != null) s_Armed = true;
@@ -83,7 +96,7 @@ namespace HedgehogTeam.EasyTouch
         }
     }
 
-    /// <summary>Runs its onTouch calls when a touch starts on its object (or a child of it).</summary>
+    /// <summary>Runs its onTouch calls when a touch starts on its object (or a child of it without a collider).</summary>
     public class QuickTouch : MonoBehaviour
     {
         [System.Serializable] public class OnTouch : UnityEvent<Gesture> { }
@@ -95,11 +108,11 @@ namespace HedgehogTeam.EasyTouch
         void Update()
         {
             Gesture g = EasyTouch.current;
-            if (g.type == EasyTouch.EvtType.On_TouchStart && g.pickedUIElement != null && g.pickedUIElement.transform.IsChildOf(transform)) onTouch.Invoke(g);
+            if (g.type == EasyTouch.EvtType.On_TouchStart && EasyTouch.IsOverMe(this, g.pickedUIElement)) onTouch.Invoke(g);
         }
     }
 
-    /// <summary>Runs its onTap calls on a simple tap on its object (or a child of it).</summary>
+    /// <summary>Runs its onTap calls on a simple tap on its object (or a child of it without a collider).</summary>
     public class QuickTap : MonoBehaviour
     {
         [System.Serializable] public class OnTap : UnityEvent<Gesture> { }
@@ -111,7 +124,7 @@ namespace HedgehogTeam.EasyTouch
         void Update()
         {
             Gesture g = EasyTouch.current;
-            if (g.type == EasyTouch.EvtType.On_SimpleTap && g.pickedUIElement != null && g.pickedUIElement.transform.IsChildOf(transform)) onTap.Invoke(g);
+            if (g.type == EasyTouch.EvtType.On_SimpleTap && EasyTouch.IsOverMe(this, g.pickedUIElement)) onTap.Invoke(g);
         }
     }
 }

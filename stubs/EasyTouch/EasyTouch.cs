@@ -75,11 +75,14 @@ namespace HedgehogTeam.EasyTouch
 
         /// <summary>Whether the touched object is a quick component's own: under a UI object, any of its children; a
         /// scene object is picked by the collider the touch hits (the nearest one up from the touched object), so a
-        /// child with a collider of its own (a tip's button on a board piece) takes the touch alone.</summary>
+        /// child with a collider of its own (a tip's button on a board piece) takes the touch alone, and a UI child
+        /// (a bubble's button) none.</summary>
         internal static bool IsOverMe(Component quick, GameObject picked)
         {
             if (picked == null || !picked.transform.IsChildOf(quick.transform)) return false;
             if (quick.transform is RectTransform) return true;
+            // A scene object takes no touch over a UI element (EasyTouch's pick over UI is off).
+            if (picked.transform is RectTransform) return false;
             Transform hit = picked.transform;
             while (hit != quick.transform && hit.GetComponent<Collider2D>() == null) hit = hit.parent;
             return hit == quick.transform;

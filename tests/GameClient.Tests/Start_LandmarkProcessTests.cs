@@ -33,7 +33,7 @@ namespace GameClient.Tests
                 LandmarkStart.Tap(wood.gameObject, () => wood.transform.Find("BuildTips(Clone)/NormalBuild") != null, "the wood offered no build");
                 LandmarkStart.Tap(wood.transform.Find("BuildTips(Clone)/NormalBuild").gameObject, () => info.IsBuilding && !InputManager.Ins.IsTouchOnUI, "the wood was never built");
                 LandmarkStart.Tap(wood.gameObject, () => UI.SpeedBuildWindow.Ins != null, "no speed-up window");
-                LandmarkStart.Tap(TouchScreen.Find("Canvas/ModMenu/SpeedBuildWindow(Clone)/NormalSpeedUp/BtnDiamond"), () => info.IsBuildFinish && !InputManager.Ins.IsTouchOnUI && UI.ModMenu.Ins.Pages.Peek().Count == 1, "the speed-up never finished the wood");
+                LandmarkStart.Tap(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/SpeedBuildWindow(Clone)/NormalSpeedUp/BtnDiamond"), () => info.IsBuildFinish && !InputManager.Ins.IsTouchOnUI && UI.ModMenu.Ins.Pages.Peek().Count == 1, "the speed-up never finished the wood");
             }
             LandmarkStart.Tap(wood.gameObject, () => wood.transform.Find("PutNPCTips(Clone)/BtnPut") != null, "the built wood offered no put-in");
             var building = TerrainBuildingManager.Ins.GetTerrainBuilding(1);
@@ -90,8 +90,8 @@ namespace GameClient.Tests
                 Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && Client.Ins.TerrainBuilding.ProcessInfos.ContainsKey(1) && content.txtTime.text != ""), "the wood was never queued");
                 Assert.Null(Piece(Machine[i]));
                 long diamonds = IslandStart.Diamonds;
-                LandmarkStart.Tap(content.transform.Find("BtnSpeedUp").gameObject, () => TouchScreen.Find("Canvas/ModMenu/ProcessSpeedCampDialog(Clone)/Video/BtnBuy") != null, "no speed-up");
-                LandmarkStart.Tap(TouchScreen.Find("Canvas/ModMenu/ProcessSpeedCampDialog(Clone)/Video/BtnBuy"), () => TouchScreen.Find("Canvas/ModMenu/ProcessSpeedCampDialog(Clone)") == null && content.trCollectItems.GetChild(0).gameObject.activeSelf, "the speed-up finished nothing");
+                LandmarkStart.Tap(content.transform.Find("BtnSpeedUp").gameObject, () => TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/ProcessSpeedCampDialog(Clone)/Video/BtnBuy") != null, "no speed-up");
+                LandmarkStart.Tap(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/ProcessSpeedCampDialog(Clone)/Video/BtnBuy"), () => TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/ProcessSpeedCampDialog(Clone)") == null && content.trCollectItems.GetChild(0).gameObject.activeSelf, "the speed-up finished nothing");
                 Assert.True(IslandStart.Diamonds < diamonds);
                 long planks = Client.Ins.Bag.AcquireItemInfo(Planks).Amount;
                 LandmarkStart.Tap(content.transform.Find("BtnCollect").gameObject, () => Client.Ins.Bag.AcquireItemInfo(Planks).Amount == planks + 2, "the planks were never collected");
@@ -103,7 +103,7 @@ namespace GameClient.Tests
             LandmarkStart.Tap(dialog.OrderContent.OrderItems[pick].gameObject, () => dialog.OrderContent.GoBtnCommit.activeSelf, "the order cannot be handed in");
             LandmarkStart.Tap(dialog.OrderContent.GoBtnCommit, () => Client.Ins.Bag.AcquireItemInfo(Planks).Amount == held - need && Game.ShowGetRewardInShopDialog.Ins != null, "the order was never handed in");
             Assert.True(Game.ShowGetRewardInShopDialog.Ins.Goods.transform.GetChild(0).gameObject.activeSelf);
-            LandmarkStart.Tap(TouchScreen.Find("Canvas/ModMenu/ShowGetRewardInShopDialog(Clone)/Main"), () => Game.ShowGetRewardInShopDialog.Ins == null, "the rewards never closed");
+            LandmarkStart.Tap(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/ShowGetRewardInShopDialog(Clone)/Main"), () => Game.ShowGetRewardInShopDialog.Ins == null, "the rewards never closed");
 
             IslandStart.Restart();
             Assert.Equal(3, LandmarkStart.Info.Star);

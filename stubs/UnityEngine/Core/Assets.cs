@@ -312,8 +312,9 @@ namespace UnityEngine
                 if (f == null) throw new Exception("no serialized field '" + fieldName + "'");
                 if (assign && rhs == "null")
                 {
-                    // A reference the designer left empty: no placeholder fills it.
+                    // A reference the designer left empty: no placeholder fills it (nor the empty list a new component has).
                     s_LeftEmpty.Add((target, f));
+                    f.SetValue(target, null);
                     continue;
                 }
                 Type ft = f.FieldType;
@@ -356,7 +357,14 @@ namespace UnityEngine
                     }
                     f.SetValue(target, l);
                 }
-                else f.SetValue(target, values[0]);
+                else
+                {
+                    f.SetValue(target, values[0]);
+                    // A [Serializable] struct field ("field/member ..." lines change a copy): stored back.
+                    object holder = target;
+                    Bound outer = owner;
+                    if (et.IsValueType) made[first].WriteBack = v => { f.SetValue(holder, v); if (holder.GetType().IsValueType) outer.WriteBack?.Invoke(holder); };
+                }
                 // A member of a struct element: the element is a copy, stored back.
                 if (target.GetType().IsValueType) owner.WriteBack?.Invoke(target);
             }
@@ -523,7 +531,7 @@ namespace UnityEngine
                 Type ft = f.FieldType;
                 object current = f.GetValue(target);
                 if (ft == typeof(string)) { if (current == null) f.SetValue(target, ""); continue; }
-                if (ft.IsArray) { if (current == null) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+                if (ft.IsArray) { if (current == null && !s_LeftEmpty.Contains((target, f))) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
                 if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                 {
                     if (current == null) f.SetValue(target, Activator.CreateInstance(ft));

@@ -157,8 +157,17 @@ namespace Start
             // The side island is loaded under both spellings the code uses.
             EngineHost.RegisterScene("SubIslandScene", BuildSubIsland);
             EngineHost.RegisterScene("SubislandScene", BuildSubIsland);
-            EngineHost.RegisterScene("HomeStarDesignScene", () => EngineHost.Build("HomeStarDesignManager", "Game.HomeStarDesignManager"));
-            EngineHost.RegisterScene("HomeCallForIdeasScene", () => EngineHost.Build("HomeCallForIdeasManager", "Game.HomeCallForIdeasManager"));
+            // The design scenes: the manager (it loads the design room at Start), the home camera rig, the input.
+            EngineHost.RegisterScene("HomeStarDesignScene", () => BuildDesign("HomeStarDesignScene/HomeStarDesignManager"));
+            EngineHost.RegisterScene("HomeCallForIdeasScene", () => BuildDesign("HomeCallForIdeasScene/HomeCallForIdeasManager"));
+        }
+
+        static void BuildDesign(string manager)
+        {
+            Spawn("Scenes/" + manager, null);
+            Spawn("Scenes/HomeScene/CameraManager", null).GetComponent<Game.CameraManager>().Camera_Main.tag = "MainCamera";
+            EngineHost.Build("HomeInputManager", "Game.HomeInputManager");
+            EngineHost.Build("EventSystem", "UnityEngine.EventSystems.EventSystem");
         }
 
         /// <summary>The side island: its camera, map, path finder, hero, NPCs, guides, story events and touch flags (their prefab

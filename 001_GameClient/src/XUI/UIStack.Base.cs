@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace XUI
@@ -333,7 +334,15 @@ namespace XUI
             }
             if (fromCover)
             {
-                _pages.Peek().SendDeCover();
+                // Over a copy: a resume handler may open a dialog onto this page (the home board's
+                // design contest unlock).
+                foreach (var group in _pages.Peek().ToArray())
+                {
+                    foreach (var item in group.ToArray())
+                    {
+                        item.SendDeCover();
+                    }
+                }
             }
             else
             {

@@ -4,40 +4,40 @@ using Game;
 using UI;
 using UnityEngine;
 using Xunit;
+using static GameClient.Tests.DesignWorld;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 32 and 31 from the start: the call-for-ideas levels open once all of room 2 is restored (manor
-    /// level 3), and the design contest once the levels pass 15.</summary>
-    public class Start_CallForIdeasTests : IDisposable
+    /// <summary>The way to jobs 32 and 31 as a player goes: the manor, its rooms restored, the taps.</summary>
+    internal static class DesignWorld
     {
         /// <summary>A player's tap on the object, run until the touch is played.</summary>
-        static void Tap(GameObject go)
+        public static void Tap(GameObject go)
         {
             Assert.True(go.activeInHierarchy, go.name + " is not on screen\n" + TouchScreen.Describe());
             TouchScreen.Tap(go);
             Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
         }
 
-        static GameObject Shown(string path)
+        public static GameObject Shown(string path)
         {
             GameObject go = null;
             Assert.True(StartWorld.Wait(() => (go = TouchScreen.Find(path)) != null), path + " never showed\n" + TouchScreen.Describe());
             return go;
         }
 
-        static string Tip()
+        public static string Tip()
         {
             string text = null;
             Assert.True(StartWorld.Wait(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeInHierarchy && (text = CommonTip.Ins.GetComponentInChildren<UnityEngine.UI.Text>().text) != ""), "no tip");
             return text;
         }
 
-        const string Board = "Canvas/ModMenu/HomeMainBoard(Clone)/";
-        const string Map = "Canvas/ModMenu/HomeCallForIdeasMapBoard(Clone)/";
+        public const string Board = "Canvas/ModMenu/HomeMainBoard(Clone)/";
+        public const string Map = "Canvas/ModMenu/HomeCallForIdeasMapBoard(Clone)/";
 
         /// <summary>Boots past the tutorial (every guide ended, island level 3) and goes home by the island's home tile.</summary>
-        static void BootAtHome(string install = null)
+        public static void BootAtHome(string install = null)
         {
             StartWorld.Boot(install);
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
@@ -61,8 +61,8 @@ namespace GameClient.Tests
         }
 
         /// <summary>The manor raised to level 3 by the upgrade dialog (with the exp and materials a player gathers),
-        /// then room 2's two spots restored.</summary>
-        static void RestoreRoom2()
+        /// then room 1's floor and wall and all of room 2 restored.</summary>
+        public static void RestoreRooms()
         {
             var home = Client.Ins.Home;
             for (int level = 2; level <= 3; level++)
@@ -78,14 +78,37 @@ namespace GameClient.Tests
                 Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<HomeUpgradeSuccessBoard>() == null));
                 Assert.Equal(level, home.Vo.Level);
             }
+            foreach (int spot in new[] { 1801001, 1801002, 1802001 })
+            {
+                Tap(HomeManager.Ins.GetDecoratePos(spot).obj_BtnUnlock);
+                Assert.True(StartWorld.Wait(() => home.GetDecoratePosInfo(spot).IsUnlock));
+            }
             Assert.False(HomeMainBoard.Ins.goCallForIdeas.activeSelf);
-            foreach (int spot in new[] { 1802001, 1802002 })
+            foreach (int spot in new[] { 1802002 })
             {
                 Tap(HomeManager.Ins.GetDecoratePos(spot).obj_BtnUnlock);
                 Assert.True(StartWorld.Wait(() => home.GetDecoratePosInfo(spot).IsUnlock));
             }
         }
 
+        /// <summary>On the design board's first furniture page shown, a cell of another piece than the one placed
+        /// is tapped (the change a design needs).</summary>
+        public static void ChangeAPiece(string design)
+        {
+            GameObject cell = null;
+            foreach (var c in Shown(design + "OSA_DecorateScroller").GetComponentsInChildren<StarDecorateItemCell>())
+            {
+                if (!c.ObjChoose.activeSelf) cell = c.gameObject;
+            }
+            Assert.True(cell != null, "no other piece\n" + TouchScreen.Describe(Shown(design + "OSA_DecorateScroller")));
+            Tap(cell);
+        }
+    }
+
+    /// <summary>Job 32 from the start: the call-for-ideas levels open once all of room 2 is restored (manor
+    /// level 3), and the design contest once the levels pass 15.</summary>
+    public class Start_CallForIdeasTests : IDisposable
+    {
         // Job 32: restoring room 2 opens the level map; a level not reached is refused with a tip; level 1 is
         // designed (an unchanged design can't be handed in), scored, starred and rewarded; the map shows its stars
         // and level 2 as the next. Kept after a restart.
@@ -93,7 +116,7 @@ namespace GameClient.Tests
         public void Job32_CallForIdeasLevels()
         {
             BootAtHome();
-            RestoreRoom2();
+            RestoreRooms();
             var ideas = Client.Ins.HomeCallForIdeas;
             Assert.True(ideas.isUnLock);
             int coins = Client.Ins.Player.Coin, diamonds = Client.Ins.Player.Diamond, points = Client.Ins.Home.Vo.ExchangePoint;
@@ -112,13 +135,7 @@ namespace GameClient.Tests
             Assert.Null(UnityEngine.Object.FindObjectOfType<HomeCallForIdeasScoreBoard>());
             // The wall's page (the second label shown): room 2's wall (10007) in place of the default one.
             Tap(Shown(Design + "SecondLabelArr#1"));
-            GameObject cell = null;
-            foreach (var c in Shown(Design + "OSA_DecorateScroller").GetComponentsInChildren<CallForIdeasItemCell>())
-            {
-                if (c.img_Decorate.sprite.name == "decorate_10007") cell = c.gameObject;
-            }
-            Assert.NotNull(cell);
-            Tap(cell);
+            ChangeAPiece(Design);
             Tap(Shown(Design + "obj_Submit"));
             const string Score = "Canvas/ModMenu/HomeCallForIdeasScoreBoard(Clone)/";
             // Base 40, style +1 (a loved style), the wished floor +4, prosperity x1.5: 112 of 30, three stars.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using Game;
 using UnityEngine;
 using XPlugin.Data.Json;
@@ -25,55 +24,50 @@ namespace GameClient.Tests
             _client.Dispose();
         }
 
-        /// <summary>A room whose only spot (1801001) holds furniture 10001 (base score 10, style 2), as the scene would have it.</summary>
-        private T ManagerWithRoom<T>() where T : HomeStarDesignManager
+        /// <summary>The design scene's manager (its shipped scene object), which loads the design's shipped room
+        /// (HomeStarDesignRoom/StarDesignRoomN) at Start.</summary>
+        private T ManagerInScene<T>(string scene) where T : HomeStarDesignManager
         {
-            var roomGo = new GameObject("Room");
-            roomGo.SetActive(false);
-            var room = roomGo.AddComponent<Room>();
-            var pos = roomGo.AddComponent<DecoratePos>();
-            pos.curDecoratePosInfo = new DecoratePosInfo(1801001) { DecorateItemID = 10001 };
-            room.DecoratePosArr = new[] { pos };
-            // Room.Init would build the walls; this room has none.
-            typeof(Room).GetField("allWall", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(room, new Dictionary<int, Wall>());
-            var go = new GameObject("Manager");
+            var go = Object.Instantiate(Resources.Load<GameObject>("Scenes/" + scene));
             _objects.Add(go);
-            _objects.Add(roomGo);
-            var manager = go.AddComponent<T>();
-            manager.curRoom = room;
+            var manager = go.GetComponent<T>();
+            TestClient.Pump(() => HomeStarDesignManager.HasInit && manager.curRoom != null);
             return manager;
         }
 
-        // Job 31 rule: base score, style bonus (style 2 loved on day theme 1: x1.35), target bonus
-        // (10001 a target: +10%) and 40% of the home's prosperity.
+        // Job 31 rule, on theme 1's room 1 (10001-10004 in place, 10 each): base score, style bonus (style 2
+        // loved x1.35, style 1 liked x1.1), target bonus (10001 and 10002 targets: +10% each) and 40% of the
+        // home's prosperity.
         [Fact]
         public void Job31_ContestScore_BaseStyleTargetProsperity()
         {
             var design = Client.Ins.HomeStarDesign;
             design.CurActivityID = 1;
 
-            var manager = ManagerWithRoom<HomeStarDesignManager>();
+            var manager = ManagerInScene<HomeStarDesignManager>("HomeStarDesignScene/HomeStarDesignManager");
+            Assert.Equal(4, manager.curRoom.DecoratePosArr.Length);
             manager.CalculateScore();
-            Assert.Equal(10, manager.ScoreBase);
-            Assert.Equal(3, manager.ScoreStyle);
-            Assert.Equal(1, manager.ScoreSpecial);
+            Assert.Equal(40, manager.ScoreBase);
+            Assert.Equal(8, manager.ScoreStyle);
+            Assert.Equal(9, manager.ScoreSpecial);
             Assert.Equal(49, manager.ScoreProsperity);
-            Assert.Equal(63, manager.ScoreTotal);
+            Assert.Equal(106, manager.ScoreTotal);
         }
 
         // Job 32 rule: in a call-for-ideas level the prosperity bonus is a share of the room's
-        // score graded by prosperity against the level target (123 of level 1's 30: x1.5).
+        // score graded by prosperity against the level target (123 of level 1's 30: x1.5); level 1's room 1
+        // scores 40, style 1 liked (+1), target 10001 (+10%).
         [Fact]
         public void Job32_LevelScore_ProsperityShareGradedByTarget()
         {
             var ideas = Client.Ins.HomeCallForIdeas;
 
-            var manager = ManagerWithRoom<HomeCallForIdeasManager>();
+            var manager = ManagerInScene<HomeCallForIdeasManager>("HomeCallForIdeasScene/HomeCallForIdeasManager");
             Assert.Same(ideas, Client.Ins.HomeDesign);
             manager.CalculateScore();
-            Assert.Equal(11, manager.ScoreBase + manager.ScoreStyle + manager.ScoreSpecial);
-            Assert.Equal(16, manager.ScoreProsperity);
-            Assert.Equal(27, manager.ScoreTotal);
+            Assert.Equal(45, manager.ScoreBase + manager.ScoreStyle + manager.ScoreSpecial);
+            Assert.Equal(67, manager.ScoreProsperity);
+            Assert.Equal(112, manager.ScoreTotal);
         }
 
         // Job 31: today's topic comes from the server; a design may be scored today; the daily

@@ -60,7 +60,7 @@ namespace GameClient.Tests
             // Back home, the contest's page: first of the day, then of the season.
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Main + "myRank/score") != null && Text(Main + "myRank/score") == score), "my score never showed");
             Assert.Equal(score, Text(Main + "firstRankHad/score"));
-            Assert.Equal("(2/3)", Text(Main + "designTimes"));
+            Assert.True(StartWorld.Wait(() => Text(Main + "designTimes") == "(2/3)"), "designs left never showed 2/3");
             Tap(Shown(Main + "Main/BtnSeason"));
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Main + "Main/BtnToday") != null), "the season's ranks never showed");
             Assert.Equal(score, Text(Main + "firstRankHad/score"));

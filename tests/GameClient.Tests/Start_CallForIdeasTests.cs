@@ -33,8 +33,8 @@ namespace GameClient.Tests
             return text;
         }
 
-        public const string Board = "Canvas/ModMenu/HomeMainBoard(Clone)/";
-        public const string Map = "Canvas/ModMenu/HomeCallForIdeasMapBoard(Clone)/";
+        public const string Board = "Canvas/GameArea/SafeArea/Menu/Group/HomeMainBoard(Clone)/";
+        public const string Map = "Canvas/GameArea/SafeArea/Menu/Group/HomeCallForIdeasMapBoard(Clone)/";
 
         /// <summary>Boots past the tutorial (every guide ended, island level 3) and goes home by the island's home tile.</summary>
         public static void BootAtHome(string install = null)
@@ -128,7 +128,7 @@ namespace GameClient.Tests
             Tap(Shown(Map + "Map/MapRoot/HomeCallForIdeasMapItem(Clone)#0"));
             Tap(Shown(Map + "rightContent/goBtnStart"));
             Assert.True(StartWorld.Wait(() => HomeCallForIdeasBoard.Ins != null), "no design board");
-            const string Design = "Canvas/ModMenu/HomeCallForIdeasBoard(Clone)/";
+            const string Design = "Canvas/GameArea/SafeArea/Menu/Group/HomeCallForIdeasBoard(Clone)/";
             // Nothing changed yet: the greyed submit only tips.
             Tap(Shown(Design + "obj_SubmitGray"));
             Assert.Equal("Change something in the room before you hand it in.", Tip().Trim());
@@ -137,7 +137,7 @@ namespace GameClient.Tests
             Tap(Shown(Design + "SecondLabelArr#1"));
             ChangeAPiece(Design);
             Tap(Shown(Design + "obj_Submit"));
-            const string Score = "Canvas/ModMenu/HomeCallForIdeasScoreBoard(Clone)/";
+            const string Score = "Canvas/GameArea/SafeArea/Menu/Group/HomeCallForIdeasScoreBoard(Clone)/";
             // Base 40, style +1 (a loved style), the wished floor +4, prosperity x1.5: 112 of 30, three stars.
             Shown(Score + "ObjBtns/BtnHome");
             Assert.Equal("112", Shown(Score + "TxtTotalScore").GetComponent<UnityEngine.UI.Text>().text);

@@ -11,7 +11,7 @@ namespace GameClient.Tests
     /// <summary>Job 31 from the start: the design contest opens once the call-for-ideas levels pass 15.</summary>
     public class Start_StarDesignTests : IDisposable
     {
-        const string Main = "Canvas/ModMenu/HomeStarMainDialog(Clone)/";
+        const string Main = "Canvas/GameArea/SafeArea/Menu/Group/HomeStarMainDialog(Clone)/";
 
         // Job 31: with prosperity well above the first levels', the level map skips levels 1-15 (stars and
         // rewards); the contest opens (its unlock shown once); the day's theme is designed (an unchanged design
@@ -27,30 +27,30 @@ namespace GameClient.Tests
             Tap(Shown(Board + "goCallForIdeas"));
             Tap(Shown(Map + "Map/MapRoot/HomeCallForIdeasMapItem(Clone)#0"));
             Tap(Shown(Map + "rightContent/goBtnJump"));
-            Tap(Shown("Canvas/ModMenu/HomeCallForIdeasJumpDialog(Clone)/main/BtnSure"));
+            Tap(Shown("Canvas/GameArea/SafeArea/Menu/Group/HomeCallForIdeasJumpDialog(Clone)/main/BtnSure"));
             Assert.True(StartWorld.Wait(() => ideas.CurLevel == 16), "the levels were not skipped");
             Assert.Equal(3, ideas.GetLevelInfo(15).StarNum);
             Assert.Equal(0, ideas.GetLevelInfo(16).StarNum);
-            Tap(Shown("Canvas/ModMenu/ShowGetRewardInShopDialog(Clone)/Main"));
+            Tap(Shown("Canvas/GameArea/SafeArea/Menu/Group/ShowGetRewardInShopDialog(Clone)/Main"));
             Tap(Shown(Map + "BtnBack"));
 
             // The contest's unlock, shown once, then its button.
-            Tap(Shown("Canvas/ModMenu/HomeStarDesignUnlockDialog(Clone)/BtnContinue"));
+            Tap(Shown("Canvas/GameArea/SafeArea/Menu/Group/HomeStarDesignUnlockDialog(Clone)/BtnContinue"));
             Assert.True(contest.IsUnlock && contest.HasShowUnlock);
             Tap(Shown(Board + "StarDesign"));
             // The rules show on the season's first open.
-            Tap(Shown("Canvas/ModMenu/HomeStarQueDescDialog(Clone)/Main/BtnClose"));
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find("Canvas/ModMenu/HomeStarQueDescDialog(Clone)") == null), "the rules never closed");
+            Tap(Shown("Canvas/GameArea/SafeArea/Menu/Group/HomeStarQueDescDialog(Clone)/Main/BtnClose"));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/HomeStarQueDescDialog(Clone)") == null), "the rules never closed");
             Tap(Shown(Main + "btn_startDes"));
             Assert.True(StartWorld.Wait(() => HomeStarDecorateBoard.Ins != null), "no design board\n" + TouchScreen.Describe(GameObject.Find("Canvas")));
-            const string Design = "Canvas/ModMenu/HomeStarDecorateBoard(Clone)/";
+            const string Design = "Canvas/GameArea/SafeArea/Menu/Group/HomeStarDecorateBoard(Clone)/";
             Tap(Shown(Design + "obj_SubmitGray"));
             Assert.Equal("Change something in the room before you hand it in.", Tip().Trim());
             // The wall's page (the second label shown): the other room's wall in place of this one's.
             Tap(Shown(Design + "SecondLabelArr#1"));
             ChangeAPiece(Design);
             Tap(Shown(Design + "obj_Submit"));
-            const string Score = "Canvas/ModMenu/CalculateScoreBoard(Clone)/";
+            const string Score = "Canvas/GameArea/SafeArea/Menu/Group/CalculateScoreBoard(Clone)/";
             Shown(Score + "ObjBtns/BtnBack");
             string score = HomeStarDesignManager.Ins.ScoreTotal.ToString();
             Assert.Equal(score, Text(Score + "TxtTotalScore"));
@@ -66,7 +66,7 @@ namespace GameClient.Tests
             Assert.Equal(score, Text(Main + "firstRankHad/score"));
             // Designed today: the day's box gives its reward.
             Tap(Shown(Main + "boxPlayRewardNode"));
-            Tap(Shown("Canvas/ModMenu/ShowGetRewardInShopDialog(Clone)/Main"));
+            Tap(Shown("Canvas/GameArea/SafeArea/Menu/Group/ShowGetRewardInShopDialog(Clone)/Main"));
             Shown(Main + "boxOpenRewardNode");
             Tap(Shown(Main + "Main/BtnClose"));
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Main.TrimEnd('/')) == null), "the contest's page never closed");
@@ -80,7 +80,7 @@ namespace GameClient.Tests
             Tap(Shown(Board + "StarDesign"));
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Main + "myRank/score") != null && Text(Main + "myRank/score") == score), "my score never showed again");
             Shown(Main + "boxOpenRewardNode");
-            Assert.Null(TouchScreen.Find("Canvas/ModMenu/HomeStarDesignUnlockDialog(Clone)"));
+            Assert.Null(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/HomeStarDesignUnlockDialog(Clone)"));
         }
 
         static string Text(string path)

@@ -88,10 +88,10 @@ namespace Start
                 BuildMap();
                 Spawn("Scenes/TileScene/HomeTileManager", null);
                 Spawn("Scenes/TileScene/WorkerManager", null);
-                // The mines (node i is MineralID i) at their cells (mine 0 at cell 838, its MineralDep row's), tagged as the
+                // The mines (node i is MineralID i) at their cells (mine 0 at cell 636 in area 2, its MineralDep row's), tagged as the
                 // dragged piece's raycast tells them.
                 var mines = Spawn("Scenes/TileScene/MineralDepManager", null).GetComponent<Game.MineralDepManager>();
-                int[] mineCells = { 838 };
+                int[] mineCells = { 636 };
                 for (int i = 0; i < mines.mineralDepNode.Length; i++)
                 {
                     mines.mineralDepNode[i].GetComponent<Game.MineralDepItem>().MineralID = i;
@@ -192,7 +192,7 @@ namespace Start
                 shadow.mapShadowGlass[i] = glass;
             }
             // Each locked area's marker (areas 1 and 2 of Data.json's MapLockCond): its tags for a character, the
-            // level, the keys and the home level, in that order.
+            // level, the keys and the home level, in that order; the level's and the keys' tags take a tap.
             var tips = EngineHost.Build("MapTopTipManager", "Game.MapTopTipManager").GetComponent<Game.MapTopTipManager>();
             tips.mapIndex = new GameObject[LockedAreas];
             for (int i = 0; i < LockedAreas; i++)
@@ -200,8 +200,8 @@ namespace Start
                 GameObject marker = EngineHost.Build("mapIndex");
                 marker.transform.SetParent(tips.transform, false);
                 Child(marker, "TagHuman", "Game.MapLockHuman", "UnityEngine.BoxCollider2D", "lockHuman: SpriteRenderer", "unLockHuman: SpriteRenderer");
-                Child(marker, "TagLevel", "Game.MapLockLevel", "UnityEngine.BoxCollider2D");
-                Child(marker, "TagCount", "Game.MapKeyCountItems", "UnityEngine.BoxCollider2D");
+                Child(marker, "TagLevel", "Game.MapLockLevel", "UnityEngine.BoxCollider2D", "UnityEngine.EventSystems.EventTrigger", "m_Delegates[1]:", "m_Delegates/callback = ClickLevelNode");
+                Child(marker, "TagCount", "Game.MapKeyCountItems", "UnityEngine.BoxCollider2D", "UnityEngine.EventSystems.EventTrigger", "m_Delegates[1]:", "m_Delegates/callback = ClickKeyNode");
                 Child(marker, "TagHome", "Game.MapLockHome", "UnityEngine.BoxCollider2D");
                 tips.mapIndex[i] = marker;
             }

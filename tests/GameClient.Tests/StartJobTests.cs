@@ -141,7 +141,9 @@ namespace GameClient.Tests
 
     /// <summary>74 Tutorial: a new player's first guide taken by touch from its talk, through the merge the hand points
     /// at (a drop on another cell refused) and Snow White into her broken home, to GuideSuccessDialog, then the way home
-    /// and the floor spot there; kept on a restart; then back on the board the crop merges and the harvest.</summary>
+    /// and the floor spot there; back on the board the first task's notice, the crop merges, the harvest and its fruit;
+    /// the special character's order made, sped up free and handed in between the tasks' done dialogs and notices; the
+    /// key it gives lifts area 1's fog, and the guide ends on a main screen free of guides, kept on a restart.</summary>
     public class Start_TutorialTests : IDisposable
     {
         static void Touch(Action touch, Func<bool> until, string what)
@@ -197,40 +199,133 @@ namespace GameClient.Tests
             Touch(() => TouchScreen.Tap(Game.HomeTileManager.Ins.home.obj_GoHome), () => UI.HomeMainBoard.Ins != null && BlackTipMask.Ins != null, "the way home led nowhere");
             Touch(() => TouchScreen.Tap(Game.HomeManager.Ins.GetDecoratePos(1801001).obj_BtnUnlock), () => Client.Ins.Guide.Guide1.Step >= 13, "the floor spot's tap never took the guide on");
             Assert.Equal(10001, Client.Ins.Home.GetDecoratePosInfo(1801001).DecorateItemID);
-            int step = Client.Ins.Guide.Guide1.Step;
-
-            StartWorld.Quit();
-            StartWorld.Boot(data);
-            // The guide is in the manor, so the game comes back there.
-            Assert.True(StartWorld.Wait(() => UI.HomeMainBoard.Ins != null), "the manor never showed again");
-            Assert.True(Client.Ins.TerrainBuilding.IsSpecialCharacterPutIntoBuilding);
-            Assert.Equal(10001, Client.Ins.Home.GetDecoratePosInfo(1801001).DecorateItemID);
-            Assert.True(Client.Ins.Guide.Guide1.Step >= step);
-
-            // The manor's talk, its way back, the crop merges the hand points at, the harvest and its talk.
+            // The manor's talk, its way back; back on the board the first task's notice flies in, and its end
+            // points the hand at the crops.
             TalkThrough(13);
-            Touch(() => TouchScreen.Tap(UI.HomeMainBoard.Ins.btnBackMain), () => Client.Ins.Guide.Guide1.Step >= 16 && Game.GameManager.Ins != null, "the way back to the board never took the guide on");
-            // Step 16 is set up by the new task's notice (NewTaskDialog) that step 15's TutorialStep event should
-            // bring; the Task table holds no TutorialStep task, so in one session the guide waits there. A restart
-            // sets the step up.
-            StartWorld.Quit();
-            StartWorld.Boot(data);
+            Touch(() => TouchScreen.Tap(UI.HomeMainBoard.Ins.btnBackMain), () => UI.NewTaskDialog.Ins != null && Game.GameManager.Ins != null, "no new task's notice back on the board");
+            CloseNotice();
             Assert.True(StartWorld.Wait(() => GuideHand.Ins != null && Client.Ins.Guide.Guide1.Step == 16), "no hand over the crops");
             board = Game.GameManager.Ins.AllGridItems;
             var guide = Client.Ins.Guide.Guide1;
             Touch(() => TouchScreen.Drag(board[736].gridInfo.CurrentItem.gameObject, board[836].gameObject), () => guide.Step >= 17, "the first crop merge");
             Touch(() => TouchScreen.Drag(board[guide.MergeItemIndex].gridInfo.CurrentItem.gameObject, board[838].gameObject), () => guide.Step >= 18, "the second crop merge");
             Touch(() => TouchScreen.Drag(board[guide.MergeItemIndex].gridInfo.CurrentItem.gameObject, board[787].gameObject), () => guide.Step >= 19, "the third crop merge");
+            // The harvest, then each fruit it gave taken to the bag (the order's candy).
+            var crop = Client.Ins.Book.GetFromMap(MergeForestItemType.CropCandy, 4, false, false);
+            Touch(() => TouchScreen.Tap(crop.item.gameObject), () => guide.Step >= 20, "the harvest never took the guide on");
+            long candy = (long)Client.Ins.Bag.AcquireItemInfo(8).Amount;
             Assert.True(StartWorld.Wait(() =>
             {
                 if (guide.Step > 20) return true;
                 if (TouchScreen.Busy) return false;
-                var crop = Client.Ins.Book.GetFromMap(MergeForestItemType.CropCandy, 4, false, false);
-                if (crop != null) TouchScreen.Tap(crop.item.gameObject);
+                var fruit = Client.Ins.Book.GetFromMap(MergeForestItemType.FruitCandy, 1, false, false);
+                // Each once it has landed on its cell.
+                if (fruit != null && fruit.item.gameItemInfo.CurrentGridItem != null && !fruit.item.gameItemInfo.CurrentGridItem.isItemFlyToGrid) TouchScreen.Tap(fruit.item.gameObject);
                 return false;
-            }), "the harvest never took the guide on");
+            }), "the fruit never took the guide on\n" + TouchScreen.Describe());
+            Assert.True((long)Client.Ins.Bag.AcquireItemInfo(8).Amount > candy, "no candy in the bag");
             TalkThrough(21);
-            Assert.True(guide.Step >= 23);
+
+            // The crop task's done dialog (its exp brings a level), then the order task's notice; its end masks the
+            // order bubble.
+            TaskDone();
+            CloseNotice();
+            Assert.True(StartWorld.Wait(() => guide.Step == 23 && BlackTipMask.Ins != null && !guide.MoveCameraCantClickSnow), "no mask over the order bubble");
+
+            // The special character's order: made with the harvested fruit, sped up free, found, handed in.
+            Touch(() => TouchScreen.Tap(Game.OrderManager.Ins.OrderCharacterArr[0].gameObject), () => UI.OrderDialog.Ins != null && guide.Step == 24, "the order bubble opened no order");
+            Touch(() => TouchScreen.Tap(UI.OrderDialog.Ins.obj_BtnMake), () => guide.Step == 25, "the order was never made\n" + TouchScreen.Describe());
+            Touch(() => TouchScreen.Tap(UI.OrderDialog.Ins.obj_BtnFreeSpeedUp), () => guide.Step == 26, "the free speed-up\n" + TouchScreen.Describe());
+            Touch(() => TouchScreen.Tap(UI.OrderDialog.Ins.obj_BtnFindAlice), () => guide.Step == 27 && BlackTipMask.Ins != null, "the way to the main character\n" + TouchScreen.Describe());
+            Touch(() => TouchScreen.Tap(Game.OrderManager.Ins.mainCharacter.FinishTips[0].gameObject), () => guide.Step >= 28, "the order was never handed in\n" + TouchScreen.Describe());
+            TalkThrough(28);
+
+            // The order task's done dialog, then the next task's notice; its end points at the key the order gave.
+            TaskDone();
+            CloseNotice();
+            Assert.True(StartWorld.Wait(() => guide.Step == 30 && Client.Ins.Guide.canClickKey), "no arrow on the key\n" + TouchScreen.Describe());
+            var key = Client.Ins.Book.GetFromMap(MergeForestItemType.RemainsCoin, 1, false, false);
+            Assert.NotNull(key);
+            long relic = Client.Ins.Player.Relic;
+            Touch(() => TouchScreen.Tap(key.item.gameObject), () => key.item.GetComponentInChildren<Game.CollectCurrencyTips>() != null, "the key showed nothing to collect");
+            Touch(() => TouchScreen.Tap(key.item.GetComponentInChildren<Game.CollectCurrencyTips>().gameObject), () => Client.Ins.Player.Relic > relic, "the key was never taken");
+
+            // Area 1's marker: its level's lock opens the area, then its key count takes the key and lifts the fog,
+            // which takes the guide to its last talks.
+            var marker = Game.MapTopTipManager.Ins.mapIndex[0].transform;
+            var keys = marker.Find("TagCount").gameObject;
+            Assert.True(StartWorld.Wait(() =>
+            {
+                if (guide.Step > 30) return true;
+                if (!TouchScreen.Busy) TouchScreen.Tap(keys.activeInHierarchy ? keys : marker.Find("TagLevel").gameObject);
+                return false;
+            }), "the fog of area 1 never lifted");
+            Assert.True(StartWorld.Wait(() =>
+            {
+                if (guide.IsEnd) return true;
+                if (!TouchScreen.Busy) TapShown();
+                return false;
+            }), "the guide never ended\n" + TouchScreen.Describe());
+            // The game goes on to the guides it queued meanwhile (the first landmark's, Guide14); the manor's next
+            // spot at level 2 (Guide21) waits for the way home.
+            Assert.True(StartWorld.Wait(() => Client.Ins.Guide.Guide14.IsActive), "no landmark guide after the tutorial");
+
+            // Kept after a restart: the guide's end, the opened area and the tutorial's tasks.
+            StartWorld.Quit();
+            StartWorld.Boot(data);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.True(Client.Ins.Guide.Guide1.IsEnd);
+            Assert.Contains(GridArea.Area1, Client.Ins.MergeForest.allUnlockFogArea);
+            Assert.Equal(TaskState.Rewarded, Client.Ins.Tasks.GetTaskInfo(12).State);
+            Assert.Equal(TaskState.Rewarded, Client.Ins.Tasks.GetTaskInfo(13).State);
+        }
+
+        /// <summary>Taps on what the game shows over the board: a talk, a done dialog, a new task's notice, a level's
+        /// dialog.</summary>
+        static void TapShown()
+        {
+            if (UI.TalkGuideDialog.Ins != null)
+            {
+                TouchScreen.Tap(UI.TalkGuideDialog.Ins.transform.Find("BtnConfirm").gameObject);
+            }
+            else if (UI.TaskDoneDialog.Ins != null && UI.TaskDoneDialog.Ins.MaskBtn.enabled)
+            {
+                TouchScreen.Tap(UI.TaskDoneDialog.Ins.btnContinue.gameObject);
+            }
+            else if (UI.NewTaskDialog.Ins != null && UI.NewTaskDialog.Ins.Mask.enabled)
+            {
+                TouchScreen.Tap(UI.NewTaskDialog.Ins.Mask.gameObject);
+            }
+            else if (GameClient.BubbleTipDialog.Ins != null)
+            {
+                TouchScreen.Tap(GameClient.BubbleTipDialog.Ins.transform.Find("Main/BtnSure").gameObject);
+            }
+            else if (LevelUpgradeDialog.Ins != null)
+            {
+                TouchScreen.Tap(LevelUpgradeDialog.Ins.transform.Find("BtnContinue").gameObject);
+            }
+        }
+
+        /// <summary>Taps the continue of a task's done dialog once its show lets it, then of each level's dialog the
+        /// rewards bring, until a new task's notice comes.</summary>
+        static void TaskDone()
+        {
+            Assert.True(StartWorld.Wait(() => UI.TaskDoneDialog.Ins != null && UI.TaskDoneDialog.Ins.MaskBtn.enabled), "no done dialog\n" + TouchScreen.Describe());
+            TouchScreen.Tap(UI.TaskDoneDialog.Ins.btnContinue.gameObject);
+            Assert.True(StartWorld.Wait(() =>
+            {
+                if (TouchScreen.Busy) return false;
+                if (UI.NewTaskDialog.Ins != null) return true;
+                if (LevelUpgradeDialog.Ins != null) TouchScreen.Tap(LevelUpgradeDialog.Ins.transform.Find("BtnContinue").gameObject);
+                return false;
+            }), "no new task's notice\n" + TouchScreen.Describe());
+        }
+
+        /// <summary>Taps a new task's notice once its fly-in lets it, and waits until the task has flown to the bar.</summary>
+        static void CloseNotice()
+        {
+            Assert.True(StartWorld.Wait(() => UI.NewTaskDialog.Ins != null && UI.NewTaskDialog.Ins.Mask.enabled), "the notice never took a tap");
+            Touch(() => TouchScreen.Tap(UI.NewTaskDialog.Ins.Mask.gameObject), () => UI.NewTaskDialog.Ins == null, "the notice never flew off");
         }
 
         public void Dispose()

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 13: the first area's mine tapped on the board: repaired by a worker, sped up with diamonds
+    /// <summary>Job 13: the first mine (in area 2) tapped on the board: repaired by a worker, sped up with diamonds
     /// (MineralSpeedCampDialog), worked a round for energy, its output dropped on the board; a round with too
     /// little energy opens the energy shop; kept after a restart.</summary>
     public class Start_MineTests : IDisposable
@@ -24,7 +24,14 @@ namespace GameClient.Tests
         public void TheMineIsRepaired_SpedUp_AndWorked_ItsOutputDropped()
         {
             LandmarkStart.BootPastTutorial();
-            Assert.Equal(MineralDepState.UnLock, Info.MineralDepState);
+            // The mine stands in area 2: its fog (and area 1's before it) lifted as the keys lift it (MapStepTwo).
+            foreach (var area in new[] { GridArea.Area1, GridArea.Area2 })
+            {
+                Client.Ins.MergeForest.allUnlockArea.Add(area);
+                Client.Ins.MergeForest.allUnlockFogArea.Add(area);
+                Client.Ins.MergeForest.RefreshBlockGridLockState((int)area);
+            }
+            Assert.True(StartWorld.Wait(() => Info.MineralDepState == MineralDepState.UnLock), "the mine stayed locked");
             LandmarkStart.Tap(Find(Mine), () => Find(Mine + "/BuildTips(Clone)/NormalBuild") != null, "the mine's tap offered no repair");
             LandmarkStart.Tap(Find(Mine + "/BuildTips(Clone)/NormalBuild"), () => Info.MineralDepState == MineralDepState.Repair, "the repair never started");
             Assert.NotNull(Find(Mine + "/WorkerPerfab(Clone)"));

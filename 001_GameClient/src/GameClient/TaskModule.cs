@@ -23,9 +23,17 @@ namespace GameClient
     public partial class TaskModule : BaseModule
     {
         /// <summary>
-        /// The task panel of the current scene; set by the panel itself.
+        /// The task panel of the current scene; set by the panel itself when it starts. The main screen is
+        /// reused when the player comes back from the manor (its panel does not start again), so once the
+        /// manor's panel is gone the main screen's is taken.
         /// </summary>
-        public global::MainTask mainTask;
+        public global::MainTask mainTask
+        {
+            get { return _mainTask != null ? _mainTask : (UI.MainDialog.Ins != null ? UI.MainDialog.Ins.mainTask : null); }
+            set { _mainTask = value; }
+        }
+
+        private global::MainTask _mainTask;
 
         /// <summary>
         /// Main and decorate tasks by ID.
@@ -628,7 +636,7 @@ namespace GameClient
                 _initial = true;
                 foreach (var info in mainTaskInfos.Values)
                 {
-                    if (info.State == TaskState.Locked && (info.Data.RequireTaskID ?? 0) == 0)
+                    if (info.State == TaskState.Locked && info.ShowChecker == null && (info.Data.RequireTaskID ?? 0) == 0)
                     {
                         info.State = TaskState.Doing;
                     }
@@ -636,7 +644,7 @@ namespace GameClient
             }
             foreach (var info in mainTaskInfos.Values)
             {
-                if (info.State == TaskState.Locked && IsRequireDone(info))
+                if (info.State == TaskState.Locked && info.ShowChecker == null && IsRequireDone(info))
                 {
                     info.State = TaskState.Doing;
                 }
@@ -653,7 +661,31 @@ namespace GameClient
                     info.Enable();
                 }
             }
+            foreach (var info in mainTaskInfos.Values)
+            {
+                if (info.State == TaskState.Locked && info.ShowChecker != null && ((info.Data.RequireTaskID ?? 0) == 0 || IsRequireDone(info)))
+                {
+                    WaitToShow(info);
+                }
+            }
             RestoreNewbieCheckers();
+        }
+
+        /// <summary>
+        /// A task whose row names a show condition (ShowType, e.g. a tutorial step) stays locked until the
+        /// condition is met (at once if it was met before); then it is given and announced.
+        /// </summary>
+        private void WaitToShow(TaskInfo info)
+        {
+            var show = info.ShowChecker;
+            show.OnTaskComplete += () =>
+            {
+                show.Enabled = false;
+                info.Enable();
+                ShowNewTask(info);
+                MarkDirty();
+            };
+            show.Enabled = true;
         }
 
         private bool IsRequireDone(TaskInfo info)
@@ -681,6 +713,11 @@ namespace GameClient
             {
                 if (info.State == TaskState.Locked && (info.Data.RequireTaskID ?? 0) == id)
                 {
+                    if (info.ShowChecker != null)
+                    {
+                        WaitToShow(info);
+                        continue;
+                    }
                     info.Enable();
                     ShowNewTask(info);
                 }
@@ -789,6 +826,10 @@ namespace GameClient
             {
                 info.Disable();
                 info.NotifyMark.SetParentNotify(null);
+                if (info.ShowChecker != null)
+                {
+                    info.ShowChecker.Enabled = false;
+                }
             }
             foreach (var id in mainTaskInfos.Keys.ToList())
             {

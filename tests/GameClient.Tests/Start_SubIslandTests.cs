@@ -12,8 +12,9 @@ namespace GameClient.Tests
     {
         const string Menu = "Canvas/ModMenu/";
 
-        /// <summary>A new player (a device of its own) booted to the main screen with the tutorial behind them.</summary>
-        static void BootPastTutorial()
+        /// <summary>A new player (a device of its own) booted to the main screen with the tutorial behind them, and
+        /// unless told otherwise the island's guides too (Job73_IslandGuide1LeadsANewPlayer follows guide 1).</summary>
+        static void BootPastTutorial(bool islandGuides = false)
         {
             typeof(NativeModule).GetField("_deviceID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             StartWorld.Boot();
@@ -24,6 +25,13 @@ namespace GameClient.Tests
             }
             ModJumpGuide.Ins.BackTo(null, true);
             ModTask.Ins.BackTo(null, true);
+            foreach (var stage in Client.Ins.SubGuide.GuideList.Values)
+            {
+                foreach (SubGuide guide in stage.Values)
+                {
+                    guide.HasDone = guide.HasDone || !islandGuides;
+                }
+            }
         }
 
         /// <summary>The player's finger on the object at path (as the start's `tap`), played to its end.</summary>
@@ -274,9 +282,10 @@ namespace GameClient.Tests
             Assert.Equal(grass - 2, Client.Ins.SubBag.GetSubitemCount(101));
         }
 
-        // Job 70: the side task's pickaxe goes to the bag and the prop bar's first slot; the HUD's bag lists the
-        // resources with their amounts (the pickaxe, on the bar, in neither tab); grass dragged onto the bar stays out
-        // of it. Kept after a restart.
+        // Job 70: the side task's pickaxe and torch go to the bag and the prop bar's first slots; the HUD's bag lists the
+        // resources with their amounts (the props, on the bar, in neither tab); grass dragged onto the bar stays out
+        // of it. The torch dragged from the bar onto the hut (nothing there to burn) is not used; onto the rock, the
+        // hero burns it down for the torch. Kept after a restart.
         [Fact]
         public void Job70_BagAndThePropBar()
         {
@@ -303,7 +312,7 @@ namespace GameClient.Tests
             // Grass is no prop: dropped on the bar it goes nowhere.
             TouchScreen.Drag(cellOf[101].gameObject, TouchScreen.Find(dialog + "BagPropItems#0"));
             StartWorld.Pump(() => !TouchScreen.Busy);
-            Assert.Single(island.CurPropList);
+            Assert.Equal(2, island.CurPropList.Count);
             Assert.Equal(3002, island.CurPropList[0].Data.Id);
 
             Tap(dialog + "propBtnState/Off");
@@ -312,10 +321,34 @@ namespace GameClient.Tests
             Tap(dialog + "BtnClose");
             Assert.True(StartWorld.Pump(() => PackageDialog.Ins == null, 100), "the bag never closed");
 
+            // The side task's end opens the next story: its talk first.
+            TalkThrough();
+            // The torch, the bar's second slot, dragged onto the hut: the hut has no burning cost, so nothing is used.
+            const string torch = Menu + "SubisLandMainDialog(Clone)/Bottom/PropBar/Slot1";
+            Assert.Equal(105, island.CurPropList[1].Data.Id);
+            Assert.Equal("1", TouchScreen.Find(torch).GetComponent<PropItem>().TextCount.text);
+            int stones = bag.GetSubitemCount(104);
+            TouchScreen.Drag(TouchScreen.Find(torch), TouchScreen.Find(Obstacle("hut1")));
+            StartWorld.Pump(() => !TouchScreen.Busy);
+            StartWorld.Pump(() => false, 60);
+            Assert.False(island.lockAction);
+            Assert.Equal(1, bag.GetSubitemCount(105));
+            // Onto the rock: the hero burns it down for a torch, and its stones drop.
+            TouchScreen.Drag(TouchScreen.Find(torch), TouchScreen.Find(Obstacle("rock1")));
+            StartWorld.Pump(() => !TouchScreen.Busy);
+            Assert.True(StartWorld.Pump(() => island.GetActiveObstacleInfo("rock1") == null && !island.lockAction, 900), "the rock never burnt");
+            StartWorld.Pump(() => false, 60);
+            Assert.Equal(0, bag.GetSubitemCount(105));
+            Assert.Equal(stones + 2, bag.GetSubitemCount(104));
+            Assert.Equal("0", TouchScreen.Find(torch).GetComponent<PropItem>().TextCount.text);
+
             LeaveIslandAndRestart();
             GoToIsland();
             Assert.Equal(3002, Client.Ins.SubIsland.CurPropList[0].Data.Id);
             Assert.Equal(1, Client.Ins.SubBag.GetSubitemCount(3002));
+            Assert.Equal(105, Client.Ins.SubIsland.CurPropList[1].Data.Id);
+            Assert.Equal(0, Client.Ins.SubBag.GetSubitemCount(105));
+            Assert.Null(Client.Ins.SubIsland.GetActiveObstacleInfo("rock1"));
         }
 
         // Job 68: the side task's end opens fishing (story 210); the rock on the fishing spot cleared, the bubble shows;
@@ -361,10 +394,9 @@ namespace GameClient.Tests
             Assert.Equal(stamina - 5, Client.Ins.SubPlayer.GetStamina());
             Assert.True(StartWorld.Pump(() => Client.Ins.SubFishing.FishingStarted, 200), "the fish never bit");
 
-            // The player's finger holds the reel button while the float is under the safe zone's middle, and lets go
-            // above it, until the catch ends.
+            // The player's finger holds the reel button (the start's `hold`, then `lift`) while the float is under the
+            // safe zone's middle, and lifts above it, until the catch ends.
             var reel = TouchScreen.Find(dialog + "fishBtnObj/fishBtn");
-            var finger = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
             bool held = false;
             Assert.True(StartWorld.Pump(() =>
             {
@@ -375,11 +407,11 @@ namespace GameClient.Tests
                     held = low;
                     if (held)
                     {
-                        UnityEngine.EventSystems.ExecuteEvents.Execute(reel, finger, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+                        TouchScreen.Hold(reel);
                     }
                     else
                     {
-                        UnityEngine.EventSystems.ExecuteEvents.Execute(reel, finger, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+                        TouchScreen.Lift();
                     }
                 }
                 return !Client.Ins.SubFishing.FishingStarted;
@@ -432,6 +464,7 @@ namespace GameClient.Tests
             const string dialog = Menu + "BuildSatisfyDialog(Clone)/";
             Assert.True(StartWorld.Pump(() => BuildSatisfyDialog.Ins != null, 100), "no satisfaction dialog");
             StartWorld.Pump(() => false, 30);
+            Assert.Equal("npc_500001", BuildSatisfyDialog.Ins.characterIcon.sprite.name);
             var bag = Client.Ins.SubBag;
             var cells = BuildSatisfyDialog.Ins.content.GetComponentsInChildren<SubSatisfactionItem>();
             Assert.Equal(Client.Ins.SubItem.GetSatisfyItemIdList().Count, cells.Length);
@@ -538,6 +571,43 @@ namespace GameClient.Tests
             Assert.True(Client.Ins.SubStory.GetStory(1).HasDone);
             Assert.True(Client.Ins.SubStory.GetStory(5).HasDone);
             Assert.Equal(worms + 2, Client.Ins.SubBag.GetSubitemCount(5001));
+        }
+
+        // Job 73: a new player's first story ends its talk with guide 1, which spotlights the first bush: the first tap
+        // on the guide shows the bush's cost, the second sends the hero to clear it, and the guide ends; then the story's
+        // task is shown. Kept after a restart (the guide does not come back).
+        [Fact]
+        public void Job73_IslandGuide1LeadsANewPlayer()
+        {
+            BootPastTutorial(true);
+            GoToIsland();
+            var island = Client.Ins.SubIsland;
+            TalkThrough();
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "GetItemDialog(Clone)/BtnTake") != null, 300), "the story gave nothing");
+            Tap(Menu + "GetItemDialog(Clone)/BtnTake");
+            const string guide = Menu + "SubGuideDialog(Clone)/guideClick";
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide) != null, 300), "no guide");
+            Assert.Equal(1, Client.Ins.SubGuide.inProcessingGuideId);
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "501"), SubGuideDialog.Ins.content.text);
+            Tap(guide);
+            Assert.Equal("bush1", island.lastClick);
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide) != null, 100), "no second tip");
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "502"), SubGuideDialog.Ins.content.text);
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => island.GetActiveObstacleInfo("bush1") == null && Client.Ins.SubGuide.inProcessingGuideId == 0, 900), "the guide never ended");
+            Assert.True(Client.Ins.SubGuide[1].HasDone);
+            Assert.Equal(2, Client.Ins.SubGuide.currentGuideId);
+            // Under the guide, the story's task.
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)/btnClose") != null, 300), "the story opened no task");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "AddTaskDialog(Clone)/btnClose");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)") == null), "the new task never flew to the list");
+
+            LeaveIslandAndRestart();
+            GoToIsland();
+            Assert.True(Client.Ins.SubGuide[1].HasDone);
+            StartWorld.Pump(() => false, 60);
+            Assert.Null(TouchScreen.Find(Menu + "SubGuideDialog(Clone)"));
         }
 
         /// <summary>The side island part of the player's save on the server (Storage.setViceIslandData).</summary>

@@ -17,7 +17,8 @@ namespace GameClient.Tests
         public void Mine_WorkRoundTimerEndsAfterItsLevelsTime_AndKeepsThatEnd()
         {
             var mine = _w.Client.MineralDep.MineralDepInfo[0];
-            Assert.Equal(MineralDepState.UnLock, mine.MineralDepState);
+            // The first mine stands in area 2, closed at the start.
+            Assert.Equal(MineralDepState.Lock, mine.MineralDepState);
             Assert.Equal(3, mine.GetAllCutCount(0));
             Assert.Equal(2, mine.GetCutPowers(0));
 

@@ -25,11 +25,18 @@ namespace GameClient
         /// <summary>
         /// The task panel of the current scene; set by the panel itself when it starts. The main screen is
         /// reused when the player comes back from the manor (its panel does not start again), so once the
-        /// manor's panel is gone the main screen's is taken.
+        /// manor's panel is gone the main screen's is taken while it shows.
         /// </summary>
         public global::MainTask mainTask
         {
-            get { return _mainTask != null ? _mainTask : (UI.MainDialog.Ins != null ? UI.MainDialog.Ins.mainTask : null); }
+            get
+            {
+                if (!ReferenceEquals(_mainTask, null) && _mainTask == null && UI.MainDialog.Ins != null && UI.MainDialog.Ins.mainTask.isActiveAndEnabled)
+                {
+                    return UI.MainDialog.Ins.mainTask;
+                }
+                return _mainTask;
+            }
             set { _mainTask = value; }
         }
 

@@ -76,13 +76,13 @@ namespace GameClient.Tests
             Assert.Null(At(886));
             Assert.True(StartWorld.Wait(() => Hud("coin/text_Coin") == (coins + 4).ToString() && Hud("text_Experience") == "2/20"), "the merge's coins and exp never reached the HUD");
 
-            Drag(836, 737);
-            Assert.Same(merged, At(737));
+            Drag(836, 738);
+            Assert.Same(merged, At(738));
             Assert.Null(At(836));
             Assert.True(GameManager.Ins.EmptyGrids.ContainsKey(836));
 
             Item token = At(786);
-            Drag(737, 786);
+            Drag(738, 786);
             Assert.Same(merged, At(786));
             Assert.NotNull(token.gameItemInfo.CurrentGridItem);
             Assert.Same(token, token.gameItemInfo.CurrentGridItem.gridInfo.CurrentItem);

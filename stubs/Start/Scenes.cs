@@ -41,7 +41,8 @@ namespace Start
                 EngineHost.Build("HotUpdate", "GameClient.HotUpdate");
                 // The four dialog stacks, later ones drawn over earlier ones.
                 // ModMenu's loading cover is not one of its children: the board takes taps only while MainDialog is its one child.
-                Child(canvas, "ModMenu", "UI.ModMenu", "goLoading = null");
+                // ModMenu stands where the island guides' paths find its dialogs: Canvas/GameArea/SafeArea/Menu/Group.
+                Child(Child(Child(Child(canvas, "GameArea"), "SafeArea"), "Menu"), "Group", "UI.ModMenu", "goLoading = null");
                 Child(canvas, "ModTask", "ModTask");
                 Child(canvas, "ModJumpGuide", "UI.ModJumpGuide");
                 Child(canvas, "ModTip", "UI.ModTip");
@@ -73,6 +74,8 @@ namespace Start
                 manager.itemPrefab11 = Resources.Load<GameObject>("Scenes/TileScene/Item11");
                 manager.itemPrefab22 = Resources.Load<GameObject>("Scenes/TileScene/Item22");
                 manager.itemPrefabHuman = Resources.Load<GameObject>("Scenes/TileScene/ItemHuman");
+                // The floaters' bubble.
+                manager.FlotateBubblePrefab = Resources.Load<GameObject>("Scenes/TileScene/FlotageGoodsBubble");
                 // The main camera over the first area (cells 682-941, where a new player's pieces lie), the one the
                 // board code sees the board through.
                 GameObject view = EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");
@@ -84,7 +87,8 @@ namespace Start
                 Object.DestroyImmediate(manager.gameCamera.gameObject);
                 follow.mainCamera = manager.gameCamera = camera;
                 EngineHost.Build("InputManager", "InputManager");
-                EngineHost.Build("FloaterManager", "FloaterManager");
+                // The floaters' stars.
+                EngineHost.Build("FloaterManager", "FloaterManager", "PrefabColorfulStar = Scenes/TileScene/ColorfulStar", "PrefabOptionalStar = Scenes/TileScene/OptionalStar");
                 EngineHost.Build("MapLockCondManager", "Game.MapLockCondManager");
                 BuildMap();
                 Spawn("Scenes/TileScene/HomeTileManager", null);
@@ -234,9 +238,11 @@ namespace Start
             return go;
         }
 
-        static void Child(GameObject parent, string name, params string[] componentTypes)
+        static GameObject Child(GameObject parent, string name, params string[] componentTypes)
         {
-            EngineHost.Build(name, componentTypes).transform.SetParent(parent.transform, false);
+            GameObject child = EngineHost.Build(name, componentTypes);
+            child.transform.SetParent(parent.transform, false);
+            return child;
         }
     }
 }

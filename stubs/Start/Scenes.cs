@@ -93,10 +93,10 @@ namespace Start
                 BuildMap();
                 Spawn("Scenes/TileScene/HomeTileManager", null);
                 Spawn("Scenes/TileScene/WorkerManager", null);
-                // The mines (node i is MineralID i) at their cells (mine 0 at cell 838, its MineralDep row's), tagged as the
+                // The mines (node i is MineralID i) at their cells (mine 0 at cell 636 in area 2, its MineralDep row's), tagged as the
                 // dragged piece's raycast tells them.
                 var mines = Spawn("Scenes/TileScene/MineralDepManager", null).GetComponent<Game.MineralDepManager>();
-                int[] mineCells = { 838 };
+                int[] mineCells = { 636 };
                 for (int i = 0; i < mines.mineralDepNode.Length; i++)
                 {
                     mines.mineralDepNode[i].GetComponent<Game.MineralDepItem>().MineralID = i;

@@ -98,6 +98,22 @@ namespace GameClient.Tests
                 var given = GameServer.Store.S.Sweet.Single(kv => kv.Key.EndsWith(":" + mia.Id)).Value.Received.Single();
                 Assert.Equal(new[] { me.Id, 4 }, new[] { given.From, given.ItemId });
             }
+
+            // Wishing: sugar dragged onto a wish slot and sent is the player's wish on the server.
+            const string mine = "Canvas/ModMenu/SweetHelpDialog(Clone)/GiftPanel/";
+            Start_PacksTests.Tap("Canvas/ModMenu/SweetHelpDialog(Clone)/Tabs/TogGift");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(mine + "Gifts#0/AddImg") != null), "no wish slots");
+            TouchScreen.Drag(TouchScreen.Find(mine + "TrDragIcons/Sugar"), TouchScreen.Find(mine + "Gifts#1"));
+            Assert.True(StartWorld.Pump(() => !TouchScreen.Busy));
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(mine + "Gifts#0/Icon") != null), "the wish never took the sugar");
+            Start_PacksTests.Tap(mine + "BtnCon");
+            Assert.True(StartWorld.Pump(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeSelf), "the wish was never sent");
+            Assert.Equal(LocalizedUtil.T("HomeDecorate_Save"), CommonTip.Ins.Content.text.Trim());
+            lock (GameServer.Store.Lock)
+            {
+                var wishes = GameServer.Store.S.Sweet.Single(kv => kv.Key.EndsWith(":" + me.Id)).Value.Requests.Values.Single().Items;
+                Assert.Equal(new[] { 1 }, wishes.Select(w => (int)w["itemId"]));
+            }
             Start_PacksTests.Tap("Canvas/ModMenu/SweetHelpDialog(Clone)/BtnClose");
             Assert.True(StartWorld.Pump(() => SweetHelpDialog.Ins == null), "the help never closed");
 

@@ -187,6 +187,15 @@ namespace GameServer
                     items.Add(new JsonObject { ["itemId"] = id, ["giveId"] = giver });
                 }
                 day.Items = items;
+                // A neighbour among the player's friends answers the first wish no one has answered yet.
+                var neighbour = c.Me.Friends.Select(Store.Get).FirstOrDefault(f => f != null && f.Neighbour);
+                for (int i = 0; neighbour != null && i < items.Count; i++)
+                {
+                    if (Api.ToInt(items[i]["giveId"]) != 0) continue;
+                    items[i]["giveId"] = neighbour.Id;
+                    Sweet(cy.id, c.Me.Id).Received.Add(new SweetGift { From = neighbour.Id, ItemId = Api.ToInt(items[i]["itemId"]), Day = cy.day, Index = i });
+                    break;
+                }
                 return Reply.Ok(true);
             });
             Api.On("Sweet.GetFriendRequest", c =>

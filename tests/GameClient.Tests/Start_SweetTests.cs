@@ -18,9 +18,9 @@ namespace GameClient.Tests
         // Job 47: in the server's sweet week, its calendar bar chooses its page; an unfinished task's chest only shows
         // a hint, the login task's gives sugar and milk. On the bench milk dragged onto sugar makes the sweet, which the
         // book finds. Closing the bench uploads it; after a restart the sweet is still on the bench. A friend's wish for
-        // it takes it, for good.
+        // it takes it, for good; the player's own wish is answered by the friend and taken into the bench.
         [Fact]
-        public void Job47_SweetInventor_TaskItemsCombineIntoTheSweet_KeptAndGiven()
+        public void Job47_SweetInventor_CombineGiveWishReceive_KeptAfterRestart()
         {
             BootIntoTheSweetWeek();
             Start_PacksTests.Tap("Canvas/ModMenu/MainDialog(Clone)/activity");
@@ -114,13 +114,24 @@ namespace GameClient.Tests
                 var wishes = GameServer.Store.S.Sweet.Single(kv => kv.Key.EndsWith(":" + me.Id)).Value.Requests.Values.Single().Items;
                 Assert.Equal(new[] { 1 }, wishes.Select(w => (int)w["itemId"]));
             }
+
+            // Mia answers the wish: on the gifts-received tab her sugar is taken into the bench.
+            Start_PacksTests.Tap("Canvas/ModMenu/SweetHelpDialog(Clone)/Tabs/TogRecord");
+            const string got = "Canvas/ModMenu/SweetHelpDialog(Clone)/RecordPanel/FriendScroll/Content/cellPrefab(Clone)";
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(got + "/TxtGet") != null), "no gift received");
+            Assert.Equal("Mia", Text(got + "/TxtName"));
+            Assert.False(Client.Ins.SweetInvention.IsHaveGift(1));
+            Start_PacksTests.Tap(got);
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(got + "/TxtGot") != null), "the gift was never taken");
+            Assert.True(Client.Ins.SweetInvention.IsHaveGift(1));
             Start_PacksTests.Tap("Canvas/ModMenu/SweetHelpDialog(Clone)/BtnClose");
             Assert.True(StartWorld.Pump(() => SweetHelpDialog.Ins == null), "the help never closed");
 
-            // The given sweet stays gone after a restart.
+            // After a restart the given sweet stays gone and the received sugar stays.
             Restart();
             Assert.True(StartWorld.Pump(() => Client.Ins.SweetInvention.TaskList.Count > 0), "the sweet week never came back");
             Assert.False(Client.Ins.SweetInvention.IsHaveGift(4));
+            Assert.True(Client.Ins.SweetInvention.IsHaveGift(1));
         }
 
         /// <summary>Set-up: a level-8 player on the third day played, restarted into the server's sweet week; the

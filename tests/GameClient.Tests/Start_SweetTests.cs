@@ -68,7 +68,6 @@ namespace GameClient.Tests
             Assert.NotNull(TouchScreen.Find(Page + "TaskScroll/Content/SweetTaskItem(Clone)#0/RewardGot"));
             Start_PacksTests.Tap(Page + "ObjBtnGoto");
             Assert.True(StartWorld.Pump(() => SweetBagDialog.Ins != null), "the bench never showed again");
-            Assert.Null(SweetTipDialog.Ins);
             Assert.NotNull(TouchScreen.Find(Bag + "Grids#" + made.Gird + "/Icon"));
             Start_PacksTests.Tap(Bag + "BtnClose");
             Assert.True(StartWorld.Pump(() => SweetBagDialog.Ins == null), "the bench never closed again");

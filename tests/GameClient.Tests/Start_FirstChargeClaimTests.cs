@@ -1,0 +1,65 @@
+using System;
+using System.Linq;
+using GameClient;
+using UI;
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>Job 58's way in from the start: the first-charge pack's claims (a class of its own: a fresh player, whom
+    /// no other test's level-6 greetings hold up).</summary>
+    public class Start_FirstChargeClaimTests : IDisposable
+    {
+        // Job 58's way in, the first-charge claims: the store refuses the pack (the order stays unpaid, nothing opens);
+        // paid through the game's own test-purchase switch (this test's call), the day's reward is claimed once (the
+        // next day's claim not yet open) and kept after a restart. The 72-hour pack opens after the third day's claim.
+        [Fact]
+        public void Job58_FirstCharge_PaidThenTheDaysClaimOnce()
+        {
+            Start_PacksTests.BootPastTutorial();
+            Client.Ins.Shop.UnlockFirstCharge();
+            Assert.True(StartWorld.Pump(() => MainDialog.Ins.firstCharge.gameObject.activeInHierarchy), "no first-charge icon");
+            Start_PacksTests.Tap(MainDialog.Ins.firstCharge.gameObject);
+            const string dialog = "Canvas/GameArea/SafeArea/Menu/Group/FirstChargeDialog(Clone)";
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "/btnState/Buy") != null), "the first-charge pack never showed");
+            Start_PacksTests.BuyRefused(dialog + "/btnState/Buy");
+            lock (GameServer.Store.Lock) Assert.False(GameServer.Store.S.Orders.Values.Last(o => o.Uid == Client.Ins.Player.ID).Paid);
+            Assert.Equal(0, Client.Ins.Shop.firstChargeBuyTime);
+
+            Client.IsTestBuy = true;
+            try
+            {
+                Start_PacksTests.Tap(dialog + "/btnState/Buy");
+                Assert.True(StartWorld.Pump(() => Client.Ins.Shop.firstChargeBuyTime > 0), "the paid pack was never bought");
+            }
+            finally
+            {
+                Client.IsTestBuy = false;
+            }
+            Assert.NotNull(TouchScreen.Find(dialog + "/btnState/Get"));
+            int coins = Client.Ins.Player.Coin, diamonds = Client.Ins.Player.Diamond;
+            Start_PacksTests.Tap(dialog + "/btnState/Get");
+            Assert.Single(Client.Ins.Shop.firstChargeGetTime);
+            Assert.True(StartWorld.Pump(() => Client.Ins.Player.Coin == coins + 1000 && Client.Ins.Player.Diamond == diamonds + 100), "the day's reward never came");
+            Assert.Null(TouchScreen.Find(dialog + "/btnState/Get"));
+            Assert.Equal(new[] { ChargeItemType.haveGet, ChargeItemType.cannot, ChargeItemType.cannot }, Client.Ins.Shop.GetChargeItemType());
+            Assert.Equal(0, Client.Ins.Shop.stopBuyChargeStartTime);
+
+            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
+            Client.Ins.SaveLocalGameData(true);
+            StartWorld.Quit();
+            StartWorld.Boot(install);
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Start_PacksTests.EndGuides();
+            Assert.Single(Client.Ins.Shop.firstChargeGetTime);
+            Assert.Equal(coins + 1000, Client.Ins.Player.Coin);
+            Assert.Equal(new[] { ChargeItemType.haveGet, ChargeItemType.cannot, ChargeItemType.cannot }, Client.Ins.Shop.GetChargeItemType());
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+}

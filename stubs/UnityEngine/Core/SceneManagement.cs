@@ -120,7 +120,10 @@ namespace UnityEngine.SceneManagement
             catch (Exception e) { Debug.LogException(e); }
             List<GameObject> built = s_Building;
             s_Building = null;
-            foreach (GameObject go in built) if (go) go.ActivateTree();
+            // Only the topmost built objects: one's activation wakes its whole subtree, and a second OnEnable
+            // would register a listener twice, one left behind after OnDisable.
+            var builtSet = new HashSet<GameObject>(built);
+            foreach (GameObject go in built) if (go && (go.transform.parent == null || !builtSet.Contains(go.transform.parent.gameObject))) go.ActivateTree();
             d.loaded = true;
             if (op != null) op.Complete();
             if (sceneLoaded != null)

@@ -144,8 +144,8 @@ namespace GameClient.Tests
 
         const string BoxDialog = "Canvas/GameArea/SafeArea/Menu/Group/BoxRewardDialog(Clone)";
 
-        // Job 5: the free chest tapped lists what it may give; opened, it leaves the pieces it rolled on the board. Kept
-        // after a restart.
+        // Job 5: the free chest tapped lists what it may give; closed, it stays; opened, it leaves the pieces it rolled on
+        // the board. Kept after a restart.
         [Fact]
         public void Job5_OpensTheFreeChest()
         {
@@ -154,20 +154,24 @@ namespace GameClient.Tests
             Assert.Equal(MergeForestItemType.FreeBox, box.gameItemInfo.Type);
             int[] rolled = (int[])box.goods.goodsInfo.RewardsArr.Clone();
             Assert.InRange(rolled.Length, 2, 3);
-            int pieces = GameManager.Ins.ItemUIDMaps.Count;
+            int pieces = OnBoard().Count;
 
             Tap(TouchScreen.PathOf(box.gameObject));
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) != null), "the chest's rewards never showed");
             // Reward 1 of the Rewards table: a coin, a bigger coin, a wood.
             Assert.Equal(3, TouchScreen.Find(BoxDialog + "/Content").transform.childCount);
+            Assert.Equal("Coin_2", TouchScreen.Find(BoxDialog + "/Content/RewardItem(Clone)#1/Icon").GetComponent<Image>().sprite.name);
+            Tap(BoxDialog + "/Btn_Close");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) == null), "the chest's rewards never closed");
+            Assert.Same(box, At(884));
+
+            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
+            Tap(TouchScreen.PathOf(box.gameObject));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) != null), "the chest's rewards never showed again");
+            Assert.Equal(3, TouchScreen.Find(BoxDialog + "/Content").transform.childCount);
             Tap(BoxDialog + "/Btn_Confirm");
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) == null && At(884) == null && GameManager.Ins.ItemUIDMaps.Count >= pieces - 1 + rolled.Length), "the chest never opened");
-            Assert.Null(At(884));
-            var dropped = new System.Collections.Generic.List<int>();
-            foreach (Item piece in GameManager.Ins.ItemUIDMaps.Values)
-            {
-                dropped.Add(piece.gameItemInfo.ID);
-            }
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) == null && At(884) == null && OnBoard().Count == pieces - 1 + rolled.Length), "the chest never opened");
+            var dropped = OnBoard().ConvertAll(piece => piece.gameItemInfo.ID);
             foreach (int id in rolled)
             {
                 Assert.True(dropped.Remove(id), id + " never dropped");
@@ -175,12 +179,29 @@ namespace GameClient.Tests
 
             Restart();
             Assert.Null(At(884));
-            Assert.Equal(pieces - 1 + rolled.Length, GameManager.Ins.ItemUIDMaps.Count);
+            Assert.Equal(pieces - 1 + rolled.Length, OnBoard().Count);
         }
 
-        // Job 1, collecting: a coin above level 1 (a chest or a chop drops one; put on the board here, as the drops are
-        // random) tapped shows what it gives, and that tip tapped adds its coins and frees the cell; a level 1 coin
-        // is not collected. Kept after a restart.
+        /// <summary>The pieces on the board's cells. (GameManager.ItemUIDMaps is no count of them: an opened box leaves
+        /// its UID there, on the pooled object that its first dropped piece reuses, until the next start.)</summary>
+        static System.Collections.Generic.List<Item> OnBoard()
+        {
+            var list = new System.Collections.Generic.List<Item>();
+            foreach (GridItem grid in GameManager.Ins.AllGridItems)
+            {
+                Item piece = grid.gridInfo.CurrentItem;
+                if (piece != null && !list.Contains(piece))
+                {
+                    list.Add(piece);
+                }
+            }
+            return list;
+        }
+
+        // Job 1, collecting: a coin above level 1 tapped shows what it gives, and that tip tapped adds its coins and frees
+        // the cell; a level 1 coin is not collected. Kept after a restart. The coin is put on the board here: the shipped
+        // board has two level 1 coins, and the chest and the stumps drop coins by draw only (Rewards library 1: Coin_1
+        // 50, Coin_2 30, Wood_1 20), so no path of play gives one every time.
         [Fact]
         public void Job1_TapCollectsACoin()
         {
@@ -237,7 +258,8 @@ namespace GameClient.Tests
         const string ShovelDialog = "Canvas/GameArea/SafeArea/Menu/Group/ShovelDialog(Clone)";
 
         // Job 8: the remove button explains the shovel; the shovel dragged onto a crop (which it can't remove) asks
-        // nothing, onto a wood piece asks, and once confirmed the piece is gone. Kept after a restart.
+        // nothing, onto a wood piece asks, and once confirmed the piece is gone; a second piece the same way. Kept
+        // after a restart.
         [Fact]
         public void Job8_ShovelRemovesAPieceOnceConfirmed()
         {
@@ -261,9 +283,84 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(ShovelDialog) == null && At(784) == null), "the wood was never removed");
             Assert.True(GameManager.Ins.EmptyGrids.ContainsKey(784));
 
+            // A second time, the tree seed: the dialog asks again and its buttons take the tap.
+            Assert.Equal(MergeForestItemType.TreeSeed, At(936).gameItemInfo.Type);
+            Shovel(936);
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(ShovelDialog) != null), "the shovel never asked again");
+            Tap(ShovelDialog + "/MainContent/BtnConfirm");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(ShovelDialog) == null && At(936) == null), "the tree seed was never removed");
+
             Restart();
             Assert.Null(At(784));
+            Assert.Null(At(936));
             Assert.Equal(MergeForestItemType.CropWheat, At(685).gameItemInfo.Type);
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>Job 3 from the start: the speed-up for diamonds (a class of its own).</summary>
+    public class Start_BoardBuildTests : IDisposable
+    {
+        const string SpeedWindow = "Canvas/GameArea/SafeArea/Menu/Group/SpeedBuildWindow(Clone)";
+
+        static readonly string[] Progress = { "Canvas/ModTask/TaskDoneDialog(Clone)/btnContinue", "Canvas/GameArea/SafeArea/Menu/Group/LevelUpgradeDialog(Clone)/BtnContinue", "Canvas/ModTask/NewTaskDialog(Clone)/Mask" };
+
+        // Job 3: a stump's last chop runs on a timer; the stump tapped while it runs offers to finish it for diamonds;
+        // short of them it opens the diamond shop, else it spends them and ends the chop at once. Kept after a restart.
+        [Fact]
+        public void Job3_FinishesTheLastChopWithDiamonds()
+        {
+            BootPastTutorial();
+            Item stump = At(683);
+            int workers = Client.Ins.Worker.worksQuene.Count;
+            Tap(TouchScreen.PathOf(ChopBar(stump).NoTime.gameObject));
+            Assert.True(StartWorld.Wait(() => Client.Ins.Worker.worksQuene.Count == workers && stump.goods.goodsInfo.IsCanGetReward), "the worker's round never ended");
+            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
+            Tap(TouchScreen.PathOf(stump.gameObject));
+            Assert.True(StartWorld.Wait(() => !stump.goods.goodsInfo.IsCanGetReward), "the stump's rewards were never taken");
+            // Three pieces made finish the first main task (Task 1: CreatPiece x3). When the random drops were enough, its
+            // done dialog, the level its exp brings and the next task's notice open over the board and take the player's taps
+            // first.
+            string shown;
+            while ((shown = Array.Find(Progress, p => TouchScreen.Find(p) != null)) != null)
+            {
+                Tap(shown);
+                Assert.True(StartWorld.Wait(() => TouchScreen.Find(shown) == null && (!GameManager.Ins.GetClick() || Array.Exists(Progress, p => TouchScreen.Find(p) != null))), shown + " never closed");
+            }
+            ChopTips last = ChopBar(stump);
+            Tap(TouchScreen.PathOf(last.Short.gameObject));
+            Assert.True(StartWorld.Wait(() => stump.goods.goodsInfo.IsChopping && stump.goods.goodsInfo.NextFinishTime > 0), "the last chop never started");
+            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
+            Tap(TouchScreen.PathOf(stump.gameObject));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(SpeedWindow) != null), "no speed-up offered");
+            int diamonds = Client.Ins.Player.Diamond;
+            int cost = int.Parse(TouchScreen.Find(SpeedWindow + "/Text_Diamond").GetComponent<Text>().text);
+
+            // Short of diamonds, the button opens the diamond shop and the chop goes on.
+            var held = Client.Ins.Item.FindItemByType(ItemType.Diamond);
+            held.ChangeAmount(cost - 1 - diamonds);
+            Tap(SpeedWindow + "/NormalSpeedUp/BtnDiamond");
+            Assert.True(StartWorld.Wait(() => DiamondShopDialog.Ins != null), "too few diamonds: no diamond shop");
+            Assert.True(stump.goods.goodsInfo.IsChopping);
+            Assert.Equal(cost - 1, Client.Ins.Player.Diamond);
+            Tap("Canvas/GameArea/SafeArea/Menu/Group/DiamondShopDialog(Clone)/BtnClose");
+            Assert.True(StartWorld.Wait(() => DiamondShopDialog.Ins == null), "the diamond shop never closed");
+            held.ChangeAmount(diamonds - cost + 1);
+
+            Tap(SpeedWindow + "/NormalSpeedUp/BtnDiamond");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(SpeedWindow) == null && !stump.goods.goodsInfo.IsChopping), "the chop never finished");
+            Assert.Equal(diamonds - cost, Client.Ins.Player.Diamond);
+            Assert.Equal(0, stump.goods.goodsInfo.LeftChopTimes);
+            Assert.True(stump.goods.goodsInfo.IsCanGetReward);
+
+            Restart();
+            Assert.Equal(0, At(683).goods.goodsInfo.LeftChopTimes);
+            Assert.True(At(683).goods.goodsInfo.IsCanGetReward);
+            Assert.Equal((diamonds - cost).ToString(), Hud("diamond/text_Diamond"));
         }
 
         public void Dispose()

@@ -15,8 +15,9 @@ namespace Start
         /// on the row below it), as the fill that frees an opened area's cells stops only at such cells.</summary>
         const int BoardRows = 21;
 
-        /// <summary>The areas past the first that the map shows a lock marker for (areas 1-3 of Data.json's MapLockCond).</summary>
-        const int LockedAreas = 3;
+        /// <summary>The areas past the first that the map shows a lock marker for (areas 1-7 of Data.json's MapLockCond;
+        /// area 7 only stands locked past area 6).</summary>
+        const int LockedAreas = 7;
 
         static readonly FieldInfo GridIndex = typeof(Game.GridInfo).GetField("index", BindingFlags.Instance | BindingFlags.NonPublic);
 
@@ -209,7 +210,7 @@ namespace Start
                 Child(glass, "Burst", "UnityEngine.ParticleSystem");
                 shadow.mapShadowGlass[i] = glass;
             }
-            // Each locked area's marker (areas 1 to 3 of Data.json's MapLockCond): its tags for a character, the
+            // Each locked area's marker (areas 1 to 7 of Data.json's MapLockCond): its tags for a character, the
             // level, the keys and the home level, in that order, each tapped through EasyTouch's QuickTap.
             var tips = EngineHost.Build("MapTopTipManager", "Game.MapTopTipManager").GetComponent<Game.MapTopTipManager>();
             tips.mapIndex = new GameObject[LockedAreas];

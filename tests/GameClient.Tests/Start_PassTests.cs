@@ -7,7 +7,9 @@ using Xunit;
 namespace GameClient.Tests
 {
     /// <summary>Job 51: the season pass, shown once map area 6's fog lifts (areas 1-6 opened by their markers' taps,
-    /// level and keys given as set-up).</summary>
+    /// level, keys and the pass's score given as set-up): MainDialog's pass button opens PassCardDialog, a tier's free
+    /// claim takes the free rewards of the tiers reached, the golden ticket with too few diamonds opens the diamond
+    /// shop and is not bought. The score and claims are kept after a restart.</summary>
     public class Start_PassTests : IDisposable
     {
         static MergeForestGameModule Forest => Client.Ins.MergeForest;
@@ -31,10 +33,10 @@ namespace GameClient.Tests
             StartWorld.Pump(() => false, 30);
         }
 
-        /// <summary>Opens areas 1 to 6 in turn: the level tag at the area's level, then its keys for the fog.</summary>
-        static void OpenAreasToSix()
+        /// <summary>Opens areas 1 to 5 in turn: the level tag at the area's level, then its keys for the fog.</summary>
+        static void OpenAreasToFive()
         {
-            for (int area = 1; area <= 6; area++)
+            for (int area = 1; area <= 5; area++)
             {
                 Client.Ins.MapLockCond.MapLockCondData.TryGetValue(area, out var lockCond);
                 Reach(lockCond.Level);
@@ -48,12 +50,75 @@ namespace GameClient.Tests
             }
         }
 
+        /// <summary>Waits for the pass's dialog to show its tiers, closing the other popups first as a player does.</summary>
+        static bool ShowsPass()
+        {
+            var pass = Client.Ins.PassCardModule;
+            return StartWorld.Pump(() =>
+            {
+                if (UI.PassCardDialog.Ins != null)
+                {
+                    return UI.PassCardDialog.Ins.PassCardList.Count == pass.CurrentGoldenTicketList.Count && pass.CurrentGoldenTicketList.Count > 0;
+                }
+                if (UI.ModMenu.Ins.Pages.Peek().Count > 1)
+                {
+                    UI.ModMenu.Ins.Back();
+                    Client.Ins.DialogQueue.TryDequeue();
+                }
+                return false;
+            }, 3000, 1f / 30, 30);
+        }
+
         [Fact]
         public void PassShowsOnceAreaSixOpens()
         {
             LandmarkStart.BootPastTutorial();
-            OpenAreasToSix();
+            OpenAreasToFive();
+            var pass = Client.Ins.PassCardModule;
+            Assert.False(UI.MainDialog.Ins.PassCard.gameObject.activeSelf);
+
+            // Area 6's fog lifted opens the pass: its dialog shows its tiers by itself (other popups closed as a player does).
+            Reach(13);
+            Tap(Tag(6, 1));
+            Client.Ins.Player.AddRelic(6);
+            Tap(Tag(6, 2));
+            Assert.True(ShowsPass(), "the pass never showed");
+            Assert.Contains(GridArea.Area6, Forest.allUnlockFogArea);
             Assert.True(MapTopTipManager.Ins.mapIndex[6].activeSelf);
+            Tap(UI.PassCardDialog.Ins.transform.Find("BtnClose").gameObject);
+            Assert.True(IslandStart.Until(() => UI.PassCardDialog.Ins == null));
+            // The guides that areas 3 and 5 start are ended as a player ends them.
+            foreach (var guide in Client.Ins.Guide.guides) guide.StopGuide();
+            UI.ModJumpGuide.Ins.BackTo(null, true);
+            Assert.True(IslandStart.Shows(() => UI.MainDialog.Ins.PassCard.gameObject.activeInHierarchy && UI.ModMenu.Ins.Pages.Peek().Count == 1), "the pass button never showed");
+
+            // Two tiers reached (100 and 200 of score).
+            pass.AddPassCardScore(250);
+            Assert.True(IslandStart.Shows(() => pass.GetCurrentTicketLevel() == 2 && UI.MainDialog.Ins.RedPoint.gameObject.activeSelf && UI.ModMenu.Ins.Pages.Peek().Count == 1 && Client.Ins.DialogQueue.queueCount == 0));
+            Tap(UI.MainDialog.Ins.PassCard.gameObject);
+            Assert.True(IslandStart.Until(() => UI.PassCardDialog.Ins != null && UI.PassCardDialog.Ins.PassCardList.Count == pass.CurrentGoldenTicketList.Count), "the pass never showed its tiers");
+            Assert.False(UI.PassCardDialog.Ins.PassCardList[0].isReceived);
+            Tap(UI.PassCardDialog.Ins.PassCardList[0].transform.Find("BtnFree").gameObject);
+            Assert.True(IslandStart.Until(() => UI.PassCardDialog.Ins.PassCardList[1].isReceived), "the free rewards were never taken");
+            Assert.False(UI.PassCardDialog.Ins.PassCardList[2].isReceived);
+
+            // The golden ticket costs more diamonds than the player has: the diamond shop, no ticket.
+            Client.Ins.Player.SpendDiamond(Client.Ins.Player.Diamond);
+            Tap(UI.PassCardDialog.Ins.BtnBuy.gameObject);
+            Assert.True(IslandStart.Until(() => UI.PassCardTicketDialog.Ins != null));
+            Tap(UI.PassCardTicketDialog.Ins.goConfirm);
+            Assert.True(IslandStart.Until(() => DiamondShopDialog.Ins != null), "no diamond shop for the ticket");
+            Assert.False(pass.IsBuyGoldenTiket);
+            while (UI.ModMenu.Ins.Pages.Peek().Count > 1) UI.ModMenu.Ins.Back();
+            Assert.True(IslandStart.Until(() => UI.PassCardDialog.Ins == null));
+
+            IslandStart.Restart();
+            // The pass shows itself again, with the tiers claimed, the score kept and no golden ticket.
+            Assert.True(ShowsPass(), "the pass never showed again");
+            Assert.True(UI.PassCardDialog.Ins.PassCardList[1].isReceived);
+            Assert.False(UI.PassCardDialog.Ins.PassCardList[2].isReceived);
+            Assert.Equal(250, pass.NowScore);
+            Assert.False(pass.IsBuyGoldenTiket);
         }
 
         public void Dispose()

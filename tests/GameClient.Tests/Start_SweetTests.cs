@@ -166,7 +166,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => SweetOpenNewItemDialog.Ins != null), "no find shown");
             var shown = SweetOpenNewItemDialog.Ins;
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/GetSweetDialog(Clone)/Main");
-            Assert.True(StartWorld.Pump(() => SweetOpenNewItemDialog.Ins != shown), "the find never closed");
+            Assert.True(StartWorld.Pump(() => shown == null || SweetOpenNewItemDialog.Ins != shown), "the find never closed");
         }
 
         static void Restart()

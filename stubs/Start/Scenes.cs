@@ -155,10 +155,7 @@ namespace Start
                     rooms.Add(room);
                 }
                 Spawn("Scenes/HomeScene/HomeManager", null).GetComponent<Game.HomeManager>().roomList = rooms;
-                Spawn("Scenes/HomeScene/CameraManager", null).GetComponent<Game.CameraManager>().Camera_Main.tag = "MainCamera";
-                EngineHost.Build("HomeInputManager", "Game.HomeInputManager");
-                // The scene's event system (the photo board's zoom slider asks it what is selected).
-                EngineHost.Build("EventSystem", "UnityEngine.EventSystems.EventSystem");
+                BuildHomeView();
             });
             // The side island is loaded under both spellings the code uses.
             EngineHost.RegisterScene("SubIslandScene", BuildSubIsland);
@@ -171,6 +168,13 @@ namespace Start
         static void BuildDesign(string manager)
         {
             Spawn("Scenes/" + manager, null);
+            BuildHomeView();
+        }
+
+        /// <summary>The home's camera rig and input, and the scene's event system (the photo board's zoom slider asks it
+        /// what is selected), as the home and the design scenes hold them.</summary>
+        static void BuildHomeView()
+        {
             Spawn("Scenes/HomeScene/CameraManager", null).GetComponent<Game.CameraManager>().Camera_Main.tag = "MainCamera";
             EngineHost.Build("HomeInputManager", "Game.HomeInputManager");
             EngineHost.Build("EventSystem", "UnityEngine.EventSystems.EventSystem");

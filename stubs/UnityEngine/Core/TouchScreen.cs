@@ -51,18 +51,14 @@ namespace UnityEngine
             s_Steps.Enqueue(() =>
             {
                 data = Press(target, at);
-                press = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+                press = PointerDown(target, data);
                 ExecuteEvents.Execute(ExecuteEvents.GetEventHandler<IDragHandler>(target), data, ExecuteEvents.initializePotentialDrag);
                 Gesture(EasyTouch.EvtType.On_TouchStart, target, Vector2.zero);
             });
             s_Steps.Enqueue(() =>
             {
                 Release();
-                ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
-                if (press != null && press == ExecuteEvents.GetEventHandler<IPointerClickHandler>(target))
-                {
-                    ExecuteEvents.Execute(press, data, ExecuteEvents.pointerClickHandler);
-                }
+                PointerUp(target, press, data);
                 Gesture(EasyTouch.EvtType.On_SimpleTap, target, Vector2.zero);
             });
             s_Steps.Enqueue(() => Gesture(EasyTouch.EvtType.On_TouchUp, target, Vector2.zero));
@@ -77,7 +73,7 @@ namespace UnityEngine
             {
                 s_HoldData = Press(target, at);
                 s_HoldTarget = target;
-                s_HoldPress = ExecuteEvents.ExecuteHierarchy(target, s_HoldData, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+                s_HoldPress = PointerDown(target, s_HoldData);
                 Gesture(EasyTouch.EvtType.On_TouchStart, target, Vector2.zero);
             });
         }
@@ -89,11 +85,7 @@ namespace UnityEngine
             {
                 if (s_HoldTarget == null) return;
                 Release();
-                ExecuteEvents.Execute(s_HoldPress, s_HoldData, ExecuteEvents.pointerUpHandler);
-                if (s_HoldPress != null && s_HoldPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(s_HoldTarget))
-                {
-                    ExecuteEvents.Execute(s_HoldPress, s_HoldData, ExecuteEvents.pointerClickHandler);
-                }
+                PointerUp(s_HoldTarget, s_HoldPress, s_HoldData);
                 Gesture(EasyTouch.EvtType.On_TouchUp, s_HoldTarget, Vector2.zero);
                 s_HoldTarget = s_HoldPress = null;
                 s_HoldData = null;
@@ -111,7 +103,7 @@ namespace UnityEngine
             s_Steps.Enqueue(() =>
             {
                 data = Press(from, start);
-                press = ExecuteEvents.ExecuteHierarchy(from, data, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(from);
+                press = PointerDown(from, data);
                 ExecuteEvents.Execute(drag, data, ExecuteEvents.initializePotentialDrag);
                 Gesture(EasyTouch.EvtType.On_TouchStart, from, Vector2.zero);
             });
@@ -168,6 +160,23 @@ namespace UnityEngine
             Input.mousePosition = at;
             Camera cam = target.transform is RectTransform ? CanvasCamera(target) : Camera.main;
             return new PointerEventData(EventSystem.current) { position = at, pressPosition = at, pressEventCamera = cam, enterEventCamera = cam };
+        }
+
+        /// <summary>The pointer down on the target, to the first handler up from it; returns the object pressed (the
+        /// down's handler, else the click's).</summary>
+        static GameObject PointerDown(GameObject target, PointerEventData data)
+        {
+            return ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+        }
+
+        /// <summary>The pointer up on what was pressed, and its click when it is the target's click handler.</summary>
+        static void PointerUp(GameObject target, GameObject press, PointerEventData data)
+        {
+            ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
+            if (press != null && press == ExecuteEvents.GetEventHandler<IPointerClickHandler>(target))
+            {
+                ExecuteEvents.Execute(press, data, ExecuteEvents.pointerClickHandler);
+            }
         }
 
         static void Release()

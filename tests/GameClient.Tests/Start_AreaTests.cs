@@ -14,20 +14,22 @@ namespace GameClient.Tests
         static MergeForestGameModule Forest => Client.Ins.MergeForest;
 
         /// <summary>Area n's marker tag (0 character, 1 level, 2 keys, 3 home level).</summary>
-        static GameObject Tag(int area, int tag) => MapTopTipManager.Ins.mapIndex[area - 1].transform.GetChild(tag).gameObject;
+        internal static GameObject Tag(int area, int tag) => MapTopTipManager.Ins.mapIndex[area - 1].transform.GetChild(tag).gameObject;
 
-        /// <summary>The exp of merges until the level is reached, each level-up's dialog closed as the player closes it.</summary>
-        static void Reach(int level)
+        /// <summary>The exp of merges until the level is reached (flying from the map's markers, else from), each
+        /// level-up's dialog closed as the player closes it.</summary>
+        internal static void Reach(int level, Transform from = null)
         {
             while (Client.Ins.Experience.NowLevel < level)
             {
                 int now = Client.Ins.Experience.NowLevel;
-                Client.Ins.Experience.ExpFly(Client.Ins.Experience.NextLevelExp(), MapTopTipManager.Ins.transform);
+                Client.Ins.Experience.ExpFly(Client.Ins.Experience.NextLevelExp(), from ?? MapTopTipManager.Ins.transform);
                 Assert.True(IslandStart.Shows(() => Client.Ins.Experience.NowLevel > now && UI.ModMenu.Ins.Pages.Peek().Count == 1 && Client.Ins.DialogQueue.queueCount == 0), "no level " + (now + 1));
             }
         }
 
-        static void Tap(GameObject tag)
+        /// <summary>A marker's tag tapped, and a second for what the tap opens.</summary>
+        internal static void Tap(GameObject tag)
         {
             TouchScreen.Tap(tag);
             Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));

@@ -46,11 +46,7 @@ namespace GameClient.Tests
             Assert.Equal(new[] { ChargeItemType.haveGet, ChargeItemType.cannot, ChargeItemType.cannot }, Client.Ins.Shop.GetChargeItemType());
             Assert.Equal(0, Client.Ins.Shop.stopBuyChargeStartTime);
 
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            Client.Ins.SaveLocalGameData(true);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Start_BoardTests.Restart();
             Start_PacksTests.EndGuides();
             Assert.Single(Client.Ins.Shop.firstChargeGetTime);
             Assert.Equal(coins + 1000, Client.Ins.Player.Coin);

@@ -20,17 +20,6 @@ namespace GameClient.Tests
 
         static int Boxes => Pieces(MergeForestItemType.BoxAdornmentNormal);
 
-        /// <summary>The exp of merges until the level is reached, each level-up's dialog closed as the player closes it.</summary>
-        static void Reach(int level)
-        {
-            while (Client.Ins.Experience.NowLevel < level)
-            {
-                int now = Client.Ins.Experience.NowLevel;
-                Client.Ins.Experience.ExpFly(Client.Ins.Experience.NextLevelExp(), MainDialogTransform);
-                Assert.True(IslandStart.Shows(() => Client.Ins.Experience.NowLevel > now && UI.ModMenu.Ins.Pages.Peek().Count == 1 && Client.Ins.DialogQueue.queueCount == 0), "no level " + (now + 1));
-            }
-        }
-
         /// <summary>A floater that is still there a frame after it was seen: one that starts past its end point leaves at
         /// once (the board's stand-in lies right of the floaters' end points), and the player taps one that drifts.</summary>
         static T Drifting<T>(Func<T[]> all) where T : Component
@@ -52,13 +41,13 @@ namespace GameClient.Tests
         public void FromLevelSixABubbleTappedDropsItsCrop()
         {
             LandmarkStart.BootPastTutorial();
-            Reach(5);
+            Start_AreaTests.Reach(5, MainDialogTransform);
             IslandStart.Restart();
             // Below level 6 no bubble comes.
             StartWorld.Pump(() => Bubbles.Length > 0, 2400);
             Assert.Empty(Bubbles);
 
-            Reach(6);
+            Start_AreaTests.Reach(6, MainDialogTransform);
             IslandStart.Restart();
             ColorfulStar star = Drifting(UnityEngine.Object.FindObjectsOfType<ColorfulStar>);
             int boxes = Boxes;

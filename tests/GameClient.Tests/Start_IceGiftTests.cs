@@ -28,7 +28,7 @@ namespace GameClient.Tests
             Tap(Shown("Canvas/GameArea/SafeArea/Menu/Group/ShowGetRewardInShopDialog(Clone)/Main"));
             Tap(Shown(Map + "BtnBack"));
             Tap(Shown("Canvas/GameArea/SafeArea/Menu/Group/HomeStarDesignUnlockDialog(Clone)/BtnContinue"));
-            Restart();
+            Start_BoardTests.Restart();
 
             Tap(Shown(Dialog + "Content/BtnBuy"));
             Assert.Equal(LocalizedUtil.T("DIAMONDSHOPITEM_BUYGOODS"), Tip().Trim());
@@ -62,20 +62,11 @@ namespace GameClient.Tests
             Tap(Shown(Dialog + "Reward/BtnGoOn"));
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Dialog.TrimEnd('/')) == null), "the reward never closed\n" + TouchScreen.Describe());
 
-            Restart();
+            Start_BoardTests.Restart();
             Assert.True(Client.Ins.Activity.IsBuyIceGift);
             Assert.True(Client.Ins.Home.GetTrimBagInfo(1140008).TotalNum > 0);
             Assert.False(MainDialog.Ins.goBtnIceGift.activeInHierarchy);
             Assert.Null(TouchScreen.Find(Dialog.TrimEnd('/')));
-        }
-
-        static void Restart()
-        {
-            Client.Ins.SaveLocalGameData(true);
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
         }
 
         public void Dispose()

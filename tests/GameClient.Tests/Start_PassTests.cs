@@ -14,36 +14,17 @@ namespace GameClient.Tests
     {
         static MergeForestGameModule Forest => Client.Ins.MergeForest;
 
-        static GameObject Tag(int area, int tag) => MapTopTipManager.Ins.mapIndex[area - 1].transform.GetChild(tag).gameObject;
-
-        static void Reach(int level)
-        {
-            while (Client.Ins.Experience.NowLevel < level)
-            {
-                int now = Client.Ins.Experience.NowLevel;
-                Client.Ins.Experience.ExpFly(Client.Ins.Experience.NextLevelExp(), MapTopTipManager.Ins.transform);
-                Assert.True(IslandStart.Shows(() => Client.Ins.Experience.NowLevel > now && UI.ModMenu.Ins.Pages.Peek().Count == 1 && Client.Ins.DialogQueue.queueCount == 0), "no level " + (now + 1));
-            }
-        }
-
-        static void Tap(GameObject tag)
-        {
-            TouchScreen.Tap(tag);
-            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
-            StartWorld.Pump(() => false, 30);
-        }
-
         /// <summary>Opens areas 1 to 5 in turn: the level tag at the area's level, then its keys for the fog.</summary>
         static void OpenAreasToFive()
         {
             for (int area = 1; area <= 5; area++)
             {
                 Client.Ins.MapLockCond.MapLockCondData.TryGetValue(area, out var lockCond);
-                Reach(lockCond.Level);
-                Tap(Tag(area, 1));
+                Start_AreaTests.Reach(lockCond.Level);
+                Start_AreaTests.Tap(Start_AreaTests.Tag(area, 1));
                 Assert.Contains((GridArea)area, Forest.allUnlockArea);
                 Client.Ins.Player.AddRelic(lockCond.Keys);
-                Tap(Tag(area, 2));
+                Start_AreaTests.Tap(Start_AreaTests.Tag(area, 2));
                 int shown = area;
                 Assert.True(IslandStart.Shows(() => Client.Ins.Player.Relic == 0 && !MapTopTipManager.Ins.mapIndex[shown - 1].activeSelf && UI.ModMenu.Ins.Pages.Peek().Count == 1), "the fog of area " + area + " never lifted");
                 Assert.Contains((GridArea)area, Forest.allUnlockFogArea);
@@ -78,14 +59,14 @@ namespace GameClient.Tests
             Assert.False(UI.MainDialog.Ins.PassCard.gameObject.activeSelf);
 
             // Area 6's fog lifted opens the pass: its dialog shows its tiers by itself (other popups closed as a player does).
-            Reach(13);
-            Tap(Tag(6, 1));
+            Start_AreaTests.Reach(13);
+            Start_AreaTests.Tap(Start_AreaTests.Tag(6, 1));
             Client.Ins.Player.AddRelic(6);
-            Tap(Tag(6, 2));
+            Start_AreaTests.Tap(Start_AreaTests.Tag(6, 2));
             Assert.True(ShowsPass(), "the pass never showed");
             Assert.Contains(GridArea.Area6, Forest.allUnlockFogArea);
             Assert.True(MapTopTipManager.Ins.mapIndex[6].activeSelf);
-            Tap(UI.PassCardDialog.Ins.transform.Find("BtnClose").gameObject);
+            Start_AreaTests.Tap(UI.PassCardDialog.Ins.transform.Find("BtnClose").gameObject);
             Assert.True(IslandStart.Until(() => UI.PassCardDialog.Ins == null));
             // The guides that areas 3 and 5 start are ended as a player ends them.
             foreach (var guide in Client.Ins.Guide.guides) guide.StopGuide();
@@ -95,18 +76,18 @@ namespace GameClient.Tests
             // Two tiers reached (100 and 200 of score).
             pass.AddPassCardScore(250);
             Assert.True(IslandStart.Shows(() => pass.GetCurrentTicketLevel() == 2 && UI.MainDialog.Ins.RedPoint.gameObject.activeSelf && UI.ModMenu.Ins.Pages.Peek().Count == 1 && Client.Ins.DialogQueue.queueCount == 0));
-            Tap(UI.MainDialog.Ins.PassCard.gameObject);
+            Start_AreaTests.Tap(UI.MainDialog.Ins.PassCard.gameObject);
             Assert.True(IslandStart.Until(() => UI.PassCardDialog.Ins != null && UI.PassCardDialog.Ins.PassCardList.Count == pass.CurrentGoldenTicketList.Count), "the pass never showed its tiers");
             Assert.False(UI.PassCardDialog.Ins.PassCardList[0].isReceived);
-            Tap(UI.PassCardDialog.Ins.PassCardList[0].transform.Find("BtnFree").gameObject);
+            Start_AreaTests.Tap(UI.PassCardDialog.Ins.PassCardList[0].transform.Find("BtnFree").gameObject);
             Assert.True(IslandStart.Until(() => UI.PassCardDialog.Ins.PassCardList[1].isReceived), "the free rewards were never taken");
             Assert.False(UI.PassCardDialog.Ins.PassCardList[2].isReceived);
 
             // The golden ticket costs more diamonds than the player has: the diamond shop, no ticket.
             Client.Ins.Player.SpendDiamond(Client.Ins.Player.Diamond);
-            Tap(UI.PassCardDialog.Ins.BtnBuy.gameObject);
+            Start_AreaTests.Tap(UI.PassCardDialog.Ins.BtnBuy.gameObject);
             Assert.True(IslandStart.Until(() => UI.PassCardTicketDialog.Ins != null));
-            Tap(UI.PassCardTicketDialog.Ins.goConfirm);
+            Start_AreaTests.Tap(UI.PassCardTicketDialog.Ins.goConfirm);
             Assert.True(IslandStart.Until(() => DiamondShopDialog.Ins != null), "no diamond shop for the ticket");
             Assert.False(pass.IsBuyGoldenTiket);
             while (UI.ModMenu.Ins.Pages.Peek().Count > 1) UI.ModMenu.Ins.Back();

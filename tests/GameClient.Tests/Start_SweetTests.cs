@@ -171,11 +171,7 @@ namespace GameClient.Tests
 
         static void Restart()
         {
-            string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
-            Client.Ins.SaveLocalGameData(true);
-            StartWorld.Quit();
-            StartWorld.Boot(install);
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Start_BoardTests.Restart();
             Start_PacksTests.EndGuides();
         }
 

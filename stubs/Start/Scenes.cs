@@ -11,9 +11,13 @@ namespace Start
         public const string First = "InitialScene";
 
         /// <summary>The board of TileScene: rows of GameManager.COLS grids, one per row of the GoodsMap table, grid i
-        /// ("Row{i / COLS}/Grid{i}") at world (i % COLS, i / COLS). The top row is a border of no cells (area 1 lies
+        /// ("Row{i / COLS}/Grid{i}") at world (i % COLS, i / COLS) + Origin. The top row is a border of no cells (area 1 lies
         /// on the row below it), as the fill that frees an opened area's cells stops only at such cells.</summary>
         const int BoardRows = 21;
+
+        /// <summary>Where grid 0 lies: the map is centred on the world's origin, as the camera's limits (SmoothFollow) and
+        /// the floaters' end points (x 30 to 37, y -37 to -30, past the board's bottom right) take it.</summary>
+        static readonly Vector3 Origin = new Vector3(-25f, -10f, 0f);
 
         /// <summary>The areas past the first that the map shows a lock marker for (areas 1-7 of Data.json's MapLockCond;
         /// area 7 only stands locked past area 6).</summary>
@@ -63,7 +67,7 @@ namespace Start
                         // Each grid one cell from the next, on the grid layer (9) that the board's raycasts test.
                         var grid = EngineHost.Build("Grid" + manager.AllGridItems.Count, "Game.GridItem", "UnityEngine.BoxCollider2D").GetComponent<Game.GridItem>();
                         grid.transform.SetParent(line.transform, false);
-                        grid.transform.position = new Vector3(col, row, 0f);
+                        grid.transform.position = new Vector3(col, row, 0f) + Origin;
                         grid.tag = "GridItem";
                         grid.gameObject.layer = 9;
                         // The scene's serialized index of each grid (set as the deserializer would, not through the setter).
@@ -81,7 +85,7 @@ namespace Start
                 // board code sees the board through.
                 GameObject view = EngineHost.Build("MainCamera", "UnityEngine.Camera", "Game.SmoothFollow");
                 view.tag = "MainCamera";
-                view.transform.position = new Vector3(36.5f, 15.5f, -10f);
+                view.transform.position = new Vector3(36.5f, 15.5f, -10f) + Origin;
                 var camera = view.GetComponent<Camera>();
                 var follow = view.GetComponent<Game.SmoothFollow>();
                 Object.DestroyImmediate(follow.mainCamera.gameObject);
@@ -102,7 +106,7 @@ namespace Start
                 {
                     mines.mineralDepNode[i].GetComponent<Game.MineralDepItem>().MineralID = i;
                     mines.mineralDepNode[i].tag = "Mineral";
-                    mines.mineralDepNode[i].transform.position = new Vector3(mineCells[i] % Game.GameManager.COLS, mineCells[i] / Game.GameManager.COLS, 0f);
+                    mines.mineralDepNode[i].transform.position = new Vector3(mineCells[i] % Game.GameManager.COLS, mineCells[i] / Game.GameManager.COLS, 0f) + Origin;
                 }
                 // The landmark buildings (IDs 1 to 4 as the TerrainBuilding rows) and the story's special building right of
                 // the first guide's cells, on layers the dragged piece's raycast tests.
@@ -116,7 +120,7 @@ namespace Start
                 var special = buildings.SpecialBuilding;
                 special.tag = "SpecialBuilding";
                 special.gameObject.layer = 14;
-                special.transform.position = new Vector3(40f, 16f, 0f);
+                special.transform.position = new Vector3(40f, 16f, 0f) + Origin;
                 // The order characters (the Order table's CharacterIDs): first the story's special character at the
                 // special building, then those of the landmarks; the main character beside them.
                 var orders = Spawn("Scenes/TileScene/OrderManager", null).GetComponent<Game.OrderManager>();
@@ -125,9 +129,9 @@ namespace Start
                 {
                     orders.OrderCharacterArr[i].CharacterID = characters[i];
                     orders.OrderCharacterArr[i].IsSpecialCharatcer = i == 0;
-                    orders.OrderCharacterArr[i].transform.position = i == 0 ? new Vector3(40f, 17f, 0f) : new Vector3(38f - 4 * i, 17f, 0f);
+                    orders.OrderCharacterArr[i].transform.position = (i == 0 ? new Vector3(40f, 17f, 0f) : new Vector3(38f - 4 * i, 17f, 0f)) + Origin;
                 }
-                orders.mainCharacter.transform.position = new Vector3(42f, 17f, 0f);
+                orders.mainCharacter.transform.position = new Vector3(42f, 17f, 0f) + Origin;
             });
             EngineHost.RegisterScene("HomeScene", () =>
             {
@@ -202,7 +206,7 @@ namespace Start
             // through EasyTouch's QuickTap to offer its area.
             EngineHost.Build("MapVipLandClick", "Game.MapVipLandClick", "vipAreas[5]: SpriteRenderer BoxCollider2D HedgehogTeam.EasyTouch.QuickTap",
                 "vipAreas[0]/onTap = OnTapVipArea(990)", "vipAreas[1]/onTap = OnTapVipArea(991)", "vipAreas[2]/onTap = OnTapVipArea(992)",
-                "vipAreas[3]/onTap = OnTapVipArea(993)", "vipAreas[4]/onTap = OnTapVipArea(994)", "vipAreas[0]/localPosition = 18,15");
+                "vipAreas[3]/onTap = OnTapVipArea(993)", "vipAreas[4]/onTap = OnTapVipArea(994)", "vipAreas[0]/localPosition = -7,5");
             // Each area's shadow, and its glass with two particle systems.
             var shadow = EngineHost.Build("MapShadowManager", "Game.MapShadowManager", "mapShadowArea[" + areas + "]: SpriteRenderer").GetComponent<Game.MapShadowManager>();
             shadow.mapShadowGlass = new GameObject[areas];

@@ -54,7 +54,7 @@ namespace GameClient.Tests
             foreach (int cell in new[] { 783, 784, 735 }) Spawn(1, cell);
             // The player looks at them first (the camera pans there), so the drag stays clear of the screen's edges.
             SmoothFollow.Ins.MoveTo(GameManager.Ins.AllGridItems[784].transform);
-            Assert.True(StartWorld.Wait(() => SmoothFollow.Ins.IsCanMove && Mathf.Abs(Camera.main.transform.position.x - 34) < 0.01f));
+            Assert.True(StartWorld.Wait(() => SmoothFollow.Ins.IsCanMove && Mathf.Abs(Camera.main.transform.position.x - GameManager.Ins.AllGridItems[784].transform.position.x) < 0.01f));
             TouchScreen.Drag(Piece(735).gameObject, GameManager.Ins.AllGridItems[784].gameObject);
             Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && !GameManager.Ins.IsDraggingItem() && Piece(784)?.gameItemInfo.Level == 2), "three Wood_1 never merged");
 

@@ -143,11 +143,13 @@ namespace Start
                     var room = Spawn("Scenes/HomeScene/Room" + (rooms.Count + 1), null).GetComponent<Game.Room>();
                     // Unity's serializer keeps no nested arrays: the room's collision grid starts unallocated.
                     room.CollisionArea = null;
-                    // The grid steps of each wall: the floor's two axes and the walls' rise, on the isometric view.
+                    // The grid steps of each wall: the floor's two axes; a wall's x is its rise (RoomSize_Y), its y the
+                    // floor's axis it stands on (the front wall's the floor's y, the right wall's the floor's x).
                     foreach (Game.Wall wall in new[] { room.wall_Floor, room.wall_Front, room.wall_Right })
                     {
-                        wall.transX1.localPosition = new Vector3(wall.wallType == Game.WallType.WallFront ? 0 : 0.5f, wall.wallType == Game.WallType.WallFront ? 0.5f : 0.25f, 0);
-                        wall.transY1.localPosition = new Vector3(wall.wallType == Game.WallType.WallRight ? 0 : -0.5f, wall.wallType == Game.WallType.WallRight ? 0.5f : 0.25f, 0);
+                        bool floor = wall.wallType == Game.WallType.Floor;
+                        wall.transX1.localPosition = new Vector3(floor ? 0.5f : 0, floor ? 0.25f : 0.5f, 0);
+                        wall.transY1.localPosition = new Vector3(wall.wallType == Game.WallType.WallRight ? 0.5f : -0.5f, 0.25f, 0);
                     }
                     room.DecoratePosArr = new Game.DecoratePos[spots.Length];
                     for (int i = 0; i < spots.Length; i++)

@@ -204,13 +204,13 @@ namespace GameClient.Tests
             }
             home.AddOneTrim(1100002);
             home.AddOneTrim(1100002);
-            home.AddOneTrim(1110001);
+            home.AddOneTrim(1100003);
             int points = home.Vo.ExchangePoint;
 
             Tap(Board("btnReplacement"));
             Assert.True(StartWorld.Wait(() => HomeDecorateSellBoard.Ins != null));
             // The only piece of a kind is kept back.
-            Tap(SellCell(1110001).gameObject);
+            Tap(SellCell(1100003).gameObject);
             Assert.True(StartWorld.Wait(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeInHierarchy), "no tip");
             Assert.Null(HomeChangeSellNumDialog.Ins);
 
@@ -257,7 +257,8 @@ namespace GameClient.Tests
             Tap(dialog.btnClose);
             Assert.True(StartWorld.Wait(() => HomeUpgradeDialog.Ins == null));
 
-            // The exp and materials the player gathers on the island and at home.
+            // The exp and materials the player gathers on the island and at home (the trims' job may have brought some).
+            int exp = home.Vo.Exp;
             home.Vo.Exp += 110;
             Client.Ins.Bag.AcquireItemInfo(ItemType.Stone).ChangeAmount(6);
             Client.Ins.Bag.AcquireItemInfo(ItemType.Wood).ChangeAmount(5);
@@ -267,7 +268,7 @@ namespace GameClient.Tests
             Tap(HomeUpgradeDialog.Ins.obj_BtnUpgrade);
             Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<HomeUpgradeSuccessBoard>() != null), "no success board");
             Assert.Equal(2, home.Vo.Level);
-            Assert.Equal(10, home.Vo.Exp);
+            Assert.Equal(exp + 10, home.Vo.Exp);
             Assert.Equal(1, (int)Client.Ins.Bag.AcquireItemInfo(ItemType.Stone).Amount);
             Assert.Equal(0, (int)Client.Ins.Bag.AcquireItemInfo(ItemType.Wood).Amount);
             Assert.Equal(points - 2, home.Vo.ExchangePoint);
@@ -363,6 +364,68 @@ namespace GameClient.Tests
             LeaveHomeAndRestart();
             Assert.Equal(10006, Client.Ins.Home.GetDecoratePosInfo(1801001).DecorateItemID);
             Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10001).LeftNum);
+        }
+
+        // Job 24's trims: the wall tab puts a wall trim out on a wall's cell, confirmed; a second tap on it (none
+        // left) only tips; the floor tab's trim is turned and goes on the floor. Saved, kept after a restart, where
+        // the walls load them again.
+        [Fact]
+        public void Job24_TrimsOnTheWallAndFloor()
+        {
+            BootAtHome();
+            var home = Client.Ins.Home;
+            // The floor and the walls open with the first two spots.
+            foreach (int spot in new[] { 1801001, 1801002 })
+            {
+                if (!home.GetDecoratePosInfo(spot).IsUnlock) StartWorld.Click(HomeManager.Ins.GetDecoratePos(spot).OnBtnUnlockClick);
+            }
+            // Trims the player got before (as the shop gives them).
+            home.AddOneTrim(1110001);
+            home.AddOneTrim(1100001);
+            int walls = home.GetWallInfo(2).TrimInfoList.Count + home.GetWallInfo(3).TrimInfoList.Count;
+            int floor = home.GetWallInfo(1).TrimInfoList.Count;
+
+            Tap(Board("btnDecorate"));
+            Assert.True(StartWorld.Wait(() => HomeDecorateBoard.Ins != null));
+            var board = HomeDecorateBoard.Ins;
+            Tap(board.FirstTabArr[1].gameObject);
+            Tap(TrimCell(1110001));
+            TrimWall trim = null;
+            Assert.True(StartWorld.Wait(() => (trim = UnityEngine.Object.FindObjectsOfType<TrimWall>().FirstOrDefault(t => t.EditorButtons.gameObject.activeInHierarchy)) != null), "no wall trim to edit");
+            Assert.False(trim.EditorButtons.btnRotate.activeSelf);
+            Tap(trim.EditorButtons.btnComfirm);
+            Assert.Contains(trim.curTrimInfo, home.GetWallInfo(trim.curWall.WallID).TrimInfoList);
+            Assert.Equal(0, home.GetTrimBagInfo(1110001).LeftNum);
+            Tap(TrimCell(1110001));
+            Assert.True(StartWorld.Wait(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeInHierarchy), "no tip");
+
+            Tap(board.FirstTabArr[2].gameObject);
+            Tap(TrimCell(1100001));
+            TrimFloor rug = null;
+            Assert.True(StartWorld.Wait(() => (rug = UnityEngine.Object.FindObjectsOfType<TrimFloor>().FirstOrDefault(t => t.EditorButtons.gameObject.activeInHierarchy)) != null), "no floor trim to edit");
+            Tap(rug.EditorButtons.btnRotate);
+            Tap(rug.EditorButtons.btnComfirm);
+            Assert.False(rug.EditorButtons.gameObject.activeInHierarchy);
+            Assert.True(rug.curTrimInfo.IsRotate);
+            Assert.Equal(floor + 1, home.GetWallInfo(1).TrimInfoList.Count);
+            Tap(board.obj_Save);
+            Assert.True(StartWorld.Wait(() => board.obj_SaveGray.activeSelf));
+
+            LeaveHomeAndRestart();
+            home = Client.Ins.Home;
+            Assert.Equal(walls + 1, home.GetWallInfo(2).TrimInfoList.Count + home.GetWallInfo(3).TrimInfoList.Count);
+            Assert.Contains(home.GetWallInfo(1).TrimInfoList, t => t.TrimID == 1100001 && t.IsRotate);
+            Assert.True(StartWorld.Wait(() => HomeTileManager.Ins != null));
+            HomeTileManager.Ins.home.RefreshState();
+            GoHome();
+            Assert.Equal(walls + 1, UnityEngine.Object.FindObjectsOfType<TrimWall>().Length);
+            Assert.Equal(floor + 1, UnityEngine.Object.FindObjectsOfType<TrimFloor>().Length);
+        }
+
+        static GameObject TrimCell(int id)
+        {
+            return HomeDecorateBoard.Ins.OSA_TrimScroller.GetComponentsInChildren<TrimItemCell>()
+                .First(c => c.img_Trim.sprite != null && c.img_Trim.sprite.name == "decorate_" + id).gameObject;
         }
 
         // Job 30: the terrace's cake (the terrace restored at manor level 2); another player eats from it; a tap on

@@ -64,10 +64,12 @@ namespace GameClient.Tests
             Tap(Shown(Main + "Main/BtnSeason"));
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Main + "Main/BtnToday") != null), "the season's ranks never showed");
             Assert.Equal(score, Text(Main + "firstRankHad/score"));
-            // Designed today: the day's box gives its reward.
+            // Designed today: the day's box gives its reward, pieces that wait in the island's bubbles.
+            int chips = Chips();
             Tap(Shown(Main + "boxPlayRewardNode"));
             Tap(Shown("Canvas/GameArea/SafeArea/Menu/Group/ShowGetRewardInShopDialog(Clone)/Main"));
             Shown(Main + "boxOpenRewardNode");
+            Assert.Equal(chips + 2, Chips());
             Tap(Shown(Main + "Main/BtnClose"));
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Main.TrimEnd('/')) == null), "the contest's page never closed");
 
@@ -80,7 +82,14 @@ namespace GameClient.Tests
             Tap(Shown(Board + "StarDesign"));
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Main + "myRank/score") != null && Text(Main + "myRank/score") == score), "my score never showed again");
             Shown(Main + "boxOpenRewardNode");
+            Assert.Equal(chips + 2, Chips());
             Assert.Null(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/HomeStarDesignUnlockDialog(Clone)"));
+        }
+
+        /// <summary>The decoration box's chips among the bubbles.</summary>
+        static int Chips()
+        {
+            return System.Linq.Enumerable.Count(Client.Ins.MergeForest.BubbleList, id => id == 500101);
         }
 
         static string Text(string path)

@@ -29,7 +29,7 @@ namespace Start
         {
             EngineHost.RegisterScene(First, () =>
             {
-                GameObject utility = EngineHost.Build("UtilityNode", "Game.UtilityNode");
+                GameObject utility = Spawn("Scenes/InitialScene/UtilityNode", null);
                 Child(utility, "Utility", "GameClient.Utility");
                 Child(utility, "CommonUIPool", "Poolings.CommonUIPool");
                 // The UI root is named "Canvas": the code finds it by that name (PackageItem, the island guides' paths).

@@ -88,35 +88,66 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>D1 GM panels: the GM and report panels show only on a GM build.</summary>
+    /// <summary>D1 GM panels: a GM build shows the GM and report panels, and the GM panel's touches run the GM switches
+    /// and commands (D2): JumpAD skips the ad and rewards; OpenMonthCardTrial offers the month card's trial on the next
+    /// start before the fourth login day; LogMerchantInfo logs the side island's merchants.</summary>
     public class Start_GmPanelTests : IDisposable
     {
-        [Fact]
-        public void GmPanelsFollowTheGmSetting()
-        {
-            StartWorld.Boot();
-            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
-            var node = NodeSingleton<Game.UtilityNode>.Ins;
-            Assert.False(node.gm.activeSelf);
-            Assert.False(node.report.activeSelf);
+        const string Group = "Canvas/GameArea/SafeArea/Menu/Group/";
 
-            Client.Ins.Config.IsGM = true;
-            node.InitGM();
-            Assert.True(node.gm.activeSelf);
-            Assert.True(node.report.activeSelf);
+        internal static void Tap(string path)
+        {
+            TouchScreen.Tap(TouchScreen.Find("UtilityNode/gm/" + path));
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
+        }
+
+        [Fact]
+        public void AGmBuildShowsThePanelsWhoseTouchesRunTheGmSwitches()
+        {
+            Start_BoardTests.BootPastTutorial(true);
+            Assert.NotNull(TouchScreen.Find("UtilityNode/report"));
+
+            int rewarded = 0;
+            Tap("GMPlayer/JumpAD");
+            Utility.Ads_ShowVideo(() => rewarded++);
+            Assert.Equal(1, rewarded);
+
+            // The first 15 minutes' taste of the month card are over and their end shown, no trial taken yet.
+            Tap("GMPlayer/OpenMonthCardTrial");
+            Client.Ins.Shop.isOpenMonthCard = Client.Ins.Shop.MonthCardUsingEnd = true;
+            Client.Ins.Shop.BMonthCardTrialEnd15Min = SUtility.Stamp_NowDateTime - 60;
+            Start_BoardTests.Restart(true);
+            // The month card's own page shows first on the main screen; closed, the trial follows.
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Group + "MonthCardDialog(Clone)/closeBtn") != null), "no month card page");
+            TouchScreen.Tap(TouchScreen.Find(Group + "MonthCardDialog(Clone)/closeBtn"));
+            Assert.True(StartWorld.Wait(() => UI.MonthCardLimitDialog.Ins != null), "no month card trial");
+
+            var log = new StringWriter();
+            TextWriter console = Console.Error;
+            Console.SetError(log);
+            try
+            {
+                Tap("GMSubIsland/LogMerchantInfo");
+            }
+            finally
+            {
+                Console.SetError(console);
+            }
+            Assert.Contains("Error: MerchantInfo->", log.ToString());
         }
 
         public void Dispose()
         {
+            GMPlayer.JumpAD = GMPlayer.OpenMonthCardTrial = false;
             StartWorld.Quit();
         }
     }
 
-    /// <summary>S9 ads: no video is ever ready, so no reward; D2 the GM JumpAD switch skips the ad and rewards.</summary>
+    /// <summary>S9 ads: no video is ever ready, so no reward.</summary>
     public class Start_AdsTests : IDisposable
     {
         [Fact]
-        public void ARewardVideoNeverFinishesUnlessGmSkipsIt()
+        public void ARewardVideoNeverFinishes()
         {
             StartWorld.Boot();
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
@@ -126,15 +157,10 @@ namespace GameClient.Tests
             Utility.Ads_ShowVideo(() => rewarded++);
             Assert.Equal(0, rewarded);
             Assert.Equal(LocalizedUtil.T("AD_NOT_READY"), global::CommonTip.Ins.Content.text.Trim());
-
-            GMPlayer.JumpAD = true;
-            Utility.Ads_ShowVideo(() => rewarded++);
-            Assert.Equal(1, rewarded);
         }
 
         public void Dispose()
         {
-            GMPlayer.JumpAD = false;
             StartWorld.Quit();
         }
     }

@@ -107,12 +107,11 @@ namespace GameClient.Tests
         [Fact]
         public void TheGmRestartComesBackToTheMainScreen()
         {
-            StartWorld.Boot();
+            StartWorld.Boot(null, true);
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
             long id = Client.Ins.Player.ID;
             Client before = Client.Ins;
-            // As the GM panel calls it, from a touch inside a frame.
-            StartWorld.Click(() => typeof(GMPlayer).GetMethod("Restart", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(new GMPlayer(), null));
+            Start_GmPanelTests.Tap("GMPlayer/Restart");
             Assert.True(StartWorld.Wait(() => Client.Ins != null && Client.Ins != before && UI.MainDialog.Ins != null), "the game never came back");
             Assert.Equal(id, Client.Ins.Player.ID);
         }

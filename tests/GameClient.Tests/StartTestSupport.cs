@@ -45,8 +45,9 @@ namespace GameClient.Tests
             }
         }
 
-        /// <summary>Starts the program on a fresh data folder: the first scene, as the player starts it.</summary>
-        public static void Boot(string data = null)
+        /// <summary>Starts the program on a fresh data folder: the first scene, as the player starts it (a GM build:
+        /// its ClientConfig.json's IsGM on).</summary>
+        public static void Boot(string data = null, bool gm = false)
         {
             // Nothing of an earlier test's world lives on in a new process.
             EngineHost.Shutdown();
@@ -73,7 +74,7 @@ namespace GameClient.Tests
             // The engine makes this thread its main thread (its context runs posted work only in
             // frames); Quit gives the test runner's context back.
             s_Runner = SynchronizationContext.Current;
-            EngineHost.Init(Assets(server), data);
+            EngineHost.Init(Assets(server, gm), data);
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Time.timeScale = 1f;
             Start.Scenes.Register();
@@ -146,12 +147,11 @@ namespace GameClient.Tests
         }
 
         /// <summary>The repo's Assets/ (linked) with a ClientConfig.json whose addresses are the test server's.</summary>
-        static string Assets(string server)
+        static string Assets(string server, bool gm)
         {
-            if (s_Assets != null) return s_Assets;
             string repo = RepoAssets();
-            string dir = Temp("assets");
-            foreach (string entry in Directory.GetFileSystemEntries(repo))
+            string dir = s_Assets ?? Temp("assets");
+            foreach (string entry in s_Assets == null ? Directory.GetFileSystemEntries(repo) : new string[0])
             {
                 string name = Path.GetFileName(entry);
                 if (name == "ClientConfig.json") continue;
@@ -165,6 +165,7 @@ namespace GameClient.Tests
             config["LocalServerUrl"] = server;
             config["TestServerUrl"] = server;
             config["AccountServiceUrl"] = server;
+            if (gm) config["IsGM"] = true;
             File.WriteAllText(Path.Combine(dir, "ClientConfig.json"), config.ToString());
             return s_Assets = dir;
         }

@@ -15,9 +15,9 @@ namespace GameClient.Tests
 
         /// <summary>Boots to the main screen with every guide ended (as the tutorial's last step leaves it), then
         /// starts again, as the player comes back to the board past the tutorial.</summary>
-        internal static void BootPastTutorial()
+        internal static void BootPastTutorial(bool gm = false)
         {
-            StartWorld.Boot();
+            StartWorld.Boot(null, gm);
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
             foreach (var f in typeof(GuideModule).GetFields())
             {
@@ -25,16 +25,16 @@ namespace GameClient.Tests
             }
             ModJumpGuide.Ins.BackTo(null, true);
             ModTask.Ins.BackTo(null, true);
-            Restart();
+            Restart(gm);
         }
 
         /// <summary>Quits with the game saved and starts again on the same install.</summary>
-        internal static void Restart()
+        internal static void Restart(bool gm = false)
         {
             string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
             Client.Ins.SaveLocalGameData(true);
             StartWorld.Quit();
-            StartWorld.Boot(install);
+            StartWorld.Boot(install, gm);
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
         }
 

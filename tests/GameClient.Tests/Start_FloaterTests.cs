@@ -7,7 +7,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 9: from level 6 bubbles and a colourful star drift over the board after a start (none below it); a
+    /// <summary>Job 9: from level 6 bubbles and a colourful star drift over the board (none below it after a start); a
     /// tap on the star drops a decoration box, on a bubble the crop it carries.
     /// Kept after a restart.</summary>
     public class Start_FloaterTests : IDisposable
@@ -20,8 +20,7 @@ namespace GameClient.Tests
 
         static int Boxes => Pieces(MergeForestItemType.BoxAdornmentNormal);
 
-        /// <summary>A floater that is still there a frame after it was seen: one that starts past its end point leaves at
-        /// once (the board's stand-in lies right of the floaters' end points), and the player taps one that drifts.</summary>
+        /// <summary>A floater that is still there a frame after it was seen: the player taps one that drifts.</summary>
         static T Drifting<T>(Func<T[]> all) where T : Component
         {
             T seen = null;
@@ -47,8 +46,10 @@ namespace GameClient.Tests
             StartWorld.Pump(() => Bubbles.Length > 0, 2400);
             Assert.Empty(Bubbles);
 
-            Start_AreaTests.Reach(6, MainDialogTransform);
-            IslandStart.Restart();
+            // The level-up to 6 sends the first wave when its dialog's continue is tapped.
+            Client.Ins.Experience.ExpFly(Client.Ins.Experience.NextLevelExp(), MainDialogTransform);
+            Assert.True(StartWorld.Wait(() => LevelUpgradeDialog.Ins != null), "no level-up dialog");
+            Start_AreaTests.Tap(LevelUpgradeDialog.Ins.transform.Find("BtnContinue").gameObject);
             ColorfulStar star = Drifting(UnityEngine.Object.FindObjectsOfType<ColorfulStar>);
             int boxes = Boxes;
             LandmarkStart.Tap(star.BobbleImage.gameObject, () => Boxes == boxes + 1, "the star's box never dropped");

@@ -37,9 +37,10 @@ namespace Start
                 GameObject manager = EngineHost.Build("ManagerNode", "Game.ManagerNode");
                 Child(manager, "AudioManager", "UI.AudioManager");
                 // The flying icon the effects pool clones is an image that fades (its pool a canvas of its own).
-                // The word that rises where something is collected on an island: an icon and its amount.
+                // The word that rises where something is collected on an island: an icon and its amount; the picture of a
+                // piece that flies from the reward basket to its cell.
                 Child(manager, "EffectManager", "FX.EffectManager", "UIPool: FX.UICanvasPool UnityEngine.Canvas", "UIPool/itemImg: UnityEngine.UI.Image UnityEngine.CanvasGroup",
-                    "islandObjectPool/CollecetTipItem3D: FX.CollectTipItem3D");
+                    "islandObjectPool/CollecetTipItem3D: FX.CollectTipItem3D", "islandObjectPool/RewardItem: UnityEngine.SpriteRenderer");
                 Child(manager, "EffectManager3D", "FX.EffectManager3D");
                 Child(manager, "TipsManager", "TipsManager");
                 EngineHost.Build("CameraNode", "Game.CameraNode");

@@ -212,7 +212,8 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 19: the main shop from the shop button: found pieces for coins and diamonds go to the reward basket;
+    /// <summary>Job 19: the main shop from the shop button: found pieces for coins and diamonds go to the reward basket,
+    /// whose tap puts them on the board;
     /// a refresh, once today's videos are used, costs more diamonds than a new player has.</summary>
     public class Start_MainShopTests : IDisposable
     {
@@ -262,6 +263,13 @@ namespace GameClient.Tests
             Assert.Equal(coins - 100, IslandStart.Coins);
             Assert.Equal(diamonds - 15, IslandStart.Diamonds);
             Assert.Equal(basket + 4, Client.Ins.MergeForest.BubbleList.Count);
+
+            // The basket's tap puts its pieces on the board.
+            int Seeds() => Game.GameManager.Ins.AllGridItems.Count(g => g.gridInfo.CurrentItem != null && g.gridInfo.CurrentItem.gameItemInfo.ID == 110101);
+            int seeds = Seeds(), coming = Client.Ins.MergeForest.BubbleList.Count(id => id == 110101);
+            TouchScreen.Tap(UI.MainDialog.Ins.Reward.gameObject);
+            Assert.True(IslandStart.Until(() => !TouchScreen.Busy && Client.Ins.MergeForest.BubbleList.Count == 0 && Seeds() == seeds + coming), "the basket's pieces never came");
+            Assert.False(UI.MainDialog.Ins.Reward.gameObject.activeSelf);
         }
 
         public void Dispose()

@@ -29,7 +29,7 @@ namespace Start
         {
             EngineHost.RegisterScene(First, () =>
             {
-                GameObject utility = EngineHost.Build("UtilityNode", "Game.UtilityNode");
+                GameObject utility = Spawn("Scenes/InitialScene/UtilityNode", null);
                 Child(utility, "Utility", "GameClient.Utility");
                 Child(utility, "CommonUIPool", "Poolings.CommonUIPool");
                 // The UI root is named "Canvas": the code finds it by that name (PackageItem, the island guides' paths).
@@ -37,9 +37,10 @@ namespace Start
                 GameObject manager = EngineHost.Build("ManagerNode", "Game.ManagerNode");
                 Child(manager, "AudioManager", "UI.AudioManager");
                 // The flying icon the effects pool clones is an image that fades (its pool a canvas of its own).
-                // The word that rises where something is collected on an island: an icon and its amount.
+                // The word that rises where something is collected on an island: an icon and its amount; the picture of a
+                // piece that flies from the reward basket to its cell.
                 Child(manager, "EffectManager", "FX.EffectManager", "UIPool: FX.UICanvasPool UnityEngine.Canvas", "UIPool/itemImg: UnityEngine.UI.Image UnityEngine.CanvasGroup",
-                    "islandObjectPool/CollecetTipItem3D: FX.CollectTipItem3D");
+                    "islandObjectPool/CollecetTipItem3D: FX.CollectTipItem3D", "islandObjectPool/RewardItem: UnityEngine.SpriteRenderer");
                 Child(manager, "EffectManager3D", "FX.EffectManager3D");
                 Child(manager, "TipsManager", "TipsManager");
                 EngineHost.Build("CameraNode", "Game.CameraNode");
@@ -143,11 +144,13 @@ namespace Start
                     var room = Spawn("Scenes/HomeScene/Room" + (rooms.Count + 1), null).GetComponent<Game.Room>();
                     // Unity's serializer keeps no nested arrays: the room's collision grid starts unallocated.
                     room.CollisionArea = null;
-                    // The grid steps of each wall: the floor's two axes and the walls' rise, on the isometric view.
+                    // The grid steps of each wall: the floor's two axes; a wall's x is its rise (RoomSize_Y), its y the
+                    // floor's axis it stands on (the front wall's the floor's y, the right wall's the floor's x).
                     foreach (Game.Wall wall in new[] { room.wall_Floor, room.wall_Front, room.wall_Right })
                     {
-                        wall.transX1.localPosition = new Vector3(wall.wallType == Game.WallType.WallFront ? 0 : 0.5f, wall.wallType == Game.WallType.WallFront ? 0.5f : 0.25f, 0);
-                        wall.transY1.localPosition = new Vector3(wall.wallType == Game.WallType.WallRight ? 0 : -0.5f, wall.wallType == Game.WallType.WallRight ? 0.5f : 0.25f, 0);
+                        bool floor = wall.wallType == Game.WallType.Floor;
+                        wall.transX1.localPosition = new Vector3(floor ? 0.5f : 0, floor ? 0.25f : 0.5f, 0);
+                        wall.transY1.localPosition = new Vector3(wall.wallType == Game.WallType.WallRight ? 0.5f : -0.5f, 0.25f, 0);
                     }
                     room.DecoratePosArr = new Game.DecoratePos[spots.Length];
                     for (int i = 0; i < spots.Length; i++)

@@ -15,7 +15,7 @@ namespace GameClient.Tests
         static MergeForestGameModule Forest => Client.Ins.MergeForest;
 
         /// <summary>Opens areas 1 to 5 in turn: the level tag at the area's level, then its keys for the fog.</summary>
-        static void OpenAreasToFive()
+        internal static void OpenAreasToFive()
         {
             for (int area = 1; area <= 5; area++)
             {

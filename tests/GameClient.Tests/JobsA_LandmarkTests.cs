@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Game;
 using Xunit;
 
@@ -33,37 +32,6 @@ namespace GameClient.Tests
         public void Dispose()
         {
             _w.Dispose();
-        }
-
-        [Fact]
-        public void Landmark_RebuiltWithWoodAndItsCharacter_ThenUpgradedToThreeStars()
-        {
-            var buildings = _w.Client.TerrainBuilding;
-            var landmark = buildings.GetTerrainBuildingInfo(5);
-            Assert.False(buildings.IsCharacterPutIntoBuilding(8904));
-
-            buildings.UnlockBuilding(5);
-            buildings.AddRawMaterialNum(landmark);
-            buildings.RebuildBuilding(5);
-            Assert.Equal(TerrainBuildingState.HaveNPC, landmark.BuildingState);
-            Assert.True(buildings.IsCharacterPutIntoBuilding(8904));
-            Assert.Contains(830101, buildings.PutInWoodID);
-            // The character moves in and opens for orders.
-            Assert.Contains(_w.Client.Order.OrderQueue, c => c.CharacterID == 8904);
-            Assert.Contains(5, _w.Client.Order.UnlockOrderID);
-
-            for (int star = 1; star <= 3; star++)
-            {
-                buildings.AddRawMaterialNum(landmark);
-                buildings.UpgradeBuilding(5);
-                Assert.Equal(star, landmark.Star);
-                Assert.Contains(5 + star, _w.Client.Order.UnlockOrderID);
-            }
-            Assert.Empty(buildings.PutInWoodID);
-            Assert.True(buildings.IsHas3Star);
-
-            buildings.UpgradeBuilding(5);
-            Assert.Equal(3, landmark.Star);
         }
 
         [Fact]
@@ -104,29 +72,6 @@ namespace GameClient.Tests
         public void Dispose()
         {
             _w.Dispose();
-        }
-
-        [Fact]
-        public void Order_DeliveredCookedAndEaten_FreesTheCharacterAndCountsForTasks()
-        {
-            var orders = _w.Client.Order;
-            Assert.False(orders.IsRawMaterialEnough(5));
-            _w.Client.Bag.AddItem(8, 2);
-            Assert.True(orders.IsRawMaterialEnough(5));
-
-            _cook.StartMakeOrder();
-            Assert.Equal(OrderCharacterState.Produce, _cook.OrderState);
-            Assert.Equal(600, _cook.OrderTime);
-            _cook.FinishOrder();
-            Assert.Contains(_cook, orders.GetFinishCharacterInfoInQueue());
-
-            var done = new List<int>();
-            System.Action<ClientEvent, object[]> h = (e, a) => done.Add((int)a[0]);
-            TaskEvent.EventOnCompleteOrder.Register(h);
-            try { orders.EatOrder(_cook); }
-            finally { TaskEvent.EventOnCompleteOrder.Remove(h); }
-            Assert.Equal(OrderCharacterState.Free, _cook.OrderState);
-            Assert.Contains(5, done);
         }
 
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 5 on the shipped board: the free box on cell 884 (Box row 1: two or three pieces of reward pool 1).</summary>
+    /// <summary>Job 5 on the shipped board: the free box on cell 884 stays shut while the board lacks room (its opening: Start_BoardTests).</summary>
     [Collection("Engine")]
     public class JobsBoard_ChestTests : System.IDisposable
     {
@@ -31,37 +31,6 @@ namespace GameClient.Tests
         private static Item At(int cell)
         {
             return GameManager.Ins.AllGridItems[cell].gridInfo.CurrentItem;
-        }
-
-        /// <summary>The pieces on the board whose id is one of ids.</summary>
-        private static int Count(params int[] ids)
-        {
-            int n = 0;
-            foreach (var grid in GameManager.Ins.AllGridItems)
-            {
-                if (grid.gridInfo.CurrentItem != null && System.Array.IndexOf(ids, grid.gridInfo.CurrentItem.gameItemInfo.ID) >= 0)
-                {
-                    n++;
-                }
-            }
-            return n;
-        }
-
-        [Fact]
-        public void Box_TappedAndConfirmed_LeavesTheBoardForItsRewardPieces()
-        {
-            var box = At(884);
-            Assert.Equal(MergeForestItemType.FreeBox, box.gameItemInfo.Type);
-            int[] pool = { 100101, 100102, 830101 };
-            int before = Count(pool), chests = Count(140301), rolled = box.goods.goodsInfo.RewardsArr.Length;
-            Assert.InRange(rolled, 2, 3);
-
-            Tap(box);
-            TestClient.Pump(() => BoxRewardDialog.Ins != null && !UnityEngine.TouchScreen.Busy);
-            BoxRewardDialog.Ins.ClickOnConfirm();
-            TestClient.Pump(() => At(884) == null || At(884).gameItemInfo.ID != 140301);
-            Assert.Equal(before + rolled, Count(pool));
-            Assert.Equal(chests - 1, Count(140301));
         }
 
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 77: the rate-us dialog waits in the dialog queue; five stars (preset) open the store page and close it.</summary>
+    /// <summary>Job 77: the rate-us dialog waits in the dialog queue; five stars (preset) and a tap on its button open the store page and close it.</summary>
     [Collection("Engine")]
     public class JobsG_RateUsTests : IDisposable
     {
@@ -28,7 +28,7 @@ namespace GameClient.Tests
             Assert.NotNull(dialog);
             Assert.True(dialog.BtnLike.enabled);
 
-            dialog.OnClickCommit();
+            TouchScreen.Tap(dialog.BtnLike.gameObject);
             TestClient.Pump(() => UnityEngine.Object.FindObjectOfType<RateUsDialog>() == null);
             Assert.Equal(1, System.Linq.Enumerable.Sum(ModMenu.Ins.Pages, p => p.Count));
         }

@@ -4,8 +4,8 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 6: unlocking areas by level (tap on an area's lock icon, TileScene's MapLockCondManager and
-    /// markers); the shipped MapLockCond opens area 1 from level 3 for one key and area 2 from level 5 for two.</summary>
+    /// <summary>Job 6's error path: an area stays locked until the fog of the area before is lifted (the opening by
+    /// level and keys: Start_AreaTests).</summary>
     [Collection("Engine")]
     public class JobsA_MapTests : System.IDisposable
     {
@@ -29,38 +29,6 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void Area_UnlocksOnTapOnceThePlayerHasItsLevel()
-        {
-            _forest.allUnlockFogArea.Add(GridArea.Area1);
-            _w.Client.Experience.NowLevel = 4;
-            TapLock(GridArea.Area2);
-            Assert.DoesNotContain(GridArea.Area2, _forest.allUnlockArea);
-
-            _w.Client.Experience.NowLevel = 5;
-            TapLock(GridArea.Area2);
-            Assert.Contains(GridArea.Area2, _forest.allUnlockArea);
-            Assert.DoesNotContain(GridArea.Area2, _forest.allUnlockFogArea);
-        }
-
-        [Fact]
-        public void Fog_OfAnUnlockedAreaLiftsForItsKeys()
-        {
-            _forest.allUnlockFogArea.Add(GridArea.Area1);
-            _w.Client.Experience.NowLevel = 9;
-            TapLock(GridArea.Area2);
-            Assert.Contains(GridArea.Area2, _forest.allUnlockArea);
-
-            _w.Give(ItemType.CurrencyKey, 1);
-            TapLock(GridArea.Area2);
-            Assert.DoesNotContain(GridArea.Area2, _forest.allUnlockFogArea);
-
-            _w.Give(ItemType.CurrencyKey, 2);
-            TapLock(GridArea.Area2);
-            Assert.Contains(GridArea.Area2, _forest.allUnlockFogArea);
-            TestClient.Pump(() => _w.Client.Player.Relic == 1);
-        }
-
-        [Fact]
         public void Area_StaysLockedUntilTheFogOfTheAreaBeforeIsCleared()
         {
             _w.Client.Experience.NowLevel = 9;
@@ -70,7 +38,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 7: VIP areas (bought with diamonds, free from VIP 6).</summary>
+    /// <summary>Job 7: a VIP area is free from VIP 6 (bought with diamonds: Start_VipAreaTests).</summary>
     [Collection("Engine")]
     public class JobsA_VipAreaTests : System.IDisposable
     {
@@ -85,20 +53,6 @@ namespace GameClient.Tests
         public void Dispose()
         {
             _w.Dispose();
-        }
-
-        [Fact]
-        public void VipArea_BoughtWithDiamonds_LiftsItsFog()
-        {
-            _w.Vip(2);
-            _w.Give(ItemType.Diamond, 800);
-            long diamonds = _w.Diamond;
-            _map.OnTapVipArea(990);
-            Assert.True(VipAreaLockDialog.Ins._btnDiamond.activeSelf);
-
-            VipAreaLockDialog.Ins.BuyClick(990);
-            Assert.Equal(diamonds - 768, _w.Diamond);
-            Assert.Contains(GridArea.Area990, _w.Client.MergeForest.allUnlockFogArea);
         }
 
         [Fact]

@@ -20,7 +20,7 @@ namespace GameClient.Tests
             // Guide6 opens the beginner tasks.
             Client.Ins.Tasks.UnlockNewbieTask();
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity");
-            Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null && ActivityDialog.Ins.GetCurTab() == ActivityType.Calendar), "the activity panel never showed");
+            Assert.True(StartWorld.Wait(() => ActivityDialog.Ins != null && ActivityDialog.Ins.GetCurTab() == ActivityType.Calendar), "the activity panel never showed");
             Assert.Null(TouchScreen.Find(Dialog + "/Pages/NewbieTask"));
             // The beginner tasks last: their bar runs across the whole week.
             Assert.Equal(7, TouchScreen.Find(Dialog + "/Pages/Calendar/Scroll_Item/m_Content/CalendarItem(Clone)").GetComponentsInChildren<UnityEngine.UI.Button>().Length);
@@ -33,7 +33,7 @@ namespace GameClient.Tests
             Assert.Equal(ActivityType.Calendar, ActivityDialog.Ins.GetCurTab());
             Assert.NotNull(TouchScreen.Find(Dialog + "/Pages/Calendar/CurDayBG"));
             Start_PacksTests.Tap(Dialog + "/BtnClose");
-            Assert.True(StartWorld.Pump(() => ActivityDialog.Ins == null), "the panel never closed");
+            Assert.True(StartWorld.Wait(() => ActivityDialog.Ins == null), "the panel never closed");
         }
 
         // Job 45: coins bought in the coin shop finish the first beginner task; on its tab the tier's chest is only
@@ -44,13 +44,13 @@ namespace GameClient.Tests
             Start_PacksTests.BootPastTutorial();
             Client.Ins.Tasks.UnlockNewbieTask();
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/coin/coins");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/CoinShopDialog(Clone)/CreatePos/CoinShopItem(Clone)#0/Button_Buy") != null), "no coin shop");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/CoinShopDialog(Clone)/CreatePos/CoinShopItem(Clone)#0/Button_Buy") != null), "no coin shop");
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/CoinShopDialog(Clone)/CreatePos/CoinShopItem(Clone)#0/Button_Buy");
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/CoinShopDialog(Clone)/Button_Close");
-            Assert.True(StartWorld.Pump(() => CoinShopDialog.Ins == null), "the coin shop never closed");
+            Assert.True(StartWorld.Wait(() => CoinShopDialog.Ins == null), "the coin shop never closed");
 
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity");
-            Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null), "the activity panel never showed");
+            Assert.True(StartWorld.Wait(() => ActivityDialog.Ins != null), "the activity panel never showed");
             Start_PacksTests.Tap(Dialog + "/Tabs/NewbieTask");
             const string page = Dialog + "/Pages/NewbieTask/";
             Assert.Equal("0/2", TouchScreen.Find(page + "progressText").GetComponent<UnityEngine.UI.Text>().text);
@@ -62,7 +62,7 @@ namespace GameClient.Tests
             Assert.False(Client.Ins.Tasks.newbieRewardGets[1]);
             Assert.Null(TouchScreen.Find(page + "content/newbieTaskLinePre(Clone)#1/btnState/Claim"));
             Start_PacksTests.Tap(page + "content/newbieTaskLinePre(Clone)#0/btnState/Claim");
-            Assert.True(StartWorld.Pump(() => Client.Ins.Player.Coin == coins + 100), "the task's coins never came");
+            Assert.True(StartWorld.Wait(() => Client.Ins.Player.Coin == coins + 100), "the task's coins never came");
             Assert.Equal("1/2", TouchScreen.Find(page + "progressText").GetComponent<UnityEngine.UI.Text>().text);
             Assert.NotNull(TouchScreen.Find(page + "content/newbieTaskLinePre(Clone)#0/btnState/Done"));
 
@@ -73,7 +73,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
             Start_PacksTests.EndGuides();
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity");
-            Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null), "the activity panel never showed again");
+            Assert.True(StartWorld.Wait(() => ActivityDialog.Ins != null), "the activity panel never showed again");
             Start_PacksTests.Tap(Dialog + "/Tabs/NewbieTask");
             Assert.Equal("1/2", TouchScreen.Find(page + "progressText").GetComponent<UnityEngine.UI.Text>().text);
             Assert.NotNull(TouchScreen.Find(page + "content/newbieTaskLinePre(Clone)#0/btnState/Done"));

@@ -19,23 +19,23 @@ namespace GameClient.Tests
         {
             Start_PacksTests.BootPastTutorial();
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/PrefabPreviewLock");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Dialog + "/Contents/Preview") != null), "the previews never showed");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Dialog + "/Contents/Preview/TransContent/PreviewItem(Clone)/ObjGoalUnComplete") != null), "no preview card");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Dialog + "/Contents/Preview") != null), "the previews never showed");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Dialog + "/Contents/Preview/TransContent/PreviewItem(Clone)/ObjGoalUnComplete") != null), "no preview card");
             Assert.Equal("Reach level 5", TouchScreen.Find(Dialog + "/Contents/Preview/TransContent/PreviewItem(Clone)/TxtGoal").GetComponent<UnityEngine.UI.Text>().text);
             long diamonds = Client.Ins.Player.Diamond;
             Start_PacksTests.Tap(Dialog + "/Contents/Preview/TransContent/PreviewItem(Clone)/ObjReward");
             Assert.Equal(diamonds, Client.Ins.Player.Diamond);
 
             Start_PacksTests.Tap(Dialog + "/Tabs/Announce");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Dialog + "/Contents/Announce/Reward") != null), "no news");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Dialog + "/Contents/Announce/Reward") != null), "no news");
             Start_PacksTests.Tap(Dialog + "/Contents/Announce/Reward");
-            Assert.True(StartWorld.Pump(() => Client.Ins.Player.Diamond == diamonds + 10), "the news' diamonds never came");
+            Assert.True(StartWorld.Wait(() => Client.Ins.Player.Diamond == diamonds + 10), "the news' diamonds never came");
             Assert.Null(TouchScreen.Find(Dialog + "/Contents/Announce/Reward"));
 
             Start_PacksTests.Tap(Dialog + "/Tabs/Main");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Dialog + "/Contents/Main/TransContent/IntroView(Clone)/TransContent/IntroItem(Clone)#1") != null), "no manual page");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Dialog + "/Contents/Main/TransContent/IntroView(Clone)/TransContent/IntroItem(Clone)#1") != null), "no manual page");
             Start_PacksTests.Tap(Dialog + "/BtnClose");
-            Assert.True(StartWorld.Pump(() => AnnounceDialog.Ins == null), "the dialog never closed");
+            Assert.True(StartWorld.Wait(() => AnnounceDialog.Ins == null), "the dialog never closed");
 
             string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
             Client.Ins.SaveLocalGameData(true);
@@ -44,9 +44,9 @@ namespace GameClient.Tests
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
             Start_PacksTests.EndGuides();
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/PrefabPreviewLock");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Dialog + "/Contents/Preview") != null), "the previews never showed again");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Dialog + "/Contents/Preview") != null), "the previews never showed again");
             Start_PacksTests.Tap(Dialog + "/Tabs/Announce");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Dialog + "/Contents/Announce/ObjRewardOpen") != null), "the news' reward was not kept");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Dialog + "/Contents/Announce/ObjRewardOpen") != null), "the news' reward was not kept");
         }
 
         public void Dispose()

@@ -38,24 +38,24 @@ namespace GameClient.Tests
             if (weekend)
             {
                 // While it runs, the blessing pops up over the main screen once, counting to its end.
-                Assert.True(StartWorld.Pump(() => GoldCoinDialog.Ins != null), "the running blessing never popped up");
+                Assert.True(StartWorld.Wait(() => GoldCoinDialog.Ins != null), "the running blessing never popped up");
                 Assert.NotNull(TouchScreen.Find(coin + "ActiveEndText"));
                 Start_PacksTests.Tap(coin + "Main/BtnClose");
-                Assert.True(StartWorld.Pump(() => GoldCoinDialog.Ins == null), "the gold blessing never closed");
+                Assert.True(StartWorld.Wait(() => GoldCoinDialog.Ins == null), "the gold blessing never closed");
             }
 
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity");
-            Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null && ActivityDialog.Ins.GetCurTab() == ActivityType.Calendar), "the activity panel never showed");
+            Assert.True(StartWorld.Wait(() => ActivityDialog.Ins != null && ActivityDialog.Ins.GetCurTab() == ActivityType.Calendar), "the activity panel never showed");
             // The blessing's row: its bar covers Saturday and Sunday (the week's last two cells).
             var rows = TouchScreen.Find(Dialog + "/Pages/Calendar/Scroll_Item/m_Content").GetComponentsInChildren<CalendarItem>();
             var coinRow = rows.Single(r => r.ImgEveryday[5].gameObject.activeInHierarchy && r.ImgEveryday[6].gameObject.activeInHierarchy && !r.ImgEveryday[4].gameObject.activeInHierarchy);
             Start_PacksTests.Tap(coinRow.ImgEveryday[6].gameObject);
-            Assert.True(StartWorld.Pump(() => GoldCoinDialog.Ins != null), "the gold blessing never showed");
+            Assert.True(StartWorld.Wait(() => GoldCoinDialog.Ins != null), "the gold blessing never showed");
             Assert.Equal(weekend, TouchScreen.Find(coin + "ActiveEndText") != null);
             Assert.Equal(!weekend, TouchScreen.Find(coin + "ActiveStartText") != null);
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(coin + "Time").GetComponent<UnityEngine.UI.Text>().text.Contains(":")), "no countdown");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(coin + "Time").GetComponent<UnityEngine.UI.Text>().text.Contains(":")), "no countdown");
             Start_PacksTests.Tap(coin + "Main/BtnClose");
-            Assert.True(StartWorld.Pump(() => GoldCoinDialog.Ins == null), "the gold blessing never closed");
+            Assert.True(StartWorld.Wait(() => GoldCoinDialog.Ins == null), "the gold blessing never closed");
             Assert.NotNull(ActivityDialog.Ins);
         }
 

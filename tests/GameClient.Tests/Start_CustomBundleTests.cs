@@ -19,12 +19,12 @@ namespace GameClient.Tests
         {
             Start_PacksTests.BootPastTutorial();
             Client.Ins.Player.CheckMyLevel(GameClient.DiscountGift.DiscountGiftModule.UnlockLevel);
-            Assert.True(StartWorld.Pump(() => Client.Ins.DiscountGift.productInitDone && Client.Ins.DiscountGift.IsUnlocked));
+            Assert.True(StartWorld.Wait(() => Client.Ins.DiscountGift.productInitDone && Client.Ins.DiscountGift.IsUnlocked));
             // As the level-up to 6 does: the first discount gift.
             Client.Ins.DiscountGift.RefreshProduct();
-            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins != null), "the discount gift never showed\n" + TouchScreen.Describe(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group")));
+            Assert.True(StartWorld.Wait(() => DiscountGiftDialog.Ins != null), "the discount gift never showed\n" + TouchScreen.Describe(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group")));
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/DiscountGiftDialog(Clone)/closeBtnImg");
-            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins == null), "the discount gift never closed");
+            Assert.True(StartWorld.Wait(() => DiscountGiftDialog.Ins == null), "the discount gift never closed");
             // A day later: the discount gift's sale is over.
             Client.Ins.DiscountGift.SaleCloseTime = TimeUtil.Timestamp - 1;
             string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
@@ -32,7 +32,7 @@ namespace GameClient.Tests
             StartWorld.Quit();
             StartWorld.Boot(install);
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Dialog + "/BtnBuy") != null), "the custom bundle never showed");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Dialog + "/BtnBuy") != null), "the custom bundle never showed");
             Console.WriteLine(TouchScreen.Describe(TouchScreen.Find(Dialog)));
             var shop = Client.Ins.CustomBundle;
             Start_PacksTests.Tap(Dialog + "/BtnBuy");
@@ -40,24 +40,24 @@ namespace GameClient.Tests
 
             Start_PacksTests.Tap(Dialog + "/itemParent/CustomBundleItem(Clone)#0");
             const string select = "Canvas/GameArea/SafeArea/Menu/Group/CustomBundleSelectDialog(Clone)";
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(select + "/scroller/Content/cellPrefab(Clone)#2") != null), "the choice never showed");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(select + "/scroller/Content/cellPrefab(Clone)#2") != null), "the choice never showed");
             Console.WriteLine(TouchScreen.Describe(TouchScreen.Find(select)));
             for (int i = 0; i < 3; i++)
             {
                 Start_PacksTests.Tap(select + "/scroller/Content/cellPrefab(Clone)#" + i);
             }
             Start_PacksTests.Tap(select + "/confirmBtn");
-            Assert.True(StartWorld.Pump(() => CustomBundleSelectDialog.Ins == null && shop.SelectedItems.Count == 3), "the choice never closed");
+            Assert.True(StartWorld.Wait(() => CustomBundleSelectDialog.Ins == null && shop.SelectedItems.Count == 3), "the choice never closed");
             Console.WriteLine(TouchScreen.Describe(TouchScreen.Find(Dialog)));
 
             Start_PacksTests.Tap(Dialog + "/BtnBuy");
             Assert.True(StartWorld.Pump(() => !(WaitTip.Ins != null && WaitTip.Ins.gameObject.activeInHierarchy) && !CustomBundleDialog.Ins.isBuying, 3000, 1f / 30, 20));
             Assert.True(shop.IsValid);
             Start_PacksTests.Tap(Dialog + "/BtnClose");
-            Assert.True(StartWorld.Pump(() => CustomBundleDialog.Ins == null), "the custom bundle never closed");
-            Assert.True(StartWorld.Pump(() => MainDialog.Ins.customBundle.activeInHierarchy && MainDialog.Ins.customBundleTime.text != "00:00"), "no custom bundle icon");
+            Assert.True(StartWorld.Wait(() => CustomBundleDialog.Ins == null), "the custom bundle never closed");
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins.customBundle.activeInHierarchy && MainDialog.Ins.customBundleTime.text != "00:00"), "no custom bundle icon");
             Start_PacksTests.Tap(MainDialog.Ins.customBundle);
-            Assert.True(StartWorld.Pump(() => CustomBundleDialog.Ins != null), "the icon never opened the offer");
+            Assert.True(StartWorld.Wait(() => CustomBundleDialog.Ins != null), "the icon never opened the offer");
         }
 
         public void Dispose()

@@ -19,10 +19,10 @@ namespace GameClient.Tests
         {
             Start_PacksTests.BootPastTutorial();
             Client.Ins.Shop.UnlockFirstCharge();
-            Assert.True(StartWorld.Pump(() => MainDialog.Ins.firstCharge.gameObject.activeInHierarchy), "no first-charge icon");
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins.firstCharge.gameObject.activeInHierarchy), "no first-charge icon");
             Start_PacksTests.Tap(MainDialog.Ins.firstCharge.gameObject);
             const string dialog = "Canvas/GameArea/SafeArea/Menu/Group/FirstChargeDialog(Clone)";
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "/btnState/Buy") != null), "the first-charge pack never showed");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(dialog + "/btnState/Buy") != null), "the first-charge pack never showed");
             Start_PacksTests.BuyRefused(dialog + "/btnState/Buy");
             lock (GameServer.Store.Lock) Assert.False(GameServer.Store.S.Orders.Values.Last(o => o.Uid == Client.Ins.Player.ID).Paid);
             Assert.Equal(0, Client.Ins.Shop.firstChargeBuyTime);
@@ -31,7 +31,7 @@ namespace GameClient.Tests
             try
             {
                 Start_PacksTests.Tap(dialog + "/btnState/Buy");
-                Assert.True(StartWorld.Pump(() => Client.Ins.Shop.firstChargeBuyTime > 0), "the paid pack was never bought");
+                Assert.True(StartWorld.Wait(() => Client.Ins.Shop.firstChargeBuyTime > 0), "the paid pack was never bought");
             }
             finally
             {
@@ -41,7 +41,7 @@ namespace GameClient.Tests
             int coins = Client.Ins.Player.Coin, diamonds = Client.Ins.Player.Diamond;
             Start_PacksTests.Tap(dialog + "/btnState/Get");
             Assert.Single(Client.Ins.Shop.firstChargeGetTime);
-            Assert.True(StartWorld.Pump(() => Client.Ins.Player.Coin == coins + 1000 && Client.Ins.Player.Diamond == diamonds + 100), "the day's reward never came");
+            Assert.True(StartWorld.Wait(() => Client.Ins.Player.Coin == coins + 1000 && Client.Ins.Player.Diamond == diamonds + 100), "the day's reward never came");
             Assert.Null(TouchScreen.Find(dialog + "/btnState/Get"));
             Assert.Equal(new[] { ChargeItemType.haveGet, ChargeItemType.cannot, ChargeItemType.cannot }, Client.Ins.Shop.GetChargeItemType());
             Assert.Equal(0, Client.Ins.Shop.stopBuyChargeStartTime);

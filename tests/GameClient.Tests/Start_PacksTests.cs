@@ -17,7 +17,7 @@ namespace GameClient.Tests
             StartWorld.Boot();
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
             EndGuides();
-            Assert.True(StartWorld.Pump(() => Client.Ins.IAP.GetProductList().Count > 0), "no store products");
+            Assert.True(StartWorld.Wait(() => Client.Ins.IAP.GetProductList().Count > 0), "no store products");
         }
 
         /// <summary>Ends every guide (as the tutorial's last step leaves them) and goes back to the main screen.</summary>
@@ -37,7 +37,7 @@ namespace GameClient.Tests
         {
             Assert.True(go.activeInHierarchy, go.name + " is not on screen");
             TouchScreen.Tap(go);
-            Assert.True(StartWorld.Pump(() => !TouchScreen.Busy));
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
         }
 
         internal static void Tap(string path)
@@ -51,7 +51,7 @@ namespace GameClient.Tests
         internal static void BuyRefused(string path)
         {
             // An earlier toast has gone.
-            Assert.True(StartWorld.Pump(() => CommonTip.Ins == null || !CommonTip.Ins.gameObject.activeSelf));
+            Assert.True(StartWorld.Wait(() => CommonTip.Ins == null || !CommonTip.Ins.gameObject.activeSelf));
             Tap(path);
             Assert.True(StartWorld.Pump(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeSelf, 3000, 1f / 30, 20), "no refusal shown");
             Assert.Equal(LocalizedUtil.T("DIAMONDSHOPITEM_BUYGOODS"), CommonTip.Ins.Content.text.Trim());
@@ -65,7 +65,7 @@ namespace GameClient.Tests
         {
             BootPastTutorial();
             Client.Ins.Shop.UnlockMonthCard();
-            Assert.True(StartWorld.Pump(() => MonthCardDialog.Ins != null && MonthCardDialog.Ins.main.gameObject.activeSelf), "the month card dialog never showed");
+            Assert.True(StartWorld.Wait(() => MonthCardDialog.Ins != null && MonthCardDialog.Ins.main.gameObject.activeSelf), "the month card dialog never showed");
             const string dialog = "Canvas/GameArea/SafeArea/Menu/Group/MonthCardDialog(Clone)";
             BuyRefused(dialog + "/buyBtn2/Buy");
             BuyRefused(dialog + "/buyBtn1/Buy");
@@ -83,19 +83,19 @@ namespace GameClient.Tests
             BootPastTutorial();
             int workers = Client.Ins.Worker.GetWorkerNum();
             Client.Ins.Shop.UnlockMonthCard();
-            Assert.True(StartWorld.Pump(() => MonthCardDialog.Ins != null && MonthCardDialog.Ins.main.gameObject.activeSelf), "the month card dialog never showed");
+            Assert.True(StartWorld.Wait(() => MonthCardDialog.Ins != null && MonthCardDialog.Ins.main.gameObject.activeSelf), "the month card dialog never showed");
             Tap("Canvas/GameArea/SafeArea/Menu/Group/MonthCardDialog(Clone)/closeBtn");
-            Assert.True(StartWorld.Pump(() => MonthCardLimitDialog.Ins != null && MonthCardLimitDialog.Ins.Using.activeSelf), "the trial dialog never showed");
+            Assert.True(StartWorld.Wait(() => MonthCardLimitDialog.Ins != null && MonthCardLimitDialog.Ins.Using.activeSelf), "the trial dialog never showed");
             long end = Client.Ins.Shop.bMonthCardTrialEnd;
             Assert.InRange(end - SUtility.Stamp_NowDateTime, 259190, 259200);
             Assert.Equal(workers + 1, Client.Ins.Worker.GetWorkerNum());
             Assert.Equal(MonthCardState.canGet, Client.Ins.Shop.GetMonthBCardState());
 
             Tap("Canvas/ModTip/MonthCardLimitDialog(Clone)/Btn_open");
-            Assert.True(StartWorld.Pump(() => MonthCardLimitDialog.Ins == null && MonthCardDialog.Ins != null && MonthCardDialog.Ins.main.gameObject.activeSelf), "the cards never showed again");
+            Assert.True(StartWorld.Wait(() => MonthCardLimitDialog.Ins == null && MonthCardDialog.Ins != null && MonthCardDialog.Ins.main.gameObject.activeSelf), "the cards never showed again");
             Assert.True(MonthCardDialog.Ins.buyBtn2.transform.GetChild(1).gameObject.activeSelf);
             Tap("Canvas/GameArea/SafeArea/Menu/Group/MonthCardDialog(Clone)/closeBtn");
-            Assert.True(StartWorld.Pump(() => MonthCardDialog.Ins == null && MonthCardLimitDialog.Ins == null));
+            Assert.True(StartWorld.Wait(() => MonthCardDialog.Ins == null && MonthCardLimitDialog.Ins == null));
             Assert.True(MainDialog.Ins.monthCard.gameObject.activeInHierarchy);
 
             string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
@@ -117,7 +117,7 @@ namespace GameClient.Tests
             shop.isOpenMonthCard = true;
             // The three days of the trial have gone by.
             shop.bMonthCardTrialEnd = SUtility.Stamp_NowDateTime - 1;
-            Assert.True(StartWorld.Pump(() => MonthCardCombinationDialog.Ins != null && MonthCardCombinationDialog.Ins.canvasMain.alpha > 0.99f), "the bundle never showed");
+            Assert.True(StartWorld.Wait(() => MonthCardCombinationDialog.Ins != null && MonthCardCombinationDialog.Ins.canvasMain.alpha > 0.99f), "the bundle never showed");
             Assert.InRange(shop.CombinationCardEnd - SUtility.Stamp_NowDateTime, 3590, 3600);
             const string dialog = "Canvas/GameArea/SafeArea/Menu/Group/MonthCardCombinationDialog(Clone)";
             Assert.StartsWith("$9.99", TouchScreen.Find(dialog + "/txtPrice").GetComponent<UnityEngine.UI.Text>().text);
@@ -129,10 +129,10 @@ namespace GameClient.Tests
             Assert.True(shop.CombinationCardEnd > 0);
 
             Tap(dialog + "/closeBtn");
-            Assert.True(StartWorld.Pump(() => MonthCardCombinationDialog.Ins == null), "the bundle never closed");
-            Assert.True(StartWorld.Pump(() => MainDialog.Ins.monthCardCombination.gameObject.activeInHierarchy && MainDialog.Ins.Txt_CombinationTime.text.Length > 0));
+            Assert.True(StartWorld.Wait(() => MonthCardCombinationDialog.Ins == null), "the bundle never closed");
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins.monthCardCombination.gameObject.activeInHierarchy && MainDialog.Ins.Txt_CombinationTime.text.Length > 0));
             Tap(MainDialog.Ins.monthCardCombination.gameObject);
-            Assert.True(StartWorld.Pump(() => MonthCardCombinationDialog.Ins != null), "the icon never opened the bundle");
+            Assert.True(StartWorld.Wait(() => MonthCardCombinationDialog.Ins != null), "the icon never opened the bundle");
         }
 
         public void Dispose()

@@ -18,9 +18,9 @@ namespace GameClient.Tests
         {
             Start_PacksTests.BootPastTutorial();
             Client.Ins.Player.CheckMyLevel(DiscountGiftModule.UnlockLevel);
-            Assert.True(StartWorld.Pump(() => Client.Ins.DiscountGift.productInitDone && Client.Ins.DiscountGift.IsUnlocked));
+            Assert.True(StartWorld.Wait(() => Client.Ins.DiscountGift.productInitDone && Client.Ins.DiscountGift.IsUnlocked));
             Client.Ins.DiscountGift.RefreshProduct();
-            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins != null), "the discount gift never showed");
+            Assert.True(StartWorld.Wait(() => DiscountGiftDialog.Ins != null), "the discount gift never showed");
             const string dialog = "Canvas/GameArea/SafeArea/Menu/Group/DiscountGiftDialog(Clone)";
             Assert.Equal("$0.99", TouchScreen.Find(dialog + "/priceText").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal("90%", TouchScreen.Find(dialog + "/discountText").GetComponent<UnityEngine.UI.Text>().text);
@@ -28,10 +28,10 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => !(WaitTip.Ins != null && WaitTip.Ins.gameObject.activeInHierarchy), 3000, 1f / 30, 20));
             Assert.Equal(ProductEnum.forest_discount_initial_pack_1, Client.Ins.DiscountGift.CurrentSelectProduct);
             Start_PacksTests.Tap(dialog + "/closeBtnImg");
-            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins == null), "the discount gift never closed");
-            Assert.True(StartWorld.Pump(() => MainDialog.Ins.discountGift.activeInHierarchy && MainDialog.Ins.discountGiftTime.text != "00:00"));
+            Assert.True(StartWorld.Wait(() => DiscountGiftDialog.Ins == null), "the discount gift never closed");
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins.discountGift.activeInHierarchy && MainDialog.Ins.discountGiftTime.text != "00:00"));
             Start_PacksTests.Tap(MainDialog.Ins.discountGift);
-            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins != null), "the icon never opened the gift");
+            Assert.True(StartWorld.Wait(() => DiscountGiftDialog.Ins != null), "the icon never opened the gift");
         }
 
         // Job 57: the month cards' opening also opens the first-charge pack; its icon opens the hot-fix dialog
@@ -41,16 +41,16 @@ namespace GameClient.Tests
         {
             Start_PacksTests.BootPastTutorial();
             Client.Ins.Shop.UnlockFirstCharge();
-            Assert.True(StartWorld.Pump(() => MainDialog.Ins.firstCharge.gameObject.activeInHierarchy), "no first-charge icon");
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins.firstCharge.gameObject.activeInHierarchy), "no first-charge icon");
             Start_PacksTests.Tap(MainDialog.Ins.firstCharge.gameObject);
             const string dialog = "Canvas/GameArea/SafeArea/Menu/Group/FirstChargeDialog(Clone)";
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "/btnState/Buy") != null), "the first-charge pack never showed");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(dialog + "/btnState/Buy") != null), "the first-charge pack never showed");
             Assert.Equal(2, TouchScreen.Find(dialog + "/layouts#0").transform.childCount);
             Start_PacksTests.BuyRefused(dialog + "/btnState/Buy");
             Assert.Equal(0, Client.Ins.Shop.firstChargeBuyTime);
             Assert.Empty(Client.Ins.Shop.firstChargeGetTime);
             Start_PacksTests.Tap(dialog + "/closeBtn");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog) == null), "the first-charge pack never closed");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(dialog) == null), "the first-charge pack never closed");
         }
 
         // Job 56: the VIP dialog's exchange button opens the exchange; a malformed order number is refused
@@ -64,16 +64,16 @@ namespace GameClient.Tests
             int exp = GameServer.Store.Get(Client.Ins.Player.ID).VipExp;
             VIPExchangeDialog.Show();
             const string dialog = "Canvas/GameArea/SafeArea/Menu/Group/VIPExchangeDialog(Clone)";
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "/getRewardBtn") != null), "the exchange never showed");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(dialog + "/getRewardBtn") != null), "the exchange never showed");
             var field = TouchScreen.Find(dialog + "/inputField").GetComponent<UnityEngine.UI.InputField>();
             TouchScreen.Type(field, "GPA.1234");
-            Assert.True(StartWorld.Pump(() => !TouchScreen.Busy));
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
             Start_PacksTests.Tap(dialog + "/getRewardBtn");
             Assert.Equal(LocalizedUtil.T("VIPEXCHANGEDIALOG_ONCLICKGETREWARD_1"), CommonTip.Ins.Content.text.Trim());
             TouchScreen.Type(field, order);
-            Assert.True(StartWorld.Pump(() => !TouchScreen.Busy));
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
             Start_PacksTests.Tap(dialog + "/getRewardBtn");
-            Assert.True(StartWorld.Pump(() => GameServer.Store.Get(Client.Ins.Player.ID).VipExp == exp + 50 && string.IsNullOrEmpty(field.text)), "the order's exp never came");
+            Assert.True(StartWorld.Wait(() => GameServer.Store.Get(Client.Ins.Player.ID).VipExp == exp + 50 && string.IsNullOrEmpty(field.text)), "the order's exp never came");
             Assert.Empty(GameServer.Store.S.ExchangeCodes);
         }
 

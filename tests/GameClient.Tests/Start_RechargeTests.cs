@@ -21,36 +21,36 @@ namespace GameClient.Tests
             shop.CurRechargeIndex = 0;
             shop.RechargeStarTime = SUtility.Stamp_NowDateTime;
             const string dialog = "Canvas/GameArea/SafeArea/Menu/Group/ContinuousRechargeDialog(Clone)/trContent/";
-            Assert.True(StartWorld.Pump(() => MainDialog.Ins.goRecharge.activeInHierarchy), "no recharge icon");
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins.goRecharge.activeInHierarchy), "no recharge icon");
             Start_PacksTests.Tap(MainDialog.Ins.goRecharge);
-            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins != null), "the recharge days never showed");
+            Assert.True(StartWorld.Wait(() => ContinuousRechargeDialog.Ins != null), "the recharge days never showed");
             // At level 1 the first card's reward waits for level 3.
             Start_PacksTests.Tap(dialog + "ContinuousRechargeItem(Clone)#0/btnGetReward");
             Assert.Equal(LocalizedUtil.T("ContinuousRechargeItem_Free", 3), CommonTip.Ins.Content.text.Trim());
             Assert.Equal(0, shop.CurRechargeIndex);
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/ContinuousRechargeDialog(Clone)/BtnClose");
-            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins == null), "the recharge days never closed");
+            Assert.True(StartWorld.Wait(() => ContinuousRechargeDialog.Ins == null), "the recharge days never closed");
             var exp = Client.Ins.Experience;
             while (exp.NowLevel < 3)
             {
                 exp.AddExpFly((int)(exp.NowLevelNeedExp() - exp.CurrentLevelReceivedExp()));
-                Assert.True(StartWorld.Pump(() => LevelUpgradeDialog.Ins != null), "no level-up dialog");
+                Assert.True(StartWorld.Wait(() => LevelUpgradeDialog.Ins != null), "no level-up dialog");
                 LevelUpgradeDialog.Ins.OnClickBack();
-                Assert.True(StartWorld.Pump(() => LevelUpgradeDialog.Ins == null));
+                Assert.True(StartWorld.Wait(() => LevelUpgradeDialog.Ins == null));
                 // The level's new guides are past.
                 Start_PacksTests.EndGuides();
             }
             Start_PacksTests.Tap(MainDialog.Ins.goRecharge);
-            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins != null), "the recharge days never showed again");
+            Assert.True(StartWorld.Wait(() => ContinuousRechargeDialog.Ins != null), "the recharge days never showed again");
             long coins = Client.Ins.Player.Coin, diamonds = Client.Ins.Player.Diamond;
             Start_PacksTests.Tap(dialog + "ContinuousRechargeItem(Clone)#2/btnGetReward");
             Assert.Equal(LocalizedUtil.T("ContinuousRechargeItem_Tips"), CommonTip.Ins.Content.text.Trim());
             Start_PacksTests.Tap(dialog + "ContinuousRechargeItem(Clone)#0/btnGetReward");
-            Assert.True(StartWorld.Pump(() => shop.CurRechargeIndex == 1 && Client.Ins.Player.Coin == coins + 500 && Client.Ins.Player.Diamond == diamonds + 20), "the free reward never came");
+            Assert.True(StartWorld.Wait(() => shop.CurRechargeIndex == 1 && Client.Ins.Player.Coin == coins + 500 && Client.Ins.Player.Diamond == diamonds + 20), "the free reward never came");
             // The claimed card goes; the second is first now.
-            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins.transform.Find("trContent").childCount == 2 && !ContinuousRechargeDialog.Ins.isMoving));
+            Assert.True(StartWorld.Wait(() => ContinuousRechargeDialog.Ins.transform.Find("trContent").childCount == 2 && !ContinuousRechargeDialog.Ins.isMoving));
             Start_PacksTests.Tap(dialog + "ContinuousRechargeItem(Clone)#0/btnGetReward");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/ContinuousRechargeTipsDialog(Clone)/goBtnFirst") != null), "the first-charge tip never showed");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/ContinuousRechargeTipsDialog(Clone)/goBtnFirst") != null), "the first-charge tip never showed");
             Assert.Equal(1, shop.CurRechargeIndex);
         }
 

@@ -23,25 +23,25 @@ namespace GameClient.Tests
             while (exp.NowLevel < 6)
             {
                 exp.AddExpFly((int)(exp.NowLevelNeedExp() - exp.CurrentLevelReceivedExp()));
-                Assert.True(StartWorld.Pump(() => LevelUpgradeDialog.Ins != null), "no level-up dialog");
+                Assert.True(StartWorld.Wait(() => LevelUpgradeDialog.Ins != null), "no level-up dialog");
                 LevelUpgradeDialog.Ins.OnClickBack();
-                Assert.True(StartWorld.Pump(() => LevelUpgradeDialog.Ins == null));
+                Assert.True(StartWorld.Wait(() => LevelUpgradeDialog.Ins == null));
                 Start_PacksTests.EndGuides();
             }
-            Assert.True(StartWorld.Pump(() => MainDialog.Ins.sevenDayGift.activeInHierarchy), "no seven-day gift icon");
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins.sevenDayGift.activeInHierarchy), "no seven-day gift icon");
             Start_PacksTests.Tap(MainDialog.Ins.sevenDayGift);
-            Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null && ActivityDialog.Ins.GetCurTab() == ActivityType.SevenDayGift), "the seven-day gift never showed");
+            Assert.True(StartWorld.Wait(() => ActivityDialog.Ins != null && ActivityDialog.Ins.GetCurTab() == ActivityType.SevenDayGift), "the seven-day gift never showed");
             const string day = Dialog + "/Pages/SevenDayGift/Content/SevenDailyItem(Clone)#0/";
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Dialog + "/Pages/SevenDayGift/Content").transform.childCount == 7));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Dialog + "/Pages/SevenDayGift/Content").transform.childCount == 7));
             Assert.Equal("Day 1", TouchScreen.Find(day + "DateDay").GetComponent<UnityEngine.UI.Text>().text);
             long coins = Client.Ins.Player.Coin, diamonds = Client.Ins.Player.Diamond;
             // The premium row waits for the bundle.
             Start_PacksTests.Tap(day + "ItemBuy1");
             Assert.False(Client.Ins.Activity.SevenDayGotInfos[0].BuyGot1);
             Start_PacksTests.Tap(day + "ItemFree");
-            Assert.True(StartWorld.Pump(() => Client.Ins.Player.Coin == coins + 500), "the day's coins never came");
+            Assert.True(StartWorld.Wait(() => Client.Ins.Player.Coin == coins + 500), "the day's coins never came");
             Assert.Equal(diamonds, Client.Ins.Player.Diamond);
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(day + "GotSpFree") != null));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(day + "GotSpFree") != null));
             Start_PacksTests.BuyRefused(Dialog + "/Pages/SevenDayGift/BtnBuy");
             Assert.False(Client.Ins.Activity.isBuySevenDayGift);
 
@@ -51,9 +51,9 @@ namespace GameClient.Tests
             StartWorld.Boot(install);
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
             Start_PacksTests.EndGuides();
-            Assert.True(StartWorld.Pump(() => MainDialog.Ins.sevenDayGift.activeInHierarchy), "no seven-day gift icon after the restart");
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins.sevenDayGift.activeInHierarchy), "no seven-day gift icon after the restart");
             Start_PacksTests.Tap(MainDialog.Ins.sevenDayGift);
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(day + "GotSpFree") != null), "the claim was not kept");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(day + "GotSpFree") != null), "the claim was not kept");
         }
 
         public void Dispose()

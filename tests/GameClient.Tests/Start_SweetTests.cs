@@ -24,19 +24,19 @@ namespace GameClient.Tests
         {
             BootIntoTheSweetWeek();
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity");
-            Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null && ActivityDialog.Ins.GetCurTab() == ActivityType.Calendar), "the activity panel never showed");
+            Assert.True(StartWorld.Wait(() => ActivityDialog.Ins != null && ActivityDialog.Ins.GetCurTab() == ActivityType.Calendar), "the activity panel never showed");
             var bar = TouchScreen.Find(Dialog + "/Pages/Calendar/Scroll_Item/m_Content").GetComponentsInChildren<CalendarItem>()
                 .Single(r => r.TransName.Find("CalendarName_SweetInvention(Clone)") != null);
             Assert.Equal("Sweet Inventor", bar.TransName.GetComponentInChildren<UnityEngine.UI.Text>().text);
             Start_PacksTests.Tap(bar.ImgEveryday[((int)DateTime.Now.DayOfWeek + 6) % 7].gameObject);
             Assert.Equal(ActivityType.SweetInvention, ActivityDialog.Ins.GetCurTab());
             Assert.Contains(":", Text(Page + "TxtRemain"));
-            Assert.True(StartWorld.Pump(() => Text(Page + "TxtHelp").EndsWith("(0/0)")), "the friends' gifts never showed");
+            Assert.True(StartWorld.Wait(() => Text(Page + "TxtHelp").EndsWith("(0/0)")), "the friends' gifts never showed");
 
             // Task 2 (ten merges) is unfinished: its chest only shows the hint bubble.
             Assert.Equal(LocalizedUtil.T("SWEET_TASK_2") + " (0/10)", Text(Page + "TaskScroll/Content/SweetTaskItem(Clone)#1/TxtName"));
             Start_PacksTests.Tap(Page + "TaskScroll/Content/SweetTaskItem(Clone)#1/Reward");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Page + "TipBubbles/TipBubble_Task(Clone)") != null), "no hint for the unfinished task");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Page + "TipBubbles/TipBubble_Task(Clone)") != null), "no hint for the unfinished task");
             Assert.Empty(Client.Ins.SweetInvention.BagMap);
 
             // The login task's chest: sugar and milk on the bench.
@@ -46,31 +46,31 @@ namespace GameClient.Tests
 
             // The bench: milk dragged onto sugar.
             Start_PacksTests.Tap(Page + "ObjBtnGoto");
-            Assert.True(StartWorld.Pump(() => SweetBagDialog.Ins != null), "the bench never showed");
+            Assert.True(StartWorld.Wait(() => SweetBagDialog.Ins != null), "the bench never showed");
             Assert.NotNull(TouchScreen.Find(Bag + "Grids#0/Icon"));
             Assert.NotNull(TouchScreen.Find(Bag + "Grids#1/Icon"));
             TouchScreen.Drag(TouchScreen.Find(Bag + "Grids#1"), TouchScreen.Find(Bag + "Grids#0"));
-            Assert.True(StartWorld.Pump(() => !TouchScreen.Busy));
-            Assert.True(StartWorld.Pump(() => SweetOpenNewItemDialog.Ins != null), "the sweet was never made");
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
+            Assert.True(StartWorld.Wait(() => SweetOpenNewItemDialog.Ins != null), "the sweet was never made");
             var made = Client.Ins.SweetInvention.GetItemBagList(true).Single();
             Assert.Equal(4, made.ID);
             Assert.True(Client.Ins.SweetInvention.GetBookUnLock(4, out _));
             CloseFound();
             Start_PacksTests.Tap(Bag + "BtnClose");
-            Assert.True(StartWorld.Pump(() => SweetBagDialog.Ins == null), "the bench never closed");
+            Assert.True(StartWorld.Wait(() => SweetBagDialog.Ins == null), "the bench never closed");
 
             Restart();
-            Assert.True(StartWorld.Pump(() => Client.Ins.SweetInvention.BagMap.Count > 0), "the bench never came back");
+            Assert.True(StartWorld.Wait(() => Client.Ins.SweetInvention.BagMap.Count > 0), "the bench never came back");
             Assert.Equal(made.Gird, Client.Ins.SweetInvention.GetItemBagList(true).Single(b => b.ID == 4).Gird);
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity");
-            Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null), "the activity panel never showed again");
+            Assert.True(StartWorld.Wait(() => ActivityDialog.Ins != null), "the activity panel never showed again");
             Start_PacksTests.Tap(Dialog + "/Tabs/SweetInvention");
             Assert.NotNull(TouchScreen.Find(Page + "TaskScroll/Content/SweetTaskItem(Clone)#0/RewardGot"));
             Start_PacksTests.Tap(Page + "ObjBtnGoto");
-            Assert.True(StartWorld.Pump(() => SweetBagDialog.Ins != null), "the bench never showed again");
+            Assert.True(StartWorld.Wait(() => SweetBagDialog.Ins != null), "the bench never showed again");
             Assert.NotNull(TouchScreen.Find(Bag + "Grids#" + made.Gird + "/Icon"));
             Start_PacksTests.Tap(Bag + "BtnClose");
-            Assert.True(StartWorld.Pump(() => SweetBagDialog.Ins == null), "the bench never closed again");
+            Assert.True(StartWorld.Wait(() => SweetBagDialog.Ins == null), "the bench never closed again");
 
             // Giving: Mia (a friend: set-up) wishes for the sweet and the whisk. The whisk's tap sends nothing (the
             // player has none; a request would have gone out before the sweet's). The sweet is given: it leaves the
@@ -85,11 +85,11 @@ namespace GameClient.Tests
             }
             Start_PacksTests.Tap(Page + "BtnHelp");
             const string wish = "Canvas/GameArea/SafeArea/Menu/Group/SweetHelpDialog(Clone)/FriendPanel/FriendScroll/Content/cellPrefab(Clone)";
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(wish + "/WantItems#1") != null), "no friend's wish");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(wish + "/WantItems#1") != null), "no friend's wish");
             Assert.Equal("Mia", Text(wish + "/TxtName"));
             Start_PacksTests.Tap(wish + "/WantItems#1");
             Start_PacksTests.Tap(wish + "/WantItems#0");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(wish + "/WantItems#0/Cleave") != null), "the gift was never sent");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(wish + "/WantItems#0/Cleave") != null), "the gift was never sent");
             Assert.False(Client.Ins.SweetInvention.IsHaveGift(4));
             Assert.Null(TouchScreen.Find(wish + "/WantItems#1/Cleave"));
             lock (GameServer.Store.Lock)
@@ -101,12 +101,12 @@ namespace GameClient.Tests
             // Wishing: sugar dragged onto a wish slot and sent is the player's wish on the server.
             const string mine = "Canvas/GameArea/SafeArea/Menu/Group/SweetHelpDialog(Clone)/GiftPanel/";
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/SweetHelpDialog(Clone)/Tabs/TogGift");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(mine + "Gifts#0/AddImg") != null), "no wish slots");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(mine + "Gifts#0/AddImg") != null), "no wish slots");
             TouchScreen.Drag(TouchScreen.Find(mine + "TrDragIcons/Sugar"), TouchScreen.Find(mine + "Gifts#1"));
-            Assert.True(StartWorld.Pump(() => !TouchScreen.Busy));
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(mine + "Gifts#0/Icon") != null), "the wish never took the sugar");
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(mine + "Gifts#0/Icon") != null), "the wish never took the sugar");
             Start_PacksTests.Tap(mine + "BtnCon");
-            Assert.True(StartWorld.Pump(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeSelf), "the wish was never sent");
+            Assert.True(StartWorld.Wait(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeSelf), "the wish was never sent");
             Assert.Equal(LocalizedUtil.T("HomeDecorate_Save"), CommonTip.Ins.Content.text.Trim());
             lock (GameServer.Store.Lock)
             {
@@ -117,18 +117,18 @@ namespace GameClient.Tests
             // Mia answers the wish: on the gifts-received tab her sugar is taken into the bench.
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/SweetHelpDialog(Clone)/Tabs/TogRecord");
             const string got = "Canvas/GameArea/SafeArea/Menu/Group/SweetHelpDialog(Clone)/RecordPanel/FriendScroll/Content/cellPrefab(Clone)";
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(got + "/TxtGet") != null), "no gift received");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(got + "/TxtGet") != null), "no gift received");
             Assert.Equal("Mia", Text(got + "/TxtName"));
             Assert.False(Client.Ins.SweetInvention.IsHaveGift(1));
             Start_PacksTests.Tap(got);
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(got + "/TxtGot") != null), "the gift was never taken");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(got + "/TxtGot") != null), "the gift was never taken");
             Assert.True(Client.Ins.SweetInvention.IsHaveGift(1));
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/SweetHelpDialog(Clone)/BtnClose");
-            Assert.True(StartWorld.Pump(() => SweetHelpDialog.Ins == null), "the help never closed");
+            Assert.True(StartWorld.Wait(() => SweetHelpDialog.Ins == null), "the help never closed");
 
             // After a restart the given sweet stays gone and the received sugar stays.
             Restart();
-            Assert.True(StartWorld.Pump(() => Client.Ins.SweetInvention.TaskList.Count > 0), "the sweet week never came back");
+            Assert.True(StartWorld.Wait(() => Client.Ins.SweetInvention.TaskList.Count > 0), "the sweet week never came back");
             Assert.False(Client.Ins.SweetInvention.IsHaveGift(4));
             Assert.True(Client.Ins.SweetInvention.IsHaveGift(1));
         }
@@ -143,15 +143,15 @@ namespace GameClient.Tests
             Client.Ins.Experience.InitExp(exp, 0);
             Client.Ins.Game.SweetActivityOpenTimes = 3;
             Restart();
-            Assert.True(StartWorld.Pump(() => ActivityModule.ActivityDurationDict.ContainsKey(ActivityType.SweetInvention)), "the sweet week never opened");
+            Assert.True(StartWorld.Wait(() => ActivityModule.ActivityDurationDict.ContainsKey(ActivityType.SweetInvention)), "the sweet week never opened");
             // From level 6 the continuous recharge greets the player once.
-            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins != null), "no continuous recharge at level 8");
+            Assert.True(StartWorld.Wait(() => ContinuousRechargeDialog.Ins != null), "no continuous recharge at level 8");
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/ContinuousRechargeDialog(Clone)/BtnClose");
-            Assert.True(StartWorld.Pump(() => ContinuousRechargeDialog.Ins == null), "the continuous recharge never closed");
+            Assert.True(StartWorld.Wait(() => ContinuousRechargeDialog.Ins == null), "the continuous recharge never closed");
             // ... and the discount gift.
-            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins != null), "no discount gift at level 8");
+            Assert.True(StartWorld.Wait(() => DiscountGiftDialog.Ins != null), "no discount gift at level 8");
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/DiscountGiftDialog(Clone)/closeBtnImg");
-            Assert.True(StartWorld.Pump(() => DiscountGiftDialog.Ins == null), "the discount gift never closed");
+            Assert.True(StartWorld.Wait(() => DiscountGiftDialog.Ins == null), "the discount gift never closed");
         }
 
         static string Text(string path)
@@ -163,10 +163,10 @@ namespace GameClient.Tests
 
         static void CloseFound()
         {
-            Assert.True(StartWorld.Pump(() => SweetOpenNewItemDialog.Ins != null), "no find shown");
+            Assert.True(StartWorld.Wait(() => SweetOpenNewItemDialog.Ins != null), "no find shown");
             var shown = SweetOpenNewItemDialog.Ins;
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/GetSweetDialog(Clone)/Main");
-            Assert.True(StartWorld.Pump(() => shown == null || SweetOpenNewItemDialog.Ins != shown), "the find never closed");
+            Assert.True(StartWorld.Wait(() => shown == null || SweetOpenNewItemDialog.Ins != shown), "the find never closed");
         }
 
         static void Restart()

@@ -28,9 +28,9 @@ namespace GameClient.Tests
             Start_PacksTests.EndGuides();
 
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/ImgAvatar");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/UserOwnerInfoDialog(Clone)/BtnVIP") != null), "no user card");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/UserOwnerInfoDialog(Clone)/BtnVIP") != null), "no user card");
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/UserOwnerInfoDialog(Clone)/BtnVIP");
-            Assert.True(StartWorld.Pump(() => VIPDialog.Ins != null && TouchScreen.Find(Dialog + "/getRewardBtn") != null), "the VIP page never showed");
+            Assert.True(StartWorld.Wait(() => VIPDialog.Ins != null && TouchScreen.Find(Dialog + "/getRewardBtn") != null), "the VIP page never showed");
             Assert.Equal("0", Text("levelText"));
             Assert.Equal("90/100", Text("levelSliderText"));
             Assert.Equal("VIP 1 privileges", Text("attributeViewLevelText"));
@@ -45,27 +45,27 @@ namespace GameClient.Tests
             // Today's box: the server's daily exp, once.
             Start_PacksTests.Tap(Dialog + "/getRewardBtn");
             const string gain = "Canvas/GameArea/SafeArea/Menu/Group/GetVIPExpDialog(Clone)";
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(gain + "/extraObj/BtnOk") != null), "the daily exp never came");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(gain + "/extraObj/BtnOk") != null), "the daily exp never came");
             Assert.Equal("X10", TouchScreen.Find(gain + "/amountText").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal(100, GameServer.Store.Get(Client.Ins.Player.ID).VipExp);
             Start_PacksTests.Tap(gain + "/extraObj/BtnAd");
             // The take button answers once the dialog has shown (a player taps again until it goes).
             var ok = TouchScreen.Find(gain + "/extraObj/BtnOk");
-            Assert.True(StartWorld.Pump(() =>
+            Assert.True(StartWorld.Wait(() =>
             {
                 if (GetVIPExpDialog.Ins == null) return true;
                 if (!TouchScreen.Busy) TouchScreen.Tap(ok);
                 return false;
             }), "the gain dialog never closed");
-            Assert.True(StartWorld.Pump(() => Text("levelText") == "1" && Text("levelSliderText") == "0/200"), "the page never reached VIP 1");
+            Assert.True(StartWorld.Wait(() => Text("levelText") == "1" && Text("levelSliderText") == "0/200"), "the page never reached VIP 1");
             // The level-up dialog waits in the queue for the page to close.
             Start_PacksTests.Tap(Dialog + "/BtnClose");
             const string levelUp = "Canvas/GameArea/SafeArea/Menu/Group/VIPLevelUpDialog(Clone)";
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(levelUp + "/BtnOk") != null), "no level-up dialog\n" + TouchScreen.Describe(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group")));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(levelUp + "/BtnOk") != null), "no level-up dialog\n" + TouchScreen.Describe(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group")));
             Assert.Equal("1", TouchScreen.Find(levelUp + "/levelText").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(levelUp + "/attributeScroller/Content/cellPrefab(Clone)#0/valueLabel") != null), "no privileges on the level-up dialog");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(levelUp + "/attributeScroller/Content/cellPrefab(Clone)#0/valueLabel") != null), "no privileges on the level-up dialog");
             Start_PacksTests.Tap(levelUp + "/BtnOk");
-            Assert.True(StartWorld.Pump(() => VIPDialog.Ins != null && TouchScreen.Find(Dialog + "/packageViewParent/VIPPackageView(Clone)/canBuyObj") != null), "the page at VIP 1 never showed\n" + TouchScreen.Describe(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group")));
+            Assert.True(StartWorld.Wait(() => VIPDialog.Ins != null && TouchScreen.Find(Dialog + "/packageViewParent/VIPPackageView(Clone)/canBuyObj") != null), "the page at VIP 1 never showed\n" + TouchScreen.Describe(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group")));
             Assert.Equal("1", Text("levelText"));
             Assert.True(Client.Ins.VIP.hasGotDailyExp);
         }

@@ -59,7 +59,6 @@ public class SubGuideDialog : SingleUiBehaviour<SubGuideDialog>
 
     public override void OnUIClose()
     {
-        base.OnUIClose();
         SetTouchEnable(true);
     }
 

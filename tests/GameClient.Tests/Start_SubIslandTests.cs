@@ -158,7 +158,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins != null && !island.lockClick, 100), "no repair dialog");
             StartWorld.Pump(() => false, 10);
             Assert.Equal(0, BuildRepairDialog.Ins.buildBtnState.nowState);
-            Tap(Menu + "BuildRepairDialog(Clone)/buildBtnState/Short");
+            Tap(Menu + "BuildRepairDialog(Clone)/Content/Upgrade/BtnRebuild/Short");
             Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins == null && !island.lockClick, 100));
             Assert.Equal(2001, island.GetObstacleInfo("hut1").Data.ID);
             Assert.Equal(branches, bag.GetSubitemCount(102));
@@ -169,7 +169,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins != null && !island.lockClick, 100), "no repair dialog");
             StartWorld.Pump(() => false, 10);
             Assert.Equal(1, BuildRepairDialog.Ins.buildBtnState.nowState);
-            Tap(Menu + "BuildRepairDialog(Clone)/buildBtnState/Ready");
+            Tap(Menu + "BuildRepairDialog(Clone)/Content/Upgrade/BtnRebuild/BtnRebuild(1)");
             Assert.True(StartWorld.Pump(() => island.GetObstacleInfo("hut1").Data.ID == 2002, 100), "the hut was never repaired");
             Assert.Equal(0, bag.GetSubitemCount(103));
             Assert.Equal(branches - 3, bag.GetSubitemCount(102));
@@ -603,9 +603,28 @@ namespace GameClient.Tests
             Tap(Menu + "AddTaskDialog(Clone)/btnClose");
             Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)") == null), "the new task never flew to the list");
 
+            // Task 1 done (the other bush, the tree), its reward taken: story 2's talks end with chat 11043, which
+            // starts guide 2 on the broken hut: a tap on the guide opens its repair, a second repairs it.
+            Clear("bush2");
+            Clear("tree1");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
+            TalkThrough();
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide) != null, 300), "no guide 2");
+            Assert.Equal(2, Client.Ins.SubGuide.inProcessingGuideId);
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "503"), SubGuideDialog.Ins.content.text);
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins != null && TouchScreen.Find(guide) != null, 100), "no repair tip");
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "504"), SubGuideDialog.Ins.content.text);
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => island.GetObstacleInfo("hut1").Data.ID == 2002 && Client.Ins.SubGuide.inProcessingGuideId == 0, 300), "guide 2 never ended");
+            Assert.True(Client.Ins.SubGuide[2].HasDone);
+
             LeaveIslandAndRestart();
             GoToIsland();
-            Assert.True(Client.Ins.SubGuide[1].HasDone);
+            Assert.True(Client.Ins.SubGuide[2].HasDone);
+            Assert.Equal(2002, Client.Ins.SubIsland.GetObstacleInfo("hut1").Data.ID);
             StartWorld.Pump(() => false, 60);
             Assert.Null(TouchScreen.Find(Menu + "SubGuideDialog(Clone)"));
         }

@@ -2,7 +2,8 @@
 // Com.TheFallenGames.OSA.CustomAdapters.GridView GridAdapter<TParams, TCellVH>, GridParams and CellViewsHolder.
 // No virtualization: ResetItems(n) makes one cell per item from the cell prefab under Content (reusing the
 // cells it already made), calls CreateViewsHolder and UpdateCellViewsHolder for each, lays the cells out in
-// rows that fit the viewport's width, and ScrollTo/SmoothScrollTo move Content so an item sits at the
+// rows that fit the viewport's width (each row a group object "<adapter's name>_CellGroupPrefab(Clone)" under Content,
+// the cells in it, as OSA's groups), and ScrollTo/SmoothScrollTo move Content so an item sits at the
 // viewport's start. Dragging moves Content when DragEnabled.
 using System;
 using System.Collections;
@@ -46,6 +47,7 @@ namespace Com.TheFallenGames.OSA.CustomAdapters.GridView
         [SerializeField] protected TParams _Params = new TParams();
 
         readonly List<TCellVH> _cells = new List<TCellVH>();
+        readonly List<RectTransform> _groups = new List<RectTransform>();
         int _count;
         bool _initialized;
         Coroutine _smooth;
@@ -102,6 +104,7 @@ namespace Com.TheFallenGames.OSA.CustomAdapters.GridView
                 vh.root.gameObject.SetActive(true);
             }
             for (int i = itemsCount; i < _cells.Count; i++) _cells[i].root.gameObject.SetActive(false);
+            for (int g = 0; g < _groups.Count; g++) _groups[g].gameObject.SetActive(g * PerRow(CellSize()) < itemsCount);
             LayoutCells();
             for (int i = 0; i < itemsCount && i < _cells.Count; i++) UpdateCellViewsHolder(_cells[i]);
             if (!contentPanelEndEdgeStationary) SetScroll(GetScroll());
@@ -113,10 +116,18 @@ namespace Com.TheFallenGames.OSA.CustomAdapters.GridView
             ResetItems(_count, contentPanelEndEdgeStationary, keepVelocity);
         }
 
-        /// <summary>Instantiates the cell prefab under Content and wraps it in a new holder.</summary>
+        /// <summary>Instantiates the cell prefab in its row's group and wraps it in a new holder.</summary>
         protected virtual TCellVH CreateViewsHolder(int itemIndex)
         {
-            RectTransform root = Instantiate(_Params.grid.cellPrefab.gameObject, _Params.Content, false).GetComponent<RectTransform>();
+            int row = itemIndex / PerRow(CellSize());
+            while (_groups.Count <= row)
+            {
+                RectTransform g = new GameObject(name + "_CellGroupPrefab(Clone)", typeof(RectTransform)).GetComponent<RectTransform>();
+                g.SetParent(_Params.Content, false);
+                g.anchorMin = g.anchorMax = g.pivot = new Vector2(0f, 1f);
+                _groups.Add(g);
+            }
+            RectTransform root = Instantiate(_Params.grid.cellPrefab.gameObject, _groups[row], false).GetComponent<RectTransform>();
             var vh = new TCellVH();
             vh.root = root;
             vh.ItemIndex = itemIndex;
@@ -226,7 +237,8 @@ namespace Com.TheFallenGames.OSA.CustomAdapters.GridView
                 RectTransform r = _cells[i].root;
                 r.anchorMin = r.anchorMax = new Vector2(0f, 1f);
                 r.pivot = new Vector2(0f, 1f);
-                r.anchoredPosition = new Vector2((i % perRow) * cell.x, -(i / perRow) * cell.y);
+                r.anchoredPosition = new Vector2((i % perRow) * cell.x, 0f);
+                ((RectTransform)r.parent).anchoredPosition = new Vector2(0f, -(i / perRow) * cell.y);
             }
         }
 

@@ -40,11 +40,11 @@ namespace GameClient.Tests
 
             Start_PacksTests.Tap(Dialog + "/itemParent/CustomBundleItem(Clone)#0");
             const string select = "Canvas/GameArea/SafeArea/Menu/Group/CustomBundleSelectDialog(Clone)";
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(select + "/scroller/Content/cellPrefab(Clone)#2") != null), "the choice never showed");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(select + "/scroller/Content/scroller_CellGroupPrefab(Clone)#2/cellPrefab(Clone)") != null), "the choice never showed");
             Console.WriteLine(TouchScreen.Describe(TouchScreen.Find(select)));
             for (int i = 0; i < 3; i++)
             {
-                Start_PacksTests.Tap(select + "/scroller/Content/cellPrefab(Clone)#" + i);
+                Start_PacksTests.Tap(select + "/scroller/Content/scroller_CellGroupPrefab(Clone)#" + i + "/cellPrefab(Clone)");
             }
             Start_PacksTests.Tap(select + "/confirmBtn");
             Assert.True(StartWorld.Pump(() => CustomBundleSelectDialog.Ins == null && shop.SelectedItems.Count == 3), "the choice never closed");

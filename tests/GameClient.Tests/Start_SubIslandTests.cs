@@ -13,7 +13,7 @@ namespace GameClient.Tests
         const string Menu = "Canvas/GameArea/SafeArea/Menu/Group/";
 
         /// <summary>A new player (a device of its own) booted to the main screen with the tutorial behind them, and
-        /// unless told otherwise the island's guides too (Job73_IslandGuide1LeadsANewPlayer follows guide 1).</summary>
+        /// unless told otherwise the island's guides too (Job73_IslandGuidesLeadANewPlayer follows guides 1-3).</summary>
         static void BootPastTutorial(bool islandGuides = false)
         {
             typeof(NativeModule).GetField("_deviceID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
@@ -219,7 +219,7 @@ namespace GameClient.Tests
             var tasks = Client.Ins.SubTask;
             Assert.Single(tasks.ViceTaskinfos);
             Assert.Equal(1, tasks.ViceTaskinfos[0].ID);
-            Tap(Menu + "SubisLandMainDialog(Clone)/taskScroll/Content/cellPrefab(Clone)");
+            Tap(Menu + "SubisLandMainDialog(Clone)/Root/Left/TaskUI/Scorll/ViewPort/Content/Scorll_CellGroupPrefab(Clone)/TaskItem(Clone)");
             Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins != null, 100), "no task detail");
             StartWorld.Pump(() => false, 60);
             Tap(Menu + "SubTaskDialog(Clone)/BtnClose");
@@ -575,9 +575,9 @@ namespace GameClient.Tests
 
         // Job 73: a new player's first story ends its talk with guide 1, which spotlights the first bush: the first tap
         // on the guide shows the bush's cost, the second sends the hero to clear it, and the guide ends; then the story's
-        // task is shown. Kept after a restart (the guide does not come back).
+        // task is shown; guides 2 and 3 follow (below). Kept after a restart (no guide comes back).
         [Fact]
-        public void Job73_IslandGuide1LeadsANewPlayer()
+        public void Job73_IslandGuidesLeadANewPlayer()
         {
             BootPastTutorial(true);
             GoToIsland();
@@ -617,13 +617,30 @@ namespace GameClient.Tests
             Tap(guide);
             Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins != null && TouchScreen.Find(guide) != null, 100), "no repair tip");
             Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "504"), SubGuideDialog.Ins.content.text);
+            StartWorld.Pump(() => false, 30);
             Tap(guide);
             Assert.True(StartWorld.Pump(() => island.GetObstacleInfo("hut1").Data.ID == 2002 && Client.Ins.SubGuide.inProcessingGuideId == 0, 300), "guide 2 never ended");
             Assert.True(Client.Ins.SubGuide[2].HasDone);
 
+            // Guide 2's end gives task 102; its notice closed, guide 3 leads from the task list to the task's way
+            // to its bush (the camera goes there and shows its cost), and a tap on the guide sends the hero.
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)/btnClose") != null, 300), "guide 2 gave no task");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "AddTaskDialog(Clone)/btnClose");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide) != null, 300), "no guide 3");
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "505"), SubGuideDialog.Ins.content.text);
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins != null && TouchScreen.Find(guide) != null, 300), "no tip on the task's way");
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins == null && TouchScreen.Find(guide) != null, 300), "no tip on the bush");
+            Assert.Equal("bush3", island.lastClick);
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => island.GetActiveObstacleInfo("bush3") == null && Client.Ins.SubGuide.inProcessingGuideId == 0, 900), "guide 3 never ended");
+            Assert.True(Client.Ins.SubGuide[3].HasDone);
+
             LeaveIslandAndRestart();
             GoToIsland();
-            Assert.True(Client.Ins.SubGuide[2].HasDone);
+            Assert.True(Client.Ins.SubGuide[3].HasDone);
             Assert.Equal(2002, Client.Ins.SubIsland.GetObstacleInfo("hut1").Data.ID);
             StartWorld.Pump(() => false, 60);
             Assert.Null(TouchScreen.Find(Menu + "SubGuideDialog(Clone)"));

@@ -34,15 +34,15 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => Text(Page + "TxtHelp").EndsWith("(0/0)")), "the friends' gifts never showed");
 
             // Task 2 (ten merges) is unfinished: its chest only shows the hint bubble.
-            Assert.Equal(LocalizedUtil.T("SWEET_TASK_2") + " (0/10)", Text(Page + "TaskScroll/Content/SweetTaskItem(Clone)#1/TxtName"));
-            Start_PacksTests.Tap(Page + "TaskScroll/Content/SweetTaskItem(Clone)#1/Reward");
+            Assert.Equal(LocalizedUtil.T("SWEET_TASK_2") + " (0/10)", Text(Page + "TaskScroll/Content/TaskScroll_CellGroupPrefab(Clone)#1/SweetTaskItem(Clone)/TxtName"));
+            Start_PacksTests.Tap(Page + "TaskScroll/Content/TaskScroll_CellGroupPrefab(Clone)#1/SweetTaskItem(Clone)/Reward");
             Assert.True(StartWorld.Pump(() => TouchScreen.Find(Page + "TipBubbles/TipBubble_Task(Clone)") != null), "no hint for the unfinished task");
             Assert.Empty(Client.Ins.SweetInvention.BagMap);
 
             // The login task's chest: sugar and milk on the bench.
-            Start_PacksTests.Tap(Page + "TaskScroll/Content/SweetTaskItem(Clone)#0/Reward");
+            Start_PacksTests.Tap(Page + "TaskScroll/Content/TaskScroll_CellGroupPrefab(Clone)#0/SweetTaskItem(Clone)/Reward");
             Assert.Equal(new[] { 1, 2 }, Client.Ins.SweetInvention.GetItemBagList(true).Select(b => b.ID).OrderBy(i => i));
-            Assert.NotNull(TouchScreen.Find(Page + "TaskScroll/Content/SweetTaskItem(Clone)#0/RewardGot"));
+            Assert.NotNull(TouchScreen.Find(Page + "TaskScroll/Content/TaskScroll_CellGroupPrefab(Clone)#0/SweetTaskItem(Clone)/RewardGot"));
 
             // The bench: milk dragged onto sugar.
             Start_PacksTests.Tap(Page + "ObjBtnGoto");
@@ -65,7 +65,7 @@ namespace GameClient.Tests
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity");
             Assert.True(StartWorld.Pump(() => ActivityDialog.Ins != null), "the activity panel never showed again");
             Start_PacksTests.Tap(Dialog + "/Tabs/SweetInvention");
-            Assert.NotNull(TouchScreen.Find(Page + "TaskScroll/Content/SweetTaskItem(Clone)#0/RewardGot"));
+            Assert.NotNull(TouchScreen.Find(Page + "TaskScroll/Content/TaskScroll_CellGroupPrefab(Clone)#0/SweetTaskItem(Clone)/RewardGot"));
             Start_PacksTests.Tap(Page + "ObjBtnGoto");
             Assert.True(StartWorld.Pump(() => SweetBagDialog.Ins != null), "the bench never showed again");
             Assert.NotNull(TouchScreen.Find(Bag + "Grids#" + made.Gird + "/Icon"));
@@ -84,7 +84,7 @@ namespace GameClient.Tests
                 mia.Friends.Add(me.Id);
             }
             Start_PacksTests.Tap(Page + "BtnHelp");
-            const string wish = "Canvas/GameArea/SafeArea/Menu/Group/SweetHelpDialog(Clone)/FriendPanel/FriendScroll/Content/cellPrefab(Clone)";
+            const string wish = "Canvas/GameArea/SafeArea/Menu/Group/SweetHelpDialog(Clone)/FriendPanel/FriendScroll/Content/FriendScroll_CellGroupPrefab(Clone)/cellPrefab(Clone)";
             Assert.True(StartWorld.Pump(() => TouchScreen.Find(wish + "/WantItems#1") != null), "no friend's wish");
             Assert.Equal("Mia", Text(wish + "/TxtName"));
             Start_PacksTests.Tap(wish + "/WantItems#1");
@@ -116,7 +116,7 @@ namespace GameClient.Tests
 
             // Mia answers the wish: on the gifts-received tab her sugar is taken into the bench.
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/SweetHelpDialog(Clone)/Tabs/TogRecord");
-            const string got = "Canvas/GameArea/SafeArea/Menu/Group/SweetHelpDialog(Clone)/RecordPanel/FriendScroll/Content/cellPrefab(Clone)";
+            const string got = "Canvas/GameArea/SafeArea/Menu/Group/SweetHelpDialog(Clone)/RecordPanel/FriendScroll/Content/FriendScroll_CellGroupPrefab(Clone)/cellPrefab(Clone)";
             Assert.True(StartWorld.Pump(() => TouchScreen.Find(got + "/TxtGet") != null), "no gift received");
             Assert.Equal("Mia", Text(got + "/TxtName"));
             Assert.False(Client.Ins.SweetInvention.IsHaveGift(1));

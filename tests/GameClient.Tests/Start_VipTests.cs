@@ -34,13 +34,13 @@ namespace GameClient.Tests
             Assert.Equal("0", Text("levelText"));
             Assert.Equal("90/100", Text("levelSliderText"));
             Assert.Equal("VIP 1 privileges", Text("attributeViewLevelText"));
-            Assert.Equal("+5", Text("attributeScroller/Content/cellPrefab(Clone)#0/valueLabel"));
+            Assert.Equal("+5", Text("attributeScroller/Content/attributeScroller_CellGroupPrefab(Clone)#0/cellPrefab(Clone)/valueLabel"));
             // VIP 1's package waits for VIP 1.
             Start_PacksTests.Tap(Dialog + "/packageViewParent/VIPPackageView(Clone)/levelLessObj");
             Assert.Equal("Reach VIP 1 to buy this package.", CommonTip.Ins.Content.text.Trim());
             Start_PacksTests.Tap(Dialog + "/rightBtn");
             Assert.Equal("VIP 2 privileges", Text("attributeViewLevelText"));
-            Assert.Equal("+10", Text("attributeScroller/Content/cellPrefab(Clone)#0/valueLabel"));
+            Assert.Equal("+10", Text("attributeScroller/Content/attributeScroller_CellGroupPrefab(Clone)#0/cellPrefab(Clone)/valueLabel"));
 
             // Today's box: the server's daily exp, once.
             Start_PacksTests.Tap(Dialog + "/getRewardBtn");
@@ -63,7 +63,7 @@ namespace GameClient.Tests
             const string levelUp = "Canvas/GameArea/SafeArea/Menu/Group/VIPLevelUpDialog(Clone)";
             Assert.True(StartWorld.Pump(() => TouchScreen.Find(levelUp + "/BtnOk") != null), "no level-up dialog\n" + TouchScreen.Describe(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group")));
             Assert.Equal("1", TouchScreen.Find(levelUp + "/levelText").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(levelUp + "/attributeScroller/Content/cellPrefab(Clone)#0/valueLabel") != null), "no privileges on the level-up dialog");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(levelUp + "/attributeScroller/Content/attributeScroller_CellGroupPrefab(Clone)#0/cellPrefab(Clone)/valueLabel") != null), "no privileges on the level-up dialog");
             Start_PacksTests.Tap(levelUp + "/BtnOk");
             Assert.True(StartWorld.Pump(() => VIPDialog.Ins != null && TouchScreen.Find(Dialog + "/packageViewParent/VIPPackageView(Clone)/canBuyObj") != null), "the page at VIP 1 never showed\n" + TouchScreen.Describe(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group")));
             Assert.Equal("1", Text("levelText"));

@@ -13,7 +13,7 @@ namespace GameClient.Tests
         const string Menu = "Canvas/GameArea/SafeArea/Menu/Group/";
 
         /// <summary>A new player (a device of its own) booted to the main screen with the tutorial behind them, and
-        /// unless told otherwise the island's guides too (Job73_IslandGuidesLeadANewPlayer follows guides 1-3).</summary>
+        /// unless told otherwise the island's guides too (Job73_IslandGuidesLeadANewPlayer follows guides 1-4).</summary>
         static void BootPastTutorial(bool islandGuides = false)
         {
             typeof(NativeModule).GetField("_deviceID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
@@ -575,7 +575,7 @@ namespace GameClient.Tests
 
         // Job 73: a new player's first story ends its talk with guide 1, which spotlights the first bush: the first tap
         // on the guide shows the bush's cost, the second sends the hero to clear it, and the guide ends; then the story's
-        // task is shown; guides 2 and 3 follow (below). Kept after a restart (no guide comes back).
+        // task is shown; guides 2-4 follow (below). Kept after a restart (no guide comes back).
         [Fact]
         public void Job73_IslandGuidesLeadANewPlayer()
         {
@@ -638,9 +638,26 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => island.GetActiveObstacleInfo("bush3") == null && Client.Ins.SubGuide.inProcessingGuideId == 0, 900), "guide 3 never ended");
             Assert.True(Client.Ins.SubGuide[3].HasDone);
 
+            // The bush cleared, story 7's talk (chat 11045) starts guide 4: the task again, its second target's way to
+            // the broken bonfire, the bonfire, its repair; the bonfire stands and task 102 is done.
+            TalkThrough();
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide) != null && Client.Ins.SubGuide.inProcessingGuideId == 4, 300), "no guide 4");
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins != null && TouchScreen.Find(guide) != null, 300), "no tip on the second target's way");
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins == null && TouchScreen.Find(guide) != null, 300), "no tip on the bonfire");
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "510"), SubGuideDialog.Ins.content.text);
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins != null && TouchScreen.Find(guide) != null, 100), "no repair tip");
+            StartWorld.Pump(() => false, 30);
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => island.GetObstacleInfo("fire2").Data.ID == 3001 && Client.Ins.SubGuide.inProcessingGuideId == 0, 300), "guide 4 never ended");
+            Assert.True(Client.Ins.SubGuide[4].HasDone);
+            Assert.Equal(TaskState.Completed, Client.Ins.SubTask.GetTaskInfo(102).State);
+
             LeaveIslandAndRestart();
             GoToIsland();
-            Assert.True(Client.Ins.SubGuide[3].HasDone);
+            Assert.True(Client.Ins.SubGuide[4].HasDone);
             Assert.Equal(2002, Client.Ins.SubIsland.GetObstacleInfo("hut1").Data.ID);
             StartWorld.Pump(() => false, 60);
             Assert.Null(TouchScreen.Find(Menu + "SubGuideDialog(Clone)"));

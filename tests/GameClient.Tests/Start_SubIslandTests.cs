@@ -521,19 +521,19 @@ namespace GameClient.Tests
             int grass = bag.GetSubitemCount(101);
             for (int i = 1; i <= 2; i++)
             {
-                TouchScreen.Drag(TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0"), TouchScreen.Find(dialog + "SlotList#0"));
+                TouchScreen.Drag(TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0"), TouchScreen.Find(dialog + "Content (1)/ProductList/Product0"));
                 StartWorld.Pump(() => !TouchScreen.Busy);
                 StartWorld.Pump(() => false, 30);
                 Assert.Equal(i, island.ProduceQueue.Count);
                 Assert.Equal(grass - 2 * i, bag.GetSubitemCount(101));
             }
-            TouchScreen.Drag(TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0"), TouchScreen.Find(dialog + "SlotList#0"));
+            TouchScreen.Drag(TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0"), TouchScreen.Find(dialog + "Content (1)/ProductList/Product0"));
             StartWorld.Pump(() => !TouchScreen.Busy);
             Assert.Contains("BUILDOUTPUTDIALOG_ONPRODUCTDRAGEND_1", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
             Assert.Equal(2, island.ProduceQueue.Count);
             Assert.Equal(grass - 4, bag.GetSubitemCount(101));
             // The first made is finished at once, free the first time; the second is made while the dialog is closed.
-            Tap(dialog + "SlotList#0/forceDoneBtn");
+            Tap(dialog + "Content (1)/ProductList/Product0/ForceDoneBtn");
             Assert.True(StartWorld.Pump(() => bag.GetSubitemCount(201) == 1, 300), "the first charcoal was never finished");
             StartWorld.Pump(() => false, 90);
             Tap(dialog + "BtnClose");

@@ -13,7 +13,7 @@ namespace GameClient.Tests
         const string Menu = "Canvas/GameArea/SafeArea/Menu/Group/";
 
         /// <summary>A new player (a device of its own) booted to the main screen with the tutorial behind them, and
-        /// unless told otherwise the island's guides too (Job73_IslandGuidesLeadANewPlayer follows guides 1-4).</summary>
+        /// unless told otherwise the island's guides too (Job73_IslandGuidesLeadANewPlayer follows guides 1-5).</summary>
         static void BootPastTutorial(bool islandGuides = false)
         {
             typeof(NativeModule).GetField("_deviceID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
@@ -575,7 +575,7 @@ namespace GameClient.Tests
 
         // Job 73: a new player's first story ends its talk with guide 1, which spotlights the first bush: the first tap
         // on the guide shows the bush's cost, the second sends the hero to clear it, and the guide ends; then the story's
-        // task is shown; guides 2-4 follow (below). Kept after a restart (no guide comes back).
+        // task is shown; guides 2-5 follow (below). Kept after a restart (no guide comes back).
         [Fact]
         public void Job73_IslandGuidesLeadANewPlayer()
         {
@@ -655,9 +655,30 @@ namespace GameClient.Tests
             Assert.True(Client.Ins.SubGuide[4].HasDone);
             Assert.Equal(TaskState.Completed, Client.Ins.SubTask.GetTaskInfo(102).State);
 
+            // Task 102's reward taken, story 8 gives task 103 (charcoal), whose notice closed starts guide 5 at the new
+            // bonfire: its workshop, grass dragged onto a slot, the first made finished free, a second one queued.
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)/btnClose") != null, 300), "task 102 gave no task");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "AddTaskDialog(Clone)/btnClose");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide) != null && Client.Ins.SubGuide.inProcessingGuideId == 5, 300), "no guide 5");
+            Tap(guide);
+            const string slot = Menu + "BuildOutputDialog(Clone)/Content (1)/ProductList/Product0";
+            Assert.True(StartWorld.Pump(() => BuildOutputDialog.Ins != null && BuildOutputDialog.Ins.loadDone && TouchScreen.Find(guide) != null, 300), "no workshop tip");
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "511"), SubGuideDialog.Ins.content.text);
+            TouchScreen.Drag(TouchScreen.Find(guide), TouchScreen.Find(slot));
+            Assert.True(StartWorld.Pump(() => island.ProduceQueue.Count == 1 && SubGuideDialog.Ins.content.text == LocalizedUtil.T(SubGuide.ContentKeyPrefix + "513"), 300), "nothing made " + island.ProduceQueue.Count + SubGuideDialog.Ins.content.text);
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => island.ProduceQueue.Count == 0 && SubGuideDialog.Ins.content.text == LocalizedUtil.T(SubGuide.ContentKeyPrefix + "512"), 300), "the first was never finished");
+            TouchScreen.Drag(TouchScreen.Find(guide), TouchScreen.Find(slot));
+            Assert.True(StartWorld.Pump(() => island.ProduceQueue.Count == 1 && Client.Ins.SubGuide.inProcessingGuideId == 0, 300), "guide 5 never ended");
+            Assert.True(Client.Ins.SubGuide[5].HasDone);
+
             LeaveIslandAndRestart();
             GoToIsland();
-            Assert.True(Client.Ins.SubGuide[4].HasDone);
+            Assert.True(Client.Ins.SubGuide[5].HasDone);
             Assert.Equal(2002, Client.Ins.SubIsland.GetObstacleInfo("hut1").Data.ID);
             StartWorld.Pump(() => false, 60);
             Assert.Null(TouchScreen.Find(Menu + "SubGuideDialog(Clone)"));

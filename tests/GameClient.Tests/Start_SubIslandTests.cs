@@ -13,7 +13,7 @@ namespace GameClient.Tests
         const string Menu = "Canvas/GameArea/SafeArea/Menu/Group/";
 
         /// <summary>A new player (a device of its own) booted to the main screen with the tutorial behind them, and
-        /// unless told otherwise the island's guides too (Job73_IslandGuide1LeadsANewPlayer follows guide 1).</summary>
+        /// unless told otherwise the island's guides too (Job73_IslandGuidesLeadANewPlayer follows guides 1-5).</summary>
         static void BootPastTutorial(bool islandGuides = false)
         {
             typeof(NativeModule).GetField("_deviceID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
@@ -158,7 +158,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins != null && !island.lockClick, 100), "no repair dialog");
             StartWorld.Pump(() => false, 10);
             Assert.Equal(0, BuildRepairDialog.Ins.buildBtnState.nowState);
-            Tap(Menu + "BuildRepairDialog(Clone)/buildBtnState/Short");
+            Tap(Menu + "BuildRepairDialog(Clone)/Content/Upgrade/BtnRebuild/Short");
             Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins == null && !island.lockClick, 100));
             Assert.Equal(2001, island.GetObstacleInfo("hut1").Data.ID);
             Assert.Equal(branches, bag.GetSubitemCount(102));
@@ -169,7 +169,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins != null && !island.lockClick, 100), "no repair dialog");
             StartWorld.Pump(() => false, 10);
             Assert.Equal(1, BuildRepairDialog.Ins.buildBtnState.nowState);
-            Tap(Menu + "BuildRepairDialog(Clone)/buildBtnState/Ready");
+            Tap(Menu + "BuildRepairDialog(Clone)/Content/Upgrade/BtnRebuild/BtnRebuild(1)");
             Assert.True(StartWorld.Pump(() => island.GetObstacleInfo("hut1").Data.ID == 2002, 100), "the hut was never repaired");
             Assert.Equal(0, bag.GetSubitemCount(103));
             Assert.Equal(branches - 3, bag.GetSubitemCount(102));
@@ -219,7 +219,7 @@ namespace GameClient.Tests
             var tasks = Client.Ins.SubTask;
             Assert.Single(tasks.ViceTaskinfos);
             Assert.Equal(1, tasks.ViceTaskinfos[0].ID);
-            Tap(Menu + "SubisLandMainDialog(Clone)/taskScroll/Content/cellPrefab(Clone)");
+            Tap(Menu + "SubisLandMainDialog(Clone)/Root/Left/TaskUI/Scorll/ViewPort/Content/Scorll_CellGroupPrefab(Clone)/TaskItem(Clone)");
             Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins != null, 100), "no task detail");
             StartWorld.Pump(() => false, 60);
             Tap(Menu + "SubTaskDialog(Clone)/BtnClose");
@@ -521,19 +521,19 @@ namespace GameClient.Tests
             int grass = bag.GetSubitemCount(101);
             for (int i = 1; i <= 2; i++)
             {
-                TouchScreen.Drag(TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0"), TouchScreen.Find(dialog + "SlotList#0"));
+                TouchScreen.Drag(TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0"), TouchScreen.Find(dialog + "Content (1)/ProductList/Product0"));
                 StartWorld.Pump(() => !TouchScreen.Busy);
                 StartWorld.Pump(() => false, 30);
                 Assert.Equal(i, island.ProduceQueue.Count);
                 Assert.Equal(grass - 2 * i, bag.GetSubitemCount(101));
             }
-            TouchScreen.Drag(TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0"), TouchScreen.Find(dialog + "SlotList#0"));
+            TouchScreen.Drag(TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0"), TouchScreen.Find(dialog + "Content (1)/ProductList/Product0"));
             StartWorld.Pump(() => !TouchScreen.Busy);
             Assert.Contains("BUILDOUTPUTDIALOG_ONPRODUCTDRAGEND_1", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
             Assert.Equal(2, island.ProduceQueue.Count);
             Assert.Equal(grass - 4, bag.GetSubitemCount(101));
             // The first made is finished at once, free the first time; the second is made while the dialog is closed.
-            Tap(dialog + "SlotList#0/forceDoneBtn");
+            Tap(dialog + "Content (1)/ProductList/Product0/ForceDoneBtn");
             Assert.True(StartWorld.Pump(() => bag.GetSubitemCount(201) == 1, 300), "the first charcoal was never finished");
             StartWorld.Pump(() => false, 90);
             Tap(dialog + "BtnClose");
@@ -575,9 +575,9 @@ namespace GameClient.Tests
 
         // Job 73: a new player's first story ends its talk with guide 1, which spotlights the first bush: the first tap
         // on the guide shows the bush's cost, the second sends the hero to clear it, and the guide ends; then the story's
-        // task is shown. Kept after a restart (the guide does not come back).
+        // task is shown; guides 2-5 follow (below). Kept after a restart (no guide comes back).
         [Fact]
-        public void Job73_IslandGuide1LeadsANewPlayer()
+        public void Job73_IslandGuidesLeadANewPlayer()
         {
             BootPastTutorial(true);
             GoToIsland();
@@ -603,9 +603,83 @@ namespace GameClient.Tests
             Tap(Menu + "AddTaskDialog(Clone)/btnClose");
             Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)") == null), "the new task never flew to the list");
 
+            // Task 1 done (the other bush, the tree), its reward taken: story 2's talks end with chat 11043, which
+            // starts guide 2 on the broken hut: a tap on the guide opens its repair, a second repairs it.
+            Clear("bush2");
+            Clear("tree1");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
+            TalkThrough();
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide) != null, 300), "no guide 2");
+            Assert.Equal(2, Client.Ins.SubGuide.inProcessingGuideId);
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "503"), SubGuideDialog.Ins.content.text);
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins != null && TouchScreen.Find(guide) != null, 100), "no repair tip");
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "504"), SubGuideDialog.Ins.content.text);
+            StartWorld.Pump(() => false, 30);
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => island.GetObstacleInfo("hut1").Data.ID == 2002 && Client.Ins.SubGuide.inProcessingGuideId == 0, 300), "guide 2 never ended");
+            Assert.True(Client.Ins.SubGuide[2].HasDone);
+
+            // Guide 2's end gives task 102; its notice closed, guide 3 leads from the task list to the task's way
+            // to its bush (the camera goes there and shows its cost), and a tap on the guide sends the hero.
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)/btnClose") != null, 300), "guide 2 gave no task");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "AddTaskDialog(Clone)/btnClose");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide) != null, 300), "no guide 3");
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "505"), SubGuideDialog.Ins.content.text);
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins != null && TouchScreen.Find(guide) != null, 300), "no tip on the task's way");
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins == null && TouchScreen.Find(guide) != null, 300), "no tip on the bush");
+            Assert.Equal("bush3", island.lastClick);
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => island.GetActiveObstacleInfo("bush3") == null && Client.Ins.SubGuide.inProcessingGuideId == 0, 900), "guide 3 never ended");
+            Assert.True(Client.Ins.SubGuide[3].HasDone);
+
+            // The bush cleared, story 7's talk (chat 11045) starts guide 4: the task again, its second target's way to
+            // the broken bonfire, the bonfire, its repair; the bonfire stands and task 102 is done.
+            TalkThrough();
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide) != null && Client.Ins.SubGuide.inProcessingGuideId == 4, 300), "no guide 4");
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins != null && TouchScreen.Find(guide) != null, 300), "no tip on the second target's way");
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins == null && TouchScreen.Find(guide) != null, 300), "no tip on the bonfire");
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "510"), SubGuideDialog.Ins.content.text);
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins != null && TouchScreen.Find(guide) != null, 100), "no repair tip");
+            StartWorld.Pump(() => false, 30);
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => island.GetObstacleInfo("fire2").Data.ID == 3001 && Client.Ins.SubGuide.inProcessingGuideId == 0, 300), "guide 4 never ended");
+            Assert.True(Client.Ins.SubGuide[4].HasDone);
+            Assert.Equal(TaskState.Completed, Client.Ins.SubTask.GetTaskInfo(102).State);
+
+            // Task 102's reward taken, story 8 gives task 103 (charcoal), whose notice closed starts guide 5 at the new
+            // bonfire: its workshop, grass dragged onto a slot, the first made finished free, a second one queued.
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)/btnClose") != null, 300), "task 102 gave no task");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "AddTaskDialog(Clone)/btnClose");
+            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide) != null && Client.Ins.SubGuide.inProcessingGuideId == 5, 300), "no guide 5");
+            Tap(guide);
+            const string slot = Menu + "BuildOutputDialog(Clone)/Content (1)/ProductList/Product0";
+            Assert.True(StartWorld.Pump(() => BuildOutputDialog.Ins != null && BuildOutputDialog.Ins.loadDone && TouchScreen.Find(guide) != null, 300), "no workshop tip");
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "511"), SubGuideDialog.Ins.content.text);
+            TouchScreen.Drag(TouchScreen.Find(guide), TouchScreen.Find(slot));
+            Assert.True(StartWorld.Pump(() => island.ProduceQueue.Count == 1 && SubGuideDialog.Ins.content.text == LocalizedUtil.T(SubGuide.ContentKeyPrefix + "513"), 300), "nothing made " + island.ProduceQueue.Count + SubGuideDialog.Ins.content.text);
+            Tap(guide);
+            Assert.True(StartWorld.Pump(() => island.ProduceQueue.Count == 0 && SubGuideDialog.Ins.content.text == LocalizedUtil.T(SubGuide.ContentKeyPrefix + "512"), 300), "the first was never finished");
+            TouchScreen.Drag(TouchScreen.Find(guide), TouchScreen.Find(slot));
+            Assert.True(StartWorld.Pump(() => island.ProduceQueue.Count == 1 && Client.Ins.SubGuide.inProcessingGuideId == 0, 300), "guide 5 never ended");
+            Assert.True(Client.Ins.SubGuide[5].HasDone);
+
             LeaveIslandAndRestart();
             GoToIsland();
-            Assert.True(Client.Ins.SubGuide[1].HasDone);
+            Assert.True(Client.Ins.SubGuide[5].HasDone);
+            Assert.Equal(2002, Client.Ins.SubIsland.GetObstacleInfo("hut1").Data.ID);
             StartWorld.Pump(() => false, 60);
             Assert.Null(TouchScreen.Find(Menu + "SubGuideDialog(Clone)"));
         }

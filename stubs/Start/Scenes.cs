@@ -19,9 +19,9 @@ namespace Start
         /// the floaters' end points (x 30 to 37, y -37 to -30, past the board's bottom right) take it.</summary>
         static readonly Vector3 Origin = new Vector3(-25f, -10f, 0f);
 
-        /// <summary>The areas past the first that the map shows a lock marker for (areas 1-7 of Data.json's MapLockCond;
-        /// area 7 only stands locked past area 6).</summary>
-        const int LockedAreas = 7;
+        /// <summary>The areas past the first that the map shows a lock marker for (areas 1-11 of Data.json's MapLockCond;
+        /// area 11 only stands locked past area 10, whose fog starts the VIP guide).</summary>
+        const int LockedAreas = 11;
 
         static readonly FieldInfo GridIndex = typeof(Game.GridInfo).GetField("index", BindingFlags.Instance | BindingFlags.NonPublic);
 
@@ -207,6 +207,23 @@ namespace Start
             EngineHost.Build("MapVipLandClick", "Game.MapVipLandClick", "vipAreas[5]: SpriteRenderer BoxCollider2D HedgehogTeam.EasyTouch.QuickTap",
                 "vipAreas[0]/onTap = OnTapVipArea(990)", "vipAreas[1]/onTap = OnTapVipArea(991)", "vipAreas[2]/onTap = OnTapVipArea(992)",
                 "vipAreas[3]/onTap = OnTapVipArea(993)", "vipAreas[4]/onTap = OnTapVipArea(994)", "vipAreas[0]/localPosition = -7,5");
+            // The clouds over each area and VIP area (a small cloud each, which drifts off as its area opens; its end
+            // lifts the click mask the unlock raised), the VIP areas' sparkle (idle, burst).
+            var cloud = new System.Collections.Generic.List<string> { "cloudNull:", "/Vip0/localPosition = -7,5" };
+            string areaList = "cloudAreas[" + areas + "] =", vipList = "cloudVipAreas[5] =", fxList = "cloudVipAreasFX[5] =";
+            for (int i = 0; i < areas; i++)
+            {
+                cloud.Add("/Area" + i + "/Small: SpriteRenderer");
+                areaList += (i > 0 ? ", " : " ") + "/Area" + i;
+            }
+            for (int i = 0; i < 5; i++)
+            {
+                cloud.AddRange(new[] { "/Vip" + i + "/Small: SpriteRenderer", "/Fx" + i + "/Idle: SpriteRenderer", "/Fx" + i + "/Burst: ParticleSystem", "/Fx" + i + "/Idle = inactive", "/Fx" + i + "/Burst = inactive" });
+                vipList += (i > 0 ? ", " : " ") + "/Vip" + i;
+                fxList += (i > 0 ? ", " : " ") + "/Fx" + i;
+            }
+            cloud.AddRange(new[] { "MapLockCloud", areaList, vipList, fxList });
+            EngineHost.Build("MapLockCloud", cloud.ToArray());
             // Each area's shadow, and its glass with two particle systems.
             var shadow = EngineHost.Build("MapShadowManager", "Game.MapShadowManager", "mapShadowArea[" + areas + "]: SpriteRenderer").GetComponent<Game.MapShadowManager>();
             shadow.mapShadowGlass = new GameObject[areas];
@@ -218,7 +235,7 @@ namespace Start
                 Child(glass, "Burst", "UnityEngine.ParticleSystem");
                 shadow.mapShadowGlass[i] = glass;
             }
-            // Each locked area's marker (areas 1 to 7 of Data.json's MapLockCond): its tags for a character, the
+            // Each locked area's marker (areas 1 to 11 of Data.json's MapLockCond): its tags for a character, the
             // level, the keys and the home level, in that order, each tapped through EasyTouch's QuickTap.
             var tips = EngineHost.Build("MapTopTipManager", "Game.MapTopTipManager").GetComponent<Game.MapTopTipManager>();
             tips.mapIndex = new GameObject[LockedAreas];

@@ -14,10 +14,10 @@ namespace GameClient.Tests
     {
         static MergeForestGameModule Forest => Client.Ins.MergeForest;
 
-        /// <summary>Opens areas 1 to 5 in turn: the level tag at the area's level, then its keys for the fog.</summary>
-        static void OpenAreasToFive()
+        /// <summary>Opens areas 1 to last in turn: the level tag at the area's level, then its keys for the fog.</summary>
+        internal static void OpenAreas(int last)
         {
-            for (int area = 1; area <= 5; area++)
+            for (int area = 1; area <= last; area++)
             {
                 Client.Ins.MapLockCond.MapLockCondData.TryGetValue(area, out var lockCond);
                 Start_AreaTests.Reach(lockCond.Level);
@@ -54,7 +54,7 @@ namespace GameClient.Tests
         public void PassShowsOnceAreaSixOpens()
         {
             LandmarkStart.BootPastTutorial();
-            OpenAreasToFive();
+            OpenAreas(5);
             var pass = Client.Ins.PassCardModule;
             Assert.False(UI.MainDialog.Ins.PassCard.gameObject.activeSelf);
 

@@ -7,9 +7,9 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 7: the VIP area 990 (cells 717-719, 767-769) offered by a tap on its cloud once the VIP guide has
-    /// shown it: its pieces listed, too few diamonds opens the diamond shop, 768 diamonds buy it and free its cells.
-    /// Kept after a restart.</summary>
+    /// <summary>Job 7: the VIP area 990 (cells 717-719, 767-769) offered by a tap on its cloud once area 10's fog,
+    /// lifted by its marker, has started the VIP guide: its pieces listed, too few diamonds opens the diamond shop, 768
+    /// diamonds buy it and free its cells. Kept after a restart.</summary>
     public class Start_VipAreaTests : IDisposable
     {
         const string Dialog = "Canvas/GameArea/SafeArea/Menu/Group/VipAreaLockDialog(Clone)/";
@@ -30,11 +30,19 @@ namespace GameClient.Tests
             Assert.False(cloud.activeSelf);
             Assert.True(GameManager.Ins.AllGridItems[768].IsBlock);
 
-            // The guide that area 10's fog starts (MapStepTwo) takes the camera to the VIP area and shows its cloud.
+            // Areas 1-10 opened by their markers; area 10's fog starts the guide (MapStepTwo) that takes the camera to
+            // the VIP area and shows its cloud.
+            Start_PassTests.OpenAreas(9);
+            foreach (var g in Client.Ins.Guide.guides) g.StopGuide();
+            UI.ModJumpGuide.Ins.BackTo(null, true);
+            // The set-up ends every guide; a player reaches area 10 before the VIP guide has run.
+            Client.Ins.Guide.Guide20.IsEnd = false;
+            Start_AreaTests.Reach(18);
+            Start_AreaTests.Tap(Start_AreaTests.Tag(10, 1));
+            Client.Ins.Player.AddRelic(10);
+            Start_AreaTests.Tap(Start_AreaTests.Tag(10, 2));
             var guide = Client.Ins.Guide.Guide20;
-            guide.IsEnd = false;
-            guide.CheckGuide();
-            Assert.True(StartWorld.Wait(() => Forest.allUnlockArea.Contains(GridArea.Area990) && cloud.activeInHierarchy && !guide.IsActive), "the VIP guide never showed the area");
+            Assert.True(StartWorld.Wait(() => Forest.allUnlockArea.Contains(GridArea.Area990) && cloud.activeInHierarchy && !guide.IsActive && !UI.MainDialog.Ins.ClickMask.activeSelf), "the VIP guide never showed the area");
 
             Tap(cloud, () => VipAreaLockDialog.Ins != null, "the cloud's tap offered nothing");
             Assert.True(VipAreaLockDialog.Ins._btnDiamond.activeSelf);

@@ -203,10 +203,10 @@ namespace Start
             EngineHost.Build("MergeGiftManager", "Game.MergeGiftManager");
             EngineHost.Build("Shovel", "Game.Shovel");
             // The VIP areas' clouds (990-994, the first over cell 768 where the VIP guide takes the camera), each tapped
-            // through EasyTouch's QuickTap to offer its area.
+            // through EasyTouch's QuickTap to offer its area; hidden until the code shows one (only 990's).
             EngineHost.Build("MapVipLandClick", "Game.MapVipLandClick", "vipAreas[5]: SpriteRenderer BoxCollider2D HedgehogTeam.EasyTouch.QuickTap",
                 "vipAreas[0]/onTap = OnTapVipArea(990)", "vipAreas[1]/onTap = OnTapVipArea(991)", "vipAreas[2]/onTap = OnTapVipArea(992)",
-                "vipAreas[3]/onTap = OnTapVipArea(993)", "vipAreas[4]/onTap = OnTapVipArea(994)", "vipAreas[0]/localPosition = -7,5");
+                "vipAreas[3]/onTap = OnTapVipArea(993)", "vipAreas[4]/onTap = OnTapVipArea(994)", "vipAreas[0]/localPosition = -7,5", "vipAreas = inactive");
             // The clouds over each area and VIP area (a small cloud each, which drifts off as its area opens; its end
             // lifts the click mask the unlock raised), the VIP areas' sparkle (idle, burst).
             var cloud = new System.Collections.Generic.List<string> { "cloudNull:", "/Vip0/localPosition = -7,5" };

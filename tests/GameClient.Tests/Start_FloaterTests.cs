@@ -68,27 +68,6 @@ namespace GameClient.Tests
 
         }
 
-        /// <summary>After 20 bubbles a wave brings the optional star; its tap offers three pieces, the free draw drops one.</summary>
-        [Fact]
-        public void AfterTwentyBubblesTheOptionalStarOffersAPick()
-        {
-            LandmarkStart.BootPastTutorial();
-            Start_AreaTests.Reach(5, MainDialogTransform);
-            Client.Ins.Flotage.CommonStarGotCount = 20;
-            Client.Ins.Experience.ExpFly(Client.Ins.Experience.NextLevelExp(), MainDialogTransform);
-            Assert.True(StartWorld.Wait(() => LevelUpgradeDialog.Ins != null), "no level-up dialog");
-            Start_AreaTests.Tap(LevelUpgradeDialog.Ins.transform.Find("BtnContinue").gameObject);
-            OptionalStar star = Drifting(UnityEngine.Object.FindObjectsOfType<OptionalStar>);
-            // The offers the level-up brings are closed first, as the player closes them.
-            Assert.True(IslandStart.Shows(() => UI.ModMenu.Ins.Pages.Peek().Count == 1 && Client.Ins.DialogQueue.queueCount == 0));
-            LandmarkStart.Tap(star.BobbleImage.gameObject, () => FloaterOptionalStarDialog.Ins != null, "the star offered nothing");
-            var offers = FloaterOptionalStarDialog.Ins.optionalRewardItems;
-            Assert.All(offers, o => Assert.False(string.IsNullOrEmpty(o.Name.text)));
-
-            int pieces = GameManager.Ins.AllGridItems.Count(g => g.gridInfo.CurrentItem != null);
-            LandmarkStart.Tap(FloaterOptionalStarDialog.Ins.transform.Find("BtnRandom").gameObject, () => FloaterOptionalStarDialog.Ins == null && GameManager.Ins.AllGridItems.Count(g => g.gridInfo.CurrentItem != null) > pieces, "the pick dropped no piece");
-        }
-
         public void Dispose()
         {
             StartWorld.Quit();

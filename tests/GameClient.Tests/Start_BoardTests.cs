@@ -198,10 +198,8 @@ namespace GameClient.Tests
             return list;
         }
 
-        // Job 1, collecting: a coin above level 1 tapped shows what it gives, and that tip tapped adds its coins and frees
-        // the cell; a level 1 coin is not collected. Kept after a restart. The coin is put on the board here: the shipped
-        // board has two level 1 coins, and the chest and the stumps drop coins by draw only (Rewards library 1: Coin_1
-        // 50, Coin_2 30, Wood_1 20), so no path of play gives one every time.
+        // Job 1, collecting: a coin above level 1 (the starting board's, cell 939) tapped shows what it gives, and that
+        // tip tapped adds its coins and frees the cell; a level 1 coin is not collected. Kept after a restart.
         [Fact]
         public void Job1_TapCollectsACoin()
         {
@@ -214,18 +212,17 @@ namespace GameClient.Tests
             Assert.Null(small.GetComponentInChildren<CollectCurrencyTips>());
             Assert.Same(small, At(733));
 
-            GameManager.Ins.CreateNewItem(MergeForestItemType.Coin, 2, GameManager.Ins.AllGridItems[735], GameManager.Ins.AllGridItems[735].centerPos);
-            Assert.True(StartWorld.Wait(() => At(735) != null && !InputManager.Ins.IsTouchOnUI));
-            Item coin = At(735);
+            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
+            Item coin = At(939);
             Tap(TouchScreen.PathOf(coin.gameObject));
             Assert.True(StartWorld.Wait(() => coin.GetComponentInChildren<CollectCurrencyTips>() != null), "the coin showed nothing to collect");
             CollectCurrencyTips tip = coin.GetComponentInChildren<CollectCurrencyTips>();
             Assert.Equal("x3", tip.Text_CoinCount.text);
             Tap(TouchScreen.PathOf(tip.gameObject));
-            Assert.True(StartWorld.Wait(() => At(735) == null && Hud("coin/text_Coin") == (coins + 3).ToString()), "the coin was never collected");
+            Assert.True(StartWorld.Wait(() => At(939) == null && Hud("coin/text_Coin") == (coins + 3).ToString()), "the coin was never collected");
 
             Restart();
-            Assert.Null(At(735));
+            Assert.Null(At(939));
             Assert.Equal((coins + 3).ToString(), Hud("coin/text_Coin"));
         }
 

@@ -21,7 +21,7 @@ namespace GameClient.Tests
         public void TasksDoneOnTheBoardClaimedOnItsPage_KeptAfterRestart()
         {
             LandmarkStart.BootPastTutorial();
-            Start_PassTests.OpenAreasToFive();
+            Start_PassTests.OpenAreas(5);
             Start_AreaTests.Reach(13);
             Start_AreaTests.Tap(Start_AreaTests.Tag(6, 1));
             Client.Ins.Player.AddRelic(6);

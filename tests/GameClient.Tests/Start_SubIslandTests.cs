@@ -261,7 +261,7 @@ namespace GameClient.Tests
 
             // The second offer asks for shells the bag lacks.
             Tap(rows + "1/ExchangBtn");
-            Assert.Contains("SubExchangeShop_NoItems", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
+            Assert.Contains("You don't have the items for this exchange.", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
             Assert.False(offers[1].IsExchange);
             Assert.Equal(grass, bag.GetSubitemCount(101));
 
@@ -529,7 +529,7 @@ namespace GameClient.Tests
             }
             TouchScreen.Drag(TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0"), TouchScreen.Find(dialog + "Content (1)/ProductList/Product0"));
             StartWorld.Pump(() => !TouchScreen.Busy);
-            Assert.Contains("BUILDOUTPUTDIALOG_ONPRODUCTDRAGEND_1", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
+            Assert.Contains("No free slot: wait for one to finish.", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
             Assert.Equal(2, island.ProduceQueue.Count);
             Assert.Equal(grass - 4, bag.GetSubitemCount(101));
             // The first made is finished at once, free the first time; the second is made while the dialog is closed.
@@ -748,7 +748,7 @@ namespace GameClient.Tests
             Tap(Menu + "SubisLandMainDialog(Clone)/ChooseLevelBtn");
             Tap(Menu + "SubLevelDialog(Clone)/Tags#2");
             Assert.Null(SubStageDetailDialog.Ins);
-            Assert.Contains("SubMap_Unlock", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
+            Assert.Contains("Finish the stage before this one first.", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
             Tap(Menu + "SubLevelDialog(Clone)/Tags#1");
             Assert.True(SubStageDetailDialog.Ins != null, "stage 2 showed no detail");
             Tap(Menu + "SubStageDetailDialog(Clone)/BtnEnter");

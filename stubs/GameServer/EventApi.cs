@@ -40,7 +40,8 @@ namespace GameServer
             // ---- world tree: weekly cycles, teams of up to eight of one tier ----
             Api.On("WorldTree.Start", c => { JoinTree(c.Me); return Reply.Ok(TreeInfo(c.Me)); });
             Api.On("WorldTree.GetInfo", c => Reply.Ok(TreeInfo(c.Me)));
-            Api.On("WorldTree.isSettled", c => Reply.Ok(c.Me.TreeCycle > 0 && !c.Me.TreeSettled && Rules.Now >= TreeEnd(c.Me.TreeCycle)));
+            // "Already settled?": false only while a grown-out cycle waits for FetchSettle (the client settles on false).
+            Api.On("WorldTree.isSettled", c => Reply.Ok(!(c.Me.TreeCycle > 0 && !c.Me.TreeSettled && Rules.Now >= TreeEnd(c.Me.TreeCycle))));
             Api.On("WorldTree.FetchSettle", SettleTree);
             Api.On("WorldTree.AddExp", c =>
             {
@@ -436,8 +437,11 @@ namespace GameServer
             var team = TeamMembers(me).OrderByDescending(p => p.TreeExp).ThenBy(p => p.Id).ToList();
             int place = team.FindIndex(p => p.Id == me.Id);
             me.TreeScore += me.TreeExp;
-            if (place >= 0 && place < 3 && me.TreeExp > 0) me.TreeRank = Math.Min(7, me.TreeRank + 1);
-            else if (team.Count > 5 && place >= team.Count - 2) me.TreeRank = Math.Max(1, me.TreeRank - 1);
+            // Tiers are the WorldTreeTier table's (11 Newbie 1, 12, ... 31), the ranks the client reads.
+            var tiers = GameConfig.Table("WorldTreeTier").Select(r => GameConfig.Int(r, "Tier")).OrderBy(t => t).ToList();
+            int at = Math.Max(0, tiers.IndexOf(me.TreeRank));
+            if (place >= 0 && place < 3 && me.TreeExp > 0) me.TreeRank = tiers[Math.Min(tiers.Count - 1, at + 1)];
+            else if (team.Count > 5 && place >= team.Count - 2) me.TreeRank = tiers[Math.Max(0, at - 1)];
             me.TreeSettled = true;
         }
 

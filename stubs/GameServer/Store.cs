@@ -46,7 +46,7 @@ namespace GameServer
         // mail
         public List<Mail> Mails = new List<Mail>();
         // world tree
-        public int TreeRank = 1, TreeScore, TreeExp, TreeCycle = -1, TreeTeam;
+        public int TreeRank = 11, TreeScore, TreeExp, TreeCycle = -1, TreeTeam;
         public bool TreeSettled = true;
         // game pass
         public bool PassUnlocked, PassHigh;

@@ -104,7 +104,8 @@ namespace Com.TheFallenGames.OSA.CustomAdapters.GridView
                 vh.root.gameObject.SetActive(true);
             }
             for (int i = itemsCount; i < _cells.Count; i++) _cells[i].root.gameObject.SetActive(false);
-            for (int g = 0; g < _groups.Count; g++) _groups[g].gameObject.SetActive(g * PerRow(CellSize()) < itemsCount);
+            int perRow = PerRow(CellSize());
+            for (int g = 0; g < _groups.Count; g++) _groups[g].gameObject.SetActive(g * perRow < itemsCount);
             LayoutCells();
             for (int i = 0; i < itemsCount && i < _cells.Count; i++) UpdateCellViewsHolder(_cells[i]);
             if (!contentPanelEndEdgeStationary) SetScroll(GetScroll());

@@ -19,6 +19,12 @@ namespace Start
         /// the floaters' end points (x 30 to 37, y -37 to -30, past the board's bottom right) take it.</summary>
         static readonly Vector3 Origin = new Vector3(-25f, -10f, 0f);
 
+        /// <summary>Where the board's cell i lies in the world.</summary>
+        static Vector3 CellPosition(int cell)
+        {
+            return new Vector3(cell % Game.GameManager.COLS, cell / Game.GameManager.COLS, 0f) + Origin;
+        }
+
         /// <summary>The areas past the first that the map shows a lock marker for (areas 1-11 of Data.json's MapLockCond;
         /// area 11 only stands locked past area 10, whose fog starts the VIP guide).</summary>
         const int LockedAreas = 11;
@@ -71,6 +77,8 @@ namespace Start
                         grid.transform.position = new Vector3(col, row, 0f) + Origin;
                         grid.tag = "GridItem";
                         grid.gameObject.layer = 9;
+                        // A grid's guide mask is made at its start, on a grid the scene marks isGuideMask (none).
+                        Unset(grid, "_guideMaskGameObject");
                         // The scene's serialized index of each grid (set as the deserializer would, not through the setter).
                         GridIndex.SetValue(grid.gridInfo, manager.AllGridItems.Count);
                         manager.AllGridItems.Add(grid);
@@ -107,14 +115,16 @@ namespace Start
                 {
                     mines.mineralDepNode[i].GetComponent<Game.MineralDepItem>().MineralID = i;
                     mines.mineralDepNode[i].tag = "Mineral";
-                    mines.mineralDepNode[i].transform.position = new Vector3(mineCells[i] % Game.GameManager.COLS, mineCells[i] / Game.GameManager.COLS, 0f) + Origin;
+                    mines.mineralDepNode[i].transform.position = CellPosition(mineCells[i]);
                 }
-                // The landmark buildings (IDs 1 to 4 as the TerrainBuilding rows) and the story's special building right of
-                // the first guide's cells, on layers the dragged piece's raycast tests.
+                // The landmark buildings (IDs 1 to 4 as the TerrainBuilding rows, at their rows' MapGridID cells) and the
+                // story's special building right of the first guide's cells, on layers the dragged piece's raycast tests.
                 var buildings = Spawn("Scenes/TileScene/TerrainBuildingManager", null).GetComponent<Game.TerrainBuildingManager>();
+                int[] buildingCells = { 788, 988, 638, 640 };
                 for (int i = 0; i < buildings.TerrainBuildingArr.Length; i++)
                 {
                     buildings.TerrainBuildingArr[i].BuildingID = i + 1;
+                    buildings.TerrainBuildingArr[i].transform.position = CellPosition(buildingCells[i]);
                     buildings.TerrainBuildingArr[i].tag = "TerrainBuilding";
                     buildings.TerrainBuildingArr[i].gameObject.layer = 17;
                 }
@@ -260,9 +270,11 @@ namespace Start
             foreach (string name in fields)
             {
                 FieldInfo field = owner.GetType().GetField(name);
-                if (field.GetValue(owner) is Component blank && blank != null && blank.transform.parent == owner.transform)
+                object value = field.GetValue(owner);
+                GameObject blank = value is Component part && part != null ? part.gameObject : value as GameObject;
+                if (blank != null && blank.transform.parent == owner.transform)
                 {
-                    Object.DestroyImmediate(blank.gameObject);
+                    Object.DestroyImmediate(blank);
                 }
                 field.SetValue(owner, null);
             }

@@ -24,6 +24,7 @@ namespace GameClient.Tests
             // The book opens on the materials: the found entries (in colour) wait with their rewards.
             var found = entries.Where(e => !e.tip.activeSelf && e.reward.activeSelf).ToArray();
             Assert.NotEmpty(found);
+            Assert.Equal("Level 1", found[0].peoNameNode.GetComponent<UnityEngine.UI.Text>().text);
             long coins = IslandStart.Coins;
             found[0].ClickGetReward();
             Assert.True(IslandStart.Coins > coins);

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 3: building timers and finishing them early.</summary>
+    /// <summary>Job 3's speed-up price and its ad offer (the speed-up for diamonds: Start_BoardBuildTests).</summary>
     [Collection("Engine")]
     public class JobsA_BuildTests : System.IDisposable
     {
@@ -22,20 +22,6 @@ namespace GameClient.Tests
         public void Dispose()
         {
             _w.Dispose();
-        }
-
-        [Fact]
-        public void SpeedUp_PaysDiamondsForTheTimeLeft_AndFinishesTheBuildNow()
-        {
-            long diamonds = _w.Diamond;
-            bool paid = false;
-            SpeedBuildWindow.Show(_build, DateTime.Now.ToTimeStamp() + 100, () => paid = true);
-
-            SpeedBuildWindow.Ins.ClickOnConfirm();
-            Assert.True(paid);
-            Assert.Equal(diamonds - 2, _w.Diamond);
-            Assert.True(_build.goodsInfo.IsBuilding);
-            Assert.True(_build.goodsInfo.NextFinishTime <= DateTime.Now.ToTimeStamp());
         }
 
         [Fact]

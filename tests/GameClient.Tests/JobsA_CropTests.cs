@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 4: crops (finishing growth with diamonds, VIP growth speed).</summary>
+    /// <summary>Job 4's VIP growth speed (finishing growth with diamonds: Start_BoardCropTests).</summary>
     [Collection("Engine")]
     public class JobsA_CropTests : System.IDisposable
     {
@@ -15,20 +15,6 @@ namespace GameClient.Tests
         public void Dispose()
         {
             _w.Dispose();
-        }
-
-        [Fact]
-        public void Crop_FinishedWithDiamonds_IsReadyNow()
-        {
-            // The shipped board's candy crop, growing for 100 s more.
-            var crop = GameManager.Ins.AllGridItems[736].gridInfo.CurrentItem.goods;
-            crop.goodsInfo.NextFinishTime = DateTime.Now.ToTimeStamp() + 100;
-            long diamonds = _w.Diamond;
-
-            SpeedCropWindow.Show(crop, 100f);
-            SpeedCropWindow.Ins.ClickOnConfirm();
-            Assert.Equal(diamonds - 2, _w.Diamond);
-            Assert.True(crop.goodsInfo.NextFinishTime <= DateTime.Now.ToTimeStamp());
         }
 
         [Fact]

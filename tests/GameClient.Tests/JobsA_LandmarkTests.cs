@@ -5,7 +5,7 @@ namespace GameClient.Tests
 {
     /// <summary>
     /// Landmarks and the orders of the characters living in them, on the shipped landmark 5: character
-    /// 8904 lives there; it rebuilds with wood 830101 and levels up with 830102, 830103, opening orders 5-8.
+    /// 8904 lives there; its stars ask for wood 830102, 830103, 830104; it opens orders 5-8.
     /// </summary>
     internal static class JobsALandmark
     {
@@ -48,7 +48,7 @@ namespace GameClient.Tests
             Assert.False(landmark.IsCurrentNeedMaterial(1));
             buildings.AddRawMaterialNum(landmark);
             Assert.False(landmark.IsCurrentNeedMaterial(0));
-            Assert.DoesNotContain(830101, buildings.PutInWoodID);
+            Assert.DoesNotContain(830102, buildings.PutInWoodID);
         }
     }
 
@@ -77,15 +77,14 @@ namespace GameClient.Tests
         [Fact]
         public void OrderTime_MonthCardThenVipCutIt()
         {
-            _w.Client.MergeForest.MonthTicketPerTime = 0.2f;
             _w.Client.Shop.bMonthCardTrialEnd = SUtility.Stamp_NowDateTime + 3600;
             _cook.StartMakeOrder();
-            Assert.Equal(480f, _cook.OrderTime, 3);
+            Assert.Equal(420f, _cook.OrderTime, 3);
             Assert.True(_cook.HasSpeedUpByVIP);
 
             _w.Vip(5);
             _cook.StartMakeOrder();
-            Assert.Equal(384f, _cook.OrderTime, 3);
+            Assert.Equal(336f, _cook.OrderTime, 3);
         }
     }
 

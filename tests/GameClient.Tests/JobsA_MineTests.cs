@@ -40,13 +40,12 @@ namespace GameClient.Tests
         public void MineTime_MonthCardThenVipBuildSpeedShortenIt()
         {
             var mine = _w.Client.MineralDep.MineralDepInfo[0];
-            _w.Client.MergeForest.MonthTicketPerTime = 0.2f;
             _w.Client.Shop.bMonthCardTrialEnd = SUtility.Stamp_NowDateTime + 3600;
-            Assert.Equal(48, mine.GetNowCutTime(0));
+            Assert.Equal(42, mine.GetNowCutTime(0));
 
             mine.RemineTime = 0;
             _w.Vip(5);
-            Assert.Equal(39, mine.GetNowCutTime(0));
+            Assert.Equal(34, mine.GetNowCutTime(0));
         }
     }
 }

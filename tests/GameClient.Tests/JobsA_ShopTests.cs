@@ -22,34 +22,37 @@ namespace GameClient.Tests
             while (UI.ModMenu.Ins.Pages.Peek().Count > 1) UI.ModMenu.Ins.Back();
         }
 
-        /// <summary>Runs the program until the condition holds (false after 3000 frames and 30 s).</summary>
+        /// <summary>Runs the program until the condition holds (StartWorld.Wait).</summary>
         public static bool Until(Func<bool> condition)
         {
-            return StartWorld.Pump(condition, 3000, 1f / 30, 30);
+            return StartWorld.Wait(condition);
         }
 
-        /// <summary>Waits for a dialog, closing the other popups the queue shows first (as a player taps them away).</summary>
-        public static bool Shows(Func<bool> shown)
+        /// <summary>Waits for a dialog, closing the other popups the queue shows first (as a player taps them away); with
+        /// closes, only a popup on top that it picks.</summary>
+        public static bool Shows(Func<bool> shown, Func<GameObject, bool> closes = null)
         {
-            return StartWorld.Pump(() =>
+            return StartWorld.Wait(() =>
             {
                 if (shown()) return true;
-                if (UI.ModMenu.Ins.Pages.Peek().Count > 1)
+                if (UI.ModMenu.Ins.Pages.Peek().Count > 1 && (closes == null || closes(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group").transform.Cast<Transform>().Last(t => t.gameObject.activeSelf).gameObject)))
                 {
                     UI.ModMenu.Ins.Back();
                     Client.Ins.DialogQueue.TryDequeue();
                 }
                 return false;
-            }, 3000, 1f / 30, 30);
+            });
         }
 
         public static long Coins => Client.Ins.Item.FindItemByType(ItemType.Gold).NowAmount;
         public static long Diamonds => Client.Ins.Item.FindItemByType(ItemType.Diamond).NowAmount;
 
-        public static void Restart()
+        /// <summary>Quits and starts again on the same install; whileClosed runs between (the server's side of it).</summary>
+        public static void Restart(Action whileClosed = null)
         {
             string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
             StartWorld.Quit();
+            whileClosed?.Invoke();
             StartWorld.Boot(install);
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
         }
@@ -120,6 +123,7 @@ namespace GameClient.Tests
             // The first shop visit starts the new player's offer: twice the gems of the plain pack.
             Assert.Equal("1000", packs[1].Text_DiamondAmount.text);
             Assert.Equal("500", packs[1].Text_NormalDiamondAmount.text);
+            Assert.Equal("Popular", packs[4].TxtHot.text);
 
             foreach (var pack in new[] { packs[1], packs[2] })
             {
@@ -148,7 +152,7 @@ namespace GameClient.Tests
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 18: the energy shop once a chop lacks energy: stamina for coins, the premium pack, and a card drawn and taken (whichever it is) inside the day's card windows.</summary>
+    /// <summary>Job 18: the energy shop once a chop lacks energy (the first time through its guide): stamina for coins, the premium pack, and a card drawn and taken (whichever it is) inside the day's card windows.</summary>
     public class Start_EnergyShopTests : IDisposable
     {
         static int Stamina => Client.Ins.Player._strength.NowValue;
@@ -157,7 +161,22 @@ namespace GameClient.Tests
         public void StaminaBoughtWithCoins_AndTheDrawnCardTaken()
         {
             IslandStart.Boot();
-            // Both energy guides were played before (the first two shortfalls).
+            // Past the tutorial, energy never short yet: the energy guides (Guide4, Guide5) still to come.
+            foreach (var guide in Client.Ins.Guide.guides.Where(g => g != Client.Ins.Guide.Guide4 && g != Client.Ins.Guide.Guide5)) guide.StopGuide();
+            while (UI.ModMenu.Ins.Pages.Peek().Count > 1) UI.ModMenu.Ins.Back();
+            // Before energy first runs short the bar only tips; the first shortfall's guide points at its plus, whose
+            // shop offers the guide's free pack.
+            var bar = UI.MainDialog.Ins.energy;
+            LandmarkStart.Tap(bar.gameObject, () => Client.Ins.Physical.GuideNoEnoughPhysical == 0, "the bar did something");
+            Assert.Null(PhysicalShopDialog.Ins);
+            Assert.True(Client.Ins.Player.SpendEnergy(Stamina));
+            Assert.False(Client.Ins.Player.SpendEnergy(1));
+            Assert.True(IslandStart.Until(() => Client.Ins.Guide.Guide4.IsActive && bar.Energy_add.GetComponent<UnityEngine.UI.Button>().enabled), "no energy guide");
+            LandmarkStart.Tap(bar.Energy_add, () => PhysicalShopDialog.Ins?.GuidePhysicalItemGoods != null, "the plus opened no shop");
+            LandmarkStart.Tap(PhysicalShopDialog.Ins.GuidePhysicalItemGoods.Button_Click.gameObject, () => Stamina > 0 && Client.Ins.Guide.Guide4.IsEnd, "the guide's pack gave nothing");
+            PhysicalShopDialog.Ins.OnClickBack();
+            Assert.True(IslandStart.Until(() => PhysicalShopDialog.Ins == null), "the shop stayed");
+            // The second shortfall's card guide was played too.
             Client.Ins.Physical.GuideNoEnoughPhysical = 2;
             Assert.True(Client.Ins.Player.SpendEnergy(Stamina));
             Assert.False(Client.Ins.Player.SpendEnergy(1));

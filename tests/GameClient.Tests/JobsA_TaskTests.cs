@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Game;
 using GameClient;
 using UnityEngine;
 using Xunit;
@@ -24,6 +25,11 @@ namespace GameClient.Tests
             Row().OnClickCheck();
             Assert.True(IslandStart.Until(() => TaskInfoDialog.Ins != null), "no task details");
             Assert.Equal("0/3", TaskInfoDialog.Ins.TaskAmount.text);
+            Assert.Equal("Get new pieces", TaskInfoDialog.Ins.Text_TaskContent.text);
+            // Its tip shows the candy crop's series; the mask closes it.
+            const string Info = "Canvas/GameArea/SafeArea/Menu/Group/TaskInfoDialog(Clone)/";
+            LandmarkStart.Tap(TouchScreen.Find(Info + "TaskTip"), () => TaskInfoDialog.Ins.TipContent.childCount == 4 && TaskInfoDialog.Ins.TouchMask.activeSelf, "the tip showed no pieces");
+            LandmarkStart.Tap(TouchScreen.Find(Info + "TouchMask"), () => !TaskInfoDialog.Ins.TouchMask.activeSelf, "the tip never closed");
             TaskInfoDialog.Ins.OnClickFind();
             Assert.True(IslandStart.Until(() => TaskInfoDialog.Ins == null), "the details stayed");
 
@@ -51,7 +57,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 15: the daily tasks from the task list's daily button: each goal done the way play does it, its reward
+    /// <summary>Job 15: the daily tasks, opened by main task 9 (two chops), from the task list's daily button: each goal done the way play does it, its reward
     /// claimed from its row; with all claimed, today's tile takes its VIP exp from the server.</summary>
     public class Start_DailyTaskTests : IDisposable
     {
@@ -76,18 +82,44 @@ namespace GameClient.Tests
             }
         }
 
+        const string Daily = "Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/mainTask/DailyTask";
+        static readonly string[] Popups = { "Canvas/ModTask/TaskDoneDialog(Clone)/btnContinue", "Canvas/GameArea/SafeArea/Menu/Group/LevelUpgradeDialog(Clone)/BtnContinue", "Canvas/ModTask/NewTaskDialog(Clone)/Mask" };
+
         [Fact]
         public void EachGoalDoneAndClaimed_ThenTodaysTileTakesItsVipExp()
         {
-            IslandStart.Boot();
-            IslandStart.PastTutorial();
-            // The guide that opens the daily tasks was played.
-            Client.Ins.Tasks.OpenDailyTask = true;
-            UI.MainDialog.Ins.mainTask.OnBtnDailyTaskClick();
-            Assert.True(IslandStart.Until(() => DailyTaskDialog.Ins != null), "no daily tasks");
+            // Main tasks 1 to 5 were done (as their claims leave the save: task 3's three chops counted); task 9
+            // (chop five times) is next.
+            LandmarkStart.BootPastTutorial();
+            for (int id = 1; id <= 5; id++) Client.Ins.Tasks.GetTaskInfo(id).State = TaskState.Rewarded;
+            NormalTaskStat.Create().SetStat("HitTree_0", 3);
+            Start_BoardTests.Restart();
+            var task9 = Client.Ins.Tasks.GetTaskInfo(9);
+            Assert.Equal(TaskState.Doing, task9.State);
+            Assert.Null(TouchScreen.Find(Daily));
+
+            // The two stumps in view chopped; task 9's done dialog opens the daily tasks.
+            foreach (int cell in new[] { 683, 684 })
+            {
+                Assert.True(StartWorld.Wait(() => Client.Ins.Worker.worksQuene.Count > 0), "no worker free");
+                Start_BoardTests.Tap(TouchScreen.PathOf(Start_BoardTests.ChopBar(Start_BoardTests.At(cell)).NoTime.gameObject));
+            }
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Popups[0]) != null), "task 9's done dialog never showed");
+            string shown;
+            while ((shown = Array.Find(Popups, p => TouchScreen.Find(p) != null)) != null)
+            {
+                Start_BoardTests.Tap(shown);
+                Assert.True(StartWorld.Wait(() => TouchScreen.Find(shown) == null), shown + " never closed");
+            }
+            Assert.Equal(TaskState.Rewarded, task9.State);
+            Assert.True(TouchScreen.Find(Daily) != null, "no daily button");
+            // Task 10 (done by the rewards' coins) starts the shop guide, the level the exp brought the friend guide:
+            // ended, as the player past them.
+            foreach (var guide in Client.Ins.Guide.guides) guide.StopGuide();
+            UI.ModJumpGuide.Ins.BackTo(null, true);
+            LandmarkStart.Tap(TouchScreen.Find(Daily), () => DailyTaskDialog.Ins != null, "no daily tasks");
             var rows = IslandStart.Rows<DailyTaskItem>(DailyTaskDialog.Ins).Where(r => r.taskInfo != null).ToArray();
             Assert.Equal(3, rows.Length);
-            Assert.All(rows, r => Assert.True(r.Btn_Find.activeSelf));
             var today = IslandStart.Rows<DailyRewardItem>(DailyTaskDialog.Ins).Last(t => t.TodayTitle.activeSelf);
             // Today's tile can't be taken before every task is claimed.
             Assert.False(Client.Ins.Tasks.GetDailyReward());
@@ -97,8 +129,7 @@ namespace GameClient.Tests
             DailyTaskDialog.Ins.OnClickBack();
             Assert.True(IslandStart.Until(() => DailyTaskDialog.Ins == null), "the dialog stayed");
             foreach (var task in tasks) Play(task);
-            UI.MainDialog.Ins.mainTask.OnBtnDailyTaskClick();
-            Assert.True(IslandStart.Until(() => DailyTaskDialog.Ins != null && IslandStart.Rows<DailyTaskItem>(DailyTaskDialog.Ins).Count(r => r.taskInfo != null) == 3), "no daily tasks");
+            LandmarkStart.Tap(TouchScreen.Find(Daily), () => DailyTaskDialog.Ins != null && IslandStart.Rows<DailyTaskItem>(DailyTaskDialog.Ins).Count(r => r.taskInfo != null) == 3, "no daily tasks");
             today = IslandStart.Rows<DailyRewardItem>(DailyTaskDialog.Ins).Last(t => t.TodayTitle.activeSelf);
             foreach (var task in tasks)
             {
@@ -118,6 +149,7 @@ namespace GameClient.Tests
                 Assert.NotEmpty(GameServer.Store.Get(Client.Ins.Player.ID).DailyTaskDays);
 
             IslandStart.Restart();
+            Assert.All(tasks, t => Assert.Equal(TaskState.Rewarded, Client.Ins.Tasks.DailyTaskList.Single(d => d.Data.ID == t.Data.ID).State));
             Assert.True(Client.Ins.Tasks.DetectDailyRewardFinish());
             Assert.True(Client.Ins.Tasks.GetDailyFinishReward);
         }

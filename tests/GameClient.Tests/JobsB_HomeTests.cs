@@ -107,12 +107,11 @@ namespace GameClient.Tests
             Assert.Equal(HomeModel.RecoveryOneCakeTime, _home.Vo.cakeRecoveryTime);
         }
 
-        // Job 33: the dream-furniture draw on the shipped hot-fix dialog (not shown: its wish list needs seven dream
-        // furnitures, TrimItem IsVIP 2, which Data.json does not hold yet): a rare is forced at the 10th miss with no
-        // rare yet and at 30 misses, at most 3 rares per 30 draws, and the drawn wish item lands in the home bag.
-        // The dialog is the loaded hot-fix part's, so its draw and reward steps are reached by name.
+        // Job 33's draw rules on the shipped hot-fix dialog (the draw by touch is Start_HomeTests.Job33): a rare is
+        // forced at the 10th miss with no rare yet and at 30 misses, at most 3 rares per 30 draws. The dialog is the
+        // loaded hot-fix part's, so its draw step is reached by name.
         [Fact]
-        public void Job33_DrawCard_PityCapAndReward()
+        public void Job33_DrawCard_PityCap()
         {
             var go = (GameObject)Object.Instantiate(XUI.UIMod.GetHotFixPrefab("DrawCardDialog", XUI.UIStack.HotFixBundleIndex));
             go.SetActive(false);
@@ -138,10 +137,6 @@ namespace GameClient.Tests
             activity.ThirtyLotteryCount = 29;
             Assert.True((bool)draw.Invoke(dialog, null));
             Assert.Equal(1, activity.BestCount);
-
-            activity.WishID = new System.Collections.Generic.List<int> { 1100001 };
-            dialog.GetType().GetMethod("InitReward", flags).Invoke(dialog, new object[] { new System.Collections.Generic.List<bool> { true } });
-            Assert.Equal(1, _home.GetTrimBagInfo(1100001).TotalNum);
             Object.DestroyImmediate(go);
         }
     }

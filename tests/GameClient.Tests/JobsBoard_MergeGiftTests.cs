@@ -44,15 +44,17 @@ namespace GameClient.Tests
             Assert.True(MergeGiftManager.Ins.IsShowingGift(100104));
             var gift = coin.transform.parent.Cast<Transform>().Select(t => Named(t.gameObject, "MergeGiftPack")).Single(c => c != null);
 
-            gift.GetType().GetMethod("OnClick", System.Type.EmptyTypes).Invoke(gift, null);
+            // The player's tap on the gift's sprite opens the offer.
+            TouchScreen.Tap(gift.transform.Find("RendererGift").gameObject);
             Component dialog = null;
             TestClient.Pump(() => (dialog = Named(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/MergeGiftPackDialog(Clone)"), "MergeGiftPackDialog")) != null);
             Assert.True(Field<GameObject>(dialog, "ObjBtnVideo").activeSelf);
             Assert.False(Field<GameObject>(dialog, "ObjBtnBuy").activeSelf);
 
-            // The ad never finishes: no reward, the gift stays.
-            dialog.GetType().GetMethod("OnClickBtnVideo").Invoke(dialog, null);
-            TestClient.Pump(() => !TouchScreen.Busy);
+            // The video button's ad never finishes: its tip shows, no reward, the gift stays.
+            TouchScreen.Tap(TouchScreen.Find(TouchScreen.PathOf(dialog.gameObject) + "/ObjBtnVideo"));
+            TestClient.Pump(() => !TouchScreen.Busy && global::CommonTip.Ins != null && global::CommonTip.Ins.gameObject.activeSelf);
+            Assert.Equal(LocalizedUtil.T("AD_NOT_READY"), global::CommonTip.Ins.Content.text.Trim());
             Assert.True(MergeGiftManager.Ins.IsShowingGift(100104));
             Assert.False(MergeGiftManager.Ins.IsShownGift(100104));
         }

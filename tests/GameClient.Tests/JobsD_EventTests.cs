@@ -262,7 +262,7 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class JobsD_WorldTreeTests : IDisposable
     {
-        // The shipped WorldTreeTask: task 1 counts five cuts (trigger 5) for ten of item 300401.
+        // The shipped WorldTreeTask: task 1 counts three cuts (trigger 5) for ten of item 300401.
         private readonly JobsDWorld _w = new JobsDWorld();
 
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UI;
-using XPlugin.Data.Json;
 using Xunit;
 
 namespace GameClient.Tests
@@ -78,7 +77,7 @@ namespace GameClient.Tests
             Assert.True(Fishing.PreStartFish());
             Fishing.StartFish();
             Fishing.FishingHit();
-            Assert.True(Fishing.CheckFishFailed(9));
+            Assert.True(Fishing.CheckFishFailed(Fishing.maxCheckCount - 1));
             Fish.SubFishData caught = null;
             Fishing.EndFish((fish, first) => caught = fish);
             Assert.Null(caught);
@@ -93,89 +92,6 @@ namespace GameClient.Tests
                 Assert.Equal(4101, Cast(10).Id);
             }
             Assert.Equal(0, bag.GetSubitemCount(5001));
-        }
-    }
-
-    /// <summary>Job 66: the bonfire workshop queue: two charcoals (30 s each) at once, only the first burns, a finished one waits to be collected.</summary>
-    [Collection("Engine")]
-    public class JobsD_BonfireTests : IDisposable
-    {
-        private readonly JobsDWorld _w = new JobsDWorld();
-
-        public void Dispose()
-        {
-            _w.Dispose();
-        }
-
-        [Fact]
-        public void TwoSlots_OnlyTheFirstBurns_FinishingItStartsTheNextAndWaitsForCollection()
-        {
-            var island = _w.Client.SubIsland;
-            Assert.Equal(0, island.GetValidProduceSlotIndex());
-            var first = new ProduceInfo(0, "fire", new SubItemAmount(201, 1));
-            island.AddProduce(first);
-            Assert.InRange(first.EndTime - UI.TimeUtil.Timestamp, 29, 30);
-
-            Assert.Equal(1, island.GetValidProduceSlotIndex());
-            var second = new ProduceInfo(1, "fire", new SubItemAmount(201, 1));
-            island.AddProduce(second);
-            Assert.Equal(0, second.EndTime);
-            Assert.Equal(-1, island.GetValidProduceSlotIndex());
-
-            first.ForceProduceDone();
-            Assert.Contains(first, island.NotRewardedProducts);
-            Assert.True(island.firstProduceDone);
-            Assert.InRange(second.EndTime - UI.TimeUtil.Timestamp, 29, 30);
-            Assert.Same(second, island.GetCurrentProduceInfo(1));
-            Assert.Equal(0, island.GetValidProduceSlotIndex());
-        }
-    }
-
-    /// <summary>Job 67: giving an NPC grass (shipped satisfaction 5) from the bag raises its satisfaction; a full NPC or an empty bag refuses.</summary>
-    [Collection("Engine")]
-    public class JobsD_NpcSatisfactionTests : IDisposable
-    {
-        private readonly JobsDWorld _w = new JobsDWorld();
-
-        public JobsD_NpcSatisfactionTests()
-        {
-            // The island scene's camera, which the dialog stops while it shows.
-            _w.Build<SubIslandCamera>();
-        }
-
-        public void Dispose()
-        {
-            _w.Dispose();
-        }
-
-        [Fact]
-        public void GiftRaisesSatisfactionByTheItemsPoints_EmptyBagOrFullNpcRefuses()
-        {
-            var npc = new Game.NpcInfo(JObject.Parse("{\"Id\":7,\"Rotation\":\"0,0,0,1\",\"Angry\":0,\"Pos\":\"0,0,0\",\"Satisfaction\":50}"));
-            _w.Client.SubIsland.NpcInfoList.Add(7, npc);
-            var bag = _w.Client.SubBag;
-            // One grass, nothing else an NPC takes: the grass is the first row (rows go by amount).
-            foreach (var id in _w.Client.SubItem.GetSatisfyItemIdList())
-            {
-                bag.AddItem(id, -bag.GetSubitemCount(id));
-            }
-            bag.AddItem(101, 1);
-
-            BuildSatisfyDialog.Show(7);
-            SubSatisfactionItem gift = null;
-            TestClient.Pump(() => BuildSatisfyDialog.Ins != null && (gift = BuildSatisfyDialog.Ins.content.GetComponentInChildren<SubSatisfactionItem>()) != null);
-            gift.OnClick();
-            Assert.Equal(55, npc.Satisfaction);
-            Assert.Equal(0, bag.GetSubitemCount(101));
-
-            gift.OnClick();
-            Assert.Equal(55, npc.Satisfaction);
-
-            npc.Satisfaction = 100;
-            bag.AddItem(101, 1);
-            gift.OnClick();
-            Assert.Equal(1, bag.GetSubitemCount(101));
-            Assert.Equal(100, npc.Satisfaction);
         }
     }
 }

@@ -295,11 +295,20 @@ namespace GameClient.Tests
             // The game goes on to the guides it queued meanwhile (the first landmark's, Guide14); the manor's next
             // spot at level 2 (Guide21) waits for the way home.
             Assert.True(StartWorld.Wait(() => Client.Ins.Guide.Guide14.IsActive), "no landmark guide after the tutorial");
+            // Its talk and bubble, then the manor's talk (Guide21), whose mask waits over the way home.
+            Assert.True(StartWorld.Wait(() =>
+            {
+                if (Client.Ins.Guide.Guide21.Step >= 1 && BlackTipMask.Ins != null) return true;
+                if (!TouchScreen.Busy) TapShown();
+                return false;
+            }), "no mask over the way home\n" + TouchScreen.Describe());
 
-            // Kept after a restart: the guide's end, the opened area and the tutorial's tasks.
+            // Kept after a restart: the guide's end, the opened area and the tutorial's tasks. The restart ends the
+            // manor's guide half-way (GuideModule.FriendGuideStop), and the main screen shows the level.
             StartWorld.Quit();
             StartWorld.Boot(data);
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
+            Assert.True(StartWorld.Wait(() => Client.Ins.Guide.Guide21.IsEnd && Start_BoardTests.Hud("text_Level") == "2"), "no level shown");
             Assert.True(Client.Ins.Guide.Guide1.IsEnd);
             Assert.Contains(GridArea.Area1, Client.Ins.MergeForest.allUnlockFogArea);
             Assert.Equal(TaskState.Rewarded, Client.Ins.Tasks.GetTaskInfo(12).State);
@@ -352,6 +361,45 @@ namespace GameClient.Tests
         {
             Assert.True(StartWorld.Wait(() => UI.NewTaskDialog.Ins != null && UI.NewTaskDialog.Ins.Mask.enabled), "the notice never took a tap");
             Touch(() => TouchScreen.Tap(UI.NewTaskDialog.Ins.Mask.gameObject), () => UI.NewTaskDialog.Ins == null, "the notice never flew off");
+        }
+
+        public void Dispose()
+        {
+            StartWorld.Quit();
+        }
+    }
+
+    /// <summary>77 Rate us: the stump guide (Guide10, which the tool room's or wild area's stump queues at its last chop;
+    /// the shipped map has neither stump) talks, then ends on its bubble; closed, the rate-us dialog follows, and its
+    /// button (five stars preset) opens the store and closes it. The guide stays ended after a restart.</summary>
+    public class Start_RateUsTests : IDisposable
+    {
+        [Fact]
+        public void TheStumpGuidesBubbleLeadsToRateUs()
+        {
+            StartWorld.Boot();
+            Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
+            var guides = Client.Ins.Guide;
+            foreach (var guide in guides.guides)
+            {
+                if (guide != guides.Guide10) guide.StopGuide();
+            }
+            Start_BoardTests.Restart();
+            StartWorld.Click(() => Client.Ins.DialogQueue.Enqueue(() => Client.Ins.Guide.JudgeIsGuiding(9), DialogType.Guide));
+            Assert.True(StartWorld.Wait(() =>
+            {
+                if (!TouchScreen.Busy && UI.TalkGuideDialog.Ins != null) TouchScreen.Tap(UI.TalkGuideDialog.Ins.transform.Find("BtnConfirm").gameObject);
+                return BubbleTipDialog.Ins != null;
+            }), "no bubble after the talk");
+            Start_BoardTests.Tap(TouchScreen.PathOf(BubbleTipDialog.Ins.transform.Find("Main/BtnSure").gameObject));
+            const string rate = "Canvas/GameArea/SafeArea/Menu/Group/RateUsDialog(Clone)";
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(rate + "/BtnLike") != null), "no rate-us dialog");
+            Assert.True(Client.Ins.Guide.Guide10.IsEnd);
+            Start_BoardTests.Tap(rate + "/BtnLike");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(rate) == null), "the rate-us dialog never closed");
+
+            Start_BoardTests.Restart();
+            Assert.True(Client.Ins.Guide.Guide10.IsEnd);
         }
 
         public void Dispose()

@@ -58,13 +58,13 @@ namespace GameClient.Tests
         public static T Shows<T>(Func<T, bool> ready = null) where T : Component
         {
             T found = null;
-            Assert.True(StartWorld.Pump(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null && (ready == null || ready(found)), 600, 1f / 30, 20), typeof(T).Name + " never showed");
+            Assert.True(StartWorld.Wait(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null && (ready == null || ready(found))), typeof(T).Name + " never showed");
             return found;
         }
 
         public static void Until(Func<bool> done, string what)
         {
-            Assert.True(StartWorld.Pump(done, 600, 1f / 30, 20), what);
+            Assert.True(StartWorld.Wait(done), what);
         }
 
         public static GameServer.Player Me
@@ -81,7 +81,7 @@ namespace GameClient.Tests
                 LoadingDialog.OnShow();
                 LoadingDialog.Ins.StartLoad("HomeScene", LoadingScene.HomeScene, null, 1);
             });
-            Assert.True(StartWorld.Pump(() => HomeMainBoard.Ins != null && HomeMainBoard.Ins.gameObject.activeInHierarchy, 900, 1f / 30, 30), "the home never showed");
+            Assert.True(StartWorld.Wait(() => HomeMainBoard.Ins != null && HomeMainBoard.Ins.gameObject.activeInHierarchy), "the home never showed");
             // The board asks for the friend requests as it shows (its red dot): let that answer come first.
             StartWorld.Pump(() => false, 30, 1f / 30, 1);
             return HomeMainBoard.Ins;

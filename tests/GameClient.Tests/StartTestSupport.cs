@@ -35,7 +35,8 @@ namespace GameClient.Tests
                     string data = Temp("server");
                     string hotfix = Path.Combine(AppContext.BaseDirectory, "HotFix.dll");
                     new Thread(() => GameServer.Program.Main(new[] { "--port", port.ToString(), "--data", data, "--hotfix", hotfix, "--config", Path.Combine(RepoAssets(), "_Client", "sources", "Data.json") })) { IsBackground = true }.Start();
-                    for (int i = 0; i < 200 && s_Port == 0; i++)
+                    // A loaded machine may take a while to read the tables before it listens.
+                    for (int i = 0; i < 2400 && s_Port == 0; i++)
                     {
                         try { using (new TcpClient("127.0.0.1", port)) s_Port = port; }
                         catch (SocketException) { Thread.Sleep(25); }
@@ -52,6 +53,8 @@ namespace GameClient.Tests
             // Nothing of an earlier test's world lives on in a new process.
             EngineHost.Shutdown();
             string server = Server;
+            // A new install is a new device (the program keeps its device id for the process), so a player of its own.
+            if (data == null) typeof(NativeModule).GetField("_deviceID", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
             data = data ?? Temp("client");
             setenv("GAME_DATA_DIR", data, 1);
             try
@@ -71,6 +74,8 @@ namespace GameClient.Tests
             HotUpdate.IsHotFixLoaded = false;
             // ... nor a reload that a trip home set (a reload skips loading the language tables).
             Client.IsReload = false;
+            // ... nor the home's camera rig it found (the board has none: a new process finds none there).
+            typeof(global::Singleton<Game.CameraManager>).GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
             // The engine makes this thread its main thread (its context runs posted work only in
             // frames); Quit gives the test runner's context back.
             s_Runner = SynchronizationContext.Current;

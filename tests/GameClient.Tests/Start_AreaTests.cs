@@ -7,8 +7,8 @@ using Xunit;
 namespace GameClient.Tests
 {
     /// <summary>Job 6: the map's locked areas opened by their markers' taps (MapTopTipManager's tags): area 1 from
-    /// level 3, its fog lifted for a key; area 2 from level 5 for two keys, which shows area 3's marker. Kept after a
-    /// restart.</summary>
+    /// level 3, its fog lifted for a key; area 2 from level 5 for two keys, which shows area 3's marker; area 3's fog
+    /// lifted starts the wood guide. Kept after a restart.</summary>
     public class Start_AreaTests : IDisposable
     {
         static MergeForestGameModule Forest => Client.Ins.MergeForest;
@@ -72,11 +72,24 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => Client.Ins.Player.Relic == 0 && !MapTopTipManager.Ins.mapIndex[1].activeSelf), "the fog of area 2 never lifted");
             Assert.True(MapTopTipManager.Ins.mapIndex[2].activeSelf);
 
+            // Area 3 opened starts the wood guide: its Wood_1 dragged as the hand shows merges the five into two Wood_2.
+            Reach(7);
+            Client.Ins.Guide.Guide6.IsEnd = false; // the set-up ended every guide; a player meets this one here
+            Tap(Tag(3, 1));
+            Client.Ins.Player.AddRelic(3);
+            Tap(Tag(3, 2));
+            Assert.True(StartWorld.Wait(() => Client.Ins.Guide.IsGuiding && Client.Ins.Guide.NowGuidingBigStep == 5 && GuideHand.Ins != null && Client.Ins.Player.Relic == 0), "the wood guide never started");
+            Item wood = GameManager.Ins.AllGridItems[586].gridInfo.CurrentItem;
+            TouchScreen.Drag(wood.gameObject, GameManager.Ins.AllGridItems[636].gameObject);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && Client.Ins.Guide.Guide6.Step > 0), "the guide's drag never merged the wood");
+            Assert.Equal(2, GameManager.Ins.AllGridItems[636].gridInfo.CurrentItem.gameItemInfo.Level);
+
             IslandStart.Restart();
             Assert.Contains(GridArea.Area2, Forest.allUnlockFogArea);
+            Assert.Contains(GridArea.Area3, Forest.allUnlockFogArea);
             Assert.Equal(0, Client.Ins.Player.Relic);
-            Assert.Equal(5, Client.Ins.Experience.NowLevel);
-            Assert.True(Tag(3, 1).activeInHierarchy);
+            Assert.Equal(7, Client.Ins.Experience.NowLevel);
+            Assert.Equal(2, GameManager.Ins.AllGridItems[636].gridInfo.CurrentItem.gameItemInfo.Level);
         }
 
         public void Dispose()

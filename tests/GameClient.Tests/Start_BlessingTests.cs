@@ -34,6 +34,15 @@ namespace GameClient.Tests
             Assert.True(Client.Ins.Tasks.IsNewbieTaskEnd());
             var weekend = DateTime.Now.DayOfWeek == DayOfWeek.Saturday || DateTime.Now.DayOfWeek == DayOfWeek.Sunday;
             Assert.Equal(weekend, Client.Ins.Activity.StartCoin);
+            var dance = DateTime.Now.DayOfWeek == DayOfWeek.Tuesday || DateTime.Now.DayOfWeek == DayOfWeek.Wednesday;
+            Assert.Equal(dance, Client.Ins.Activity.StartDance);
+            if (dance)
+            {
+                // The Song of Abundance pops up the same way on its days (Tuesday, Wednesday).
+                Assert.True(StartWorld.Wait(() => AbunDanceDialog.Ins != null), "the running dance never popped up");
+                Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/AbunDanceDialog(Clone)/Main/BtnClose");
+                Assert.True(StartWorld.Wait(() => AbunDanceDialog.Ins == null), "the dance never closed");
+            }
             const string coin = "Canvas/GameArea/SafeArea/Menu/Group/GoldCoinDialog(Clone)/";
             if (weekend)
             {

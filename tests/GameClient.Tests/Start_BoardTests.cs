@@ -170,7 +170,9 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) != null), "the chest's rewards never showed again");
             Assert.Equal(3, TouchScreen.Find(BoxDialog + "/Content").transform.childCount);
             Tap(BoxDialog + "/Btn_Confirm");
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) == null && At(884) == null && OnBoard().Count == pieces - 1 + rolled.Length), "the chest never opened");
+            // A rolled piece whose kind is on no cell yet drops from the chest's own cell, and may stay there.
+            Func<bool> opened = () => At(884) == null || At(884).gameItemInfo.Type != MergeForestItemType.FreeBox;
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(BoxDialog) == null && opened() && OnBoard().Count == pieces - 1 + rolled.Length), "the chest never opened: dialog " + (TouchScreen.Find(BoxDialog) != null) + ", chest " + !opened() + ", " + OnBoard().Count + " pieces of " + (pieces - 1 + rolled.Length) + ", guiding " + Client.Ins.Guide.IsGuiding);
             var dropped = OnBoard().ConvertAll(piece => piece.gameItemInfo.ID);
             foreach (int id in rolled)
             {
@@ -178,7 +180,7 @@ namespace GameClient.Tests
             }
 
             Restart();
-            Assert.Null(At(884));
+            Assert.True(opened());
             Assert.Equal(pieces - 1 + rolled.Length, OnBoard().Count);
         }
 

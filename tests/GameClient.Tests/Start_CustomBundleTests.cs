@@ -33,7 +33,6 @@ namespace GameClient.Tests
             StartWorld.Boot(install);
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Dialog + "/BtnBuy") != null), "the custom bundle never showed");
-            Console.WriteLine(TouchScreen.Describe(TouchScreen.Find(Dialog)));
             var shop = Client.Ins.CustomBundle;
             Start_PacksTests.Tap(Dialog + "/BtnBuy");
             Assert.Equal(LocalizedUtil.T("SelectPackage_Buy_Tips"), CommonTip.Ins.Content.text.Trim());
@@ -41,17 +40,15 @@ namespace GameClient.Tests
             Start_PacksTests.Tap(Dialog + "/itemParent/CustomBundleItem(Clone)#0");
             const string select = "Canvas/GameArea/SafeArea/Menu/Group/CustomBundleSelectDialog(Clone)";
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(select + "/scroller/Content/scroller_CellGroupPrefab(Clone)#2/cellPrefab(Clone)") != null), "the choice never showed");
-            Console.WriteLine(TouchScreen.Describe(TouchScreen.Find(select)));
             for (int i = 0; i < 3; i++)
             {
                 Start_PacksTests.Tap(select + "/scroller/Content/scroller_CellGroupPrefab(Clone)#" + i + "/cellPrefab(Clone)");
             }
             Start_PacksTests.Tap(select + "/confirmBtn");
             Assert.True(StartWorld.Wait(() => CustomBundleSelectDialog.Ins == null && shop.SelectedItems.Count == 3), "the choice never closed");
-            Console.WriteLine(TouchScreen.Describe(TouchScreen.Find(Dialog)));
 
             Start_PacksTests.Tap(Dialog + "/BtnBuy");
-            Assert.True(StartWorld.Pump(() => !(WaitTip.Ins != null && WaitTip.Ins.gameObject.activeInHierarchy) && !CustomBundleDialog.Ins.isBuying, 3000, 1f / 30, 20));
+            Assert.True(StartWorld.Wait(() => !(WaitTip.Ins != null && WaitTip.Ins.gameObject.activeInHierarchy) && !CustomBundleDialog.Ins.isBuying));
             Assert.True(shop.IsValid);
             Start_PacksTests.Tap(Dialog + "/BtnClose");
             Assert.True(StartWorld.Wait(() => CustomBundleDialog.Ins == null), "the custom bundle never closed");

@@ -51,6 +51,25 @@ namespace GameClient.Tests
             Assert.Single(Client.Ins.Shop.firstChargeGetTime);
             Assert.Equal(coins + 1000, Client.Ins.Player.Coin);
             Assert.Equal(new[] { ChargeItemType.haveGet, ChargeItemType.cannot, ChargeItemType.cannot }, Client.Ins.Shop.GetChargeItemType());
+
+            // Two days on (the purchase and the claim moved back): both open days are claimed at once, the third
+            // claim opens the 72-hour pack; its icon counts down, its dialog's purchase is refused.
+            Client.Ins.Shop.firstChargeBuyTime -= 2 * 86400;
+            Client.Ins.Shop.firstChargeGetTime[0] -= 2 * 86400;
+            Start_PacksTests.Tap(MainDialog.Ins.firstCharge.gameObject);
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(dialog + "/btnState/Get") != null), "the next days' claim never showed");
+            Start_PacksTests.Tap(dialog + "/btnState/Get");
+            Assert.Equal(3, Client.Ins.Shop.firstChargeGetTime.Count);
+            const string icon = "Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/stopBuyCharge";
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(icon + "/stopBuyCountDown/countDown/text_time")?.GetComponent<UnityEngine.UI.Text>().text.StartsWith("71:") == true), "no 72-hour countdown");
+            Start_PacksTests.Tap(dialog + "/closeBtn");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(dialog) == null), "the first-charge pack never closed");
+            Start_PacksTests.Tap(icon);
+            const string pack = "Canvas/GameArea/SafeArea/Menu/Group/StopBuyChargeDialog(Clone)";
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(pack + "/buyState/Buy") != null), "the 72-hour pack never showed");
+            Start_PacksTests.BuyRefused(pack + "/buyState/Buy");
+            Assert.DoesNotContain(true, Client.Ins.Shop.stopBuyCharges);
+            Assert.Equal("Limit 3: 0/3", TouchScreen.Find(pack + "/limitText").GetComponent<UnityEngine.UI.Text>().text);
         }
 
         public void Dispose()

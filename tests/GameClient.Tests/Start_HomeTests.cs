@@ -121,7 +121,7 @@ namespace GameClient.Tests
             BootAtHome();
             var home = Client.Ins.Home;
             Tap(Board("btnShop"));
-            Assert.True(StartWorld.Wait(() => HomeShopDialog.Ins != null && HomeShopDialog.Ins.CreatePos.childCount == 4), "no goods");
+            Assert.True(StartWorld.Wait(() => HomeShopDialog.Ins != null && HomeShopDialog.Ins.CreatePos.childCount == 5), "no goods");
             int diamonds = Client.Ins.Player.Diamond, points = home.Vo.ExchangePoint;
             foreach (var item in HomeShopDialog.Ins.CreatePos.GetComponentsInChildren<HomeShopGoodItem>())
             {
@@ -130,12 +130,12 @@ namespace GameClient.Tests
                 Assert.True(StartWorld.Wait(() => item.BtnBuyGray.activeSelf && !HomeShopDialog.Ins.ClickMask.activeSelf), "not sold out after a buy");
             }
             Assert.Equal(diamonds - 10 - 15, Client.Ins.Player.Diamond);
-            Assert.Equal(points - 12 - 20, home.Vo.ExchangePoint);
-            Assert.Equal("" + (points - 32), HomeShopDialog.Ins.Text_DecoratePoint.text);
+            Assert.Equal(points - 12 - 20 - 10, home.Vo.ExchangePoint);
+            Assert.Equal("" + (points - 42), HomeShopDialog.Ins.Text_DecoratePoint.text);
             Assert.Equal(1, home.GetTrimBagInfo(1100004).TotalNum);
             Assert.Equal(1, home.GetDecorateItemBagInfo(10010).TotalNum);
             Assert.Equal(1, home.GetDecorateItemBagInfo(10009).TotalNum);
-            Assert.Equal(4 + 12 + 5 + 8, home.Vo.Exp);
+            Assert.Equal(4 + 12 + 5 + 8 + 3, home.Vo.Exp);
 
             // The video refresh: the ad stand-in never finishes one, nothing changes.
             Tap(HomeShopDialog.Ins.videoRefresh);
@@ -159,7 +159,7 @@ namespace GameClient.Tests
             Tap(HomeShopRefreshDialog.Ins.transform.Find("BtnRefresh").gameObject);
             Assert.True(StartWorld.Wait(() => HomeShopRefreshDialog.Ins == null));
             Assert.Equal(diamonds - 25 + 100 - 99, Client.Ins.Player.Diamond);
-            Assert.True(StartWorld.Wait(() => HomeShopDialog.Ins.CreatePos.childCount == 4 &&
+            Assert.True(StartWorld.Wait(() => HomeShopDialog.Ins.CreatePos.childCount == 5 &&
                 HomeShopDialog.Ins.CreatePos.GetComponentsInChildren<HomeShopGoodItem>().All(i => i.BtnBuy.activeSelf)), "no new goods");
 
             Tap(HomeShopDialog.Ins.closeBtn);
@@ -167,7 +167,7 @@ namespace GameClient.Tests
             LeaveHomeAndRestart();
             Assert.Equal(1, Client.Ins.Home.GetTrimBagInfo(1100004).TotalNum);
             Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10010).TotalNum);
-            Assert.Equal(points - 32, Client.Ins.Home.Vo.ExchangePoint);
+            Assert.Equal(points - 42, Client.Ins.Home.Vo.ExchangePoint);
             Assert.Equal(diamonds - 24, Client.Ins.Player.Diamond);
         }
 

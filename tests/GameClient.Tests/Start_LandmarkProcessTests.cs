@@ -7,13 +7,13 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 12: the first landmark raised to three stars with wood (a Wood_2 merged on the board from three
-    /// Wood_1), then its processing: a tap on the landmark opens TerrainBuildingProcessingDialog; kept after a
+    /// <summary>Job 12: the first landmark raised to three stars with wood (a Wood_3 merged on the board from three
+    /// Wood_2), then its processing: a tap on the landmark opens TerrainBuildingProcessingDialog; kept after a
     /// restart. The extra wood is made by the game's own call: a player chops it, at random.</summary>
     public class Start_LandmarkProcessTests : IDisposable
     {
         const int Planks = 18;
-        static readonly int[] Machine = { 783, 682, 686, 687 };
+        static readonly int[] Machine = { 586, 635, 636, 637, 686 };
 
         static Item Piece(int cell) => GameManager.Ins.AllGridItems[cell].gridInfo.CurrentItem;
 
@@ -50,17 +50,13 @@ namespace GameClient.Tests
             while (UI.ModMenu.Ins.Pages.Peek().Count > 1) UI.ModMenu.Ins.Back();
             BuildAndPutIn(Piece(784), 1);
 
-            // Three Wood_1 merge into a Wood_2: the third dragged onto the pair.
-            foreach (int cell in new[] { 783, 784, 735 }) Spawn(1, cell);
-            // The player looks at them first (the camera pans there), so the drag stays clear of the screen's edges.
-            SmoothFollow.Ins.MoveTo(GameManager.Ins.AllGridItems[784].transform);
-            Assert.True(StartWorld.Wait(() => SmoothFollow.Ins.IsCanMove && Mathf.Abs(Camera.main.transform.position.x - GameManager.Ins.AllGridItems[784].transform.position.x) < 0.01f));
+            // Three Wood_2 merge into a Wood_3: the third dragged onto the pair.
+            foreach (int cell in new[] { 783, 784, 735 }) Spawn(2, cell);
             TouchScreen.Drag(Piece(735).gameObject, GameManager.Ins.AllGridItems[784].gameObject);
-            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && !GameManager.Ins.IsDraggingItem() && Piece(784)?.gameItemInfo.Level == 2), "three Wood_1 never merged");
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && !GameManager.Ins.IsDraggingItem() && Piece(784)?.gameItemInfo.Level == 3), "three Wood_2 never merged");
 
-            // Wood_1 for the machine (a delivery needs up to 8 planks, 2 a piece), and a Wood_3.
-            foreach (int cell in Machine) Spawn(1, cell);
-            Spawn(3, 735);
+            // A Wood_4; the board's five Wood_1 go to the machine (a delivery needs up to 8 planks, 2 a piece).
+            Spawn(4, 735);
             BuildAndPutIn(Piece(784), 2);
             BuildAndPutIn(Piece(735), 3);
 

@@ -64,7 +64,7 @@ namespace GameClient.Tests
             Assert.Contains(1, Client.Ins.Order.UnlockOrderID);
             Assert.Contains(Client.Ins.Order.OrderQueue, c => c.CharacterID == 890101);
             // The landmark now asks for its first star's wood.
-            Assert.Contains(830101, Client.Ins.TerrainBuilding.PutInWoodID);
+            Assert.Contains(830102, Client.Ins.TerrainBuilding.PutInWoodID);
 
             IslandStart.Restart();
             Assert.Equal(TerrainBuildingState.HaveNPC, LandmarkStart.Info.BuildingState);

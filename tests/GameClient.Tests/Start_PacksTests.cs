@@ -53,7 +53,7 @@ namespace GameClient.Tests
             // An earlier toast has gone.
             Assert.True(StartWorld.Wait(() => CommonTip.Ins == null || !CommonTip.Ins.gameObject.activeSelf));
             Tap(path);
-            Assert.True(StartWorld.Pump(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeSelf, 3000, 1f / 30, 20), "no refusal shown");
+            Assert.True(StartWorld.Wait(() => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeSelf), "no refusal shown");
             Assert.Equal(LocalizedUtil.T("DIAMONDSHOPITEM_BUYGOODS"), CommonTip.Ins.Content.text.Trim());
             Assert.False(WaitTip.Ins != null && WaitTip.Ins.gameObject.activeInHierarchy);
         }
@@ -123,7 +123,7 @@ namespace GameClient.Tests
             Assert.StartsWith("$9.99", TouchScreen.Find(dialog + "/txtPrice").GetComponent<UnityEngine.UI.Text>().text);
 
             Tap(dialog + "/canvasMain/BtnBuy");
-            Assert.True(StartWorld.Pump(() => !(WaitTip.Ins != null && WaitTip.Ins.gameObject.activeInHierarchy), 3000, 1f / 30, 20));
+            Assert.True(StartWorld.Wait(() => !(WaitTip.Ins != null && WaitTip.Ins.gameObject.activeInHierarchy)));
             Assert.Empty(shop.sMonthCardBuys);
             Assert.Empty(shop.bMonthCardBuys);
             Assert.True(shop.CombinationCardEnd > 0);

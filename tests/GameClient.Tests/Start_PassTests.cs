@@ -35,7 +35,7 @@ namespace GameClient.Tests
         static bool ShowsPass()
         {
             var pass = Client.Ins.PassCardModule;
-            return StartWorld.Pump(() =>
+            return StartWorld.Wait(() =>
             {
                 if (UI.PassCardDialog.Ins != null)
                 {
@@ -47,7 +47,7 @@ namespace GameClient.Tests
                     Client.Ins.DialogQueue.TryDequeue();
                 }
                 return false;
-            }, 3000, 1f / 30, 30);
+            });
         }
 
         [Fact]

@@ -25,7 +25,7 @@ namespace GameClient.Tests
             Assert.Equal("$0.99", TouchScreen.Find(dialog + "/priceText").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal("90%", TouchScreen.Find(dialog + "/discountText").GetComponent<UnityEngine.UI.Text>().text);
             Start_PacksTests.Tap(dialog + "/BtnBuy");
-            Assert.True(StartWorld.Pump(() => !(WaitTip.Ins != null && WaitTip.Ins.gameObject.activeInHierarchy), 3000, 1f / 30, 20));
+            Assert.True(StartWorld.Wait(() => !(WaitTip.Ins != null && WaitTip.Ins.gameObject.activeInHierarchy)));
             Assert.Equal(ProductEnum.forest_discount_initial_pack_1, Client.Ins.DiscountGift.CurrentSelectProduct);
             Start_PacksTests.Tap(dialog + "/closeBtnImg");
             Assert.True(StartWorld.Wait(() => DiscountGiftDialog.Ins == null), "the discount gift never closed");
@@ -41,7 +41,7 @@ namespace GameClient.Tests
         {
             Start_PacksTests.BootPastTutorial();
             Client.Ins.Shop.UnlockFirstCharge();
-            Assert.True(StartWorld.Wait(() => MainDialog.Ins.firstCharge.gameObject.activeInHierarchy), "no first-charge icon");
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins.firstCharge.gameObject.activeInHierarchy), "no first-charge icon (guiding: " + Client.Ins.Guide.IsGuiding + ")\n" + TouchScreen.Describe());
             Start_PacksTests.Tap(MainDialog.Ins.firstCharge.gameObject);
             const string dialog = "Canvas/GameArea/SafeArea/Menu/Group/FirstChargeDialog(Clone)";
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(dialog + "/btnState/Buy") != null), "the first-charge pack never showed");

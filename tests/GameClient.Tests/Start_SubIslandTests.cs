@@ -13,7 +13,7 @@ namespace GameClient.Tests
         const string Menu = "Canvas/GameArea/SafeArea/Menu/Group/";
 
         /// <summary>A new player (a device of its own) booted to the main screen with the tutorial behind them, and
-        /// unless told otherwise the island's guides too (Job73_IslandGuidesLeadANewPlayer follows guides 1-5).</summary>
+        /// unless told otherwise the island's guides too (Job73_IslandGuidesLeadANewPlayer follows guides 1-11).</summary>
         static void BootPastTutorial(bool islandGuides = false)
         {
             typeof(NativeModule).GetField("_deviceID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
@@ -40,15 +40,15 @@ namespace GameClient.Tests
             GameObject go = TouchScreen.Find(path);
             Assert.True(go != null, "nothing to tap at " + path);
             TouchScreen.Tap(go);
-            StartWorld.Pump(() => !TouchScreen.Busy);
+            StartWorld.Wait(() => !TouchScreen.Busy);
             StartWorld.Pump(() => false, 2);
         }
 
         static void GoToIsland()
         {
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "MainDialog(Clone)/SubIsland") != null), "no way to the island");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "MainDialog(Clone)/SubIsland") != null), "no way to the island");
             Tap(Menu + "MainDialog(Clone)/SubIsland");
-            Assert.True(StartWorld.Pump(() => SubisLandMainDialog.Ins != null && Client.Ins.SubIsland.loadMapDone, 3000, 1f / 30, 30), "the island never showed");
+            Assert.True(StartWorld.Wait(() => SubisLandMainDialog.Ins != null && Client.Ins.SubIsland.loadMapDone), "the island never showed");
         }
 
         /// <summary>Taps through the island's talks (each tap ends the line's typing, then goes on) until none shows.</summary>
@@ -65,12 +65,10 @@ namespace GameClient.Tests
         static void PassFirstStory()
         {
             TalkThrough();
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "GetItemDialog(Clone)/BtnTake") != null, 300), "the story gave nothing");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "GetItemDialog(Clone)/BtnTake") != null), "the story gave nothing");
             Tap(Menu + "GetItemDialog(Clone)/BtnTake");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)/btnClose") != null, 300), "the story opened no task");
-            StartWorld.Pump(() => false, 30);
-            Tap(Menu + "AddTaskDialog(Clone)/btnClose");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)") == null), "the new task never flew to the list");
+            CloseNewTask("the story opened no task");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)") == null), "the new task never flew to the list");
         }
 
         /// <summary>The screen path of a side island obstacle's object (what the player taps on the map).</summary>
@@ -87,7 +85,7 @@ namespace GameClient.Tests
             Assert.Equal(id, island.lastClick);
             Assert.NotNull(island.oldTips);
             Tap(Obstacle(id));
-            Assert.True(StartWorld.Pump(() => island.GetActiveObstacleInfo(id) == null && !island.lockAction, 900), id + " was never cleared");
+            Assert.True(StartWorld.Wait(() => island.GetActiveObstacleInfo(id) == null && !island.lockAction), id + " was never cleared");
             StartWorld.Pump(() => false, 60);
         }
 
@@ -122,17 +120,17 @@ namespace GameClient.Tests
             Client.Ins.SubPlayer.SpendEnergy(Client.Ins.SubPlayer.GetStamina() - 1);
             Tap(Obstacle("bush2"));
             Tap(Obstacle("bush2"));
-            Assert.True(StartWorld.Pump(() => SubPhysicalShopDialog.Ins != null, 100), "no stamina shop");
+            Assert.True(StartWorld.Wait(() => SubPhysicalShopDialog.Ins != null), "no stamina shop");
             Assert.False(island.lockAction);
             Assert.NotNull(island.GetActiveObstacleInfo("bush2"));
             UIMod<ModMenu>.Ins.Back(true);
 
             // The ad chest: the video never finishes, the chest stays.
             Tap(Obstacle("adchest1"));
-            Assert.True(StartWorld.Pump(() => SubAdTreasureDialog.Ins != null, 100), "no ad chest dialog");
+            Assert.True(StartWorld.Wait(() => SubAdTreasureDialog.Ins != null), "no ad chest dialog");
             Tap(Menu + "SubAdTreasureDialog(Clone)/BtnWatch");
             Tap(Menu + "SubAdTreasureDialog(Clone)/BtnClose");
-            Assert.True(StartWorld.Pump(() => SubAdTreasureDialog.Ins == null, 100));
+            Assert.True(StartWorld.Wait(() => SubAdTreasureDialog.Ins == null));
             Assert.NotNull(island.GetActiveObstacleInfo("adchest1"));
 
             LeaveIslandAndRestart();
@@ -155,22 +153,22 @@ namespace GameClient.Tests
             int branches = bag.GetSubitemCount(102);
 
             Tap(Obstacle("hut1"));
-            Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins != null && !island.lockClick, 100), "no repair dialog");
+            Assert.True(StartWorld.Wait(() => BuildRepairDialog.Ins != null && !island.lockClick), "no repair dialog");
             StartWorld.Pump(() => false, 10);
             Assert.Equal(0, BuildRepairDialog.Ins.buildBtnState.nowState);
             Tap(Menu + "BuildRepairDialog(Clone)/Content/Upgrade/BtnRebuild/Short");
-            Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins == null && !island.lockClick, 100));
+            Assert.True(StartWorld.Wait(() => BuildRepairDialog.Ins == null && !island.lockClick));
             Assert.Equal(2001, island.GetObstacleInfo("hut1").Data.ID);
             Assert.Equal(branches, bag.GetSubitemCount(102));
 
             Clear("tree1");
             branches = bag.GetSubitemCount(102);
             Tap(Obstacle("hut1"));
-            Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins != null && !island.lockClick, 100), "no repair dialog");
+            Assert.True(StartWorld.Wait(() => BuildRepairDialog.Ins != null && !island.lockClick), "no repair dialog");
             StartWorld.Pump(() => false, 10);
             Assert.Equal(1, BuildRepairDialog.Ins.buildBtnState.nowState);
             Tap(Menu + "BuildRepairDialog(Clone)/Content/Upgrade/BtnRebuild/BtnRebuild(1)");
-            Assert.True(StartWorld.Pump(() => island.GetObstacleInfo("hut1").Data.ID == 2002, 100), "the hut was never repaired");
+            Assert.True(StartWorld.Wait(() => island.GetObstacleInfo("hut1").Data.ID == 2002), "the hut was never repaired");
             Assert.Equal(0, bag.GetSubitemCount(103));
             Assert.Equal(branches - 3, bag.GetSubitemCount(102));
             Assert.Equal(2002, island.UpgradedBuild["hut1"]);
@@ -191,15 +189,15 @@ namespace GameClient.Tests
             PassFirstStory();
             int stamina = Client.Ins.SubPlayer.GetStamina(), diamonds = Client.Ins.Player.Diamond;
             Tap(Menu + "SubisLandMainDialog(Clone)/energy");
-            Assert.True(StartWorld.Pump(() => SubPhysicalShopDialog.Ins != null, 100), "no stamina shop");
+            Assert.True(StartWorld.Wait(() => SubPhysicalShopDialog.Ins != null), "no stamina shop");
             Assert.Equal((diamonds / 2).ToString(), SubPhysicalShopDialog.Ins.Single_TxtNum.text);
 
             Tap(Menu + "SubPhysicalShopDialog(Clone)/Single_BtnBuy");
-            Assert.True(StartWorld.Pump(() => Client.Ins.SubPlayer.GetStamina() == stamina + diamonds / 2, 300), "no stamina bought");
+            Assert.True(StartWorld.Wait(() => Client.Ins.SubPlayer.GetStamina() == stamina + diamonds / 2), "no stamina bought");
             Assert.Equal(diamonds % 2, Client.Ins.Player.Diamond);
 
             Tap(Menu + "SubPhysicalShopDialog(Clone)/Group_Btn_Bg");
-            Assert.True(StartWorld.Pump(() => DiamondShopDialog.Ins != null, 100), "no diamond shop");
+            Assert.True(StartWorld.Wait(() => DiamondShopDialog.Ins != null), "no diamond shop");
             Assert.Equal(stamina + diamonds / 2, Client.Ins.SubPlayer.GetStamina());
             Assert.Equal(0, Client.Ins.SubStamina.ThisWeekBuyGroupTime);
 
@@ -220,10 +218,10 @@ namespace GameClient.Tests
             Assert.Single(tasks.ViceTaskinfos);
             Assert.Equal(1, tasks.ViceTaskinfos[0].ID);
             Tap(Menu + "SubisLandMainDialog(Clone)/Root/Left/TaskUI/Scorll/ViewPort/Content/Scorll_CellGroupPrefab(Clone)/TaskItem(Clone)");
-            Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins != null, 100), "no task detail");
+            Assert.True(StartWorld.Wait(() => SubTaskDialog.Ins != null), "no task detail");
             StartWorld.Pump(() => false, 60);
             Tap(Menu + "SubTaskDialog(Clone)/BtnClose");
-            Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins == null, 100));
+            Assert.True(StartWorld.Wait(() => SubTaskDialog.Ins == null));
 
             long coins = Client.Ins.Player.Coin;
             Clear("bush1");
@@ -231,11 +229,11 @@ namespace GameClient.Tests
             Assert.NotEqual(TaskState.Completed, tasks.GetTaskInfo(1).State);
             Clear("tree1");
             Assert.Equal(TaskState.Completed, tasks.GetTaskInfo(1).State);
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null), "no reward dialog");
             StartWorld.Pump(() => false, 30);
             int grass = Client.Ins.SubBag.GetSubitemCount(101);
             Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
-            Assert.True(StartWorld.Pump(() => tasks.TaskHasDone(1), 300), "the task was never rewarded");
+            Assert.True(StartWorld.Wait(() => tasks.TaskHasDone(1)), "the task was never rewarded");
             StartWorld.Pump(() => false, 100);
             Assert.Equal(grass + 5, Client.Ins.SubBag.GetSubitemCount(101));
             Assert.True(Client.Ins.Player.Coin >= coins + 50);
@@ -249,9 +247,9 @@ namespace GameClient.Tests
             BootPastTutorial();
             GoToIsland();
             PassFirstStory();
-            Tap(Menu + "SubisLandMainDialog(Clone)/ChooseLevelBtn");
+            Tap(Menu + "SubisLandMainDialog(Clone)/Root/BottonManager/Map");
             Tap(Menu + "SubLevelDialog(Clone)/BtnShop");
-            Assert.True(StartWorld.Pump(() => SubisLandShopDialog.Ins != null, 100), "no trade shop");
+            Assert.True(StartWorld.Wait(() => SubisLandShopDialog.Ins != null), "no trade shop");
             StartWorld.Pump(() => false, 30);
             var offers = Client.Ins.SubExShopItem.SubExItemInfos;
             Assert.Equal(3, offers.Count);
@@ -270,12 +268,12 @@ namespace GameClient.Tests
             Assert.True(offers[0].IsExchange);
             Assert.Equal(grass - 2, bag.GetSubitemCount(101));
             Assert.Equal(worms - 1, bag.GetSubitemCount(5001));
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "GetItemDialog(Clone)/BtnTake") != null, 300), "no reward shown");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "GetItemDialog(Clone)/BtnTake") != null), "no reward shown");
             StartWorld.Pump(() => false, 30);
             Tap(Menu + "GetItemDialog(Clone)/BtnTake");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(rows + "0/ExchangedBtn") != null, 100));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(rows + "0/ExchangedBtn") != null));
             Tap(Menu + "SubisLandShopDialog(Clone)/BtnClose");
-            Assert.True(StartWorld.Pump(() => SubisLandShopDialog.Ins == null, 100));
+            Assert.True(StartWorld.Wait(() => SubisLandShopDialog.Ins == null));
 
             LeaveIslandAndRestart();
             Assert.True(Client.Ins.SubExShopItem.SubExItemInfos[0].IsExchange);
@@ -292,12 +290,12 @@ namespace GameClient.Tests
             FinishFirstSideTask();
             var island = Client.Ins.SubIsland;
             var bag = Client.Ins.SubBag;
-            Assert.True(StartWorld.Pump(() => bag.GetSubitemCount(3002) == 1, 300), "no pickaxe from the task");
+            Assert.True(StartWorld.Wait(() => bag.GetSubitemCount(3002) == 1), "no pickaxe from the task");
             Assert.Equal(3002, island.CurPropList[0].Data.Id);
 
             const string dialog = Menu + "SubPackageDialog(Clone)/";
             Tap(Menu + "SubisLandMainDialog(Clone)/bag");
-            Assert.True(StartWorld.Pump(() => PackageDialog.Ins != null, 100), "no bag");
+            Assert.True(StartWorld.Wait(() => PackageDialog.Ins != null), "no bag");
             StartWorld.Pump(() => false, 30);
             var cellOf = new System.Collections.Generic.Dictionary<int, PackageItem>();
             foreach (PackageItem cell in PackageDialog.Ins.GetComponentsInChildren<PackageItem>(true))
@@ -311,7 +309,7 @@ namespace GameClient.Tests
 
             // Grass is no prop: dropped on the bar it goes nowhere.
             TouchScreen.Drag(cellOf[101].gameObject, TouchScreen.Find(dialog + "BagPropItems#0"));
-            StartWorld.Pump(() => !TouchScreen.Busy);
+            StartWorld.Wait(() => !TouchScreen.Busy);
             Assert.Equal(2, island.CurPropList.Count);
             Assert.Equal(3002, island.CurPropList[0].Data.Id);
 
@@ -319,7 +317,7 @@ namespace GameClient.Tests
             Assert.False(cellOf[101].gameObject.activeSelf);
             Assert.False(cellOf[3002].gameObject.activeSelf);
             Tap(dialog + "BtnClose");
-            Assert.True(StartWorld.Pump(() => PackageDialog.Ins == null, 100), "the bag never closed");
+            Assert.True(StartWorld.Wait(() => PackageDialog.Ins == null), "the bag never closed");
 
             // The side task's end opens the next story: its talk first.
             TalkThrough();
@@ -329,14 +327,14 @@ namespace GameClient.Tests
             Assert.Equal("1", TouchScreen.Find(torch).GetComponent<PropItem>().TextCount.text);
             int stones = bag.GetSubitemCount(104);
             TouchScreen.Drag(TouchScreen.Find(torch), TouchScreen.Find(Obstacle("hut1")));
-            StartWorld.Pump(() => !TouchScreen.Busy);
+            StartWorld.Wait(() => !TouchScreen.Busy);
             StartWorld.Pump(() => false, 60);
             Assert.False(island.lockAction);
             Assert.Equal(1, bag.GetSubitemCount(105));
             // Onto the rock: the hero burns it down for a torch, and its stones drop.
             TouchScreen.Drag(TouchScreen.Find(torch), TouchScreen.Find(Obstacle("rock1")));
-            StartWorld.Pump(() => !TouchScreen.Busy);
-            Assert.True(StartWorld.Pump(() => island.GetActiveObstacleInfo("rock1") == null && !island.lockAction, 900), "the rock never burnt");
+            StartWorld.Wait(() => !TouchScreen.Busy);
+            Assert.True(StartWorld.Wait(() => island.GetActiveObstacleInfo("rock1") == null && !island.lockAction), "the rock never burnt");
             StartWorld.Pump(() => false, 60);
             Assert.Equal(0, bag.GetSubitemCount(105));
             Assert.Equal(stones + 2, bag.GetSubitemCount(104));
@@ -354,7 +352,7 @@ namespace GameClient.Tests
         // Job 68: the side task's end opens fishing (story 210); the rock on the fishing spot cleared, the bubble shows;
         // the first tap gives the instructions, read to the last page; the next goes fishing. Casting with no bait chosen
         // is refused; a worm chosen on the wheel, the cast spends it and the stamina; the float kept in the safe zone
-        // lands a fish. Kept after a restart.
+        // lands a fish; a second cast lands another. Kept after a restart.
         [Fact]
         public void Job68_FishingCatchAFish()
         {
@@ -362,27 +360,27 @@ namespace GameClient.Tests
             var island = Client.Ins.SubIsland;
             var bag = Client.Ins.SubBag;
             TalkThrough();
-            Assert.True(StartWorld.Pump(() => Client.Ins.SubPlayer.UnlockFishing, 600), "fishing never opened");
+            Assert.True(StartWorld.Wait(() => Client.Ins.SubPlayer.UnlockFishing), "fishing never opened");
             Assert.True(island.fishingBubble == null || !island.fishingBubble.gameObject.activeSelf);
             Clear("rock1");
-            Assert.True(StartWorld.Pump(() => island.fishingBubble != null && island.fishingBubble.gameObject.activeSelf, 300), "no fishing bubble");
+            Assert.True(StartWorld.Wait(() => island.fishingBubble != null && island.fishingBubble.gameObject.activeSelf), "no fishing bubble");
 
             string bubble = TouchScreen.PathOf(island.fishingBubble.gameObject);
             Tap(bubble);
             const string guide = Menu + "SubFishingInstructionDialog(Clone)/";
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide + "BtnRight") != null, 100), "no instructions");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide + "BtnRight") != null), "no instructions");
             Assert.Null(TouchScreen.Find(guide + "closeBtn"));
             Tap(guide + "BtnRight");
             Tap(guide + "BtnRight");
             Tap(guide + "closeBtn");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "SubFishingInstructionDialog(Clone)") == null, 100), "the instructions never closed");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "SubFishingInstructionDialog(Clone)") == null), "the instructions never closed");
 
             Tap(bubble);
             const string dialog = Menu + "SubFishingDialog(Clone)/";
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "startBtnObj/startFishBtn") != null, 300), "no fishing");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(dialog + "startBtnObj/startFishBtn") != null), "no fishing");
             int worms = bag.GetSubitemCount(5001), stamina = Client.Ins.SubPlayer.GetStamina();
             Tap(dialog + "startBtnObj/startFishBtn");
-            Assert.Contains("FishingNoChoiceBaitTip", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
+            Assert.Contains(LocalizedUtil.T("FishingNoChoiceBaitTip"), TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
             Assert.Equal(worms, bag.GetSubitemCount(5001));
 
             Tap(dialog + "plusBtn");
@@ -392,45 +390,55 @@ namespace GameClient.Tests
             Tap(dialog + "startBtnObj/startFishBtn");
             Assert.Equal(worms - 1, bag.GetSubitemCount(5001));
             Assert.Equal(stamina - 5, Client.Ins.SubPlayer.GetStamina());
-            Assert.True(StartWorld.Pump(() => Client.Ins.SubFishing.FishingStarted, 200), "the fish never bit");
+            Assert.True(StartWorld.Wait(() => Client.Ins.SubFishing.FishingStarted), "the fish never bit");
 
             // The player's finger holds the reel button (the start's `hold`, then `lift`) while the float is under the
             // safe zone's middle, and lifts above it, until the catch ends.
-            var reel = TouchScreen.Find(dialog + "fishBtnObj/fishBtn");
-            bool held = false;
-            Assert.True(StartWorld.Pump(() =>
+            void Reel()
             {
-                var fishing = SubFishingDialog.Ins;
-                bool low = fishing.fishFloatSlider.value < (fishing.hitMinValue + fishing.hitMaxValue) / 2;
-                if (Client.Ins.SubFishing.FishingStarted && low != held)
+                var reel = TouchScreen.Find(dialog + "fishBtnObj/fishBtn");
+                bool held = false;
+                Assert.True(StartWorld.Wait(() =>
                 {
-                    held = low;
-                    if (held)
+                    var fishing = SubFishingDialog.Ins;
+                    bool low = fishing.fishFloatSlider.value < (fishing.hitMinValue + fishing.hitMaxValue) / 2;
+                    if (Client.Ins.SubFishing.FishingStarted && low != held)
                     {
-                        TouchScreen.Hold(reel);
+                        held = low;
+                        if (held)
+                        {
+                            TouchScreen.Hold(reel);
+                        }
+                        else
+                        {
+                            TouchScreen.Lift();
+                        }
                     }
-                    else
-                    {
-                        TouchScreen.Lift();
-                    }
-                }
-                return !Client.Ins.SubFishing.FishingStarted;
-            }, 900), "the catch never ended");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "GetFishDialog(Clone)/BtnTake") != null, 100), "no fish caught");
+                    return !Client.Ins.SubFishing.FishingStarted;
+                }), "the catch never ended");
+                Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "GetFishDialog(Clone)/BtnTake") != null), "no fish caught");
+                StartWorld.Pump(() => false, 45);
+                Tap(Menu + "GetFishDialog(Clone)/BtnTake");
+                Assert.True(StartWorld.Wait(() => TouchScreen.Find(dialog + "closeBtn") != null));
+            }
+            Reel();
             Assert.Equal(1, bag.GetSubitemCount(4101) + bag.GetSubitemCount(4102));
-            StartWorld.Pump(() => false, 45);
-            Tap(Menu + "GetFishDialog(Clone)/BtnTake");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(dialog + "closeBtn") != null, 100));
+            // A second cast in the same visit, once the hero has pulled the first fish in.
+            Assert.True(StartWorld.Wait(() => !island.fishingHero.gameObject.activeSelf), "the hero never pulled the fish in");
+            Tap(dialog + "startBtnObj/startFishBtn");
+            Assert.True(StartWorld.Wait(() => Client.Ins.SubFishing.FishingStarted), "no second cast");
+            Reel();
+            Assert.Equal(2, bag.GetSubitemCount(4101) + bag.GetSubitemCount(4102));
             Tap(dialog + "closeBtn");
-            Assert.True(StartWorld.Pump(() => !SubFishingDialog.isShowing, 100), "fishing never closed");
+            Assert.True(StartWorld.Wait(() => !SubFishingDialog.isShowing), "fishing never closed");
 
             LeaveIslandAndRestart();
             GoToIsland();
             Assert.True(Client.Ins.SubPlayer.UnlockFishing);
             Assert.True(Client.Ins.SubPlayer.FishGuideEnd);
-            Assert.Equal(worms - 1, Client.Ins.SubBag.GetSubitemCount(5001));
-            Assert.Equal(1, Client.Ins.SubBag.GetSubitemCount(4101) + Client.Ins.SubBag.GetSubitemCount(4102));
-            Assert.True(StartWorld.Pump(() => Client.Ins.SubIsland.fishingBubble != null && Client.Ins.SubIsland.fishingBubble.gameObject.activeSelf, 300), "no fishing bubble after the restart");
+            Assert.Equal(worms - 2, Client.Ins.SubBag.GetSubitemCount(5001));
+            Assert.Equal(2, Client.Ins.SubBag.GetSubitemCount(4101) + Client.Ins.SubBag.GetSubitemCount(4102));
+            Assert.True(StartWorld.Wait(() => Client.Ins.SubIsland.fishingBubble != null && Client.Ins.SubIsland.fishingBubble.gameObject.activeSelf), "no fishing bubble after the restart");
         }
 
         // Job 67: stage 2's first story brings NPC 500001 with its satisfy bubble and opens side task 4; a tap on the bubble
@@ -443,26 +451,21 @@ namespace GameClient.Tests
             BootPastTutorial();
             GoToIsland();
             PassFirstStory();
-            Tap(Menu + "SubisLandMainDialog(Clone)/ChooseLevelBtn");
-            Tap(Menu + "SubLevelDialog(Clone)/Tags#1");
-            Tap(Menu + "SubStageDetailDialog(Clone)/BtnEnter");
+            EnterStage(2);
             var island = Client.Ins.SubIsland;
-            Assert.True(StartWorld.Pump(() => SubisLandMainDialog.Ins != null && island.loadMapDone && island.CurrentStage == 2, 3000, 1f / 30, 30), "stage 2 never showed");
             TalkThrough();
             // Its two new tasks (3, then 4), each taken to the list.
             for (int i = 0; i < 2; i++)
             {
-                Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)/btnClose") != null, 300), "the story opened no task");
-                StartWorld.Pump(() => false, 30);
-                Tap(Menu + "AddTaskDialog(Clone)/btnClose");
+                CloseNewTask("the story opened no task");
                 StartWorld.Pump(() => false, 60);
             }
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)") == null), "the new tasks never flew to the list");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find("Npc500001(Clone)/bubbleManager/Satisfy") != null, 300), "no NPC asking");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)") == null), "the new tasks never flew to the list");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find("Npc500001(Clone)/bubbleManager/Satisfy") != null), "no NPC asking");
 
             Tap("Npc500001(Clone)/bubbleManager/Satisfy");
             const string dialog = Menu + "BuildSatisfyDialog(Clone)/";
-            Assert.True(StartWorld.Pump(() => BuildSatisfyDialog.Ins != null, 100), "no satisfaction dialog");
+            Assert.True(StartWorld.Wait(() => BuildSatisfyDialog.Ins != null), "no satisfaction dialog");
             StartWorld.Pump(() => false, 30);
             Assert.Equal("npc_500001", BuildSatisfyDialog.Ins.characterIcon.sprite.name);
             var bag = Client.Ins.SubBag;
@@ -485,11 +488,11 @@ namespace GameClient.Tests
             Assert.Equal(TaskState.Completed, Client.Ins.SubTask.GetTaskInfo(4).State);
             StartWorld.Pump(() => false, 30);
             Tap(dialog + "BtnClose");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null), "no reward dialog");
             StartWorld.Pump(() => false, 30);
             int branches = bag.GetSubitemCount(102);
             Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
-            Assert.True(StartWorld.Pump(() => Client.Ins.SubTask.TaskHasDone(4), 300), "the task was never rewarded");
+            Assert.True(StartWorld.Wait(() => Client.Ins.SubTask.TaskHasDone(4)), "the task was never rewarded");
             StartWorld.Pump(() => false, 100);
             Assert.Equal(branches + 2, bag.GetSubitemCount(102));
             Assert.True(Client.Ins.Player.Coin >= coins + 30);
@@ -516,31 +519,31 @@ namespace GameClient.Tests
             var bag = Client.Ins.SubBag;
             Tap(Obstacle("fire1"));
             const string dialog = Menu + "BuildOutputDialog(Clone)/";
-            Assert.True(StartWorld.Pump(() => BuildOutputDialog.Ins != null && BuildOutputDialog.Ins.loadDone && TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0") != null, 300), "no workshop");
+            Assert.True(StartWorld.Wait(() => BuildOutputDialog.Ins != null && BuildOutputDialog.Ins.loadDone && TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0") != null), "no workshop");
             StartWorld.Pump(() => false, 30);
             int grass = bag.GetSubitemCount(101);
             for (int i = 1; i <= 2; i++)
             {
                 TouchScreen.Drag(TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0"), TouchScreen.Find(dialog + "Content (1)/ProductList/Product0"));
-                StartWorld.Pump(() => !TouchScreen.Busy);
+                StartWorld.Wait(() => !TouchScreen.Busy);
                 StartWorld.Pump(() => false, 30);
                 Assert.Equal(i, island.ProduceQueue.Count);
                 Assert.Equal(grass - 2 * i, bag.GetSubitemCount(101));
             }
             TouchScreen.Drag(TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0"), TouchScreen.Find(dialog + "Content (1)/ProductList/Product0"));
-            StartWorld.Pump(() => !TouchScreen.Busy);
+            StartWorld.Wait(() => !TouchScreen.Busy);
             Assert.Contains("No free slot: wait for one to finish.", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
             Assert.Equal(2, island.ProduceQueue.Count);
             Assert.Equal(grass - 4, bag.GetSubitemCount(101));
             // The first made is finished at once, free the first time; the second is made while the dialog is closed.
             Tap(dialog + "Content (1)/ProductList/Product0/ForceDoneBtn");
-            Assert.True(StartWorld.Pump(() => bag.GetSubitemCount(201) == 1, 300), "the first charcoal was never finished");
+            Assert.True(StartWorld.Wait(() => bag.GetSubitemCount(201) == 1), "the first charcoal was never finished");
             StartWorld.Pump(() => false, 90);
             Tap(dialog + "BtnClose");
-            Assert.True(StartWorld.Pump(() => BuildOutputDialog.Ins == null, 100), "the workshop never closed");
-            Assert.True(StartWorld.Pump(() => island.buildOutputBubbles.TryGetValue("fire1", out var b) && b != null && b.gameObject.activeInHierarchy, 300, 1f / 30, 45), "no charcoal made");
+            Assert.True(StartWorld.Wait(() => BuildOutputDialog.Ins == null), "the workshop never closed");
+            Assert.True(StartWorld.Wait(() => island.buildOutputBubbles.TryGetValue("fire1", out var b) && b != null && b.gameObject.activeInHierarchy), "no charcoal made");
             Tap(TouchScreen.PathOf(island.buildOutputBubbles["fire1"].gameObject));
-            Assert.True(StartWorld.Pump(() => bag.GetSubitemCount(201) == 2, 300), "the charcoal was never collected");
+            Assert.True(StartWorld.Wait(() => bag.GetSubitemCount(201) == 2), "the charcoal was never collected");
             StartWorld.Pump(() => false, 60);
 
             LeaveIslandAndRestart();
@@ -562,7 +565,7 @@ namespace GameClient.Tests
             Assert.False(stories.GetStory(5).HasDone);
             int worms = Client.Ins.SubBag.GetSubitemCount(5001);
             Clear("rock1");
-            Assert.True(StartWorld.Pump(() => stories.GetStory(5).HasDone, 300), "the rock's story never ran");
+            Assert.True(StartWorld.Wait(() => stories.GetStory(5).HasDone), "the rock's story never ran");
             Assert.Equal(worms + 2, Client.Ins.SubBag.GetSubitemCount(5001));
             Assert.Null(TouchScreen.Find(Menu + "GetItemDialog(Clone)"));
 
@@ -575,7 +578,7 @@ namespace GameClient.Tests
 
         // Job 73: a new player's first story ends its talk with guide 1, which spotlights the first bush: the first tap
         // on the guide shows the bush's cost, the second sends the hero to clear it, and the guide ends; then the story's
-        // task is shown; guides 2-5 follow (below). Kept after a restart (no guide comes back).
+        // task is shown; guides 2-11 follow (below). Kept after a restart (no guide comes back).
         [Fact]
         public void Job73_IslandGuidesLeadANewPlayer()
         {
@@ -583,105 +586,224 @@ namespace GameClient.Tests
             GoToIsland();
             var island = Client.Ins.SubIsland;
             TalkThrough();
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "GetItemDialog(Clone)/BtnTake") != null, 300), "the story gave nothing");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "GetItemDialog(Clone)/BtnTake") != null), "the story gave nothing");
             Tap(Menu + "GetItemDialog(Clone)/BtnTake");
             const string guide = Menu + "SubGuideDialog(Clone)/guideClick";
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide) != null, 300), "no guide");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide) != null), "no guide");
             Assert.Equal(1, Client.Ins.SubGuide.inProcessingGuideId);
             Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "501"), SubGuideDialog.Ins.content.text);
             Tap(guide);
             Assert.Equal("bush1", island.lastClick);
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide) != null, 100), "no second tip");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide) != null), "no second tip");
             Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "502"), SubGuideDialog.Ins.content.text);
             Tap(guide);
-            Assert.True(StartWorld.Pump(() => island.GetActiveObstacleInfo("bush1") == null && Client.Ins.SubGuide.inProcessingGuideId == 0, 900), "the guide never ended");
+            Assert.True(StartWorld.Wait(() => island.GetActiveObstacleInfo("bush1") == null && Client.Ins.SubGuide.inProcessingGuideId == 0), "the guide never ended");
             Assert.True(Client.Ins.SubGuide[1].HasDone);
             Assert.Equal(2, Client.Ins.SubGuide.currentGuideId);
             // Under the guide, the story's task.
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)/btnClose") != null, 300), "the story opened no task");
-            StartWorld.Pump(() => false, 30);
-            Tap(Menu + "AddTaskDialog(Clone)/btnClose");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)") == null), "the new task never flew to the list");
+            CloseNewTask("the story opened no task");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)") == null), "the new task never flew to the list");
 
             // Task 1 done (the other bush, the tree), its reward taken: story 2's talks end with chat 11043, which
             // starts guide 2 on the broken hut: a tap on the guide opens its repair, a second repairs it.
             Clear("bush2");
             Clear("tree1");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null), "no reward dialog");
             StartWorld.Pump(() => false, 30);
             Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
             TalkThrough();
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide) != null, 300), "no guide 2");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide) != null), "no guide 2");
             Assert.Equal(2, Client.Ins.SubGuide.inProcessingGuideId);
             Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "503"), SubGuideDialog.Ins.content.text);
             Tap(guide);
-            Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins != null && TouchScreen.Find(guide) != null, 100), "no repair tip");
+            Assert.True(StartWorld.Wait(() => BuildRepairDialog.Ins != null && TouchScreen.Find(guide) != null), "no repair tip");
             Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "504"), SubGuideDialog.Ins.content.text);
             StartWorld.Pump(() => false, 30);
             Tap(guide);
-            Assert.True(StartWorld.Pump(() => island.GetObstacleInfo("hut1").Data.ID == 2002 && Client.Ins.SubGuide.inProcessingGuideId == 0, 300), "guide 2 never ended");
+            Assert.True(StartWorld.Wait(() => island.GetObstacleInfo("hut1").Data.ID == 2002 && Client.Ins.SubGuide.inProcessingGuideId == 0), "guide 2 never ended");
             Assert.True(Client.Ins.SubGuide[2].HasDone);
 
             // Guide 2's end gives task 102; its notice closed, guide 3 leads from the task list to the task's way
             // to its bush (the camera goes there and shows its cost), and a tap on the guide sends the hero.
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)/btnClose") != null, 300), "guide 2 gave no task");
-            StartWorld.Pump(() => false, 30);
-            Tap(Menu + "AddTaskDialog(Clone)/btnClose");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide) != null, 300), "no guide 3");
+            CloseNewTask("guide 2 gave no task");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide) != null), "no guide 3");
             Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "505"), SubGuideDialog.Ins.content.text);
             Tap(guide);
-            Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins != null && TouchScreen.Find(guide) != null, 300), "no tip on the task's way");
+            Assert.True(StartWorld.Wait(() => SubTaskDialog.Ins != null && TouchScreen.Find(guide) != null), "no tip on the task's way");
             Tap(guide);
-            Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins == null && TouchScreen.Find(guide) != null, 300), "no tip on the bush");
+            Assert.True(StartWorld.Wait(() => SubTaskDialog.Ins == null && TouchScreen.Find(guide) != null), "no tip on the bush");
             Assert.Equal("bush3", island.lastClick);
             Tap(guide);
-            Assert.True(StartWorld.Pump(() => island.GetActiveObstacleInfo("bush3") == null && Client.Ins.SubGuide.inProcessingGuideId == 0, 900), "guide 3 never ended");
+            Assert.True(StartWorld.Wait(() => island.GetActiveObstacleInfo("bush3") == null && Client.Ins.SubGuide.inProcessingGuideId == 0), "guide 3 never ended");
             Assert.True(Client.Ins.SubGuide[3].HasDone);
 
             // The bush cleared, story 7's talk (chat 11045) starts guide 4: the task again, its second target's way to
             // the broken bonfire, the bonfire, its repair; the bonfire stands and task 102 is done.
             TalkThrough();
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide) != null && Client.Ins.SubGuide.inProcessingGuideId == 4, 300), "no guide 4");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide) != null && Client.Ins.SubGuide.inProcessingGuideId == 4), "no guide 4");
             Tap(guide);
-            Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins != null && TouchScreen.Find(guide) != null, 300), "no tip on the second target's way");
+            Assert.True(StartWorld.Wait(() => SubTaskDialog.Ins != null && TouchScreen.Find(guide) != null), "no tip on the second target's way");
             Tap(guide);
-            Assert.True(StartWorld.Pump(() => SubTaskDialog.Ins == null && TouchScreen.Find(guide) != null, 300), "no tip on the bonfire");
+            Assert.True(StartWorld.Wait(() => SubTaskDialog.Ins == null && TouchScreen.Find(guide) != null), "no tip on the bonfire");
             Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "510"), SubGuideDialog.Ins.content.text);
             Tap(guide);
-            Assert.True(StartWorld.Pump(() => BuildRepairDialog.Ins != null && TouchScreen.Find(guide) != null, 100), "no repair tip");
+            Assert.True(StartWorld.Wait(() => BuildRepairDialog.Ins != null && TouchScreen.Find(guide) != null), "no repair tip");
             StartWorld.Pump(() => false, 30);
             Tap(guide);
-            Assert.True(StartWorld.Pump(() => island.GetObstacleInfo("fire2").Data.ID == 3001 && Client.Ins.SubGuide.inProcessingGuideId == 0, 300), "guide 4 never ended");
+            Assert.True(StartWorld.Wait(() => island.GetObstacleInfo("fire2").Data.ID == 3001 && Client.Ins.SubGuide.inProcessingGuideId == 0), "guide 4 never ended");
             Assert.True(Client.Ins.SubGuide[4].HasDone);
             Assert.Equal(TaskState.Completed, Client.Ins.SubTask.GetTaskInfo(102).State);
 
             // Task 102's reward taken, story 8 gives task 103 (charcoal), whose notice closed starts guide 5 at the new
             // bonfire: its workshop, grass dragged onto a slot, the first made finished free, a second one queued.
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null), "no reward dialog");
             StartWorld.Pump(() => false, 30);
             Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)/btnClose") != null, 300), "task 102 gave no task");
-            StartWorld.Pump(() => false, 30);
-            Tap(Menu + "AddTaskDialog(Clone)/btnClose");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(guide) != null && Client.Ins.SubGuide.inProcessingGuideId == 5, 300), "no guide 5");
+            CloseNewTask("task 102 gave no task");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide) != null && Client.Ins.SubGuide.inProcessingGuideId == 5), "no guide 5");
             Tap(guide);
             const string slot = Menu + "BuildOutputDialog(Clone)/Content (1)/ProductList/Product0";
-            Assert.True(StartWorld.Pump(() => BuildOutputDialog.Ins != null && BuildOutputDialog.Ins.loadDone && TouchScreen.Find(guide) != null, 300), "no workshop tip");
+            Assert.True(StartWorld.Wait(() => BuildOutputDialog.Ins != null && BuildOutputDialog.Ins.loadDone && TouchScreen.Find(guide) != null), "no workshop tip");
             Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "511"), SubGuideDialog.Ins.content.text);
             TouchScreen.Drag(TouchScreen.Find(guide), TouchScreen.Find(slot));
-            Assert.True(StartWorld.Pump(() => island.ProduceQueue.Count == 1 && SubGuideDialog.Ins.content.text == LocalizedUtil.T(SubGuide.ContentKeyPrefix + "513"), 300), "nothing made " + island.ProduceQueue.Count + SubGuideDialog.Ins.content.text);
+            Assert.True(StartWorld.Wait(() => island.ProduceQueue.Count == 1 && SubGuideDialog.Ins.content.text == LocalizedUtil.T(SubGuide.ContentKeyPrefix + "513")), "nothing made " + island.ProduceQueue.Count + SubGuideDialog.Ins.content.text);
             Tap(guide);
-            Assert.True(StartWorld.Pump(() => island.ProduceQueue.Count == 0 && SubGuideDialog.Ins.content.text == LocalizedUtil.T(SubGuide.ContentKeyPrefix + "512"), 300), "the first was never finished");
+            Assert.True(StartWorld.Wait(() => island.ProduceQueue.Count == 0 && SubGuideDialog.Ins.content.text == LocalizedUtil.T(SubGuide.ContentKeyPrefix + "512")), "the first was never finished");
             TouchScreen.Drag(TouchScreen.Find(guide), TouchScreen.Find(slot));
-            Assert.True(StartWorld.Pump(() => island.ProduceQueue.Count == 1 && Client.Ins.SubGuide.inProcessingGuideId == 0, 300), "guide 5 never ended");
+            Assert.True(StartWorld.Wait(() => island.ProduceQueue.Count == 1 && Client.Ins.SubGuide.inProcessingGuideId == 0), "guide 5 never ended");
             Assert.True(Client.Ins.SubGuide[5].HasDone);
+
+            // Task 103's reward taken, story 9 gives task 105: guide 6 lays a torch over the prop bar, dragged onto the
+            // thorns (Land2Build 124) the hero burns them.
+            TakeRewardAndTask("task 103");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide) != null && Client.Ins.SubGuide.inProcessingGuideId == 6), "no guide 6");
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "522"), SubGuideDialog.Ins.content.text);
+            TouchScreen.Drag(TouchScreen.Find(Menu + "SubGuideDialog(Clone)/tempObjParent/FakePackageItemForGuide(Clone)"), TouchScreen.Find(Obstacle("thorn1")));
+            Assert.True(StartWorld.Wait(() => island.GetActiveObstacleInfo("thorn1") == null && Client.Ins.SubGuide.inProcessingGuideId == 0 && !island.lockAction), "guide 6 never ended");
+            Assert.True(Client.Ins.SubGuide[6].HasDone);
+            Assert.Equal(0, Client.Ins.SubBag.GetSubitemCount(105));
+
+            // Task 105's reward taken, story 10 gives task 104 (the bush behind the thorns); its reward taken, guide 7
+            // shows the tree beyond: a tap on the guide taps the tree (its cost shows), a second ends the guide.
+            TakeRewardAndTask("task 105");
+            Clear("bush4");
+            TakeReward("task 104");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide) != null && Client.Ins.SubGuide.inProcessingGuideId == 7), "no guide 7");
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "508"), SubGuideDialog.Ins.content.text);
+            Tap(guide);
+            Assert.Equal("tree2", island.lastClick);
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide) != null && SubGuideDialog.Ins.content.text == LocalizedUtil.T(SubGuide.ContentKeyPrefix + "509")), "no second tip on the tree");
+            Tap(guide);
+            Assert.True(StartWorld.Wait(() => Client.Ins.SubGuide.inProcessingGuideId == 0), "guide 7 never ended");
+            Assert.True(Client.Ins.SubGuide[7].HasDone);
+
+            // Guide 7's end runs story 11: the camera goes north to the shallow at (-5,12) and gives task 113 (fill it);
+            // guide 8 spotlights the stones task 104 gave, on the prop bar: dragged onto the shallow, they fill it.
+            CloseNewTask("guide 7 gave no task");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide) != null && Client.Ins.SubGuide.inProcessingGuideId == 8), "no guide 8");
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "507"), SubGuideDialog.Ins.content.text);
+            Assert.Equal(2, Client.Ins.SubBag.GetSubitemCount(104));
+            TouchScreen.Drag(TouchScreen.Find(guide), TouchScreen.Find(Obstacle("shallow1")));
+            Assert.True(StartWorld.Wait(() => island.GetObstacleInfo("shallow1").Data.ID == 131 && Client.Ins.SubGuide.inProcessingGuideId == 0), "guide 8 never ended");
+            Assert.True(Client.Ins.SubGuide[8].HasDone);
+            Assert.Equal(0, Client.Ins.SubBag.GetSubitemCount(104));
+            TakeReward("task 113");
+
+            // Task 113's reward taken, story 23's talk; its end starts guide 9: the map button, the stage map's talk
+            // (chat 119), the map's way back.
+            TalkThrough();
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide) != null && Client.Ins.SubGuide.inProcessingGuideId == 9), "no guide 9");
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "515"), SubGuideDialog.Ins.content.text);
+            Tap(guide);
+            Assert.True(StartWorld.Wait(() => ChooseLevelsDialog.Ins != null), "no stage map");
+            TalkThrough();
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide) != null && SubGuideDialog.Ins.content.text == LocalizedUtil.T(SubGuide.ContentKeyPrefix + "516")), "no tip on the way back");
+            Tap(guide);
+            Assert.True(StartWorld.Wait(() => ChooseLevelsDialog.Ins == null && Client.Ins.SubGuide.inProcessingGuideId == 0), "guide 9 never ended");
+            Assert.True(Client.Ins.SubGuide[9].HasDone);
+
+            // Stage 2 (its story passes it), then stage 3, whose first story gives a torch and ends with chat 11319:
+            // guide 10 at the bonfire, its workshop's upgrade, short of logs; the torch dragged onto the dead tree burns
+            // it for six logs, which start guide 11: the bonfire again, its upgrade.
+            EnterStage(2);
+            TalkThrough();
+            for (int i = 0; i < 2; i++)
+            {
+                CloseNewTask("stage 2 opened no task");
+                StartWorld.Pump(() => false, 60);
+            }
+            EnterStage(3);
+            island = Client.Ins.SubIsland;
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "GetItemDialog(Clone)/BtnTake") != null), "stage 3's story gave nothing");
+            Tap(Menu + "GetItemDialog(Clone)/BtnTake");
+            TalkThrough();
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide) != null && Client.Ins.SubGuide.inProcessingGuideId == 10), "no guide 10");
+            Tap(guide);
+            Assert.True(StartWorld.Wait(() => BuildOutputDialog.Ins != null && BuildOutputDialog.Ins.loadDone && SubGuideDialog.Ins != null && SubGuideDialog.Ins.content.text == LocalizedUtil.T(SubGuide.ContentKeyPrefix + "520")), "no tip on the upgrade");
+            Tap(guide);
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide) != null && SubGuideDialog.Ins.content.text == LocalizedUtil.T(SubGuide.ContentKeyPrefix + "517")), "no tip on the logs");
+            Tap(guide);
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide) != null && SubGuideDialog.Ins.content.text == LocalizedUtil.T(SubGuide.ContentKeyPrefix + "518")), "no tip on the dead tree");
+            TouchScreen.Drag(TouchScreen.Find(guide), TouchScreen.Find(Obstacle("095104")));
+            Assert.True(StartWorld.Wait(() => Client.Ins.SubGuide.inProcessingGuideId == 11 && TouchScreen.Find(guide) != null), "no guide 11");
+            Assert.True(Client.Ins.SubGuide[10].HasDone);
+            Assert.Equal(6, Client.Ins.SubBag.GetSubitemCount(112));
+            Assert.Equal(LocalizedUtil.T(SubGuide.ContentKeyPrefix + "519"), SubGuideDialog.Ins.content.text);
+            Tap(guide);
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide) != null && SubGuideDialog.Ins.content.text == LocalizedUtil.T(SubGuide.ContentKeyPrefix + "510")), "no tip on the bonfire");
+            Tap(guide);
+            Assert.True(StartWorld.Wait(() => BuildOutputDialog.Ins != null && BuildOutputDialog.Ins.loadDone && SubGuideDialog.Ins != null && SubGuideDialog.Ins.content.text == LocalizedUtil.T(SubGuide.ContentKeyPrefix + "520")), "no tip on the upgrade");
+            Tap(guide);
+            Assert.True(StartWorld.Wait(() => island.stageBonfireInfo.superBonfireLevel == 1 && TouchScreen.Find(guide) != null && SubGuideDialog.Ins.content.text == LocalizedUtil.T(SubGuide.ContentKeyPrefix + "521")), "the bonfire never grew");
+            Assert.Equal(0, Client.Ins.SubBag.GetSubitemCount(112));
+            Tap(guide);
+            Assert.True(StartWorld.Wait(() => Client.Ins.SubGuide.inProcessingGuideId == 0), "guide 11 never ended");
+            Assert.True(Client.Ins.SubGuide[11].HasDone);
 
             LeaveIslandAndRestart();
             GoToIsland();
-            Assert.True(Client.Ins.SubGuide[5].HasDone);
+            Assert.True(Client.Ins.SubGuide[11].HasDone);
+            Assert.Equal(1, Client.Ins.SubIsland.stageBonfireInfo.superBonfireLevel);
+            StartWorld.Pump(() => false, 60);
+            Assert.Null(TouchScreen.Find(Menu + "SubGuideDialog(Clone)"));
+            EnterStage(1);
+            Assert.True(Client.Ins.SubGuide[9].HasDone);
+            Assert.Equal(131, Client.Ins.SubIsland.GetObstacleInfo("shallow1").Data.ID);
             Assert.Equal(2002, Client.Ins.SubIsland.GetObstacleInfo("hut1").Data.ID);
             StartWorld.Pump(() => false, 60);
             Assert.Null(TouchScreen.Find(Menu + "SubGuideDialog(Clone)"));
+        }
+
+        /// <summary>The stage map's tag of the stage, its detail's way in, until the stage shows.</summary>
+        static void EnterStage(int stage)
+        {
+            Tap(Menu + "SubisLandMainDialog(Clone)/Root/BottonManager/Map");
+            Tap(Menu + "SubLevelDialog(Clone)/Tags#" + (stage - 1));
+            Tap(Menu + "SubStageDetailDialog(Clone)/BtnEnter");
+            Assert.True(StartWorld.Wait(() => SubisLandMainDialog.Ins != null && Client.Ins.SubIsland.loadMapDone && Client.Ins.SubIsland.CurrentStage == stage), "stage " + stage + " never showed");
+        }
+
+        /// <summary>A done task's reward dialog closed.</summary>
+        static void TakeReward(string what)
+        {
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null), "no reward for " + what);
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
+        }
+
+        /// <summary>The notice of a task the story gives, closed (its failure message when none comes).</summary>
+        static void CloseNewTask(string none)
+        {
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)/btnClose") != null), none);
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "AddTaskDialog(Clone)/btnClose");
+        }
+
+        /// <summary>A done task's reward dialog closed, then the notice of the task the story gives.</summary>
+        static void TakeRewardAndTask(string what)
+        {
+            TakeReward(what);
+            CloseNewTask(what + " gave no task");
         }
 
         /// <summary>The side island part of the player's save on the server (Storage.setViceIslandData).</summary>
@@ -697,7 +819,7 @@ namespace GameClient.Tests
         static void BackToMainIsland(string button)
         {
             Tap(button);
-            Assert.True(StartWorld.Pump(() => MainDialog.Ins != null && GameManager.Ins != null, 3000, 1f / 30, 30), "the main island never showed again");
+            Assert.True(StartWorld.Wait(() => MainDialog.Ins != null && GameManager.Ins != null), "the main island never showed again");
         }
 
         /// <summary>A restart of the start with the same data folder, to the main screen.</summary>
@@ -726,7 +848,7 @@ namespace GameClient.Tests
             Clear("bush1");
             Clear("bush2");
             Clear("tree1");
-            Assert.True(StartWorld.Pump(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null, 600), "no reward dialog");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null), "no reward dialog");
             StartWorld.Pump(() => false, 30);
             Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
         }
@@ -745,19 +867,19 @@ namespace GameClient.Tests
             Assert.True(Client.Ins.SubStory.GetStory(1).HasDone);
             Assert.Equal(1, Client.Ins.SubPlayer.PassedStage);
 
-            Tap(Menu + "SubisLandMainDialog(Clone)/ChooseLevelBtn");
+            Tap(Menu + "SubisLandMainDialog(Clone)/Root/BottonManager/Map");
             Tap(Menu + "SubLevelDialog(Clone)/Tags#2");
             Assert.Null(SubStageDetailDialog.Ins);
             Assert.Contains("Finish the stage before this one first.", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
             Tap(Menu + "SubLevelDialog(Clone)/Tags#1");
             Assert.True(SubStageDetailDialog.Ins != null, "stage 2 showed no detail");
             Tap(Menu + "SubStageDetailDialog(Clone)/BtnEnter");
-            Assert.True(StartWorld.Pump(() => SubisLandMainDialog.Ins != null && Client.Ins.SubIsland.loadMapDone && Client.Ins.SubIsland.CurrentStage == 2, 3000, 1f / 30, 30), "stage 2 never showed");
+            Assert.True(StartWorld.Wait(() => SubisLandMainDialog.Ins != null && Client.Ins.SubIsland.loadMapDone && Client.Ins.SubIsland.CurrentStage == 2), "stage 2 never showed");
             Assert.Equal(2, Client.Ins.SubPlayer.LastEnterStage);
             Assert.True(Client.Ins.SubIsland.ObstacleBaseDic.ContainsKey("tree1"));
 
             BackToMainIsland(Menu + "SubisLandMainDialog(Clone)/Top/BtnHome");
-            Assert.True(StartWorld.Pump(() => ServerSubPlayer()?.LastEnterStage == 2, 300, 1f), "the stage never reached the server");
+            Assert.True(StartWorld.Wait(() => ServerSubPlayer()?.LastEnterStage == 2, 1f), "the stage never reached the server");
             Assert.Equal(1, ServerSubPlayer().PassedStage);
 
             Restart();

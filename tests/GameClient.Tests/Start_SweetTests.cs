@@ -60,6 +60,8 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => SweetBagDialog.Ins == null), "the bench never closed");
 
             Restart();
+            // The start's popups closed as the player closes them (the discount gift comes once the store's products do).
+            Assert.True(IslandStart.Shows(() => Client.Ins.DiscountGift.productInitDone && UI.ModMenu.Ins.Pages.Peek().Count == 1 && Client.Ins.DialogQueue.queueCount == 0), "the start's popups never settled");
             Assert.True(StartWorld.Wait(() => Client.Ins.SweetInvention.BagMap.Count > 0), "the bench never came back");
             Assert.Equal(made.Gird, Client.Ins.SweetInvention.GetItemBagList(true).Single(b => b.ID == 4).Gird);
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity");

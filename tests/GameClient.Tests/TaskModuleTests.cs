@@ -3,7 +3,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>The task module on the shipped Task table: main task 1 (make piece 1101 three times) opens task 2; three daily tasks a day.</summary>
+    /// <summary>The task module on the shipped Task table: a new day clears the daily tasks (main task 1 and the daily claims: Start_MainTaskTests, Start_DailyTaskTests).</summary>
     [Collection("Engine")]
     public class TaskModuleTests : System.IDisposable
     {
@@ -18,33 +18,6 @@ namespace GameClient.Tests
         public void Dispose()
         {
             _w.Dispose();
-        }
-
-        [Fact]
-        public void MainTask_CompletesThroughItsChecker_AndGrantsItsReward()
-        {
-            var task = _tasks.GetTaskInfo(1);
-            Assert.Equal(TaskState.Doing, task.State);
-            Assert.Equal(TaskState.Locked, _tasks.GetTaskInfo(2).State);
-
-            TaskEvent.EventOnCreatPiece.Trigger(1101);
-            TaskEvent.EventOnCreatPiece.Trigger(1101);
-            Assert.Equal("2/3", task.ProgressStr);
-            TaskEvent.EventOnCreatPiece.Trigger(1101);
-            Assert.Equal(TaskState.Completed, task.State);
-            Assert.True(_tasks.TaskNotifyMark.IsNotify);
-
-            bool granted = false;
-            List<RewardItemInfo> rewards = null;
-            task.GetReward((ok, list) => { granted = ok; rewards = list; });
-            Assert.True(granted);
-            Assert.Equal(TaskState.Rewarded, task.State);
-            Assert.Equal(new[] { (1, 50), (5, 10) }, rewards.ConvertAll(r => (r.Data.ID, (int)r.Amount)));
-
-            // Closing the done dialog gives the task that required this one.
-            task.TaskChecker.RewardedUIDone();
-            Assert.Equal(TaskState.Doing, _tasks.GetTaskInfo(2).State);
-            Assert.True(_tasks.ToJsonValue()["Main"]["1"].OptInt() == (int)TaskState.Rewarded);
         }
 
         [Fact]

@@ -6,7 +6,8 @@ namespace GameClient
     public enum FishingState
     {
         None = 0,
-        normal,
+        // The rest state: the state machine sets it as None, SubFishingDialog's cast reads it as normal.
+        normal = None,
         fishIdle,
         fishCast,
         fishLift,

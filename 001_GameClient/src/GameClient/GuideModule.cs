@@ -658,7 +658,11 @@ namespace GameClient
                 Client.Ins.DialogQueue.TryDequeue();
 
                 GameManager.Ins.ClearItemMoveStateInGuide(true);
-                CameraManager.Ins.canMove = true;
+                // It runs on the board, where no CameraManager may be (see Guide9.EndGuide).
+                if (CameraManager.Ins != null)
+                {
+                    CameraManager.Ins.canMove = true;
+                }
                 return true;
             }
 

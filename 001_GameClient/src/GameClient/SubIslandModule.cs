@@ -1821,9 +1821,9 @@ namespace GameClient
             BonfireDatas.TryGetValue(targetLevel, out var data);
             if (data != null)
             {
-                // The cost is taken here without checking amounts, so the caller must make sure
-                // the bag can pay.
-                Client.Ins.SubBag.ConsumeItem(data.upgradeCostList);
+                // The cost is the level left's (the one CheckCanUpgrade checks), taken here without
+                // checking amounts, so the caller must make sure the bag can pay.
+                Client.Ins.SubBag.ConsumeItem(BonfireDatas[targetLevel - 1].upgradeCostList);
                 var go = Client.Ins.SubIsland.ReplaceCell(infoId, data.dataId);
                 go.GetComponent<ObstacleBase>()?.InitSortingOrder();
                 go.GetComponent<ObstacleBase>()?.InstantiateFx("BuildingUpgrade");

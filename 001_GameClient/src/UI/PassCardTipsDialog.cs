@@ -36,10 +36,10 @@ namespace UI
             // Any other ticket type leaves the text unchanged.
             if (Client.Ins.PassCardModule.GoldenTicketType == GoldenTicketType.Box)
             {
-                Text_PassCardSpecify.text = LocalizedUtil.T("PassCard_Specify_Merge");
+                Text_PassCardSpecify.text = LocalizedUtil.T("PassCard_Specify_Box");
             }else if (Client.Ins.PassCardModule.GoldenTicketType == GoldenTicketType.Merge)
             {
-                Text_PassCardSpecify.text = LocalizedUtil.T("PassCard_Specify_Box");
+                Text_PassCardSpecify.text = LocalizedUtil.T("PassCard_Specify_Merge");
             }
             else if (Client.Ins.PassCardModule.GoldenTicketType == GoldenTicketType.Order)
             {

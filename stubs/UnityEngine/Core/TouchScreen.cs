@@ -4,8 +4,9 @@
 // button down/held/up), the event system's pointer events to the first handler up from the touched object, and
 // EasyTouch's gestures with the touched object picked. A world object is touched at its screen point through the
 // main camera, a UI object at its rect's centre. Describe() tells what the screen shows: the active objects by
-// path, with their text, sprite and control state. A path is object names from a scene root joined by '/';
-// "Name#N" is the N-th (from 0) of the active siblings of that name.
+// path, with their text, sprite (a world sprite's and the camera's with where they lie; a mark on a slider: the
+// stretch it covers) and control state. A path is object names from a scene root joined by '/'; "Name#N" is the
+// N-th (from 0) of the active siblings of that name.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -94,14 +95,16 @@ namespace UnityEngine
 
         /// <summary>Press on one object, move over a few frames to the other's screen point (begin drag, drag,
         /// EasyTouch's drag start and drag, the other's pointer enter), release there (end drag, its pointer exit,
-        /// drag end, touch up).</summary>
+        /// drag end, touch up). The finger aims at where the other is on the screen now, as the view may scroll
+        /// under it.</summary>
         public static void Drag(GameObject from, GameObject to)
         {
-            Vector2 start = ScreenPoint(from), end = ScreenPoint(to);
+            Vector2 start = Vector2.zero;
             PointerEventData data = null;
             GameObject press = null, drag = ExecuteEvents.GetEventHandler<IDragHandler>(from);
             s_Steps.Enqueue(() =>
             {
+                start = ScreenPoint(from);
                 data = Press(from, start);
                 press = PointerDown(from, data);
                 ExecuteEvents.Execute(drag, data, ExecuteEvents.initializePotentialDrag);
@@ -112,7 +115,7 @@ namespace UnityEngine
                 int step = i;
                 s_Steps.Enqueue(() =>
                 {
-                    Vector2 before = Input.mousePosition, now = Vector2.Lerp(start, end, (float)step / DragFrames);
+                    Vector2 before = Input.mousePosition, now = Vector2.Lerp(start, ScreenPoint(to), (float)step / DragFrames);
                     Input.mousePosition = now;
                     data.position = now;
                     data.delta = now - before;
@@ -288,13 +291,30 @@ namespace UnityEngine
                 if (c is Text) s.Append("  \"").Append(Escape(((Text)c).text)).Append('"');
                 else if (c is TMPro.TMP_Text) s.Append("  \"").Append(Escape(((TMPro.TMP_Text)c).text)).Append('"');
                 else if (c is Image && ((Image)c).sprite != null) s.Append("  image:").Append(((Image)c).sprite.name);
-                else if (c is SpriteRenderer && ((SpriteRenderer)c).sprite != null) s.Append("  sprite:").Append(((SpriteRenderer)c).sprite.name);
+                else if (c is SpriteRenderer && ((SpriteRenderer)c).sprite != null) s.Append("  sprite:").Append(((SpriteRenderer)c).sprite.name).Append(At(go));
+                else if (c is Camera) s.Append("  camera").Append(At(go));
                 else if (c is Button) s.Append(((Button)c).IsInteractable() ? "  [button]" : "  [button disabled]");
                 else if (c is Toggle) s.Append("  [toggle ").Append(((Toggle)c).isOn ? "on" : "off").Append(((Toggle)c).IsInteractable() ? "]" : " disabled]");
                 else if (c is InputField) s.Append("  [input \"").Append(Escape(((InputField)c).text)).Append("\"]");
                 else if (c is Slider) s.Append("  [slider ").Append(((Slider)c).value.ToString(System.Globalization.CultureInfo.InvariantCulture)).Append(']');
             }
+            // A mark drawn on a slider (the safe zone on the fishing float's gauge): the stretch of the slider's length it
+            // covers, in the slider's values.
+            Slider gauge = go.transform.parent != null ? go.transform.parent.GetComponent<Slider>() : null;
+            if (gauge != null && go.GetComponent<Graphic>() != null && go.transform is RectTransform mark)
+            {
+                float length = ((RectTransform)gauge.transform).sizeDelta.y;
+                float from = (mark.anchoredPosition.y - mark.sizeDelta.y / 2) / length, to = (mark.anchoredPosition.y + mark.sizeDelta.y / 2) / length;
+                s.Append("  [on the slider ").Append(from.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)).Append(" to ").Append(to.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)).Append(']');
+            }
             return s.ToString();
+        }
+
+        /// <summary>Where a world object lies.</summary>
+        static string At(GameObject go)
+        {
+            Vector3 p = go.transform.position;
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, " at ({0:0.##}, {1:0.##})", p.x, p.y);
         }
 
         static string Escape(string text)

@@ -1,5 +1,5 @@
 // Stand-in for Unity's animation, particle and audio types (engine host, not rebuilt): Animator (parameters kept,
-// the played state's normalized time runs on game time, the clips' events that a prefab declares), AnimatorOverrideController, Animation/AnimationState/AnimationClip, AnimationCurve
+// the played state's normalized time runs on game time, the clips' events and the states that a prefab declares), AnimatorOverrideController, Animation/AnimationState/AnimationClip, AnimationCurve
 // (Evaluate computed from its keys), ParticleSystem (play state and main module kept), AudioClip, AudioSource.
 // Plain data: nothing moves on screen and nothing is heard.
 using System.Collections.Generic;
@@ -13,7 +13,8 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object
     {
-        public virtual AnimationClip[] animationClips { get { return new AnimationClip[0]; } }
+        internal AnimationClip[] m_Clips;
+        public virtual AnimationClip[] animationClips { get { return m_Clips ?? new AnimationClip[0]; } }
 
         internal AnimationClip FindClip(string name)
         {
@@ -76,6 +77,8 @@ namespace UnityEngine
     /// A clip's animation events are declared in the prefab as m_Events = "State: Method@seconds, ...; State2: ...":
     /// once a state of that name is played (or a trigger, a bool set true or an int set nonzero, of that name), each method runs as
     /// a message to the animator's object after that much game time, if the animator is still active then.
+    /// The controller's states, declared as m_Controller = "Param: state@seconds; ...": that parameter set plays the state,
+    /// whose clip lasts that long.
     /// </summary>
     public class Animator : Behaviour
     {
@@ -83,6 +86,9 @@ namespace UnityEngine
         string m_StateName;
         float m_StartTime, m_StartNormalized;
         [SerializeField] string m_Events = "";
+        [SerializeField] string m_Controller = "";
+        RuntimeAnimatorController m_Runtime;
+        List<KeyValuePair<string, AnimationClip>> m_States;
         static readonly List<KeyValuePair<float, KeyValuePair<Animator, string>>> s_Pending = new List<KeyValuePair<float, KeyValuePair<Animator, string>>>();
 
         void Enter(string state)
@@ -113,17 +119,57 @@ namespace UnityEngine
             }
         }
 
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        /// <summary>m_Controller read once: each parameter and the clip of the state it plays.</summary>
+        List<KeyValuePair<string, AnimationClip>> States
+        {
+            get
+            {
+                if (m_States == null)
+                {
+                    m_States = new List<KeyValuePair<string, AnimationClip>>();
+                    foreach (string part in m_Controller.Split(';'))
+                    {
+                        string[] kv = part.Split(':');
+                        if (kv.Length != 2) continue;
+                        string[] at = kv[1].Split('@');
+                        m_States.Add(new KeyValuePair<string, AnimationClip>(kv[0].Trim(), new AnimationClip { name = at[0].Trim(), length = float.Parse(at[1], System.Globalization.CultureInfo.InvariantCulture) }));
+                    }
+                }
+                return m_States;
+            }
+        }
+
+        void Set(string param)
+        {
+            Enter(param);
+            foreach (var state in States)
+            {
+                if (state.Key == param) Play(state.Value.name);
+            }
+        }
+
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get
+            {
+                if (m_Runtime == null && States.Count > 0)
+                {
+                    m_Runtime = new RuntimeAnimatorController { m_Clips = States.ConvertAll(state => state.Value).ToArray() };
+                }
+                return m_Runtime;
+            }
+            set { m_Runtime = value; }
+        }
         public float speed { get; set; } = 1f;
 
         public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
 
         T Get<T>(int id) { object v; return m_Params.TryGetValue(id, out v) && v is T ? (T)v : default(T); }
 
-        public void SetBool(string name, bool value) { m_Params[StringToHash(name)] = value; if (value) Enter(name); }
+        public void SetBool(string name, bool value) { m_Params[StringToHash(name)] = value; if (value) Set(name); }
         public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
-        public void SetInteger(string name, int value) { m_Params[StringToHash(name)] = value; if (value != 0) Enter(name); }
-        public void SetTrigger(string name) { m_Params[StringToHash(name)] = true; Enter(name); }
+        public void SetInteger(string name, int value) { m_Params[StringToHash(name)] = value; if (value != 0) Set(name); }
+        public void SetTrigger(string name) { m_Params[StringToHash(name)] = true; Set(name); }
         public void ResetTrigger(string name) { m_Params.Remove(StringToHash(name)); }
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }

@@ -135,8 +135,8 @@ namespace GameClient.DiscountGift
         
         async Task InitProducts()
         {
-            //wait for client init ok
-            while (!Client.Ins.Inited)
+            // Wait for the client and for the store's products, which the packs below are read from.
+            while (!Client.Ins.Inited || Client.Ins.IAP.GetProductList().Count == 0)
             {
                 await Task.Yield();
             }

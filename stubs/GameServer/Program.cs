@@ -14,7 +14,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Json.Nodes;
-using System.Threading.Tasks;
+using System.Threading;
 
 namespace GameServer
 {
@@ -50,7 +50,8 @@ namespace GameServer
             while (true)
             {
                 var client = listener.AcceptTcpClient();
-                Task.Run(() => Connection(client));
+                // A thread a connection: a keep-alive connection waits on its socket, which holds no pool thread.
+                new Thread(() => Connection(client)) { IsBackground = true }.Start();
             }
         }
 

@@ -16,7 +16,6 @@ namespace GameClient.Tests
         /// unless told otherwise the island's guides too (Job73_IslandGuidesLeadANewPlayer follows guides 1-11).</summary>
         static void BootPastTutorial(bool islandGuides = false)
         {
-            typeof(NativeModule).GetField("_deviceID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             StartWorld.Boot();
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed");
             foreach (var f in typeof(GuideModule).GetFields())

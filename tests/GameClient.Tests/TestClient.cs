@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using XPlugin.Data.Json;
 using XPlugin.Data.JsonLiteDB;
@@ -21,8 +20,6 @@ namespace GameClient.Tests
 
         public TestClient()
         {
-            // A new process: a new install on its own data folder, so its own device and player.
-            typeof(NativeModule).GetField("_deviceID", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             StartWorld.Boot();
             if (!StartWorld.ShowsMain()) throw new System.TimeoutException("the main screen never showed");
             Client = Client.Ins;

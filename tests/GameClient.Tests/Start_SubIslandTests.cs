@@ -467,6 +467,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => BuildSatisfyDialog.Ins != null), "no satisfaction dialog");
             StartWorld.Pump(() => false, 30);
             Assert.Equal("npc_500001", BuildSatisfyDialog.Ins.characterIcon.sprite.name);
+            Assert.Equal("Snowman", BuildSatisfyDialog.Ins.title.text);
             var bag = Client.Ins.SubBag;
             var cells = BuildSatisfyDialog.Ins.content.GetComponentsInChildren<SubSatisfactionItem>();
             Assert.Equal(Client.Ins.SubItem.GetSatisfyItemIdList().Count, cells.Length);
@@ -476,7 +477,7 @@ namespace GameClient.Tests
 
             // The last cell holds none: refused.
             Tap(TouchScreen.PathOf(cells[cells.Length - 1].gameObject));
-            Assert.Contains("SatisfactionItemLack", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
+            Assert.Contains("You don't have enough of this to give.", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
             Assert.Equal(0, island.GetNpcInfo(500001).Satisfaction);
 
             long coins = Client.Ins.Player.Coin;

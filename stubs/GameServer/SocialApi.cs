@@ -273,9 +273,10 @@ namespace GameServer
                 Join(g, mia, 1);
                 g.Helps.Add(new Help { Id = Store.S.NextHelpId++, Uid = mia.Id, Type = 0, ItemId = 9, Count = 3, Time = Rules.Now });
                 g.Chats.Add(new Chat { Uid = mia.Id, Msg = "Welcome to Maple Lodge!", Time = Rules.Now });
-                // Her home as her client's upload would leave it: Auth.PbHome { Level = 2 }.
+                // Her home as her client's upload would leave it: Auth.PbHome { Level = 2, RoomInfoArray = { room 1
+                // unlocked, its terrace 1801004 restored with its default piece 10004 } }, where her cake stands.
                 var home = new PbMap();
-                home.Entries["Home"] = Zip.Deflate(new byte[] { 0x08, 0x02 });
+                home.Entries["Home"] = Zip.Deflate(new byte[] { 0x08, 0x02, 0x22, 0x0F, 0x08, 0x01, 0x10, 0x01, 0x1A, 0x09, 0x08, 0xAC, 0xF6, 0x6D, 0x10, 0x01, 0x18, 0x94, 0x4E });
                 Store.WriteBlob(mia.Id, "HomeData", home.ToBytes());
             }
             p.Requests[mia.Id] = Rules.Now;
@@ -363,12 +364,17 @@ namespace GameServer
             return Reply.Ok(o);
         }
 
+        /// <summary>The player's home level: the Home save's PbHome.Level, field 1 (1 before any upload).</summary>
+        static int HomeLevel(Player p)
+        {
+            PbMap.Load(p.Id, "HomeData").Entries.TryGetValue("Home", out var home);
+            return home == null ? 1 : Math.Max(1, (int)PbMap.VarintField(Zip.Inflate(home), 1));
+        }
+
         /// <summary>The MaxCake of the owner's home level (HomeLevel table; the level is the Home save's PbHome.Level, field 1).</summary>
         static int MaxCake(Player p)
         {
-            PbMap.Load(p.Id, "HomeData").Entries.TryGetValue("Home", out var home);
-            int level = home == null ? 1 : Math.Max(1, (int)PbMap.VarintField(Zip.Inflate(home), 1));
-            var row = GameConfig.Table("HomeLevel").FirstOrDefault(r => GameConfig.Int(r, "ID") == level);
+            var row = GameConfig.Table("HomeLevel").FirstOrDefault(r => GameConfig.Int(r, "ID") == HomeLevel(p));
             return row == null ? 0 : GameConfig.Int(row, "MaxCake");
         }
 
@@ -399,7 +405,7 @@ namespace GameServer
             if (owner.Id == viewer.Id)
             {
                 o["eatCakeInfo"] = Api.Arr(owner.CakeEaters.Select(Store.Get).Where(e => e != null)
-                    .Select(e => (JsonNode)new JsonObject { ["eatCakeLevel"] = e.Level, ["avatar"] = e.Avatar?.DeepClone(), ["name"] = e.Name }));
+                    .Select(e => (JsonNode)new JsonObject { ["eatCakeLevel"] = HomeLevel(e), ["avatar"] = e.Avatar?.DeepClone(), ["name"] = e.Name }));
                 // The rewards wait until the day ends (Api.Touch clears them).
                 o["rewardClearTime"] = owner.CakeEaters.Count == 0 ? 0 : (Rules.DayIndex + 1) * 86400L + Rules.Epoch - Rules.Now;
             }

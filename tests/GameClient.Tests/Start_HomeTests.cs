@@ -575,6 +575,14 @@ namespace GameClient.Tests
             Assert.Equal(diamonds, Client.Ins.Player.Diamond);
             // The new player's draw ticket pays the next x1, then diamonds do.
             Assert.Equal("1/1", Shown(Draw + "Content/BtnSingle/Ticket/Text").GetComponent<UnityEngine.UI.Text>().text);
+            // The catalogue lists the wish pool and closes; x10 short of tickets offers the rest for diamonds, closed.
+            Tap(Shown(Draw + "Content/BtnIllustrate"));
+            Assert.Equal(6, Shown("Canvas/ModTip/DrawCardIllustrateDialog(Clone)/Content/Scroll/Trims/Rare").transform.childCount);
+            Tap(Shown("Canvas/ModTip/DrawCardIllustrateDialog(Clone)/Content/BtnClose"));
+            Tap(Shown(Draw + "Content/BtnTen"));
+            Assert.Equal("405", Shown("Canvas/ModTip/DrawCardTipsDialog(Clone)/Content/Price").GetComponent<UnityEngine.UI.Text>().text);
+            Tap(Shown("Canvas/ModTip/DrawCardTipsDialog(Clone)/Content/BtnClose"));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find("Canvas/ModTip/DrawCardTipsDialog(Clone)") == null && TouchScreen.Find("Canvas/ModTip/DrawCardIllustrateDialog(Clone)") == null), "the catalogue or the tip stayed");
             Tap(Shown(Draw + "Content/BtnSingle"));
             OpenTheBoxAndContinue();
             Assert.Equal(2, DreamTrims());

@@ -98,6 +98,7 @@ namespace GameClient.Tests
             StartWorld.Click(floor.OnBtnUnlockClick);
             StartWorld.Click(HomeManager.Ins.GetDecoratePos(1801002).OnBtnUnlockClick);
             Assert.True(floor.Obj_Unlock.activeSelf);
+            Assert.True(StartWorld.Wait(() => !floor.Obj_Broken.activeSelf), "the broken look stayed beside the new piece");
             Assert.False(floor.obj_BtnUnlock.activeSelf);
             Assert.Equal(10001, home.GetDecoratePosInfo(1801001).DecorateItemID);
             Assert.Equal(10002, home.GetDecoratePosInfo(1801002).DecorateItemID);
@@ -346,6 +347,7 @@ namespace GameClient.Tests
 
             Tap(DecorateCell(10006));
             Assert.Equal(10006, home.GetDecoratePosInfo(1801001).DecorateItemID);
+            Assert.True(StartWorld.Wait(() => HomeManager.Ins.GetDecoratePos(1801001).Imgs_Unlock[0].sprite.name == "decorate_10006"), "the spot kept the old piece's look");
             Assert.Equal(1, home.GetDecorateItemBagInfo(10001).LeftNum);
             Assert.Equal(0, home.GetDecorateItemBagInfo(10006).LeftNum);
             Assert.True(board.obj_Save.activeSelf);

@@ -98,6 +98,7 @@ namespace GameClient.Tests
             StartWorld.Click(floor.OnBtnUnlockClick);
             StartWorld.Click(HomeManager.Ins.GetDecoratePos(1801002).OnBtnUnlockClick);
             Assert.True(floor.Obj_Unlock.activeSelf);
+            Assert.True(StartWorld.Wait(() => !floor.Obj_Broken.activeSelf), "the broken look stayed beside the new piece");
             Assert.False(floor.obj_BtnUnlock.activeSelf);
             Assert.Equal(10001, home.GetDecoratePosInfo(1801001).DecorateItemID);
             Assert.Equal(10002, home.GetDecoratePosInfo(1801002).DecorateItemID);
@@ -346,6 +347,7 @@ namespace GameClient.Tests
 
             Tap(DecorateCell(10006));
             Assert.Equal(10006, home.GetDecoratePosInfo(1801001).DecorateItemID);
+            Assert.True(StartWorld.Wait(() => HomeManager.Ins.GetDecoratePos(1801001).Imgs_Unlock[0].sprite.name == "decorate_10006"), "the spot kept the old piece's look");
             Assert.Equal(1, home.GetDecorateItemBagInfo(10001).LeftNum);
             Assert.Equal(0, home.GetDecorateItemBagInfo(10006).LeftNum);
             Assert.True(board.obj_Save.activeSelf);
@@ -575,6 +577,14 @@ namespace GameClient.Tests
             Assert.Equal(diamonds, Client.Ins.Player.Diamond);
             // The new player's draw ticket pays the next x1, then diamonds do.
             Assert.Equal("1/1", Shown(Draw + "Content/BtnSingle/Ticket/Text").GetComponent<UnityEngine.UI.Text>().text);
+            // The catalogue lists the wish pool and closes; x10 short of tickets offers the rest for diamonds, closed.
+            Tap(Shown(Draw + "Content/BtnIllustrate"));
+            Assert.Equal(6, Shown("Canvas/ModTip/DrawCardIllustrateDialog(Clone)/Content/Scroll/Trims/Rare").transform.childCount);
+            Tap(Shown("Canvas/ModTip/DrawCardIllustrateDialog(Clone)/Content/BtnClose"));
+            Tap(Shown(Draw + "Content/BtnTen"));
+            Assert.Equal("405", Shown("Canvas/ModTip/DrawCardTipsDialog(Clone)/Content/Price").GetComponent<UnityEngine.UI.Text>().text);
+            Tap(Shown("Canvas/ModTip/DrawCardTipsDialog(Clone)/Content/BtnClose"));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find("Canvas/ModTip/DrawCardTipsDialog(Clone)") == null && TouchScreen.Find("Canvas/ModTip/DrawCardIllustrateDialog(Clone)") == null), "the catalogue or the tip stayed");
             Tap(Shown(Draw + "Content/BtnSingle"));
             OpenTheBoxAndContinue();
             Assert.Equal(2, DreamTrims());

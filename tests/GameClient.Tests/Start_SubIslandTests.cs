@@ -88,9 +88,18 @@ namespace GameClient.Tests
             StartWorld.Pump(() => false, 60);
         }
 
-        // Job 64: the hero digs a bush (Soil) and chops a tree (CutDown) the player taps twice, each costing its
-        // stamina and dropping its items into the bag; with too little stamina the tap opens the stamina shop;
-        // the ad chest's video never finishes, so the chest stays. Kept after a restart.
+        /// <summary>A stone dragged from the prop bar's first slot onto the ground (thrown at the hero), played until the throw ends.</summary>
+        static void ThrowStone()
+        {
+            int stones = Client.Ins.SubBag.GetSubitemCount(104);
+            TouchScreen.Drag(TouchScreen.Find(Menu + "SubisLandMainDialog(Clone)/Bottom/PropBar/Slot0"), TouchScreen.Find("SubislandMapMgr/clickBg"));
+            Assert.True(StartWorld.Wait(() => Client.Ins.SubBag.GetSubitemCount(104) == stones - 1 && Client.Ins.SubIsland.characterState.currentState != CharacterFSM.State.Attack), "the throw never ended");
+        }
+
+        // Job 64: a tap on the ground walks the hero there; the hero digs a bush (Soil) and chops a tree (CutDown) the
+        // player taps twice, each costing its stamina and dropping its items into the bag; the rock's stone thrown, with
+        // too little stamina the next tap opens the stamina shop; the ad chest's video never finishes, so the chest
+        // stays. Kept after a restart.
         [Fact]
         public void Job64_ExploreDigChopAndTheAdChest()
         {
@@ -103,6 +112,9 @@ namespace GameClient.Tests
             var events = new System.Collections.Generic.List<string>();
             island.characterState.fsm.OnSoilEnter += o => events.Add("Soil");
             island.characterState.fsm.OnCutDownEnter += o => events.Add("CutDown");
+            Vector3 from = Hero.Ins.transform.position;
+            Tap("SubislandMapMgr/clickBg");
+            Assert.True(StartWorld.Wait(() => Hero.Ins.transform.position != from && !island.lockAction), "the hero never walked");
 
             Clear("bush1");
             Assert.Equal(new[] { "Soil" }, events);
@@ -114,6 +126,8 @@ namespace GameClient.Tests
             Assert.Equal(new[] { "Soil", "CutDown" }, events);
             Assert.Equal(stamina - 5, Client.Ins.SubPlayer.GetStamina());
             Assert.Equal(wood + 2, bag.GetSubitemCount(103));
+            Clear("rock1");
+            ThrowStone();
 
             // Too little stamina for the other bush: the stamina shop, not the hero.
             Client.Ins.SubPlayer.SpendEnergy(Client.Ins.SubPlayer.GetStamina() - 1);
@@ -139,8 +153,8 @@ namespace GameClient.Tests
             Assert.Equal(grass + 2, Client.Ins.SubBag.GetSubitemCount(101));
         }
 
-        // Job 65: a tap on the broken hut opens its repair; short of wood the repair is refused and nothing is
-        // spent; with the tree's wood it spends the materials and the hut stands. Kept after a restart.
+        // Job 65: the rock's stone thrown, a tap on the broken hut opens its repair; short of wood the repair is refused
+        // and nothing is spent; with the tree's wood it spends the materials and the hut stands. Kept after a restart.
         [Fact]
         public void Job65_RepairABuilding()
         {
@@ -150,6 +164,8 @@ namespace GameClient.Tests
             var island = Client.Ins.SubIsland;
             var bag = Client.Ins.SubBag;
             int branches = bag.GetSubitemCount(102);
+            Clear("rock1");
+            ThrowStone();
 
             Tap(Obstacle("hut1"));
             Assert.True(StartWorld.Wait(() => BuildRepairDialog.Ins != null && !island.lockClick), "no repair dialog");

@@ -77,6 +77,10 @@ namespace GameClient.Tests
             Start_PacksTests.Tap(Dialog + "/Tabs/NewbieTask");
             Assert.Equal("1/2", TouchScreen.Find(page + "progressText").GetComponent<UnityEngine.UI.Text>().text);
             Assert.NotNull(TouchScreen.Find(page + "content/newbieTaskLinePre(Clone)#0/btnState/Done"));
+            // The next task's Go leads back to the board: the main screen stays.
+            Start_PacksTests.Tap(page + "content/newbieTaskLinePre(Clone)#1/btnState/Go");
+            Assert.True(StartWorld.Wait(() => ActivityDialog.Ins == null), "Go never closed the panel");
+            Assert.NotNull(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity"));
         }
 
         public void Dispose()

@@ -181,7 +181,7 @@ namespace GameClient
         {
             if (!_newbieTaskTypes.TryGetValue(taskId, out var type))
                 return;
-            UIMod<UI.ModMenu>.Ins.BackTo(null, true);
+            UIMod<UI.ModMenu>.Ins.BackTo(UI.MainDialog.mainDialogUIGroup, true);
             int.TryParse(type.Value, out int param);
             FindTarget(type.Key, param);
         }

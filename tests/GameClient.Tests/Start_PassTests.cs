@@ -79,6 +79,11 @@ namespace GameClient.Tests
             Start_AreaTests.Tap(UI.MainDialog.Ins.PassCard.gameObject);
             Assert.True(IslandStart.Until(() => UI.PassCardDialog.Ins != null && UI.PassCardDialog.Ins.PassCardList.Count == pass.CurrentGoldenTicketList.Count), "the pass never showed its tiers");
             Assert.False(UI.PassCardDialog.Ins.PassCardList[0].isReceived);
+            // The rules open and close again.
+            Start_AreaTests.Tap(UI.PassCardDialog.Ins.transform.Find("BtnTip").gameObject);
+            Assert.True(IslandStart.Until(() => UI.PassCardTipsDialog.Ins != null));
+            Start_AreaTests.Tap(UI.PassCardTipsDialog.Ins.transform.Find("BtnClose").gameObject);
+            Assert.True(IslandStart.Until(() => UI.PassCardTipsDialog.Ins == null), "the pass's rules never closed");
             Start_AreaTests.Tap(UI.PassCardDialog.Ins.PassCardList[0].transform.Find("BtnFree").gameObject);
             Assert.True(IslandStart.Until(() => UI.PassCardDialog.Ins.PassCardList[1].isReceived), "the free rewards were never taken");
             Assert.False(UI.PassCardDialog.Ins.PassCardList[2].isReceived);

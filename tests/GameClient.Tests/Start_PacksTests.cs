@@ -94,6 +94,9 @@ namespace GameClient.Tests
             Tap("Canvas/ModTip/MonthCardLimitDialog(Clone)/Btn_open");
             Assert.True(StartWorld.Wait(() => MonthCardLimitDialog.Ins == null && MonthCardDialog.Ins != null && MonthCardDialog.Ins.main.gameObject.activeSelf), "the cards never showed again");
             Assert.True(MonthCardDialog.Ins.buyBtn2.transform.GetChild(1).gameObject.activeSelf);
+            // The trial's first sign-in: its rewards fly, the piggy bank shows.
+            Tap("Canvas/GameArea/SafeArea/Menu/Group/MonthCardDialog(Clone)/buyBtn2/Get");
+            Assert.True(StartWorld.Wait(() => MonthCardDialog.Ins.Pig.activeSelf && TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/MonthCardDialog(Clone)/Pig/HomeStarBoxRewardPreView(Clone)") != null), "the sign-in's rewards never showed");
             Tap("Canvas/GameArea/SafeArea/Menu/Group/MonthCardDialog(Clone)/closeBtn");
             Assert.True(StartWorld.Wait(() => MonthCardDialog.Ins == null && MonthCardLimitDialog.Ins == null));
             Assert.True(MainDialog.Ins.monthCard.gameObject.activeInHierarchy);
@@ -104,6 +107,7 @@ namespace GameClient.Tests
             StartWorld.Boot(install);
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
             Assert.Equal(end, Client.Ins.Shop.bMonthCardTrialEnd);
+            Assert.Equal(1, Client.Ins.Shop.TrySignDay);
             Assert.True(Client.Ins.Shop.isOpenMonthCard);
         }
 

@@ -35,6 +35,7 @@ namespace GameClient.Tests
 
             // Task 2 (ten merges) is unfinished: its chest only shows the hint bubble.
             Assert.Equal(LocalizedUtil.T("SWEET_TASK_2") + " (0/10)", Text(Page + "TaskScroll/Content/TaskScroll_CellGroupPrefab(Clone)#1/SweetTaskItem(Clone)/TxtName"));
+            Assert.Equal("Merge 10 times.", Text(Page + "TaskScroll/Content/TaskScroll_CellGroupPrefab(Clone)#1/SweetTaskItem(Clone)/TxtDesc"));
             Start_PacksTests.Tap(Page + "TaskScroll/Content/TaskScroll_CellGroupPrefab(Clone)#1/SweetTaskItem(Clone)/Reward");
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Page + "TipBubbles/TipBubble_Task(Clone)") != null), "no hint for the unfinished task");
             Assert.Empty(Client.Ins.SweetInvention.BagMap);
@@ -49,6 +50,11 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => SweetBagDialog.Ins != null), "the bench never showed");
             Assert.NotNull(TouchScreen.Find(Bag + "Grids#0/Icon"));
             Assert.NotNull(TouchScreen.Find(Bag + "Grids#1/Icon"));
+            // The book's sweet not found yet: its bubble shows what it gives; a tap beside it hides it.
+            Start_PacksTests.Tap(Bag + "BookScroll/Content/BookScroll_CellGroupPrefab(Clone)/SweetBookCell(Clone)/Icon");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Bag + "TipBubbles/TipBubble_CreateText(Clone)/Reward1Text") != null), "no bubble for the sweet");
+            Start_PacksTests.Tap(Bag + "TipBubbles");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Bag + "TipBubbles") == null));
             TouchScreen.Drag(TouchScreen.Find(Bag + "Grids#1"), TouchScreen.Find(Bag + "Grids#0"));
             Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
             Assert.True(StartWorld.Wait(() => SweetOpenNewItemDialog.Ins != null), "the sweet was never made");

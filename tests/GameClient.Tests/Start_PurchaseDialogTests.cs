@@ -24,6 +24,7 @@ namespace GameClient.Tests
             const string dialog = "Canvas/GameArea/SafeArea/Menu/Group/DiscountGiftDialog(Clone)";
             Assert.Equal("$0.99", TouchScreen.Find(dialog + "/priceText").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal("90%", TouchScreen.Find(dialog + "/discountText").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("x1000", TouchScreen.Find(dialog + "/goodsParent/DiscountGoodsItem(Clone)#1/amountText").GetComponent<UnityEngine.UI.Text>().text);
             Start_PacksTests.Tap(dialog + "/BtnBuy");
             Assert.True(StartWorld.Wait(() => !(WaitTip.Ins != null && WaitTip.Ins.gameObject.activeInHierarchy)));
             Assert.Equal(ProductEnum.forest_discount_initial_pack_1, Client.Ins.DiscountGift.CurrentSelectProduct);
@@ -51,6 +52,11 @@ namespace GameClient.Tests
             Assert.Empty(Client.Ins.Shop.firstChargeGetTime);
             Start_PacksTests.Tap(dialog + "/closeBtn");
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(dialog) == null), "the first-charge pack never closed");
+            // Its month-card button leads to the month cards.
+            Start_PacksTests.Tap(MainDialog.Ins.firstCharge.gameObject);
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(dialog + "/BtnBuyVip") != null));
+            Start_PacksTests.Tap(dialog + "/BtnBuyVip");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(dialog) == null && MonthCardDialog.Ins != null), "the month cards never showed");
         }
 
         // Job 56: the VIP dialog's exchange button opens the exchange; a malformed order number is refused

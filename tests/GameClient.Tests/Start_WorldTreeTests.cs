@@ -99,6 +99,9 @@ namespace GameClient.Tests
             // Its button leads to the page, now the team's rank (the player alone, 0 points).
             Start_BoardTests.Tap(Group + "/TheTreeOfWorldGotDialog(Clone)/TransBtn");
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Rank + "/Text_My_Score") != null && Text(Rank + "/Text_My_Score") == "0"), "no rank page");
+            // The stage's chest not reached yet: its rewards previewed.
+            Start_BoardTests.Tap(Rank + "/ScheduleBoxMgr/Box");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Rank + "/ScheduleBoxMgr/Box/BoxRewardPreView(Clone)/layout/Item(Clone)") != null), "no chest preview");
             Start_BoardTests.Tap(Activity + "/BtnClose");
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Activity) == null), "the panel never closed");
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Group + "/TheTreeOfWorldTransferDialog(Clone)") != null), "no transfer tip");
@@ -116,6 +119,16 @@ namespace GameClient.Tests
             StartWorld.Pump(() => false, 90);
             Start_BoardTests.Tap(Group + "/TheTreeOfWorldLevelUpDialog(Clone)/Black");
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Group + "/TheTreeOfWorldLevelUpDialog(Clone)") == null), "the level-up never closed");
+            // The first points' rules (queued), closed; the tree tapped shows its growth; the tip's tap, the growth's rules.
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Group + "/TheTreeDescribeDialog(Clone)") != null), "no rank rules");
+            Start_BoardTests.Tap(Group + "/TheTreeDescribeDialog(Clone)/BtnClose");
+            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI && GameManager.isCanOption && !GameManager.Ins.GetClick()));
+            TouchScreen.Tap(TheTree().gameObject);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && TheTree().GetComponentInChildren<WorldTreeTips>() != null), "no growth tip");
+            Start_BoardTests.Tap(TouchScreen.PathOf(TheTree().GetComponentInChildren<WorldTreeTips>().transform.Find("Depict").gameObject));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Group + "/TheTreeDescribeDialog(Clone)") != null), "no rules from the tip");
+            Start_BoardTests.Tap(Group + "/TheTreeDescribeDialog(Clone)/BtnClose");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Group + "/TheTreeDescribeDialog(Clone)") == null), "the rules never closed");
 
             // After a restart: the grown tree (the event's popup, shown at each start while none grew, no more), its
             // points, and the page's team rank with the player's 5 points.
@@ -140,6 +153,11 @@ namespace GameClient.Tests
             IslandStart.Restart(() => { lock (GameServer.Store.Lock) GameServer.Store.Get(player).TreeCycle--; });
             Assert.True(IslandStart.Shows(() => TheTreeOfWorldEndDialog.Ins != null), "the season never settled");
             Assert.Equal("Your team rank: 1", Text(Group + "/TheTreeOfWorldEndDialog(Clone)/Text_Rank"));
+            // What the left coins become, and back.
+            Start_BoardTests.Tap(Group + "/TheTreeOfWorldEndDialog(Clone)/Main/BtnTransfer");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Group + "/TheTreeOfWorldTransferCoinNewDialog(Clone)") != null), "no transfer's rules");
+            Start_BoardTests.Tap(Group + "/TheTreeOfWorldTransferCoinNewDialog(Clone)/BtnClose");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Group + "/TheTreeOfWorldTransferCoinNewDialog(Clone)") == null), "the transfer's rules never closed");
             int coins = Client.Ins.Player.Coin;
             Start_BoardTests.Tap(Group + "/TheTreeOfWorldEndDialog(Clone)/Main/BtnClose");
             Assert.True(Shows(() => Client.Ins.Player.Coin >= coins + 100), "the rank's rewards never came");

@@ -34,11 +34,12 @@ namespace GameClient.Tests
             found[0].ClickGetReward();
             Assert.Equal(paid, IslandStart.Coins);
 
-            // The people tab swaps the rows for the characters' pages, and is the chosen tab.
+            // The people tab swaps the rows for the characters' pages (Snow White's three entries), and is the chosen tab.
             var book = Game.SpriteMapDialog.Ins;
             TouchScreen.Tap(book.transform.Find("mainMap/PeopleBtn").gameObject);
             Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && book.transform.Find("tempBtns/PeopleBtn") != null
-                && IslandStart.Rows<Game.MapPeoBigItems>(book).Length > 0 && IslandStart.Rows<Game.MapSmallItems>(book).Length == 0), "the people tab never showed");
+                && IslandStart.Rows<Game.MapPeoBigItems>(book).Length > 0 && IslandStart.Rows<Game.MapSmallItems>(book).All(e => e.GetComponentInParent<Game.MapPeoBigItems>() != null)), "the people tab never showed");
+            Assert.Equal(3, IslandStart.Rows<Game.MapSmallItems>(book).Length);
 
             IslandStart.Restart();
             Assert.Equal(paid, IslandStart.Coins);

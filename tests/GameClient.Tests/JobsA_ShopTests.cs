@@ -267,6 +267,13 @@ namespace GameClient.Tests
             Slot(830101).ClickBuy();
             Assert.Equal(diamonds - 15, IslandStart.Diamonds);
             Assert.Equal(basket + 4, Client.Ins.MergeForest.BubbleList.Count);
+            // The build tab offers the found wood box's first level for diamonds; a slot's picture describes it.
+            TouchScreen.Tap(Game.ShopDialog.Ins.transform.Find("mainShop/buildBtn").gameObject);
+            Assert.True(IslandStart.Until(() => !TouchScreen.Busy && Slot(840101) != null), "no build tab");
+            TouchScreen.Tap(Slot(840101).spriteName.gameObject);
+            Assert.True(IslandStart.Until(() => !TouchScreen.Busy && Game.ShopItemsDesDialog.Ins != null), "no description");
+            TouchScreen.Tap(Game.ShopItemsDesDialog.Ins.transform.Find("Main/BtnClose").gameObject);
+            Assert.True(IslandStart.Until(() => Game.ShopItemsDesDialog.Ins == null), "the description stayed");
 
             // The refresh video never finishes; with today's videos used, the refresh asks 99 diamonds.
             Game.ShopDialog.Ins.ClickUpdateShop();

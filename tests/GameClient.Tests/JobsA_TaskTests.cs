@@ -118,6 +118,9 @@ namespace GameClient.Tests
             foreach (var guide in Client.Ins.Guide.guides) guide.StopGuide();
             UI.ModJumpGuide.Ins.BackTo(null, true);
             LandmarkStart.Tap(TouchScreen.Find(Daily), () => DailyTaskDialog.Ins != null, "no daily tasks");
+            // The help explains them; its back button returns to them.
+            LandmarkStart.Tap(DailyTaskDialog.Ins.transform.Find("BtnHelp").gameObject, () => DailyTaskHelpDialog.Ins != null, "no help");
+            LandmarkStart.Tap(DailyTaskHelpDialog.Ins.transform.Find("Main/BtnClose").gameObject, () => DailyTaskHelpDialog.Ins == null, "the help stayed");
             var rows = IslandStart.Rows<DailyTaskItem>(DailyTaskDialog.Ins).Where(r => r.taskInfo != null).ToArray();
             Assert.Equal(3, rows.Length);
             var today = IslandStart.Rows<DailyRewardItem>(DailyTaskDialog.Ins).Last(t => t.TodayTitle.activeSelf);

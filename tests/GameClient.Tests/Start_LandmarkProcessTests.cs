@@ -68,6 +68,8 @@ namespace GameClient.Tests
             // No planks yet: handing in an order is refused with a tip.
             LandmarkStart.Tap(dialog.OrderContent.GoBtnCommitGrey, () => CommonTip.Ins != null && CommonTip.Ins.gameObject.activeInHierarchy, "no tip for too few goods");
             Assert.Equal("Not enough goods for this delivery.", CommonTip.Ins.Content.text.Trim());
+            // The search points an arrow at the processing tab, which hides it.
+            LandmarkStart.Tap(dialog.OrderContent.transform.Find("BtnSearch").gameObject, () => dialog.tips != null && dialog.tips.activeSelf, "no arrow at the processing tab");
 
             // The order that needs the fewest planks (3, 5 or 8, by its star).
             var orders = Client.Ins.TerrainBuilding.GetOrderInfos();
@@ -76,6 +78,7 @@ namespace GameClient.Tests
             // The processing tab lists the board's Wood_1; one dragged onto the machine is queued, sped up with
             // diamonds and its two planks collected, until the order's planks are there.
             LandmarkStart.Tap(dialog.TrBtnProcess.gameObject, () => dialog.StorehouseContent.gameObject.activeSelf, "no processing tab");
+            Assert.False(dialog.tips.activeSelf);
             var content = dialog.StorehouseContent;
             for (int i = 0; Client.Ins.Bag.AcquireItemInfo(Planks).Amount < need; i++)
             {

@@ -60,6 +60,14 @@ namespace GameClient.Tests
         public void PinocchioPutIntoTheFirstLandmark_RebuildsIt_AndOpensHisOrders()
         {
             LandmarkStart.BootPastTutorial();
+            // The landmark's board first: it asks for Pinocchio, its help explains the put-in and closes.
+            const string Board = "Canvas/GameArea/SafeArea/Menu/Group/TerrainBuildingUpgradeBoard(Clone)/", Help = "Canvas/GameArea/SafeArea/Menu/Group/PutNPCExplainDialog(Clone)";
+            LandmarkStart.Tap(TerrainBuildingManager.Ins.GetTerrainBuilding(1).gameObject, () => TouchScreen.Find(Board + "BtnInfo") != null, "no board");
+            Assert.Equal("Landmark 1", UI.TerrainBuildingUpgradeBoard.Ins.txt_Title.text);
+            Assert.Equal("0/1", UI.TerrainBuildingUpgradeBoard.Ins.txt_RawMaterialNum.text);
+            LandmarkStart.Tap(TouchScreen.Find(Board + "BtnInfo"), () => TouchScreen.Find(Help + "/content/BtnOK") != null, "no help");
+            LandmarkStart.Tap(TouchScreen.Find(Help + "/content/BtnOK"), () => TouchScreen.Find(Help) == null, "the help stayed");
+            LandmarkStart.Tap(TouchScreen.Find(Board + "BtnClose"), () => UI.TerrainBuildingUpgradeBoard.Ins == null && !InputManager.Ins.IsTouchOnUI && SmoothFollow.Ins.IsCanMove, "the board stayed");
             LandmarkStart.Rebuild();
             Assert.Contains(1, Client.Ins.Order.UnlockOrderID);
             Assert.Contains(Client.Ins.Order.OrderQueue, c => c.CharacterID == 890101);
@@ -102,6 +110,13 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Page + "RawMaterialItemList/txt_TotalNum") != null), "no ingredient shown");
             Assert.Equal("/1", Text(Page + "RawMaterialItemList/txt_TotalNum"));
             Assert.Equal("0", Text(Page + "RawMaterialItemList/txt_NeedNumRed"));
+            // The ingredients' list shows what the bag holds, the handbook his four orders; each closes back to the page.
+            const string Book = "Canvas/GameArea/SafeArea/Menu/Group/OrderHandbookDialog(Clone)", Foods = "Canvas/ModTip/FoodMaterialDialog(Clone)";
+            LandmarkStart.Tap(TouchScreen.Find(Page + "trans_BtnFoods"), () => TouchScreen.Find(Foods + "/content/BtnClose") != null, "no ingredients' list");
+            LandmarkStart.Tap(TouchScreen.Find(Foods + "/content/BtnClose"), () => TouchScreen.Find(Foods) == null, "the ingredients' list stayed");
+            LandmarkStart.Tap(TouchScreen.Find(Page + "trans_BtnHandbook"), () => TouchScreen.Find(Book + "/content/BtnClose") != null, "no handbook");
+            Assert.Equal(4, IslandStart.Rows<UI.OrderHandbookItem>(UI.OrderHandbookDialog.Ins).Length);
+            LandmarkStart.Tap(TouchScreen.Find(Book + "/content/BtnClose"), () => TouchScreen.Find(Book) == null, "the handbook stayed");
 
             // Making it without the candy offers to buy it.
             long diamonds = IslandStart.Diamonds;
@@ -118,6 +133,8 @@ namespace GameClient.Tests
             // The dish's time counts down.
             string left = Text(Page + "txt_TimeNormal");
             Assert.True(StartWorld.Wait(() => Text(Page + "txt_TimeNormal") != left), "the time left never ran");
+            // A moment after the make (the page ignores a tap within 0.4 s of the last).
+            StartWorld.Pump(() => false, 15);
             LandmarkStart.Tap(UI.OrderDialog.Ins.obj_BtnSpeedUp, () => TouchScreen.Find(SpeedUp) != null, "no speed-up dialog");
             long before = IslandStart.Diamonds;
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(SpeedUp + "/obj_BtnSpeedUp") != null), "no diamond speed-up");

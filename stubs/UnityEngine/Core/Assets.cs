@@ -207,6 +207,7 @@ namespace UnityEngine
             GameObject go = new GameObject(name, rect, false);
             foreach (Type t in types) go.AddComponentSilently(t);
             var bound = new Dictionary<string, List<Bound>>();
+            s_Building++;
             foreach (string entry in entries)
             {
                 try { Apply(go, entry, bound); }
@@ -215,7 +216,8 @@ namespace UnityEngine
             int budget = 400;
             foreach (Component c in go.Walk(true).SelectMany(g => g.m_Components).ToArray())
                 if (!(c is Transform)) Fill(c, 0, ref budget);
-            s_LeftEmpty.Clear();
+            // A template prefab built inside this one (nested) leaves the outer file's "= null" fields in place.
+            if (--s_Building == 0) s_LeftEmpty.Clear();
             if (live)
             {
                 EngineHost.AddRoot(go);
@@ -230,6 +232,7 @@ namespace UnityEngine
         /// that holds it (parent of the children made for its own fields).</summary>
         /// <summary>The fields a prefab file leaves empty ("field = null") while it is built.</summary>
         static readonly HashSet<(object, FieldInfo)> s_LeftEmpty = new HashSet<(object, FieldInfo)>();
+        static int s_Building;
 
         sealed class Bound
         {

@@ -101,6 +101,8 @@ namespace Start
                 Object.DestroyImmediate(manager.gameCamera.gameObject);
                 follow.mainCamera = manager.gameCamera = camera;
                 EngineHost.Build("InputManager", "InputManager");
+                // The scene's event system (the board's camera move switches it off while it runs).
+                EngineHost.Build("EventSystem", "UnityEngine.EventSystems.EventSystem");
                 // The floaters' stars.
                 EngineHost.Build("FloaterManager", "FloaterManager", "PrefabColorfulStar = Scenes/TileScene/ColorfulStar", "PrefabOptionalStar = Scenes/TileScene/OptionalStar");
                 EngineHost.Build("MapLockCondManager", "Game.MapLockCondManager");

@@ -31,8 +31,8 @@ namespace Game
         public override void WriteJson(JObject json)
         {
             base.WriteJson(json);
-            json["Chopping"] = IsChopping;
-            json["GetReward"] = IsCanGetReward;
+            json["Chopping"] = IsChopping ? 1 : 0;
+            json["GetReward"] = IsCanGetReward ? 1 : 0;
             json["rIndex"] = RewardIndex;
             var rewardsArrJArray = new JArray(RewardsArr);
             json["rewards"] = rewardsArrJArray;

@@ -120,6 +120,11 @@ namespace UnityEngine
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
 
+            // Unity updates the behaviours that are live as its Update begins: one enabled later in the frame (by posted
+            // work, a touch, which Unity's input modules deliver in Update, or another's Update) has its first Update
+            // in the next frame.
+            var updating = new HashSet<Component>(LiveBehaviours());
+
             Action[] posted;
             lock (s_MainThreadQueue) { posted = s_MainThreadQueue.ToArray(); s_MainThreadQueue.Clear(); }
             foreach (Action a in posted) Guard(a);
@@ -140,7 +145,7 @@ namespace UnityEngine
             foreach (Component c in LiveBehaviours())
                 if (!s_Started.Contains(c)) { s_Started.Add(c); Messages.Call(c, "Start"); }
             foreach (Component c in LiveBehaviours())
-                if (s_Started.Contains(c)) Messages.Call(c, "Update");
+                if (s_Started.Contains(c) && updating.Contains(c)) Messages.Call(c, "Update");
 
             RunCoroutines(false);
             RunInvokes();

@@ -223,9 +223,21 @@ namespace GameClient.Tests
             Tap(TouchScreen.PathOf(tip.gameObject));
             Assert.True(StartWorld.Wait(() => At(939) == null && Hud("coin/text_Coin") == (coins + 3).ToString()), "the coin was never collected");
 
+            // A wood piece (as a stump's chop drops them) the same way: its tip shows its wood, which flies to the manor counter.
+            int wood = Client.Ins.Player.Wood;
+            StartWorld.Click(() => GameManager.Ins.CreateNewItem(MergeForestItemType.MaterialWood, 1, GameManager.Ins.AllGridItems[939], GameManager.Ins.AllGridItems[939].transform.position));
+            Assert.True(StartWorld.Wait(() => At(939) != null && !InputManager.Ins.IsTouchOnUI), "no wood piece");
+            Item piece = At(939);
+            Tap(TouchScreen.PathOf(piece.gameObject));
+            Assert.True(StartWorld.Wait(() => piece.GetComponentInChildren<CollectCurrencyTips>() != null), "the wood showed nothing to collect");
+            Assert.Equal("x1", piece.GetComponentInChildren<CollectCurrencyTips>().Text_CoinCount.text);
+            Tap(TouchScreen.PathOf(piece.GetComponentInChildren<CollectCurrencyTips>().gameObject));
+            Assert.True(StartWorld.Wait(() => At(939) == null && Client.Ins.Player.Wood == wood + 1), "the wood was never collected");
+
             Restart();
             Assert.Null(At(939));
             Assert.Equal((coins + 3).ToString(), Hud("coin/text_Coin"));
+            Assert.Equal(wood + 1, Client.Ins.Player.Wood);
         }
 
         /// <summary>Taps a piece that is chopped, and gives the chop bar it shows.</summary>
@@ -324,15 +336,27 @@ namespace GameClient.Tests
             // Three pieces made finish the first main task (Task 1: CreatPiece x3). When the random drops were enough, its
             // done dialog, the level its exp brings and the next task's notice open over the board and take the player's taps
             // first.
-            string shown;
-            while ((shown = Array.Find(Progress, p => TouchScreen.Find(p) != null)) != null)
-            {
-                Tap(shown);
-                Assert.True(StartWorld.Wait(() => TouchScreen.Find(shown) == null && (!GameManager.Ins.GetClick() || Array.Exists(Progress, p => TouchScreen.Find(p) != null))), shown + " never closed");
-            }
+            CloseProgress();
             ChopTips last = ChopBar(stump);
             Tap(TouchScreen.PathOf(last.Short.gameObject));
             Assert.True(StartWorld.Wait(() => stump.goods.goodsInfo.IsChopping && stump.goods.goodsInfo.NextFinishTime > 0), "the last chop never started");
+            // The wood's build takes the other worker. With none free, the other stump's chop spends nothing and moves the camera
+            // to the work that ends first (the event system off while it moves); the wood's timer then ends for diamonds.
+            Item wood = At(784);
+            Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI && !GameManager.Ins.GetClick()));
+            Tap(TouchScreen.PathOf(wood.gameObject));
+            Assert.True(StartWorld.Wait(() => wood.GetComponentInChildren<BuildTips>() != null), "no build offered");
+            Tap(TouchScreen.PathOf(wood.GetComponentInChildren<BuildTips>().NormalBuild.gameObject));
+            Assert.Equal(0, Client.Ins.Worker.worksQuene.Count);
+            int energy = (int)Client.Ins.Player.GetStamina();
+            Tap(TouchScreen.PathOf(ChopBar(At(684)).NoTime.gameObject));
+            Assert.True(StartWorld.Wait(() => SmoothFollow.Ins.IsCanMove && UnityEngine.EventSystems.EventSystem.current != null), "the camera never came back");
+            Assert.Equal(energy, (int)Client.Ins.Player.GetStamina());
+            int before = Client.Ins.Player.Diamond;
+            Tap(TouchScreen.PathOf(wood.GetComponentInChildren<TimeLeftTips>().btn_Diamond.gameObject));
+            Assert.True(StartWorld.Wait(() => wood.goods.goodsInfo.IsBuildFinish && Client.Ins.Player.Diamond < before), "the build never finished");
+            StartWorld.Pump(() => false, 30);
+            CloseProgress();
             Assert.True(StartWorld.Wait(() => !InputManager.Ins.IsTouchOnUI));
             Tap(TouchScreen.PathOf(stump.gameObject));
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(SpeedWindow) != null), "no speed-up offered");
@@ -360,6 +384,17 @@ namespace GameClient.Tests
             Assert.Equal(0, At(683).goods.goodsInfo.LeftChopTimes);
             Assert.True(At(683).goods.goodsInfo.IsCanGetReward);
             Assert.Equal((diamonds - cost).ToString(), Hud("diamond/text_Diamond"));
+        }
+
+        /// <summary>Taps through what opened over the board meanwhile: a task's done dialog, a level-up, the next task's notice.</summary>
+        static void CloseProgress()
+        {
+            string shown;
+            while ((shown = Array.Find(Progress, p => TouchScreen.Find(p) != null)) != null)
+            {
+                Tap(shown);
+                Assert.True(StartWorld.Wait(() => TouchScreen.Find(shown) == null && (!GameManager.Ins.GetClick() || Array.Exists(Progress, p => TouchScreen.Find(p) != null))), shown + " never closed");
+            }
         }
 
         public void Dispose()
@@ -408,7 +443,21 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(CropWindow) == null && plant.goodsInfo.IsCanCollect), "the crop never ripened");
             Assert.Equal(diamonds, Client.Ins.Player.Diamond);
 
+            // A withered crop (a ripe crop's last harvest leaves one) is chopped once by a worker, kept through a restart,
+            // and leaves its fruit.
+            Func<Item> withered = () => GameManager.Ins.AllGridItems.Find(g => g.gridInfo.CurrentItem != null && g.gridInfo.CurrentItem.gameItemInfo.Type == MergeForestItemType.WitherWheat)?.gridInfo.CurrentItem;
+            StartWorld.Click(() => GameManager.Ins.CreateNewItem(MergeForestItemType.WitherWheat, 1, GameManager.Ins.AllGridItems[835], GameManager.Ins.AllGridItems[835].transform.position));
+            Assert.True(StartWorld.Wait(() => withered() != null), "no withered crop");
+            Tap(TouchScreen.PathOf(ChopBar(withered()).Short.gameObject));
+            Assert.True(withered().goods.goodsInfo.IsChopping);
+            int fruits = GameManager.Ins.AllGridItems.FindAll(g => g.gridInfo.CurrentItem != null && g.gridInfo.CurrentItem.gameItemInfo.Type == MergeForestItemType.FruitWheat).Count;
+
             Restart();
+            Item wither = withered();
+            Assert.True(wither.goods.goodsInfo.IsChopping || wither.goods.goodsInfo.IsCanGetReward);
+            Assert.True(StartWorld.Wait(() => wither.goods.goodsInfo.IsCanGetReward && !InputManager.Ins.IsTouchOnUI), "the withered crop's chop never ended");
+            Tap(TouchScreen.PathOf(wither.gameObject));
+            Assert.True(StartWorld.Wait(() => withered() == null && GameManager.Ins.AllGridItems.FindAll(g => g.gridInfo.CurrentItem != null && g.gridInfo.CurrentItem.gameItemInfo.Type == MergeForestItemType.FruitWheat).Count == fruits + 1), "the withered crop left no fruit");
             Assert.Equal(times - 1, ((BasePlant)At(685).goods).goodsInfo.LeftCollectTimes);
             Assert.True(((BasePlant)At(685).goods).goodsInfo.IsCanCollect);
             Assert.Equal(diamonds.ToString(), Hud("diamond/text_Diamond"));

@@ -244,7 +244,8 @@ namespace GameServer
 
         // ---- friends ----
 
-        /// <summary>The helper friend every new player starts with; its home stays local to the client.</summary>
+        /// <summary>The helper friend every new player starts with; its cakes stay local to the client, its home is
+        /// the one a visit shows (the friend guide eats its cake there).</summary>
         public static void MeetNpc(Player p)
         {
             var npc = Store.All.FirstOrDefault(x => x.Npc);
@@ -252,6 +253,11 @@ namespace GameServer
             {
                 npc = new Player { Id = Store.S.NextPlayerId++, Name = "NPC", Npc = true, LoginKey = "npc", Level = 10, Created = Rules.Now, CakeClock = Rules.Now, LastSeen = Rules.Now };
                 Store.S.Players[npc.Id] = npc;
+                // Auth.PbHome { Level = 1, RoomInfoArray = { { RoomID = 1, IsUnlock, DecoratePosInfoDict = { { PosID =
+                // 1801004, IsUnlock, ItemID = 10004 } } } } }: the cake's spot restored, as the cake shows only there.
+                var home = new PbMap();
+                home.Entries["Home"] = Zip.Deflate(new byte[] { 0x08, 0x01, 0x22, 0x0F, 0x08, 0x01, 0x10, 0x01, 0x1A, 0x09, 0x08, 0xAC, 0xF6, 0x6D, 0x10, 0x01, 0x18, 0x94, 0x4E });
+                Store.WriteBlob(npc.Id, "HomeData", home.ToBytes());
             }
             if (!p.Friends.Contains(npc.Id)) p.Friends.Add(npc.Id);
         }

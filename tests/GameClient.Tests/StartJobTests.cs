@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using GameClient;
 using UnityEngine;
 using XPlugin.Localization;
@@ -169,7 +170,9 @@ namespace GameClient.Tests
     /// at (a drop on another cell refused) and Snow White into her broken home, to GuideSuccessDialog, then the way home
     /// and the floor spot there; back on the board the first task's notice, the crop merges, the harvest and its fruit;
     /// the special character's order made, sped up free and handed in between the tasks' done dialogs and notices; the
-    /// key it gives lifts area 1's fog, and the guide ends on a main screen free of guides, kept on a restart.</summary>
+    /// key it gives lifts area 1's fog, and the guide ends; then the landmark's guide and the friend guide (the cake's
+    /// spot, the friend dialog, the NPC's home and its cake, the cake's reward, the visitors) to its end on the board,
+    /// kept on a restart.</summary>
     public class Start_TutorialTests : IDisposable
     {
         static void Touch(Action touch, Func<bool> until, string what)
@@ -292,19 +295,38 @@ namespace GameClient.Tests
                 if (!TouchScreen.Busy) TapShown();
                 return false;
             }), "the guide never ended\n" + TouchScreen.Describe());
-            // The game goes on to the guides it queued meanwhile (the first landmark's, Guide14); the manor's next
-            // spot at level 2 (Guide21) waits for the way home.
+            // The game goes on to the guides it queued meanwhile (the first landmark's, Guide14), then the friend guide
+            // (Guide21, queued at level 2), whose mask waits over the way home.
             Assert.True(StartWorld.Wait(() => Client.Ins.Guide.Guide14.IsActive), "no landmark guide after the tutorial");
-            // Its talk and bubble, then the manor's talk (Guide21), whose mask waits over the way home.
-            Assert.True(StartWorld.Wait(() =>
-            {
-                if (Client.Ins.Guide.Guide21.Step >= 1 && BlackTipMask.Ins != null) return true;
-                if (!TouchScreen.Busy) TapShown();
-                return false;
-            }), "no mask over the way home\n" + TouchScreen.Describe());
+            var friend = Client.Ins.Guide.Guide21;
+            Shown(() => friend.Step >= 1 && BlackTipMask.Ins != null, "no mask over the way home");
 
-            // Kept after a restart: the guide's end, the opened area and the tutorial's tasks. The restart ends the
-            // manor's guide half-way (GuideModule.FriendGuideStop), and the main screen shows the level.
+            // The friend guide by touch: home and the cake's spot, the friend dialog's requests (Mia's accepted) and
+            // friends, the NPC's home and its cake, home again for the cake's reward, the visitors; it ends on the board.
+            Touch(() => TouchScreen.Tap(Game.HomeTileManager.Ins.home.obj_GoHome), () => friend.Step == 2 && BlackTipMask.Ins != null, "the way home");
+            Touch(() => TouchScreen.Tap(Game.HomeManager.Ins.GetDecoratePos(1801004).obj_BtnUnlock), () => friend.Step >= 3, "the cake's spot");
+            Shown(() => friend.Step == 5 && BlackTipMask.Ins != null, "no mask over the friend button");
+            Touch(() => TouchScreen.Tap(UI.HomeMainBoard.Ins.btnFriend), () => friend.Step == 6, "the friend button");
+            Touch(() => TouchScreen.Tap(UI.FriendDialog.Ins.TogApply.gameObject), () => friend.Step == 7, "the requests");
+            Touch(() => TouchScreen.Tap(Cell("Mia").TransApply.GetChild(1).gameObject), () => friend.Step >= 8, "the request never taken");
+            Shown(() => friend.Step == 9, "the talk after the request");
+            Touch(() => TouchScreen.Tap(UI.FriendDialog.Ins.TogFriend.gameObject), () => friend.Step == 10, "the friends");
+            Touch(() => TouchScreen.Tap(Cell("NPC").ObjBtnGoFriendHome.gameObject), () => friend.Step >= 11 && Client.Ins.Home.IsInNPCHome && UI.HomeMainBoard.Ins != null, "the NPC's home");
+            Shown(() => friend.Step == 12 && BlackTipMask.Ins != null, "no mask over the cake");
+            var cake = Game.HomeManager.Ins.cake;
+            Touch(() => TouchScreen.Tap(new[] { cake.obj_CakeFull, cake.obj_CakeMiddle, cake.obj_CakeEmpty }.First(o => o.activeInHierarchy)), () => friend.Step == 13, "the cake");
+            Touch(() => TouchScreen.Tap(cake.eatCakeBubble.obj_EatBtnNormal), () => friend.Step >= 14, "the cake never eaten");
+            Shown(() => friend.Step == 16 && BlackTipMask.Ins != null, "no mask over the way back");
+            Touch(() => TouchScreen.Tap(UI.HomeMainBoard.Ins.btnBackSelfHome), () => friend.Step == 17 && !Client.Ins.Home.Vo.isNoMyHome && Game.HomeManager.Ins.cake.obj_CakeReward.activeInHierarchy, "no cake's reward at home");
+            Touch(() => TouchScreen.Tap(Game.HomeManager.Ins.cake.obj_CakeReward), () => UnityEngine.Object.FindObjectOfType<UI.HomeCakeRewardDialog>() != null, "the reward");
+            Shown(() => friend.Step >= 18, "the reward never closed", () => UnityEngine.Object.FindObjectOfType<UI.HomeCakeRewardDialog>()?.transform.Find("BtnContinue").gameObject);
+            Shown(() => friend.Step == 19 && BlackTipMask.Ins != null, "no mask over the friend button again");
+            Touch(() => TouchScreen.Tap(UI.HomeMainBoard.Ins.btnFriend), () => friend.Step == 20, "the friend button again");
+            Touch(() => TouchScreen.Tap(UI.FriendDialog.Ins.TogRecord.gameObject), () => friend.Step == 21, "the visitors");
+            Shown(() => friend.IsEnd && Game.GameManager.Ins != null, "the friend guide never ended\n" + TouchScreen.Describe(), () => GuideTalkTip.Ins?.node);
+
+            // Kept after a restart: the guides' end, the opened area and the tutorial's tasks; the main screen shows
+            // the level.
             StartWorld.Quit();
             StartWorld.Boot(data);
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
@@ -313,6 +335,28 @@ namespace GameClient.Tests
             Assert.Contains(GridArea.Area1, Client.Ins.MergeForest.allUnlockFogArea);
             Assert.Equal(TaskState.Rewarded, Client.Ins.Tasks.GetTaskInfo(12).State);
             Assert.Equal(TaskState.Rewarded, Client.Ins.Tasks.GetTaskInfo(13).State);
+        }
+
+        /// <summary>Taps what shows (first what other finds, if anything) until the guide gets there.</summary>
+        static void Shown(Func<bool> until, string what, Func<GameObject> other = null)
+        {
+            Assert.True(StartWorld.Wait(() =>
+            {
+                if (until()) return true;
+                if (TouchScreen.Busy) return false;
+                GameObject o = other?.Invoke();
+                if (o != null) TouchScreen.Tap(o);
+                else TapShown();
+                return false;
+            }), what);
+        }
+
+        /// <summary>The friend dialog's cell of a player, once its list shows it.</summary>
+        static UI.FriendItem Cell(string name)
+        {
+            Func<UI.FriendItem> cell = () => UnityEngine.Object.FindObjectsOfType<UI.FriendItem>().FirstOrDefault(c => c.Text_Name.text == name);
+            Assert.True(StartWorld.Wait(() => cell() != null), "no cell of " + name);
+            return cell();
         }
 
         /// <summary>Taps on what the game shows over the board: a talk, a done dialog, a new task's notice, a level's

@@ -17,7 +17,7 @@
 // other assets (sprites, textures, clips, materials ...) are blank placeholder objects. A missing prefab or
 // text file gives null, as Unity does.
 // "/Child/field = value" sets a field of that child's components ("/Child/localPosition = x,y" where it is placed
-// in its parent); a UnityEvent field's value ("button/m_OnClick = Method") is its editor-wired calls
+// in its parent, "/Child/layer = Name" the layer it is on); a UnityEvent field's value ("button/m_OnClick = Method") is its editor-wired calls
 // (UnityEngine/Core/Events.cs). "field[i]/member ..." is a line about the i-th element that "field[N]" made (a
 // [Serializable] struct's member too); "field = /Child/Path" the object at that path in the prefab (its component of
 // the field's type), whose fields later "field/member" lines set.
@@ -305,6 +305,12 @@ namespace UnityEngine
                     // Where the designer placed the object in its parent ("x,y" or "x,y,z").
                     float[] xyz = rhs.Trim('"').Split(',').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
                     owner.Host.transform.localPosition = new Vector3(xyz[0], xyz[1], xyz.Length > 2 ? xyz[2] : 0f);
+                    continue;
+                }
+                if (assign && fieldName == "layer")
+                {
+                    // The layer the designer put the object on, by name.
+                    owner.Host.layer = LayerMask.NameToLayer(rhs.Trim('"'));
                     continue;
                 }
                 object target;

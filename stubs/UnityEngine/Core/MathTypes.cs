@@ -345,9 +345,10 @@ namespace UnityEngine
     {
         int m_Mask;
 
-        /// <summary>Unity's built-in layers; a name not known here is -1.</summary>
+        /// <summary>Unity's built-in layers and the project's own that its code names by name (the manor's cake and its
+        /// tips, which a tap does not hide); a name not known here is -1.</summary>
         static readonly Dictionary<string, int> s_Layers = new Dictionary<string, int>
-        { { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 } };
+        { { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 }, { "Tips", 8 }, { "Cake", 9 } };
         public static int NameToLayer(string layerName) { int l; return layerName != null && s_Layers.TryGetValue(layerName, out l) ? l : -1; }
         public static int GetMask(params string[] layerNames)
         {

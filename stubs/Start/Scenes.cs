@@ -137,7 +137,7 @@ namespace Start
                 // The order characters (the Order table's CharacterIDs): first the story's special character at the
                 // special building, then those of the landmarks; the main character beside them.
                 var orders = Spawn("Scenes/TileScene/OrderManager", null).GetComponent<Game.OrderManager>();
-                int[] characters = { 890002, 890101, 8902, 8904 };
+                int[] characters = { 890002, 890101, 890201, 8904 };
                 for (int i = 0; i < orders.OrderCharacterArr.Length; i++)
                 {
                     orders.OrderCharacterArr[i].CharacterID = characters[i];

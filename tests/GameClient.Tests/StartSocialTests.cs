@@ -490,6 +490,9 @@ namespace GameClient.Tests
             Assert.Equal(new[] { "Mia" }, members.Where(m => !m.kickBtn.gameObject.activeSelf && m.userItem.userName.text != Client.Ins.Player.Me.Name).Select(m => m.userItem.userName.text));
             Assert.DoesNotContain(members, m => m.kickBtn.gameObject.activeSelf);
             StartWorld.Click(() => info.SelectDialog(0));
+            // The info page asks for the guild again (GuildJoinedDialogInfoShow.RefreshInfoDialog); an answer that came
+            // after the leave's would bring the guild back: the player reads the page first.
+            StartWorld.Pump(() => false, 30, minSeconds: 1);
             StartWorld.Click(info.OnClickQuitGuild);
             StartWorld.Click(Social.Shows<CommonConfirmDialog>().OnClickConfirm);
             Social.Until(() => Client.Ins.Player.Me.GuildInfo == null && UnityEngine.Object.FindObjectOfType<GuildJoinedDialog>() == null, "never left");

@@ -191,7 +191,7 @@ namespace GameServer
             Api.On("Guild.GetMsg", c =>
             {
                 var g = MyGuild(c.Me);
-                return Reply.Ok(Api.Arr(g.Chats.Select(m =>
+                return Reply.Ok(Api.Arr(Enumerable.Reverse(g.Chats).Select(m =>
                 {
                     var u = Store.Get(m.Uid);
                     var o = u != null ? Api.User(u, c.Me) : new JsonObject();

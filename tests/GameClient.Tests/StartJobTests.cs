@@ -369,9 +369,9 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>77 Rate us: the stump guide (Guide10, which the tool room's or wild area's stump queues at its last chop;
-    /// the shipped map has neither stump) talks, then ends on its bubble; closed, the rate-us dialog follows, and its
-    /// button (five stars preset) opens the store and closes it. The guide stays ended after a restart.</summary>
+    /// <summary>77 Rate us: the stump guide (Guide10, which the tool room's or wild area's stump queues at its last chop)
+    /// talks, then ends on its bubble; closed, the rate-us dialog follows, and its button (five stars preset) opens the
+    /// store and closes it. The guide stays ended after a restart.</summary>
     public class Start_RateUsTests : IDisposable
     {
         [Fact]
@@ -385,7 +385,24 @@ namespace GameClient.Tests
                 if (guide != guides.Guide10) guide.StopGuide();
             }
             Start_BoardTests.Restart();
-            StartWorld.Click(() => Client.Ins.DialogQueue.Enqueue(() => Client.Ins.Guide.JudgeIsGuiding(9), DialogType.Guide));
+            // The tool room's stump chopped by touch to its last chop, each round's rewards taken (they end the first
+            // task and the level: the done dialog, the next task's notice and the level-up are tapped away).
+            Func<bool> tasksAway = () =>
+            {
+                if (!TouchScreen.Busy && UI.TaskDoneDialog.Ins != null && UI.TaskDoneDialog.Ins.MaskBtn.enabled) TouchScreen.Tap(UI.TaskDoneDialog.Ins.btnContinue.gameObject);
+                else if (!TouchScreen.Busy && UI.NewTaskDialog.Ins != null && UI.NewTaskDialog.Ins.Mask.enabled) TouchScreen.Tap(UI.NewTaskDialog.Ins.Mask.gameObject);
+                else if (!TouchScreen.Busy && LevelUpgradeDialog.Ins != null) TouchScreen.Tap(LevelUpgradeDialog.Ins.transform.Find("BtnContinue").gameObject);
+                return UI.TaskDoneDialog.Ins == null && UI.NewTaskDialog.Ins == null && !Game.GameManager.Ins.GetClick();
+            };
+            var stump = Start_BoardTests.At(530);
+            while (stump.goods.goodsInfo.LeftChopTimes > 0)
+            {
+                Assert.True(StartWorld.Wait(tasksAway), "the task's dialogs stayed");
+                var bar = Start_BoardTests.ChopBar(stump);
+                Start_BoardTests.Tap(TouchScreen.PathOf((bar.NoTime.gameObject.activeSelf ? bar.NoTime : bar.Short).gameObject));
+                Assert.True(StartWorld.Wait(() => stump.goods.goodsInfo.IsCanGetReward), "the worker's round never ended");
+                Start_BoardTests.Tap(TouchScreen.PathOf(stump.gameObject));
+            }
             Assert.True(StartWorld.Wait(() =>
             {
                 if (!TouchScreen.Busy && UI.TalkGuideDialog.Ins != null) TouchScreen.Tap(UI.TalkGuideDialog.Ins.transform.Find("BtnConfirm").gameObject);
@@ -393,7 +410,7 @@ namespace GameClient.Tests
             }), "no bubble after the talk");
             Start_BoardTests.Tap(TouchScreen.PathOf(BubbleTipDialog.Ins.transform.Find("Main/BtnSure").gameObject));
             const string rate = "Canvas/GameArea/SafeArea/Menu/Group/RateUsDialog(Clone)";
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find(rate + "/BtnLike") != null), "no rate-us dialog");
+            Assert.True(StartWorld.Wait(() => { tasksAway(); return TouchScreen.Find(rate + "/BtnLike") != null; }), "no rate-us dialog");
             Assert.True(Client.Ins.Guide.Guide10.IsEnd);
             Start_BoardTests.Tap(rate + "/BtnLike");
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(rate) == null), "the rate-us dialog never closed");

@@ -46,7 +46,7 @@ namespace GameClient.Tests
 
             // Its re-login button restarts the game, which logs in again.
             Client before = Client.Ins;
-            StartWorld.Click(UnityEngine.Object.FindObjectOfType<UI.DisConnectDialog>().OnClickReLogin);
+            TouchScreen.Tap(UnityEngine.Object.FindObjectOfType<UI.DisConnectDialog>().transform.Find("BtnReLogin").gameObject);
             Assert.True(StartWorld.Wait(() => Client.Ins != null && Client.Ins != before && UI.MainDialog.Ins != null), "the game never came back");
             lock (GameServer.Store.Lock) Assert.Equal(GameServer.Store.Get(Client.Ins.Player.ID).Token, Client.Ins.Player.Me.Token);
         }

@@ -253,11 +253,8 @@ namespace GameServer
             {
                 npc = new Player { Id = Store.S.NextPlayerId++, Name = "NPC", Npc = true, LoginKey = "npc", Level = 10, Created = Rules.Now, CakeClock = Rules.Now, LastSeen = Rules.Now };
                 Store.S.Players[npc.Id] = npc;
-                // Auth.PbHome { Level = 1, RoomInfoArray = { { RoomID = 1, IsUnlock, DecoratePosInfoDict = { { PosID =
-                // 1801004, IsUnlock, ItemID = 10004 } } } } }: the cake's spot restored, as the cake shows only there.
-                var home = new PbMap();
-                home.Entries["Home"] = Zip.Deflate(new byte[] { 0x08, 0x01, 0x22, 0x0F, 0x08, 0x01, 0x10, 0x01, 0x1A, 0x09, 0x08, 0xAC, 0xF6, 0x6D, 0x10, 0x01, 0x18, 0x94, 0x4E });
-                Store.WriteBlob(npc.Id, "HomeData", home.ToBytes());
+                // The cake's spot restored, as the cake shows only there.
+                Store.WriteBlob(npc.Id, "HomeData", TerraceHome(1));
             }
             if (!p.Friends.Contains(npc.Id)) p.Friends.Add(npc.Id);
         }
@@ -279,11 +276,8 @@ namespace GameServer
                 Join(g, mia, 1);
                 g.Helps.Add(new Help { Id = Store.S.NextHelpId++, Uid = mia.Id, Type = 0, ItemId = 9, Count = 3, Time = Rules.Now });
                 g.Chats.Add(new Chat { Uid = mia.Id, Msg = "Welcome to Maple Lodge!", Time = Rules.Now });
-                // Her home as her client's upload would leave it: Auth.PbHome { Level = 2, RoomInfoArray = { room 1
-                // unlocked, its terrace 1801004 restored with its default piece 10004 } }, where her cake stands.
-                var home = new PbMap();
-                home.Entries["Home"] = Zip.Deflate(new byte[] { 0x08, 0x02, 0x22, 0x0F, 0x08, 0x01, 0x10, 0x01, 0x1A, 0x09, 0x08, 0xAC, 0xF6, 0x6D, 0x10, 0x01, 0x18, 0x94, 0x4E });
-                Store.WriteBlob(mia.Id, "HomeData", home.ToBytes());
+                // Her home as her client's upload would leave it, her cake on its terrace.
+                Store.WriteBlob(mia.Id, "HomeData", TerraceHome(2));
             }
             p.Requests[mia.Id] = Rules.Now;
             p.Requests[leo.Id] = Rules.Now;
@@ -368,6 +362,15 @@ namespace GameServer
             o["eatTime"] = c.Me.StealCakeNum;
             o["homeData"] = new JsonObject { ["Home"] = Convert.ToBase64String(home ?? Zip.Deflate(new byte[0])) };
             return Reply.Ok(o);
+        }
+
+        /// <summary>A Home save as a client's upload leaves it: Auth.PbHome { Level, RoomInfoArray = { { RoomID = 1, IsUnlock,
+        /// DecoratePosInfoDict = { { PosID = 1801004, IsUnlock, ItemID = 10004 } } } } }: room 1 and its terrace restored.</summary>
+        static byte[] TerraceHome(byte level)
+        {
+            var home = new PbMap();
+            home.Entries["Home"] = Zip.Deflate(new byte[] { 0x08, level, 0x22, 0x0F, 0x08, 0x01, 0x10, 0x01, 0x1A, 0x09, 0x08, 0xAC, 0xF6, 0x6D, 0x10, 0x01, 0x18, 0x94, 0x4E });
+            return home.ToBytes();
         }
 
         /// <summary>The player's home level: the Home save's PbHome.Level, field 1 (1 before any upload).</summary>

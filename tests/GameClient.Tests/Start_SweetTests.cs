@@ -109,7 +109,8 @@ namespace GameClient.Tests
             // Wishing: sugar dragged onto a wish slot and sent is the player's wish on the server.
             const string mine = "Canvas/GameArea/SafeArea/Menu/Group/SweetHelpDialog(Clone)/GiftPanel/";
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/SweetHelpDialog(Clone)/Tabs/TogGift");
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find(mine + "Gifts#0/AddImg") != null), "no wish slots");
+            // The slots show empty at once and again when the server's list comes (the send button then shows).
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(mine + "Gifts#0/AddImg") != null && TouchScreen.Find(mine + "BtnCon/Grey") == null), "no wish slots");
             TouchScreen.Drag(TouchScreen.Find(mine + "TrDragIcons/Sugar"), TouchScreen.Find(mine + "Gifts#1"));
             Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(mine + "Gifts#0/Icon") != null), "the wish never took the sugar");

@@ -56,9 +56,11 @@ namespace UI
 
         public static bool IsNewDevice => Client.Ins.Player.IsNewDevice;
 
+        private static UIGroup uiGroup;
+
         public static void OnShow()
         {
-            UIMod<ModMenu>.Ins.Overlay(new[] { "UI/MergeForest/LoadingDialog" });
+            uiGroup = UIMod<ModMenu>.Ins.Overlay(new[] { "UI/MergeForest/LoadingDialog" });
         }
 
         private float downloadABTimeout = 30; //下载分包超时时间
@@ -500,7 +502,8 @@ namespace UI
         {
             CancelInvoke(nameof(RenewLoadingText));
             Resources.UnloadUnusedAssets();
-            UIMod<ModMenu>.Ins.Back(true);
+            // Closes the loading group itself: a view opened while loading (the account's bind-card prompt) stays.
+            UIMod<ModMenu>.Ins.BackSpecified(uiGroup, true);
         }
 
         //网络返回登录界面

@@ -93,11 +93,10 @@ namespace GameClient.Tests
             Assert.Equal("pellatia", signedIn["type"].AsString());
             Assert.Equal(openId, signedIn["openid"].AsString());
 
-            // After a restart the stored name signs in while the game loads and asks again for the card: the prompt
-            // stays and the loading screen goes, over the main screen.
+            // After a restart the stored name signs in while the game loads and asks again for the card, over the
+            // loading screen: both go when the game has loaded.
             Start_BoardTests.Restart();
             Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<UI.LoadingDialog>() == null), "the loading screen stayed");
-            Assert.True(UnityEngine.Object.FindObjectOfType<UI.DalnoNorUI>().goBindCard.activeSelf);
         }
 
         public void Dispose()

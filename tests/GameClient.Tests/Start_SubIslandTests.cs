@@ -538,6 +538,14 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => BuildOutputDialog.Ins != null && BuildOutputDialog.Ins.loadDone && TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0") != null), "no workshop");
             StartWorld.Pump(() => false, 30);
             int grass = bag.GetSubitemCount(101);
+            // Short of grass, the product held shows its need with a search: no grass is to be had in view.
+            bag.RemoveItem(101);
+            TouchScreen.Hold(TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0"));
+            StartWorld.Wait(() => !TouchScreen.Busy);
+            Tap(dialog + "Bottom/ItemSelectPannel/Item0/SubBuildItemTip(Clone)/IconTr/SubBuildItemIcon(Clone)/SearchButton");
+            TouchScreen.Lift();
+            Assert.Contains(LocalizedUtil.T("UI_SUBBUILDITEMICON_SEARCHMATERIAL"), TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
+            bag.AddItem(101, grass);
             for (int i = 1; i <= 2; i++)
             {
                 TouchScreen.Drag(TouchScreen.Find(dialog + "Bottom/ItemSelectPannel/Item0"), TouchScreen.Find(dialog + "Content (1)/ProductList/Product0"));

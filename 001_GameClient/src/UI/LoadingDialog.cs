@@ -502,8 +502,10 @@ namespace UI
         {
             CancelInvoke(nameof(RenewLoadingText));
             Resources.UnloadUnusedAssets();
-            // Closes the loading group itself: a view opened while loading (the account's bind-card prompt) stays.
-            UIMod<ModMenu>.Ins.BackSpecified(uiGroup, true);
+            // Closes what opened over the loading screen while it loaded (a guide's mask, the account's bind-card
+            // prompt), and then the loading screen itself.
+            UIMod<ModMenu>.Ins.BackTo(uiGroup, true);
+            UIMod<ModMenu>.Ins.Back(true);
         }
 
         //网络返回登录界面

@@ -172,14 +172,12 @@ namespace UnityEngine
             return ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
         }
 
-        /// <summary>The pointer up on what was pressed, and its click when it is the target's click handler.</summary>
+        /// <summary>The pointer up on what was pressed, and the click on the target's click handler (as Unity's input
+        /// modules do, even when a pointer-down handler above it took the press).</summary>
         static void PointerUp(GameObject target, GameObject press, PointerEventData data)
         {
             ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
-            if (press != null && press == ExecuteEvents.GetEventHandler<IPointerClickHandler>(target))
-            {
-                ExecuteEvents.Execute(press, data, ExecuteEvents.pointerClickHandler);
-            }
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
         }
 
         static void Release()

@@ -8,9 +8,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    /// <summary>As in Unity, a selectable takes the press and its release (its look and selection are not kept here), so
-    /// a touch on it doesn't reach a pointer-down handler above it.</summary>
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
+    public class Selectable : UIBehaviour
     {
         [SerializeField] bool m_Interactable = true;
         [SerializeField] Graphic m_TargetGraphic;
@@ -22,9 +20,6 @@ namespace UnityEngine.UI
         /// <summary>Unset, it is the object's own graphic, as the editor sets it when the component is added.</summary>
         public Graphic targetGraphic { get { return m_TargetGraphic != null ? m_TargetGraphic : GetComponent<Graphic>(); } set { m_TargetGraphic = value; } }
         public Image image { get { return targetGraphic as Image; } set { m_TargetGraphic = value; } }
-
-        public virtual void OnPointerDown(PointerEventData eventData) { }
-        public virtual void OnPointerUp(PointerEventData eventData) { }
 
         public virtual bool IsInteractable()
         {

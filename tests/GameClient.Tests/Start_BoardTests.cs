@@ -450,14 +450,14 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => withered() != null), "no withered crop");
             Tap(TouchScreen.PathOf(ChopBar(withered()).Short.gameObject));
             Assert.True(withered().goods.goodsInfo.IsChopping);
-            int fruits = GameManager.Ins.AllGridItems.FindAll(g => g.gridInfo.CurrentItem != null && g.gridInfo.CurrentItem.gameItemInfo.Type == MergeForestItemType.FruitWheat).Count;
+            int fruits = Start_FloaterTests.Pieces(MergeForestItemType.FruitWheat);
 
             Restart();
             Item wither = withered();
             Assert.True(wither.goods.goodsInfo.IsChopping || wither.goods.goodsInfo.IsCanGetReward);
             Assert.True(StartWorld.Wait(() => wither.goods.goodsInfo.IsCanGetReward && !InputManager.Ins.IsTouchOnUI), "the withered crop's chop never ended");
             Tap(TouchScreen.PathOf(wither.gameObject));
-            Assert.True(StartWorld.Wait(() => withered() == null && GameManager.Ins.AllGridItems.FindAll(g => g.gridInfo.CurrentItem != null && g.gridInfo.CurrentItem.gameItemInfo.Type == MergeForestItemType.FruitWheat).Count == fruits + 1), "the withered crop left no fruit");
+            Assert.True(StartWorld.Wait(() => withered() == null && Start_FloaterTests.Pieces(MergeForestItemType.FruitWheat) == fruits + 1), "the withered crop left no fruit");
             Assert.Equal(times - 1, ((BasePlant)At(685).goods).goodsInfo.LeftCollectTimes);
             Assert.True(((BasePlant)At(685).goods).goodsInfo.IsCanCollect);
             Assert.Equal(diamonds.ToString(), Hud("diamond/text_Diamond"));

@@ -14,7 +14,7 @@ namespace GameClient.Tests
     {
         static FlotageGoodsBubble[] Bubbles => UnityEngine.Object.FindObjectsOfType<FlotageGoodsBubble>();
 
-        static int Pieces(MergeForestItemType type) => GameManager.Ins.AllGridItems.Count(g => g.gridInfo.CurrentItem != null && g.gridInfo.CurrentItem.gameItemInfo.Type == type);
+        internal static int Pieces(MergeForestItemType type) => GameManager.Ins.AllGridItems.Count(g => g.gridInfo.CurrentItem != null && g.gridInfo.CurrentItem.gameItemInfo.Type == type);
 
         static int Crops => Pieces(MergeForestItemType.CropCandy) + Pieces(MergeForestItemType.CropWheat) + Pieces(MergeForestItemType.CropStrawberry);
 

@@ -53,7 +53,8 @@ public class TaskRewardItem : MonoBehaviour
                 Client.Ins.Player.AddEnergyFly(amount);
                 break;
             case ItemType.Exp:
-                Client.Ins.Experience.AddExpFly(amount);
+                // Held as pending: the collect effect (EffectCollect -> ExpFly) credits it when it lands.
+                Client.Ins.Experience.AddExpFly(amount, true);
                 break;
         }
     }

@@ -141,10 +141,10 @@ namespace Game
                         for (int i = 0; i < boxLevl.Count; i++)
                         {
                             string typesId = typeCount.ToString() + "0" + boxLevl[i].ToString();
-                            // itemId holds the IDs of every configured box type, so this passes
-                            // whenever the chosen type is configured. The slot still needs the
-                            // level unlock.
-                            if (itemId.Contains(int.Parse(typesId)))
+                            // Only levels the player already had are filled, as for the buildings
+                            // below (ShopItems reads each listed goods' purchase counts from its
+                            // Book entry). The slot still needs the level unlock.
+                            if (hadBuyBoxType.Contains(int.Parse(typesId)))
                             {
                                 boxLevelData[i].ItemID = int.Parse(typesId);
 

@@ -443,6 +443,10 @@ namespace GameClient
                     list.Add(param);
                 }
             }
+            // The beginner tasks counting now (their checkers) take the same reports.
+            foreach (var checker in _newbieCheckers.Values)
+                if (_newbieTaskTypes[checker.TaskID].Key == type && int.TryParse(checker.TaskParam, out int param) && !list.Contains(param))
+                    list.Add(param);
             return list;
         }
 

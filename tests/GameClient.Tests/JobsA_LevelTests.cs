@@ -26,6 +26,10 @@ namespace GameClient.Tests
             Assert.True(IslandStart.Until(() => GameServer.Store.Get(Client.Ins.Player.ID).Level == 2), "the server never heard of it");
             LevelUpgradeDialog.Ins.OnClickBack();
             Assert.True(IslandStart.Until(() => LevelUpgradeDialog.Ins == null), "the dialog stayed");
+            // Its collect pays what the dialog showed and no exp again: the player stays at the start of level 2.
+            StartWorld.Pump(() => false, 60);
+            Assert.Equal(0, (int)exp.CurrentLevelReceivedExp());
+            Assert.Equal(coins + 100, IslandStart.Coins);
 
             Assert.Equal(0, Client.Ins.Player.unlockSubIslandTime);
             while (exp.NowLevel < 7)

@@ -35,12 +35,17 @@ namespace GameClient.Tests
 
             // Three pieces come off the board (as a chop's drops raise it).
             long coins = IslandStart.Coins;
+            int Exp() => Client.Ins.Experience.PreLevelAllExp() + (int)Client.Ins.Experience.CurrentLevelReceivedExp();
+            int exp = Exp();
             for (int i = 0; i < 3; i++) TaskEvent.EventOnCreatPiece.Trigger(830101);
             Assert.True(IslandStart.Shows(() => UI.TaskDoneDialog.Ins != null), "no done dialog");
             UI.TaskDoneDialog.Ins.CloseOnClick();
             Assert.Equal(TaskState.Rewarded, task.State);
-            // 50 coins and 10 exp (which may bring a level and its own coins).
+            // 50 coins and 10 exp (which may bring a level and its own coins); the exp is paid once, when its effect lands.
             Assert.True(IslandStart.Until(() => IslandStart.Coins >= coins + 50), "task 1 coins were never paid");
+            Assert.True(IslandStart.Until(() => Exp() >= exp + 10), "task 1 exp was never paid");
+            StartWorld.Pump(() => false, 60);
+            Assert.Equal(exp + 10, Exp());
             Assert.True(IslandStart.Shows(() => UI.NewTaskDialog.Ins != null), "no new task notice");
             UI.NewTaskDialog.Ins.CloseOnClick();
             Assert.True(IslandStart.Until(() => Row() != null && Row()._taskInfo.Data.ID == 2), "task 2 never listed");
@@ -48,6 +53,7 @@ namespace GameClient.Tests
             IslandStart.Restart();
             // Task 1 stays rewarded; the list goes on from task 2 (which the paid coins may have done already).
             Assert.Equal(TaskState.Rewarded, Client.Ins.Tasks.GetTaskInfo(1).State);
+            Assert.Equal(exp + 10, Exp());
             Assert.True(IslandStart.Until(() => Row() != null && Row()._taskInfo.Data.ID >= 2), "no later task listed after a restart");
         }
 

@@ -241,6 +241,12 @@ namespace GameClient.Tests
         {
             IslandStart.Boot();
             IslandStart.PastTutorial();
+            // At level 2 the build tab's second box level (Shop row 9) is open to a player who never had that box.
+            var exp = Client.Ins.Experience;
+            exp.AddExpFly((int)(exp.NowLevelNeedExp() - exp.CurrentLevelReceivedExp()));
+            Assert.True(IslandStart.Shows(() => LevelUpgradeDialog.Ins != null), "no level-up dialog");
+            LevelUpgradeDialog.Ins.OnClickBack();
+            Assert.True(IslandStart.Until(() => LevelUpgradeDialog.Ins == null), "the level-up dialog stayed");
             UI.MainDialog.Ins.OnBtnShopClick();
             Game.ShopItems Slot(int id) => IslandStart.Rows<Game.ShopItems>(Game.ShopDialog.Ins).FirstOrDefault(i => i.shopItemID == id);
             // With a free piece unclaimed the shop opens on the special tab: the free box goes to the basket once.
@@ -267,9 +273,13 @@ namespace GameClient.Tests
             Slot(830101).ClickBuy();
             Assert.Equal(diamonds - 15, IslandStart.Diamonds);
             Assert.Equal(basket + 4, Client.Ins.MergeForest.BubbleList.Count);
-            // The build tab offers the found wood box's first level for diamonds; a slot's picture describes it.
+            // The build tab offers the found wood box's first level for diamonds, and not the second level, never had;
+            // a slot's picture describes it.
             TouchScreen.Tap(Game.ShopDialog.Ins.transform.Find("mainShop/buildBtn").gameObject);
             Assert.True(IslandStart.Until(() => !TouchScreen.Busy && Slot(840101) != null), "no build tab");
+            StartWorld.Pump(() => false, 30);
+            Assert.Equal("10", Slot(840101).price.text);
+            Assert.Null(Slot(840102));
             TouchScreen.Tap(Slot(840101).spriteName.gameObject);
             Assert.True(IslandStart.Until(() => !TouchScreen.Busy && Game.ShopItemsDesDialog.Ins != null), "no description");
             TouchScreen.Tap(Game.ShopItemsDesDialog.Ins.transform.Find("Main/BtnClose").gameObject);

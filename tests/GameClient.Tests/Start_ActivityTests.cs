@@ -37,7 +37,8 @@ namespace GameClient.Tests
         }
 
         // Job 45: coins bought in the coin shop finish the first beginner task; on its tab the tier's chest is only
-        // previewed while a task is left, the task's claim gives its coins; kept after a restart.
+        // previewed while a task is left, the task's claim gives its coins; three stump chops finish the second, whose
+        // claim lets the chest pay; kept after a restart.
         [Fact]
         public void Job45_BeginnerTasks_TaskDoneAndClaimed()
         {
@@ -66,6 +67,33 @@ namespace GameClient.Tests
             Assert.Equal("1/2", TouchScreen.Find(page + "progressText").GetComponent<UnityEngine.UI.Text>().text);
             Assert.NotNull(TouchScreen.Find(page + "content/newbieTaskLinePre(Clone)#0/btnState/Done"));
 
+            // The trees task's Go leads back to the board (the main screen stays), where three chops count for it: two
+            // stumps by the two workers, then a third stump once they are back (the panel takes no jump for a moment
+            // after a claim).
+            Assert.True(StartWorld.Wait(() => ActivityDialog.Ins.fobidTime <= 0));
+            Start_PacksTests.Tap(page + "content/newbieTaskLinePre(Clone)#1/btnState/Go");
+            Assert.True(StartWorld.Wait(() => ActivityDialog.Ins == null), "Go never closed the panel");
+            Assert.NotNull(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity"));
+            Game.Item first = Start_BoardTests.At(683), second = Start_BoardTests.At(684), third = Start_BoardTests.At(530);
+            Start_BoardTests.Tap(TouchScreen.PathOf(Start_BoardTests.ChopBar(first).NoTime.gameObject));
+            Start_BoardTests.Tap(TouchScreen.PathOf(Start_BoardTests.ChopBar(second).NoTime.gameObject));
+            Assert.True(StartWorld.Wait(() => first.goods.goodsInfo.IsCanGetReward && second.goods.goodsInfo.IsCanGetReward), "the chops never ended");
+            Start_BoardTests.Tap(TouchScreen.PathOf(Start_BoardTests.ChopBar(third).NoTime.gameObject));
+            Assert.True(StartWorld.Wait(() => third.goods.goodsInfo.IsCanGetReward), "the third chop never ended");
+
+            // Its claim gives its diamonds; with the tier's tasks claimed, the chest opens.
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity");
+            Assert.True(StartWorld.Wait(() => ActivityDialog.Ins != null), "the activity panel never showed");
+            Start_PacksTests.Tap(Dialog + "/Tabs/NewbieTask");
+            Assert.Equal("3/3", TouchScreen.Find(page + "content/newbieTaskLinePre(Clone)#1/goalText").GetComponent<UnityEngine.UI.Text>().text);
+            long diamonds = Client.Ins.Player.Diamond;
+            Start_PacksTests.Tap(page + "content/newbieTaskLinePre(Clone)#1/btnState/Claim");
+            Assert.True(StartWorld.Wait(() => Client.Ins.Player.Diamond == diamonds + 5), "the trees task's diamonds never came");
+            Assert.Equal("2/2", TouchScreen.Find(page + "progressText").GetComponent<UnityEngine.UI.Text>().text);
+            coins = Client.Ins.Player.Coin;
+            Start_PacksTests.Tap(page + "rewardIcon");
+            Assert.True(StartWorld.Wait(() => Client.Ins.Tasks.newbieRewardGets[1] && Client.Ins.Player.Coin == coins + 200 && Client.Ins.Player.Diamond == diamonds + 15), "the tier's chest never paid");
+
             string install = System.IO.Path.GetDirectoryName(Application.persistentDataPath);
             Client.Ins.SaveLocalGameData(true);
             StartWorld.Quit();
@@ -75,12 +103,9 @@ namespace GameClient.Tests
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity");
             Assert.True(StartWorld.Wait(() => ActivityDialog.Ins != null), "the activity panel never showed again");
             Start_PacksTests.Tap(Dialog + "/Tabs/NewbieTask");
-            Assert.Equal("1/2", TouchScreen.Find(page + "progressText").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.NotNull(TouchScreen.Find(page + "content/newbieTaskLinePre(Clone)#0/btnState/Done"));
-            // The next task's Go leads back to the board: the main screen stays.
-            Start_PacksTests.Tap(page + "content/newbieTaskLinePre(Clone)#1/btnState/Go");
-            Assert.True(StartWorld.Wait(() => ActivityDialog.Ins == null), "Go never closed the panel");
-            Assert.NotNull(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity"));
+            Assert.Equal("2/2", TouchScreen.Find(page + "progressText").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.NotNull(TouchScreen.Find(page + "content/newbieTaskLinePre(Clone)#1/btnState/Done"));
+            Assert.True(Client.Ins.Tasks.newbieRewardGets[1]);
         }
 
         public void Dispose()

@@ -93,10 +93,20 @@ namespace GameClient.Tests
             Assert.Equal("pellatia", signedIn["type"].AsString());
             Assert.Equal(openId, signedIn["openid"].AsString());
 
-            // After a restart the stored name signs in while the game loads and asks again for the card, over the
-            // loading screen: both go when the game has loaded.
+            // After a restart the stored name signs in while the game loads and asks again for the card once the
+            // loading screen has gone, over the main screen: its feedback page is reached by touch, and its close
+            // leaves the main screen.
             Start_BoardTests.Restart();
             Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<UI.LoadingDialog>() == null), "the loading screen stayed");
+            Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<UI.DalnoNorUI>() != null), "no bind-card prompt");
+            view = UnityEngine.Object.FindObjectOfType<UI.DalnoNorUI>();
+            Assert.True(view.goBindCard.activeSelf);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<UI.LoadingDialog>());
+            tap("FeedBackButton");
+            Assert.True(view.goBindCard.activeSelf);
+            tap("goBindCard/BtnClose");
+            Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<UI.DalnoNorUI>() == null), "the prompt stayed");
+            Assert.NotNull(UI.MainDialog.Ins);
         }
 
         public void Dispose()

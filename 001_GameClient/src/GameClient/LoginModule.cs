@@ -48,10 +48,10 @@ namespace GameClient
                     Client.Ins.Login.LoginData = loginData;
                     cb?.Invoke();
                     // The bind-card prompt appears only after a login that returned data, and only
-                    // when no card is bound.
+                    // when no card is bound; it waits in the dialog queue for the loading screen to end.
                     if (Client.Ins.Login.LoginData != null)
                         if (!DalnoNorLogin.isBindCard)
-                            UI.DalnoNorUI.Show(Client.Ins.Config.PellatiaAppID, null, UI.DalnoNorUIType.BindCard);
+                            Client.Ins.DialogQueue.Enqueue(() => UI.DalnoNorUI.Show(Client.Ins.Config.PellatiaAppID, null, UI.DalnoNorUIType.BindCard), DialogType.First, "BindCard");
                 });
             }
             else

@@ -502,8 +502,8 @@ namespace UI
         {
             CancelInvoke(nameof(RenewLoadingText));
             Resources.UnloadUnusedAssets();
-            // Closes what opened over the loading screen while it loaded (a guide's mask, the account's bind-card
-            // prompt), and then the loading screen itself.
+            // Closes what opened over the loading screen while it loaded (a guide's mask), and then the loading
+            // screen itself.
             UIMod<ModMenu>.Ins.BackTo(uiGroup, true);
             UIMod<ModMenu>.Ins.Back(true);
         }

@@ -106,6 +106,9 @@ namespace GameClient.Tests
             BootPastTutorial();
             GoToIsland();
             PassFirstStory();
+            // The HUD's counters show the player's coins and diamonds.
+            Assert.Equal(Client.Ins.Player.Coin.ToString(), TouchScreen.Find(Menu + "SubisLandMainDialog(Clone)/coins/text_Coin").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal(Client.Ins.Player.Diamond.ToString(), TouchScreen.Find(Menu + "SubisLandMainDialog(Clone)/Dimonds/text_Diamond").GetComponent<UnityEngine.UI.Text>().text);
             var island = Client.Ins.SubIsland;
             var bag = Client.Ins.SubBag;
             int stamina = Client.Ins.SubPlayer.GetStamina(), grass = bag.GetSubitemCount(101), wood = bag.GetSubitemCount(103);
@@ -210,6 +213,7 @@ namespace GameClient.Tests
             Tap(Menu + "SubPhysicalShopDialog(Clone)/Single_BtnBuy");
             Assert.True(StartWorld.Wait(() => Client.Ins.SubPlayer.GetStamina() == stamina + diamonds / 2), "no stamina bought");
             Assert.Equal(diamonds % 2, Client.Ins.Player.Diamond);
+            Assert.Equal((diamonds % 2).ToString(), TouchScreen.Find(Menu + "SubisLandMainDialog(Clone)/Dimonds/text_Diamond").GetComponent<UnityEngine.UI.Text>().text);
 
             Tap(Menu + "SubPhysicalShopDialog(Clone)/Group_Btn_Bg");
             Assert.True(StartWorld.Wait(() => DiamondShopDialog.Ins != null), "no diamond shop");
@@ -477,6 +481,14 @@ namespace GameClient.Tests
             }
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)") == null), "the new tasks never flew to the list");
             Assert.True(StartWorld.Wait(() => TouchScreen.Find("Npc500001(Clone)/bubbleManager/Satisfy") != null), "no NPC asking");
+            // Task 3's goal, "Reach the place": its go button closes the detail and centres the view on the place.
+            var reach = Array.Find(UnityEngine.Object.FindObjectsOfType<SubItemTaskUI>(), cell => cell.imgHead.sprite.name == "icon_11");
+            Tap(TouchScreen.PathOf(reach.gameObject));
+            Assert.True(StartWorld.Wait(() => SubTaskDialog.Ins != null), "no task detail");
+            StartWorld.Pump(() => false, 60);
+            Assert.Contains("Reach the place", TouchScreen.Describe(SubTaskDialog.Ins.gameObject));
+            Tap(Menu + "SubTaskDialog(Clone)/Content/Bottom/ItemTarget/Content/Right/Goto");
+            Assert.True(StartWorld.Wait(() => SubTaskDialog.Ins == null && TouchScreen.Describe(GameObject.Find("SubIslandCamera")).Contains("camera at (3, 4)")), "the go button never showed the place");
 
             Tap("Npc500001(Clone)/bubbleManager/Satisfy");
             const string dialog = Menu + "BuildSatisfyDialog(Clone)/";

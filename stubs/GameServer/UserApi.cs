@@ -15,11 +15,13 @@ namespace GameServer
             Api.On("User.superLogin", c => Login(c));
             Api.On("User.Reconnect", c => Reply.Ok(LoginInfo(c.Me, false)));
             Api.On("User.Logout", Logout);
-            Api.On("User.logout", Logout);
+            // The callers' meaning: User.logout is the deletion behind the six-digit code (LogoutDialog), User.deleteGameData
+            // the sign-out of a bound account (SignOutDialog), which keeps the account and its binds.
+            Api.On("User.logout", DeletePlayer);
             Api.On("User.getServerTime", c => Reply.Ok(Rules.Now));
             Api.On("User.bindAccount", BindAccount);
             Api.On("User.confirmBindAccount", ConfirmBind);
-            Api.On("User.deleteGameData", DeletePlayer);
+            Api.On("User.deleteGameData", Logout);
             Api.On("User.changeAvatar", c =>
             {
                 if (c["avatar"] != null) c.Me.Avatar = c["avatar"].DeepClone();

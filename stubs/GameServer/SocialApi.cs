@@ -261,7 +261,7 @@ namespace GameServer
 
         /// <summary>
         /// The two other players of the world, made once: Mia (level 12, a level-2 home, master of the guild
-        /// "Maple Lodge" that takes requests, with her own request for wheat and a chat line) and Leo (level 8, in
+        /// "Maple Lodge" that takes requests, with her own request for wheat and a chat line) and Leo (level 8, a level-1 home, in
         /// no guild). Each new player finds their friend requests, a like from Mia, an invitation to Mia's
         /// guild and three mails (a gift from the game, a note from Mia, points and wheat from Leo).
         /// </summary>
@@ -269,6 +269,8 @@ namespace GameServer
         {
             var mia = Neighbour("Mia", 12, 2, 12);
             var leo = Neighbour("Leo", 8, 3, 13);
+            // His home as his client's upload would leave it (a visit reads it), his cake on its terrace.
+            if (!PbMap.Load(leo.Id, "HomeData").Entries.ContainsKey("Home")) Store.WriteBlob(leo.Id, "HomeData", TerraceHome(1));
             if (mia.GuildId == 0)
             {
                 var g = new Guild { Id = Store.S.NextGuildId++, Name = "Maple Lodge", Declaration = "Neighbours welcome", Icon = 1, Background = 1, Country = mia.Flag, Type = 2, Creator = mia.Id };

@@ -9,7 +9,8 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>75 Settings: the music switch stops the music, and a restart keeps it off.</summary>
+    /// <summary>75 Settings: the music switch stops the music, and a restart keeps it off; a bound account's sign-out
+    /// comes back to the same account, kept on the server with its binds; "delete your save" with its code deletes it.</summary>
     public class Start_SettingsTests : IDisposable
     {
         [Fact]
@@ -27,11 +28,51 @@ namespace GameClient.Tests
             Assert.False(Client.Ins.Game.SwitchBGMusic);
             Assert.False(UI.AudioManager.Ins.MusicPlayer.Source.isPlaying);
 
+            // The account bound on the server (set-up: the device has no store account to bind by touch).
+            long id = Client.Ins.Player.ID;
+            lock (GameServer.Store.Lock)
+            {
+                GameServer.Store.Get((int)id).Binds.Add(new System.Text.Json.Nodes.JsonObject { ["type"] = "Google", ["UID"] = "g-75" });
+                GameServer.Store.S.Logins["Google:g-75"] = (int)id;
+            }
+
             string install = Path.GetDirectoryName(Application.persistentDataPath);
             StartWorld.Quit();
             StartWorld.Boot(install);
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
             Assert.False(Client.Ins.Game.SwitchBGMusic);
+
+            // Sign out of the bound account, by touch: the game starts again on the same account, kept with its binds.
+            Client before = Client.Ins;
+            Func<GameObject, bool> tap = go => { TouchScreen.Tap(go); return StartWorld.Wait(() => !TouchScreen.Busy); };
+            Assert.True(tap(UI.MainDialog.Ins.transform.Find("TopRight/BtnSetting").gameObject));
+            Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<SettingDialog>() != null), "no settings");
+            Assert.True(tap(UnityEngine.Object.FindObjectOfType<SettingDialog>().Btn_Out_Login));
+            Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<SignOutDialog>() != null), "no sign-out");
+            Assert.True(tap(UnityEngine.Object.FindObjectOfType<SignOutDialog>().transform.Find("Main/BtnConfirm").gameObject));
+            Assert.True(StartWorld.Wait(() => Client.Ins != null && Client.Ins != before && UI.MainDialog.Ins != null), "the game never came back");
+            Assert.Equal(id, Client.Ins.Player.ID);
+            Assert.True(Client.Ins.Player.Me.CheckBind());
+            lock (GameServer.Store.Lock) Assert.Equal((int)id, GameServer.Store.S.Logins["Google:g-75"]);
+
+            // Delete the save with the code the dialog shows: the game starts again as a new player; the account and
+            // its binds are gone from the server.
+            before = Client.Ins;
+            Assert.True(tap(UI.MainDialog.Ins.transform.Find("TopRight/BtnSetting").gameObject));
+            Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<SettingDialog>() != null), "no settings");
+            Assert.True(tap(UnityEngine.Object.FindObjectOfType<SettingDialog>().Btn_Logout));
+            Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<LogoutDialog>() != null), "no deletion");
+            var deletion = UnityEngine.Object.FindObjectOfType<LogoutDialog>();
+            TouchScreen.Type(deletion.Input_Password, System.Text.RegularExpressions.Regex.Match(deletion.Txt_Password_Tip.text, @"\d{6}").Value);
+            Assert.True(tap(deletion.transform.Find("Main/BtnConfirm").gameObject));
+            Assert.True(StartWorld.Wait(() => Client.Ins != null && Client.Ins != before && UI.MainDialog.Ins != null), "the game never came back");
+            Assert.NotEqual(id, Client.Ins.Player.ID);
+            Assert.False(Client.Ins.Player.Me.CheckBind());
+            lock (GameServer.Store.Lock)
+            {
+                Assert.Null(GameServer.Store.Get((int)id));
+                Assert.False(GameServer.Store.S.Logins.ContainsKey("Google:g-75"));
+            }
         }
 
         public void Dispose()

@@ -297,6 +297,12 @@ namespace GameClient.Tests
             StartWorld.Click(card.OnClickGuildInvite);
             StartWorld.Click(Social.Shows<CommonConfirmDialog>().OnClickConfirm);
             Social.Until(() => card.ObjGuildInviteGrey.activeSelf, "Leo was never invited");
+            // His home, from his card: his level and his cake on the terrace.
+            StartWorld.Click(card.OnClickGoHome);
+            Social.Until(() => Client.Ins.Home.Vo.isNoMyHome && Client.Ins.Home.Vo.CurHomeUserID != mia && HomeMainBoard.Ins != null && HomeMainBoard.Ins.gameObject.activeInHierarchy, "Leo's home never showed");
+            Assert.Equal("LV.1", HomeMainBoard.Ins.FriendHome_Txt_Level.text);
+            StartWorld.Click(HomeMainBoard.Ins.OnBtnBackToSelfHomeClick);
+            Social.Until(() => !Client.Ins.Home.Vo.isNoMyHome && HomeMainBoard.Ins != null && HomeMainBoard.Ins.gameObject.activeInHierarchy, "never back home");
 
             lock (GameServer.Store.Lock)
             {
@@ -338,6 +344,9 @@ namespace GameClient.Tests
             StartWorld.Click(Item(dialog.TransAvatarContent, 900003).OnClick);
             Assert.Equal(LocalizedUtil.T("AvatarTip_900003"), global::CommonTip.Ins.Content.text.Trim());
             Assert.Equal(before, me.Avatar.OptInt());
+            // A reward avatar added later says what the other reward avatars say, not its raw key.
+            StartWorld.Click(Item(dialog.TransAvatarContent, 900015).OnClick);
+            Assert.Equal(LocalizedUtil.T("AvatarTip_900014"), global::CommonTip.Ins.Content.text.Trim());
             // Each choice sends the whole set as the client holds it: one at a time, as a player taps.
             StartWorld.Click(Item(dialog.TransAvatarContent, 900002).OnClick);
             Social.Until(() => me.Avatar.OptInt() == 900002, "no new avatar");
@@ -489,6 +498,17 @@ namespace GameClient.Tests
             var members = Social.Cells<GuildMemberItem>(info.memberScroller);
             Assert.Equal(new[] { "Mia" }, members.Where(m => !m.kickBtn.gameObject.activeSelf && m.userItem.userName.text != Client.Ins.Player.Me.Name).Select(m => m.userItem.userName.text));
             Assert.DoesNotContain(members, m => m.kickBtn.gameObject.activeSelf);
+
+            // The help page: the speed-up button with nothing to ask for says so in its bubble; a tap on the background
+            // takes the bubble away, its text with it. The help page reloads at most every 15 s of play.
+            StartWorld.Pump(() => Time.realtimeSinceStartup > 16, 900);
+            StartWorld.Click(() => dialog.SelectDialog(1));
+            StartWorld.Click(dialog.OnClickSpeed);
+            Social.Until(() => dialog.speedBubble.transform.localScale == Vector3.one, "no bubble");
+            Assert.Equal(LocalizedUtil.T("UI_GUILDJOINEDDIALOG_ONCLICKCROP_1"), dialog.speedBubbleText.text);
+            StartWorld.Click(dialog.OnClickBackGround);
+            Social.Until(() => dialog.speedBubbleText.transform.lossyScale == Vector3.zero, "the bubble's text stayed");
+            StartWorld.Click(() => dialog.SelectDialog(0));
             StartWorld.Click(() => info.SelectDialog(0));
             // The info page asks for the guild again (GuildJoinedDialogInfoShow.RefreshInfoDialog); an answer that came
             // after the leave's would bring the guild back: the player reads the page first.
@@ -716,6 +736,14 @@ namespace GameClient.Tests
             Client.Ins.Mail.GetMailInfo(r => ok = r);
             Social.Until(() => ok == true, "no mail list after the restart");
             Assert.Equal("Hello neighbour", Client.Ins.Mail[Assert.Single(Client.Ins.Mail.GetMailIds())].Title);
+
+            // The last mail read and deleted from its own view: the empty state shows, and the list with it goes.
+            StartWorld.Click(Social.Cells<ItemMail>(dialog.MailScroll)[0].OnClickSelf);
+            Social.Until(() => dialog.MailUI.TxtTitle.text == "Hello neighbour" && dialog.MailUI.BtnDelete.activeSelf, "the last mail never opened");
+            StartWorld.Click(dialog.MailUI.OnBtnDelete);
+            Social.Until(() => dialog.ObjOff.activeSelf, "the empty state never showed");
+            Assert.False(dialog.MailScroll.gameObject.activeInHierarchy);
+            Assert.Empty(Social.Me.Mails);
         }
 
         public void Dispose()

@@ -364,7 +364,7 @@ namespace GameClient.Tests
             Assert.Null(Client.Ins.SubIsland.GetActiveObstacleInfo("rock1"));
         }
 
-        // Job 68: the side task's end opens fishing (story 210); the rock on the fishing spot cleared, the bubble shows;
+        // Job 68: the tree's wood opens fishing (story 210); the rock on the fishing spot cleared, the bubble shows;
         // the first tap gives the instructions, read to the last page; the next goes fishing. Casting with no bait chosen
         // is refused; a worm chosen on the wheel, the cast spends it and the stamina; the float kept in the safe zone
         // lands a fish; a second cast lands another. Kept after a restart.
@@ -628,13 +628,10 @@ namespace GameClient.Tests
             CloseNewTask("the story opened no task");
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)") == null), "the new task never flew to the list");
 
-            // Task 1 done (the other bush, the tree), its reward taken: story 2's talks end with chat 11043, which
-            // starts guide 2 on the broken hut: a tap on the guide opens its repair, a second repairs it.
-            Clear("bush2");
+            // The player chops the tree at once: its wood (the hut's last material) runs story 210, whose talk (chat
+            // 11043) starts guide 2 on the hut, still broken: a tap on the guide opens its repair, a second repairs it.
             Clear("tree1");
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null), "no reward dialog");
-            StartWorld.Pump(() => false, 30);
-            Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
+            Assert.Equal(2001, island.GetObstacleInfo("hut1").Data.ID);
             TalkThrough();
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide) != null), "no guide 2");
             Assert.Equal(2, Client.Ins.SubGuide.inProcessingGuideId);
@@ -677,6 +674,9 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => island.GetObstacleInfo("fire2").Data.ID == 3001 && Client.Ins.SubGuide.inProcessingGuideId == 0), "guide 4 never ended");
             Assert.True(Client.Ins.SubGuide[4].HasDone);
             Assert.Equal(TaskState.Completed, Client.Ins.SubTask.GetTaskInfo(102).State);
+            // Task 1 (its second bush was guide 3's) is done too: its reward taken, story 2's talk.
+            TakeReward("task 1");
+            TalkThrough();
 
             // Task 102's reward taken, story 8 gives task 103 (charcoal), whose notice closed starts guide 5 at the new
             // bonfire: its workshop, grass dragged onto a slot, the first made finished free, a second one queued.
@@ -872,6 +872,8 @@ namespace GameClient.Tests
             Clear("bush1");
             Clear("bush2");
             Clear("tree1");
+            // The tree's wood runs story 210 (its talk, then fishing opens).
+            TalkThrough();
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "TaskRewardDialog(Clone)/btnClose") != null), "no reward dialog");
             StartWorld.Pump(() => false, 30);
             Tap(Menu + "TaskRewardDialog(Clone)/btnClose");

@@ -68,7 +68,20 @@ namespace GameClient.Tests
             LandmarkStart.Tap(TouchScreen.Find(Board + "BtnInfo"), () => TouchScreen.Find(Help + "/content/BtnOK") != null, "no help");
             LandmarkStart.Tap(TouchScreen.Find(Help + "/content/BtnOK"), () => TouchScreen.Find(Help) == null, "the help stayed");
             LandmarkStart.Tap(TouchScreen.Find(Board + "BtnClose"), () => UI.TerrainBuildingUpgradeBoard.Ins == null && !InputManager.Ins.IsTouchOnUI && SmoothFollow.Ins.IsCanMove, "the board stayed");
-            LandmarkStart.Rebuild();
+            // Opened again, its add takes Pinocchio off the board; the gray add then opens his row of the book (his token,
+            // himself, the landmark), the arrow on him; a tap on it hides it, and the board's rebuild button rebuilds.
+            LandmarkStart.Tap(TerrainBuildingManager.Ins.GetTerrainBuilding(1).gameObject, () => TouchScreen.Find(Board + "obj_BtnAdd") != null, "no add");
+            LandmarkStart.Tap(TouchScreen.Find(Board + "obj_BtnAdd"), () => LandmarkStart.Info.RawMaterialNum == 1 && TouchScreen.Find(Board + "obj_BtnAddGray") != null, "Pinocchio never went in");
+            Assert.Null(GameManager.Ins.AllGridItems[889].gridInfo.CurrentItem);
+            Assert.Equal("1/1", UI.TerrainBuildingUpgradeBoard.Ins.txt_RawMaterialNum.text);
+            LandmarkStart.Tap(TouchScreen.Find(Board + "obj_BtnAddGray"), () => TouchScreen.Find(Board + "content_Map/SmallMapBottom/SmallMapLayout") != null, "the gray add opened no book");
+            var entries = IslandStart.Rows<UI.SmallMapItem>(UI.TerrainBuildingUpgradeBoard.Ins);
+            Assert.Equal(new[] { "PinocchioToken_1", "Pinocchio_1", "icon_1" }, entries.Select(e => e.imgItem.sprite.name));
+            Assert.Same(entries[1].transform, UI.TerrainBuildingUpgradeBoard.Ins.obj_SmallMapArrow.transform.parent);
+            Assert.True(StartWorld.Wait(() => UI.TerrainBuildingUpgradeBoard.Ins.obj_SmallMapBottom.localScale == Vector3.one), "the book never opened");
+            LandmarkStart.Tap(TouchScreen.Find(Board + "content_Map"), () => !UI.TerrainBuildingUpgradeBoard.Ins.content_Map.activeSelf, "the book stayed");
+            LandmarkStart.Tap(TouchScreen.Find(Board + "obj_BtnRebuild"), () => UI.TerrainBuildingUpgradeSuccessDialog.Ins != null, "the rebuild never showed its success");
+            Assert.True(StartWorld.Wait(() => LandmarkStart.Info.BuildingState == TerrainBuildingState.HaveNPC), "the landmark was never rebuilt");
             Assert.Contains(1, Client.Ins.Order.UnlockOrderID);
             Assert.Contains(Client.Ins.Order.OrderQueue, c => c.CharacterID == 890101);
             // The landmark now asks for its first star's wood.
@@ -107,6 +120,8 @@ namespace GameClient.Tests
             var cook = Client.Ins.Order.OrderQueue.Single(c => c.CharacterID == 890101);
             Assert.Equal(1, cook.OrderID);
             Assert.Equal(OrderCharacterState.Ready, cook.OrderState);
+            // His head on the page's scroller.
+            Assert.Equal("Head_Pinocchio", UI.OrderDialog.Ins.scrollerItem.Single().img_HeadIcon.sprite.name);
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Page + "RawMaterialItemList/txt_TotalNum") != null), "no ingredient shown");
             Assert.Equal("/1", Text(Page + "RawMaterialItemList/txt_TotalNum"));
             Assert.Equal("0", Text(Page + "RawMaterialItemList/txt_NeedNumRed"));
@@ -116,6 +131,11 @@ namespace GameClient.Tests
             LandmarkStart.Tap(TouchScreen.Find(Foods + "/content/BtnClose"), () => TouchScreen.Find(Foods) == null, "the ingredients' list stayed");
             LandmarkStart.Tap(TouchScreen.Find(Page + "trans_BtnHandbook"), () => TouchScreen.Find(Book + "/content/BtnClose") != null, "no handbook");
             Assert.Equal(4, IslandStart.Rows<UI.OrderHandbookItem>(UI.OrderHandbookDialog.Ins).Length);
+            // His column lit; the Mermaid's and the third character's, whose landmarks are not rebuilt, gray.
+            var columns = UI.OrderHandbookDialog.Ins.OrderHandbookCharacterArr;
+            Assert.Equal(new[] { 890101, 890201 }, columns.Take(2).Select(c => c.CharacterID));
+            Assert.True(columns[0].objLight[0].activeSelf && !columns[0].objGray[0].activeSelf);
+            Assert.All(columns.Skip(1), c => Assert.True(c.objGray[0].activeSelf && !c.objLight[0].activeSelf));
             LandmarkStart.Tap(TouchScreen.Find(Book + "/content/BtnClose"), () => TouchScreen.Find(Book) == null, "the handbook stayed");
 
             // Making it without the candy offers to buy it.

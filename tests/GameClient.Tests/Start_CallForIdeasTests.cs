@@ -133,6 +133,11 @@ namespace GameClient.Tests
             Tap(Shown(Design + "obj_SubmitGray"));
             Assert.Equal("Change something in the room before you hand it in.", Tip().Trim());
             Assert.Null(UnityEngine.Object.FindObjectOfType<HomeCallForIdeasScoreBoard>());
+            // Closing asks whether to leave without handing it in; cancel stays on the design.
+            const string Exit = "Canvas/GameArea/SafeArea/Menu/Group/HomeSDExitDialog(Clone)";
+            Tap(Shown(Design + "Btn_Close"));
+            Tap(Shown(Exit + "/content/BtnCancel"));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Exit) == null), "the question never closed");
             // The wall's page (the second label shown): room 2's wall (10007) in place of the default one.
             Tap(Shown(Design + "SecondLabelArr#1"));
             ChangeAPiece(Design);

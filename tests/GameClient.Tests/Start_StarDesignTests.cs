@@ -44,6 +44,12 @@ namespace GameClient.Tests
             Tap(Shown(Main + "btn_startDes"));
             Assert.True(StartWorld.Wait(() => HomeStarDecorateBoard.Ins != null), "no design board\n" + TouchScreen.Describe(GameObject.Find("Canvas")));
             const string Design = "Canvas/GameArea/SafeArea/Menu/Group/HomeStarDecorateBoard(Clone)/";
+            // Closed without handing it in: the question's confirm leaves for home and the contest's page.
+            const string Exit = "Canvas/GameArea/SafeArea/Menu/Group/HomeSDExitDialog(Clone)/content/";
+            Tap(Shown(Design + "Btn_Close"));
+            Tap(Shown(Exit + "BtnConfirm"));
+            Tap(Shown(Main + "btn_startDes"));
+            Assert.True(StartWorld.Wait(() => HomeStarDecorateBoard.Ins != null), "no design board again");
             Tap(Shown(Design + "obj_SubmitGray"));
             Assert.Equal("Change something in the room before you hand it in.", Tip().Trim());
             // The wall's page (the second label shown): the other room's wall in place of this one's.

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using GameClient;
 using Game;
 using UI;
@@ -119,6 +120,8 @@ namespace GameClient.Tests
             RestoreRooms();
             var ideas = Client.Ins.HomeCallForIdeas;
             Assert.True(ideas.isUnLock);
+            // A rug the player got before (as the shop gives it).
+            Client.Ins.Home.AddOneTrim(1100001);
             int coins = Client.Ins.Player.Coin, diamonds = Client.Ins.Player.Diamond, points = Client.Ins.Home.Vo.ExchangePoint;
             Tap(Shown(Board + "goCallForIdeas"));
             // Level 3 is not reached yet: a tip, no panel.
@@ -141,11 +144,21 @@ namespace GameClient.Tests
             // The wall's page (the second label shown): room 2's wall (10007) in place of the default one.
             Tap(Shown(Design + "SecondLabelArr#1"));
             ChangeAPiece(Design);
+            // The floor trims' tab: the rug goes out on the room's floor, is dragged across it and confirmed.
+            Tap(Shown(Design + "FirstTabArr#2"));
+            Tap(Shown(Design + "OSA_TrimScroller").GetComponentInChildren<CallForIdeasTrimItemCell>().gameObject);
+            TrimFloor rug = null;
+            Assert.True(StartWorld.Wait(() => (rug = UnityEngine.Object.FindObjectsOfType<TrimFloor>().FirstOrDefault(t => t.EditorButtons.gameObject.activeInHierarchy)) != null), "no rug to place");
+            TouchScreen.Drag(rug.gameObject, rug.curWall.transform.Find("transY1").gameObject);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
+            Tap(rug.EditorButtons.btnComfirm);
+            Assert.True(StartWorld.Wait(() => !rug.EditorButtons.gameObject.activeInHierarchy), "the rug was not placed");
+            Tap(Shown(Design + "FirstTabArr#0"));
             Tap(Shown(Design + "obj_Submit"));
             const string Score = "Canvas/GameArea/SafeArea/Menu/Group/HomeCallForIdeasScoreBoard(Clone)/";
-            // Base 40, style +1 (a loved style), the wished floor +4, prosperity x1.5: 112 of 30, three stars.
+            // Base 40, style +1 (a loved style), the wished floor +4, prosperity x1.5: 112; the rug brings it to 132 of 30, three stars.
             Shown(Score + "ObjBtns/BtnHome");
-            Assert.Equal("112", Shown(Score + "TxtTotalScore").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("132", Shown(Score + "TxtTotalScore").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal(5, Shown(Score + "rewardScroller/Content").transform.childCount);
             Assert.Equal(3, ideas.GetLevelInfo(1).StarNum);
             Assert.Equal(2, ideas.CurLevel);

@@ -1,7 +1,7 @@
 // Stand-in for the player's hands and eyes on the device (the host's part, not rebuilt): the start's commands,
 // one a line, each run between two frames: `screen [PATH]`, `tap PATH`, `hold PATH` (the finger stays down),
-// `lift`, `drag PATH PATH`, `type PATH TEXT`, `wait N`, `quit`. The touches and the screen are the engine
-// stand-in's (UnityEngine/Core/TouchScreen.cs).
+// `lift`, `drag PATH PATH` (or `drag PATH F`: along the object, e.g. a slider, to F of its width), `type PATH TEXT`,
+// `wait N`, `quit`. The touches and the screen are the engine stand-in's (UnityEngine/Core/TouchScreen.cs).
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,7 +10,7 @@ namespace Start
 {
     public static class Commands
     {
-        const string Usage = "commands: screen [PATH], tap PATH, hold PATH, lift, drag PATH PATH, type PATH TEXT, wait N, quit";
+        const string Usage = "commands: screen [PATH], tap PATH, hold PATH, lift, drag PATH PATH, drag PATH F, type PATH TEXT, wait N, quit";
 
         /// <summary>Runs one command, writing what it shows; returns the frames to run before the next command.</summary>
         public static int Run(string line, TextWriter output)
@@ -44,6 +44,15 @@ namespace Start
                         go = TouchScreen.Find(rest.Substring(0, i));
                         other = go != null ? TouchScreen.Find(rest.Substring(i + 1)) : null;
                         if (other != null) { TouchScreen.Drag(go, other); return 0; }
+                    }
+                    // "drag PATH F": along the object to the point F of its width (0 its left end, 1 its right).
+                    int last = rest.LastIndexOf(' ');
+                    float along;
+                    if (last > 0 && float.TryParse(rest.Substring(last + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out along)
+                        && (go = TouchScreen.Find(rest.Substring(0, last))) != null && go.transform is RectTransform)
+                    {
+                        TouchScreen.Drag(go, along);
+                        return 0;
                     }
                     output.WriteLine("no two active objects in: " + rest);
                     return 0;

@@ -282,7 +282,7 @@ namespace GameClient.Tests
             Assert.Equal(points - 2, Client.Ins.Home.Vo.ExchangePoint);
         }
 
-        // Job 29: photo mode (the board's photo button): the shot is a blank image of the screen's size, kept
+        // Job 29: photo mode (the board's photo button): the zoom slider dragged zooms the camera; the shot is a blank image of the screen's size, kept
         // while the board is open; the save hands it to the device's album (the data folder's Photos); closing
         // drops the shot's file and brings the board back.
         [Fact]
@@ -292,6 +292,11 @@ namespace GameClient.Tests
             Tap(Board("btnPhoto"));
             Assert.True(StartWorld.Wait(() => HomePhotoBoard.Ins != null));
             var board = HomePhotoBoard.Ins;
+            // The zoom slider dragged to 0.3 of its length zooms the camera there.
+            TouchScreen.Drag(board.Slider_CameraSize.gameObject, 0.3f);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy));
+            Assert.Equal(0.3f, board.Slider_CameraSize.value, 3);
+            Assert.Equal(0.3f, CameraManager.Ins.GetPhotoCameraSizeRatio(), 3);
             Tap(board.transform.Find("Content_Photo/BtnPhoto").gameObject);
             Assert.True(board.Content_Save.activeSelf);
             string shot = System.IO.Directory.GetFiles(Application.persistentDataPath, "MergeForest*.png").Single();

@@ -1,6 +1,6 @@
 // Stand-in for the device's touch screen and keyboard (the Unity player's part, not rebuilt): the host hands it
-// a player's finger and typing - tap an object, hold a finger on one and lift it, drag one object onto another,
-// type into a field - and it plays them over the next frames as Unity delivers them: Input's pointer (position,
+// a player's finger and typing - tap an object, hold a finger on one and lift it, drag one object onto another
+// (or along itself, as along a slider), type into a field - and it plays them over the next frames as Unity delivers them: Input's pointer (position,
 // button down/held/up), the event system's pointer events to the first handler up from the touched object, and
 // EasyTouch's gestures with the touched object picked. A world object is touched at its screen point through the
 // main camera, a UI object at its rect's centre. Describe() tells what the screen shows: the active objects by
@@ -97,7 +97,17 @@ namespace UnityEngine
         /// EasyTouch's drag start and drag, the other's pointer enter), release there (end drag, its pointer exit,
         /// drag end, touch up). The finger aims at where the other is on the screen now, as the view may scroll
         /// under it.</summary>
-        public static void Drag(GameObject from, GameObject to)
+        public static void Drag(GameObject from, GameObject to) { Drag(from, () => ScreenPoint(to), to); }
+
+        /// <summary>A drag from a UI object to the point that far along its own rect (0 its left end, 1 its right, at
+        /// its middle height), e.g. a slider's handle moved along it.</summary>
+        public static void Drag(GameObject from, float along)
+        {
+            var rect = (RectTransform)from.transform;
+            Drag(from, () => RectTransformUtility.WorldToScreenPoint(CanvasCamera(from), rect.TransformPoint(new Vector2(Mathf.Lerp(rect.rect.xMin, rect.rect.xMax, along), rect.rect.center.y))), from);
+        }
+
+        static void Drag(GameObject from, Func<Vector2> point, GameObject to)
         {
             Vector2 start = Vector2.zero;
             PointerEventData data = null;
@@ -115,7 +125,7 @@ namespace UnityEngine
                 int step = i;
                 s_Steps.Enqueue(() =>
                 {
-                    Vector2 before = Input.mousePosition, now = Vector2.Lerp(start, ScreenPoint(to), (float)step / DragFrames);
+                    Vector2 before = Input.mousePosition, now = Vector2.Lerp(start, point(), (float)step / DragFrames);
                     Input.mousePosition = now;
                     data.position = now;
                     data.delta = now - before;

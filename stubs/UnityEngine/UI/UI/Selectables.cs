@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.UI controls (uGUI package, not rebuilt): Selectable, Button, Toggle,
 // ToggleGroup, Slider, InputField, ScrollRect. They hold their state; a click on a Button runs onClick's listeners,
-// and Toggle/Slider/InputField/ScrollRect fire their events when their value changes. The host's touches and typing
+// a press or drag on a Slider sets its value from the pointer's place along it, and Toggle/Slider/InputField/ScrollRect
+// fire their events when their value changes. The host's touches and typing
 // reach them through the event system (UnityEngine/Core/TouchScreen.cs).
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -113,7 +114,9 @@ namespace UnityEngine.UI
         public bool AnyTogglesOn() { return m_Toggles.Find(t => t.isOn) != null; }
     }
 
-    public class Slider : Selectable
+    /// <summary>As in Unity, a press or drag on an interactable slider selects it and sets its value from where the
+    /// pointer is along its fill area (the fill's parent, else the slider), left to right.</summary>
+    public class Slider : Selectable, IPointerDownHandler, IInitializePotentialDragHandler, IDragHandler
     {
         public class SliderEvent : UnityEvent<float> { }
 
@@ -133,6 +136,29 @@ namespace UnityEngine.UI
             if (m_Value == v) return;
             m_Value = v;
             if (sendCallback) m_OnValueChanged.Invoke(v);
+        }
+
+        void UpdateDrag(PointerEventData eventData)
+        {
+            RectTransform area = fillRect != null ? fillRect.parent as RectTransform : null;
+            if (area == null) area = transform as RectTransform;
+            Vector2 local;
+            if (area == null || area.rect.width <= 0f || !RectTransformUtility.ScreenPointToLocalPointInRectangle(area, eventData.position, eventData.pressEventCamera, out local)) return;
+            value = Mathf.Lerp(m_MinValue, m_MaxValue, Mathf.Clamp01((local.x - area.rect.xMin) / area.rect.width));
+        }
+
+        public virtual void OnPointerDown(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
+            UpdateDrag(eventData);
+        }
+
+        public virtual void OnInitializePotentialDrag(PointerEventData eventData) { }
+
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (IsActive() && IsInteractable()) UpdateDrag(eventData);
         }
     }
 

@@ -104,11 +104,17 @@ namespace GameClient
             // tasks.
             TaskEvent.EventOnTaskCompleteShow.Remove(OnTaskCompleteShow);
             TaskEvent.EventOnTaskCompleteShow.Register(OnTaskCompleteShow);
+            TaskEvent.EventOnMerge2.Remove(OnMerge);
+            TaskEvent.EventOnMerge2.Register(OnMerge);
+            TaskEvent.EventOnMergeFive2.Remove(OnMerge);
+            TaskEvent.EventOnMergeFive2.Register(OnMerge);
         }
 
         public void Destroy()
         {
             TaskEvent.EventOnTaskCompleteShow.Remove(OnTaskCompleteShow);
+            TaskEvent.EventOnMerge2.Remove(OnMerge);
+            TaskEvent.EventOnMergeFive2.Remove(OnMerge);
             foreach (var info in AllInfos())
             {
                 info.Disable();
@@ -734,6 +740,22 @@ namespace GameClient
                 }
             }
             MarkDirty();
+        }
+
+        /// <summary>
+        /// The board reports a merge (EventOnMerge2) and a merge of five or more (EventOnMergeFive2) by the
+        /// merged piece; the merge checkers count one merge (args[1]) under each doing task's parameter, as
+        /// the other task events are raised, and then under the piece.
+        /// </summary>
+        private void OnMerge(ClientEvent e, object[] args)
+        {
+            bool five = e == TaskEvent.EventOnMergeFive2;
+            var merge = five ? TaskEvent.EventOnMergeFive : TaskEvent.EventOnMerge;
+            foreach (int param in GetDoingTaskAnyParam(five ? TaskType.MergeFive : TaskType.Merge))
+            {
+                merge.Trigger(param, 1);
+            }
+            merge.Trigger(args[0], 1);
         }
 
         private TaskInfo CreateInfo(TaskInfo info)

@@ -38,7 +38,7 @@ namespace GameClient.Tests
 
         // Job 45: coins bought in the coin shop finish the first beginner task; on its tab the tier's chest is only
         // previewed while a task is left, the task's claim gives its coins; three stump chops finish the second, whose
-        // claim lets the chest pay; kept after a restart.
+        // claim lets the chest pay; kept after a restart, where a five-piece merge counts for tier 2.
         [Fact]
         public void Job45_BeginnerTasks_TaskDoneAndClaimed()
         {
@@ -100,6 +100,9 @@ namespace GameClient.Tests
             StartWorld.Boot(install);
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
             Start_PacksTests.EndGuides();
+            // Five logs dragged together on the board count for tier 2's "Merge five pieces 5 times".
+            Start_BoardTests.Drag(586, 636);
+            Assert.True(StartWorld.Wait(() => Client.Ins.Tasks.GetNewbieTaskInfosByLevel()[2][1].complete == 1), "the five-piece merge never counted");
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity");
             Assert.True(StartWorld.Wait(() => ActivityDialog.Ins != null), "the activity panel never showed again");
             Start_PacksTests.Tap(Dialog + "/Tabs/NewbieTask");

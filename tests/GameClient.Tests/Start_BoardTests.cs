@@ -44,7 +44,7 @@ namespace GameClient.Tests
         }
 
         /// <summary>The player's drag of the piece on one cell to another cell, played until the piece has settled.</summary>
-        static void Drag(int from, int to)
+        internal static void Drag(int from, int to)
         {
             TouchScreen.Drag(At(from).gameObject, GameManager.Ins.AllGridItems[to].gameObject);
             Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && !GameManager.Ins.IsDraggingItem()));

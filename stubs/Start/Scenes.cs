@@ -122,7 +122,7 @@ namespace Start
                 // The landmark buildings (IDs 1 to 4 as the TerrainBuilding rows, at their rows' MapGridID cells) and the
                 // story's special building right of the first guide's cells, on layers the dragged piece's raycast tests.
                 var buildings = Spawn("Scenes/TileScene/TerrainBuildingManager", null).GetComponent<Game.TerrainBuildingManager>();
-                int[] buildingCells = { 788, 988, 638, 640 };
+                int[] buildingCells = { 984, 988, 638, 640 };
                 for (int i = 0; i < buildings.TerrainBuildingArr.Length; i++)
                 {
                     buildings.TerrainBuildingArr[i].BuildingID = i + 1;

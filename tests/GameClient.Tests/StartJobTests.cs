@@ -314,6 +314,10 @@ namespace GameClient.Tests
             TaskDone();
             CloseNotice();
             Assert.True(StartWorld.Wait(() => guide.Step == 30 && Client.Ins.Guide.canClickKey), "no arrow on the key\n" + TouchScreen.Describe());
+            // The player waits for the screen to settle: the key's arrow stays, no other guide starts meanwhile.
+            StartWorld.Pump(() => false, 150);
+            Assert.True(guide.Step == 30 && Client.Ins.Guide.canClickKey && UI.TalkGuideDialog.Ins == null && !Client.Ins.Guide.Guide14.IsActive && !Client.Ins.Guide.Guide21.IsActive, "the key's step left\n" + TouchScreen.Describe());
+            Assert.Equal(1, Client.Ins.Experience.NowLevel);
             var key = Client.Ins.Book.GetFromMap(MergeForestItemType.RemainsCoin, 1, false, false);
             Assert.NotNull(key);
             long relic = Client.Ins.Player.Relic;
@@ -333,12 +337,14 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() =>
             {
                 if (guide.IsEnd) return true;
+                Assert.False(Client.Ins.Guide.Guide14.IsActive, "the landmark guide started before the tutorial's end");
                 if (!TouchScreen.Busy) TapShown();
                 return false;
             }), "the guide never ended\n" + TouchScreen.Describe());
-            // The game goes on to the guides it queued meanwhile (the first landmark's, Guide14), then the friend guide
-            // (Guide21, queued at level 2), whose mask waits over the way home.
-            Assert.True(StartWorld.Wait(() => Client.Ins.Guide.Guide14.IsActive), "no landmark guide after the tutorial");
+            // The game goes on to the guides it queued meanwhile: the first landmark's (Guide14, queued as area 1's fog
+            // lifted), played through, then the friend guide (Guide21, queued at level 2), whose mask waits over the way home.
+            Assert.False(Client.Ins.Guide.Guide14.IsEnd);
+            Shown(() => Client.Ins.Guide.Guide14.IsEnd, "the landmark guide never ended\n" + TouchScreen.Describe(), () => GameClient.BubbleTipDialog.Ins?.transform.Find("Main/BtnSure").gameObject);
             var friend = Client.Ins.Guide.Guide21;
             Shown(() => friend.Step >= 1 && BlackTipMask.Ins != null, "no mask over the way home");
 

@@ -6,9 +6,9 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 6: the map's locked areas opened by their markers' taps (MapTopTipManager's tags): area 1 from
-    /// level 3, its fog lifted for a key; area 2 from level 5 for two keys, which shows area 3's marker; area 3's fog
-    /// lifted starts the wood guide. Kept after a restart.</summary>
+    /// <summary>Job 6: the map's locked areas opened by their markers' taps (MapTopTipManager's tags), past area 1
+    /// (the tutorial's key opened it): area 2 from level 5, its fog lifted for two keys, which shows area 3's marker;
+    /// area 3's fog lifted starts the wood guide. Kept after a restart.</summary>
     public class Start_AreaTests : IDisposable
     {
         static MergeForestGameModule Forest => Client.Ins.MergeForest;
@@ -41,42 +41,37 @@ namespace GameClient.Tests
         {
             LandmarkStart.BootPastTutorial();
             Assert.Equal(1, Client.Ins.Experience.NowLevel);
-            Assert.True(Tag(1, 1).activeInHierarchy);
-            Assert.False(MapTopTipManager.Ins.mapIndex[1].activeSelf);
-
-            // Below level 3 the tap leaves area 1 locked.
-            Tap(Tag(1, 1));
-            Assert.DoesNotContain(GridArea.Area1, Forest.allUnlockArea);
-
-            Reach(3);
-            Tap(Tag(1, 1));
-            Assert.Contains(GridArea.Area1, Forest.allUnlockArea);
-            Assert.True(Tag(1, 2).activeInHierarchy);
-            Assert.False(Tag(1, 1).activeSelf);
-
-            // With no key the fog stays.
-            Tap(Tag(1, 2));
-            Assert.DoesNotContain(GridArea.Area1, Forest.allUnlockFogArea);
-
-            Client.Ins.Player.AddRelic(3);
-            Tap(Tag(1, 2));
-            Assert.True(StartWorld.Wait(() => Client.Ins.Player.Relic == 2 && !MapTopTipManager.Ins.mapIndex[0].activeSelf), "the fog of area 1 never lifted");
+            // Area 1 was opened by the tutorial's key (the set-up); area 2's marker shows.
             Assert.Contains(GridArea.Area1, Forest.allUnlockFogArea);
+            Assert.False(MapTopTipManager.Ins.mapIndex[0].activeSelf);
+            Assert.True(Tag(2, 1).activeInHierarchy);
+
+            // Below level 5 the tap leaves area 2 locked.
+            Tap(Tag(2, 1));
+            Assert.DoesNotContain(GridArea.Area2, Forest.allUnlockArea);
 
             // Area 2 asks level 5 and two keys; once open, area 3's marker shows.
-            Assert.True(MapTopTipManager.Ins.mapIndex[1].activeSelf);
             Reach(5);
             Tap(Tag(2, 1));
             Assert.Contains(GridArea.Area2, Forest.allUnlockArea);
+            Assert.True(Tag(2, 2).activeInHierarchy);
+            Assert.False(Tag(2, 1).activeSelf);
+
+            // With no key the fog stays.
             Tap(Tag(2, 2));
-            Assert.True(StartWorld.Wait(() => Client.Ins.Player.Relic == 0 && !MapTopTipManager.Ins.mapIndex[1].activeSelf), "the fog of area 2 never lifted");
+            Assert.DoesNotContain(GridArea.Area2, Forest.allUnlockFogArea);
+
+            Client.Ins.Player.AddRelic(3);
+            Tap(Tag(2, 2));
+            Assert.True(StartWorld.Wait(() => Client.Ins.Player.Relic == 1 && !MapTopTipManager.Ins.mapIndex[1].activeSelf), "the fog of area 2 never lifted");
+            Assert.Contains(GridArea.Area2, Forest.allUnlockFogArea);
             Assert.True(MapTopTipManager.Ins.mapIndex[2].activeSelf);
 
             // Area 3 opened starts the wood guide: its Wood_1 dragged as the hand shows merges the five into two Wood_2.
             Reach(7);
             Client.Ins.Guide.Guide6.IsEnd = false; // the set-up ended every guide; a player meets this one here
             Tap(Tag(3, 1));
-            Client.Ins.Player.AddRelic(3);
+            Client.Ins.Player.AddRelic(2);
             Tap(Tag(3, 2));
             Assert.True(StartWorld.Wait(() => Client.Ins.Guide.IsGuiding && Client.Ins.Guide.NowGuidingBigStep == 5 && GuideHand.Ins != null && Client.Ins.Player.Relic == 0), "the wood guide never started");
             Item wood = GameManager.Ins.AllGridItems[586].gridInfo.CurrentItem;

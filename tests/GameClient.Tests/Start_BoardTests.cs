@@ -64,7 +64,7 @@ namespace GameClient.Tests
             BootPastTutorial();
             int coins = Client.Ins.Player.Coin;
             Assert.Equal(coins.ToString(), Hud("coin/text_Coin"));
-            Assert.Equal("0/20", Hud("text_Experience"));
+            Assert.Equal("0/50", Hud("text_Experience"));
             Item crop = At(736);
             Assert.Equal(MergeForestItemType.CropCandy, crop.gameItemInfo.Type);
 
@@ -74,7 +74,7 @@ namespace GameClient.Tests
             Assert.Equal(2, merged.gameItemInfo.Level);
             Assert.Null(At(736));
             Assert.Null(At(886));
-            Assert.True(StartWorld.Wait(() => Hud("coin/text_Coin") == (coins + 4).ToString() && Hud("text_Experience") == "2/20"), "the merge's coins and exp never reached the HUD");
+            Assert.True(StartWorld.Wait(() => Hud("coin/text_Coin") == (coins + 4).ToString() && Hud("text_Experience") == "2/50"), "the merge's coins and exp never reached the HUD");
 
             Drag(836, 738);
             Assert.Same(merged, At(738));

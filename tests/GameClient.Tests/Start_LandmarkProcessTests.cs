@@ -35,6 +35,7 @@ namespace GameClient.Tests
                 LandmarkStart.Tap(wood.gameObject, () => UI.SpeedBuildWindow.Ins != null, "no speed-up window");
                 LandmarkStart.Tap(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/SpeedBuildWindow(Clone)/NormalSpeedUp/BtnDiamond"), () => info.IsBuildFinish && !InputManager.Ins.IsTouchOnUI && UI.ModMenu.Ins.Pages.Peek().Count == 1, "the speed-up never finished the wood");
             }
+            ModTask.Ins.BackTo(null, true); // a task's done dialog that came meanwhile, closed
             LandmarkStart.Tap(wood.gameObject, () => wood.transform.Find("PutNPCTips(Clone)/BtnPut") != null, "the built wood offered no put-in");
             var building = TerrainBuildingManager.Ins.GetTerrainBuilding(1);
             LandmarkStart.Tap(wood.transform.Find("PutNPCTips(Clone)/BtnPut").gameObject, () => building.obj_UpgradeBubble.obj_BubbleBtnUpgrade.activeInHierarchy, "the wood never went in");

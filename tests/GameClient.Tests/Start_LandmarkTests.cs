@@ -15,8 +15,8 @@ namespace GameClient.Tests
 
         public static TerrainBuildingInfo Info => Client.Ins.TerrainBuilding.GetTerrainBuildingInfo(Landmark);
 
-        /// <summary>Boots with every guide ended (as the tutorial's last step leaves it) and starts again, as the player
-        /// comes back to the board past the tutorial.</summary>
+        /// <summary>Boots with every guide ended and area 1 opened by its key, which opens landmark 1 (as the tutorial's
+        /// last step leaves it), and starts again, as the player comes back to the board past the tutorial.</summary>
         public static void BootPastTutorial()
         {
             IslandStart.Boot();
@@ -26,6 +26,7 @@ namespace GameClient.Tests
             }
             UI.ModJumpGuide.Ins.BackTo(null, true);
             ModTask.Ins.BackTo(null, true);
+            Start_PassTests.OpenAreas(1);
             Client.Ins.SaveLocalGameData(true);
             IslandStart.Restart();
         }

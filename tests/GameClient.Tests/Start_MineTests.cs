@@ -24,8 +24,8 @@ namespace GameClient.Tests
         public void TheMineIsRepaired_SpedUp_AndWorked_ItsOutputDropped()
         {
             LandmarkStart.BootPastTutorial();
-            // The mine stands in area 2: its fog (and area 1's before it) lifted as the keys lift it (MapStepTwo).
-            foreach (var area in new[] { GridArea.Area1, GridArea.Area2 })
+            // The mine stands in area 2: its fog (area 1's lifted by the set-up) lifted as the keys lift it (MapStepTwo).
+            foreach (var area in new[] { GridArea.Area2 })
             {
                 Client.Ins.MergeForest.allUnlockArea.Add(area);
                 Client.Ins.MergeForest.allUnlockFogArea.Add(area);

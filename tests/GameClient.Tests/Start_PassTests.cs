@@ -14,11 +14,13 @@ namespace GameClient.Tests
     {
         static MergeForestGameModule Forest => Client.Ins.MergeForest;
 
-        /// <summary>Opens areas 1 to last in turn: the level tag at the area's level, then its keys for the fog.</summary>
+        /// <summary>Opens areas 1 to last in turn (those not yet open): the level tag at the area's level, then its keys
+        /// for the fog.</summary>
         internal static void OpenAreas(int last)
         {
             for (int area = 1; area <= last; area++)
             {
+                if (Forest.allUnlockFogArea.Contains((GridArea)area)) continue;
                 Client.Ins.MapLockCond.MapLockCondData.TryGetValue(area, out var lockCond);
                 Start_AreaTests.Reach(lockCond.Level);
                 Start_AreaTests.Tap(Start_AreaTests.Tag(area, 1));

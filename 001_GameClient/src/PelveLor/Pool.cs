@@ -5,7 +5,8 @@ namespace PelveLor
 {
     /// <summary>
     /// GameObject pool keyed by prefab. Spawn reuses a kept instance of the prefab or instantiates
-    /// one; Despawn hides an instance under this object for reuse. Positions are world positions;
+    /// one; Despawn hides an instance under this object for reuse from the next frame on (what a spawn
+    /// swapped on it is destroyed only at the frame's end). Positions are world positions;
     /// without a parent the instance goes under this object. IPoolObject components on an
     /// instance's root hear each spawn and despawn.
     /// </summary>
@@ -13,6 +14,7 @@ namespace PelveLor
     {
         private readonly Dictionary<GameObject, Stack<GameObject>> _free = new Dictionary<GameObject, Stack<GameObject>>();
         private readonly Dictionary<GameObject, GameObject> _liveToPrefab = new Dictionary<GameObject, GameObject>();
+        private readonly Dictionary<GameObject, int> _despawnFrame = new Dictionary<GameObject, int>();
 
         public GameObject Spawn(GameObject prefab, Vector3 position)
         {
@@ -29,10 +31,20 @@ namespace PelveLor
             Stack<GameObject> free;
             if (_free.TryGetValue(prefab, out free))
             {
-                // Kept instances destroyed elsewhere are skipped.
+                // Kept instances destroyed elsewhere are skipped; those taken back in this frame wait for the next.
+                var waiting = new Stack<GameObject>();
                 while (free.Count > 0 && ins == null)
                 {
                     ins = free.Pop();
+                    if (ins != null && _despawnFrame[ins] == Time.frameCount)
+                    {
+                        waiting.Push(ins);
+                        ins = null;
+                    }
+                }
+                while (waiting.Count > 0)
+                {
+                    free.Push(waiting.Pop());
                 }
             }
             if (ins == null)
@@ -82,6 +94,7 @@ namespace PelveLor
                 _free.Add(prefab, free);
             }
             free.Push(ins);
+            _despawnFrame[ins] = Time.frameCount;
         }
 
         /// <summary>
@@ -131,6 +144,7 @@ namespace PelveLor
             }
             _liveToPrefab.Clear();
             _free.Clear();
+            _despawnFrame.Clear();
         }
     }
 }

@@ -1,10 +1,10 @@
 // Stand-in for EasyTouch (HedgehogTeam.EasyTouch; outside library, not served by NuGet): the gesture the
 // project polls each frame (EasyTouch.current: type, pickedUIElement, deltaPosition, deltaPinch), the event
 // types it compares with, and the on/off switches. The engine's touch screen (UnityEngine/Core/TouchScreen.cs)
-// raises the gestures of a tap or drag with the touched object picked: with nothing raised, current is an idle
+// raises the gestures of a tap, a drag or a held finger with the touched object picked: with nothing raised, current is an idle
 // gesture (EvtType.None, nothing picked); RaiseEvent makes a gesture current until the end of the next frame.
-// QuickTouch and QuickTap are the components a prefab wires to its own methods (onTouch, onTap); a scene object's
-// fire only for a touch on its own collider, as EasyTouch picks the object the touch hits.
+// QuickTouch, QuickTap and QuickLongTap are the components a prefab wires to its own methods (onTouch, onTap, onLongTap
+// at the long tap's start or end); a scene object's fire only for a touch on its own collider, as EasyTouch picks the object the touch hits.
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -24,8 +24,11 @@ namespace HedgehogTeam.EasyTouch
         {
             None, On_TouchStart, On_TouchDown, On_TouchUp, On_SimpleTap, On_DragStart, On_Drag, On_DragEnd,
             On_SwipeStart, On_Swipe, On_SwipeEnd, On_TouchStart2Fingers, On_TouchDown2Fingers, On_TouchUp2Fingers,
-            On_Pinch, On_PinchEnd
+            On_Pinch, On_PinchEnd, On_LongTapStart, On_LongTapEnd
         }
+
+        /// <summary>How long a finger stays still on an object before its touch is a long tap (EasyTouch's default).</summary>
+        public float longTapTime = 1f;
 
         static EasyTouch s_Instance;
         static readonly Gesture s_Idle = new Gesture();
@@ -128,6 +131,26 @@ namespace HedgehogTeam.EasyTouch
         {
             Gesture g = EasyTouch.current;
             if (g.type == EasyTouch.EvtType.On_SimpleTap && EasyTouch.IsOverMe(this, g.pickedUIElement)) onTap.Invoke(g);
+        }
+    }
+
+    /// <summary>Runs its onLongTap calls when a long tap on its object (or a child of it without a collider) starts or
+    /// ends, as actionTriggering says.</summary>
+    public class QuickLongTap : MonoBehaviour
+    {
+        [System.Serializable] public class OnLongTap : UnityEvent<Gesture> { }
+        public enum ActionTriggering { Start, End }
+
+        public OnLongTap onLongTap = new OnLongTap();
+        public ActionTriggering actionTriggering;
+
+        void Awake() { UnityEventBase.SetOwner(this); }
+
+        void Update()
+        {
+            Gesture g = EasyTouch.current;
+            EasyTouch.EvtType phase = actionTriggering == ActionTriggering.Start ? EasyTouch.EvtType.On_LongTapStart : EasyTouch.EvtType.On_LongTapEnd;
+            if (g.type == phase && EasyTouch.IsOverMe(this, g.pickedUIElement)) onLongTap.Invoke(g);
         }
     }
 }

@@ -88,6 +88,13 @@ namespace GameClient.Tests
             Assert.Same(token, token.gameItemInfo.CurrentGridItem.gridInfo.CurrentItem);
             int tokenCell = token.gameItemInfo.nowIndex;
 
+            // A long press on a piece shows its collection line while the finger stays; lifted, the line goes.
+            string tip = TouchScreen.PathOf(merged.gameObject) + "/ItemSpriteMapTips(Clone)";
+            TouchScreen.Hold(merged.gameObject);
+            Assert.True(StartWorld.Wait(() => TouchScreen.Describe().Contains(tip + "/layout/Item(Clone)#1/Img_Icon  sprite:CropCandy_2")), "a long press showed no collection line");
+            TouchScreen.Lift();
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Describe().Contains(tip)), "the collection line stayed after the lift");
+
             Restart();
             Assert.Equal(2, At(786).gameItemInfo.Level);
             Assert.Equal(MergeForestItemType.CropCandy, At(786).gameItemInfo.Type);

@@ -8,6 +8,7 @@
 // asset; its component for a component field); "field = ." the object the line is on (its own component);
 // "field = \"text\"" a plain value; "field = /Child/Grand" that object of this file (an earlier line made it;
 // "list[N] = /A, /B, ..." one each);
+// "Type#N/field = value" a field of the root's N-th (from 0) component of a type listed more than once;
 // "field = null" a reference left empty; "field = inactive" (or "/Child = inactive") an object that starts
 // inactive; "/Child/Grand: Type ..." a child by name (in line order), "/Child/list[N]: ..." a list field of its
 // components (then "/Child/list/field = ..."). Serialized reference fields that no line
@@ -270,6 +271,14 @@ namespace UnityEngine
                 return;
             }
             string boundKey = null;
+            int hash = lhs.IndexOf('#'), slash = lhs.IndexOf('/');
+            if (hash > 0 && slash > hash)
+            {
+                // "Type#N/field = value": a field of the root's N-th (from 0) component of that type (a file may list a type twice).
+                Type type = ResolveType(lhs.Substring(0, hash)) ?? throw new Exception("no component type named '" + lhs.Substring(0, hash) + "'");
+                owners = new List<Bound> { new Bound(root.GetComponents(type)[int.Parse(lhs.Substring(hash + 1, slash - hash - 1))], root) };
+                lhs = lhs.Substring(slash + 1);
+            }
             if (lhs.StartsWith("/"))
             {
                 // "/Child/field = value": the last name is a serialized field of the child's components;

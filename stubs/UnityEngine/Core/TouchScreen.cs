@@ -26,6 +26,8 @@ namespace UnityEngine
         static GameObject s_Touched;
         static GameObject s_HoldTarget, s_HoldPress;
         static PointerEventData s_HoldData;
+        static float s_HoldSince;
+        static bool s_LongTap;
 
         /// <summary>Touches are still being played.</summary>
         public static bool Busy { get { return s_Steps.Count > 0; } }
@@ -37,7 +39,16 @@ namespace UnityEngine
         internal static void NextFrame()
         {
             s_Down = s_Up = false;
-            if (s_Steps.Count == 0) return;
+            if (s_Steps.Count == 0)
+            {
+                // A finger held still for EasyTouch's long tap time: its long tap starts on what it holds.
+                if (s_HoldTarget != null && !s_LongTap && Time.realtimeSinceStartup - s_HoldSince >= EasyTouch.instance.longTapTime)
+                {
+                    s_LongTap = true;
+                    Gesture(EasyTouch.EvtType.On_LongTapStart, s_HoldTarget, Vector2.zero);
+                }
+                return;
+            }
             // As the player's input module does, a handler's exception is logged and the frame goes on.
             try { s_Steps.Dequeue()(); }
             catch (Exception e) { Debug.LogException(e); }
@@ -66,7 +77,7 @@ namespace UnityEngine
         }
 
         /// <summary>A finger put down on the object and left there until Lift (e.g. on a button that acts while pressed):
-        /// down, EasyTouch's touch start.</summary>
+        /// down, EasyTouch's touch start, and its long tap start once held for EasyTouch's long tap time.</summary>
         public static void Hold(GameObject target)
         {
             Vector2 at = ScreenPoint(target);
@@ -75,22 +86,29 @@ namespace UnityEngine
                 s_HoldData = Press(target, at);
                 s_HoldTarget = target;
                 s_HoldPress = PointerDown(target, s_HoldData);
+                s_HoldSince = Time.realtimeSinceStartup;
+                s_LongTap = false;
                 Gesture(EasyTouch.EvtType.On_TouchStart, target, Vector2.zero);
             });
         }
 
-        /// <summary>The finger that Hold put down lifted: up and click, EasyTouch's touch up.</summary>
+        /// <summary>The finger that Hold put down lifted: up and click, EasyTouch's touch up (after its long tap end when
+        /// a long tap had started).</summary>
         public static void Lift()
         {
+            GameObject longTapped = null;
             s_Steps.Enqueue(() =>
             {
                 if (s_HoldTarget == null) return;
                 Release();
                 PointerUp(s_HoldTarget, s_HoldPress, s_HoldData);
-                Gesture(EasyTouch.EvtType.On_TouchUp, s_HoldTarget, Vector2.zero);
+                if (s_LongTap) longTapped = s_HoldTarget;
+                Gesture(s_LongTap ? EasyTouch.EvtType.On_LongTapEnd : EasyTouch.EvtType.On_TouchUp, s_HoldTarget, Vector2.zero);
                 s_HoldTarget = s_HoldPress = null;
                 s_HoldData = null;
+                s_LongTap = false;
             });
+            s_Steps.Enqueue(() => { if (longTapped != null) Gesture(EasyTouch.EvtType.On_TouchUp, longTapped, Vector2.zero); });
         }
 
         /// <summary>Press on one object, move over a few frames to the other's screen point (begin drag, drag,

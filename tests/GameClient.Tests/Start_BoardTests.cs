@@ -192,7 +192,7 @@ namespace GameClient.Tests
         }
 
         /// <summary>The pieces on the board's cells. (GameManager.ItemUIDMaps is no count of them: an opened box leaves
-        /// its UID there, on its pooled object, until the next start.)</summary>
+        /// its UID there, on the pooled object that its first dropped piece reuses, until the next start.)</summary>
         static System.Collections.Generic.List<Item> OnBoard()
         {
             var list = new System.Collections.Generic.List<Item>();

@@ -5,8 +5,8 @@ namespace PelveLor
 {
     /// <summary>
     /// GameObject pool keyed by prefab. Spawn reuses a kept instance of the prefab or instantiates
-    /// one; Despawn hides an instance under this object for reuse from the next frame on (what a spawn
-    /// swapped on it is destroyed only at the frame's end). Positions are world positions;
+    /// one; Despawn hides an instance under this object for reuse (one spawned in this frame from the next
+    /// frame on: what its spawn swapped on it is destroyed only at the frame's end). Positions are world positions;
     /// without a parent the instance goes under this object. IPoolObject components on an
     /// instance's root hear each spawn and despawn.
     /// </summary>
@@ -14,7 +14,7 @@ namespace PelveLor
     {
         private readonly Dictionary<GameObject, Stack<GameObject>> _free = new Dictionary<GameObject, Stack<GameObject>>();
         private readonly Dictionary<GameObject, GameObject> _liveToPrefab = new Dictionary<GameObject, GameObject>();
-        private readonly Dictionary<GameObject, int> _despawnFrame = new Dictionary<GameObject, int>();
+        private readonly Dictionary<GameObject, int> _spawnFrame = new Dictionary<GameObject, int>();
 
         public GameObject Spawn(GameObject prefab, Vector3 position)
         {
@@ -31,12 +31,12 @@ namespace PelveLor
             Stack<GameObject> free;
             if (_free.TryGetValue(prefab, out free))
             {
-                // Kept instances destroyed elsewhere are skipped; those taken back in this frame wait for the next.
+                // Kept instances destroyed elsewhere are skipped; those spawned in this frame wait for the next.
                 var waiting = new Stack<GameObject>();
                 while (free.Count > 0 && ins == null)
                 {
                     ins = free.Pop();
-                    if (ins != null && _despawnFrame[ins] == Time.frameCount)
+                    if (ins != null && _spawnFrame[ins] == Time.frameCount)
                     {
                         waiting.Push(ins);
                         ins = null;
@@ -57,6 +57,7 @@ namespace PelveLor
                 ins.transform.position = position;
             }
             _liveToPrefab[ins] = prefab;
+            _spawnFrame[ins] = Time.frameCount;
             ins.SetActive(true);
             foreach (var poolObject in ins.GetComponents<IPoolObject>())
             {
@@ -94,7 +95,6 @@ namespace PelveLor
                 _free.Add(prefab, free);
             }
             free.Push(ins);
-            _despawnFrame[ins] = Time.frameCount;
         }
 
         /// <summary>
@@ -144,7 +144,7 @@ namespace PelveLor
             }
             _liveToPrefab.Clear();
             _free.Clear();
-            _despawnFrame.Clear();
+            _spawnFrame.Clear();
         }
     }
 }

@@ -25,6 +25,7 @@ namespace GameClient.Tests
             // characters' pages, none of them found, shows a reward.
             Assert.True(StartWorld.Wait(() => book.transform.Find("tempBtns/PeopleBtn") != null && IslandStart.Rows<Game.MapPeoBigItems>(book).Length > 0), "the book opened on no people tab");
             var pages = IslandStart.Rows<Game.MapPeoBigItems>(book);
+            Assert.Equal("Pinocchio", pages[1].unLockPeoName.text);
             var snowWhite = IslandStart.Rows<Game.MapSmallItems>(pages[0]);
             Assert.Equal(3, snowWhite.Length);
             Assert.All(snowWhite, e => Assert.True(e.reward.activeSelf));

@@ -91,6 +91,26 @@ namespace GameClient.Tests
         const string Daily = "Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/mainTask/DailyTask";
         static readonly string[] Popups = { "Canvas/ModTask/TaskDoneDialog(Clone)/btnContinue", "Canvas/GameArea/SafeArea/Menu/Group/LevelUpgradeDialog(Clone)/BtnContinue", "Canvas/ModTask/NewTaskDialog(Clone)/Mask" };
 
+        /// <summary>Taps the daily button until the dialog is up. Main task 10 (collect coins) may end as the coins land or as
+        /// the button is tapped: its done dialog and notice are closed and the shop guide it starts ended, as the player past it.</summary>
+        static void OpenDaily(Func<bool> open)
+        {
+            Assert.True(StartWorld.Wait(() =>
+            {
+                if (open()) return true;
+                if (TouchScreen.Busy) return false;
+                string popup = Array.Find(Popups, p => TouchScreen.Find(p) != null);
+                if (popup == null && DailyTaskDialog.Ins != null) return false;
+                if (popup == null)
+                {
+                    foreach (var guide in Client.Ins.Guide.guides) guide.StopGuide();
+                    UI.ModJumpGuide.Ins.BackTo(null, true);
+                }
+                TouchScreen.Tap(TouchScreen.Find(popup ?? Daily));
+                return false;
+            }), "no daily tasks\n" + TouchScreen.Describe());
+        }
+
         [Fact]
         public void EachGoalDoneAndClaimed_ThenTodaysTileTakesItsVipExp()
         {
@@ -123,7 +143,7 @@ namespace GameClient.Tests
             // ended, as the player past them.
             foreach (var guide in Client.Ins.Guide.guides) guide.StopGuide();
             UI.ModJumpGuide.Ins.BackTo(null, true);
-            LandmarkStart.Tap(TouchScreen.Find(Daily), () => DailyTaskDialog.Ins != null, "no daily tasks");
+            OpenDaily(() => DailyTaskDialog.Ins != null);
             // The help explains them; its back button returns to them.
             LandmarkStart.Tap(DailyTaskDialog.Ins.transform.Find("BtnHelp").gameObject, () => DailyTaskHelpDialog.Ins != null, "no help");
             LandmarkStart.Tap(DailyTaskHelpDialog.Ins.transform.Find("Main/BtnClose").gameObject, () => DailyTaskHelpDialog.Ins == null, "the help stayed");
@@ -138,7 +158,7 @@ namespace GameClient.Tests
             DailyTaskDialog.Ins.OnClickBack();
             Assert.True(IslandStart.Until(() => DailyTaskDialog.Ins == null), "the dialog stayed");
             foreach (var task in tasks) Play(task);
-            LandmarkStart.Tap(TouchScreen.Find(Daily), () => DailyTaskDialog.Ins != null && IslandStart.Rows<DailyTaskItem>(DailyTaskDialog.Ins).Count(r => r.taskInfo != null) == 3, "no daily tasks");
+            OpenDaily(() => DailyTaskDialog.Ins != null && IslandStart.Rows<DailyTaskItem>(DailyTaskDialog.Ins).Count(r => r.taskInfo != null) == 3);
             today = IslandStart.Rows<DailyRewardItem>(DailyTaskDialog.Ins).Last(t => t.TodayTitle.activeSelf);
             foreach (var task in tasks)
             {

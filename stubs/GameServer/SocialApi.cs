@@ -267,10 +267,8 @@ namespace GameServer
         /// </summary>
         public static void MeetNeighbours(Player p)
         {
-            var mia = Neighbour("Mia", 12, 2, 12);
-            var leo = Neighbour("Leo", 8, 3, 13);
-            // His home as his client's upload would leave it (a visit reads it), his cake on its terrace.
-            if (!PbMap.Load(leo.Id, "HomeData").Entries.ContainsKey("Home")) Store.WriteBlob(leo.Id, "HomeData", TerraceHome(1));
+            var mia = Neighbour("Mia", 12, 2, 12, 2);
+            var leo = Neighbour("Leo", 8, 3, 13, 1);
             if (mia.GuildId == 0)
             {
                 var g = new Guild { Id = Store.S.NextGuildId++, Name = "Maple Lodge", Declaration = "Neighbours welcome", Icon = 1, Background = 1, Country = mia.Flag, Type = 2, Creator = mia.Id };
@@ -278,8 +276,6 @@ namespace GameServer
                 Join(g, mia, 1);
                 g.Helps.Add(new Help { Id = Store.S.NextHelpId++, Uid = mia.Id, Type = 0, ItemId = 9, Count = 3, Time = Rules.Now });
                 g.Chats.Add(new Chat { Uid = mia.Id, Msg = "Welcome to Maple Lodge!", Time = Rules.Now });
-                // Her home as her client's upload would leave it, her cake on its terrace.
-                Store.WriteBlob(mia.Id, "HomeData", TerraceHome(2));
             }
             p.Requests[mia.Id] = Rules.Now;
             p.Requests[leo.Id] = Rules.Now;
@@ -291,12 +287,15 @@ namespace GameServer
             SendMail(p, "From Leo", "Some points for your home, and wheat.", new JsonArray(new JsonArray(11, 20), new JsonArray(9, 2)), "Leo");
         }
 
-        static Player Neighbour(string name, int level, int flag, int avatar)
+        /// <summary>A neighbour, made once with a home as its client's upload would leave it (a visit reads it), its cake
+        /// on its terrace.</summary>
+        static Player Neighbour(string name, int level, int flag, int avatar, byte homeLevel)
         {
             var n = Store.All.FirstOrDefault(x => x.Neighbour && x.Name == name);
             if (n != null) return n;
             n = new Player { Id = Store.S.NextPlayerId++, Name = name, Neighbour = true, LoginKey = "neighbour:" + name, Level = level, Flag = flag, Avatar = avatar, Created = Rules.Now, CakeClock = Rules.Now, LastSeen = Rules.Now };
             Store.S.Players[n.Id] = n;
+            Store.WriteBlob(n.Id, "HomeData", TerraceHome(homeLevel));
             return n;
         }
 

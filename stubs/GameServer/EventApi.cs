@@ -132,7 +132,7 @@ namespace GameServer
                 int day = c.Int("day");
                 if (c.Me.DailyTaskDays.Contains(day)) throw new GameError("Received");
                 c.Me.DailyTaskDays.Add(day);
-                var row = GameConfig.Table("Misc").FirstOrDefault(r => r.TryGetValue("#", out var raw) && raw is JsonArray a && a.Count > 2 && a[0]?.ToString() == day.ToString());
+                var row = GameConfig.Table("Misc").FirstOrDefault(r => r.TryGetValue("#", out var raw) && raw is JsonArray a && a.Count > 2 && a[0]?.ToString() == "DailyTaskReward" + day);
                 int exp = row != null ? Api.ToInt(((JsonArray)row["#"])[2]) : 0;
                 return Reply.Ok(AddVipExp(c.Me, exp));
             });

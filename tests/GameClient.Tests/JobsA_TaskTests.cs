@@ -168,12 +168,18 @@ namespace GameClient.Tests
                 row.OnClickReceive();
                 Assert.Equal(TaskState.Rewarded, task.State);
                 Assert.True(IslandStart.Coins > coins || IslandStart.Diamonds > diamonds);
+                // The main screen's daily count follows each claim.
+                Assert.Equal(tasks.Count(t => t.State == TaskState.Rewarded) + "/3", UI.MainDialog.Ins.mainTask.DailyTaskPrg.text);
             }
             Assert.True(DailyTaskDialog.Ins.TaskFinish.activeSelf);
             Assert.True(today.CanReceiveTitle.activeSelf);
 
+            // The tile's "X5" is the VIP exp the server gives.
+            int vipExp = Client.Ins.Player.Me.VipLevel.Exp, tileExp = int.Parse(today.TxtExpNum.text.Substring(1));
+            Assert.True(tileExp > 0);
             today.Btn_Reward.onClick.Invoke();
             Assert.True(IslandStart.Until(() => today.Finish.activeSelf), "today's tile was never taken");
+            Assert.Equal(vipExp + tileExp, (int)Client.Ins.Player.Me.VipLevel.Exp);
             lock (GameServer.Store.Lock)
                 Assert.NotEmpty(GameServer.Store.Get(Client.Ins.Player.ID).DailyTaskDays);
 
@@ -181,6 +187,8 @@ namespace GameClient.Tests
             Assert.All(tasks, t => Assert.Equal(TaskState.Rewarded, Client.Ins.Tasks.DailyTaskList.Single(d => d.Data.ID == t.Data.ID).State));
             Assert.True(Client.Ins.Tasks.DetectDailyRewardFinish());
             Assert.True(Client.Ins.Tasks.GetDailyFinishReward);
+            Assert.Equal(vipExp + tileExp, (int)Client.Ins.Player.Me.VipLevel.Exp);
+            Assert.True(IslandStart.Until(() => UI.MainDialog.Ins?.mainTask.DailyTaskPrg.text == "3/3"), "the daily count after a restart");
         }
 
         public void Dispose()

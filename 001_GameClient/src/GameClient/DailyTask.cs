@@ -38,6 +38,7 @@ namespace GameClient
         public override void GetReward(Action<bool, List<RewardItemInfo>> onDone = null)
         {
             base.GetReward(onDone);
+            TaskEvent.EventOnRefreshDailyTaskPrg.Trigger();
         }
     }
 

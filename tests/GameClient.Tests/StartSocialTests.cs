@@ -495,6 +495,8 @@ namespace GameClient.Tests
             Assert.True(info.quitGuildBtn.activeSelf);
             StartWorld.Click(() => info.SelectDialog(1));
             Social.Until(() => info.memberScroller.GetItemsCount() == 2, "no members");
+            // A tab shows its own page only: the members tab neither the info nor the messages.
+            Assert.False(info.showPage.gameObject.activeInHierarchy || info.quitGuildBtn.activeInHierarchy || info.msgScroller.gameObject.activeInHierarchy);
             var members = Social.Cells<GuildMemberItem>(info.memberScroller);
             Assert.Equal(new[] { "Mia" }, members.Where(m => !m.kickBtn.gameObject.activeSelf && m.userItem.userName.text != Client.Ins.Player.Me.Name).Select(m => m.userItem.userName.text));
             Assert.DoesNotContain(members, m => m.kickBtn.gameObject.activeSelf);
@@ -503,6 +505,8 @@ namespace GameClient.Tests
             // takes the bubble away, its text with it. The help page reloads at most every 15 s of play.
             StartWorld.Pump(() => Time.realtimeSinceStartup > 16, 900);
             StartWorld.Click(() => dialog.SelectDialog(1));
+            Assert.False(info.gameObject.activeInHierarchy || dialog.chatInputField.gameObject.activeInHierarchy);
+            Assert.True(dialog.msgScroller.gameObject.activeInHierarchy && dialog.EnableLabels[1].activeSelf && !dialog.EnableLabels[0].activeSelf);
             StartWorld.Click(dialog.OnClickSpeed);
             Social.Until(() => dialog.speedBubble.transform.localScale == Vector3.one, "no bubble");
             Assert.Equal(LocalizedUtil.T("UI_GUILDJOINEDDIALOG_ONCLICKCROP_1"), dialog.speedBubbleText.text);
@@ -536,6 +540,7 @@ namespace GameClient.Tests
             Social.Until(() => Client.Ins.Guild.OtherRequestMeList.Count == 1, "Leo never asked");
             StartWorld.Click(() => info.SelectDialog(2));
             Social.Until(() => info.msgScroller.GetItemsCount() == 1, "no request from Leo");
+            Assert.False(info.memberScroller.gameObject.activeInHierarchy || info.showPage.gameObject.activeInHierarchy);
             var request = Social.Cells<GuildJoinedRequestItem>(info.msgScroller)[0];
             Assert.Equal("Leo", request.userName.text);
             StartWorld.Click(request.OnClickAgree);
@@ -598,7 +603,8 @@ namespace GameClient.Tests
             StartWorld.Click(MainDialog.Ins.OnClickGuild);
             var dialog = Social.Shows<GuildJoinedDialog>();
             StartWorld.Click(() => dialog.SelectDialog(1));
-            Social.Until(() => Social.Cells<GuildHelpMsgItem>(dialog.msgScroller).Any(c => c.otherNode.activeSelf), "no help requests");
+            // The help page starts hidden (its list's Content is made when the list starts or is first filled).
+            Social.Until(() => dialog.msgScroller.GetItemsCount() > 0 && Social.Cells<GuildHelpMsgItem>(dialog.msgScroller).Any(c => c.otherNode.activeSelf), "no help requests");
             var mia = Social.Cells<GuildHelpMsgItem>(dialog.msgScroller).Single(c => c.otherNode.activeSelf);
             Assert.Equal("Mia", mia.otherUserName.text);
             var wheat = Client.Ins.Item[9];

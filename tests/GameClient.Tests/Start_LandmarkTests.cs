@@ -37,20 +37,21 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && until()), what);
         }
 
-        /// <summary>Taps Pinocchio, his put-in tip's button, then the landmark's rebuild bubble.</summary>
-        public static void Rebuild()
+        /// <summary>Taps Pinocchio (or another landmark's character on that cell), his put-in tip's button, then the landmark's rebuild bubble.</summary>
+        public static void Rebuild(int landmark = Landmark, int character = Pinocchio)
         {
             var piece = GameManager.Ins.AllGridItems[PinocchioCell].gridInfo.CurrentItem;
-            Assert.Equal(Pinocchio, piece.gameItemInfo.goodsInfo.id);
-            Assert.Equal(TerrainBuildingState.Unlock, Info.BuildingState);
+            var info = Client.Ins.TerrainBuilding.GetTerrainBuildingInfo(landmark);
+            Assert.Equal(character, piece.gameItemInfo.goodsInfo.id);
+            Assert.Equal(TerrainBuildingState.Unlock, info.BuildingState);
             Tap(piece.gameObject, () => UnityEngine.Object.FindObjectOfType<PutNPCTips>() != null, "Pinocchio's tap showed no put-in tip");
             var tip = UnityEngine.Object.FindObjectOfType<PutNPCTips>();
             Assert.True(tip.BtnPut.activeSelf);
-            var building = TerrainBuildingManager.Ins.GetTerrainBuilding(Landmark);
-            Tap(tip.BtnPut, () => Info.RawMaterialNum == 1 && building.obj_UpgradeBubble.obj_BubbleBtnRebuild.activeInHierarchy, "Pinocchio never went in");
+            var building = TerrainBuildingManager.Ins.GetTerrainBuilding(landmark);
+            Tap(tip.BtnPut, () => info.RawMaterialNum == 1 && building.obj_UpgradeBubble.obj_BubbleBtnRebuild.activeInHierarchy, "Pinocchio never went in");
             Assert.Null(GameManager.Ins.AllGridItems[PinocchioCell].gridInfo.CurrentItem);
             Tap(building.obj_UpgradeBubble.obj_BubbleBtnRebuild, () => UI.TerrainBuildingUpgradeSuccessDialog.Ins != null, "the rebuild never showed its success");
-            Assert.True(StartWorld.Wait(() => Info.BuildingState == TerrainBuildingState.HaveNPC), "the landmark was never rebuilt");
+            Assert.True(StartWorld.Wait(() => info.BuildingState == TerrainBuildingState.HaveNPC), "the landmark was never rebuilt");
         }
     }
 
@@ -116,27 +117,37 @@ namespace GameClient.Tests
             LandmarkStart.BootPastTutorial();
             LandmarkStart.Rebuild();
             while (UI.ModMenu.Ins.Pages.Peek().Count > 1) UI.ModMenu.Ins.Back();
+            // The Mermaid (made on his cell by the game's own call) put into landmark 2: two characters order.
+            GameManager.Ins.CreateNewItem(MergeForestItemType.Mermaid, 1, GameManager.Ins.AllGridItems[889], GameManager.Ins.AllGridItems[889].centerPos, isBoxReward: true);
+            Assert.True(StartWorld.Wait(() => GameManager.Ins.AllGridItems[889].gridInfo.CurrentItem != null && !InputManager.Ins.IsTouchOnUI));
+            LandmarkStart.Rebuild(2, 890201);
+            while (UI.ModMenu.Ins.Pages.Peek().Count > 1) UI.ModMenu.Ins.Back();
             LandmarkStart.Tap(TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/BtnOrder"), () => UI.OrderDialog.Ins != null, "no order page");
             // Pinocchio's order 1: one candy (none in the bag).
             var cook = Client.Ins.Order.OrderQueue.Single(c => c.CharacterID == 890101);
             Assert.Equal(1, cook.OrderID);
             Assert.Equal(OrderCharacterState.Ready, cook.OrderState);
-            // His head on the page's scroller.
-            Assert.Equal("Head_Pinocchio", UI.OrderDialog.Ins.scrollerItem.Single().img_HeadIcon.sprite.name);
+            // His head on the page's scroller, the Mermaid's below it.
+            var heads = UI.OrderDialog.Ins.scrollerItem;
+            Assert.Equal(new[] { "Head_Pinocchio", "Head_Mermaid" }, heads.Select(h => h.img_HeadIcon.sprite.name));
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Page + "RawMaterialItemList/txt_TotalNum") != null), "no ingredient shown");
             Assert.Equal("/1", Text(Page + "RawMaterialItemList/txt_TotalNum"));
             Assert.Equal("0", Text(Page + "RawMaterialItemList/txt_NeedNumRed"));
-            // The ingredients' list shows what the bag holds, the handbook his four orders; each closes back to the page.
+            // A tap on her head shows her order (two strawberries); his head dragged down onto hers shows his again.
+            LandmarkStart.Tap(heads[1].img_HeadIcon.gameObject, () => !UI.OrderDialog.Ins.IsMoving() && Text(Page + "RawMaterialItemList/txt_TotalNum") == "/2", "her head never showed her order");
+            TouchScreen.Drag(heads[0].img_HeadIcon.gameObject, heads[1].img_HeadIcon.gameObject);
+            Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && !UI.OrderDialog.Ins.IsMoving() && Text(Page + "RawMaterialItemList/txt_TotalNum") == "/1"), "the drag never showed his order again");
+            // The ingredients' list shows what the bag holds, the handbook their eight orders; each closes back to the page.
             const string Book = "Canvas/GameArea/SafeArea/Menu/Group/OrderHandbookDialog(Clone)", Foods = "Canvas/ModTip/FoodMaterialDialog(Clone)";
             LandmarkStart.Tap(TouchScreen.Find(Page + "trans_BtnFoods"), () => TouchScreen.Find(Foods + "/content/BtnClose") != null, "no ingredients' list");
             LandmarkStart.Tap(TouchScreen.Find(Foods + "/content/BtnClose"), () => TouchScreen.Find(Foods) == null, "the ingredients' list stayed");
             LandmarkStart.Tap(TouchScreen.Find(Page + "trans_BtnHandbook"), () => TouchScreen.Find(Book + "/content/BtnClose") != null, "no handbook");
-            Assert.Equal(4, IslandStart.Rows<UI.OrderHandbookItem>(UI.OrderHandbookDialog.Ins).Length);
-            // His column lit; the Mermaid's and the third character's, whose landmarks are not rebuilt, gray.
+            Assert.Equal(8, IslandStart.Rows<UI.OrderHandbookItem>(UI.OrderHandbookDialog.Ins).Length);
+            // His and the Mermaid's columns lit; the others, whose landmarks are not rebuilt, gray.
             var columns = UI.OrderHandbookDialog.Ins.OrderHandbookCharacterArr;
             Assert.Equal(new[] { 890101, 890201 }, columns.Take(2).Select(c => c.CharacterID));
-            Assert.True(columns[0].objLight[0].activeSelf && !columns[0].objGray[0].activeSelf);
-            Assert.All(columns.Skip(1), c => Assert.True(c.objGray[0].activeSelf && !c.objLight[0].activeSelf));
+            Assert.All(columns.Take(2), c => Assert.True(c.objLight[0].activeSelf && !c.objGray[0].activeSelf));
+            Assert.All(columns.Skip(2), c => Assert.True(c.objGray[0].activeSelf && !c.objLight[0].activeSelf));
             LandmarkStart.Tap(TouchScreen.Find(Book + "/content/BtnClose"), () => TouchScreen.Find(Book) == null, "the handbook stayed");
 
             // Making it without the candy offers to buy it.

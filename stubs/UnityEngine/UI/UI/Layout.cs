@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.UI layout and raycasting (uGUI package, not rebuilt): LayoutGroup,
 // Horizontal/VerticalLayoutGroup, LayoutElement, ContentSizeFitter, LayoutRebuilder (a plain row/column layout of the
-// active children, the fitter sizing the rect to them) and GraphicRaycaster (hit-tests its canvas's graphics,
+// active children, the fitter sizing the rect to them; a live group lays itself out each frame) and GraphicRaycaster (hit-tests its canvas's graphics,
 // skipping those under a CanvasGroup that does not block raycasts).
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -11,6 +11,9 @@ namespace UnityEngine.UI
     {
         /// <summary>Places the active children and returns the size they take up.</summary>
         internal abstract Vector2 Arrange();
+
+        /// <summary>As Unity lays a changed group out again before the frame is drawn: each frame, after the updates.</summary>
+        void LateUpdate() { LayoutRebuilder.ForceRebuildLayoutImmediate((RectTransform)transform); }
 
         protected List<RectTransform> ActiveChildren()
         {

@@ -360,7 +360,7 @@ namespace GameServer
             var o = CakeInfo(f, c.Me);
             o["Npc"] = f.Npc;
             o["cakeInfo"] = CakeInfo(f, c.Me);
-            o["eatTime"] = c.Me.StealCakeNum;
+            o["eatTime"] = Rules.DailyCakeEat - c.Me.StealCakeNum;
             o["homeData"] = new JsonObject { ["Home"] = Convert.ToBase64String(home ?? Zip.Deflate(new byte[0])) };
             return Reply.Ok(o);
         }

@@ -363,6 +363,8 @@ namespace GameClient.Tests
             var cake = Game.HomeManager.Ins.cake;
             Touch(() => TouchScreen.Tap(new[] { cake.obj_CakeFull, cake.obj_CakeMiddle, cake.obj_CakeEmpty }.First(o => o.activeInHierarchy)), () => friend.Step == 13, "the cake");
             Touch(() => TouchScreen.Tap(cake.eatCakeBubble.obj_EatBtnNormal), () => friend.Step >= 14, "the cake never eaten");
+            // The board counts the day's eats left (3 a day): one eaten, two left.
+            Assert.True(StartWorld.Wait(() => UI.HomeMainBoard.Ins.FriendHome_Txt_EatCakeNum.text == "2/3"), "eats left: " + UI.HomeMainBoard.Ins.FriendHome_Txt_EatCakeNum.text);
             Shown(() => friend.Step == 16 && BlackTipMask.Ins != null, "no mask over the way back");
             Touch(() => TouchScreen.Tap(UI.HomeMainBoard.Ins.btnBackSelfHome), () => friend.Step == 17 && !Client.Ins.Home.Vo.isNoMyHome && Game.HomeManager.Ins.cake.obj_CakeReward.activeInHierarchy, "no cake's reward at home");
             Touch(() => TouchScreen.Tap(Game.HomeManager.Ins.cake.obj_CakeReward), () => UnityEngine.Object.FindObjectOfType<UI.HomeCakeRewardDialog>() != null, "the reward");

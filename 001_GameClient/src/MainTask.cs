@@ -350,7 +350,7 @@ public class MainTask : MonoBehaviour
         //处理杂项
         for (int i = 0; i < CreatePos.childCount; i++)
         {
-            if (CreatePos.GetChild(i).name == "TaskMainItem(Clone)")
+            if (CreatePos.GetChild(i).name == "TaskItem(Clone)")
             {
                 Destroy(CreatePos.GetChild(i).gameObject);
             }

@@ -37,7 +37,10 @@ namespace GameClient.Tests
             long coins = IslandStart.Coins;
             int Exp() => Client.Ins.Experience.PreLevelAllExp() + (int)Client.Ins.Experience.CurrentLevelReceivedExp();
             int exp = Exp();
-            for (int i = 0; i < 3; i++) TaskEvent.EventOnCreatPiece.Trigger(830101);
+            for (int i = 0; i < 2; i++) TaskEvent.EventOnCreatPiece.Trigger(830101);
+            // The row's count moves with the task's, as its details show it.
+            Assert.Equal("2/3", Row().Amount.text);
+            TaskEvent.EventOnCreatPiece.Trigger(830101);
             Assert.True(IslandStart.Shows(() => UI.TaskDoneDialog.Ins != null), "no done dialog");
             UI.TaskDoneDialog.Ins.CloseOnClick();
             Assert.Equal(TaskState.Rewarded, task.State);
@@ -49,12 +52,20 @@ namespace GameClient.Tests
             Assert.True(IslandStart.Shows(() => UI.NewTaskDialog.Ins != null), "no new task notice");
             UI.NewTaskDialog.Ins.CloseOnClick();
             Assert.True(IslandStart.Until(() => Row() != null && Row()._taskInfo.Data.ID == 2), "task 2 never listed");
+            // Task 1's coins finish task 2; after its done dialog and task 3's notice task 3 is listed once.
+            Assert.True(IslandStart.Shows(() => UI.TaskDoneDialog.Ins != null), "no done dialog for task 2");
+            UI.TaskDoneDialog.Ins.CloseOnClick();
+            Assert.True(IslandStart.Shows(() => UI.NewTaskDialog.Ins != null), "no notice of task 3");
+            UI.NewTaskDialog.Ins.CloseOnClick();
+            Assert.True(IslandStart.Until(() => UI.NewTaskDialog.Ins == null && Row()?._taskInfo.Data.ID == 3), "task 3 never listed");
+            Assert.Single(IslandStart.Rows<TaskItem>(UI.MainDialog.Ins.mainTask));
+            Assert.True(IslandStart.Until(() => Exp() >= exp + 25), "task 2 exp was never paid");
 
             IslandStart.Restart();
-            // Task 1 stays rewarded; the list goes on from task 2 (which the paid coins may have done already).
-            Assert.Equal(TaskState.Rewarded, Client.Ins.Tasks.GetTaskInfo(1).State);
-            Assert.Equal(exp + 10, Exp());
-            Assert.True(IslandStart.Until(() => Row() != null && Row()._taskInfo.Data.ID >= 2), "no later task listed after a restart");
+            // Tasks 1 and 2 stay rewarded, their exp (10 and 15) paid once; the list goes on from task 3.
+            Assert.Equal(TaskState.Rewarded, Client.Ins.Tasks.GetTaskInfo(2).State);
+            Assert.Equal(exp + 25, Exp());
+            Assert.True(IslandStart.Until(() => Row() != null && Row()._taskInfo.Data.ID >= 3), "no later task listed after a restart");
         }
 
         public void Dispose()

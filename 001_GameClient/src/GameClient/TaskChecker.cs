@@ -34,10 +34,12 @@ namespace GameClient
         protected virtual ClientEvent[] EventEnums => new ClientEvent[0];
 
         /// <summary>
-        /// Subclasses count first and then call base, which checks for completion.
+        /// Subclasses count first and then call base, which shows the new count on the task rows
+        /// and checks for completion.
         /// </summary>
         protected virtual void OnEvent(ClientEvent clientEvents, params object[] args)
         {
+            TaskEvent.EventOnMainBoardTaskSideListChange.Trigger();
             Check();
         }
 

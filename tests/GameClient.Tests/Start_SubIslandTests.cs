@@ -460,18 +460,19 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => Client.Ins.SubIsland.fishingBubble != null && Client.Ins.SubIsland.fishingBubble.gameObject.activeSelf), "no fishing bubble after the restart");
         }
 
-        // Job 67: stage 2's first story brings NPC 500001 with its satisfy bubble and opens side task 4; a tap on the bubble
-        // lists the items it takes; an item the bag lacks is refused; two grass given raise its satisfaction to 10, which
-        // ends task 4, whose reward is taken. Kept after a restart (the NPC itself stays only on a stage not passed yet,
-        // and this story passes stage 2).
+        // Job 67: stage 2's first story brings NPC 500001 with its satisfy bubble and opens side task 4; the NPC is there
+        // again when the stage is loaded again; a tap on the bubble lists the items it takes; an item the bag lacks is
+        // refused; two grass given raise its satisfaction to 10, which ends task 4, whose reward is taken: story 4 sees
+        // the NPC off and passes stage 2. Kept after a restart.
         [Fact]
         public void Job67_NpcSatisfaction()
         {
             BootPastTutorial();
             GoToIsland();
             PassFirstStory();
+            // Stage 1 won (Job73_IslandGuidesLeadANewPlayer plays it to story 23).
+            Client.Ins.SubPlayer.PassedStage = 1;
             EnterStage(2);
-            var island = Client.Ins.SubIsland;
             TalkThrough();
             // Its two new tasks (3, then 4), each taken to the list.
             for (int i = 0; i < 2; i++)
@@ -480,6 +481,9 @@ namespace GameClient.Tests
                 StartWorld.Pump(() => false, 60);
             }
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "AddTaskDialog(Clone)") == null), "the new tasks never flew to the list");
+            EnterStage(1);
+            EnterStage(2);
+            var island = Client.Ins.SubIsland;
             Assert.True(StartWorld.Wait(() => TouchScreen.Find("Npc500001(Clone)/bubbleManager/Satisfy") != null), "no NPC asking");
             // Task 3's goal, "Reach the place": its go button closes the detail and centres the view on the place.
             var reach = Array.Find(UnityEngine.Object.FindObjectsOfType<SubItemTaskUI>(), cell => cell.imgHead.sprite.name == "icon_11");
@@ -524,10 +528,12 @@ namespace GameClient.Tests
             StartWorld.Pump(() => false, 100);
             Assert.Equal(branches + 2, bag.GetSubitemCount(102));
             Assert.True(Client.Ins.Player.Coin >= coins + 30);
+            Assert.True(StartWorld.Wait(() => Client.Ins.SubPlayer.PassedStage == 2 && TouchScreen.Find("Npc500001(Clone)") == null), "task 4 never passed stage 2");
 
             LeaveIslandAndRestart();
             GoToIsland();
             Assert.Equal(2, Client.Ins.SubIsland.CurrentStage);
+            Assert.Equal(2, Client.Ins.SubPlayer.PassedStage);
             Assert.True(Client.Ins.SubTask.TaskHasDone(4));
             Assert.Equal(grass - 2, Client.Ins.SubBag.GetSubitemCount(101));
             Assert.Equal(branches + 2, Client.Ins.SubBag.GetSubitemCount(102));
@@ -743,6 +749,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => island.GetObstacleInfo("shallow1").Data.ID == 131 && Client.Ins.SubGuide.inProcessingGuideId == 0), "guide 8 never ended");
             Assert.True(Client.Ins.SubGuide[8].HasDone);
             Assert.Equal(0, Client.Ins.SubBag.GetSubitemCount(104));
+            Assert.Equal(0, Client.Ins.SubPlayer.PassedStage);
             TakeReward("task 113");
 
             // Task 113's reward taken, story 23's talk; its end starts guide 9: the map button, the stage map's talk
@@ -757,10 +764,11 @@ namespace GameClient.Tests
             Tap(guide);
             Assert.True(StartWorld.Wait(() => ChooseLevelsDialog.Ins == null && Client.Ins.SubGuide.inProcessingGuideId == 0), "guide 9 never ended");
             Assert.True(Client.Ins.SubGuide[9].HasDone);
+            Assert.Equal(1, Client.Ins.SubPlayer.PassedStage);
 
-            // Stage 2 (its story passes it), then stage 3, whose first story gives a torch and ends with chat 11319:
-            // guide 10 at the bonfire, its workshop's upgrade, short of logs; the torch dragged onto the dead tree burns
-            // it for six logs, which start guide 11: the bonfire again, its upgrade.
+            // Stage 2, passed by story 4 once its islander's wish is met (task 4), then stage 3, whose first story gives a
+            // torch and ends with chat 11319: guide 10 at the bonfire, its workshop's upgrade, short of logs; the torch
+            // dragged onto the dead tree burns it for six logs, which start guide 11: the bonfire again, its upgrade.
             EnterStage(2);
             TalkThrough();
             for (int i = 0; i < 2; i++)
@@ -768,6 +776,15 @@ namespace GameClient.Tests
                 CloseNewTask("stage 2 opened no task");
                 StartWorld.Pump(() => false, 60);
             }
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find("Npc500001(Clone)/bubbleManager/Satisfy") != null), "no NPC asking");
+            Tap("Npc500001(Clone)/bubbleManager/Satisfy");
+            Assert.True(StartWorld.Wait(() => BuildSatisfyDialog.Ins != null), "no satisfaction dialog");
+            StartWorld.Pump(() => false, 30);
+            Tap(Menu + "BuildSatisfyDialog(Clone)/content/SubSatisfactionItem(Clone)#0");
+            Tap(Menu + "BuildSatisfyDialog(Clone)/content/SubSatisfactionItem(Clone)#0");
+            Tap(Menu + "BuildSatisfyDialog(Clone)/BtnClose");
+            TakeReward("task 4");
+            Assert.True(StartWorld.Wait(() => Client.Ins.SubPlayer.PassedStage == 2 && TouchScreen.Find("Npc500001(Clone)") == null), "task 4 never passed stage 2");
             EnterStage(3);
             island = Client.Ins.SubIsland;
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "GetItemDialog(Clone)/BtnTake") != null), "stage 3's story gave nothing");
@@ -892,8 +909,8 @@ namespace GameClient.Tests
         }
 
         // Job 63: the main screen's island button takes the player to the side island's last stage; its first
-        // story passes stage 1, the stage map refuses a stage not reached yet, opens stage 2 and travels
-        // there; the way home leaves, and the stage is kept on the server and after a restart.
+        // story does not pass stage 1, so the stage map refuses stage 2; stage 1 won, it refuses stage 3, opens stage 2
+        // and travels there; the way home leaves, and the stage is kept on the server and after a restart.
         [Fact]
         public void Job63_TravelChooseAStageAndReturn()
         {
@@ -903,8 +920,15 @@ namespace GameClient.Tests
             Assert.Equal(1, Client.Ins.SubIsland.CurrentStage);
             PassFirstStory();
             Assert.True(Client.Ins.SubStory.GetStory(1).HasDone);
-            Assert.Equal(1, Client.Ins.SubPlayer.PassedStage);
+            Assert.Equal(0, Client.Ins.SubPlayer.PassedStage);
 
+            Tap(Menu + "SubisLandMainDialog(Clone)/Root/BottonManager/Map");
+            Tap(Menu + "SubLevelDialog(Clone)/Tags#1");
+            Assert.Null(SubStageDetailDialog.Ins);
+            Assert.Contains("Finish the stage before this one first.", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
+            Tap(Menu + "SubLevelDialog(Clone)/Content/Btn/Back");
+            // Stage 1 won (Job73_IslandGuidesLeadANewPlayer plays it to story 23).
+            Client.Ins.SubPlayer.PassedStage = 1;
             Tap(Menu + "SubisLandMainDialog(Clone)/Root/BottonManager/Map");
             Tap(Menu + "SubLevelDialog(Clone)/Tags#2");
             Assert.Null(SubStageDetailDialog.Ins);

@@ -768,7 +768,8 @@ namespace GameClient.Tests
 
             // Stage 2, passed by story 4 once its islander's wish is met (task 4), then stage 3, whose first story gives a
             // torch and ends with chat 11319: guide 10 at the bonfire, its workshop's upgrade, short of logs; the torch
-            // dragged onto the dead tree burns it for six logs, which start guide 11: the bonfire again, its upgrade.
+            // dragged onto the dead tree burns it for six logs, which start guide 11: the bonfire again, its upgrade; its
+            // end runs story 32, which passes stage 3.
             EnterStage(2);
             TalkThrough();
             for (int i = 0; i < 2; i++)
@@ -791,6 +792,7 @@ namespace GameClient.Tests
             Tap(Menu + "GetItemDialog(Clone)/BtnTake");
             TalkThrough();
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(guide) != null && Client.Ins.SubGuide.inProcessingGuideId == 10), "no guide 10");
+            Assert.Equal(2, Client.Ins.SubPlayer.PassedStage);
             Tap(guide);
             Assert.True(StartWorld.Wait(() => BuildOutputDialog.Ins != null && BuildOutputDialog.Ins.loadDone && SubGuideDialog.Ins != null && SubGuideDialog.Ins.content.text == LocalizedUtil.T(SubGuide.ContentKeyPrefix + "520")), "no tip on the upgrade");
             Tap(guide);
@@ -812,11 +814,13 @@ namespace GameClient.Tests
             Tap(guide);
             Assert.True(StartWorld.Wait(() => Client.Ins.SubGuide.inProcessingGuideId == 0), "guide 11 never ended");
             Assert.True(Client.Ins.SubGuide[11].HasDone);
+            Assert.True(StartWorld.Wait(() => Client.Ins.SubPlayer.PassedStage == 3), "guide 11's end never passed stage 3");
 
             LeaveIslandAndRestart();
             GoToIsland();
             Assert.True(Client.Ins.SubGuide[11].HasDone);
             Assert.Equal(1, Client.Ins.SubIsland.stageBonfireInfo.superBonfireLevel);
+            Assert.Equal(3, Client.Ins.SubPlayer.PassedStage);
             StartWorld.Pump(() => false, 60);
             Assert.Null(TouchScreen.Find(Menu + "SubGuideDialog(Clone)"));
             EnterStage(1);

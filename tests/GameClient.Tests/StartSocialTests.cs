@@ -443,6 +443,9 @@ namespace GameClient.Tests
             // Join page: every guild; Mia's takes requests.
             StartWorld.Click(() => dialog.SelectDialog(1));
             Social.Until(() => dialog.joinScroller.GetItemsCount() == 1, "Mia's guild was not found");
+            // A tab shows its own page only: the join tab neither the create page nor the messages.
+            Assert.False(dialog.nameInputField.gameObject.activeInHierarchy || dialog.msgScroller.gameObject.activeInHierarchy || dialog.EnableLabels[0].activeSelf);
+            Assert.True(dialog.joinScroller.gameObject.activeInHierarchy && dialog.EnableLabels[1].activeSelf);
             var lodge = Social.Cells<GuildSearchItem>(dialog.joinScroller)[0];
             Assert.Equal("Maple Lodge", lodge.guildName.text);
             StartWorld.Click(lodge.OnClickJoin);
@@ -451,6 +454,7 @@ namespace GameClient.Tests
             // Messages page: the request sent and Mia's invitation; accepting it joins her guild.
             StartWorld.Click(() => dialog.SelectDialog(2));
             Social.Until(() => dialog.msgScroller.GetItemsCount() == 2, "no request and invitation");
+            Assert.False(dialog.joinScroller.gameObject.activeInHierarchy || dialog.btnCreate.gameObject.activeInHierarchy);
             var invitation = Social.Cells<GuildJoinMsgItem>(dialog.msgScroller).Single(c => c.btns.activeSelf);
             StartWorld.Click(invitation.OnClickAccept);
             StartWorld.Click(Social.Shows<CommonConfirmDialog>().OnClickConfirm);

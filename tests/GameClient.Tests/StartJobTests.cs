@@ -367,7 +367,7 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => UI.HomeMainBoard.Ins.FriendHome_Txt_EatCakeNum.text == "2/3"), "eats left: " + UI.HomeMainBoard.Ins.FriendHome_Txt_EatCakeNum.text);
             Shown(() => friend.Step == 16 && BlackTipMask.Ins != null, "no mask over the way back");
             Touch(() => TouchScreen.Tap(UI.HomeMainBoard.Ins.btnBackSelfHome), () => friend.Step == 17 && !Client.Ins.Home.Vo.isNoMyHome && Game.HomeManager.Ins.cake.obj_CakeReward.activeInHierarchy, "no cake's reward at home");
-            // A tap while the mask still shrinks over it meets the mask: tapped again, as a player does.
+            // A tap while the camera still moves onto it and the mask closes in misses: tapped again, as a player does.
             Shown(() => UnityEngine.Object.FindObjectOfType<UI.HomeCakeRewardDialog>() != null, "the reward", () => Game.HomeManager.Ins.cake.obj_CakeReward.activeInHierarchy ? Game.HomeManager.Ins.cake.obj_CakeReward : null);
             Shown(() => friend.Step >= 18, "the reward never closed", () => UnityEngine.Object.FindObjectOfType<UI.HomeCakeRewardDialog>()?.transform.Find("BtnContinue").gameObject);
             Shown(() => friend.Step == 19 && BlackTipMask.Ins != null, "no mask over the friend button again");

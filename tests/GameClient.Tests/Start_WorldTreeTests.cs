@@ -31,9 +31,10 @@ namespace GameClient.Tests
             Assert.Equal(5, Tree.TreeWorldTasks.Count);
             foreach (var guide in Client.Ins.Guide.guides) guide.StopGuide();
             ModJumpGuide.Ins.BackTo(null, true);
-            // Back on the board from a restart (the camera on the first areas' stumps), its popups closed.
+            // Back on the board from a restart (the camera on the first areas' stumps), its popups closed (the pass's comes
+            // with its button).
             IslandStart.Restart();
-            Assert.True(IslandStart.Shows(() => Client.Ins.DiscountGift.productInitDone && MainDialog.Ins.goWorldTree.activeInHierarchy && ModMenu.Ins.Pages.Peek().Count == 1 && Client.Ins.DialogQueue.queueCount == 0), "no world tree button");
+            Assert.True(IslandStart.Shows(() => Client.Ins.DiscountGift.productInitDone && MainDialog.Ins.PassCard.gameObject.activeInHierarchy && MainDialog.Ins.goWorldTree.activeInHierarchy && ModMenu.Ins.Pages.Peek().Count == 1 && Client.Ins.DialogQueue.queueCount == 0), "no world tree button");
 
             // The three stumps in view chopped: "fell" (task 2) and "chop" (task 1) reach 3 of 3.
             foreach (int cell in new[] { 683, 684, 632 })
@@ -134,7 +135,7 @@ namespace GameClient.Tests
             // points, and the page's team rank with the player's 5 points.
             IslandStart.Restart();
             bool popup = false;
-            Assert.True(IslandStart.Shows(() => (popup |= TheTreeOfWorldOpenDialog.Ins != null) || TheTree() != null && Client.Ins.DiscountGift.productInitDone && ModMenu.Ins.Pages.Peek().Count == 1 && Client.Ins.DialogQueue.queueCount == 0), "no tree after the restart");
+            Assert.True(IslandStart.Shows(() => (popup |= TheTreeOfWorldOpenDialog.Ins != null) || TheTree() != null && Client.Ins.DiscountGift.productInitDone && MainDialog.Ins.PassCard.gameObject.activeInHierarchy && ModMenu.Ins.Pages.Peek().Count == 1 && Client.Ins.DialogQueue.queueCount == 0), "no tree after the restart");
             Assert.False(popup, "the event's popup came back with the tree on the board");
             Assert.Equal(2, TheTree().gameItemInfo.Level);
             Start_BoardTests.Tap(Group + "/MainDialog(Clone)/goWorldTree");
@@ -161,7 +162,14 @@ namespace GameClient.Tests
             int coins = Client.Ins.Player.Coin;
             Start_BoardTests.Tap(Group + "/TheTreeOfWorldEndDialog(Clone)/Main/BtnClose");
             Assert.True(Shows(() => Client.Ins.Player.Coin >= coins + 100), "the rank's rewards never came");
-            Assert.True(Shows(() => TouchScreen.Find(Group + "/TheTreeOfWorldRankUpDialog(Clone)") != null), "no tier up");
+            // The tier up waits in the queue behind the pass's dialog when the pass's state came while the season's dialog was
+            // open; the rewards' dialog opens over it: the player taps the rewards away, then the pass.
+            Assert.True(Shows(() =>
+            {
+                if (TouchScreen.Find(Group + "/TheTreeOfWorldRankUpDialog(Clone)") != null) return true;
+                if (ShowGetRewardInShopDialog.Ins != null && !TouchScreen.Busy) TouchScreen.Tap(ShowGetRewardInShopDialog.Ins.Main.gameObject);
+                return false;
+            }), "no tier up");
             Assert.Equal("Newbie 2", Text(Group + "/TheTreeOfWorldRankUpDialog(Clone)/TxtRankNow"));
             Assert.True(StartWorld.Wait(() => TheTree() == null && GameManager.Ins.AllGridItems.Any(g => g.gridInfo.CurrentItem?.gameItemInfo.Type == MergeForestItemType.WorldTreeWither)), "the tree never withered");
         }

@@ -12,8 +12,17 @@ namespace UnityEngine.UI
         /// <summary>Places the active children and returns the size they take up.</summary>
         internal abstract Vector2 Arrange();
 
-        /// <summary>As Unity lays a changed group out again before the frame is drawn: each frame, after the updates.</summary>
-        void LateUpdate() { LayoutRebuilder.ForceRebuildLayoutImmediate((RectTransform)transform); }
+        /// <summary>As Unity lays a changed group out again before the frame is drawn: each frame, after the updates; a
+        /// group under an enabled group is laid out in that group's pass.</summary>
+        void LateUpdate()
+        {
+            for (Transform p = transform.parent; p is RectTransform; p = p.parent)
+            {
+                var outer = p.GetComponent<LayoutGroup>();
+                if (outer != null && outer.enabled) return;
+            }
+            LayoutRebuilder.ForceRebuildLayoutImmediate((RectTransform)transform);
+        }
 
         protected List<RectTransform> ActiveChildren()
         {

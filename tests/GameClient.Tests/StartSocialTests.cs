@@ -558,22 +558,28 @@ namespace GameClient.Tests
             StartWorld.Click(leo.OnClickKickOut);
             Social.Until(() => info.memberScroller.GetItemsCount() == 1, "Leo was never kicked");
 
-            // Edit: nothing changed is refused; a new name costs the edit price.
+            // Edit: nothing changed is refused; a new name, declaration and type (typed and tapped as a player does,
+            // the right arrow from Apply to Invite, the last) cost the edit price.
             StartWorld.Click(() => info.SelectDialog(0));
             StartWorld.Click(info.OnClickEdit);
             StartWorld.Click(info.editPage.OnClickChangeGuild);
             Assert.Equal(LocalizedUtil.T("UI_GUILDJOINEDDIALOGINFOEDIT_ONCLICKCHANGEGUILD"), global::CommonTip.Ins.Content.text.Trim());
             diamonds = Client.Ins.Player.Diamond;
-            StartWorld.Click(() => info.editPage.OnGuildNameChanged("Tall Pines"));
-            StartWorld.Click(info.editPage.OnClickChangeGuild);
+            TouchScreen.Type(info.editPage.nameInputField, "Tall Pines");
+            TouchScreen.Type(info.editPage.declarationInput, "Tall trees all year");
+            Start_PacksTests.Tap(info.editPage.rightBtn.gameObject);
+            Assert.False(info.editPage.rightBtn.interactable);
+            Start_PacksTests.Tap(info.editPage.transform.Find("BtnSave").gameObject);
             Social.Until(() => dialog.leftGuildName.text == "Tall Pines" && info.showPage.gameObject.activeSelf, "the edit never took");
+            Assert.Equal("Tall trees all year", info.showPage.declarationInput.text);
             Assert.Equal(diamonds - Client.Ins.Guild.updateGuildCost.Item2, Client.Ins.Player.Diamond);
 
             lock (GameServer.Store.Lock)
             {
                 var g = GameServer.Store.S.Guilds[Social.Me.GuildId];
                 Assert.Equal("Tall Pines", g.Name);
-                Assert.Equal(2, g.Type);
+                Assert.Equal("Tall trees all year", g.Declaration);
+                Assert.Equal(3, g.Type);
                 Assert.Equal(new[] { Client.Ins.Player.ID }, g.Members.Keys);
                 Assert.Equal(0, GameServer.Store.All.Single(p => p.Name == "Leo").GuildId);
             }

@@ -435,10 +435,11 @@ namespace GameClient.Tests
                 .First(c => c.img_Trim.sprite != null && c.img_Trim.sprite.name == "decorate_" + id).gameObject;
         }
 
-        // Job 30: the terrace's cake (the terrace restored at manor level 2); another player eats from it; a tap on
-        // the cake brings the server's cake info and the reward marker; the marker collects the reward
-        // (Home.getCakeReward): the box opens (its clip's event shows continue), continue adds the points and
-        // closes. Kept after a restart, the reward gone on the server.
+        // Job 30: the terrace's cake (the terrace restored at manor level 2); two other players eat from it; a tap on
+        // the cake brings the server's cake info and the reward marker; the marker collects the rewards
+        // (Home.getCakeReward): the box opens (its clip's event shows continue) on the first eater's page, continue
+        // reopens it on the second's, each page adding its points once; the last continue closes. Kept after a
+        // restart, the rewards gone on the server.
         [Fact]
         public void Job30_CakeReward()
         {
@@ -450,8 +451,10 @@ namespace GameClient.Tests
             var cake = HomeManager.Ins.cake;
             Assert.True(cake.gameObject.activeInHierarchy);
             Assert.False(cake.obj_CakeReward.activeSelf);
-            var zoe = TestServer.NewPlayer("Zoe");
-            TestServer.Post("Friend.stealVeGeTables", "{\"uid\":" + Client.Ins.Player.ID + "}", zoe["token"].AsString());
+            foreach (string name in new[] { "Zoe", "Ann" })
+            {
+                TestServer.Post("Friend.stealVeGeTables", "{\"uid\":" + Client.Ins.Player.ID + "}", TestServer.NewPlayer(name)["token"].AsString());
+            }
 
             Tap(cake.obj_CakeFull);
             Assert.True(StartWorld.Wait(() => cake.obj_CakeReward.activeSelf), "no reward marker");
@@ -461,12 +464,19 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => (dialog = UnityEngine.Object.FindObjectOfType<HomeCakeRewardDialog>()) != null), "no reward dialog");
             Assert.False(dialog.BtnContinue.activeSelf);
             Assert.Equal("Zoe", dialog.txt_FriendName.text);
-            Assert.InRange(home.Vo.ExchangePoint, points + 1, points + 3);
+            points += int.Parse(dialog.CakeRewardItemsArr.TxtNum.text.Substring(1));
+            Assert.Equal(points, home.Vo.ExchangePoint);
             Assert.True(StartWorld.Wait(() => dialog.BtnContinue.activeSelf), "the box never stood open");
+            Tap(dialog.BtnContinue);
+            Assert.True(StartWorld.Wait(() => dialog.txt_FriendName.text == "Ann" && dialog.BtnContinue.activeSelf), "the second reward never showed");
+            Assert.EndsWith("0", dialog.txt_RewardLeftNum.text);
+            points += int.Parse(dialog.CakeRewardItemsArr.TxtNum.text.Substring(1));
+            Assert.Equal(points, home.Vo.ExchangePoint);
             Tap(dialog.BtnContinue);
             Assert.True(StartWorld.Wait(() => UnityEngine.Object.FindObjectOfType<HomeCakeRewardDialog>() == null), "the reward never closed");
             Assert.False(cake.obj_CakeReward.activeSelf);
-            points = home.Vo.ExchangePoint;
+            Assert.Equal(points, home.Vo.ExchangePoint);
+            Assert.True(StartWorld.Wait(() => HomeMainBoard.Ins.text_Per.text == points.ToString()), "the counter never showed the sum");
             lock (GameServer.Store.Lock)
             {
                 Assert.Empty(GameServer.Store.Get(Client.Ins.Player.ID).CakeEaters);

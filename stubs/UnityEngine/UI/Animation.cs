@@ -1,5 +1,6 @@
 // Stand-in for Unity's animation, particle and audio types (engine host, not rebuilt): Animator (parameters kept,
-// the played state's normalized time runs on game time, the clips' events and the states that a prefab declares), AnimatorOverrideController, Animation/AnimationState/AnimationClip, AnimationCurve
+// the played state's normalized time runs on game time, the clips' events and the states that a prefab declares, a
+// parameter's state may depend on the state played), AnimatorOverrideController, Animation/AnimationState/AnimationClip, AnimationCurve
 // (Evaluate computed from its keys), ParticleSystem (play state and main module kept), AudioClip, AudioSource.
 // Plain data: nothing moves on screen and nothing is heard.
 using System.Collections.Generic;
@@ -78,7 +79,8 @@ namespace UnityEngine
     /// once a state of that name is played (or a trigger, a bool set true or an int set nonzero, of that name), each method runs as
     /// a message to the animator's object after that much game time, if the animator is still active then.
     /// The controller's states, declared as m_Controller = "Param: state@seconds; ...": that parameter set plays the state,
-    /// whose clip lasts that long.
+    /// whose clip lasts that long; "Param from State: state2@seconds" plays state2 instead while State is the one played
+    /// (a transition out of that state, e.g. a box that reopens from its open state through another clip).
     /// </summary>
     public class Animator : Behaviour
     {
@@ -142,9 +144,11 @@ namespace UnityEngine
         void Set(string param)
         {
             Enter(param);
+            string from = param + " from " + m_StateName;
+            if (!States.Exists(state => state.Key == from)) from = param;
             foreach (var state in States)
             {
-                if (state.Key == param) Play(state.Value.name);
+                if (state.Key == from) Play(state.Value.name);
             }
         }
 

@@ -542,7 +542,7 @@ namespace GameClient.Tests
             Assert.Null(GameManager.Ins.AllGridItems[941].gridInfo.CurrentItem);
         }
 
-        const string Draw = "Canvas/ModTip/DrawCardDialog(Clone)/";
+        const string Draw = "Canvas/GameArea/SafeArea/Menu/Group/DrawCardDialog(Clone)/";
 
         /// <summary>The object at the path once it shows.</summary>
         static GameObject Shown(string path)
@@ -594,12 +594,12 @@ namespace GameClient.Tests
             Assert.Equal("1/1", Shown(Draw + "Content/BtnSingle/Ticket/Text").GetComponent<UnityEngine.UI.Text>().text);
             // The catalogue lists the wish pool and closes; x10 short of tickets offers the rest for diamonds, closed.
             Tap(Shown(Draw + "Content/BtnIllustrate"));
-            Assert.Equal(6, Shown("Canvas/ModTip/DrawCardIllustrateDialog(Clone)/Content/Scroll/Trims/Rare").transform.childCount);
-            Tap(Shown("Canvas/ModTip/DrawCardIllustrateDialog(Clone)/Content/BtnClose"));
+            Assert.Equal(6, Shown("Canvas/GameArea/SafeArea/Menu/Group/DrawCardIllustrateDialog(Clone)/Content/Scroll/Trims/Rare").transform.childCount);
+            Tap(Shown("Canvas/GameArea/SafeArea/Menu/Group/DrawCardIllustrateDialog(Clone)/Content/BtnClose"));
             Tap(Shown(Draw + "Content/BtnTen"));
-            Assert.Equal("405", Shown("Canvas/ModTip/DrawCardTipsDialog(Clone)/Content/Price").GetComponent<UnityEngine.UI.Text>().text);
-            Tap(Shown("Canvas/ModTip/DrawCardTipsDialog(Clone)/Content/BtnClose"));
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find("Canvas/ModTip/DrawCardTipsDialog(Clone)") == null && TouchScreen.Find("Canvas/ModTip/DrawCardIllustrateDialog(Clone)") == null), "the catalogue or the tip stayed");
+            Assert.Equal("405", Shown("Canvas/GameArea/SafeArea/Menu/Group/DrawCardTipsDialog(Clone)/Content/Price").GetComponent<UnityEngine.UI.Text>().text);
+            Tap(Shown("Canvas/GameArea/SafeArea/Menu/Group/DrawCardTipsDialog(Clone)/Content/BtnClose"));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/DrawCardTipsDialog(Clone)") == null && TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/DrawCardIllustrateDialog(Clone)") == null), "the catalogue or the tip stayed");
             Tap(Shown(Draw + "Content/BtnSingle"));
             OpenTheBoxAndContinue();
             Assert.Equal(2, DreamTrims());
@@ -611,6 +611,22 @@ namespace GameClient.Tests
             Assert.Equal(diamonds - 50, Client.Ins.Player.Diamond);
             Assert.Equal(points + 1500, home.Vo.ExchangePoint);
 
+            // The wish: only the rares drawn are masked; a rare never drawn is chosen and shows in place of the add button.
+            const string Wish = "Canvas/GameArea/SafeArea/Menu/Group/DrawCardWishDialog(Clone)/Content/";
+            Tap(Shown(Draw + "Content/WishAdd"));
+            var trims = Shown(Wish + "Trims").transform;
+            Assert.True(StartWorld.Wait(() => trims.childCount == 6), "the wish pool never showed");
+            var pool = Client.Ins.Activity.WishID.ToList();
+            var owned = Enumerable.Range(0, 6).Select(i => trims.GetChild(i).Find("goHaveMask").gameObject.activeSelf).ToList();
+            Assert.Equal(pool.Select(id => home.Vo.TrimBagInfoDict.ContainsKey(id)), owned);
+            int wished = owned.IndexOf(false);
+            Tap(trims.GetChild(wished).gameObject);
+            Tap(Shown(Wish + "BtnOk"));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Wish + "BtnOk") == null), "the wish dialog stayed");
+            Shown(Draw + "Content/Wish/Icon");
+            Assert.Null(TouchScreen.Find(Draw + "Content/WishAdd"));
+            Assert.False(home.Vo.TrimBagInfoDict.ContainsKey(pool[wished]));
+
             // x10 asks 450 diamonds: short of them nothing is drawn.
             Tap(Shown(Draw + "Content/BtnTen"));
             Assert.Null(TouchScreen.Find(Draw + "trAni/DrawCardAni(Clone)"));
@@ -620,6 +636,11 @@ namespace GameClient.Tests
             Restart();
             Assert.Equal(3, DreamTrims());
             Assert.True(Client.Ins.Activity.DrawStartTime > 0);
+            // The saved bag holds only the rares drawn: no empty entry was made for the others.
+            Assert.Equal(owned, pool.Select(id => Client.Ins.Home.Vo.TrimBagInfoDict.ContainsKey(id)));
+            StartWorld.Click(() => HotUpdateUIManager.ShowUIDialog("DrawCardDialog"));
+            Shown(Draw + "Content/Wish/Icon");
+            Assert.Equal(wished, Client.Ins.Activity.SelectWishIndex);
         }
 
         public void Dispose()

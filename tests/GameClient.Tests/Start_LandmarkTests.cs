@@ -106,7 +106,7 @@ namespace GameClient.Tests
     /// restart.</summary>
     public class Start_OrderTests : IDisposable
     {
-        const string Page = "Canvas/GameArea/SafeArea/Menu/Group/OrderDialog(Clone)/", Buy = "Canvas/ModTip/BuyFoodMaterialDialog(Clone)",
+        const string Page = "Canvas/GameArea/SafeArea/Menu/Group/OrderDialog(Clone)/", Buy = "Canvas/GameArea/SafeArea/Menu/Group/BuyFoodMaterialDialog(Clone)",
             SpeedUp = "Canvas/GameArea/SafeArea/Menu/Group/CommonSpeedUpDialog(Clone)";
 
         static string Text(string path) => TouchScreen.Find(path).GetComponent<UnityEngine.UI.Text>().text;
@@ -138,7 +138,7 @@ namespace GameClient.Tests
             TouchScreen.Drag(heads[0].img_HeadIcon.gameObject, heads[1].img_HeadIcon.gameObject);
             Assert.True(StartWorld.Wait(() => !TouchScreen.Busy && !UI.OrderDialog.Ins.IsMoving() && Text(Page + "RawMaterialItemList/txt_TotalNum") == "/1"), "the drag never showed his order again");
             // The ingredients' list shows what the bag holds, the handbook their eight orders; each closes back to the page.
-            const string Book = "Canvas/GameArea/SafeArea/Menu/Group/OrderHandbookDialog(Clone)", Foods = "Canvas/ModTip/FoodMaterialDialog(Clone)";
+            const string Book = "Canvas/GameArea/SafeArea/Menu/Group/OrderHandbookDialog(Clone)", Foods = "Canvas/GameArea/SafeArea/Menu/Group/FoodMaterialDialog(Clone)";
             LandmarkStart.Tap(TouchScreen.Find(Page + "trans_BtnFoods"), () => TouchScreen.Find(Foods + "/content/BtnClose") != null, "no ingredients' list");
             LandmarkStart.Tap(TouchScreen.Find(Foods + "/content/BtnClose"), () => TouchScreen.Find(Foods) == null, "the ingredients' list stayed");
             LandmarkStart.Tap(TouchScreen.Find(Page + "trans_BtnHandbook"), () => TouchScreen.Find(Book + "/content/BtnClose") != null, "no handbook");

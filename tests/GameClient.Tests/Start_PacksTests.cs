@@ -91,7 +91,7 @@ namespace GameClient.Tests
             Assert.Equal(workers + 1, Client.Ins.Worker.GetWorkerNum());
             Assert.Equal(MonthCardState.canGet, Client.Ins.Shop.GetMonthBCardState());
 
-            Tap("Canvas/ModTip/MonthCardLimitDialog(Clone)/Btn_open");
+            Tap("Canvas/GameArea/SafeArea/Menu/Group/MonthCardLimitDialog(Clone)/Btn_open");
             Assert.True(StartWorld.Wait(() => MonthCardLimitDialog.Ins == null && MonthCardDialog.Ins != null && MonthCardDialog.Ins.main.gameObject.activeSelf), "the cards never showed again");
             Assert.True(MonthCardDialog.Ins.buyBtn2.transform.GetChild(1).gameObject.activeSelf);
             // The trial's first sign-in: its rewards fly, the piggy bank shows.

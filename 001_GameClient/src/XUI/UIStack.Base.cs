@@ -10,10 +10,20 @@ namespace XUI
     /// gets OnUIPause(false)). Back closes the newest group: its items get OnUIClose and go back
     /// to the UIPool, and what it uncovered gets OnUIResume. Opened objects are children of this
     /// object and get OnUIShow(args) as soon as they are spawned. Covered pages stay active.
-    /// Every stack is a UIMod, so the singleton (UIMod.Ins, the last stack awoken) is typed UIMod.
+    /// Every stack is a UIMod, so the singleton (UIMod.Ins, the first stack awoken) is typed UIMod.
     /// </summary>
     public class UIStack : Singleton<UIMod>
     {
+        /// <summary>
+        /// UIMod.Ins is the first live stack, the menu's (first in the canvas): what opens on it shares the stack
+        /// with what opens on UIMod&lt;ModMenu&gt;.Ins (the draw's wish resumes the draw dialog when it closes, a
+        /// food material dialog goes back to MainDialog's group).
+        /// </summary>
+        protected override void Awake()
+        {
+            if (_instance == null) _instance = (UIMod)this;
+        }
+
         /// <summary>
         /// The "hotfix" bundle (ModUpdate.abKeys[3]), where the hot-fix part's dialogs are.
         /// </summary>

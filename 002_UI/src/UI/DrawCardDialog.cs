@@ -261,7 +261,7 @@ namespace UI
         {
             var data = Client.Ins.Activity;
             // A wish the player already owns (bag info not null) is dropped.
-            if (data.SelectWishIndex > -1 && Client.Ins.Home.GetTrimBagInfo(data.WishID[data.SelectWishIndex]) != null)
+            if (data.SelectWishIndex > -1 && Client.Ins.Home.GetTrimBagInfo(data.WishID[data.SelectWishIndex], false) != null)
             {
                 data.SelectWishIndex = -1;
             }

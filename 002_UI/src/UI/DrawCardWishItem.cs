@@ -32,7 +32,7 @@ namespace UI
             goSelect.SetActive(false);
             this.data = data;
             // The owned mask is set when the item is filled and is not updated afterwards.
-            goHaveMask.SetActive(Client.Ins.Home.GetTrimBagInfo(data.ID) != null);
+            goHaveMask.SetActive(Client.Ins.Home.GetTrimBagInfo(data.ID, false) != null);
         }
 
         public void OnPointerClick(PointerEventData eventData)

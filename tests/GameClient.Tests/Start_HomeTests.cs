@@ -542,7 +542,7 @@ namespace GameClient.Tests
             Assert.Null(GameManager.Ins.AllGridItems[941].gridInfo.CurrentItem);
         }
 
-        const string Draw = "Canvas/GameArea/SafeArea/Menu/Group/DrawCardDialog(Clone)/";
+        const string Menu = "Canvas/GameArea/SafeArea/Menu/Group/", Draw = Menu + "DrawCardDialog(Clone)/";
 
         /// <summary>The object at the path once it shows.</summary>
         static GameObject Shown(string path)
@@ -594,12 +594,12 @@ namespace GameClient.Tests
             Assert.Equal("1/1", Shown(Draw + "Content/BtnSingle/Ticket/Text").GetComponent<UnityEngine.UI.Text>().text);
             // The catalogue lists the wish pool and closes; x10 short of tickets offers the rest for diamonds, closed.
             Tap(Shown(Draw + "Content/BtnIllustrate"));
-            Assert.Equal(6, Shown("Canvas/GameArea/SafeArea/Menu/Group/DrawCardIllustrateDialog(Clone)/Content/Scroll/Trims/Rare").transform.childCount);
-            Tap(Shown("Canvas/GameArea/SafeArea/Menu/Group/DrawCardIllustrateDialog(Clone)/Content/BtnClose"));
+            Assert.Equal(6, Shown(Menu + "DrawCardIllustrateDialog(Clone)/Content/Scroll/Trims/Rare").transform.childCount);
+            Tap(Shown(Menu + "DrawCardIllustrateDialog(Clone)/Content/BtnClose"));
             Tap(Shown(Draw + "Content/BtnTen"));
-            Assert.Equal("405", Shown("Canvas/GameArea/SafeArea/Menu/Group/DrawCardTipsDialog(Clone)/Content/Price").GetComponent<UnityEngine.UI.Text>().text);
-            Tap(Shown("Canvas/GameArea/SafeArea/Menu/Group/DrawCardTipsDialog(Clone)/Content/BtnClose"));
-            Assert.True(StartWorld.Wait(() => TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/DrawCardTipsDialog(Clone)") == null && TouchScreen.Find("Canvas/GameArea/SafeArea/Menu/Group/DrawCardIllustrateDialog(Clone)") == null), "the catalogue or the tip stayed");
+            Assert.Equal("405", Shown(Menu + "DrawCardTipsDialog(Clone)/Content/Price").GetComponent<UnityEngine.UI.Text>().text);
+            Tap(Shown(Menu + "DrawCardTipsDialog(Clone)/Content/BtnClose"));
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Menu + "DrawCardTipsDialog(Clone)") == null && TouchScreen.Find(Menu + "DrawCardIllustrateDialog(Clone)") == null), "the catalogue or the tip stayed");
             Tap(Shown(Draw + "Content/BtnSingle"));
             OpenTheBoxAndContinue();
             Assert.Equal(2, DreamTrims());
@@ -612,7 +612,7 @@ namespace GameClient.Tests
             Assert.Equal(points + 1500, home.Vo.ExchangePoint);
 
             // The wish: only the rares drawn are masked; a rare never drawn is chosen and shows in place of the add button.
-            const string Wish = "Canvas/GameArea/SafeArea/Menu/Group/DrawCardWishDialog(Clone)/Content/";
+            const string Wish = Menu + "DrawCardWishDialog(Clone)/Content/";
             Tap(Shown(Draw + "Content/WishAdd"));
             var trims = Shown(Wish + "Trims").transform;
             Assert.True(StartWorld.Wait(() => trims.childCount == 6), "the wish pool never showed");

@@ -451,6 +451,11 @@ public class BuildOutputDialog : SingleUiBehaviour<BuildOutputDialog>
     void ShowUpgradePanel()
     {
         // Cost icons come from the pool on every open and go back in HideUpgradePanel.
+        upgradePanelAni?.Kill();
+        if (upgradePanel.childCount > 0)
+        {
+            Game.UtilityNode.Ins.pool.DespawnAll(upgradeItemPrefab);
+        }
         foreach (var subItem in bonfireInfo.currentLevelBonfireData.upgradeCostList)
         {
             var go = Game.UtilityNode.Ins.pool.Spawn(upgradeItemPrefab, Vector3.zero, upgradeItemParent);

@@ -70,6 +70,7 @@ public class BuildOutputItem : MonoBehaviour,IPointerDownHandler, IPointerUpHand
     public void SetData(int _index, GameClient.SubItemData _data)
     {
         data = _data;
+        ProduceNeedItem.Clear();
         if (data != null)
         {
             Icon.sprite = Singleton<GameClient.Utility>.Ins.GetSpriteSubIsLandByID(data.Img);

@@ -21,9 +21,9 @@ public class CheckScrollViewElementOut : MonoBehaviour
     {
         viewPortTr = GetComponentInParent<ScrollRect>().viewport;
         selfTr = this.transform as RectTransform;
-        // The range is plus or minus half of sizeDelta.x around the viewport's local origin,
+        // The range is plus or minus half of the rect width around the viewport's local origin,
         // computed once. A width of 600 gives -300 to 300.
-        Vector2 size = viewPortTr.sizeDelta;
+        Vector2 size = viewPortTr.rect.size;
         float left = -size.x / 2;
         float right = size.x / 2;
         viewPortRange = new Vector2(left, right);

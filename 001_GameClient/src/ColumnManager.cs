@@ -277,7 +277,7 @@ public class ColumnManager : Singleton<ColumnManager>
         {
             if (columnGroup[i].CollectType == type)
             {
-                columnGroup[i].Show();
+                columnGroup[i].Show(true);
                 return true;
             }
         }
@@ -353,8 +353,8 @@ public class ColumnManager : Singleton<ColumnManager>
     #region 栈列表操作
     /// <summary>
     /// Counters that the previous group does not share are recovered. Every counter in the removed
-    /// group is released to the pool. The previous group is then shown with isBack true, so offsets
-    /// are not added again. For example, {Coin, Diamond} over {Coin} recovers Diamond and reshows
+    /// group is released to the pool. Shared counters have their offset taken off, and the previous
+    /// group is then shown so its offsets apply again. For example, {Coin, Diamond} over {Coin} recovers Diamond and reshows
     /// Coin.
     /// </summary>
     public void BackToLastGroup(ColumnGroup lastGroup, ColumnGroup current)
@@ -363,6 +363,8 @@ public class ColumnManager : Singleton<ColumnManager>
         {
             if (lastGroup == null || !lastGroup.Contains(current[i]))
                 current[i].Recover();
+            else if (current[i].Offset != Vector3.zero)
+                current[i].Obj.transform.localPosition -= current[i].Offset;
             current[i].Used = false;
         }
             
@@ -371,7 +373,7 @@ public class ColumnManager : Singleton<ColumnManager>
         {
             for (int i = 0; i < lastGroup.Count; i++)
             {
-                lastGroup[i].Show(true);
+                lastGroup[i].Show();
             }
         }
     }
@@ -388,6 +390,8 @@ public class ColumnManager : Singleton<ColumnManager>
             {
                 if (!newGroup.Contains(current[i]))
                     current[i].Recover();
+                else if (current[i].Offset != Vector3.zero)
+                    current[i].Obj.transform.localPosition -= current[i].Offset;
             }
         }
 

@@ -12,6 +12,7 @@ public class Control : MonoBehaviour
 
     private void Start()
     {
+        MakeFsm();
 
     }
 

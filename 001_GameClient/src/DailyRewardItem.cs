@@ -58,6 +58,7 @@ public class DailyRewardItem : MonoBehaviour
         TodayTitle.SetActive(false);
         canvasGroup.alpha = 1f;
         Finish.SetActive(false);
+        Btn_Reward.onClick.RemoveListener(OnClickReward);
 
         TxtExpNum.text = string.Format("X{0}", topTaskData.VIPExp);
 

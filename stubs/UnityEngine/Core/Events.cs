@@ -110,6 +110,7 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddCall(call); }
+        public void RemoveListener(UnityAction call) { RemoveCall(call); }
         public void Invoke() { InvokePersistent(); foreach (UnityAction a in Calls) a(); }
     }
 

@@ -741,7 +741,7 @@ namespace FX
                     break;
                 case CollectType.Energy:
                     Energy_Add.SetActive(true);
-                    foreach (var item in Energy.GetComponentsInChildren<Button>())
+                    foreach (var item in Energy.GetComponentsInChildren<Button>(true))
                     {
                         item.enabled = true;
                     }
@@ -764,7 +764,7 @@ namespace FX
                         SubStamina_Add.SetActive(true);
                     }
 
-                    foreach (var item in SubStamina.GetComponentsInChildren<Button>())
+                    foreach (var item in SubStamina.GetComponentsInChildren<Button>(true))
                     {
                         item.enabled = true;
                     }
@@ -1694,10 +1694,12 @@ namespace FX
                 //合成
                 case TaskType.Merge:
                     taskWordTip = false;
+                    taskGoal.SetActive(false);
                     break;
                 //升五阶
                 case TaskType.MergeFive:
                     taskWordTip = false;
+                    taskGoal.SetActive(false);
                     break;
 
                 #endregion
@@ -2065,17 +2067,21 @@ namespace FX
                 .DOAnchorPos(new Vector2(Leaf_RightDown.rect.size.x, -Leaf_LeftDown.rect.size.y), 0.4f);
 
             // Drops 30, then rises 280: net +250, the same offset Show started from.
+            var btn = Btn_RightUpper;
             Btn_RightUpper
                 .DOAnchorPosY(Btn_RightUpper.anchoredPosition.y - 30, 0.1f).OnComplete(() =>
                 {
-                    Btn_RightUpper
-                        .DOAnchorPosY(Btn_RightUpper.anchoredPosition.y + 280, 0.3f).OnComplete(() =>
+                    btn
+                        .DOAnchorPosY(btn.anchoredPosition.y + 280, 0.3f).OnComplete(() =>
                         {
-                            Mask = null;
-                            Leaf_LeftUpper = null;
-                            Leaf_LeftDown = null;
-                            Leaf_RightDown = null;
-                            Btn_RightUpper = null;
+                            if (!focus)
+                            {
+                                Mask = null;
+                                Leaf_LeftUpper = null;
+                                Leaf_LeftDown = null;
+                                Leaf_RightDown = null;
+                                Btn_RightUpper = null;
+                            }
 
                             action?.Invoke();
                         });

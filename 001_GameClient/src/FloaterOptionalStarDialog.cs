@@ -62,7 +62,7 @@ public class FloaterOptionalStarDialog : SingleUiBehaviour<FloaterOptionalStarDi
         }
         List<Sprite> spriteList = new List<Sprite>();
         // Summed before binding because each row reads GetTotalWeight to compute its percent.
-        _totalWeight += FlotagesData[0].Weight;
+        _totalWeight = FlotagesData[0].Weight;
         _totalWeight += FlotagesData[1].Weight;
         _totalWeight += FlotagesData[2].Weight;
         

@@ -46,6 +46,7 @@ namespace Game
             MergeForestGameModule.EventShowItem?.Remove(RefreshUnlockFogItemColor);
             MergeForestGameModule.EventOnRefreshFogArea?.Remove(RefreshFogAreaState);
             MergeForestGameModule.EventOnUnlockFogArea?.Remove(RefreshUnlockFogArea);
+            MergeForestGameModule.EventChangeScene?.Remove(StopWorkAnim);
         }
 
 
@@ -330,10 +331,10 @@ namespace Game
         public virtual void VideoSpeedUp(int time)
         {
             // Subtracts from the stored finish timestamp. The check below compares that timestamp
-            // itself with zero, not the time left.
+            // with the current time, so it passes once no time is left.
             goodsInfo.NextFinishTime -= time;
             item.mHUDDisplay.InitTimeLeftTips(item.transform, item._spriteRenderer.sortingOrder, goodsInfo.NextFinishTime, this);
-            if (goodsInfo.NextFinishTime <= 0)
+            if (goodsInfo.NextFinishTime <= DateTime.Now.ToTimeStamp())
             {
                 ReduceFinishTime();
             }
@@ -454,7 +455,7 @@ namespace Game
             // nor finished, with an empty worker queue and fast work available.
             Singleton<Utility>.Ins.Delay(() =>
             {
-                if (Client.Ins.Build.IsCanUseFastWork() && item != null && !item.gameItemInfo.CurrentGridItem.IsBlock)
+                if (Client.Ins.Build.IsCanUseFastWork() && item != null && (!item.gameItemInfo.CurrentGridItem || !item.gameItemInfo.CurrentGridItem.IsBlock))
                 {
                     if (isBuildable && !goodsInfo.IsBuilding && !goodsInfo.IsBuildFinish && Client.Ins.Worker.worksQuene.Count <= 0)
                     {
@@ -465,7 +466,7 @@ namespace Game
                         item.mHUDDisplay.DespawnFastWorkerBuildTips();
                     }
                 }
-                else
+                else if (item != null)
                 {
                     item.mHUDDisplay.DespawnFastWorkerBuildTips();
                 }

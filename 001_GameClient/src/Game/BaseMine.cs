@@ -80,6 +80,10 @@ namespace Game
                         this.worker?.WorkDone(this.worker);
                     });
                 }
+                else
+                {
+                    this.WorkFinishCallBack();
+                }
             }
             else if (!this.isChopping && this.goodsInfo.LeftChopTimes < this.goodsInfo.LeftCollectTimes)
             {
@@ -507,10 +511,9 @@ namespace Game
                 this.rewardsArr[i] = rewardsArr[i].AsInt();
             }
 
-            // rewardNum is restored as the full array length, counting slots zeroed by partial
-            // collection. For example, 5 rewards with 2 placed load as rewardNum 5 and rewardIndex
-            // 2.
-            this.rewardNum = this.rewardsArr.Length;
+            // rewardNum is restored as the slots not yet placed by partial collection. For
+            // example, 5 rewards with 2 placed load as rewardNum 3 and rewardIndex 2.
+            this.rewardNum = this.rewardsArr.Length - this.rewardIndex;
         }
     }
 }

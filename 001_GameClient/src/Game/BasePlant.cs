@@ -144,13 +144,16 @@ namespace Game
                     this.rewardNum = this.goodsInfo.RewardsArr.Length;
                 }
                 
-                // Any zero slot rerolls the whole array with the same count num. rewardNum keeps
-                // its earlier value.
-                for (int i = 0; i < this.goodsInfo.RewardsArr.Length; i++)
+                // Any zero slot not yet collected rerolls the whole array with the same count num,
+                // and rewardNum and RewardIndex restart for the new batch.
+                for (int i = this.goodsInfo.RewardIndex; i < this.goodsInfo.RewardsArr.Length; i++)
                 {
                     if (this.goodsInfo.RewardsArr[i] == 0)
                     {
                         this.goodsInfo.RewardsArr = GameClient.Client.Ins.Reward.GetChopRewards(num, boxData.RewardID).ToArray();
+                        this.rewardNum = this.goodsInfo.RewardsArr.Length;
+                        this.goodsInfo.RewardIndex = 0;
+                        break;
                     }
                 }
                 this.item.mHUDDisplay.InitRewardTips(this.item.transform, this.item._spriteRenderer.sortingOrder, this.goodsInfo.RewardsArr[0],
@@ -356,9 +359,9 @@ namespace Game
         }
         public override void LoadData_New() {
             base.LoadData_New();
-            // rewardNum is seeded from the saved RewardIndex, so a plant saved with index 0 rolls
+            // rewardNum is the count left after the saved RewardIndex, so a plant saved with index 0 rolls
             // a new batch on refresh.
-            this.rewardNum = this.goodsInfo.RewardIndex;
+            this.rewardNum = this.goodsInfo.RewardIndex > 0 ? this.goodsInfo.RewardsArr.Length - this.goodsInfo.RewardIndex : 0;
         }
 
         /// <summary>

@@ -57,8 +57,7 @@ namespace Game
         }
         /// <summary>
         /// Rebuilds the HUD from saved goodsInfo. A pending reward shows the reward tip. A chop in
-        /// progress on its last chop (LeftChopTimes at most 1) takes a worker and restarts the
-        /// effect and the countdown.
+        /// progress takes a worker and restarts the effect and the countdown.
         /// </summary>
         protected void RefreshState()
         {
@@ -72,19 +71,16 @@ namespace Game
             {
                 if (goodsInfo.IsChopping)
                 {
-                    if (goodsInfo.LeftChopTimes <= 1)
-                    {
-                        var worker = GameClient.Client.Ins.Worker.UseWorker(item.transform.position, false,
-                            item._spriteRenderer.sortingOrder, item.transform, false);
-                        SetFXWorkingState(true);
-                        item.mHUDDisplay.InitTimeLeftTips(item.transform, item._spriteRenderer.sortingOrder, goodsInfo.NextFinishTime,
-                            this, () =>
-                            {
-                                WorkFinishCallBack();
-                                worker?.WorkDone(worker);
-                                item.mHUDDisplay.DespawnTimeLeftTips();
-                            });
-                    }
+                    var worker = GameClient.Client.Ins.Worker.UseWorker(item.transform.position, false,
+                        item._spriteRenderer.sortingOrder, item.transform, false);
+                    SetFXWorkingState(true);
+                    item.mHUDDisplay.InitTimeLeftTips(item.transform, item._spriteRenderer.sortingOrder, goodsInfo.NextFinishTime,
+                        this, () =>
+                        {
+                            WorkFinishCallBack();
+                            worker?.WorkDone(worker);
+                            item.mHUDDisplay.DespawnTimeLeftTips();
+                        });
                 }
             }
         }
@@ -352,8 +348,9 @@ namespace Game
             base.LoadData_New();
             if (goodsInfo != null && goodsInfo.RewardsArr != null)
             {
-                // rewardNum is not saved. It is rebuilt from the loaded array length.
-                rewardNum = goodsInfo.RewardsArr.Length;
+                // rewardNum is not saved. It is rebuilt from the loaded array length less the
+                // rewards already collected.
+                rewardNum = Mathf.Max(0, goodsInfo.RewardsArr.Length - goodsInfo.RewardIndex);
             }
         }
         public bool Produce()

@@ -178,13 +178,13 @@ namespace Game
                     rewardsItem.RemoveAt(0);
                     if (Singleton<GameManager>.Ins.FlyItemForBobble(item.type, item.level, gridItem != null ? gridItem : Singleton<GameManager>.Ins.AllGridItems[0], transform.position))
                     {
-                        Singleton<GameManager>.Ins.BubbleList.Remove(this);
-                        reCount = Client.Ins.MergeForest.BubbleNums;
-                        Client.Ins.MergeForest.BubbleNums = reCount - 1 >= 0 ? reCount - 1 : 0;
                         // Once the last reward leaves, the looping shake is killed before the
                         // object goes back to the pool.
                         if (rewardsItem.Count == 0)
                         {
+                            Singleton<GameManager>.Ins.BubbleList.Remove(this);
+                            reCount = Client.Ins.MergeForest.BubbleNums;
+                            Client.Ins.MergeForest.BubbleNums = reCount - 1 >= 0 ? reCount - 1 : 0;
                             rewardsItem.Clear();
                             this.transform.DOKill();
                             Singleton<GameManager>.Ins.ObjectPool.Despawn(gameObject);
@@ -262,6 +262,7 @@ namespace Game
         public override void DeSpawn()
         {
             rewardsItem.Clear();
+            this.transform.DOKill();
             // Same clamp as in ClickEvent: the count never goes below 0.
             int reCount = Client.Ins.MergeForest.BubbleNums;
             Client.Ins.MergeForest.BubbleNums = reCount - 1 >= 0 ? reCount - 1 : 0;

@@ -273,6 +273,7 @@ namespace Game
             VirtureCamera_Confiner.m_BoundingShape2D = colliderScene;
 
             isChangeRoom = true;
+            isMovingToTarget = false;
             Anim_MoveToTarget.Kill(false);
             Anim_MoveToTarget = Camera_Virture.transform.DOMove(targetPos, 0.5f, false).OnComplete(() =>
             {

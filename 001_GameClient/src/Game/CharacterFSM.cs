@@ -409,9 +409,9 @@ namespace Game
                     }
                     else if (events == Event.Soil_start)
                     {
-                        if (OnSoilLeave != null)
+                        if (OnIdleLeave != null)
                         {
-                            OnSoilLeave(obj);
+                            OnIdleLeave(obj);
                         }
                         _lastState = _currentState;
                         _currentState = State.Soil;
@@ -422,9 +422,9 @@ namespace Game
                     }
                     else if (events == Event.Fire_start)
                     {
-                        if (OnFireLeave != null)
+                        if (OnIdleLeave != null)
                         {
-                            OnFireLeave(obj);
+                            OnIdleLeave(obj);
                         }
                         _lastState = _currentState;
                         _currentState = State.Fire;
@@ -474,6 +474,22 @@ namespace Game
 
                     break;
                 
+                case State.Stun:
+                    if (events == Event.Stun_over)
+                    {
+                        if (OnStunLeave != null)
+                        {
+                            OnStunLeave(obj);
+                        }
+                        _lastState = _currentState;
+                        _currentState = State.Idle;
+                        if (OnIdleEnter != null)
+                        {
+                            OnIdleEnter(obj);
+                        }
+                    }
+                    break;
+
                 case State.Repel:
                     if (events == Event.Repel_over)
                     {
@@ -581,9 +597,9 @@ namespace Game
                     }
                     else if (events == Event.Soil_start)
                     {
-                        if (OnSoilLeave != null)
+                        if (OnRunLeave != null)
                         {
-                            OnSoilLeave(obj);
+                            OnRunLeave(obj);
                         }
                         _lastState = _currentState;
                         _currentState = State.Soil;
@@ -594,9 +610,9 @@ namespace Game
                     }
                     else if (events == Event.Fire_start)
                     {
-                        if (OnFireLeave != null)
+                        if (OnRunLeave != null)
                         {
-                            OnFireLeave(obj);
+                            OnRunLeave(obj);
                         }
                         _lastState = _currentState;
                         _currentState = State.Fire;

@@ -198,7 +198,7 @@ namespace Game
                     }
                     break;
                 case CharacterFSM.State.Hit:
-                    if (clip.name.Equals("hit"))
+                    if (clip.name.Equals("hit") && !this.isHoldState)
                     {
                         this.fsm.processEvent(CharacterFSM.Event.Hit_over);
                     }

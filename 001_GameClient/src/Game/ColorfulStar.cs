@@ -73,6 +73,7 @@ namespace Game
             // The end point is x 30..37, y -37..-30. FlotageAutoMove despawns the star once x
             // passes it or y drops below it.
             EndMovePosition = new Vector3(Random.Range(30f, 37f), Random.Range(-37f, -30f), 0);
+            IsClick = false;
             // The component is added only once. It is re-initialised on every enable because the
             // star is pooled.
             if (transform.GetComponent<FlotageAutoMove>() == null)
@@ -125,6 +126,13 @@ namespace Game
                 //targetGrid的默认位置为AllGridItems[0]
                 targetGrid = GameManager.Ins.AllGridItems[0];
 
+                MergeForestItemData itemdata = Client.Ins.MergeForest.GetItemDataForStr(GoodsID);
+                bool flew = GameManager.Ins.FlyItemForBobble(itemdata.itemType, itemdata.level, GameManager.Ins.GetGridInSameTypeAndLevel(itemdata.itemType, itemdata.level, targetGrid), transform.position);
+                if (!flew)
+                {
+                    return;
+                }
+
                 // The live floater count is lowered first, so ResetCreateGoods can schedule the
                 // next spawn when it reaches zero.
                 FloaterManager.CreateGoodsCount--;
@@ -136,11 +144,9 @@ namespace Game
                     transform.gameObject.GetComponent<FlotageAutoMove>().ResetCreateGoods();
                 }
 
-                MergeForestItemData itemdata = Client.Ins.MergeForest.GetItemDataForStr(GoodsID);
-
                 // Task events and the despawn happen only when the item actually flew into a grid
                 // cell.
-                if (GameManager.Ins.FlyItemForBobble(itemdata.itemType, itemdata.level, GameManager.Ins.GetGridInSameTypeAndLevel(itemdata.itemType, itemdata.level, targetGrid), transform.position))
+                if (flew)
                 {
                     TaskEvent.EventCatchStars?.Trigger(new object[] { (int)GoodsType.Floater });
                     rewardItemFadeTween?.Kill();

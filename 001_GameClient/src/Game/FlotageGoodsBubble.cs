@@ -90,6 +90,7 @@ namespace Game
                     });
             }
             EndMovePosition = new Vector3(Random.Range(30f, 37f), Random.Range(-37f, -30f), 0);
+            IsClick = false;
             if (transform.GetComponent<FlotageAutoMove>() == null)
             {
                 transform.gameObject.AddComponent<FlotageAutoMove>();

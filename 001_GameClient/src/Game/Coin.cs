@@ -21,6 +21,7 @@ namespace Game
             var realItemData = Client.Ins.MergeForest.GetItemDataFromIdMap(item.gameItemInfo.ID);
             // Called every second, but each pulse takes two seconds (1s up to 1.1, then 1s down to
             // 0.9), so consecutive pulses overlap.
+            CancelInvoke("CropOnChangeItemScale");
             InvokeRepeating("CropOnChangeItemScale",0,1f);
         }
         
@@ -154,6 +155,7 @@ namespace Game
             item.goSprite.transform.DOScale(Vector3.one, 0.1f);
             //销毁DOTween动画
             twe?.Kill(false);
+            CancelInvoke("CropOnChangeItemScale");
             EffectManager.Ins.DestroyFX_FullLight(item);
         }
     }

@@ -19,6 +19,7 @@ namespace Game
             base.Init(item);
             var realItemData = Client.Ins.MergeForest.GetItemDataFromIdMap(item.gameItemInfo.ID);
             // Pulses every second; each pulse lasts two seconds, so consecutive pulses overlap.
+            CancelInvoke("CropOnChangeItemScale");
             InvokeRepeating("CropOnChangeItemScale",0,1f);
         }
         
@@ -139,6 +140,7 @@ namespace Game
             item.goSprite.transform.DOScale(Vector3.one, 0.1f); 
             //销毁DOTween动画
             twe?.Kill(false);
+            CancelInvoke("CropOnChangeItemScale");
             EffectManager.Ins.DestroyFX_FullLight(item);
         }
 

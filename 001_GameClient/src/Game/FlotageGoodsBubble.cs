@@ -55,6 +55,7 @@ namespace Game
             // re-initialised.
             rewardsItem.Clear();
             rewardItemFadeTween?.Kill();
+            Color iconColor = iconSpriteRenderer.color; iconColor.a = 1f; iconSpriteRenderer.color = iconColor;
             datas.ForEach((data) =>
             {
                 rewardsItem.Add(new ItemRewardData(data.id, data.level, data.itemType, Utility.Ins.GetSpriteByID(data.id)));
@@ -162,16 +163,15 @@ namespace Game
                         GameManager.Ins.GetGridInSameTypeAndLevel(rewardItemData.type, rewardItemData.level, targetGrid), transform.position))
                 {
                     TaskEvent.EventCatchStars?.Trigger(new object[] { (int)GoodsType.Floater });
-                    // The bubble is despawned only when the reward that just flew was the last
-                    // one.
-                    if (rewardsItem.Count == 0)
-                    {
-                        rewardsItem.Clear();
-                        rewardItemFadeTween?.Kill(); transform.DOKill();
-                        GameManager.Ins.ObjectPool.Despawn(gameObject);
-                    }
                     Debug.Log("触发世界树抓捕漂浮物任务");
                     Client.Ins.WorldTree.TriggerCurrentTask(new object[] { (int)WorldTreeTaskType.CatchFloater, 1 });
+                }
+                // The bubble is despawned once its last reward has been taken.
+                if (rewardsItem.Count == 0)
+                {
+                    rewardsItem.Clear();
+                    rewardItemFadeTween?.Kill(); transform.DOKill();
+                    GameManager.Ins.ObjectPool.Despawn(gameObject);
                 }
             }
         }

@@ -408,11 +408,12 @@ namespace Game
             }
 
             var indexs = Get22GoodsbyState(gridItem, baseGridState);
-            var Item00 = AllGridItems[indexs[0]];
-            var Item01 = AllGridItems[indexs[1]];
-            var Item10 = AllGridItems[indexs[2]];
-            var Item11 = AllGridItems[indexs[3]];
-            if (Item00.gridInfo.IsGrid && !Item00.gridInfo.IsLock &&
+            var Item00 = GetGridByIndex(indexs[0]);
+            var Item01 = GetGridByIndex(indexs[1]);
+            var Item10 = GetGridByIndex(indexs[2]);
+            var Item11 = GetGridByIndex(indexs[3]);
+            if (Item00 != null && Item01 != null && Item10 != null && Item11 != null &&
+                Item00.gridInfo.IsGrid && !Item00.gridInfo.IsLock &&
                 Item01.gridInfo.IsGrid && !Item01.gridInfo.IsLock &&
                 Item10.gridInfo.IsGrid && !Item10.gridInfo.IsLock &&
                 Item11.gridInfo.IsGrid && !Item11.gridInfo.IsLock && !Item00.gridInfo.IsFogLock &&
@@ -2414,6 +2415,12 @@ namespace Game
             {
                 var item = NeedToMergeItems[0];
                 NeedToMergeItems.RemoveAt(0);
+                if (item == selectedItem)
+                {
+                    ItemUIDMaps.Remove(item.gameItemInfo.UID);
+                    continue;
+                }
+
                 item.ClearGridData();
                 item.ClearSelfData();
                 ItemUIDMaps.Remove(item.gameItemInfo.UID);

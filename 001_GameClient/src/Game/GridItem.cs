@@ -210,11 +210,11 @@ namespace Game
             {
                 down = -1 ;
             }
-            if (left%50>= 50- 1 || left%50<0)
+            if (left%50 == 0 || left%50<0)
             {
                 left = -1 ;
             }
-            if (right%50>=50 || right%50<=0)
+            if (right%50>=50- 1 || right%50<0)
             {
                 right = -1 ;
             }

@@ -50,8 +50,8 @@ namespace Game
             var needTime = goodsInfo.NextFinishTime;
             if (Client.Ins.Shop.GetMonthBCardIsOpen())
             {
-                // Month card cuts the value by MonthTicketPerTime, floored to whole seconds.
-                needTime = (int)(Mathf.Floor(needTime * (1 - Client.Ins.MergeForest.MonthTicketPerTime)));
+                // Month card cuts the remaining time by MonthTicketPerTime, floored to whole seconds.
+                needTime -= (int)Mathf.Ceil((needTime - DateTimeExt.ToTimeStamp(DateTime.Now)) * Client.Ins.MergeForest.MonthTicketPerTime);
             }
             // The speed-up window opens only when more than 30 seconds remain. Execution still
             // continues into the checks below.
@@ -428,8 +428,8 @@ namespace Game
             base.LoadData_New();
             if (goodsInfo.RewardsArr != null)
             {
-                // rewardNum is not saved, so it is rebuilt from the saved array length.
-                rewardNum = goodsInfo.RewardsArr.Length;
+                // rewardNum is not saved, so it is rebuilt from the saved array length and index.
+                rewardNum = goodsInfo.RewardsArr.Length - goodsInfo.RewardIndex;
             }
         }
     }

@@ -549,13 +549,13 @@ namespace Game
         }
 
         /// <summary>
-        /// rewardNum is not saved. It is rebuilt from the length of the saved reward array.
+        /// rewardNum is not saved. It is rebuilt from the length of the saved reward array less RewardIndex.
         /// </summary>
         public override void LoadData_New()
         {
             base.LoadData_New();
             if(goodsInfo.RewardsArr != null)
-                rewardNum = goodsInfo.RewardsArr.Length;
+                rewardNum = goodsInfo.RewardsArr.Length - goodsInfo.RewardIndex;
         }
     }
     

@@ -509,10 +509,10 @@ namespace Game
         public override void LoadData_New()
         {
             base.LoadData_New();
-            // rewardNum is not saved. It is rebuilt from the saved array length.
+            // rewardNum is not saved. It is rebuilt from the saved array length and RewardIndex.
             if (this.goodsInfo.RewardsArr != null)
             {
-                rewardNum = this.goodsInfo.RewardsArr.Length;
+                rewardNum = this.goodsInfo.RewardsArr.Length - this.goodsInfo.RewardIndex;
             }
         }
     }

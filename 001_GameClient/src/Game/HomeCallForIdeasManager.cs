@@ -292,7 +292,11 @@ namespace Game
                     curTrimData = trimData;
 
                     trim = Instantiate(UResources.Load<GameObject>("Trim/TrimFloor" + curTrimData.SizeX + "_" + curTrimData.SizeY), trimSpace.TrimRoot).GetComponent<Trim>();
-                    targetPoint = trim.CreateTempTrim(TrimID, trimSpace, curRoom.RoomSize_X, curRoom.RoomSize_Z);
+                    Vector2 tempPoint = trim.CreateTempTrim(TrimID, trimSpace, curRoom.RoomSize_X, curRoom.RoomSize_Z);
+                    if (PosX < 0 || PosY < 0)
+                    {
+                        targetPoint = tempPoint;
+                    }
                     trim.gameObject.SetActive(true);
                     trim.AutoCreateTrim(TrimID, trimSpace, targetPoint);
 

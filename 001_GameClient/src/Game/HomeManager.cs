@@ -553,7 +553,7 @@ namespace Game
                     {
                         if (COM_DecoratePos.HaveTable)
                         {
-                            isEnough_XY = (COM_DecoratePos.TableSize_X >= targetTrim.SizeX) && (COM_DecoratePos.TableSize_Y >= targetTrim.SizeY) && (COM_DecoratePos.TableSize_Y >= targetTrim.SizeX) && (COM_DecoratePos.TableSize_Y >= targetTrim.SizeY);
+                            isEnough_XY = (COM_DecoratePos.TableSize_X >= targetTrim.SizeX) && (COM_DecoratePos.TableSize_Y >= targetTrim.SizeY) && (COM_DecoratePos.TableSize_Y >= targetTrim.SizeX) && (COM_DecoratePos.TableSize_X >= targetTrim.SizeY);
                             // This is a height check from the table top. For example, with
                             // TablePlace.z 1.5 and Height 3 the top reaches 4.5, which fits a
                             // RoomSize_Y of 5.

@@ -307,7 +307,7 @@ namespace Game
                     {
                         if (decoratePos.HaveTable)
                         {
-                            isEnough_XY = decoratePos.TableSize_X >= targetTrim.SizeX && decoratePos.TableSize_Y >= targetTrim.SizeY && decoratePos.TableSize_Y >= targetTrim.SizeX && decoratePos.TableSize_Y >= targetTrim.SizeY; ;
+                            isEnough_XY = decoratePos.TableSize_X >= targetTrim.SizeX && decoratePos.TableSize_X >= targetTrim.SizeY && decoratePos.TableSize_Y >= targetTrim.SizeX && decoratePos.TableSize_Y >= targetTrim.SizeY; ;
                             // Headroom is the table top's z plus the item height, measured against
                             // the room's Y size.
                             isEnough_Z = curRoom.RoomSize_Y >= decoratePos.wallTable.TablePlace.z + targetTrim.Height;

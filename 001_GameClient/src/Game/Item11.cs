@@ -769,8 +769,8 @@ namespace Game
                                 HideOneClickCollectTips(this);
                                 HideOneClickCollectNormalTips(this);
                                 // A HumanToken one level below max becomes a human only if that
-                                // human is not owned yet. Otherwise only the drag effect is reset,
-                                // and the method still returns true.
+                                // human is not owned yet. Otherwise the drag effect is reset and
+                                // the item is returned, and the method still returns true.
                                 if (goods is HumanToken && gameItemInfo.Level == maxLevel - 1)
                                 {
                                     var alreadyOwn = Client.Ins.MergeForest.CheckIsOwnedHuman(this);
@@ -781,6 +781,7 @@ namespace Game
                                     else
                                     {
                                         this.BackDragEffect();
+                                        BackToOldPos();
                                     }
                                 }
                                 else if (goods is TreeSeed)

@@ -251,7 +251,8 @@ public class Item22 : Item
                     var B1 = GameManager.Ins.GetGridByIndex(item.gridInfo.Index - 1);
                     var R1 = GameManager.Ins.GetGridByIndex(item.gridInfo.Index - 50);
                     var LB1 = item;
-                    if (L1 != null && B1 != null && R1 != null && LB1 != null)
+                    // A tile on the bottom row has no tiles below it in the same column.
+                    if (L1 != null && B1 != null && R1 != null && LB1 != null && item.gridInfo.Index % 50 != 0)
                     {
                         Item22 item1 = otherItem as Item22;
                         if (!L1.IsNotNormalGrid()
@@ -602,15 +603,15 @@ public class Item22 : Item
         {
             itemLeftUp.OccupiedEmptyGridItem(gridItem.gridInfo.Index, itemLeftUp);
         }
-        if (itemLeftDown != null && !itemLeftDown.IsCalculateFlag)
+        if (itemLeftDown != null && itemLeftDown != itemLeftUp && !itemLeftDown.IsCalculateFlag)
         {
             itemLeftDown.OccupiedEmptyGridItem(gridItem.gridInfo.Index, itemLeftDown);
         }
-        if (itemRightUp != null && !itemRightUp.IsCalculateFlag)
+        if (itemRightUp != null && itemRightUp != itemLeftUp && itemRightUp != itemLeftDown && !itemRightUp.IsCalculateFlag)
         {
             itemRightUp.OccupiedEmptyGridItem(gridItem.gridInfo.Index, itemRightUp);
         }
-        if (itemRightDown != null && !itemRightDown.IsCalculateFlag)
+        if (itemRightDown != null && itemRightDown != itemLeftUp && itemRightDown != itemLeftDown && itemRightDown != itemRightUp && !itemRightDown.IsCalculateFlag)
         {
             itemRightDown.OccupiedEmptyGridItem(gridItem.gridInfo.Index, itemRightDown);
         }
@@ -641,6 +642,12 @@ public class Item22 : Item
         leftDownGridItem = GameManager.Ins.GetGridByIndex(leftUpIndex);  
         rightDownGridItem = GameManager.Ins.GetGridByIndex(leftDownIndex);  
 
+        // A pointer on the bottom row has no tiles below it in the same column.
+        if (index % 50 == 0)
+        {
+            leftDownGridItem = null;
+            rightDownGridItem = null;
+        }
         return true;
     }
     /// <summary>

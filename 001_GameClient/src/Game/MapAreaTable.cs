@@ -177,7 +177,7 @@ namespace Game
                     }
                     else
                     {
-                        cell.currentState = ObstacleState.Hide;
+                        cell.currentState = ObstacleState.Normal;
 
                         // Cloud on an empty reachable cell is lifted only if it is not already
                         // removed and the cell has no unlock id.

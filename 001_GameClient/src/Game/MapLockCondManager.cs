@@ -665,7 +665,11 @@ namespace Game
                 Vector3 handlePosOne = new Vector3(Mathf.Floor(posOne.x),Mathf.Floor(posOne.y),-10);
                 Vector3 handlePosTwo = new Vector3(Mathf.Floor(posTwo.x),Mathf.Floor(posTwo.y),-10);
                 
-                if (handlePosOne == handlePosTwo)
+                if (!flyKeys.item.mHUDDisplay)
+                {
+                    isClickOnce = false;
+                }
+                else if (handlePosOne == handlePosTwo)
                 {
                     flyKeys.item.mHUDDisplay.InitArrowTips(flyKeys.item.transform, flyKeys.item, 2, 3, 0, 0.5f,()=>
                     {

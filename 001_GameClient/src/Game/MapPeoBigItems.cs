@@ -214,9 +214,9 @@ namespace Game
         }
 
         /// <summary>
-        /// Counts the positions in peoArr holding 1, then returns HumanIDs read from
-        /// tokenHumanDatas by position, starting at 1. Example: {1,0,1,1} has three flags and
-        /// returns the HumanIDs at positions 1 and 2.
+        /// Collects the positions in peoArr holding 1, then returns the HumanIDs read from
+        /// tokenHumanDatas at those positions. Example: {1,0,1,1} returns the HumanIDs at
+        /// positions 0, 2 and 3.
         /// </summary>
         private List<int> GetHadPeoIndex(int[] peoArr)
         {
@@ -234,10 +234,10 @@ namespace Game
 
             List<int> HadPeoIDs = new List<int>();
 
-            //从第一个开始，索引为1
-            for (int i = 1; i < HadPeo.Count; i++)
+            //按拥有的位置读取
+            for (int i = 0; i < HadPeo.Count; i++)
             {
-                HadPeoIDs.Add(tokenHumanDatas[i].HumanID);
+                HadPeoIDs.Add(tokenHumanDatas[HadPeo[i]].HumanID);
             }
 
             return HadPeoIDs;

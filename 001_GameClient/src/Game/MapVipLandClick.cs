@@ -22,9 +22,9 @@ namespace Game
         {
             var vipArea = (GridArea)args[0];
             var state = (bool)args[1];
-            // Only areas up to 990 pass the check. Area990 maps to vipAreas[0].
+            // Only areas from 990 up pass the check. Area990 maps to vipAreas[0].
             var num = (int)vipArea - 990;
-            if (num > 0) return;
+            if (num < 0) return;
             vipAreas[num].SetActive(state);
         }
 

@@ -40,7 +40,8 @@ namespace Game
         public override void OnClick()
         {
             base.OnClick();
-            item.mHUDDisplay.DespawnArrowTips();
+            if (item.mHUDDisplay != null)
+                item.mHUDDisplay.DespawnArrowTips();
             ClickEffect();
 
             // Level 1 coins are never collected by tapping.

@@ -15,7 +15,8 @@ namespace Game
         {
             base.OnClick();
             ClickEffect();
-            item.mHUDDisplay.DespawnArrowTips();
+            if (item.mHUDDisplay != null)
+                item.mHUDDisplay.DespawnArrowTips();
             // With SwitchCollect on, collection waits for the player to confirm in the collect
             // tip. With it off, the same steps run at once.
             if (Client.Ins.Game.SwitchCollect)

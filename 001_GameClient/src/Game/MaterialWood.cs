@@ -15,7 +15,7 @@ namespace Game
         {
             base.OnClick();
             ClickEffect();
-            item.mHUDDisplay.DespawnArrowTips();
+            if (item.mHUDDisplay != null) item.mHUDDisplay.DespawnArrowTips();
             // With SwitchCollect on, the player confirms collection in the tip. Otherwise it
             // happens on click.
             if (Client.Ins.Game.SwitchCollect)

@@ -80,7 +80,7 @@ namespace Game
                 tempList.Add(Client.Ins.MineralDep.MineralDepInfo[i].MineralID);
             }
             if(!tempList.Contains(MineralID)) return;
-            // A restart with vipSpeed true takes the timer-only branch of RepairTime, so no second
+            // A restart with vipSpeed true only restarts the timer in RepairTime, so no second
             // worker is dispatched.
             if(Client.Ins.MineralDep.MineralDepInfo[MineralID].MineralDepState == MineralDepState.Repair)
                 RepairTime(false, true);
@@ -294,7 +294,7 @@ namespace Game
         /// <summary>
         /// Each call adds one to VideoTimes, which moves the end 900 earlier. Example: end 5000
         /// with VideoTimes rising to 3 gives 2300. The finish event fires only when the result is
-        /// at or below zero.
+        /// at or before the current server time.
         /// </summary>
         private void RepairMineralRemain15MinEvent(ClientEvent clientEvent, object[] args)
         {
@@ -304,13 +304,24 @@ namespace Game
             Client.Ins.MineralDep.MineralDepInfo[mineralID].VideoTimes += 1;
             long endTime = Client.Ins.MineralDep.MineralDepInfo[mineralID].MineralCutEndTime(mineralID);
             endTime = endTime - 900 * Client.Ins.MineralDep.MineralDepInfo[mineralID].VideoTimes;
-            if (endTime <= 0)
+            if (endTime <= Utility.Ins.ServerTime)
             {
                 MineralDepMoudle.RepairFinishCallBackEvent?.Trigger(new object[] {mineralID});
             }
             else
             {
-                mHUDDisplay.InitTimeLeftTips(this.gameObject.transform, GetMaxGrid(), endTime, null, () => { }, mineralID, false);
+                mHUDDisplay.InitTimeLeftTips(this.gameObject.transform, GetMaxGrid(), endTime, null, () =>
+                {
+                    // Finishes here as RepairTime's own tip does. Raising the finish event from
+                    // inside this tip's completion would refill the same tip, which then despawns.
+                    SetFXWorkingState(false);
+                    StopMineralAction(mineralID);
+                    RepairFinishCallBack(mineralID);
+                    _worker.WorkDone(_worker);
+                    _worker.WorkerPrefab.transform.GetChild(0).GetComponent<MeshRenderer>().sortingLayerName = "Cloud";
+                    _worker.WorkerPrefab.transform.GetChild(0).GetComponent<MeshRenderer>().sortingOrder = 20000; //系统层
+                    _worker = null;
+                }, mineralID, false);
             }
             
             Client.Ins.MineralDep.dontClickInRepairComp[mineralID] = 0;
@@ -533,7 +544,7 @@ namespace Game
             long time = Client.Ins.MineralDep.MineralDepInfo[MineralID].MineralCutEndTime(MineralID);
             time = time - 900 * Client.Ins.MineralDep.MineralDepInfo[MineralID].VideoTimes;
 
-            if ((Client.Ins.Guide.IsGuiding && Client.Ins.Guide.NowGuidingBigStep == 15) || vipSpeed)
+            if ((Client.Ins.Guide.IsGuiding && Client.Ins.Guide.NowGuidingBigStep == 15) || (vipSpeed && _worker == null))
             {
                 mHUDDisplay.InitTimeLeftTips(this.gameObject.transform, GetMaxGrid(), time, null, () =>
                 {

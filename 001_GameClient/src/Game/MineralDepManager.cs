@@ -91,11 +91,11 @@ namespace Game
                         List<MineralDepData> mineralData;
                         Client.Ins.MineralDep.MineralDepData.TryGetValue(mineralIds[j], out mineralData);
                         ObservableDictionary<int, MineralDepInfo> infoDict = Client.Ins.MineralDep.MineralDepInfo;
-                        // The first deposit found in state 1 or above stops the checks for the
-                        // rest of this area. The check only runs when infoDict has entries.
+                        // A deposit found in state 1 or above is skipped; the rest of this area
+                        // is still checked. The check only runs when infoDict has entries.
                         if (infoDict.Count > 0 && (int)infoDict[mineralIds[j]].MineralDepState >= 1)
                         {
-                            break;
+                            continue;
                         }
 
                         // Only the first data entry's grid list decides the state.
@@ -107,11 +107,11 @@ namespace Game
                         else
                         {
                             mineralDepNode[mineralIds[j]].GetComponent<MineralDepItem>().IsCanLock(MineralDepState.UnLock);
-                            // A MineralID above zero returns from the whole handler. Only deposit
+                            // A MineralID above zero moves on to the next deposit. Only deposit
                             // 0 can reach the guide step.
                             if (mineralData[0].MineralID > 0)
                             {
-                                return;
+                                continue;
                             }
 
                             // Guide 15 is queued only when Guide16 has neither ended nor started.

@@ -135,6 +135,7 @@ namespace Game
             onAction4Enter += OnAction4Enter;
             onAction4Leave += OnAction4Leave;
             onAction5Enter += OnAction5Enter;
+            onAction5Leave += OnAction5Leave;
             onAngryEnter += OnAngryEnter;
             onAngryLeave += OnAngryLeave;
             onAngryIdleEnter += OnAngryIdleEnter;
@@ -601,6 +602,11 @@ namespace Game
         void OnAction5Enter()
         {
             animator.SetBool("action5", true);
+        }
+
+        void OnAction5Leave()
+        {
+            animator.SetBool("action5", false);
         }
 
         void OnAngryEnter()

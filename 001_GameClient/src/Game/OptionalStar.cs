@@ -36,6 +36,8 @@ namespace Game
 
         private Tweener tweener;
 
+        private bool isDragging;
+
         void Awake()
         {
             if (Instance == null)
@@ -267,6 +269,7 @@ namespace Game
             // The camera is held still so the drag moves only the star.
             SmoothFollow.Ins.IsCanMove = false;
             OnResetMove(false);
+            isDragging = true;
         }
         public void OnDrag(UnityEngine.EventSystems.PointerEventData eventData)
         {
@@ -278,7 +281,8 @@ namespace Game
         }
         public void OnEndDrag(UnityEngine.EventSystems.PointerEventData eventData)
         {
-            if (UIMod<ModMenu>.Ins.IsOverlayMainDialog() || UIMod<ModTask>.Ins.Count > 0) return;
+            if (!isDragging && (UIMod<ModMenu>.Ins.IsOverlayMainDialog() || UIMod<ModTask>.Ins.Count > 0)) return;
+            isDragging = false;
             SmoothFollow.Ins.IsCanMove = true;
             OnResetMove(true);
         }

@@ -126,15 +126,17 @@ namespace Game
             //屏幕移动
             Singleton<SmoothFollow>.Ins.MoveToTerrainBuilding(terrainBuilding.trans_CameraCenter,1);
 
-            Singleton<FX.EffectManager3D>.Ins.ItemBezierFly(curGoods.item.gameObject, targetTransform.position, 1, () =>
+            BaseGoods flyingGoods = curGoods;
+            PutIntoBuildingType flyingType = putInType;
+            Singleton<FX.EffectManager3D>.Ins.ItemBezierFly(flyingGoods.item.gameObject, targetTransform.position, 1, () =>
             {
                 // Colliders are turned back on before the item is despawned and its grid and own
                 // data are cleared.
-                curGoods.item.gridCollider.enabled = true;
-                curGoods.item.gridBoxCollider.enabled = true;
-                if (putInType == PutIntoBuildingType.NPC)
+                flyingGoods.item.gridCollider.enabled = true;
+                flyingGoods.item.gridBoxCollider.enabled = true;
+                if (flyingType == PutIntoBuildingType.NPC)
                 {
-                    var item = curGoods.item as ItemHuman;
+                    var item = flyingGoods.item as ItemHuman;
                     item?.OnRemoveHumanInPutTerrain();
                 }
 
@@ -143,9 +145,9 @@ namespace Game
                 Client.Ins.TerrainBuilding.AddRawMaterialNum(terrainBuildingInfo);
                 Singleton<TerrainBuildingManager>.Ins.RefreshBuildLockState(terrainBuildingInfo.TerrainBuildingID);
 
-                curGoods.item.DespawnItem();
-                curGoods.item.ClearGridData();
-                curGoods.item.ClearSelfData();
+                flyingGoods.item.DespawnItem();
+                flyingGoods.item.ClearGridData();
+                flyingGoods.item.ClearSelfData();
             });
         }
     }

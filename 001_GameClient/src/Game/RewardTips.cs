@@ -77,6 +77,7 @@ namespace Game
 
         private void SendGlassDynamicEffect()
         {
+            if (sendGlassTween != null) sendGlassTween.Kill();
             sendGlassTween = null;
 
             // Turns to 180 degrees over 1, waits 1, then repeats without end.

@@ -255,12 +255,13 @@ namespace Game
             List<ShopData> shopList = GetPointShopData(_shopNameType, _shopsType, isInSix);
             List<int> isHadFreeOrSoldOut = IsHadFreeOrSoldOut(shopList);
             // With any free item the whole list is built at once and scrolled to it; otherwise
-            // items appear one per 0.1s and TempShopsCount holds the total that _JumpBox waits
+            // items appear one per 0.1s. TempShopsCount holds the total that _JumpBox waits
             // for.
             TempShopsCount = 0;
             if (isHadFreeOrSoldOut.Count > 0)
             {
                 CreaterShopItems(shopList, isHadFreeOrSoldOut);
+                TempShopsCount = curShopCount = shopList.Count;
             }
             else
             {
@@ -302,10 +303,10 @@ namespace Game
                         case CurPayType.Free:
                             // Remaining free claims, e.g. limit 1 with 0 bought gives 1, so the
                             // item is listed.
-                            tempNum = shopDatas[i].LimitCount - haigoods.BuyCounts;
+                            tempNum = shopDatas[i].LimitCount - (haigoods?.BuyCounts ?? 0);
                             break;
                         case CurPayType.Diamod:
-                            tempNum = shopDatas[i].LimitCount - haigoods.BuyCountsDiamond;
+                            tempNum = shopDatas[i].LimitCount - (haigoods?.BuyCountsDiamond ?? 0);
                             break;
                         default:
                             break;
@@ -620,13 +621,13 @@ namespace Game
         }
         IEnumerator _JumpBox(Action cb)
         {
-            // Zeroed before switching tab so the wait below cannot pass on the item count left by
-            // an earlier build.
-            TempShopsCount = 0;
+            // Zeroed before switching tab, unless the special tab is already shown, so the wait
+            // below cannot pass on the item count left by an earlier build of another tab.
+            if (_tempShopsType != ShopsType.SpecialShop) TempShopsCount = 0;
             ClickChooseShopBtn(specialBtn.GetComponent<Button>());
             var scroll = _shopContent.transform.parent.GetComponent<ScrollRect>();
-            // Passes only on the staggered build path, once every item of the special tab has been
-            // created (curShopCount reaches TempShopsCount).
+            // Passes once every item of the special tab has been created (curShopCount reaches
+            // TempShopsCount).
             yield return new WaitUntil(() => { return TempShopsCount > 0 && TempShopsCount == curShopCount; });
             scroll.horizontalNormalizedPosition = 1;
             // Horizontal scrolling stays locked until the highlight mask is clicked, so the

@@ -357,12 +357,16 @@ namespace Game
             // Stores the size for BackFromTerrainBuilding. Move and zoom run in parallel over
             // 0.5s.
             historyCameraSize = mainCamera.orthographicSize;
+            IsCanMove = false;
             Anim_CameraMove = DOTween.Sequence();
             Anim_CameraMove.Append(mainCamera.transform
                     .DOMove(new Vector3(target.position.x, target.position.y, -10), 0.5f))
                 .Insert(0f, DOTween.To((() => mainCamera.orthographicSize),
                     value => mainCamera.orthographicSize = value, size, 0.5f)).OnComplete(() =>
                 {
+                    // Only the target is moved to the end point; the upgrade board opened with this
+                    // move holds the lock and lifts it when it closes.
+                    cameraPos = mainCamera.transform.position;
                     UpdateManager.CameraSize = mainCamera.orthographicSize;
                     cb?.Invoke();
                 });

@@ -145,6 +145,7 @@ namespace Game
                         case SpriteMapTagType.ResourcesMap:
                         case SpriteMapTagType.BoxMap:
                         case SpriteMapTagType.CurrentyMap:
+                        case SpriteMapTagType.ItemsShop:
                             bigContent.GetComponent<VerticalLayoutGroup>().spacing = 10;
                             go.transform.GetComponent<MapBigItems>().BindData(ListData[i], type, i);
                             if (i == ListData.Count - 1)

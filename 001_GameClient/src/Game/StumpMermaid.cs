@@ -483,7 +483,7 @@ namespace Game
 			base.LoadData_New();
 			if (goodsInfo.RewardsArr != null)
 			{
-				rewardNum = goodsInfo.RewardsArr.Length;
+				rewardNum = goodsInfo.RewardsArr.Length - goodsInfo.RewardIndex;
 			}
 		}
 

@@ -21,6 +21,8 @@ namespace Game
 
         public Dictionary<int, SubNpc> NpcDic = new Dictionary<int, SubNpc>();
 
+        Dictionary<int, RenderTexture> RtDic = new Dictionary<int, RenderTexture>();
+
         protected void Awake()
         {
             Client.Ins.SubIsland.SubNpcMgr = this;
@@ -74,6 +76,7 @@ namespace Game
                 // Registered before Init and OnCreateNpc run, so this[id] already returns it
                 // during them.
                 NpcDic.Add(id, npc);
+                RtDic[id] = renderTexture;
                 var model = GetModel(id);
                 npc.Init(renderTexture, GetCamera(id), model );
                 Client.Ins.SubIsland.OnCreateNpc(npc);
@@ -93,6 +96,14 @@ namespace Game
                 CloseCamera(id);
                 Destroy(npc.gameObject);
                 NpcDic.Remove(id);
+                if (RtDic.TryGetValue(id, out RenderTexture rt))
+                {
+                    RtDic.Remove(id);
+                    var cam = GetCamera(id);
+                    if (cam != null && cam.targetTexture == rt) cam.targetTexture = null;
+                    rt.Release();
+                    Destroy(rt);
+                }
                 Client.Ins.SubIsland.OnDestroyNpc(id);
             }
         }

@@ -100,6 +100,8 @@ namespace Game
                 aILerp.rotateObj = Model.transform;
 
                 // These handlers are removed by StopLerp, which runs in OnDisable.
+                aILerp.onReachDestination -= OnTargetReached;
+                aILerp.onCalcRotation -= OnCalcRotation;
                 aILerp.onReachDestination += OnTargetReached;
                 aILerp.onCalcRotation += OnCalcRotation;
             }
@@ -120,10 +122,11 @@ namespace Game
                 npcBehavior.State.EnterState(NpcAniState.idle);
             }
             aILerp.canMove = false;
-            // The callback is cleared after running so it fires once, and then the new position is
+            // The callback is cleared before running so it fires once, and then the new position is
             // saved.
-            moveCb?.Invoke();
+            var cb = moveCb;
             moveCb = null;
+            cb?.Invoke();
             Client.Ins.SubIsland.RefreshNpcInfo(NpcId);
         }
 

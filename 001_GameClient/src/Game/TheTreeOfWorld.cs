@@ -106,7 +106,7 @@ namespace Game
             int level = item.gameItemInfo.Level;
             // A click on a tree whose level is behind the client state upgrades it instead of
             // harvesting it.
-            if (Client.Ins.WorldTree.CurTreeLevel != level)
+            if (Mathf.Min(Client.Ins.WorldTree.CurTreeLevel, item.maxLevel) != level)
             {
                 UpgradeWorldTree();
                 return;

@@ -102,6 +102,10 @@ namespace Game
                 Singleton<GameManager>.Ins.AddToWorkerPos(_goods);
                 MergeForestGameModule.EventOnOpenMondthReduceBuildTime?.Register(ReduceBuildTime);
             }
+            else
+            {
+                MergeForestGameModule.EventOnOpenMondthReduceBuildTime?.Remove(ReduceBuildTime);
+            }
             if (MineralID == -1)
             {
                 MineralID = mineralID;

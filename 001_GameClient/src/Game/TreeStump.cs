@@ -574,8 +574,8 @@ namespace Game
 
             if (this.goodsInfo.RewardsArr != null)
             {
-                // rewardNum is not saved, so it is rebuilt from the saved array.
-                this.rewardNum = this.goodsInfo.RewardsArr.Length;
+                // rewardNum is not saved, so it is rebuilt from the saved array and RewardIndex.
+                this.rewardNum = this.goodsInfo.RewardsArr.Length - this.goodsInfo.RewardIndex;
             }
         }
         #endregion

@@ -325,12 +325,18 @@ namespace Game
 
 		/// <summary>
 		/// Order matters here. Experience and rewards use GetItemData, which must still point at
-		/// the chop just finished, so LeftChopTimes is decremented only afterwards.
+		/// the chop just finished, so LeftChopTimes is decremented only afterwards. On the last
+		/// chop it runs again through workDone and the countdown tip; the guard makes those calls
+		/// no-ops once LeftChopTimes is 0.
 		/// </summary>
 		private void WorkFinishCallBack()
 		{
 			CancelCutEffect();
 			SetFXWorkingState(isActive: false);
+			if (goodsInfo.LeftChopTimes <= 0)
+			{
+				return;
+			}
 			List<int> doingTaskAnyParam = Client.Ins.Tasks.GetDoingTaskAnyParam(TaskType.HitTree);
 			for (int i = 0; i < doingTaskAnyParam.Count; i++)
 			{
@@ -436,8 +442,8 @@ namespace Game
 			base.LoadData_New();
 			if (goodsInfo.RewardsArr != null)
 			{
-				// rewardNum is not saved. It is taken from the saved array's length.
-				rewardNum = goodsInfo.RewardsArr.Length;
+				// rewardNum is not saved. It is taken from the saved array's length minus RewardIndex.
+				rewardNum = goodsInfo.RewardsArr.Length - goodsInfo.RewardIndex;
 			}
 		}
 	}

@@ -275,9 +275,9 @@ namespace Game
             if(mineralID != MineralID) return;
             SetFXWorkingState(false);
             StopMineralAction(mineralID);
-            _worker.WorkDone(_worker);
             _worker.WorkerPrefab.transform.GetChild(0).GetComponent<MeshRenderer>().sortingLayerName = "Cloud";  //系统层
             _worker.WorkerPrefab.transform.GetChild(0).GetComponent<MeshRenderer>().sortingOrder = 20000;  //系统层
+            _worker.WorkDone(_worker);
             _worker = null;
 
             mHUDDisplay.InitTimeLeftTips(this.gameObject.transform, GetMaxGrid(), 0, null, () =>
@@ -573,9 +573,9 @@ namespace Game
                     SetFXWorkingState(false);
                     StopMineralAction(MineralID);
                     RepairFinishCallBack(MineralID);
-                    _worker.WorkDone(_worker);
                     _worker.WorkerPrefab.transform.GetChild(0).GetComponent<MeshRenderer>().sortingLayerName = "Cloud";
                     _worker.WorkerPrefab.transform.GetChild(0).GetComponent<MeshRenderer>().sortingOrder = 20000; //系统层
+                    _worker.WorkDone(_worker);
                     _worker = null;
                 }, MineralID,false,true);
             }
@@ -586,9 +586,9 @@ namespace Game
                     SetFXWorkingState(false);
                     StopMineralAction(MineralID);
                     RepairFinishCallBack(MineralID);
-                    _worker.WorkDone(_worker);
                     _worker.WorkerPrefab.transform.GetChild(0).GetComponent<MeshRenderer>().sortingLayerName = "Cloud";
                     _worker.WorkerPrefab.transform.GetChild(0).GetComponent<MeshRenderer>().sortingOrder = 20000; //系统层
+                    _worker.WorkDone(_worker);
                     _worker = null;
                 }, MineralID,false,true);
             }
@@ -631,9 +631,9 @@ namespace Game
             if(mineralID != MineralID) return;
             SetFXWorkingState(false);
             StopMineralAction(mineralID);
-            _worker.WorkDone(_worker);
             _worker.WorkerPrefab.transform.GetChild(0).GetComponent<MeshRenderer>().sortingLayerName = "Cloud";
             _worker.WorkerPrefab.transform.GetChild(0).GetComponent<MeshRenderer>().sortingOrder = 20000; //系统层
+            _worker.WorkDone(_worker);
             _worker = null;
             // A zero-time tip is shown and its completion runs the normal finish, then lifts the
             // click block.
@@ -695,10 +695,10 @@ namespace Game
             // Unity stops a coroutine when its GameObject is deactivated. In that case neither the
             // worker release nor WorkFinishCallBack runs.
             yield return new WaitForSeconds(Client.Ins.MineralDep.MineralDepInfo[MineralID].CutNeedTime);
-            _worker.WorkDone(_worker);
-            WorkFinishCallBack();
             _worker.WorkerPrefab.transform.GetChild(0).GetComponent<MeshRenderer>().sortingLayerName = "Cloud";
             _worker.WorkerPrefab.transform.GetChild(0).GetComponent<MeshRenderer>().sortingOrder = 20000;
+            _worker.WorkDone(_worker);
+            WorkFinishCallBack();
             Client.Ins.MineralDep.dontClickInRepairComp[MineralID] = 0;
         }
 
@@ -1069,9 +1069,9 @@ namespace Game
                                 return;
                             }
 
-                            _worker.WorkDone(_worker);
                             _worker.WorkerPrefab.transform.GetChild(0).GetComponent<MeshRenderer>().sortingLayerName = "Cloud";
                             _worker.WorkerPrefab.transform.GetChild(0).GetComponent<MeshRenderer>().sortingOrder = 20000; //系统层
+                            _worker.WorkDone(_worker);
                             _worker = null;
                         });
                     }
@@ -1099,10 +1099,10 @@ namespace Game
                         // timer are removed and the finish runs after the helper's animation.
                         if (_worker != null)
                         {
-                            _worker.WorkDone(_worker);
                             _worker.WorkerPrefab.transform.GetChild(0).GetComponent<MeshRenderer>().sortingLayerName = "Cloud";
                             _worker.WorkerPrefab.transform.GetChild(0).GetComponent<MeshRenderer>().sortingOrder =
                                 20000;
+                            _worker.WorkDone(_worker);
                             _worker = null;
                         }
                         mHUDDisplay.DespawnTimeLeftTips();
@@ -1123,11 +1123,11 @@ namespace Game
                                     return;
                                 }
 
-                                _worker.WorkDone(_worker);
                                 _worker.WorkerPrefab.transform.GetChild(0).GetComponent<MeshRenderer>()
                                     .sortingLayerName = "Cloud";
                                 _worker.WorkerPrefab.transform.GetChild(0).GetComponent<MeshRenderer>()
                                     .sortingOrder = 20000; //系统层
+                                _worker.WorkDone(_worker);
                                 _worker = null;
                             });
                     }

@@ -59,6 +59,7 @@ namespace Game
             if (WorkerPrefab != null)
             {
                 Singleton<WorkerManager>.Ins.WorkerPool.Despawn(WorkerPrefab);
+                WorkerPrefab = null;
             }
         }
 

@@ -494,7 +494,7 @@ namespace GameClient
                         continue;
                     }
 
-                    tmp[pair.Key] = pair.Value.ToString();
+                    tmp[pair.Key] = pair.Value?.ToString();
                 }
 
                 param = tmp;

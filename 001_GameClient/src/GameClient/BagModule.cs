@@ -61,8 +61,8 @@ namespace GameClient
                 Debug.LogError(string.Format("Item is {0} not exist", itemID));
                 return;
             }
-            // Only the listed types are stored in the bag. Exp, stamina, sub-stamina and VIP exp
-            // go to their own modules. Any other type falls to default and changes nothing.
+            // The listed types are stored in the bag. Exp, stamina, sub-stamina and VIP exp
+            // go to their own modules. Any other type falls to default and is stored in the bag.
             switch (data.ItemType)
             {
                 case ItemType.Gold:
@@ -97,6 +97,7 @@ namespace GameClient
                     Client.Ins.VIP.AddExp(amount);
                     break;
                 default:
+                    AcquireItemInfo(itemID).ChangeAmount(amount);
                     break;
             }
         }

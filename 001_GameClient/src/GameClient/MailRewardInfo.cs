@@ -36,7 +36,7 @@ namespace GameClient
             if (game != null)
             {
                 // Currencies, stamina and decoration points go straight to their modules. Other
-                // table items go to Bag.AddItem, which ignores types it does not list.
+                // table items go to Bag.AddItem, which also stores types it does not list.
                 switch (game.ItemType)
                 {
                     case ItemType.Gold:

@@ -476,7 +476,7 @@ namespace GameClient
         {
             foreach (var button in GetAllMainBtns())
             {
-                if (button == null) return;
+                if (button == null) continue;
 
                 if (button.GetComponent<Button>())
                     button.GetComponent<Button>().interactable = isCanClick;

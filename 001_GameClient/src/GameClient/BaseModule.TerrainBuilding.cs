@@ -327,6 +327,11 @@ namespace GameClient
             }
             model.RefreshOrderADCount = this.RefreshOrderADCount;
 
+            foreach(var id in this.CollectID)
+            {
+                model.CollectID.Add(id);
+            }
+
             foreach(var data in this.ProcessInfos.Values)
             {
                 model.BuildingProcess.Add(data.ToProtobuf());
@@ -852,7 +857,7 @@ namespace GameClient
                     // offline time carries through the queue. The recursion settles every item
                     // already due, one level per finished item.
                     info.StartProcessTime = endTime;
-                    RefreshTimeData(id);
+                    endTime = RefreshTimeData(id);
                 }
                 else 
                 {

@@ -273,7 +273,7 @@ namespace GameClient
             {
                 EffectManager.Ins.StopLightAction();
                 ModMenu.Ins.Back();
-                if (!Client.Ins.Guide.IsGuiding)
+                if (!Client.Ins.Guide.IsGuiding && SmoothFollow.Ins)
                 {
                     SmoothFollow.Ins.IsCanMove = true;
                 }

@@ -808,6 +808,10 @@ namespace GameClient
                         Debug.Log("加载服务器数据 GameData");
                         GetStorageData(data =>
                         {
+                            if (data == null)
+                            {
+                                return;
+                            }
                             LoadInitProtobuf(data, EDataType.GameData);
                             // The downloaded state is saved to the cache before the times are
                             // synced. This order means the next launch finds both the file and
@@ -832,6 +836,10 @@ namespace GameClient
                         Debug.Log("加载服务器数据 HomeData");
                         GetHomeData(data =>
                         {
+                            if (data == null)
+                            {
+                                return;
+                            }
                             LoadInitProtobuf(data, EDataType.HomeData);
 
 
@@ -1767,7 +1775,7 @@ namespace GameClient
                     }
                 }
 
-                if (SubIsland.CurrentStage != -1 && _DataType == EDataType.SubIsland && !string.IsNullOrEmpty(mod.ToJsonKey()))
+                if (SubIsland.CurrentStage != -1 && _DataType == EDataType.SubIsland && _DataTypeInit && !string.IsNullOrEmpty(mod.ToJsonKey()))
                 {
                     long local = GetLocalTime(mod.GetDataType(), mod.ToJsonKey());
                     long server = GetServerTime(mod.GetDataType(), mod.ToJsonKey());

@@ -285,7 +285,7 @@ namespace GameClient
         /// <returns></returns>
         private bool IsLevelUp()
         {
-            if (_nowExperience >= AllExp || !LevelUpRewardDatas.ContainsKey(_nowLevel))
+            if (!LevelUpRewardDatas.ContainsKey(_nowLevel + 1) || !LevelUpRewardDatas.ContainsKey(_nowLevel))
             {
                 return false;
             }
@@ -314,6 +314,7 @@ namespace GameClient
                     TaskEvent.EventOnFirstTarget?.Trigger();
                 }
                 Client.Ins.Guild.CheckOpenGuide30();
+                IsLevelUp();
                 return true;
             }
 

@@ -97,7 +97,7 @@ namespace GameClient
             get
             {
                 var data = _defFlagData;
-                FlagDatas.TryGetValue(id, out data);
+                if (!FlagDatas.TryGetValue(id, out data)) data = _defFlagData;
                 return data ;
             }
         }
@@ -163,6 +163,7 @@ namespace GameClient
                 curOpenMapId.Add(data.ID);
             }
 
+            FlagDatas.Clear();
             var reader2 = db["Flag"].GetReader();
             while (reader2.Read())
             {

@@ -114,7 +114,7 @@ namespace GameClient
             // default.
             PbFlyGoodsTime data = new PbFlyGoodsTime()
             {
-                First = true,
+                First = msg == null,
             };
             if (msg != null) data.MergeFrom(msg);
             RefreshTime = data.RefreshTime;

@@ -48,6 +48,13 @@ namespace GameClient.Tests
             // The bench: milk dragged onto sugar.
             Start_PacksTests.Tap(Page + "ObjBtnGoto");
             Assert.True(StartWorld.Wait(() => SweetBagDialog.Ins != null), "the bench never showed");
+            // The first entry shows the bench's rules, whose close is offered on their last page.
+            const string Rules = "Canvas/GameArea/SafeArea/Menu/Group/SweetTipDialog(Clone)";
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Rules) != null), "no rules on the first entry");
+            Start_PacksTests.Tap(Rules + "/ImgRight");
+            Start_PacksTests.Tap(Rules + "/ImgRight");
+            Start_PacksTests.Tap(Rules + "/BtnClose");
+            Assert.True(StartWorld.Wait(() => TouchScreen.Find(Rules) == null), "the rules never closed");
             Assert.NotNull(TouchScreen.Find(Bag + "Grids#0/Icon"));
             Assert.NotNull(TouchScreen.Find(Bag + "Grids#1/Icon"));
             // The book's sweet not found yet: its bubble shows what it gives; a tap beside it hides it.
@@ -76,6 +83,7 @@ namespace GameClient.Tests
             Assert.NotNull(TouchScreen.Find(Page + "TaskScroll/Content/TaskScroll_CellGroupPrefab(Clone)#0/SweetTaskItem(Clone)/RewardGot"));
             Start_PacksTests.Tap(Page + "ObjBtnGoto");
             Assert.True(StartWorld.Wait(() => SweetBagDialog.Ins != null), "the bench never showed again");
+            Assert.Null(TouchScreen.Find(Rules));
             Assert.NotNull(TouchScreen.Find(Bag + "Grids#" + made.Gird + "/Icon"));
             Start_PacksTests.Tap(Bag + "BtnClose");
             Assert.True(StartWorld.Wait(() => SweetBagDialog.Ins == null), "the bench never closed again");

@@ -96,7 +96,7 @@ namespace GameClient
             SweetActivityOpenTimes = pb.SweetActOpenTimes == 0 ? 1 : pb.SweetActOpenTimes;
             SweetActivityFirstTime = pb.SweetActFirstTime;
             SweetActivityIsOpen = pb.SweetActIsOpen;
-            SweetActivityIsFristEnterAuge = pb.SweetActFristEnterAuge;
+            SweetActivityIsFristEnterAuge = msg == null || pb.SweetActFristEnterAuge;
             IsTotalDay = pb.IsTotalDay;
             // A missing or zero end-of-day falls back to tonight, so no rollover fires on first
             // load.

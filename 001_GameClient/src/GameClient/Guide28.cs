@@ -140,8 +140,8 @@ namespace GameClient
                     var _16_9 = HomeCallForIdeasBoard.Ins.GoGuide28_8.gameObject;
                     var _17_9 = GetUGUIPos(_16_9);
                     var _18_7 = _16_9.transform.rectTransform().sizeDelta;
-                    // Scrolling is stopped so the highlighted cell stays under the mask. Only the
-                    // default branch turns it back on.
+                    // Scrolling is stopped so the highlighted cell stays under the mask. The
+                    // default branch and the early end at step 11 turn it back on.
                     HomeCallForIdeasBoard.Ins.OSA_TrimScroller.Parameters.DragEnabled = false;
                     BlackRectTipMask.Show(_17_9, _18_7.x, _18_7.y, false);
                     TipsManager.Ins.InitArrowUI(_16_9.transform, 2);
@@ -183,6 +183,7 @@ namespace GameClient
                     // to the theme and second-trim steps.
                     if (_9.Count < 2)
                     {
+                        HomeCallForIdeasBoard.Ins.OSA_TrimScroller.Parameters.DragEnabled = true;
                         EndGuide();
                         return;
                     }

@@ -953,6 +953,7 @@ namespace GameClient
 				// 3 cakes with 30000 s elapsed gives 2 more, so 5.
 				var recoverNum = (int)(spanTime / 14400);
 				NPCCakeNum = NPCCakeNum + recoverNum;
+				EatNPCCakeTime = EatNPCCakeTime.AddSeconds(recoverNum * RecoveryOneCakeTime);
 				if(NPCCakeNum > NPCCakeMaxNum)
                 {
 					NPCCakeNum = NPCCakeMaxNum;

@@ -344,6 +344,7 @@ namespace GameClient
         {
             Debug.Log("开始下载程序集");
             int downloadedCount = 0;
+            bool partFailed = false;
             foreach (var partDownloadUrl in _needUpdateDllList)
             {
                 string downloadPath;
@@ -369,6 +370,11 @@ namespace GameClient
             }
             
             // 更新本地MD5值
+            if (partFailed)
+            {
+                Debug.LogError("程序集下载失败，不写入MD5文件");
+                yield break;
+            }
             if (!File.Exists(LocalMD5Path))
             {
                 File.Create(LocalMD5Path).Dispose();
@@ -405,6 +411,10 @@ namespace GameClient
                     File.WriteAllBytes(localFilePath, _q.downloadHandler.data);
                     Debug.Log("写入本地路径：" + localFilePath);
                     break;
+                }
+                if (retry == retryMax)
+                {
+                    partFailed = true;
                 }
             }
         }

@@ -91,6 +91,7 @@ namespace GameClient
             // product is absent.
             var monthCardDesp = GetProduct(ProductEnum.forest_special_offer_9_99);
             MonthCardTotalRewards = new Dictionary<int, int>();
+            if (monthCardDesp == null) return;
 
             foreach (var good in monthCardDesp.Goods)
             {
@@ -122,10 +123,10 @@ namespace GameClient
                 Client.Ins.Native.UpdatePrice(joStore);
                 InitMonthCardTotalReward();
                 OnUpdateIapProducts.Trigger();
-            });
-            QueryResults((JArray info, List<int> idList) =>
-            {
-                UpdateResults(info, idList);
+                QueryResults((JArray info, List<int> idList) =>
+                {
+                    UpdateResults(info, idList);
+                });
             });
         }
 

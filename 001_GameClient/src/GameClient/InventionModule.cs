@@ -709,11 +709,18 @@ namespace GameClient
 
         public SweetBagInfo MoveItem(SweetBagInfo item, int grid)
         {
-            // Moving to the same slot changes nothing. Otherwise the item is removed first, so its
-            // own slot is free for AddItem.
+            // Moving to the same slot changes nothing, and an occupied slot returns null with the
+            // item left in place. Otherwise the item is removed first, so its own slot is free for
+            // AddItem.
             if (grid == item.Gird)
             {
                 return item;
+            }
+
+            var targetMap = Client.Ins.Guide.Guide25.IsStayGuide() ? GuideBagMap : BagMap;
+            if (grid >= 0 && targetMap.ContainsKey(grid))
+            {
+                return null;
             }
 
             var data = item.Data;

@@ -380,12 +380,11 @@ namespace GameClient
                     }
 
                     var itemData = Client.Ins.MergeForest.GetItemDataFromMap(currentLevel, itemType);
-                    // return, not continue: one missing table entry stops loading every remaining
-                    // item, and it also skips the nutrient conversion and link steps below.
+                    // An item with no table entry is skipped, and loading goes on with the rest.
                     if (itemData == null)
                     {
                         Debug.LogError("初始化失败，加载不到对应数据");
-                        return;
+                        continue;
                     }
 
                     Singleton<Game.GameManager>.Ins.LoadPrefabByShape(itemData.shape, out var loadPrefab);
@@ -1047,13 +1046,13 @@ namespace GameClient
             switch (areaBigType)
             {
                 case AreaBigType.FirstArea:
-                    first=GetFirstGridIndex(newUnLockFogAreas,AreaBigType.ForthArea,738);
+                    first=GetFirstGridIndex(newUnLockFogAreas,AreaBigType.FirstArea,738);
                     break;
                 case AreaBigType.SecondArea:
-                    first=GetFirstGridIndex(newUnLockFogAreas,AreaBigType.ForthArea,558);
+                    first=GetFirstGridIndex(newUnLockFogAreas,AreaBigType.SecondArea,558);
                     break;
                 case AreaBigType.ThirdArea:
-                    first=GetFirstGridIndex(newUnLockFogAreas,AreaBigType.ForthArea,1861);
+                    first=GetFirstGridIndex(newUnLockFogAreas,AreaBigType.ThirdArea,1861);
                     break;
                 case AreaBigType.ForthArea:
                     first=GetFirstGridIndex(newUnLockFogAreas,AreaBigType.ForthArea, 2261);

@@ -213,13 +213,14 @@ namespace GameClient{
             // 考虑到网络延迟 每帧都要渲染UI的等待判断逻辑 使用WaitForUpdate是出于性能和准确的考虑
             WaitForUpdate frame = new WaitForUpdate();
             using (UnityWebRequest uwr = UnityWebRequest.Get(md5Path)){
-                uwr.SendWebRequest();
+                yield return uwr.SendWebRequest();
                 // 检查是否出错
                 if (uwr.result == UnityWebRequest.Result.ConnectionError ||
                     uwr.result == UnityWebRequest.Result.DataProcessingError ||
                     uwr.result == UnityWebRequest.Result.ProtocolError){
                     Debug.Log(">>>分包Log<<<下载MD5出错：" + uwr.error);
                     isUpdateIniting = false;
+                    isStartDownloadMD5 = false;
                     DownloadFirstAb();
                     yield break;
                 }
@@ -229,6 +230,7 @@ namespace GameClient{
                 Debug.Log(">>>分包Log<<<完成MD5下载，开始初始化.");
                 string OnlineMD5 = uwr.downloadHandler.text;
                 InitOnlineMd5Dic(OnlineMD5);
+                isStartDownloadMD5 = false;
                 
                 isUpdateIniting = false;
                 DownloadFirstAb();
@@ -721,7 +723,7 @@ namespace GameClient{
         }
 
         public string GetPlatFormName(){
-            return "IOS";
+            return CurrentPlatform;
         }
 
         #region BaseModule 接口

@@ -272,7 +272,7 @@ namespace GameClient
                 return _deviceID;
             _deviceID = SystemInfo.deviceUniqueIdentifier;//程序启动后，保证UNITY自己的UDID是不会变的
             _deviceID = _GetDeviceID();
-            _deviceID = _deviceID.Replace(" ", "");
+            _deviceID = _deviceID?.Replace(" ", "");
             if (string.IsNullOrEmpty(_deviceID) || _deviceID.Equals("00000000-0000-0000-0000-000000000000"))
             {
                 _deviceID = SystemInfo.deviceUniqueIdentifier; //for fix 00000000-0000-0000-0000-000000000000

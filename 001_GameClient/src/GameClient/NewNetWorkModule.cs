@@ -127,6 +127,7 @@ namespace GameClient
                 if (snsInfo == null)
                 {
                     CommonTip.Show(LocalizedUtil.T("Server_LOGIN_FAIL"));
+                    isInLogin = false;
                     return;
                 }
                 Client.Ins.Login.LoginData = snsInfo;
@@ -152,6 +153,7 @@ namespace GameClient
                 if (info == null)
                 {
                     CommonTip.Show(LocalizedUtil.T("Server_LOGIN_FAIL"));
+                    isInLogin = false;
                     return;
                 }
                 Client.Ins.Login.LoginData = info;

@@ -68,6 +68,8 @@ namespace GameClient {
                 Client.Ins.SubIsland.HeroPassZipline(this.zipLineId, () => {
                     Client.Ins.SubIsland.lockAction = false;
                 });
+            } else {
+                Client.Ins.SubIsland.lockAction = false;
             }
 
             Client.Ins.SubIsland.UnlockedAreaId = areaId;

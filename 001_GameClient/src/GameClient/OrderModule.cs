@@ -1555,7 +1555,7 @@ namespace GameClient
 
             // The character's unlock flag is written before the duplicate check, so a repeated
             // call still sets it, and only the global list stays free of duplicates.
-            this.GetOrederCharacterInfo(orderData.CharacterID).UnlockOrder(OrderID);
+            (orderData.CharacterID == this.SpecialOrderCharacter.CharacterID ? this.SpecialOrderCharacter : this.GetOrederCharacterInfo(orderData.CharacterID)).UnlockOrder(OrderID);
 
             if (this.UnlockOrderID.Contains(OrderID))
 

@@ -228,8 +228,8 @@ namespace GameClient
             {
                 if (success)
                 {
-                    LastGoldenTicketType = (GoldenTicketType)ret["type"].AsInt();
                     InitialPassCardState(ret["type"].AsInt());
+                    LastGoldenTicketType = (GoldenTicketType)ret["type"].AsInt();
                     MainDialog.Ins.RenovateRemainTime(ret["endTime"].AsInt());
                     cb?.Invoke();
                 }
@@ -345,10 +345,10 @@ namespace GameClient
                                 TriggerPassLevel(currentLevel);
                                 Client.Ins.DialogQueue.Enqueue(() =>
                                 {
-                                    // The lambda reads CurrentLevel when the dialog runs, not when
-                                    // it is queued. CurrentLevel - 1 is the tier just completed.
-                                    PassCurrentLevelCompleteDialog.Show(CurrentLevel,
-                                        CurrentGoldenTicketList[CurrentLevel - 1].LevelRewards, false);
+                                    // The lambda uses the level captured when it is queued.
+                                    // currentLevel - 1 is the tier just completed.
+                                    PassCurrentLevelCompleteDialog.Show(currentLevel,
+                                        CurrentGoldenTicketList[currentLevel - 1].LevelRewards, false);
                                 }, DialogType.First, "通行证奖励", false);
                             }
                         }

@@ -257,9 +257,9 @@ namespace GameClient
         public void InitProtobuf(ByteString msg)
         {
             var mes = new Auth.PbPhysical();
-            // Set before merging, so with a null message every field keeps its default and GetCard
-            // stays true, matching InitJson's default.
-            mes.GetCard = true;
+            // Set only without a message, so with a null message every field keeps its default and
+            // GetCard stays true, matching InitJson's default.
+            mes.GetCard = msg == null;
             if (msg != null)
             {
                 mes.MergeFrom(msg);

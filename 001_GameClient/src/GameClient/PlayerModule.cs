@@ -597,7 +597,7 @@ namespace GameClient
         public int Diamond => (int)Client.Ins.Item.FindItemByType(ItemType.Diamond).NowAmount -
                               (int)_tempRes[ItemType.Diamond];
         public int Relic => (int)Client.Ins.Item.FindItemByType(ItemType.CurrencyKey).NowAmount;
-        public int Strawberry => (int)Client.Ins.Item.FindItemByType(ItemType.Candy).NowAmount;
+        public int Strawberry => (int)Client.Ins.Item.FindItemByType(ItemType.Strawberry).NowAmount;
         public int Wood => (int)Client.Ins.Item.FindItemByType(ItemType.Wood).NowAmount;
         public int Stone => (int)Client.Ins.Item.FindItemByType(ItemType.Stone).NowAmount;
 
@@ -728,7 +728,7 @@ namespace GameClient
         public void ChangeStamina(int value)
         {
             _strength.ChangeValue(value);
-            Client.Ins.Bag.AcquireItemInfo(ItemType.Diamond).Amount = GetStamina();
+            Client.Ins.Bag.AcquireItemInfo(ItemType.Stamina).Amount = GetStamina();
             GameModule.EventOnRefreshStamina?.Trigger();
         }
 
@@ -933,6 +933,8 @@ namespace GameClient
 
         public bool SpendRelic(int count)
         {
+            if (count > Relic)
+                return false;
             Client.Ins.Item.FindItemByType(ItemType.CurrencyKey).ChangeAmount(-count);
             EventRefreshKeys?.Trigger();
             return true;
@@ -1029,7 +1031,7 @@ namespace GameClient
 
         public void SpendWood(int count)
         {
-            Client.Ins.Item.FindItemByType(ItemType.Wood).ChangeAmount(count);
+            Client.Ins.Item.FindItemByType(ItemType.Wood).ChangeAmount(-count);
         }
 
         /// <summary>
@@ -1056,7 +1058,7 @@ namespace GameClient
 
         public void SpendStone(int count)
         {
-            Client.Ins.Item.FindItemByType(ItemType.Stone).ChangeAmount(count);
+            Client.Ins.Item.FindItemByType(ItemType.Stone).ChangeAmount(-count);
         }
 
         public string GetMiscValue(string key)

@@ -262,8 +262,8 @@ namespace GameClient
 
         /// <summary>
         /// Collects the indexes where peoArr is 1, then returns HumanID of TokenHumanDatas at
-        /// positions 1 up to that count minus one. For example, {1,0,1,1} gives indexes {0,2,3} and
-        /// returns the HumanIDs at positions 1 and 2.
+        /// each collected index after the first. For example, {1,0,1,1} gives indexes {0,2,3} and
+        /// returns the HumanIDs at positions 2 and 3.
         /// </summary>
         private List<int> GetHadPeoIndex(int[] peoArr)
         {
@@ -279,7 +279,7 @@ namespace GameClient
             List<int> data = new List<int>();
             for (int i = 1; i < indexs.Count; i++)
             {
-                data.Add(tokenHumanDatas[i].HumanID);
+                data.Add(tokenHumanDatas[indexs[i]].HumanID);
             }
             return data;
         }

@@ -133,7 +133,7 @@ namespace GameClient
                     break;
             }
 
-            if (Client.Ins.SubStory.waitingStoryList.Count > 0)
+            if (Client.Ins.SubStory.waitingStoryList.Count > 0 && !IsDoingStory)
             {
                 // Runs the oldest queued story. It becomes processingStory before its entry is
                 // removed.

@@ -195,7 +195,7 @@ namespace GameClient
         }
     }
 
-    public class SubGuideButton : MonoBehaviour
+    public class SubGuideButton : MonoBehaviour, UnityEngine.EventSystems.IPointerClickHandler
     {
         public UnityEngine.Events.UnityEvent OnClickEvent;
 

@@ -88,6 +88,7 @@ namespace GameClient
                 foreach (var node in item.Values)
                 {
                     node.Listener.RemoveAll();
+                    node.HasDone = false;
                 }
             }
 

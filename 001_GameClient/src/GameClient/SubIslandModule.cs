@@ -1988,7 +1988,7 @@ namespace GameClient
             {
                 // This is the point on the circle nearest the outside point. For centre (0,0),
                 // radius 1 and point (3,0) it is (1,0).
-                result = new[] { circleCenter + circleRadius / distance * direction };
+                result = new[] { circleCenter + circleRadius * direction };
             }
             else
             {
@@ -3469,7 +3469,7 @@ namespace GameClient
                             material?.Fly2(SubisLandMainDialog.Ins.bag, 0.672f, () =>
                             {
                                 Object.Destroy(material.gameObject);
-                                if (++finish == points.Count)
+                                if (++finish == index)
                                 {
                                     RefreshMainPropManager();
                                     SubisLandMainDialog.Ins?.ScaleBag();
@@ -3503,6 +3503,12 @@ namespace GameClient
                                     // Stamina is added one unit at a time, only when that unit's
                                     // flight ends.
                                     Client.Ins.SubPlayer.AddEnergy(1);
+                                    if (++finish == index)
+                                    {
+                                        RefreshMainPropManager();
+                                        SubisLandMainDialog.Ins?.ScaleBag();
+                                        SubisLandMainDialog.Ins?.FreshBagRedHot();
+                                    }
                                 });
                             });
 

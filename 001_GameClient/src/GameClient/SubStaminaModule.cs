@@ -209,7 +209,7 @@ namespace GameClient
             // The single-unit cap is StaminaNum_GROUP times the VIP weekly group limit; for
             // example, a limit of 2 gives 90 × 2 = 180. Weekly group purchases must also still be
             // available.
-            return SingleStaminaNum <= StaminaNum_GROUP * Client.Ins.Player.Me.VipLevel.Data.BuySubStaminaGroupTimeLimit && Client.Ins.SubStamina.CanBuyGroupThisWeek;
+            return SingleStaminaNum < StaminaNum_GROUP * Client.Ins.Player.Me.VipLevel.Data.BuySubStaminaGroupTimeLimit && Client.Ins.SubStamina.CanBuyGroupThisWeek;
         }
 
         public void AddSingleStamina(int num)

@@ -292,6 +292,8 @@ namespace GameClient
             SubstoryTrigger.RemoveAll();
             TaskFinishTrigger.Remove(OnTaskFinishEvent);
             SubIslandModule.HeroEnterCell.Remove(OnHeroEnterCell);
+            processingStory = null;
+            waitingStoryList = new ObservableList<int>(ObserveType.Subisland);
 
         }
 

@@ -208,7 +208,7 @@ namespace GameClient
         {
             ViceTaskinfos.Clear();
             _openedTask.Clear();
-            EventViceTaskChange.RemoveAll();
+            EventViceTaskOpen.RemoveAll();
             EventViceTaskChange.RemoveAll();
             EventViceTaskEnd.RemoveAll();
             EventViceTaskFinish.RemoveAll();

@@ -93,6 +93,7 @@ namespace GameClient {
 
         void InitRandomMat(List<int> mats, int matNum = 0) {
             if (mats.Count == 0) {
+                MaterialData = new Dictionary<int, int>();
                 return;
             }
 

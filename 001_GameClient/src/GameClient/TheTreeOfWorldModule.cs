@@ -1349,7 +1349,8 @@ namespace GameClient
                     {
                         // Adding 1 makes NumMax inclusive, because the integer Random.Range
                         // excludes its upper bound.
-                        for (int k = 0; k < Random.Range(CurGrowRewardDataList[i].NumMin[j],CurGrowRewardDataList[i].NumMax[j] + 1); k++)
+                        int amount = Random.Range(CurGrowRewardDataList[i].NumMin[j], CurGrowRewardDataList[i].NumMax[j] + 1);
+                        for (int k = 0; k < amount; k++)
                         {
                             rewards.Add(CurGrowRewardDataList[i].ItemID[j]);
                         }

@@ -327,7 +327,7 @@ namespace GameClient
         {
             float time = Time.unscaledTime;
 
-            foreach (var i in listUpdateTimer)
+            foreach (var i in new List<KeyValuePair<float, UpdateTimer>>(listUpdateTimer))
             {
                 if (null != i.Value.func)
                 {
@@ -352,7 +352,7 @@ namespace GameClient
         {
             long time = ServerTime;
 
-            foreach (var i in listUpdateTimer_Server)
+            foreach (var i in new List<KeyValuePair<int, UpdateTimer>>(listUpdateTimer_Server))
             {
                 if (null != i.Value.func)
                 {

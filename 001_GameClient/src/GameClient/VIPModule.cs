@@ -255,7 +255,7 @@ namespace GameClient
                 fakeIcon.GetComponent<UnityEngine.UI.Image>().sprite = Utility.Ins.GetCollectSpriteByCollectType(CollectType.VIPExp);
                 fakeIcon.GetComponent<CanvasGroup>().alpha = 1f;
                 fakeIcon.SetActive(true);
-                ChangeUIPoolSortingOrder();
+                if (i == 0) ChangeUIPoolSortingOrder();
                 EffectManager.Ins.DOBackForward(fakeIcon.transform, targetTr, () => { EffectManager.Ins.UIPool.Despawn(fakeIcon, false); ResetUIPool(); }, backTime, forwardTime, targetScale);
             }
         }

@@ -119,12 +119,14 @@ namespace GameClient
                     continue;
 
                 bool enable = true;
+                int search_start = 0;
                 // Restarts from the string start after each mask and stops once this word is no
                 // longer found.
                 while (enable)
                 {
                     int first_index = -1;
-                    int last_index = -1;
+                    int last_index = search_start - 1;
+                    bool retry = false;
                     for (int j = 0; j < org_filter_word.Length; j++)
                     {
                         string filter_letter = org_filter_word.Substring(j, 1);
@@ -151,7 +153,7 @@ namespace GameClient
                             // - 0 = 3 > 2).
                             if (j > 0 && index - last_index > filter_deep + 1)
                             {
-                                enable = false;
+                                retry = true;
                                 break;
                             }
                             last_index = index;
@@ -159,10 +161,16 @@ namespace GameClient
                                 first_index = index;
                         }
                     }
+                    if (retry)
+                    {
+                        search_start = first_index + 1;
+                        continue;
+                    }
                     if (enable)
                     {
                         if (check_only)
                             return true;
+                        search_start = 0;
                         return_value = true;
                         // The whole span from first to last matched letter is masked, gap
                         // characters included, one replace_str per character: "axb" becomes "***".

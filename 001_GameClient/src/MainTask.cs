@@ -358,6 +358,7 @@ public class MainTask : MonoBehaviour
         // Rebuilds from the current data. CreateAllTask appends to allTask and creates one item
         // per running task.
         List<TaskInfo> allDoingTasks = Client.Ins.Tasks.GetAllDoingTask(IsHomeScene);
+        allTask.Clear();
         CreateAllTask(allDoingTasks);
     }
 }

@@ -272,13 +272,18 @@ public class PhysicalCardDialog : SingleUiBehaviour<PhysicalCardDialog>
     /// <param name="args"></param>
     void GetCard(ClientEvent clientEvent, params object[] args)
     {
+        CardItem card = args.Length > 0 ? args[0] as CardItem : null;
+        if (card == null)
+        {
+            return;
+        }
         if(!Btn_Back.activeSelf)
         {
             Btn_Back.SetActive(true);
         }
 
         DisableClick.SetActive(true);
-        CardGray((CardItem)args[0]);
+        CardGray(card);
     }
 
     private void DotPlayLottery()

@@ -49,12 +49,24 @@ public class PhysicalItem : PhysicalBaseItem
     private int _price;
     private int _hpAmount;
     private int _hpExtraAmount;
+    private bool _bound;
 
     void OnEnable()
     {
         // Every entry type subscribes to the card-claim event, but GetCard acts only for Card and
         // GuideCard.
         PhysicalModule.ReceivePhysicalStrengthCard.Register(GetCard);
+        // The refresh events were cleared in OnDisable, so a bound entry registers its own again.
+        if (_bound && physicalType == PhysicalType.Card)
+        {
+            PhysicalModule.RefreshPhysicalCardItem.Remove(RefreshCardItem);
+            PhysicalModule.RefreshPhysicalCardItem.Register(RefreshCardItem);
+        }
+        if (_bound && physicalType == PhysicalType.Ads)
+        {
+            PhysicalModule.RefreshPhysicalAdsItem.Remove(RefreshAdsItem);
+            PhysicalModule.RefreshPhysicalAdsItem.Register(RefreshAdsItem);
+        }
     }
 
     void OnDisable()
@@ -69,6 +81,7 @@ public class PhysicalItem : PhysicalBaseItem
     public void BindData(PhysicalType type)
     {
         physicalType = type;
+        _bound = true;
         Init();
     }
 

@@ -34,6 +34,10 @@ public class PhysicalItem_Normal : PhysicalBaseItem
 
     public override void InitData()
     {
+        Button_Click.enabled = true;
+        Btn_Lock.SetActive(false);
+        Btn_Buy.SetActive(true);
+        Button_Click.GetComponent<Image>().material = null;
         Text_GoodName.text = LocalizedUtil.T("PHYSICALITEM_INITNORMALDATA");
         currentNum = Client.Ins.Physical.GetPhysicalByCoin();
         SetHPAmount(Text_GoodNum,currentNum);

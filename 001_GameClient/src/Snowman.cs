@@ -28,6 +28,8 @@ public class Snowman : NpcBehaviour
 
     private Coroutine walkCoroutine;
 
+    private Coroutine checkWalkCoroutine;
+
     public override void Init(int id, Game.NpcState state)
     {
         base.Init(id, state);
@@ -225,7 +227,11 @@ public class Snowman : NpcBehaviour
 
     private void CheckWalk()
     {
-        StartCoroutine(DoCheckWalk());
+        if (checkWalkCoroutine != null)
+        {
+            StopCoroutine(checkWalkCoroutine);
+        }
+        checkWalkCoroutine = StartCoroutine(DoCheckWalk());
     }
 
     /// <summary>
@@ -235,6 +241,7 @@ public class Snowman : NpcBehaviour
     IEnumerator DoCheckWalk()
     {
         yield return new WaitForSeconds(5);
+        checkWalkCoroutine = null;
         if (CanAttack)
         {
             if (State.currentState == NpcAniState.angryIdle)

@@ -33,7 +33,7 @@ using UnityEngine;
              // 计算拖动后的位置
              Vector3 mousePos = new Vector3(eventData.position.x, eventData.position.y, Camera.main.transform.position.z);
              Vector3 targetPosition = Camera.main.ScreenToWorldPoint(mousePos) - (Vector3)dragOffset;
-             transform.position = targetPosition;
+             transform.position = new Vector3(targetPosition.x, targetPosition.y, transform.position.z);
  
              // 限制在屏幕内
              var minScreenBounds = spriteRenderer.bounds.min;

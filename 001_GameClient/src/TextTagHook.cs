@@ -129,7 +129,7 @@ public class TextTagHook : BaseMeshEffect
                         // offset is subtracted. In "ab{}c{}" the matches at 2 and 5 give quad
                         // indices 2 and 4.
                         spriteTags[offset].stringIndex = match.Index - offset;
-                        spriteTags[offset].isVisible = true;
+                        spriteTags[offset].isVisible = text.cachedTextGenerator.vertexCount / 4 > spriteTags[offset].stringIndex;
                         offset++;
                     }
                 }

@@ -23,6 +23,7 @@ public class Toggle2 : Toggle
     }
 
     public new void OnEnable() {
+        base.OnEnable();
         this.ToggleChange();
     }
 

@@ -119,6 +119,10 @@ namespace UI
         public void CreateName(int startIndex, int endIndex)
         {
             //名字初始化
+            for (int i = TransName.childCount - 1; i >= 0; i--)
+            {
+                Destroy(TransName.GetChild(i).gameObject);
+            }
             GameObject ItemName = GameObject.Instantiate(itemdata.ItemNamePrefab, TransName);
             CalendarName CN = ItemName.GetComponent<CalendarName>();
             //名字位置便宜

@@ -55,6 +55,12 @@ namespace UI {
             
         }
         private void RecovaryView() {
+            for (int i = Content.childCount - 1; i >= 0; i--) {
+                GameObject child = Content.GetChild(i).gameObject;
+                if (child != TicketItem) {
+                    Object.Destroy(child);
+                }
+            }
             
             if (isEnd) {
                 // End mode needs a live PassCardDialog instance and shows each of its rewards with

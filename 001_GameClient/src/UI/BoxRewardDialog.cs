@@ -115,6 +115,7 @@ namespace UI
             // queued dialog is dequeued.
             FX.EffectManager.Ins.PopupDialogClose(Main, Mask, () =>
                 {
+                    Game.SmoothFollow.Ins.IsCanMove = true;
                     UIMod<ModMenu>.Ins.Back();
 
                     GameClient.Client.Ins.DialogQueue.TryDequeue();

@@ -100,6 +100,8 @@ namespace UI
         
         private Tween _tween_txt1;
         private Tween _tween_txt2;
+        private Color? _rankOriginColor;
+        private Texture2D _shotTex;
 
         //打开得分界面
         public static void Show(bool best, int upRank, int curRank, int times)
@@ -374,7 +376,7 @@ namespace UI
 
             // The rank stays fully transparent until all four categories have landed, and is
             // restored to its original colour afterwards.
-            Color rankOriginColor = TxtRank.color;
+            _rankOriginColor = TxtRank.color;
             Color color = TxtRank.color;
             color.a = 0;
             TxtRank.color = color;
@@ -407,7 +409,7 @@ namespace UI
             LeftProsperity_ImgText.SetActive(false);
             yield return StartCoroutine(ScoreIconFlyToFinal(LeftProsperity, FinalScore_Prosperity, HomeStarDesignManager.Ins.ScoreProsperity));
 
-            TxtRank.color = rankOriginColor;
+            TxtRank.color = _rankOriginColor.Value;
             
             //3 best / rank up
             if (best || upRank > 0)
@@ -472,6 +474,8 @@ namespace UI
             TxtTotalScore.text = HomeStarDesignManager.Ins.ScoreTotal + "";
             FinalScore_Prosperity.TxtScore.text = HomeStarDesignManager.Ins.ScoreProsperity + "";
             ObjBest.SetActive(best);
+            // Only ScoreAnim hides the rank; an override that never hid it keeps its colour.
+            if (_rankOriginColor.HasValue) TxtRank.color = _rankOriginColor.Value;
             ObjBtns.SetActive(true);
             Singleton<AudioManager>.Ins.SfxPlayer.Play(Singleton<AudioManager>.Ins.SettlementOver);
         }
@@ -522,7 +526,10 @@ namespace UI
             Color[] allPixels = tex.GetPixels(startWidth, startHeight, width16_9, height16_9);
             callRImgTex.SetPixels(allPixels);
             callRImgTex.Apply();
+            Destroy(tex);
 
+            if (_shotTex != null) Destroy(_shotTex);
+            _shotTex = callRImgTex;
             RawImgScreenShot.texture = callRImgTex;
         }
 

@@ -61,6 +61,9 @@ namespace UI
             rightImg.SetActive(true);
             amountOutLine.effectColor = selectedColor;            
             currentState = BtnState.Selected;
+            UGUIGrey.SetGreyMaterail(bg, false);
+            UGUIGrey.SetGreyMaterail(icon, false);
+            lockObj.SetActive(false);
         }
 
         private void SetUnSelected()
@@ -69,6 +72,9 @@ namespace UI
             rightImg.SetActive(false);
             amountOutLine.effectColor = unSelectedColor;
             currentState = BtnState.UnSelected;
+            UGUIGrey.SetGreyMaterail(bg, false);
+            UGUIGrey.SetGreyMaterail(icon, false);
+            lockObj.SetActive(false);
         }
 
         public void SetLocked()

@@ -242,8 +242,9 @@ namespace UI
                     UIMod<ModMenu>.Ins.BackTo();
                     LoadingDialog.OnShow();
                     LoadingDialog.Ins.StartLoad("HomeScene", LoadingScene.HomeScene, null, 1);
-                    // Advances the tutorial by one step after the scene load starts.
-                    Client.Ins.Guide.Guide21.UpStep(1);
+                    // Advances the tutorial by one step after the scene load starts, while big step 20 is guiding.
+                    if (Client.Ins.Guide.IsGuiding && Client.Ins.Guide.NowGuidingBigStep == 20)
+                        Client.Ins.Guide.Guide21.UpStep(1);
                 }
             });
         }

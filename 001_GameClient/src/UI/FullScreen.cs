@@ -71,7 +71,7 @@ namespace UI
             thisRectTrans.anchoredPosition = center;
 
             var size = gameAreaRect.size;
-            size = screenFit.GameArea.TransformPoint(size);
+            size = screenFit.GameArea.TransformVector(size);
             size = thisRectTrans.InverseTransformVector(size);
 
             thisRectTrans.sizeDelta = size;

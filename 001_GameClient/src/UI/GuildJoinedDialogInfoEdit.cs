@@ -72,6 +72,7 @@ namespace UI
             RefreshIcon();
             RefreshGuildType();
             declarationInput.text = targetGuildData.declaration;
+            CheckContentChanged();
             // The cap shown here is the literal 25.
             memberCountText.text = targetGuildData.memberCount.ToString() + "/25";
 

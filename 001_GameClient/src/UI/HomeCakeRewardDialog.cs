@@ -68,7 +68,7 @@ namespace UI
 		{
 			CakeRewardItemsArr.gameObject.SetActive(true);
 			// The list must hold at least one entry, or indexing here throws.
-			GameClient.HomeLevelData curLevelData = GameClient.Client.Ins.Home.GetLevelData(tempEatCakeInfo[0].EatCakeLevel);
+			GameClient.HomeLevelData curLevelData = GameClient.Client.Ins.Home.GetLevelData(tempEatCakeInfo[curPage].EatCakeLevel);
 			// The int Random.Range excludes its max, hence +1. With Min 3 and Max 5, the result is
 			// 3, 4 or 5.
 			PointNum = UnityEngine.Random.Range(curLevelData.CakeRewardNumMin, curLevelData.CakeRewardNumMax + 1);

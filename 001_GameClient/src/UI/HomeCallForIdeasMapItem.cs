@@ -106,7 +106,7 @@ namespace UI {
             }
             // A selected item raises its star row from 77.5 to 212.
             trStarRoot.SetLocalPositionY(isSelect ? 212f : 77.5f);
-            trStarRoot.gameObject.SetActive(isSelect);
+            trStarRoot.gameObject.SetActive(true);
             goSelect.SetActive(isSelect);
             SetPosGrey(false, isSelect ? outlineSelect : outlineNormal);
         }

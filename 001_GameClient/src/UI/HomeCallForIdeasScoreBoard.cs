@@ -288,6 +288,11 @@ namespace UI
                 GoOverPartial.SetActive(true);
             }
             trStar.gameObject.SetActive(true);
+            for (int i = 0; i < trStar.childCount; i++)
+            {
+                trStar.GetChild(i).gameObject.SetActive(true);
+                trStar.GetChild(i).localScale = Vector3.one;
+            }
             goReward.SetActive(rewardScroller.Data.Count > 0);
             goFailJump.SetActive(starNum == 0);
             RawImgScreenShot.SetGreyMaterail(starNum == 0);
@@ -298,6 +303,10 @@ namespace UI
             // The room is reset and the board reopened only inside the IsCanDesiRoom callback.
             Client.Ins.HomeDesign.IsCanDesiRoom(delegate (bool isCan)
             {
+                if (!isCan)
+                {
+                    return;
+                }
                 Singleton<CameraManager>.Ins.ExitStarScoreCalculate();
                 UIMod<ModMenu>.Ins.Back(true);
                 Game.HomeStarDesignManager.Ins.ResetRoom();

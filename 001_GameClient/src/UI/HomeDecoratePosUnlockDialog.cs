@@ -18,6 +18,7 @@ namespace UI
         public Image BlackBG;
         public CanvasGroup content;
         bool isClosed;
+        bool isUnlocking;
         Sequence anim_Fade;
 
         int DecoratePosID = 0;
@@ -55,6 +56,7 @@ namespace UI
         public void ShowAnim(System.Action callBack)
         {
             isClosed = false;
+            isUnlocking = false;
             content.transform.localScale = Vector3.zero;
             content.alpha = 0;
             BlackBG.color = Color.clear;
@@ -128,8 +130,8 @@ namespace UI
             {
                 return;
             }
-            // Once closing has started, OK does nothing.
-            if (isClosed)
+            // Once closing or unlocking has started, OK does nothing.
+            if (isClosed || isUnlocking)
             {
                 Debug.Log("重复点击确定");
                 return;
@@ -141,6 +143,7 @@ namespace UI
             // stays open.
             if (Client.Ins.Player.SpendEnergy(data.UnlockStrength))
             {
+                isUnlocking = true;
                 Client.Ins.Home.UnlockDecoratePos(DecoratePosID, () =>
                 {
                     DecorateObject.RefreshImage();

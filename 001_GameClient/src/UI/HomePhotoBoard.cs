@@ -65,6 +65,7 @@ namespace UI
             int height = Screen.height;
             RenderTexture rt = new RenderTexture(width, height, 24);
             CameraManager.Ins.Camera_Main.targetTexture = rt;
+            if (screenShot != null) GameObject.Destroy(screenShot);
             screenShot = new Texture2D(width, height, TextureFormat.RGB24, false);
             CameraManager.Ins.Camera_Main.Render();
             // ReadPixels reads from the active render texture, so this must be set first.
@@ -106,6 +107,7 @@ namespace UI
             }
 
             
+            if (screenShot_QR != null) GameObject.Destroy(screenShot_QR);
             screenShot_QR = new Texture2D(width, height, TextureFormat.RGB24, false);
             // Same size and RGB24 format, so the raw bytes copy directly; only the QR area is then
             // overwritten. screenShot keeps no QR and is shown as the preview.
@@ -146,6 +148,9 @@ namespace UI
             {
                 File.Delete(GetSaveTempPath());
             }
+            RawImgScreenShot.texture = null;
+            if (screenShot != null) { GameObject.Destroy(screenShot); screenShot = null; }
+            if (screenShot_QR != null) { GameObject.Destroy(screenShot_QR); screenShot_QR = null; }
             UIMod<ModMenu>.Ins.Back(true);
             HomeManager.Ins.ExitPhotoState();
             HomeMainBoard.Ins.DelayCheckDialogQueue();

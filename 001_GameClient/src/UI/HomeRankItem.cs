@@ -49,9 +49,10 @@ namespace UI
             _loadSuccess = false;
             if (_data.Avatar != null)
             {
+                var boundData = _data;
                 Client.Ins.Player.LoadAvatar(HeadImg,_data.Avatar,sprite =>
                 {
-                    if(HeadImg == null || _loadSuccess)
+                    if(HeadImg == null || _loadSuccess || _data != boundData)
                         return;
                     _loadSuccess = true;
                     HeadImg.sprite = sprite;

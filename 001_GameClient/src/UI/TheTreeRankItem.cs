@@ -47,9 +47,10 @@ namespace UI
             // This is reset on every bind. The callback then applies at most one sprite per bind,
             // and does nothing if the image has been destroyed.
             _loadSuccess = false;
+            var boundData = _data;
             Client.Ins.Player.LoadAvatar(HeadImg, _data.Avatar, (sprite) =>
             {
-                if (HeadImg == null || _loadSuccess) return;
+                if (HeadImg == null || _loadSuccess || _data != boundData) return;
                 _loadSuccess = true;
                 HeadImg.sprite = sprite;
             });

@@ -198,7 +198,11 @@ namespace UI.HomeStarOver
             }
 
             // 滑动互动
-            DragDispatch dispatchComp = conScro.AddComponent<DragDispatch>();
+            DragDispatch dispatchComp = conScro.GetComponent<DragDispatch>();
+            if (dispatchComp == null)
+            {
+                dispatchComp = conScro.AddComponent<DragDispatch>();
+            }
             dispatchComp.HDragGo = conScro.gameObject;
             dispatchComp.VDragGo = HomeStarOverDialog.Ins.OSA_DecorateScroller.gameObject;
         }

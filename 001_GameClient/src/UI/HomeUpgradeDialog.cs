@@ -77,6 +77,7 @@ namespace UI
         public override void OnUIShow(params object[] args)
         {
             base.OnUIShow(args);
+            flag = false;
             // Camera panning is locked while the dialog is open in the tile scene. OnUIClose
             // unlocks it under the same scene check, so both checks must stay in step.
             if (Singleton<FX.EffectManager>.Ins.sceneType == LoadingScene.TileScene)

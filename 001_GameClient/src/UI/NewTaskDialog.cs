@@ -74,7 +74,7 @@ namespace UI
             base.OnUIClose();
             flyPos.Clear();
             // While a guide runs, the camera stays locked after the dialog closes.
-            if (!IsHomeScene &&!Client.Ins.Guide.IsGuiding)
+            if (!IsHomeScene &&!Client.Ins.Guide.IsGuiding && Singleton<Game.SmoothFollow>.Ins)
             {
                 Singleton<Game.SmoothFollow>.Ins.IsCanMove = true; 
             }

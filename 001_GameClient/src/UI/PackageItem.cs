@@ -39,6 +39,7 @@ namespace UI {
             // restores them.
             Utility.Ins.Delay(() =>
             {
+                if (TempParent != null && transform.parent == TempParent) return;
                 oldPosition = this.transform.localPosition;
                 OldParent = transform.parent;
                 TempParent = GameObject.Find("Canvas").GetComponentInChildren<PackageDialog>().transform;
@@ -57,6 +58,12 @@ namespace UI {
                 return;
             }
            
+            if (TempParent == null)
+            {
+                oldPosition = transform.localPosition;
+                OldParent = transform.parent;
+                TempParent = GameObject.Find("Canvas").GetComponentInChildren<PackageDialog>().transform;
+            }
             // Reparenting to the dialog takes the cell out of the list's layout and mask while it
             // follows the pointer.
             transform.SetParent(TempParent);
@@ -117,8 +124,8 @@ namespace UI {
 
         private void ResetCurItem()
         {
-            transform.localPosition = oldPosition;
             transform.SetParent(OldParent);
+            transform.localPosition = oldPosition;
         }
     }
 }

@@ -86,6 +86,7 @@ namespace UI
 
         public override void OnUIClose()
         {
+            Game.SmoothFollow.Ins.IsCanMove = true;
             base.OnUIClose();
         }
     }

@@ -169,7 +169,7 @@ namespace UI
             
             ShowItemsSp(data.FreeID, ItemFree, FreeCount);
             ShowItemsSp(data.BuyID1, ItemBuy1, BuyCount1, true);
-            ShowItemsSp(data.BuyID2, ItemBuy2, BuyCount2, true,datas.FreeGot);
+            ShowItemsSp(data.BuyID2, ItemBuy2, BuyCount2, true,datas != null && datas.FreeGot);
         }
 
         /// <summary>

@@ -151,7 +151,10 @@ namespace UI
             else //1 代表道具类型
             {
                 //2、飞走-放箱子-奖励
-                Client.Ins.MergeForest.AddBubbleItem(sub.ChangeReward[1],1);
+                for (int n = 0; n < sub.ChangeReward[2]; n++)
+                {
+                    Client.Ins.MergeForest.AddBubbleItem(sub.ChangeReward[1],1);
+                }
                     
                 List<ValueTuple<int, int>> addItem =
                     new List<ValueTuple<int, int>>()

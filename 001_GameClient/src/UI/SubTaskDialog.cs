@@ -63,6 +63,7 @@ namespace UI
         private int _taskId = -1;
         private float _topHeight = 200;
         private float _bottomHeight = 445;
+        private float _bottomPosY = 0;
 
         private bool _hideItemTask = false;
         public bool startAniDone = false;
@@ -77,6 +78,7 @@ namespace UI
             _leftPadding = conW - viewW;
 
             _itemTaskWidth = itemTask.GetComponent<RectTransform>().rect.width;
+            _bottomPosY = Bottom.GetComponent<RectTransform>().anchoredPosition.y;
         }
 
         private void SetItemTaskMaterial()
@@ -130,6 +132,7 @@ namespace UI
             group.alpha = 1;
             bg.SetActive(true);
             DOTween.Sequence().Append(centerRect.DOScale(0.8f, 0)).Append(centerRect.DOScale(1, 0.2f));
+            Bottom.GetComponent<RectTransform>().DOAnchorPosY(_bottomPosY, 0.2f);
 
             DOTween.Sequence().Append(
                 topRect.DOAnchorPosY(_topHeight, 0f)).Append(
@@ -439,7 +442,7 @@ namespace UI
             // Adding half a width before flooring rounds to the nearest item. With x = -700 and
             // width 422: (211 + 700) / 422 = 2.16, giving 2.
             int index = Mathf.FloorToInt((_itemTaskWidth / 2 - contentX) / _itemTaskWidth);
-            this.index = Mathf.Max(0, Mathf.Min(index, 4));
+            this.index = Mathf.Max(0, Mathf.Min(index, Client.Ins.SubTask.ViceTaskinfos.Count - 1));
 
             ScrollAdsorption(this.index, () =>
             {

@@ -273,6 +273,7 @@ namespace UI
             TipBubbles.SetActive(true);
             HideRewardBoxMap(() =>
             {
+                TipBubbles.SetActive(true);
                 if (type == "Task")
                 {
                     // The template is scaled to zero so each clone starts from nothing and grows

@@ -575,8 +575,8 @@ namespace UI
     //动效
     public void ShowAnim()
     {
-        Vector3 leftPos = new Vector3(-20, LeftGlass.transform.position.y);
-        Vector3 rightPos = new Vector3(20, RightGlass.transform.position.y);
+        Vector3 leftPos = new Vector3(-20, LeftGlass.anchoredPosition.y);
+        Vector3 rightPos = new Vector3(20, RightGlass.anchoredPosition.y);
         DOTween.Sequence().Insert(0, LeftGlass.DOAnchorPos(leftPos, M_time)).Insert(0, RightGlass.DOAnchorPos(rightPos, M_time));
     }
 
@@ -662,7 +662,10 @@ namespace UI
             ItemTaskReward.transform.DOScale(new Vector3(0, 0, 0), 0.3f).OnComplete(() =>
             {
                 Destroy(ItemTaskReward);
-                TipBubbles.SetActive(false);
+                if (cb == null)
+                {
+                    TipBubbles.SetActive(false);
+                }
                 cb?.Invoke();
             });
         }

@@ -69,6 +69,14 @@ namespace GameClient.Tests
             Assert.Equal(4, made.ID);
             Assert.True(Client.Ins.SweetInvention.GetBookUnLock(4, out _));
             CloseFound();
+            // The found sweet's gift (only bubbles: 5 of 2 and 50 of 1) gives them; once they are shown the book takes
+            // claims again.
+            int ones = Client.Ins.MergeForest.BubbleList.Count(i => i == 1), twos = Client.Ins.MergeForest.BubbleList.Count(i => i == 2);
+            Start_PacksTests.Tap(Bag + "BookScroll/Content/BookScroll_CellGroupPrefab(Clone)/SweetBookCell(Clone)/Tip/Gift");
+            Assert.True(StartWorld.Wait(() => Game.ShowGetRewardInShopDialog.Ins != null), "the sweet's gift gave nothing");
+            Assert.Equal(new[] { ones + 50, twos + 5 }, new[] { Client.Ins.MergeForest.BubbleList.Count(i => i == 1), Client.Ins.MergeForest.BubbleList.Count(i => i == 2) });
+            Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/ShowGetRewardInShopDialog(Clone)/Main");
+            Assert.True(StartWorld.Wait(() => Game.ShowGetRewardInShopDialog.Ins == null && Client.Ins.SweetInvention.isCanGetReward), "the book stayed closed to claims");
             Start_PacksTests.Tap(Bag + "BtnClose");
             Assert.True(StartWorld.Wait(() => SweetBagDialog.Ins == null), "the bench never closed");
 

@@ -119,8 +119,8 @@ namespace UI
                     }
 
 
-                    // A flight and a dialog run only when exactly one of count and count2 is
-                    // positive.
+                    // A flight runs for each positive count of count and count2, and the dialog
+                    // follows the last flight.
                     if (count > 0 && count2 == 0)
                     {
                         if (GameClient.Client.Ins.Guide.Guide25.IsStayGuide())
@@ -152,7 +152,29 @@ namespace UI
                     }
                     else if (count > 0 && count2 > 0)
                     {
-                        Debug.LogError("暂时还没有");
+                        GameClient.Client.Ins.Activity.GiveOutRewards(1, count, Icon.transform, () =>
+                        {
+                            GameClient.Client.Ins.Activity.GiveOutRewards(2, count2, Icon.transform, () =>
+                            {
+                                ShowGetRewardInShopDialog.Show(BubbleList, () =>
+                                {
+                                    GameClient.Client.Ins.SweetInvention.isCanGetReward = true;
+                                });
+                                GameClient.Client.Ins.MergeForest.AddBubbleItemList(BubbleList);
+                            });
+                        });
+                    }
+                    else if (BubbleList.Count > 0)
+                    {
+                        ShowGetRewardInShopDialog.Show(BubbleList, () =>
+                        {
+                            GameClient.Client.Ins.SweetInvention.isCanGetReward = true;
+                        });
+                        GameClient.Client.Ins.MergeForest.AddBubbleItemList(BubbleList);
+                    }
+                    else
+                    {
+                        GameClient.Client.Ins.SweetInvention.isCanGetReward = true;
                     }
 
 

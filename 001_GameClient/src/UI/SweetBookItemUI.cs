@@ -163,7 +163,25 @@ namespace UI
                         }
                         else if (_coinAmount > 0 && _diamondAmount > 0)
                         {
-                            Debug.LogError("暂时还没有");
+                            Client.Ins.Activity.GiveOutRewards(1, _coinAmount, Icon.transform, () =>
+                            {
+                                Client.Ins.Activity.GiveOutRewards(2, _diamondAmount, Icon.transform, () =>
+                                {
+                                    ShowGetRewardInShopDialog.Show(BubbleList, () =>
+                                    {
+                                        Client.Ins.SweetInvention.isCanGetReward = true;
+                                    });
+                                    Client.Ins.MergeForest.AddBubbleItemList(BubbleList);
+                                });
+                            });
+                        }
+                        else
+                        {
+                            ShowGetRewardInShopDialog.Show(BubbleList, () =>
+                            {
+                                Client.Ins.SweetInvention.isCanGetReward = true;
+                            });
+                            Client.Ins.MergeForest.AddBubbleItemList(BubbleList);
                         }
 
                         // The entry is marked as rewarded locally right away, without waiting for

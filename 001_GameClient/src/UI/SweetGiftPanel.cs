@@ -161,6 +161,11 @@ namespace UI
             InventionModule.SweetGiftEvent.Remove(OnEvent);
         }
 
+        private void OnDestroy()
+        {
+            OnDestory();
+        }
+
         /// <summary>
         /// Sends the whole current list. The save tip appears only on success.
         /// </summary>

@@ -52,10 +52,22 @@ namespace UI
         public List<TaskInfo> taskInfoList = new List<TaskInfo>();
         public List<TaskInfo> createList = new List<TaskInfo>();
         public List<TaskRewardItem> rewardItem = new List<TaskRewardItem>();
+        private List<GameObject> taskObjList = new List<GameObject>();
         private bool  IsHomeScene;
         public override void OnUIShow(params object[] args)
         {
             base.OnUIShow(args);
+            for (int i = 0; i < rewardItem.Count; i++)
+            {
+                if (rewardItem[i] != null) Destroy(rewardItem[i].gameObject);
+            }
+            rewardItem.Clear();
+            for (int i = 0; i < taskObjList.Count; i++)
+            {
+                if (taskObjList[i] != null) Destroy(taskObjList[i]);
+            }
+            taskObjList.Clear();
+            createList.Clear();
             IsHomeScene =Singleton<FX.EffectManager>.Ins.sceneType == LoadingScene.HomeScene;
             if (!IsHomeScene)
             {
@@ -292,6 +304,7 @@ namespace UI
             image.preserveAspect = true;
             image.enabled = true;
             taskObj.SetActive(true);
+            taskObjList.Add(taskObj);
             createList.Add(taskInfo);
             if (taskInfo.Data.TaskMode==TaskMode.MainTask)
             {

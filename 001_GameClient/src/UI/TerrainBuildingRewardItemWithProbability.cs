@@ -17,6 +17,7 @@ namespace UI
         {
             img_Icon.sprite = Singleton<Utility>.Ins.GetSpriteByID(rewardID);
             img_Icon.SetNativeSize();
+            txt_Probability.text = probability.ToString();
         }
     }
 }

@@ -91,6 +91,15 @@ namespace UI
             // The small map starts hidden on every open. Its grid is built on the first material
             // click.
             content_Map.SetActive(false);
+            if (smallMapItemList != null)
+            {
+                obj_SmallMapArrow.transform.SetParent(obj_SmallMapBottom, false);
+                foreach (var mapItem in smallMapItemList)
+                {
+                    Destroy(mapItem.gameObject);
+                }
+                smallMapItemList = null;
+            }
 
             //放置材料id
             RefreshRawMaterialData();
@@ -284,7 +293,7 @@ namespace UI
         {
             content_Map.SetActive(true);
 
-            // The grid is built once and reused. Later clicks only replay the pop-in animation.
+            // The grid is built once per open and reused. Later clicks only replay the pop-in animation.
             if (smallMapItemList != null)
             {
                 ShowSmallMapAnim();

@@ -93,7 +93,7 @@ namespace UI
             {
                 obj_textRebuild.SetActive(false);
                 obj_textUpgrade.SetActive(true);
-                sp = Utility.Ins.GetSpriteByResourcesID(data.SpriteLv[BuildingInfo.Star] + 1);
+                sp = Utility.Ins.GetSpriteByResourcesID(data.SpriteLv[BuildingInfo.Star + 1]);
                 OrderID = data.UnlockOrderID[BuildingInfo.Star + 1];
             }
             else

@@ -128,14 +128,17 @@ namespace UI
         }
 
         /// <summary>
-        /// The ranking is 1-based, so rank 1 reads element 0. It must lie within the reward list.
+        /// The ranking is 1-based, so rank 1 reads element 0. It must lie within the reward list or
+        /// be -1.
         /// </summary>
         private void GetRankRewards(int ranking)
         {
             if (Client.Ins.WorldTree.CurRankRewardDataList.Count == 0)
                 Client.Ins.WorldTree.InitDataListByCurRankSchedule();
 
-            var treeData = Client.Ins.WorldTree.CurRankRewardDataList[ranking - 1];
+            // -1 (unranked, shown as 999+) reads the last entry, the lowest rank's rewards.
+            var rewardList = Client.Ins.WorldTree.CurRankRewardDataList;
+            var treeData = rewardList[ranking == -1 ? rewardList.Count - 1 : ranking - 1];
             // Dictionary.Add throws on a repeated key, so the two coin types and the item id must
             // all differ.
             _reward.Add(treeData.CoinType[0], treeData.CoinNum[0]);

@@ -161,6 +161,11 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Group + "/TheTreeOfWorldTransferCoinNewDialog(Clone)") == null), "the transfer's rules never closed");
             int coins = Client.Ins.Player.Coin;
             Start_BoardTests.Tap(Group + "/TheTreeOfWorldEndDialog(Clone)/Main/BtnClose");
+            // A second tap, on the shade, while it shrinks away closes nothing more: its rewards' dialog stays open.
+            Start_BoardTests.Tap(Group + "/TheTreeOfWorldEndDialog(Clone)/Black");
+            Assert.True(StartWorld.Wait(() => TheTreeOfWorldEndDialog.Ins == null && ShowGetRewardInShopDialog.Ins != null), "the rank's rewards never showed");
+            StartWorld.Pump(() => false, 30);
+            Assert.True(ShowGetRewardInShopDialog.Ins != null, "the second tap closed the rewards' dialog too");
             Assert.True(Shows(() => Client.Ins.Player.Coin >= coins + 100), "the rank's rewards never came");
             // The tier up waits in the queue behind the pass's dialog when the pass's state came while the season's dialog was
             // open; the rewards' dialog opens over it: the player taps the rewards away, then the pass.

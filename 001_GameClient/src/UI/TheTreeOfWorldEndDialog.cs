@@ -46,6 +46,7 @@ namespace UI
         /// pays them out that way. Every other key is an item id with a count.
         /// </summary>
         private Dictionary<int, int> _reward = new Dictionary<int, int>();
+        private bool closing;
 
         /// <summary>
         /// The argument order must match the args indices read in OnUIShow: 0 is the rank, 1 is the
@@ -60,6 +61,7 @@ namespace UI
         public override void OnUIShow(params object[] args)
         {
             base.OnUIShow(args);
+            closing = false;
             Singleton<EffectManager>.Ins.PopupDialogShow(Main, Black);
             // This must run before InitialRewardContent. RenovateSelfInfo then decides whether
             // EndRewards is shown, and running this afterwards would hide it again.
@@ -259,6 +261,8 @@ namespace UI
 
         public void ClicnOnClose()
         {
+            if (closing) return;
+            closing = true;
             // Rewards are granted only after the close animation has ended and the dialog queue
             // has advanced.
             Singleton<EffectManager>.Ins.PopupDialogClose(Main, Black, () =>

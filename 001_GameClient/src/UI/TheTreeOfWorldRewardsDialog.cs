@@ -19,6 +19,7 @@ namespace UI
         [RenameAttr("奖励")] public GameObject RewardsItem;
         public Transform Content;
         private List<int> rewardList;
+        private bool closing;
 
 
         public static void Show(List<int> rewards)
@@ -29,6 +30,7 @@ namespace UI
         public override void OnUIShow(params object[] args)
         {
             base.OnUIShow(args);
+            closing = false;
             Singleton<EffectManager>.Ins.PopupDialogShow(Root, Black);
             // The list may repeat an id. Each entry gets its own icon and is granted as one item.
             rewardList = (List<int>) args[0];
@@ -54,6 +56,8 @@ namespace UI
 
         public void ClickOnClose()
         {
+            if (closing) return;
+            closing = true;
             Singleton<EffectManager>.Ins.PopupDialogClose(Root, Black, () =>
             {
                 UIMod<ModMenu>.Ins.Back();

@@ -43,7 +43,7 @@ namespace UI
         public static string FormatCountDown(this long timestamp)
         {
             // 3725 gives "01:02:05" and 125 gives "02:05".
-            if (timestamp > OneH)
+            if (timestamp >= OneH)
             {
                 return $"{ZeroFilling(timestamp / OneH)}:{ZeroFilling((timestamp % OneH) / OneM)}:{ZeroFilling(timestamp % OneM)}";
             }

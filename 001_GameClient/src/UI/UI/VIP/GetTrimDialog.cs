@@ -35,7 +35,6 @@ namespace UI.UI.VIP
             addHomeExp = (int)args[1];
             // A null callback is allowed; it is checked before it is invoked.
             cb = (Action)args[2];
-            addHomeExp = 5;
             icon.sprite = GameClient.Utility.Ins.GetSpriteByID(itemId);
             icon.SetNativeSize();
             EffectManager.Ins.PopupDialogShow(main, mask);

@@ -62,6 +62,7 @@ namespace UI
             {
                 RefreshSort();
                 RefreshTreeImg();
+                RefreshSort();
             }
         }
 
@@ -75,6 +76,7 @@ namespace UI
             _level = Client.Ins.WorldTree.GetWorldTreeLevel() == 0 ? data.Level : Client.Ins.WorldTree.GetWorldTreeLevel() + 1;
             RefreshSort();
             RefreshTreeImg();
+            RefreshSort();
         }
 
         public void PlayAnim(ClientEvent c = null, object[] o = null)

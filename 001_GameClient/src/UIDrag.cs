@@ -24,8 +24,9 @@ public class UIDrag : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHa
     IEnumerator SetData()
     {
         yield return new WaitForEndOfFrame();
-        // This overwrites any rect set earlier through SetMovingTr.
-        rectTr = transform as RectTransform;
+        // Falls back to the own transform unless a rect was set earlier through SetMovingTr.
+        if (rectTr == null)
+            rectTr = transform as RectTransform;
         canvasRec = GetComponentInParent<Canvas>().transform as RectTransform;
         originPos = rectTr.anchoredPosition;
         if (XUI.SingleUiBehaviour<BuildOutputDialog>.Ins != null)

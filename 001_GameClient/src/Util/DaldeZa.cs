@@ -167,7 +167,7 @@ namespace Util
         public static string GetVector3String(this Vector3 data)
         {
             // F prints two decimals, e.g. "(1.50,2.00,0.00)".
-            return string.Format("({0:F},{1:F},{2:F})", data.x, data.y, data.z);
+            return string.Format(CultureInfo.InvariantCulture, "({0:F},{1:F},{2:F})", data.x, data.y, data.z);
         }
 
         /// <summary>
@@ -298,12 +298,12 @@ namespace Util
         /// </summary>
         public static Type GetTypeById(int classId)
         {
-            Type type = FindTypeById(Assembly.GetExecutingAssembly().GetTypes(), classId);
+            Type type = FindTypeById(GetLoadableTypes(Assembly.GetExecutingAssembly()), classId);
             if (type == null)
             {
                 foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
                 {
-                    type = FindTypeById(assembly.GetTypes(), classId);
+                    type = FindTypeById(GetLoadableTypes(assembly), classId);
                     if (type != null)
                     {
                         break;
@@ -312,6 +312,20 @@ namespace Util
             }
 
             return type;
+        }
+
+        private static Type[] GetLoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                foreach (var exception in ex.LoaderExceptions)
+                    Debug.LogError(exception);
+                return ex.Types.Where(t => t != null).ToArray();
+            }
         }
 
         private static Type FindTypeById(Type[] types, int classId)
@@ -545,9 +559,13 @@ namespace Util
         public static GameObject FindObjectInDontDestroyOnLoadByPath(string path)
         {
             var pathArr = path.Split('/');
-            for (int i = 0; i < SceneManager.sceneCount; i++)
+            var temp = new GameObject();
+            UnityEngine.Object.DontDestroyOnLoad(temp);
+            var ddolScene = temp.scene;
+            UnityEngine.Object.DestroyImmediate(temp);
+            for (int i = 0; i <= SceneManager.sceneCount; i++)
             {
-                var scene = SceneManager.GetSceneAt(i);
+                var scene = i < SceneManager.sceneCount ? SceneManager.GetSceneAt(i) : ddolScene;
                 if (scene.isLoaded && scene.IsValid())
                 {
                     var rootGos = scene.GetRootGameObjects();

@@ -427,7 +427,7 @@ public class VIPDialog : SingleUiBehaviour<VIPDialog>
         {
             OnLevelUp(i);
             // At the top level the loop stops and the bar stays full.
-            if (newLevel == playerVipLevel.MaxLevel) break;
+            if (i == playerVipLevel.MaxLevel) break;
             if (i != newLevel)
             {
                 // Passed levels fill completely. The last one fills only to the player's current

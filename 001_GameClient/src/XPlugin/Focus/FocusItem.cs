@@ -119,6 +119,10 @@ namespace XPlugin.Focus
         /// Whether the current focus component is active
         /// </summary>
         bool isActive = true;
+        /// <summary>
+        /// Whether Register is waiting with manager updates blocked
+        /// </summary>
+        bool registering;
 
         /// <summary>
         /// Awake
@@ -147,6 +151,11 @@ namespace XPlugin.Focus
         /// </summary>
         public virtual void OnDisable()
         {
+            if (registering)
+            {
+                registering = false;
+                FocusManager.Ins.CanUpdate = true;
+            }
             FocusManager.Ins.UnRegister(Root, this);
         }
         /// <summary>
@@ -169,9 +178,11 @@ namespace XPlugin.Focus
             // Register sets CanUpdate back to true. Deactivating the GameObject during the wait
             // stops the coroutine before that point.
             FocusManager.Ins.CanUpdate = false;
+            registering = true;
             // Two frames pass before FindRoot, so the parent FocusRoot must exist by then.
             yield return null;
             yield return null;
+            registering = false;
             FindRoot();
             FocusManager.Ins.Register(Root, this, () =>
             {

@@ -66,6 +66,12 @@ namespace XPlugin.Focus
                 }
                 isDown = false;
             }
+            else
+            {
+                CancelInvoke("OnDown");
+                isDown = false;
+                isInvoking = false;
+            }
         }
 
         private void OnDown()

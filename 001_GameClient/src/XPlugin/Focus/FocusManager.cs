@@ -190,6 +190,7 @@ namespace XPlugin.Focus
         }
 
         private bool _Enable;
+        private bool _inputHooked = false;
         public bool Enable
         {
             get
@@ -239,6 +240,18 @@ namespace XPlugin.Focus
             ClickEnable = true;
             BackEnable = true;
             CanUpdate = true;
+
+            // Plain assignment replaces any OnGetFocus handler set before Enable turned on.
+            OnGetFocus = (item) =>
+            {
+                Singleton<FocusFinger>.Ins.SetData(item);
+            };
+
+            if (_inputHooked)
+            {
+                return;
+            }
+            _inputHooked = true;
 
             Singleton<FocusInputListener>.Ins.OnPointerDown += () =>
             {
@@ -359,12 +372,6 @@ namespace XPlugin.Focus
                 {
                     OnUpdateList();
                 }
-            };
-
-            // Plain assignment replaces any OnGetFocus handler set before Enable turned on.
-            OnGetFocus = (item) =>
-            {
-                Singleton<FocusFinger>.Ins.SetData(item);
             };
         }
 

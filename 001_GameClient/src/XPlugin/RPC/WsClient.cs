@@ -44,6 +44,7 @@ namespace XPlugin.RPC
 
         private WebSocket socket;
         private int nowReqID;
+        private Coroutine connectCheck; // 当前的连接检查协程
 
         private int connTry; // 重连接次数
         private float lastPing; // 上次ping的时间
@@ -91,7 +92,8 @@ namespace XPlugin.RPC
             socket.MessageReceived += OnWsMessage;
             socket.Closed += OnWsClose;
             socket.Open();
-            StartCoroutine(ConnectWS());
+            if (connectCheck != null) StopCoroutine(connectCheck);
+            connectCheck = StartCoroutine(ConnectWS());
         }
 
         private IEnumerator ConnectWS()
@@ -102,7 +104,8 @@ namespace XPlugin.RPC
             if (socket == null || socket.State != WebSocketState.Open)
             {
                 Closed();
-                StartCoroutine(ConnectWS());
+                if (socket == null)
+                    connectCheck = StartCoroutine(ConnectWS());
             }
         }
 
@@ -284,7 +287,16 @@ namespace XPlugin.RPC
 
         void Update()
         {
-            while (actionQueue.Count > 0) actionQueue.Dequeue()();
+            while (true)
+            {
+                Action act;
+                lock (actionQueue)
+                {
+                    if (actionQueue.Count == 0) break;
+                    act = actionQueue.Dequeue();
+                }
+                act();
+            }
 
             if (!IsConnected)
                 return;
@@ -332,7 +344,7 @@ namespace XPlugin.RPC
 
         private void OnWsOpen(object sender, EventArgs e)
         {
-            actionQueue.Enqueue(() =>
+            lock (actionQueue) actionQueue.Enqueue(() =>
             {
                 if (WriteLog)
                     Debug.Log("[WS] 已连接到服务器");
@@ -347,12 +359,14 @@ namespace XPlugin.RPC
                 Ping = 0;
 
                 OnConnected();
+                // After OnConnected, so a login it sends at once goes out before the queued requests.
+                CheckToSend();
             });
         }
 
         private void OnWsMessage(object sender, MessageReceivedEventArgs e)
         {
-            actionQueue.Enqueue(() =>
+            lock (actionQueue) actionQueue.Enqueue(() =>
             {
                 lastRecv = Time.realtimeSinceStartup;
 
@@ -396,7 +410,7 @@ namespace XPlugin.RPC
 
         private void OnWsData(object sender, DataReceivedEventArgs e)
         {
-            actionQueue.Enqueue(() =>
+            lock (actionQueue) actionQueue.Enqueue(() =>
             {
                 lastRecv = Time.realtimeSinceStartup;
 
@@ -454,9 +468,17 @@ namespace XPlugin.RPC
                     int targetLen = 524544;
                     byte[] decompressedBuffer = new byte[targetLen];
                     var num = decompressed.Read(decompressedBuffer, 0, targetLen);//读取流并返回实际读取的字节数
-                    decompressed.Close();
+                    using (MemoryStream output = new MemoryStream())
+                    {
+                        while (num > 0)
+                        {
+                            output.Write(decompressedBuffer, 0, num);
+                            num = decompressed.Read(decompressedBuffer, 0, targetLen);
+                        }
+                        decompressed.Close();
 
-                    return Encoding.UTF8.GetString(decompressedBuffer, 0, num);
+                        return Encoding.UTF8.GetString(output.ToArray());
+                    }
 
                 }
             }
@@ -713,7 +735,7 @@ namespace XPlugin.RPC
 
         private void OnWsClose(object sender, EventArgs e)
         {
-            actionQueue.Enqueue(() => { OnWsClosed(true); });
+            lock (actionQueue) actionQueue.Enqueue(() => { OnWsClosed(true); });
         }
 
         #region WS配置

@@ -34,10 +34,11 @@ namespace YUtil.Util
                 while (timer <= time)
                 {
                     timer += Time.deltaTime;
-                    original_v = Mathf.Lerp(original_v, end_v, time / (time));
+                    original_v = Mathf.Lerp(original_v, end_v, timer / time);
                     if (Math.Abs(original_v - end_v) < 0.001f)
                     {
                         finish?.Invoke();
+                        yield break;
                     }
                     yield return null;
                 }

@@ -231,9 +231,9 @@ namespace UI
                 }
             }
             // Random.Range with ints excludes the upper bound, so the window starts at 0 to
-            // Count-7. With 10 entries it starts at 0–3. GetRange throws if fewer than 6 entries
+            // Count-6. With 10 entries it starts at 0–4. GetRange throws if fewer than 6 entries
             // exist.
-            Client.Ins.Activity.WishID = lst.GetRange(UnityEngine.Random.Range(0, lst.Count - 6), 6);
+            Client.Ins.Activity.WishID = lst.GetRange(UnityEngine.Random.Range(0, lst.Count - 5), 6);
         }
 
         private void RefreshTime()

@@ -33,6 +33,7 @@ namespace UI
 
         private bool _isFirstBuy;
         private int _cost;
+        private bool _isClosing;
 
         //默认价格表
         public Dictionary<int, int> BuildingPrice = new Dictionary<int, int>()
@@ -82,6 +83,7 @@ namespace UI
         public override void OnUIShow(params object[] args)
         {
             base.OnUIShow(args);
+            _isClosing = false;
             
             _giftType = (MergeGiftType)args[0];
             _giftID = (int)args[1];
@@ -143,6 +145,7 @@ namespace UI
         public void OnClickBtnBuy()
         {
             // If SpendDiamond fails, the dialog stays open and no reward is given.
+            if (_isClosing) return;
             if (Client.Ins.Player.SpendDiamond(_cost))
                 Close(GetReward);
         }
@@ -163,6 +166,7 @@ namespace UI
 
         private void Close(System.Action callback = null)
         {
+            _isClosing = true;
             // Back() runs before the callback, so the reward is handled after this dialog is
             // removed. The close sound plays right away, not after the animation.
             Singleton<EffectManager>.Ins

@@ -168,6 +168,7 @@ namespace UI
             // if we can get it, we don't show reward tips
             if (_isCanGetReward)
             {
+                _isCanGetReward = false;
                 // In order: grants the reward, marks this ID claimed, lowers the red-point count
                 // by one and saves the upload time of both modules. The shrink animation starts
                 // only after that.

@@ -90,7 +90,7 @@ public class PickTips : SingletonTips
         text_TimeMonth.text = SUtility.Kit_NumToTime(time);
         // The diamond cost is recomputed every frame from the remaining time and truncated to an
         // int.
-        diamondNum = (int)SUtility.DiamonedByLeftTime(time);
+        diamondNum = SUtility.DiamonedByLeftTime(time);
         text_Energy.text = diamondNum.ToString();
     }
 

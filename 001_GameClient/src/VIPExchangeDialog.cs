@@ -81,7 +81,7 @@ public class VIPExchangeDialog : SingleUiBehaviour<VIPExchangeDialog>
         s = s.Trim();
         for (int i = 0; i < s.Length; i++)
         {
-            if ((int)s[i] >= 19968 && (int)s[i] <= 40869)
+            if (s[i] >= 19968 && s[i] <= 40869)
             {
                 s = s.Remove(i, 1);
                 // Step back so the character shifted into index i is checked too.

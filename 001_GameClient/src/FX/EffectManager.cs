@@ -1378,7 +1378,7 @@ namespace FX
             Vector3[] Points = new Vector3[7];
             for (var i = 0; i < Points.Length; i++)
             {
-                var t = (float)(i + 1) / (float)Points.Length;
+                var t = (float)(i + 1) / Points.Length;
                 Points[i] = GetBezierPoint(t, begin, bend, endPos);
             }
 

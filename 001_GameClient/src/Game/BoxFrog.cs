@@ -109,7 +109,7 @@ namespace Game
             foreach (int reward in rewards)
             {
                 MergeForestItemData current= Client.Ins.MergeForest.GetItemDataFromIdMap(reward);
-                GameManager.Ins.CreateNewItem(current.itemType, current.level, GameManager.Ins.GetGridInSameTypeAndLevel(current.itemType, current.level, targetGrid), ((Component)item).gameObject.transform.position, isReward: true, isBoxReward: true);
+                GameManager.Ins.CreateNewItem(current.itemType, current.level, GameManager.Ins.GetGridInSameTypeAndLevel(current.itemType, current.level, targetGrid), item.gameObject.transform.position, isReward: true, isBoxReward: true);
                 TaskEvent.EventOnCreatPiece.Trigger(reward);
             }
         }

@@ -26,7 +26,7 @@ namespace Game
             // returning opt. opt is returned only when the key is absent.
             if (this.CustomValue.TryGetValue(key, out obj))
             {
-                return (T)((object)obj);
+                return (T)obj;
             }
 
             return opt;

@@ -158,7 +158,7 @@ namespace Game
             UID = pb.UID;
             ID = pb.Id;
             Level = pb.Level;
-            Shape = (int)pb.Shape;
+            Shape = pb.Shape;
             Type = (MergeForestItemType)pb.Type;
             PbGood goodsInfoJson = pb.GoodsInfo;
             //GoodsInfo根据类型来创建不同的对象

@@ -759,7 +759,7 @@ namespace Game
                         basePlant.RenoveryCollectState();
                     }
                 }
-                SpriteRenderer targetGrass = gridInfo.CurrentItem.grassSprite as SpriteRenderer;
+                SpriteRenderer targetGrass = gridInfo.CurrentItem.grassSprite;
                 // Only obstacles with a grass sprite change. They show GridGray when grey,
                 // Icon_Grid while the grid is locked, and otherwise Grid4, made visible.
                 if (targetGrass != null&&gridInfo.CurrentItem.goods is IObstacle)

@@ -537,7 +537,7 @@ namespace Game
                                 // With the monthly card the build time is cut by
                                 // MonthTicketPerTime and floored. Example: 600 with 0.2 gives
                                 // floor(600 * 0.8) = 480.
-                                buildTime = (int)Mathf.Floor((float)cur_fastworker_data.buildTime * (1f - Client.Ins.MergeForest.MonthTicketPerTime));
+                                buildTime = (int)Mathf.Floor(cur_fastworker_data.buildTime * (1f - Client.Ins.MergeForest.MonthTicketPerTime));
                             }
                             else
                             {

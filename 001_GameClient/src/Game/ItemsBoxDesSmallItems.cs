@@ -17,7 +17,7 @@ namespace Game
     {
       itemSp.GetComponent<Image>().sprite = Utility.Ins.GetSpriteByID((Client.Ins.MergeForest.TokenChangeType(rewardData.ItemID)));
       // Rounded to a whole percent, so 1 of 3 shows 33%. The shown numbers need not add up to 100.
-      pre.text = Mathf.Round((float)rewardData.Probability / (float)allProbility * 100) + "%"; 
+      pre.text = Mathf.Round((float)rewardData.Probability / allProbility * 100) + "%"; 
     }
   }
 }

@@ -44,7 +44,7 @@ namespace Game
             // For example, 3 of 5 keys gives 0.6, and it is capped at 1. If needKeyCount is 0,
             // float division gives Infinity (capped to 1) or NaN for 0/0, which falls into the
             // short branch.
-            float progressValue = (float)Client.Ins.Player.Relic / (float)needKeyCount;
+            float progressValue = (float)Client.Ins.Player.Relic / needKeyCount;
             if (progressValue >= 1)
             {
                 progressValue = 1;

@@ -34,7 +34,7 @@ namespace Game
     public void Nevigate(RectTransform item,int needUpIndex , int allIndex)
     {
       //info:内容的宽度
-      float contentWidth = ((float)allIndex) * (item.rect.width) + ((float)allIndex - 1) * 10 + 38; 
+      float contentWidth = allIndex * (item.rect.width) + ((float)allIndex - 1) * 10 + 38; 
       //info:第一个物体物体置于中间时的 contentPos.x
       float firstPosX = -741.6005f;
       float nowPosX = content.GetComponent<RectTransform>().localPosition.x;

@@ -604,7 +604,7 @@ namespace Game
                 json["Wait"] = 1;
             if(RewardIndex != 0)
                 json["rIndex"] = RewardIndex;
-            JArray jsonArr = new JArray((IEnumerable)RewardsArr);
+            JArray jsonArr = new JArray(RewardsArr);
             json["rewards"] = jsonArr;
         }
 

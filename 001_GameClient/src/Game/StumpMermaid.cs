@@ -48,7 +48,7 @@ namespace Game
 			item.mHUDDisplay.DespawnArrowTips();
 			// Offered when more than 30 remains. The method carries on afterwards, so a chopping
 			// stump still returns at the next check.
-			if (goodsInfo.NextFinishTime - DateTime.Now.ToTimeStamp() > (long)30)
+			if (goodsInfo.NextFinishTime - DateTime.Now.ToTimeStamp() > 30)
 			{
 				UI.SpeedBuildWindow.Show(this, goodsInfo.NextFinishTime, SpeedWindow);
 			}

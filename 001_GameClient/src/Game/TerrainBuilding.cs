@@ -232,7 +232,7 @@ namespace Game
             else
             {
                 // One bubble position per star level, indexed by Star.
-                obj_BubbleFather.transform.position = trans_BubblePosHaveNPC[(int)BuildingInfo.Star].position;
+                obj_BubbleFather.transform.position = trans_BubblePosHaveNPC[BuildingInfo.Star].position;
             }
         }
 
@@ -355,12 +355,12 @@ namespace Game
             EffectManager3D.Ins.PlayEffect("FX/Reconstruction", trans_CameraCenter.position  + new Vector3(0, -2f, 0), 1f, this.transform, 1.5f);
             yield return new WaitForSeconds(0.1f);
             // The current level shrinks away before the next level grows in its place.
-            obj_LevelBuildings[(int)BuildingInfo.Star].transform.DOScale(0, 0.4f).SetEase(Ease.InQuad);
+            obj_LevelBuildings[BuildingInfo.Star].transform.DOScale(0, 0.4f).SetEase(Ease.InQuad);
             yield return new WaitForSeconds(0.4f);
             // Star is read before the data-side UpgradeBuilding call at the end of this coroutine,
             // so it still holds the current level here. obj_LevelBuildings needs at least Star + 2
             // entries.
-            int nextlevel = (int)BuildingInfo.Star + 1;
+            int nextlevel = BuildingInfo.Star + 1;
             obj_LevelBuildings[nextlevel].SetActive(true);
             obj_LevelBuildings[nextlevel].transform.localScale = Vector3.zero;
             obj_LevelBuildings[nextlevel].transform.DOScale(1.4f, 0.5f).SetEase(Ease.InCubic).OnComplete(() =>

@@ -310,7 +310,7 @@ namespace Game
 
                 // The area is read while the item still holds its grid reference; it is needed
                 // after clearing to refresh the block lock state.
-                GridArea area = (GridArea)item.gameItemInfo.CurrentGridItem.gridInfo.Area;
+                GridArea area = item.gameItemInfo.CurrentGridItem.gridInfo.Area;
 
                 item.ClearGridData();
                 item.ClearSelfData();

@@ -255,7 +255,7 @@ namespace Game
 			Vector2 vector2 = Matrix_LocalPos2GridIndex.Multiple(vector);
 			int num = (isRotate ? targetTrim.SizeY : targetTrim.SizeX);
 			int num2 = (isRotate ? targetTrim.SizeX : targetTrim.SizeY);
-			Vector2 vector3 = vector2 - new Vector2((float)((double)num / 2.0 - 0.5), (float)((double)num2 / 2.0 - 0.5));
+			Vector2 vector3 = vector2 - new Vector2((float)(num / 2.0 - 0.5), (float)(num2 / 2.0 - 0.5));
 			int num3 = (int)System.Math.Round(vector3.x);
 			int num4 = (int)System.Math.Round(vector3.y);
 			if (num3 + num > sizeX)
@@ -285,7 +285,7 @@ namespace Game
 		/// </summary>
 		public Vector2 GetTrimLocalPos(int posX_Min, int posY_Min, TrimData targetTrim, bool isRotate)
 		{
-			Vector2 uv = ((!isRotate) ? new Vector2((float)posX_Min + (float)targetTrim.SizeX / 2f - 0.5f, (float)posY_Min + (float)targetTrim.SizeY / 2f - 0.5f) : new Vector2((float)posX_Min + (float)targetTrim.SizeY / 2f - 0.5f, (float)posY_Min + (float)targetTrim.SizeX / 2f - 0.5f));
+			Vector2 uv = ((!isRotate) ? new Vector2(posX_Min + targetTrim.SizeX / 2f - 0.5f, posY_Min + targetTrim.SizeY / 2f - 0.5f) : new Vector2(posX_Min + targetTrim.SizeY / 2f - 0.5f, posY_Min + targetTrim.SizeX / 2f - 0.5f));
 			return Matrix_GridIndex2LocalPos.Multiple(uv);
 		}
 
@@ -337,8 +337,8 @@ namespace Game
 		{
 			int num = (int)TablePlace.x;
 			int num2 = (int)TablePlace.y;
-			bool flag = TablePlace.x - (float)num > 0.01f;
-			bool flag2 = TablePlace.y - (float)num2 > 0.01f;
+			bool flag = TablePlace.x - num > 0.01f;
+			bool flag2 = TablePlace.y - num2 > 0.01f;
 			List<MyPos> list = new List<MyPos>();
 			list.Add(new MyPos(num, num2));
 			if (flag)
@@ -362,7 +362,7 @@ namespace Game
 		public bool IsTableMiddleZ()
 		{
 			int num = (int)TablePlace.z;
-			return TablePlace.z - (float)num > 0.01f;
+			return TablePlace.z - num > 0.01f;
 		}
 
 		/// <summary>

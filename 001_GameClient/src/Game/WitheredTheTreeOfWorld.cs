@@ -201,8 +201,8 @@ namespace Game
 		private void CalProgressValue(ref int time, ref float up, ref float down)
 		{
 			time = goodsInfo.LeftChopTimes - 1;
-			float num = 1f / (float)goodsInfo.LeftCollectTimes;
-			up = Math.Max(0f, (float)time * num);
+			float num = 1f / goodsInfo.LeftCollectTimes;
+			up = Math.Max(0f, time * num);
 			down = Mathf.Min(up + num, 1f);
 		}
 

@@ -140,7 +140,7 @@ namespace Game
                     // in the tips. WorkerWork computes the real time again.
                     if (Client.Ins.Shop.GetMonthBCardIsOpen())
                     {
-                        buildTime = (int)Mathf.Floor((float)buildTime *
+                        buildTime = (int)Mathf.Floor(buildTime *
                                                      (1.0f - Client.Ins.MergeForest.MonthTicketPerTime));
                     }
                     Client.Ins.VIP.CalcVIPBuildTime(ref buildTime);

@@ -381,7 +381,7 @@ namespace GameClient
             {
                 array.Add((JToken)item);
             }
-            json["Rewards"] = (JToken)array;
+            json["Rewards"] = array;
             return json;
         }
 

@@ -1803,12 +1803,12 @@ namespace GameClient
         {
             var width = image.rectTransform.rect.width;
             var height = image.rectTransform.rect.height;
-            CacheImage.Cache().DownLoad(url, url.GetHashCode().ToString(), (UnityAction<Texture2D>)(texture =>
+            CacheImage.Cache().DownLoad(url, url.GetHashCode().ToString(), texture =>
             {
                 // Pivot at the centre. The sprite reaches the image only through act.
                 var spriteFromXMessage = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                 act?.Invoke(spriteFromXMessage);
-            }));
+            });
         }
 
         /// <summary>

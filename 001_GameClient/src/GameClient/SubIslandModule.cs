@@ -2229,7 +2229,7 @@ namespace GameClient
             CellAreaDic.TryGetValue(pos, out var areaId);
             // Cells missing from the area file read as 0, so area id 0 means "no area" and real
             // area ids must be non-zero.
-            return areaId == 0 ? (int?) null : areaId;
+            return areaId == 0 ? null : areaId;
         }
 
         public int? GetCellAreaId(Vector3 pos)
@@ -3460,8 +3460,7 @@ namespace GameClient
                         Client.Ins.SubBag.AddItem(item.Id, 1);
                         var go =
                             Object.Instantiate(XPlugin.Update.UResources.Load("SubMaterial") as GameObject,
-                                tips.transform) as
-                                GameObject;
+                                tips.transform);
                         var material = go.GetComponent<SubMaterial>();
                         material.Fresh(items[i].ItemId);
                         material?.Jump2Pos(centerWorldPos, points[index], 0.576f, () =>
@@ -3491,8 +3490,7 @@ namespace GameClient
                         {
                             var go =
                                 Object.Instantiate(XPlugin.Update.UResources.Load("SubMaterial") as GameObject,
-                                    tips.transform) as
-                                    GameObject;
+                                    tips.transform);
                             var material = go.GetComponent<SubMaterial>();
                             material.Fresh(type);
                             material?.Jump2Pos(centerWorldPos, points[index], 0.576f, () =>
@@ -3558,8 +3556,7 @@ namespace GameClient
                     // objects are spawned.
                     Client.Ins.SubBag.AddItem(item.Id, 1);
                     var go =
-                        Object.Instantiate(XPlugin.Update.UResources.Load("SubMaterial") as GameObject, tips.transform) as
-                            GameObject;
+                        Object.Instantiate(XPlugin.Update.UResources.Load("SubMaterial") as GameObject, tips.transform);
                     var material = go.GetComponent<SubMaterial>();
                     material.Fresh(items[i].ItemId);
                     material.transform.position = initWorldPos;

@@ -288,7 +288,7 @@ namespace GameClient
 
         public int GetMaxStamina()
         {
-            return (int)Me.Stamina.MaxValue;
+            return Me.Stamina.MaxValue;
         }
 
         /// <summary>

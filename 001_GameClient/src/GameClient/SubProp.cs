@@ -21,7 +21,7 @@ namespace GameClient
         /// Share of the cooldown still left. For example, an interval of 60 with EndTime 15 ahead
         /// gives 0.25.
         /// </summary>
-        public float CdFillAmount => (EndTime - (long)TimeUtil.Timestamp) / (float)CdInterval;
+        public float CdFillAmount => (EndTime - TimeUtil.Timestamp) / (float)CdInterval;
         public int CdRemainTime => Mathf.Max((int)(EndTime - TimeUtil.Timestamp), 0);
         public bool isInCd => CdRemainTime > 0;
 
@@ -31,7 +31,7 @@ namespace GameClient
             Data = Client.Ins.SubItem[json["ID"].AsInt()];
             // A saved cooldown that has already ended is reset to 0 and starts no timer; only a
             // running one schedules EndCd.
-            long differTime = EndTime - (long)TimeUtil.Timestamp;
+            long differTime = EndTime - TimeUtil.Timestamp;
             EndTime = (differTime <= 0) ? 0 : EndTime;
             if (EndTime > 0)
             {
@@ -42,7 +42,7 @@ namespace GameClient
         {
             EndTime = pb.EndTime;
             Data = Client.Ins.SubItem[pb.ID];
-            long differTime = EndTime - (long)TimeUtil.Timestamp;
+            long differTime = EndTime - TimeUtil.Timestamp;
             EndTime = (differTime <= 0) ? 0 : EndTime;
             if (EndTime > 0)
             {

@@ -321,7 +321,7 @@ namespace GameClient
             while (tierReader.Read())
             {
                 WorldTreeRankData worldTreeRankData = new WorldTreeRankData(tierReader);
-                AllWorldTreeRankData.Add((WorldTreeRank)worldTreeRankData.Rank, worldTreeRankData);
+                AllWorldTreeRankData.Add(worldTreeRankData.Rank, worldTreeRankData);
             }
 
             TableReader treeReader =  db["EventRewards"].GetReader();

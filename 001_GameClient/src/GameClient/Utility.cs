@@ -810,7 +810,7 @@ namespace GameClient
             {
                 // t runs from 1/pathPoint to 1, so begin itself is not in the path and the last
                 // point equals endPos. With 15 points the first t is about 0.067.
-                float t = (float)(i + 1) / (float)pathPoint;
+                float t = (float)(i + 1) / pathPoint;
                 Points[i] = GetBezierPoint(t, begin, bend, endPos);
             }
             return Points;
@@ -986,7 +986,7 @@ namespace GameClient
                 byte[] rawData = Encoding.UTF8.GetBytes(rawString.ToString());
                 byte[] zippedData = Compress(rawData);
                 // Base64 turns the GZip bytes into plain ASCII text.
-                return (string)(Convert.ToBase64String(zippedData));
+                return Convert.ToBase64String(zippedData);
             }
         }
         /// <summary>  
@@ -1025,7 +1025,7 @@ namespace GameClient
                 // Expects Base64 of GZip data as produced by GZipCompressString. Other input
                 // throws from the Base64 or GZip decoding.
                 byte[] zippedData = Convert.FromBase64String(zippedString.ToString());
-                return (string)(Encoding.UTF8.GetString(Decompress(zippedData)));
+                return Encoding.UTF8.GetString(Decompress(zippedData));
             }
         }
         /// <summary>  

@@ -67,7 +67,7 @@ namespace GameClient
             // Block order sets the position, not the number in the text key: LeftInfo11 comes
             // after LeftInfo9 and before LeftInfo10.
             var index = 0;
-            var lastVipData = Client.Ins.VIP[(int)Level - 1];
+            var lastVipData = Client.Ins.VIP[Level - 1];
             if (AdditionalStaminaBought > 0)
             {
                 index++;

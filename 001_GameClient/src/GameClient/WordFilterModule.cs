@@ -49,7 +49,7 @@ namespace GameClient
         {
             UResources.LoadAsync<TextAsset>(txtName, txtObj =>
             {
-                TextAsset ta = txtObj as TextAsset;
+                TextAsset ta = txtObj;
                 if (ta != null)
                 {
                     string content = ta.text;

@@ -103,7 +103,7 @@ namespace UI
                 GameClient.TaskEvent.EventOnOpenChest.Trigger(taskIds[i]);
             }
             GameClient.TaskEvent.EventOnOpenChest.Trigger((int)goodsType);
-            GameClient.TaskEvent.EventOnOpenChest.Trigger((int)openBoxId);
+            GameClient.TaskEvent.EventOnOpenChest.Trigger(openBoxId);
             AudioManager.Ins.SfxPlayer.Play(AudioManager.Ins.OpenChest);
             Debug.Log("打开宝箱任务");
 

@@ -9,7 +9,7 @@ namespace UI {
         public int ChangeTokenToNext(int rewardId) {
             // Integer division: ids 809900–809999 share the prefix 8099 and are mapped through
             // TokenChangeType. For example, 809912 / 100 = 8099.
-            if ((int) (rewardId / 100) == 8099) {
+            if ((rewardId / 100) == 8099) {
                 return GameClient.Client.Ins.MergeForest.TokenChangeType(rewardId);
             }
             return rewardId;

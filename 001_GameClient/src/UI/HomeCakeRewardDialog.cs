@@ -75,7 +75,7 @@ namespace UI
 			CakeRewardItemsArr.TxtNum.text = string.Format("X{0}", PointNum);
 			// The old total must be read before the points are added. The fly animation counts up
 			// from it.
-			PrePointNum = (int)GameClient.Client.Ins.Home.Vo.ExchangePoint;
+			PrePointNum = GameClient.Client.Ins.Home.Vo.ExchangePoint;
 			GameClient.Client.Ins.Home.AddExchangePointNoRefresh(PointNum);
 			txt_FriendName.text = tempEatCakeInfo[curPage].Name;
 			GameClient.Client.Ins.Player.LoadAvatar(img_FriendHead, tempEatCakeInfo[curPage].Avatar);
@@ -166,7 +166,7 @@ namespace UI
 		{
 			// This already includes the points RefreshPage added, so the counter ends on the new
 			// total.
-			int nowExchangePoint = (int)GameClient.Client.Ins.Home.Vo.ExchangePoint;
+			int nowExchangePoint = GameClient.Client.Ins.Home.Vo.ExchangePoint;
 			totalExchangePoint = PrePointNum;
 			// These are taken from HomeMainBoard on every run and replace any inspector values.
 			MyDecoratePoint = HomeMainBoard.Ins.text_Per;

@@ -62,11 +62,11 @@ namespace UI
             {
                 num = 0;
             }
-            else if (scoreTotal < (float)data.Target * 1.1f)
+            else if (scoreTotal < data.Target * 1.1f)
             {
                 num = 1;
             }
-            else if (scoreTotal < (float)data.Target * 1.3f)
+            else if (scoreTotal < data.Target * 1.3f)
             {
                 num = 2;
             }

@@ -67,7 +67,7 @@ namespace UI
             for (int i = 0; i < array.Length; i++)
             {
                 // t runs from 1/30 to 1, so the last point lands exactly on the target.
-                float t = (float)(i + 1) / (float)array.Length;
+                float t = (float)(i + 1) / array.Length;
                 array[i] = FX.EffectManager3D.BezierMath2(position, p, position2, t);
             }
             // Shrinking and the path both take 0.6 s, so the icon reaches its final size on

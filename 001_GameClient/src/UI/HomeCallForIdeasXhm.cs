@@ -31,7 +31,7 @@ namespace UI
             this.pos = pos;
             // One second in total is split evenly across segments regardless of distance. With 4
             // points, each segment takes 0.25 s.
-            MoveTo(0, 1f / (float)pos.Count, delegate
+            MoveTo(0, 1f / pos.Count, delegate
             {
                 XhmState.fsm.processEvent(CharacterFSM.Event.Reach_position);
                 XhmState.fsm.processEvent(CharacterFSM.Event.EnterStandIdle);

@@ -406,7 +406,7 @@ namespace UI
         public IEnumerator ExchangePointFlyAnim(int animNum)
         {
             //存储目标数字
-            int nowExchangePoint = (int)Client.Ins.Home.Vo.ExchangePoint;
+            int nowExchangePoint = Client.Ins.Home.Vo.ExchangePoint;
             //循环生成animNum个动画
             Vector3 startPos = FlyAnimObject.transform.position;
             Vector3 targetPos = FlyAnimTarget.transform.position;

@@ -79,7 +79,7 @@ namespace UI
             CakeRewardItemsArr.TxtNum.text = $"X{PointNum}";
             // Read before the points are added, so the counter can later count up from the old
             // total to the new one.
-            PrePointNum = (int)Client.Ins.Home.Vo.ExchangePoint;
+            PrePointNum = Client.Ins.Home.Vo.ExchangePoint;
             Client.Ins.Home.AddExchangePointNoRefresh(PointNum);
 
             ObjFlower.SetActive(false);
@@ -145,7 +145,7 @@ namespace UI
                 TxtFlower.text = Client.Ins.Home.Vo.ExchangePoint.ToString();
                 MyDecoratePoint = TxtFlower;
             }
-            var nowExchangePoint = (int)Client.Ins.Home.Vo.ExchangePoint;
+            var nowExchangePoint = Client.Ins.Home.Vo.ExchangePoint;
             var startPos = FlyAnimObject.transform.position;
             var endPos = FlyAnimTarget.transform.position;
             var bezierPos = Vector3.Lerp(startPos, endPos, 0.5f);

@@ -297,7 +297,7 @@ namespace UI
             }
 
             //庄园之花
-            int currFlower = (int)Client.Ins.Home.Vo.ExchangePoint;
+            int currFlower = Client.Ins.Home.Vo.ExchangePoint;
             bool flowerEnough = currFlower >= curLevelData.Flower;
             CoinBGLack.SetActive(!flowerEnough);
             CoinBGEnough.SetActive(flowerEnough);

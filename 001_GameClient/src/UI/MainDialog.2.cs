@@ -641,7 +641,7 @@ public class MainDialog : SingleUiBehaviour<MainDialog>
         var homeLevelData = Client.Ins.Home.GetLevelData(Client.Ins.Home.Vo.Level);
         txt_HomeLevel.text = $"{Client.Ins.Home.Vo.Level}";
         txt_HomeLevelExperience.text = $"{(float)Client.Ins.Home.Vo.Exp}/{homeLevelData.MaxExp}";
-        slider_HomeExp.value = (float)Client.Ins.Home.Vo.Exp / (float)homeLevelData.MaxExp;
+        slider_HomeExp.value = (float)Client.Ins.Home.Vo.Exp / homeLevelData.MaxExp;
 
         // The upgrade button needs full experience plus enough wood, stone, exchange points and
         // island level. It is hidden again at the last configured level.
@@ -2141,7 +2141,7 @@ public class MainDialog : SingleUiBehaviour<MainDialog>
         }
         // Progress within the current level, clamped to [0, 1] and full at max level. For example,
         // 40 of 100 on a 300-wide background gives a 120-wide bar. The height is fixed at 31.
-        float length = (float)score / (float)Client.Ins.PassCardModule.NowLevelNeedScore();
+        float length = (float)score / Client.Ins.PassCardModule.NowLevelNeedScore();
         if (Client.Ins.PassCardModule.CurrentIsMaxLevel())
         {
             length = 1;

@@ -87,7 +87,7 @@ namespace UI
             for (int i = 0; i < chargeGoods.Count; i++)
             {
                 var item = Instantiate(chargeItem2, content);
-                item.GetComponent<ChargeItem2>()?.Fresh((ChargeEnum)chargeGoods[i][0].OptEnum(ChargeEnum.Null), chargeGoods[i][1].OptInt());
+                item.GetComponent<ChargeItem2>()?.Fresh(chargeGoods[i][0].OptEnum(ChargeEnum.Null), chargeGoods[i][1].OptInt());
                 _items[i] = item.transform;
             }
 

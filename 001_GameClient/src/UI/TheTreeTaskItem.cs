@@ -32,7 +32,7 @@ namespace UI
             Text_Schedule.text = $"{CurrentSchedule}/{Schedule}"; // 进度条文本
             // With Schedule 0, positive progress gives infinity, which the next check clamps to
             // full. 0/0 gives NaN, which passes neither check.
-            float Percentage = (float)CurrentSchedule / (float)Schedule;
+            float Percentage = (float)CurrentSchedule / Schedule;
             if (Percentage >= 1)
                 Percentage = 1;
             // Small non-zero progress is raised to 6% so the bar stays visible. For example, 1/50

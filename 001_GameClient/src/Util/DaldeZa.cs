@@ -406,7 +406,7 @@ namespace Util
             UnityEngine.Vector3[] path = new UnityEngine.Vector3[cnt];
             for (int i = 1; i <= cnt; ++i)
             {
-                float t = (float)i / (float)cnt;
+                float t = (float)i / cnt;
                 path[i - 1] = GALTAVIOUtil.Bezier2(startPos, controlPos, endPos, t);
             }
 

@@ -140,8 +140,8 @@ namespace GameClient.Guild
         /// </summary>
         public long speedHelpEnableLeft
         {
-            set => _speedHelpEnableEnd = value + (long)TimeUtil.Timestamp;
-            get => _speedHelpEnableEnd - (long)TimeUtil.Timestamp;
+            set => _speedHelpEnableEnd = value + TimeUtil.Timestamp;
+            get => _speedHelpEnableEnd - TimeUtil.Timestamp;
         }
 
         private long _cropHelpEnableEnd;
@@ -151,8 +151,8 @@ namespace GameClient.Guild
         /// </summary>
         public long cropHelpEnableLeft
         {
-            set => _cropHelpEnableEnd = value + (long)TimeUtil.Timestamp;
-            get => _cropHelpEnableEnd - (long)TimeUtil.Timestamp;
+            set => _cropHelpEnableEnd = value + TimeUtil.Timestamp;
+            get => _cropHelpEnableEnd - TimeUtil.Timestamp;
         }
 
         private List<string> guildNameFilter = new List<string> { @"p{Cs}", @"[\u1F300-\u1F5FF]" };

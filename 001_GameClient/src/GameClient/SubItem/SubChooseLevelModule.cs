@@ -115,7 +115,7 @@ namespace SubItem
                     long end = t["End"].OptLong();
                     bool done = t["Done"].OptBool();
                     infos[itemId] = (RevivingItemType)t["Type"].OptInt() == RevivingItemType.CombRevivingInfo
-                        ? (RevivingItemInfoBase)new CombRevivingInfo(itemId, end, done)
+                        ? new CombRevivingInfo(itemId, end, done)
                         : new MerchantRevivingInfo(itemId, end, done);
                 }
                 RevivingItemDic[stageId] = infos;
@@ -136,7 +136,7 @@ namespace SubItem
                 foreach (var t in stage.Value.Items)
                 {
                     infos[t.Item] = (RevivingItemType)t.Type == RevivingItemType.CombRevivingInfo
-                        ? (RevivingItemInfoBase)new CombRevivingInfo(t.Item, t.End, t.Done)
+                        ? new CombRevivingInfo(t.Item, t.End, t.Done)
                         : new MerchantRevivingInfo(t.Item, t.End, t.Done);
                 }
                 RevivingItemDic[stage.Key] = infos;

@@ -304,8 +304,7 @@ public class FloaterManager : Singleton<FloaterManager>
         Vector3 topLeftPos = camera.ViewportToWorldPoint(new Vector2(0, 1));//顶点坐标
         float x = Random.Range(topLeftPos.x - 4, topLeftPos.x); //让生成的物体有一个横向位置
         float y = Random.Range(topLeftPos.y, topLeftPos.y + 4); //让生成的物体有一个纵向位置
-        Vector3 spawnPos = new Vector3(x, y, 0);
-        return spawnPos;
+        return new Vector3(x, y, 0);
     }
 
     //创建稀有泡泡

@@ -131,9 +131,7 @@ public class PlayState : FSMState
 
     private int MaxBulletNum(int bulletNumPerSecond)
     {
-        int maxBulletNum = 0;
-
-        return maxBulletNum;
+        return 0;
     }
 
 

@@ -11,8 +11,7 @@ public class TipsManager : Singleton<TipsManager>
     {
         // Resources.Load gives null for a missing path, and Instantiate then throws.
         var prefab = Resources.Load(prefabUrl) as GameObject;
-        var _object = Instantiate(prefab,parent);
-        return _object;
+        return Instantiate(prefab,parent);
     }
 
 

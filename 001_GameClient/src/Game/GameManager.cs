@@ -1795,8 +1795,7 @@ namespace Game
                 return -1;
             }
 
-            var index = AllGridItems.IndexOf(gridItem);
-            return index;
+            return AllGridItems.IndexOf(gridItem);
         }
 
         /// <summary>
@@ -1811,9 +1810,7 @@ namespace Game
                 return -1;
             }
 
-            var result = CalculateGridIndex(AllGridItems.IndexOf(gridItem));
-
-            return result;
+            return CalculateGridIndex(AllGridItems.IndexOf(gridItem));
         }
 
         /// <summary>

@@ -209,14 +209,12 @@ namespace Game
 		private MergeForestChopData GetItemData()
 		{
 			// The index equals the chops already done: 4 total with 3 left gives 1.
-			MergeForestChopData chopDataByTypeAndTimes = Client.Ins.MergeForest.GetChopDataByTypeAndTimes(ResourceType.WitheredWorldTree, goodsInfo.LeftCollectTimes - goodsInfo.LeftChopTimes);
-			return chopDataByTypeAndTimes;
+			return Client.Ins.MergeForest.GetChopDataByTypeAndTimes(ResourceType.WitheredWorldTree, goodsInfo.LeftCollectTimes - goodsInfo.LeftChopTimes);
 		}
 
 		private MergeForestChopData GetLastChopTimesItemData()
 		{
-			MergeForestChopData chopDataByTypeAndTimes = Client.Ins.MergeForest.GetChopDataByTypeAndTimes(ResourceType.WitheredWorldTree, goodsInfo.LeftCollectTimes - 1);
-			return chopDataByTypeAndTimes;
+			return Client.Ins.MergeForest.GetChopDataByTypeAndTimes(ResourceType.WitheredWorldTree, goodsInfo.LeftCollectTimes - 1);
 		}
 
 		public override void ClickEffect()

@@ -311,9 +311,7 @@ namespace GameClient
 
             // Viewport y grows upward, so y is flipped. Example: top-left (0.1, 0.9) and
             // bottom-right (0.5, 0.7) give "0.1|0.1|0.4|0.2".
-            string cornerInfo = $"{upLeftPos.x}|{1 - upLeftPos.y}|{bottomRightPos.x - upLeftPos.x}|{upLeftPos.y - bottomRightPos.y}";
-
-            return cornerInfo;
+            return $"{upLeftPos.x}|{1 - upLeftPos.y}|{bottomRightPos.x - upLeftPos.x}|{upLeftPos.y - bottomRightPos.y}";
         }
 
         /// <summary>

@@ -157,8 +157,7 @@ namespace GameClient
 
         public List<RewardData> GetRewadsData(int libraryID)
         {
-            List<RewardData> rewards = rewardList.Where(data => { return data.LibraryID == libraryID; }).ToList();
-            return rewards;
+            return rewardList.Where(data => { return data.LibraryID == libraryID; }).ToList();
         }
 
 

@@ -192,8 +192,7 @@ namespace GameClient
                 doneId = maxGuide.Id;
             }
 
-            var json = new JObject {{"done", doneId}, {"processing", inProcessingGuideId}};
-            return json;
+            return new JObject {{"done", doneId}, {"processing", inProcessingGuideId}};
         }
 
         public IMessage ToProtobuf()

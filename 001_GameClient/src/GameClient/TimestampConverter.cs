@@ -8,9 +8,7 @@ namespace GameClient
             // The timestamp is in seconds since the Unix epoch. The result is shown in the
             // machine's local time zone.
             DateTime utcDateTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(timestamp);
-            DateTime localDateTime = utcDateTime.ToLocalTime();
-
-            return localDateTime;
+            return utcDateTime.ToLocalTime();
         }
     }
 }

@@ -696,8 +696,7 @@ namespace GameClient
                 return null;
             }
 
-            List<T> arrayChild = newArray.GetRange(0, l);
-            return arrayChild;
+            return newArray.GetRange(0, l);
         }
 
         /**
@@ -830,8 +829,7 @@ namespace GameClient
             // (20,30,0).
             float X = startPos.x + (endPos.x - startPos.x) / 2 + 10;
             float Y = startPos.y + (endPos.y - startPos.y) / 2 + 10;
-            Vector3 bendPos = new Vector3(X, Y, 0);
-            return bendPos;
+            return new Vector3(X, Y, 0);
         }
 
         public string GetLocallizedByIDAll(int id, string prefix)

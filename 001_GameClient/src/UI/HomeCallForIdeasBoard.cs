@@ -275,8 +275,7 @@ namespace UI
             // Sorts descending by score. List.Sort is unstable, so the order of ties can vary.
             data.Sort(delegate (StarDecorateCellInfo a, StarDecorateCellInfo b)
             {
-                int af = b.RecommendValue.CompareTo(a.RecommendValue);
-                return af;
+                return b.RecommendValue.CompareTo(a.RecommendValue);
             });
             // Only the top item is badged, and only if its score is nonzero. The caller guarantees
             // data is not empty.
@@ -361,8 +360,7 @@ namespace UI
 
             data.Sort(delegate (StarTrimCellInfo a, StarTrimCellInfo b)
             {
-                int af = b.RecommendValue.CompareTo(a.RecommendValue);
-                return af;
+                return b.RecommendValue.CompareTo(a.RecommendValue);
             });
 
             // Badges at most the top five, and only those with a positive score.

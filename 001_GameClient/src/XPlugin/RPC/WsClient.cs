@@ -58,8 +58,7 @@ namespace XPlugin.RPC
         public static WsClient Create()
         {
             var go = new GameObject("WsClient");
-            var ret = go.AddComponent<WsClient>();
-            return ret;
+            return go.AddComponent<WsClient>();
         }
 
         public void Connect()

@@ -77,7 +77,7 @@ namespace Game
             eatCakeBubble.Init(this);
 
             // The whole cake stays hidden until this decoration slot is unlocked.
-            if (Client.Ins.Home.GetDecoratePosInfo(1801004).IsUnlock)
+            if (Client.Ins.Home.GetDecoratePosInfo(HomeModel.TerracePosID).IsUnlock)
             {
                 this.gameObject.SetActive(true);
                 RefreshCakeNum();

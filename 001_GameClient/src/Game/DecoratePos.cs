@@ -555,7 +555,7 @@ namespace Game
                 //播放音效  解锁装饰位
                 AudioManager.Ins.SfxPlayer.Play(AudioManager.Ins.Clean);
 
-                if (DecoratePosID == 1801004)
+                if (DecoratePosID == HomeModel.TerracePosID)
                 {
                     Client.Ins.Home.Vo.curCakeNum = Client.Ins.Home.GetMaxCakeNum();
                     HomeManager.Ins.cake.Init();
@@ -638,7 +638,7 @@ namespace Game
                 //播放音效  解锁装饰位
                 AudioManager.Ins.SfxPlayer.Play(AudioManager.Ins.Clean);
 
-                if (DecoratePosID == 1801004)
+                if (DecoratePosID == HomeModel.TerracePosID)
                 {
                     Client.Ins.Home.Vo.curCakeNum = Client.Ins.Home.GetMaxCakeNum();
                     HomeManager.Ins.cake.Init();

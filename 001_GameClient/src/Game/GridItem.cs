@@ -196,8 +196,8 @@ namespace Game
             gridInfo.Index = origiIndex;
             // The map is 50 grids wide, so up and down are ±50 and left and right are ±1 in the
             // same row. For index 120 that gives up 170, down 70, left 121 and right 119.
-            int up = origiIndex + 50;
-            int down = origiIndex - 50;
+            int up = origiIndex + GameManager.COLS;
+            int down = origiIndex - GameManager.COLS;
             int left = origiIndex + 1;
             int right = origiIndex - 1;
             //处理边界情况
@@ -210,11 +210,11 @@ namespace Game
             {
                 down = -1 ;
             }
-            if (left%50 == 0 || left%50<0)
+            if (left%GameManager.COLS == 0 || left%GameManager.COLS<0)
             {
                 left = -1 ;
             }
-            if (right%50>=50- 1 || right%50<0)
+            if (right%GameManager.COLS>=GameManager.COLS- 1 || right%GameManager.COLS<0)
             {
                 right = -1 ;
             }

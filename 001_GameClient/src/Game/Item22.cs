@@ -88,15 +88,15 @@ public class Item22 : Item
             return false;
         }
         //最后一个格子不能放置
-        if (gridItem.gridInfo.Index % 50 == 49)
+        if (gridItem.gridInfo.Index % GameManager.COLS == GameManager.COLS - 1)
         {
             return false;
         }
         // Example: base 120 gives left-up 121, right-down 170 and right-up 171. A base with Index
         // % 50 == 49 is refused above, because base+1 would fall into the next group of 50.
         var leftUpIndex = gridItem.gridInfo.Index + 1; //获取左上方格子
-        var rightDownIndex = gridItem.gridInfo.Index + 50; //右下方格子
-        var rightUpIndex = gridItem.gridInfo.Index + 50 + 1;//右上方格子
+        var rightDownIndex = gridItem.gridInfo.Index + GameManager.COLS; //右下方格子
+        var rightUpIndex = gridItem.gridInfo.Index + GameManager.COLS + 1;//右上方格子
         var LeftUpGrid = GameManager.Ins.GetGridByIndex(leftUpIndex);
         var RightDownGrid = GameManager.Ins.GetGridByIndex(rightDownIndex);
         var RightUpGrid = GameManager.Ins.GetGridByIndex(rightUpIndex);
@@ -199,9 +199,9 @@ public class Item22 : Item
             if (!emptyGrid.IsNotNormalGrid() && !emptyGrid.ISChecked && emptyGrid.gridInfo.IsEmpty)
             {
                 Item22 item = otherItem as Item22;
-                var L = GameManager.Ins.GetGridByIndex(index - 50 - 1);
+                var L = GameManager.Ins.GetGridByIndex(index - GameManager.COLS - 1);
                 var B = GameManager.Ins.GetGridByIndex(index - 1);
-                var R = GameManager.Ins.GetGridByIndex(index - 50);
+                var R = GameManager.Ins.GetGridByIndex(index - GameManager.COLS);
                 var LB = emptyGrid;
                 if (L != null && B != null && R != null && LB != null)
                 {
@@ -247,9 +247,9 @@ public class Item22 : Item
                 {
                     // Example: neighbour 171 gives left-down 120, right-down 170, left-up 121 and
                     // right-up 171.
-                    var L1 = GameManager.Ins.GetGridByIndex(item.gridInfo.Index - 50 - 1);
+                    var L1 = GameManager.Ins.GetGridByIndex(item.gridInfo.Index - GameManager.COLS - 1);
                     var B1 = GameManager.Ins.GetGridByIndex(item.gridInfo.Index - 1);
-                    var R1 = GameManager.Ins.GetGridByIndex(item.gridInfo.Index - 50);
+                    var R1 = GameManager.Ins.GetGridByIndex(item.gridInfo.Index - GameManager.COLS);
                     var LB1 = item;
                     // A tile on the bottom row has no tiles below it in the same column.
                     if (L1 != null && B1 != null && R1 != null && LB1 != null && item.gridInfo.Index % 50 != 0)
@@ -632,8 +632,8 @@ public class Item22 : Item
         //根据从选择的格子计算出将地块放置到所在格子
         base.CalculateTargetGrid(gridItem);
         var index = GameManager.Ins.GetIndexByGrid(gridItem);
-        leftUpIndex = index - 50 - 1;   //左上
-        rightUpIndex = index - 50;      //右上
+        leftUpIndex = index - GameManager.COLS - 1;   //左上
+        rightUpIndex = index - GameManager.COLS;      //右上
         leftDownIndex = index - 1;      //左下
         rightDownIndex = index;         //右下
 
@@ -643,7 +643,7 @@ public class Item22 : Item
         rightDownGridItem = GameManager.Ins.GetGridByIndex(leftDownIndex);  
 
         // A pointer on the bottom row has no tiles below it in the same column.
-        if (index % 50 == 0)
+        if (index % GameManager.COLS == 0)
         {
             leftDownGridItem = null;
             rightDownGridItem = null;

@@ -228,7 +228,7 @@ namespace GameClient
 		private int[] oldExp = new int[] { 85, 170, 260, 355, 455, 560, 670, 830, 9999, 9999, 9999 };
 		public const int TerracePosID = 1801004;// 露台的装饰位ID
 		/// <summary>
-		/// Seconds per cake, 14400 s = 4 hours. RefreshNPCCakeNum repeats this value as a literal.
+		/// Seconds per cake, 14400 s = 4 hours.
 		/// </summary>
 		public const float RecoveryOneCakeTime = 14400; // 恢复一个蛋糕需要的时间
 		public int NPCCakeNum;
@@ -951,7 +951,7 @@ namespace GameClient
 				var spanTime = (DateTime.Now - EatNPCCakeTime).TotalSeconds;
 				// One cake per full 14400 s since the last eat, capped at NPCCakeMaxNum. Example:
 				// 3 cakes with 30000 s elapsed gives 2 more, so 5.
-				var recoverNum = (int)(spanTime / 14400);
+				var recoverNum = (int)(spanTime / RecoveryOneCakeTime);
 				NPCCakeNum = NPCCakeNum + recoverNum;
 				EatNPCCakeTime = EatNPCCakeTime.AddSeconds(recoverNum * RecoveryOneCakeTime);
 				if(NPCCakeNum > NPCCakeMaxNum)

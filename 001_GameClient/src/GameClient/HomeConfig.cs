@@ -27,10 +27,10 @@ namespace GameClient
 
         public override void InitConfig(JsonLiteDB db)
         {
-            var reader_Vow = db["Room"].GetReader();
-            while (reader_Vow.Read())
+            var roomReader = db["Room"].GetReader();
+            while (roomReader.Read())
             {
-                var roomData = new RoomData(reader_Vow);
+                var roomData = new RoomData(roomReader);
                 // Dictionary.Add throws ArgumentException on a duplicate key, so room IDs must be
                 // unique. A spot or wall ID listed in two rooms also stops loading.
                 RoomDataDict.Add(roomData.ID, roomData);
@@ -43,16 +43,16 @@ namespace GameClient
                     WallID2RoomID.Add(wallId, roomData.ID);
                 }
             }
-            var reader_ZSB = db["DecoratePos"].GetReader();
-            while (reader_ZSB.Read())
+            var decoratePosReader = db["DecoratePos"].GetReader();
+            while (decoratePosReader.Read())
             {
-                var decoratePosData = new DecoratePosData(reader_ZSB);
+                var decoratePosData = new DecoratePosData(decoratePosReader);
                 DecoratePosDataDict.Add(decoratePosData.ID, decoratePosData);
             }
-            var reader_FSZPIW = db["DecorateItem"].GetReader();
-            while (reader_FSZPIW.Read())
+            var decorateItemReader = db["DecorateItem"].GetReader();
+            while (decorateItemReader.Read())
             {
-                var decorateItemData = new DecorateItemData(reader_FSZPIW);
+                var decorateItemData = new DecorateItemData(decorateItemReader);
                 DecorateItemDataDict.Add(decorateItemData.ID, decorateItemData);
                 // Every furniture row gets a box entry whether or not it belongs to a box. IsTrim
                 // tells furniture and wall-ornament entries apart, since their IDs come from
@@ -67,15 +67,15 @@ namespace GameClient
                 // same table row.
                 if (decorateItemData.BelongsBox >= 0)
                 {
-                    var boxDecorateRewardData = new BoxDecorateReward(reader_FSZPIW);
+                    var boxDecorateRewardData = new BoxDecorateReward(decorateItemReader);
                     BoxDecorateRewards.Add(boxDecorateRewardData);
                 }
             }
 
-            var reader_MSDD_IJYF = db["TrimItem"].GetReader();
-            while (reader_MSDD_IJYF.Read())
+            var trimItemReader = db["TrimItem"].GetReader();
+            while (trimItemReader.Read())
             {
-                var decorateItemData = new TrimData(reader_MSDD_IJYF);
+                var decorateItemData = new TrimData(trimItemReader);
                 TrimDataDict.Add(decorateItemData.ID, decorateItemData);
                 var boxDecorateItemData = new BoxDecorateItemData();
                 boxDecorateItemData.ID = decorateItemData.ID;
@@ -85,17 +85,17 @@ namespace GameClient
                                 
                 if (decorateItemData.BelongsBox >= 0)
                 {
-                    var boxDecorateRewardData = new BoxDecorateReward(reader_MSDD_IJYF);
+                    var boxDecorateRewardData = new BoxDecorateReward(trimItemReader);
                     BoxDecorateRewards.Add(boxDecorateRewardData);
                 }
             }
 
             // HomeLevel must be loaded before the unlock counts below, because they index into
             // this list.
-            var reader_SYJDD = db["HomeLevel"].GetReader();
-            while (reader_SYJDD.Read())
+            var homeLevelReader = db["HomeLevel"].GetReader();
+            while (homeLevelReader.Read())
             {
-                var homeLevelData = new HomeLevelData(reader_SYJDD);
+                var homeLevelData = new HomeLevelData(homeLevelReader);
                 HomeLevelList.Add(homeLevelData);
             }
 

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 3's fast workers: the pieces (MergeItem 1602) that build for their budget of seconds.</summary>
+    /// <summary>The fast workers: the pieces (MergeItem 1602) that build for their budget of seconds.</summary>
     [Collection("Engine")]
     public class BuildModuleTests : System.IDisposable
     {

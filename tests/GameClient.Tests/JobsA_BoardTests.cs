@@ -4,7 +4,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 1: merge board and HUD.</summary>
+    /// <summary>Merge board and HUD.</summary>
     [Collection("Engine")]
     public class JobsA_MergeBoardTests : System.IDisposable
     {
@@ -56,7 +56,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 1: tapping a coin piece collects its coins and frees its cell.</summary>
+    /// <summary>Tapping a coin piece collects its coins and frees its cell.</summary>
     [Collection("Engine")]
     public class JobsA_CollectCoinTests : System.IDisposable
     {

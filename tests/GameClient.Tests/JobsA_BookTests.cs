@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 17: the collection book from the main screen: found items in their rows, a first-find reward claimed once.</summary>
+    /// <summary>The collection book from the main screen: found items in their rows, a first-find reward claimed once.</summary>
     public class Start_BookTests : IDisposable
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 3's speed-up price and its ad offer (the speed-up for diamonds: Start_BoardBuildTests).</summary>
+    /// <summary>The speed-up price and its ad offer (the speed-up for diamonds: Start_BoardBuildTests).</summary>
     [Collection("Engine")]
     public class JobsA_BuildTests : System.IDisposable
     {

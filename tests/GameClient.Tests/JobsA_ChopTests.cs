@@ -2,7 +2,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 2: chop trees, stumps and mines (cut rows, rewards, workers).</summary>
+    /// <summary>Chop trees, stumps and mines (cut rows, rewards, workers).</summary>
     [Collection("Engine")]
     public class JobsA_ChopTests : System.IDisposable
     {

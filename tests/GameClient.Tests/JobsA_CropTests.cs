@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 4's VIP growth speed (finishing growth with diamonds: Start_BoardCropTests).</summary>
+    /// <summary>The VIP growth speed (finishing growth with diamonds: Start_BoardCropTests).</summary>
     [Collection("Engine")]
     public class JobsA_CropTests : System.IDisposable
     {

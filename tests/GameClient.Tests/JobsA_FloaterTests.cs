@@ -2,7 +2,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 9: floating bubbles (which carry an ad) and colourful stars.</summary>
+    /// <summary>Floating bubbles (which carry an ad) and colourful stars.</summary>
     [Collection("Engine")]
     public class JobsA_FloaterTests : System.IDisposable
     {

@@ -17,7 +17,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 11: rebuilding and upgrading a landmark.</summary>
+    /// <summary>Rebuilding and upgrading a landmark.</summary>
     [Collection("Engine")]
     public class JobsA_LandmarkTests : System.IDisposable
     {
@@ -52,7 +52,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 10: a character's order: deliver, cook, eat.</summary>
+    /// <summary>A character's order: deliver, cook, eat.</summary>
     [Collection("Engine")]
     public class JobsA_OrderTests : System.IDisposable
     {
@@ -88,7 +88,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 12: crafting queues and delivery orders at a landmark.</summary>
+    /// <summary>Crafting queues and delivery orders at a landmark.</summary>
     [Collection("Engine")]
     public class JobsA_LandmarkProcessTests : System.IDisposable
     {

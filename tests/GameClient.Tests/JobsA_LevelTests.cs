@@ -4,7 +4,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 16: reaching a level shows the level-up dialog with its rewards, tells the server, and level 7 opens the side island.</summary>
+    /// <summary>Reaching a level shows the level-up dialog with its rewards, tells the server, and level 7 opens the side island.</summary>
     public class Start_LevelTests : IDisposable
     {
         [Fact]

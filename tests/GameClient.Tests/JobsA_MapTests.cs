@@ -4,7 +4,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 6's error path: an area stays locked until the fog of the area before is lifted (the opening by
+    /// <summary>The map's error path: an area stays locked until the fog of the area before is lifted (the opening by
     /// level and keys: Start_AreaTests).</summary>
     [Collection("Engine")]
     public class JobsA_MapTests : System.IDisposable
@@ -38,7 +38,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 7: a VIP area is free from VIP 6 (bought with diamonds: Start_VipAreaTests).</summary>
+    /// <summary>A VIP area is free from VIP 6 (bought with diamonds: Start_VipAreaTests).</summary>
     [Collection("Engine")]
     public class JobsA_VipAreaTests : System.IDisposable
     {

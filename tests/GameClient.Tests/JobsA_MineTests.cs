@@ -2,7 +2,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 13: mineral deposits (work rounds and their timers).</summary>
+    /// <summary>Mineral deposits (work rounds and their timers).</summary>
     [Collection("Engine")]
     public class JobsA_MineTests : System.IDisposable
     {

@@ -63,7 +63,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 20: the coin shop from the coin bar; packs bought with diamonds; too few diamonds opens the diamond shop.</summary>
+    /// <summary>The coin shop from the coin bar; packs bought with diamonds; too few diamonds opens the diamond shop.</summary>
     public class Start_CoinShopTests : IDisposable
     {
         [Fact]
@@ -107,7 +107,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 21: the diamond shop from the diamond bar; the billing stand-in never pays, so nothing is given and the dialog says so.</summary>
+    /// <summary>The diamond shop from the diamond bar; the billing stand-in never pays, so nothing is given and the dialog says so.</summary>
     public class Start_DiamondShopTests : IDisposable
     {
         [Fact]
@@ -152,7 +152,7 @@ namespace GameClient.Tests
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 18: the energy shop once a chop lacks energy (the first time through its guide): stamina for coins, the premium pack, and a card drawn and taken (whichever it is) inside the day's card windows.</summary>
+    /// <summary>The energy shop once a chop lacks energy (the first time through its guide): stamina for coins, the premium pack, and a card drawn and taken (whichever it is) inside the day's card windows.</summary>
     public class Start_EnergyShopTests : IDisposable
     {
         static int Stamina => Client.Ins.Player._strength.NowValue;
@@ -231,7 +231,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 19: the main shop from the shop button: found pieces for coins and diamonds go to the reward basket,
+    /// <summary>The main shop from the shop button: found pieces for coins and diamonds go to the reward basket,
     /// whose tap puts them on the board;
     /// a refresh, once today's videos are used, costs more diamonds than a new player has.</summary>
     public class Start_MainShopTests : IDisposable

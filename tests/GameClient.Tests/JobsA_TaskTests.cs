@@ -7,7 +7,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 14: the main screen's task list: a task's details and target, its done dialog paying its rewards,
+    /// <summary>The main screen's task list: a task's details and target, its done dialog paying its rewards,
     /// and the notice of the next task.</summary>
     public class Start_MainTaskTests : IDisposable
     {
@@ -74,7 +74,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 15: the daily tasks, opened by main task 9 (two chops), from the task list's daily button: each goal done the way play does it, its reward
+    /// <summary>The daily tasks, opened by main task 9 (two chops), from the task list's daily button: each goal done the way play does it, its reward
     /// claimed from its row; with all claimed, today's tile takes its VIP exp from the server.</summary>
     public class Start_DailyTaskTests : IDisposable
     {

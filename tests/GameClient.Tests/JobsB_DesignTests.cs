@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 31-32: the design contest and the call-for-ideas levels (scores, stars, ranks).</summary>
+    /// <summary>The design contest and the call-for-ideas levels (scores, stars, ranks).</summary>
     [Collection("Engine")]
     public class JobsB_DesignTests : System.IDisposable
     {
@@ -35,11 +35,11 @@ namespace GameClient.Tests
             return manager;
         }
 
-        // Job 31 rule, on theme 1's room 1 (10001-10004 in place, 10 each): base score, style bonus (style 2
+        // The contest's rule, on theme 1's room 1 (10001-10004 in place, 10 each): base score, style bonus (style 2
         // loved x1.35, style 1 liked x1.1), target bonus (10001 and 10002 targets: +10% each) and 40% of the
         // home's prosperity.
         [Fact]
-        public void Job31_ContestScore_BaseStyleTargetProsperity()
+        public void ContestScore_BaseStyleTargetProsperity()
         {
             var design = Client.Ins.HomeStarDesign;
             design.CurActivityID = 1;
@@ -54,11 +54,11 @@ namespace GameClient.Tests
             Assert.Equal(106, manager.ScoreTotal);
         }
 
-        // Job 32 rule: in a call-for-ideas level the prosperity bonus is a share of the room's
+        // The levels' rule: in a call-for-ideas level the prosperity bonus is a share of the room's
         // score graded by prosperity against the level target (123 of level 1's 30: x1.5); level 1's room 1
         // scores 40, style 1 liked (+1), target 10001 (+10%).
         [Fact]
-        public void Job32_LevelScore_ProsperityShareGradedByTarget()
+        public void LevelScore_ProsperityShareGradedByTarget()
         {
             var ideas = Client.Ins.HomeCallForIdeas;
 
@@ -70,10 +70,10 @@ namespace GameClient.Tests
             Assert.Equal(112, manager.ScoreTotal);
         }
 
-        // Job 31: today's topic comes from the server; a design may be scored today; the daily
+        // Today's topic comes from the server; a design may be scored today; the daily
         // rank puts Bob's better score above mine.
         [Fact]
-        public void Job31_Contest_SubmitScoreAndDailyRank()
+        public void Contest_SubmitScoreAndDailyRank()
         {
             var bob = TestServer.NewPlayer("Bob");
             var design = Client.Ins.HomeStarDesign;

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 25, 27, 28, 30, 33: the manor's rules on the shipped config DB (25, 27 and 30 also run from the start in Start_HomeTests).</summary>
+    /// <summary>The manor's rules on the shipped config DB (the shop, the upgrade and the cake also run from the start in Start_HomeTests).</summary>
     [Collection("Engine")]
     public class JobsB_HomeTests : System.IDisposable
     {
@@ -24,10 +24,10 @@ namespace GameClient.Tests
             _client.Dispose();
         }
 
-        // Job 25: a shop buy with points takes the points first; the first copy of an item
+        // A shop buy with points takes the points first; the first copy of an item
         // brings its exp and its "new" badge, a second copy neither.
         [Fact]
-        public void Job25_ShopBuyWithPoints_FirstCopyGivesExpAndBadge()
+        public void ShopBuyWithPoints_FirstCopyGivesExpAndBadge()
         {
             Assert.False(_home.Vo.SpendExchangePoint(101));
             Assert.Equal(100, _home.Vo.ExchangePoint);
@@ -46,9 +46,9 @@ namespace GameClient.Tests
             Assert.Equal(1, _home.GetNewDecorateTagNum());
         }
 
-        // Job 27: an upgrade carries the surplus exp over; prosperity counts every level's exp.
+        // An upgrade carries the surplus exp over; prosperity counts every level's exp.
         [Fact]
-        public void Job27_UpgradeLevel_CarriesSurplusExp()
+        public void UpgradeLevel_CarriesSurplusExp()
         {
             _home.Vo.Exp = 130;
             _home.UpgradeLevel();
@@ -60,10 +60,10 @@ namespace GameClient.Tests
             Assert.False(_home.HaveLevel(6));
         }
 
-        // Job 28: the blind box (box 1) draws only decorations unlocked at the home level, and
+        // The blind box (box 1) draws only decorations unlocked at the home level, and
         // prefers ones never had when the player's "new decoration" chance is certain.
         [Fact]
-        public void Job28_BlindBox_DrawsUnlockedAndPrefersNew()
+        public void BlindBox_DrawsUnlockedAndPrefersNew()
         {
             _home.Vo.Level = 4;
             _home.AddOneDecorate(10006);
@@ -83,10 +83,10 @@ namespace GameClient.Tests
             Assert.Equal(1, _home.GetDecorateItemBagInfo(10008).TotalNum);
         }
 
-        // Job 30 rules: an NPC home refills one cake per 4 h since the last eat (capped), an
+        // The cake's rules: an NPC home refills one cake per 4 h since the last eat (capped), an
         // empty one is refilled at once; the own cake timer adds one cake when it runs out.
         [Fact]
-        public void Job30_CakeRecovery()
+        public void CakeRecovery()
         {
             _home.NPCCakeNum = 3;
             _home.EatNPCCakeTime = System.DateTime.Now.AddSeconds(-30000);
@@ -107,11 +107,11 @@ namespace GameClient.Tests
             Assert.Equal(HomeModel.RecoveryOneCakeTime, _home.Vo.cakeRecoveryTime);
         }
 
-        // Job 33's draw rules on the shipped hot-fix dialog (the draw by touch is Start_HomeTests.Job33): a rare is
+        // The draw's rules on the shipped hot-fix dialog (by touch: Start_HomeTests.DreamFurnitureDraw): a rare is
         // forced at the 10th miss with no rare yet and at 30 misses, at most 3 rares per 30 draws. The dialog is the
         // loaded hot-fix part's, so its draw step is reached by name.
         [Fact]
-        public void Job33_DrawCard_PityCap()
+        public void DrawCard_PityCap()
         {
             var go = (GameObject)Object.Instantiate(XUI.UIMod.GetHotFixPrefab("DrawCardDialog", XUI.UIStack.HotFixBundleIndex));
             go.SetActive(false);

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 35 with 30: eating a friend's cake on a visit, through the client's own modules and the server stand-in.</summary>
+    /// <summary>Eating a friend's cake on a visit, through the client's own modules and the server stand-in.</summary>
     [Collection("Engine")]
     public class JobsB_SocialTests : IDisposable
     {
@@ -42,10 +42,10 @@ namespace GameClient.Tests
             Assert.True(Wait(cb => friends.AcceptApply(Bob, cb)));
         }
 
-        // Job 35 + 30: visiting Bob's home switches the home lookups to his; eating his cake takes one
+        // Visiting Bob's home switches the home lookups to his; eating his cake takes one
         // from his stock; back home the own data shows again.
         [Fact]
-        public void Job35_VisitFriendHome_EatCakeAndGoBack()
+        public void VisitFriendHome_EatCakeAndGoBack()
         {
             MakeFriends();
             JobsB.SaveHome(Bob, new Auth.PbHome { Level = 2 });

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 5 on the shipped board: the free box on cell 884 stays shut while the board lacks room (its opening: Start_BoardTests).</summary>
+    /// <summary>On the shipped board: the free box on cell 884 stays shut while the board lacks room (its opening: Start_BoardTests).</summary>
     [Collection("Engine")]
     public class JobsBoard_ChestTests : System.IDisposable
     {

@@ -6,7 +6,7 @@ using Xunit;
 namespace GameClient.Tests
 {
     /// <summary>
-    /// Job 9, the merge-gift offer: a coin of level 4 made on the shipped board gets the gift MergeGiftManager drops
+    /// The merge-gift offer: a coin of level 4 made on the shipped board gets the gift MergeGiftManager drops
     /// beside it (the shipped hot-fix prefab "MergeGiftPack"); its tap opens the offer (hot-fix MergeGiftPackDialog),
     /// paid with an ad. The hot-fix types are those of the loaded part, so they are reached by name.
     /// </summary>

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 44, 46, 49 and 59: the activity module's calendar entries, seven-day gift,
+    /// <summary>The activity module's calendar entries, seven-day gift,
     /// weekly dance/coin boosts and ice gift window.</summary>
     [Collection("Engine")]
     public class JobsD_ActivityTests : IDisposable
@@ -129,7 +129,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 50: the feature manual's announcement badge per version and previews unlocked by level.</summary>
+    /// <summary>The feature manual's announcement badge per version and previews unlocked by level.</summary>
     [Collection("Engine")]
     public class JobsD_FeatureManualTests : IDisposable
     {
@@ -175,7 +175,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 45: beginner tasks count once the tutorial unlocks them; each tier's chest needs all its tasks claimed.</summary>
+    /// <summary>Beginner tasks count once the tutorial unlocks them; each tier's chest needs all its tasks claimed.</summary>
     [Collection("Engine")]
     public class JobsD_BeginnerTaskTests : IDisposable
     {
@@ -258,7 +258,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 48: world tree tasks count only once area 6 is open; finished tasks give their nutrients; new tasks are drawn.</summary>
+    /// <summary>World tree tasks count only once area 6 is open; finished tasks give their nutrients; new tasks are drawn.</summary>
     [Collection("Engine")]
     public class JobsD_WorldTreeTests : IDisposable
     {
@@ -297,7 +297,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 47: the sweet inventor's bag and recipes: ingredients in any order make the sweet, which enters the book.</summary>
+    /// <summary>The sweet inventor's bag and recipes: ingredients in any order make the sweet, which enters the book.</summary>
     [Collection("Engine")]
     public class JobsD_SweetInventorTests : IDisposable
     {

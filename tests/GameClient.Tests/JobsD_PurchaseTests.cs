@@ -3,7 +3,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 52, 57 and 58: what the shop module offers and lets claim around the paid packs.</summary>
+    /// <summary>What the shop module offers and lets claim around the paid packs.</summary>
     [Collection("Engine")]
     public class JobsD_PaidPackStateTests : IDisposable
     {
@@ -77,7 +77,7 @@ namespace GameClient.Tests
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 60 and 61: which discount offer a player's VIP level draws, and the custom bundle's item choice.</summary>
+    /// <summary>Which discount offer a player's VIP level draws, and the custom bundle's item choice.</summary>
     [Collection("Engine")]
     public class JobsD_DiscountAndBundleTests : IDisposable
     {
@@ -133,7 +133,7 @@ namespace GameClient.Tests
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 51: season pass tiers and a new season resetting the pass.</summary>
+    /// <summary>Season pass tiers and a new season resetting the pass.</summary>
     [Collection("Engine")]
     public class JobsD_PassCardTests : IDisposable
     {
@@ -173,7 +173,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 53: the month-card trial popup starts a three-day trial once, with its extra worker.</summary>
+    /// <summary>The month-card trial popup starts a three-day trial once, with its extra worker.</summary>
     [Collection("Engine")]
     public class JobsD_MonthCardTrialTests : IDisposable
     {
@@ -212,7 +212,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 62: which stage of the continuous top-up shows its red dot, and when it ends.</summary>
+    /// <summary>Which stage of the continuous top-up shows its red dot, and when it ends.</summary>
     [Collection("Engine")]
     public class JobsD_ContinuousRechargeTests : IDisposable
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 70's rules past the bar (Start_SubIslandTests puts the pickaxe on it from the start): a first pickup is
+    /// <summary>The bag's rules past the bar (Start_SubIslandTests puts the pickaxe on it from the start): a first pickup is
     /// marked new; consuming refuses what the bag lacks.</summary>
     [Collection("Engine")]
     public class JobsD_BagTests : IDisposable
@@ -38,7 +38,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 68's rules past a catch (Start_SubIslandTests lands one from the start): a cast that can no longer
+    /// <summary>The fishing rules past a catch (Start_SubIslandTests lands one from the start): a cast that can no longer
     /// reach the goal spends its worm and lands nothing; every fifth catch is the carp (Fish 4101, Guaranteed_Times 5),
     /// which the worm (Bait 5001) otherwise gives only 7 times in 10.</summary>
     [Collection("Engine")]

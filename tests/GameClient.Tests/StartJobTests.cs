@@ -9,7 +9,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>75 Settings: the music switch stops the music, and a restart keeps it off; a bound account's sign-out
+    /// <summary>Settings: the music switch stops the music, and a restart keeps it off; a bound account's sign-out
     /// comes back to the same account, kept on the server with its binds; "delete your save" with its code deletes it.</summary>
     public class Start_SettingsTests : IDisposable
     {
@@ -81,7 +81,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>76 Language: picking a language switches the texts, tells the server and is kept.</summary>
+    /// <summary>Language: picking a language switches the texts, tells the server and is kept.</summary>
     public class Start_LanguageTests : IDisposable
     {
         [Fact]
@@ -110,7 +110,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>D5 login modes: the NPC switch logs in through User.superLogin as the device's NPC account.</summary>
+    /// <summary>Login modes: the NPC switch logs in through User.superLogin as the device's NPC account.</summary>
     public class Start_LoginModeTests : IDisposable
     {
         [Fact]
@@ -130,8 +130,8 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>D1 GM panels: a GM build shows the GM and report panels, and the GM panel's touches run the GM switches
-    /// and commands (D2): JumpAD skips the ad and rewards; OpenMonthCardTrial offers the month card's trial on the next
+    /// <summary>GM panels: a GM build shows the GM and report panels, and the GM panel's touches run the GM switches
+    /// and commands: JumpAD skips the ad and rewards; OpenMonthCardTrial offers the month card's trial on the next
     /// start before the fourth login day; LogMerchantInfo logs the side island's merchants.</summary>
     public class Start_GmPanelTests : IDisposable
     {
@@ -185,7 +185,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>S9 ads: no video is ever ready, so no reward.</summary>
+    /// <summary>Ads: no video is ever ready, so no reward.</summary>
     public class Start_AdsTests : IDisposable
     {
         [Fact]
@@ -207,7 +207,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>74 Tutorial: a new player's first guide taken by touch from its talk, through the merge the hand points
+    /// <summary>Tutorial: a new player's first guide taken by touch from its talk, through the merge the hand points
     /// at (a drop on another cell refused) and Snow White into her broken home, to GuideSuccessDialog, then the way home
     /// and the floor spot there; back on the board the first task's notice, the crop merges, the harvest and its fruit;
     /// the special character's order made, sped up free and handed in between the tasks' done dialogs and notices; the
@@ -470,7 +470,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>77 Rate us: the stump guide (Guide10, which the tool room's or wild area's stump queues at its last chop)
+    /// <summary>Rate us: the stump guide (Guide10, which the tool room's or wild area's stump queues at its last chop)
     /// talks, then ends on its bubble; closed, the rate-us dialog follows, and its button (five stars preset) opens the
     /// store and closes it. The guide stays ended after a restart.</summary>
     public class Start_RateUsTests : IDisposable

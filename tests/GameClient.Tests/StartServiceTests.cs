@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>S2 version gate: a client older than the server lets in gets the update prompt and no login.</summary>
+    /// <summary>Version gate: a client older than the server lets in gets the update prompt and no login.</summary>
     public class Start_VersionGateTests : IDisposable
     {
         [Fact]
@@ -27,7 +27,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>S7 session errors: a request whose session the server no longer knows opens the disconnect
+    /// <summary>Session errors: a request whose session the server no longer knows opens the disconnect
     /// dialog, whose re-login restarts the game into a new session.</summary>
     public class Start_SessionTests : IDisposable
     {
@@ -57,7 +57,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>S4 account service: its sign-in view (as LoginModule.Login opens it) by touch against the sign-in
+    /// <summary>Account service: its sign-in view (as LoginModule.Login opens it) by touch against the sign-in
     /// stand-in: a log in without the agreement is refused; a name registered is handed to the game as its login.</summary>
     public class Start_AccountServiceTests : IDisposable
     {
@@ -115,7 +115,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>D2 GM Restart: the GM panel's restart logs out, wipes the local save and starts the game again, which
+    /// <summary>GM Restart: the GM panel's restart logs out, wipes the local save and starts the game again, which
     /// logs the same device in and shows the main screen.</summary>
     public class Start_RestartTests : IDisposable
     {
@@ -137,7 +137,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>S5 account binding: the settings' Google offer by touch; the device (native stand-in) has no store
+    /// <summary>Account binding: the settings' Google offer by touch; the device (native stand-in) has no store
     /// account, so the sign-in fails with its tip, nothing is bound and the offers stay.</summary>
     public class Start_AccountBindingTests : IDisposable
     {

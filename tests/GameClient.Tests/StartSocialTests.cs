@@ -8,7 +8,7 @@ using Xunit;
 namespace GameClient.Tests
 {
     /// <summary>
-    /// The social jobs (34-43) from the start: the client booted against the server stand-in, whose world
+    /// The social jobs from the start: the client booted against the server stand-in, whose world
     /// holds the neighbours Mia and Leo (SocialApi.MeetNeighbours), the dialogs from the shipped prefabs.
     /// </summary>
     internal static class Social
@@ -128,7 +128,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>34 Friends: Mia's and Leo's requests; accept one, refuse the other; search and add; delete a friend.</summary>
+    /// <summary>Friends: Mia's and Leo's requests; accept one, refuse the other; search and add; delete a friend.</summary>
     public class Start_FriendTests : IDisposable
     {
         [Fact]
@@ -192,7 +192,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>35 Visit a friend's home and like it: Mia's home, a like there, back home; Mia's like claimed for points.</summary>
+    /// <summary>Visit a friend's home and like it: Mia's home, a like there, back home; Mia's like claimed for points.</summary>
     public class Start_VisitTests : IDisposable
     {
         [Fact]
@@ -251,7 +251,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>36 Another player's card: Mia's (a friend in another guild: no invite; visit her home) and Leo's
+    /// <summary>Another player's card: Mia's (a friend in another guild: no invite; visit her home) and Leo's
     /// (found by search, in my guild: ask him as a friend, kick him, invite him back).</summary>
     public class Start_UserInfoTests : IDisposable
     {
@@ -321,7 +321,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>37 Own profile: copy the ID; a locked avatar refused; a new avatar, frame and background, kept.</summary>
+    /// <summary>Own profile: copy the ID; a locked avatar refused; a new avatar, frame and background, kept.</summary>
     public class Start_OwnProfileTests : IDisposable
     {
         static UserOwnerItem Item(Transform list, int heard)
@@ -375,7 +375,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>38 Country flag: from the own profile, another region's flag chosen and kept.</summary>
+    /// <summary>Country flag: from the own profile, another region's flag chosen and kept.</summary>
     public class Start_FlagTests : IDisposable
     {
         [Fact]
@@ -410,7 +410,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>39 Guild find and join: an empty name is refused; a badge and a flag picked; Mia's guild found and
+    /// <summary>Guild find and join: an empty name is refused; a badge and a flag picked; Mia's guild found and
     /// asked; her invitation accepted.</summary>
     public class Start_GuildJoinTests : IDisposable
     {
@@ -482,7 +482,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>40 Guild management: as a member of Mia's guild, its info and members, then leave; as master of a
+    /// <summary>Guild management: as a member of Mia's guild, its info and members, then leave; as master of a
     /// new guild, approve Leo's request, kick him, and edit the guild (an edit with no change is refused).</summary>
     public class Start_GuildManageTests : IDisposable
     {
@@ -598,7 +598,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>41 Guild help: in Mia's guild, give her wheat (refused while there is none), ask for strawberries,
+    /// <summary>Guild help: in Mia's guild, give her wheat (refused while there is none), ask for strawberries,
     /// collect what the guild gave.</summary>
     public class Start_GuildHelpTests : IDisposable
     {
@@ -669,7 +669,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>42 Guild chat: Mia's unseen line lights the chat dot; the chat shows it; an empty line is not sent,
+    /// <summary>Guild chat: Mia's unseen line lights the chat dot; the chat shows it; an empty line is not sent,
     /// a written one is and is kept.</summary>
     public class Start_GuildChatTests : IDisposable
     {
@@ -715,7 +715,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>43 Mail: the three mails of a new player; read one, claim its gift, claim the rest, delete what was read.</summary>
+    /// <summary>Mail: the three mails of a new player; read one, claim its gift, claim the rest, delete what was read.</summary>
     public class Start_MailTests : IDisposable
     {
         [Fact]

@@ -6,11 +6,11 @@ using Xunit;
 namespace GameClient.Tests
 {
     /// <summary>
-    /// The start path (S1 boot, hot-fix part and bundles; S3 visitor login; S6 save and cloud sync):
+    /// The start path (boot, hot-fix part and bundles; visitor login; save and cloud sync):
     /// ModMenu → ModUpdate → Client.Init → CheckClientUpdate → QuickLogin → TileScene → MainDialog,
     /// against the server stand-in; then the client's 120 s upload sends the save through Storage.*,
     /// and a new install on the same device loads it back from the server; one more with the debug switch
-    /// UseLocalData (D6) starts from its local files only, never from the server's save.
+    /// UseLocalData starts from its local files only, never from the server's save.
     /// </summary>
     public class Start_BootTests : IDisposable
     {
@@ -93,7 +93,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>S1 boot: a second start takes its bundles from its cache; a new HotFix.dll.bytes on the server (another
+    /// <summary>Boot: a second start takes its bundles from its cache; a new HotFix.dll.bytes on the server (another
     /// MD5) is downloaded and loaded.</summary>
     public class Start_HotFixTests : IDisposable
     {

@@ -6,15 +6,15 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 44-50 from the start: the activity panel and its tabs, the events' dialogs.</summary>
+    /// <summary>From the start: the activity panel and its tabs, the events' dialogs.</summary>
     public class Start_ActivityTests : IDisposable
     {
         const string Dialog = "Canvas/GameArea/SafeArea/Menu/Group/ActivityDialog(Clone)";
 
-        // Job 44: the main screen's activity button opens the panel on the weekly calendar; the beginner
+        // The main screen's activity button opens the panel on the weekly calendar; the beginner
         // tasks (opened by the tutorial) have their tab and a bar across the week, whose tap chooses their page.
         [Fact]
-        public void Job44_ActivityPanel_CalendarChoosesTheTab()
+        public void ActivityPanel_CalendarChoosesTheTab()
         {
             Start_PacksTests.BootPastTutorial();
             // Guide6 opens the beginner tasks.
@@ -36,11 +36,11 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => ActivityDialog.Ins == null), "the panel never closed");
         }
 
-        // Job 45: coins bought in the coin shop finish the first beginner task; on its tab the tier's chest is only
+        // Coins bought in the coin shop finish the first beginner task; on its tab the tier's chest is only
         // previewed while a task is left, the task's claim gives its coins; three stump chops finish the second, whose
         // claim lets the chest pay; kept after a restart, where a five-piece merge counts for tier 2.
         [Fact]
-        public void Job45_BeginnerTasks_TaskDoneAndClaimed()
+        public void BeginnerTasks_TaskDoneAndClaimed()
         {
             Start_PacksTests.BootPastTutorial();
             Client.Ins.Tasks.UnlockNewbieTask();

@@ -6,16 +6,16 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 50 from the start: the hot-fix announcements, previews and feature manual.</summary>
+    /// <summary>From the start: the hot-fix announcements, previews and feature manual.</summary>
     public class Start_AnnounceTests : IDisposable
     {
         const string Dialog = "Canvas/GameArea/SafeArea/Menu/Group/AnnounceDialog(Clone)";
 
-        // Job 50: the main screen's next-feature button opens the previews: the daily tasks' card waits for level 5
+        // The main screen's next-feature button opens the previews: the daily tasks' card waits for level 5
         // (its reward only shown); the news tab's version reward is taken once (diamonds); the manual's main page
         // lists its rows; kept after a restart.
         [Fact]
-        public void Job50_Announce_PreviewNewsRewardManual()
+        public void Announce_PreviewNewsRewardManual()
         {
             Start_PacksTests.BootPastTutorial();
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/PrefabPreviewLock");

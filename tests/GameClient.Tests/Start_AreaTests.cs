@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 6: the map's locked areas opened by their markers' taps (MapTopTipManager's tags), past area 1
+    /// <summary>The map's locked areas opened by their markers' taps (MapTopTipManager's tags), past area 1
     /// (the tutorial's key opened it): area 2 from level 5, its fog lifted for two keys, which shows area 3's marker;
     /// area 3's fog lifted starts the wood guide. Kept after a restart.</summary>
     public class Start_AreaTests : IDisposable

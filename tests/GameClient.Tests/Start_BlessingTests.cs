@@ -7,16 +7,16 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 49 from the start: the gold blessing on the activity calendar.</summary>
+    /// <summary>From the start: the gold blessing on the activity calendar.</summary>
     public class Start_BlessingTests : IDisposable
     {
         const string Dialog = "Canvas/GameArea/SafeArea/Menu/Group/ActivityDialog(Clone)";
 
-        // Job 49: a player whose beginner tasks are over (set-up: both chests taken, as their last claim leaves
+        // A player whose beginner tasks are over (set-up: both chests taken, as their last claim leaves
         // them; a completed order is one of the tasks) boots into this week's events. The gold blessing runs
         // Saturday and Sunday every week: its calendar row opens its dialog, counting to its start or its end.
         [Fact]
-        public void Job49_GoldBlessing_CalendarRowOpensItsDialog()
+        public void GoldBlessing_CalendarRowOpensItsDialog()
         {
             Start_PacksTests.BootPastTutorial();
             Client.Ins.Tasks.UnlockNewbieTask();

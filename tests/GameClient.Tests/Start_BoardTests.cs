@@ -8,7 +8,7 @@ using static GameClient.Tests.Start_BoardTests;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 1-9 from the start: the main island's board of a player past the tutorial.</summary>
+    /// <summary>From the start: the main island's board of a player past the tutorial.</summary>
     public class Start_BoardTests : IDisposable
     {
         const string Main = "Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/";
@@ -56,10 +56,10 @@ namespace GameClient.Tests
             return TouchScreen.Find(Main + path).GetComponent<Text>().text;
         }
 
-        // Job 1: three crops dragged together make one of the next level (its coins and exp reach the HUD); a piece
+        // Three crops dragged together make one of the next level (its coins and exp reach the HUD); a piece
         // dragged onto an empty cell moves there, onto an unlike piece swaps with it; kept after a restart.
         [Fact]
-        public void Job1_DragMergesMovesAndSwaps()
+        public void DragMergesMovesAndSwaps()
         {
             BootPastTutorial();
             int coins = Client.Ins.Player.Coin;
@@ -103,11 +103,11 @@ namespace GameClient.Tests
             Assert.Equal((coins + 4).ToString(), Hud("coin/text_Coin"));
         }
 
-        // Job 2: a tree stump tapped shows its chop bar; its button spends the energy and sends a worker, whose round
+        // A tree stump tapped shows its chop bar; its button spends the energy and sends a worker, whose round
         // leaves the stump's rewards to tap, dropped as pieces on the board. With too little energy another stump's
         // button opens the energy shop instead. Kept after a restart.
         [Fact]
-        public void Job2_ChopsATreeStump()
+        public void ChopsATreeStump()
         {
             BootPastTutorial();
             Item stump = At(683);
@@ -151,10 +151,10 @@ namespace GameClient.Tests
 
         const string BoxDialog = "Canvas/GameArea/SafeArea/Menu/Group/BoxRewardDialog(Clone)";
 
-        // Job 5: the free chest tapped lists what it may give; closed, it stays; opened, it leaves the pieces it rolled on
+        // The free chest tapped lists what it may give; closed, it stays; opened, it leaves the pieces it rolled on
         // the board. Kept after a restart.
         [Fact]
-        public void Job5_OpensTheFreeChest()
+        public void OpensTheFreeChest()
         {
             BootPastTutorial();
             Item box = At(884);
@@ -207,10 +207,10 @@ namespace GameClient.Tests
             return list;
         }
 
-        // Job 1, collecting: a coin above level 1 (the starting board's, cell 939) tapped shows what it gives, and that
+        // Collecting: a coin above level 1 (the starting board's, cell 939) tapped shows what it gives, and that
         // tip tapped adds its coins and frees the cell; a level 1 coin is not collected. Kept after a restart.
         [Fact]
-        public void Job1_TapCollectsACoin()
+        public void TapCollectsACoin()
         {
             BootPastTutorial();
             int coins = Client.Ins.Player.Coin;
@@ -275,11 +275,11 @@ namespace GameClient.Tests
 
         const string ShovelDialog = "Canvas/GameArea/SafeArea/Menu/Group/ShovelDialog(Clone)";
 
-        // Job 8: the remove button explains the shovel; the shovel dragged onto a crop (which it can't remove) asks
+        // The remove button explains the shovel; the shovel dragged onto a crop (which it can't remove) asks
         // nothing, onto a wood piece asks, and once confirmed the piece is gone; a second piece the same way. Kept
         // after a restart.
         [Fact]
-        public void Job8_ShovelRemovesAPieceOnceConfirmed()
+        public void ShovelRemovesAPieceOnceConfirmed()
         {
             BootPastTutorial();
             Tap(Main + "Btn_Shovel");
@@ -320,17 +320,17 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 3 from the start: the speed-up for diamonds (a class of its own).</summary>
+    /// <summary>From the start: the speed-up for diamonds (a class of its own).</summary>
     public class Start_BoardBuildTests : IDisposable
     {
         const string SpeedWindow = "Canvas/GameArea/SafeArea/Menu/Group/SpeedBuildWindow(Clone)";
 
         static readonly string[] Progress = { "Canvas/ModTask/TaskDoneDialog(Clone)/btnContinue", "Canvas/GameArea/SafeArea/Menu/Group/LevelUpgradeDialog(Clone)/BtnContinue", "Canvas/ModTask/NewTaskDialog(Clone)/Mask" };
 
-        // Job 3: a stump's last chop runs on a timer; the stump tapped while it runs offers to finish it for diamonds;
+        // A stump's last chop runs on a timer; the stump tapped while it runs offers to finish it for diamonds;
         // short of them it opens the diamond shop, else it spends them and ends the chop at once. Kept after a restart.
         [Fact]
-        public void Job3_FinishesTheLastChopWithDiamonds()
+        public void FinishesTheLastChopWithDiamonds()
         {
             BootPastTutorial();
             Item stump = At(683);
@@ -410,16 +410,16 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 4 from the start: crops (a class of its own: board tests in one process saw a later merge miss the HUD).</summary>
+    /// <summary>From the start: crops (a class of its own: board tests in one process saw a later merge miss the HUD).</summary>
     public class Start_BoardCropTests : IDisposable
     {
         const string CropWindow = "Canvas/GameArea/SafeArea/Menu/Group/SpeedCropWindow(Clone)";
 
-        // Job 4: a ripe crop tapped drops its fruit until none is left, then grows again; tapped while it grows it shows
+        // A ripe crop tapped drops its fruit until none is left, then grows again; tapped while it grows it shows
         // the time left, and that tip tapped offers to finish the growth for diamonds (free under 30 seconds), which
         // ripens it at once. Kept after a restart.
         [Fact]
-        public void Job4_HarvestsACropAndFinishesItsGrowthWithDiamonds()
+        public void HarvestsACropAndFinishesItsGrowthWithDiamonds()
         {
             BootPastTutorial();
             Item crop = At(685);

@@ -9,7 +9,7 @@ using static GameClient.Tests.DesignWorld;
 
 namespace GameClient.Tests
 {
-    /// <summary>The way to jobs 32 and 31 as a player goes: the manor, its rooms restored, the taps.</summary>
+    /// <summary>The way to the call-for-ideas levels and the design contest as a player goes: the manor, its rooms restored, the taps.</summary>
     internal static class DesignWorld
     {
         /// <summary>A player's tap on the object, run until the touch is played.</summary>
@@ -106,15 +106,15 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 32 from the start: the call-for-ideas levels open once all of room 2 is restored (manor
+    /// <summary>From the start: the call-for-ideas levels open once all of room 2 is restored (manor
     /// level 3), and the design contest once the levels pass 15.</summary>
     public class Start_CallForIdeasTests : IDisposable
     {
-        // Job 32: restoring room 2 opens the level map; a level not reached is refused with a tip; level 1 is
+        // Restoring room 2 opens the level map; a level not reached is refused with a tip; level 1 is
         // designed (an unchanged design can't be handed in), scored, starred and rewarded; the map shows its stars
         // and level 2 as the next. Kept after a restart.
         [Fact]
-        public void Job32_CallForIdeasLevels()
+        public void CallForIdeasLevels()
         {
             BootAtHome();
             RestoreRooms();

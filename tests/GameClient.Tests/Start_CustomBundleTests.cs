@@ -6,16 +6,16 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 61 from the start (a process of its own: it raises the player's level).</summary>
+    /// <summary>The custom bundle from the start (a process of its own: it raises the player's level).</summary>
     public class Start_CustomBundleTests : IDisposable
     {
         const string Dialog = "Canvas/GameArea/SafeArea/Menu/Group/CustomBundleDialog(Clone)";
 
-        // Job 61: once the discount gift's sale is over, the next start offers the custom bundle: buying with no
+        // Once the discount gift's sale is over, the next start offers the custom bundle: buying with no
         // rewards chosen is refused, three rewards are chosen in the choice dialog, the purchase is refused
         // (nothing given), and the main screen's icon opens the offer again.
         [Fact]
-        public void Job61_CustomBundle_ChooseThenPurchaseRefused()
+        public void CustomBundle_ChooseThenPurchaseRefused()
         {
             Start_PacksTests.BootPastTutorial();
             Client.Ins.Player.CheckMyLevel(GameClient.DiscountGift.DiscountGiftModule.UnlockLevel);

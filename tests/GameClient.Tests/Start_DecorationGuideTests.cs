@@ -8,7 +8,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Issue 17: the free-decoration guide (Guide9) that area 4's fog starts: the level-4 decoration box at
+    /// <summary>The free-decoration guide (Guide9) that area 4's fog starts: the level-4 decoration box at
     /// 434 tapped, the way home, the wall trim put out and saved, one sold, one bought in the shop, put out, turned and
     /// moved, saved; back on the board it has ended, and stays so after a restart.</summary>
     public class Start_DecorationGuideTests : IDisposable

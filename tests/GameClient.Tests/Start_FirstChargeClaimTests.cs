@@ -7,15 +7,15 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 58's way in from the start: the first-charge pack's claims (a class of its own: a fresh player, whom
+    /// <summary>The 72-hour pack's way in from the start: the first-charge pack's claims (a class of its own: a fresh player, whom
     /// no other test's level-6 greetings hold up).</summary>
     public class Start_FirstChargeClaimTests : IDisposable
     {
-        // Job 58's way in, the first-charge claims: the store refuses the pack (the order stays unpaid, nothing opens);
+        // The 72-hour pack's way in, the first-charge claims: the store refuses the pack (the order stays unpaid, nothing opens);
         // paid through the game's own test-purchase switch (this test's call), the day's reward is claimed once (the
         // next day's claim not yet open) and kept after a restart. The 72-hour pack opens after the third day's claim.
         [Fact]
-        public void Job58_FirstCharge_PaidThenTheDaysClaimOnce()
+        public void FirstCharge_PaidThenTheDaysClaimOnce()
         {
             Start_PacksTests.BootPastTutorial();
             Client.Ins.Shop.UnlockFirstCharge();

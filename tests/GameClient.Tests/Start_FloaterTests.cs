@@ -7,7 +7,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 9: from level 6 bubbles and a colourful star drift over the board (none below it after a start); a
+    /// <summary>From level 6 bubbles and a colourful star drift over the board (none below it after a start); a
     /// tap on the star drops a decoration box, on a bubble the crop it carries.
     /// Kept after a restart.</summary>
     public class Start_FloaterTests : IDisposable

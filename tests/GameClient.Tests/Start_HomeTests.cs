@@ -8,7 +8,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 22-33 from the start: the manor of a player past the tutorial. The class's tests run in one
+    /// <summary>From the start: the manor of a player past the tutorial. The class's tests run in one
     /// process and meet the same player on the server (one device a process), in xunit's fixed order.</summary>
     public class Start_HomeTests : IDisposable
     {
@@ -66,9 +66,9 @@ namespace GameClient.Tests
             Assert.True(StartWorld.ShowsMain(), "the main screen never showed again");
         }
 
-        // Job 22: the tile takes the player home, the board's back button back to the island.
+        // The tile takes the player home, the board's back button back to the island.
         [Fact]
-        public void Job22_EnterAndLeaveHome()
+        public void EnterAndLeaveHome()
         {
             BootAtHome();
             Assert.Equal("HomeScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -80,10 +80,10 @@ namespace GameClient.Tests
             GoHome();
         }
 
-        // Job 23: restoring a broken spot places its default furniture and brings its exp; a spot whose
+        // Restoring a broken spot places its default furniture and brings its exp; a spot whose
         // level is not reached shows the requirement, not the button. Kept after a restart.
         [Fact]
-        public void Job23_RestoreADecorationSpot()
+        public void RestoreADecorationSpot()
         {
             BootAtHome();
             var home = Client.Ins.Home;
@@ -113,11 +113,11 @@ namespace GameClient.Tests
             Assert.Equal(exp + 15, Client.Ins.Home.Vo.Exp);
         }
 
-        // Job 25: the shop (the board's shop button) sells level-1 goods for diamonds and points, each once; the
+        // The shop (the board's shop button) sells level-1 goods for diamonds and points, each once; the
         // video refresh waits on an ad that never finishes; the diamond refresh (once the day's videos are
         // watched) asks 99 diamonds: refused short of them, then new goods. Kept after a restart.
         [Fact]
-        public void Job25_DecorationShop()
+        public void DecorationShop()
         {
             BootAtHome();
             var home = Client.Ins.Home;
@@ -190,11 +190,11 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => HomeChangeSellNumDialog.Ins == null));
         }
 
-        // Job 26: the sell board (the board's sell button) lists the bag; an item with no spare piece only
+        // The sell board (the board's sell button) lists the bag; an item with no spare piece only
         // shows a tip; amounts chosen for two items, up to the spare pieces; the sale turns them into
         // exchange points. Kept after a restart.
         [Fact]
-        public void Job26_SellDecorations()
+        public void SellDecorations()
         {
             BootAtHome();
             var home = Client.Ins.Home;
@@ -232,11 +232,11 @@ namespace GameClient.Tests
             Assert.Equal(1, Client.Ins.Home.GetTrimBagInfo(1100002).TotalNum);
         }
 
-        // Job 27: the upgrade dialog (the board's level button) shows the next level's needs; short of them
+        // The upgrade dialog (the board's level button) shows the next level's needs; short of them
         // only the greyed button, which tips; the preview lists what the next level unlocks; with the exp and
         // materials the upgrade pays them, raises the level and shows the success board. Kept after a restart.
         [Fact]
-        public void Job27_ManorUpgrade()
+        public void ManorUpgrade()
         {
             BootAtHome();
             var home = Client.Ins.Home;
@@ -282,11 +282,11 @@ namespace GameClient.Tests
             Assert.Equal(points - 2, Client.Ins.Home.Vo.ExchangePoint);
         }
 
-        // Job 29: photo mode (the board's photo button): the zoom slider dragged zooms the camera; the shot is a blank image of the screen's size, kept
+        // Photo mode (the board's photo button): the zoom slider dragged zooms the camera; the shot is a blank image of the screen's size, kept
         // while the board is open; the save hands it to the device's album (the data folder's Photos); closing
         // drops the shot's file and brings the board back.
         [Fact]
-        public void Job29_PhotoMode()
+        public void PhotoMode()
         {
             BootAtHome();
             Tap(Board("btnPhoto"));
@@ -326,12 +326,12 @@ namespace GameClient.Tests
                 .First(c => c.img_Decorate.sprite != null && c.img_Decorate.sprite.name == "decorate_" + id).gameObject;
         }
 
-        // Job 24: the decorate board (the board's decorate button) lists the floor spot's furniture; nothing
+        // The decorate board (the board's decorate button) lists the floor spot's furniture; nothing
         // to save yet only tips; a piece from the bag swaps the placed one and is saved; a second swap left
         // unsaved asks on closing (HomeDecorateExitDialog), and giving it up restores the saved piece. Kept
         // after a restart.
         [Fact]
-        public void Job24_DecorateRooms()
+        public void DecorateRooms()
         {
             BootAtHome();
             var home = Client.Ins.Home;
@@ -373,11 +373,11 @@ namespace GameClient.Tests
             Assert.Equal(1, Client.Ins.Home.GetDecorateItemBagInfo(10001).LeftNum);
         }
 
-        // Job 24's trims: the wall tab puts a wall trim out on a wall's cell, confirmed; a second tap on it (none
+        // The trims: the wall tab puts a wall trim out on a wall's cell, confirmed; a second tap on it (none
         // left) only tips; the floor tab's trim is turned and goes on the floor. Saved, kept after a restart, where
         // the walls load them again.
         [Fact]
-        public void Job24_TrimsOnTheWallAndFloor()
+        public void TrimsOnTheWallAndFloor()
         {
             BootAtHome();
             var home = Client.Ins.Home;
@@ -435,17 +435,17 @@ namespace GameClient.Tests
                 .First(c => c.img_Trim.sprite != null && c.img_Trim.sprite.name == "decorate_" + id).gameObject;
         }
 
-        // Job 30: the terrace's cake (the terrace restored at manor level 2); two other players eat from it; a tap on
+        // The terrace's cake (the terrace restored at manor level 2); two other players eat from it; a tap on
         // the cake brings the server's cake info and the reward marker; the marker collects the rewards
         // (Home.getCakeReward): the box opens (its clip's event shows continue) on the first eater's page, continue
         // reopens it on the second's, each page adding its points once; the last continue closes. Kept after a
         // restart, the rewards gone on the server.
         [Fact]
-        public void Job30_CakeReward()
+        public void CakeReward()
         {
             BootAtHome();
             var home = Client.Ins.Home;
-            // Set-up: a manor at level 2 (job 27).
+            // Set-up: a manor at level 2 (as ManorUpgrade raises it).
             home.Vo.Level = 2;
             StartWorld.Click(HomeManager.Ins.GetDecoratePos(1801004).OnBtnUnlockClick);
             var cake = HomeManager.Ins.cake;
@@ -504,12 +504,12 @@ namespace GameClient.Tests
                 : home.Vo.TrimBagInfoDict.ContainsKey(id) ? home.Vo.TrimBagInfoDict[id].TotalNum : 0;
         }
 
-        // Job 28: the decoration box on the island's board shows what it may hold; closing keeps it; opening
+        // The decoration box on the island's board shows what it may hold; closing keeps it; opening
         // gives one or two of the normal box's level-1 decorations (GetNewDecorateDialog: continue opens the
         // gift, its clip shows the contents as new, continue closes) and the box leaves the board. Kept after
         // a restart.
         [Fact]
-        public void Job28_DecorationBlindBox()
+        public void DecorationBlindBox()
         {
             BootPastTutorial();
             Restart();
@@ -571,12 +571,12 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(Draw + "Reward") == null), "the result never closed");
         }
 
-        // Job 33: the dream-furniture draw on the island (the hot-fix DrawCardDialog, as Guide24 opens it
+        // The dream-furniture draw on the island (the hot-fix DrawCardDialog, as Guide24 opens it
         // once the design contest has opened at level 7): the first draw is the guided free one; x1 then
         // takes the new player's ticket, then 50 diamonds; x10 short of 450 diamonds draws nothing; each draw
         // puts a trim in the bag and 500 points per card. Kept after a restart.
         [Fact]
-        public void Job33_DreamFurnitureDraw()
+        public void DreamFurnitureDraw()
         {
             BootPastTutorial();
             Restart();

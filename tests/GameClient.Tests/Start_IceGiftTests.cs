@@ -7,16 +7,16 @@ using static GameClient.Tests.DesignWorld;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 59 from the start: the ice gift pack, offered once the call-for-ideas levels pass 15.</summary>
+    /// <summary>From the start: the ice gift pack, offered once the call-for-ideas levels pass 15.</summary>
     public class Start_IceGiftTests : IDisposable
     {
         const string Dialog = "Canvas/GameArea/SafeArea/Menu/Group/IceGiftPackDialog(Clone)/";
 
-        // Job 59: past level 15 (the design contest's unlock shown), the next start pops the pack; the store refuses
+        // Past level 15 (the design contest's unlock shown), the next start pops the pack; the store refuses
         // it unpaid (a tip, nothing given, still offered); from MainDialog's icon, paid through the game's own
         // test-purchase switch (this test's call), its eight trims are given and it is offered no more after a restart.
         [Fact]
-        public void Job59_IceGift_RefusedThenPaid()
+        public void IceGift_RefusedThenPaid()
         {
             BootAtHome();
             RestoreRooms();

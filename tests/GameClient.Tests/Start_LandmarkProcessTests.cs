@@ -7,7 +7,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 12: the first landmark raised to three stars with wood (a Wood_3 merged on the board from three
+    /// <summary>The first landmark raised to three stars with wood (a Wood_3 merged on the board from three
     /// Wood_2), then its processing: a tap on the landmark opens TerrainBuildingProcessingDialog; kept after a
     /// restart. The extra wood is made by the game's own call: a player chops it, at random.</summary>
     public class Start_LandmarkProcessTests : IDisposable

@@ -55,7 +55,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 11: a landmark rebuilt from the board; kept after a restart.</summary>
+    /// <summary>A landmark rebuilt from the board; kept after a restart.</summary>
     public class Start_LandmarkTests : IDisposable
     {
         [Fact]
@@ -101,7 +101,7 @@ namespace GameClient.Tests
         }
     }
 
-    /// <summary>Job 10: the rebuilt landmark's character orders from the order page: a missing ingredient bought with
+    /// <summary>The rebuilt landmark's character orders from the order page: a missing ingredient bought with
     /// diamonds, the dish made, sped up with diamonds, eaten by the main character (stamina, rewards); kept after a
     /// restart.</summary>
     public class Start_OrderTests : IDisposable

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 11: the rebuilt first landmark upgraded with wood: the board's wood piece built by a worker, the
+    /// <summary>The rebuilt first landmark upgraded with wood: the board's wood piece built by a worker, the
     /// build sped up with diamonds (SpeedBuildWindow), the wood put in and the upgrade made from the landmark's board
     /// (TerrainBuildingUpgradeBoard); kept after a restart.</summary>
     public class Start_LandmarkUpgradeTests : IDisposable

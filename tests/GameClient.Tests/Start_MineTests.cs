@@ -7,7 +7,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 13: the first mine (in area 2) tapped on the board: repaired by a worker, sped up with diamonds
+    /// <summary>The first mine (in area 2) tapped on the board: repaired by a worker, sped up with diamonds
     /// (MineralSpeedCampDialog), worked a round for energy, its output dropped on the board; a round with too
     /// little energy opens the energy shop; kept after a restart.</summary>
     public class Start_MineTests : IDisposable

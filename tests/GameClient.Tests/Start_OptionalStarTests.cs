@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 9's optional star (a class of its own: the floaters' statics outlive a world in one process).</summary>
+    /// <summary>The optional star (a class of its own: the floaters' statics outlive a world in one process).</summary>
     public class Start_OptionalStarTests : IDisposable
     {
         /// <summary>After 20 bubbles a wave brings the optional star; its tap offers three pieces, the free draw drops one.</summary>

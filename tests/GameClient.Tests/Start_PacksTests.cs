@@ -7,7 +7,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 51-62 from the start: the purchase dialogs reached from the main screen, the store
+    /// <summary>From the start: the purchase dialogs reached from the main screen, the store
     /// refusing (billing stands in unpaid), and their free parts.</summary>
     public class Start_PacksTests : IDisposable
     {
@@ -58,10 +58,10 @@ namespace GameClient.Tests
             Assert.False(WaitTip.Ins != null && WaitTip.Ins.gameObject.activeInHierarchy);
         }
 
-        // Job 52: the month cards open at level 4 (the dialog pops up once); buying either card is refused
+        // The month cards open at level 4 (the dialog pops up once); buying either card is refused
         // and no card is granted.
         [Fact]
-        public void Job52_MonthCards_PurchaseRefused()
+        public void MonthCards_PurchaseRefused()
         {
             BootPastTutorial();
             Client.Ins.Shop.UnlockMonthCard();
@@ -74,11 +74,11 @@ namespace GameClient.Tests
             Assert.Equal(MonthCardState.cantBuy, Client.Ins.Shop.GetMonthSCardState());
         }
 
-        // Job 53: closing the first month card popup offers the big card's trial, which starts at once
+        // Closing the first month card popup offers the big card's trial, which starts at once
         // (three days, one more worker), shows on the main screen and is kept after a restart; the
         // trial's open button leads back to the cards.
         [Fact]
-        public void Job53_MonthCardTrial_StartsOnceAndIsKept()
+        public void MonthCardTrial_StartsOnceAndIsKept()
         {
             BootPastTutorial();
             int workers = Client.Ins.Worker.GetWorkerNum();
@@ -111,10 +111,10 @@ namespace GameClient.Tests
             Assert.True(Client.Ins.Shop.isOpenMonthCard);
         }
 
-        // Job 54: when the card trial ends the month-card bundle is offered for an hour; buying it is refused
+        // When the card trial ends the month-card bundle is offered for an hour; buying it is refused
         // (no card), and closing it leaves its icon with the countdown on the main screen, which opens it again.
         [Fact]
-        public void Job54_MonthCardBundle_PurchaseRefused()
+        public void MonthCardBundle_PurchaseRefused()
         {
             BootPastTutorial();
             var shop = Client.Ins.Shop;

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 51: the season pass, shown once map area 6's fog lifts (areas 1-6 opened by their markers' taps,
+    /// <summary>The season pass, shown once map area 6's fog lifts (areas 1-6 opened by their markers' taps,
     /// level, keys and the pass's score given as set-up): MainDialog's pass button opens PassCardDialog, a tier's free
     /// claim takes the free rewards of the tiers reached, the golden ticket with too few diamonds opens the diamond
     /// shop and is not bought. The score and claims are kept after a restart.</summary>

@@ -7,14 +7,14 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 56, 57 and 60 from the start: the purchase dialogs reached from the main screen, the store
+    /// <summary>From the start: the purchase dialogs reached from the main screen, the store
     /// refusing (billing stands in unpaid), and their free parts.</summary>
     public class Start_PurchaseDialogTests : IDisposable
     {
-        // Job 60: from level 6 the discount gift offers the first initial pack; buying it is refused (the offer
+        // From level 6 the discount gift offers the first initial pack; buying it is refused (the offer
         // stays), the main screen's icon with its countdown opens it again, and the close button shuts it.
         [Fact]
-        public void Job60_DiscountGift_PurchaseRefused()
+        public void DiscountGift_PurchaseRefused()
         {
             Start_PacksTests.BootPastTutorial();
             Client.Ins.Player.CheckMyLevel(DiscountGiftModule.UnlockLevel);
@@ -35,10 +35,10 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => DiscountGiftDialog.Ins != null), "the icon never opened the gift");
         }
 
-        // Job 57: the month cards' opening also opens the first-charge pack; its icon opens the hot-fix dialog
+        // The month cards' opening also opens the first-charge pack; its icon opens the hot-fix dialog
         // with the three days' rewards; buying is refused (no claim opens) and the close button shuts it.
         [Fact]
-        public void Job57_FirstCharge_PurchaseRefused()
+        public void FirstCharge_PurchaseRefused()
         {
             Start_PacksTests.BootPastTutorial();
             Client.Ins.Shop.UnlockFirstCharge();
@@ -59,10 +59,10 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => TouchScreen.Find(dialog) == null && MonthCardDialog.Ins != null), "the month cards never showed");
         }
 
-        // Job 56: the VIP dialog's exchange button opens the exchange; a malformed order number is refused
+        // The VIP dialog's exchange button opens the exchange; a malformed order number is refused
         // before any request, an order number the server knows gives its VIP exp once.
         [Fact]
-        public void Job56_VipExchange_GivesTheOrdersExpOnce()
+        public void VipExchange_GivesTheOrdersExpOnce()
         {
             Start_PacksTests.BootPastTutorial();
             const string order = "GPA.1234-5678-9012-34567";

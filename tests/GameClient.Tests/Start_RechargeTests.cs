@@ -6,14 +6,14 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 62 from the start (a process of its own: it raises the player's level).</summary>
+    /// <summary>The continuous recharge from the start (a process of its own: it raises the player's level).</summary>
     public class Start_RechargeTests : IDisposable
     {
-        // Job 62: the continuous recharge from the main screen's icon: the first card's free reward claimed
+        // The continuous recharge from the main screen's icon: the first card's free reward claimed
         // (coins and diamonds), the third card refused while the second waits, the second asks for the
         // first-charge pack.
         [Fact]
-        public void Job62_ContinuousRecharge_FreeClaimThenFirstChargeAsked()
+        public void ContinuousRecharge_FreeClaimThenFirstChargeAsked()
         {
             Start_PacksTests.BootPastTutorial();
             var shop = Client.Ins.Shop;

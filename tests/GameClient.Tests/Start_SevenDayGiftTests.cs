@@ -6,17 +6,17 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 46 from the start (a process of its own: it raises the player's level, and the activities'
+    /// <summary>The seven-day gift from the start (a process of its own: it raises the player's level, and the activities'
     /// durations are static).</summary>
     public class Start_SevenDayGiftTests : IDisposable
     {
         const string Dialog = "Canvas/GameArea/SafeArea/Menu/Group/ActivityDialog(Clone)";
 
-        // Job 46: level 6 starts the seven-day gift; its main-screen icon opens the gift's tab: the first day's
+        // Level 6 starts the seven-day gift; its main-screen icon opens the gift's tab: the first day's
         // free reward claimed, the premium row refused while the bundle is not bought, the bundle's purchase
         // refused; the claim is kept after a restart.
         [Fact]
-        public void Job46_SevenDayGift_FreeClaimPremiumRefused()
+        public void SevenDayGift_FreeClaimPremiumRefused()
         {
             Start_PacksTests.BootPastTutorial();
             var exp = Client.Ins.Experience;

@@ -8,17 +8,17 @@ using static GameClient.Tests.DesignWorld;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 31 from the start: the design contest opens once the call-for-ideas levels pass 15.</summary>
+    /// <summary>From the start: the design contest opens once the call-for-ideas levels pass 15.</summary>
     public class Start_StarDesignTests : IDisposable
     {
         const string Main = "Canvas/GameArea/SafeArea/Menu/Group/HomeStarMainDialog(Clone)/";
 
-        // Job 31: with prosperity well above the first levels', the level map skips levels 1-15 (stars and
+        // With prosperity well above the first levels', the level map skips levels 1-15 (stars and
         // rewards); the contest opens (its unlock shown once); the day's theme is designed (an unchanged design
         // can't be handed in), scored and ranked first of the day; the day's box gives its reward once designed.
         // Kept after a restart.
         [Fact]
-        public void Job31_DesignContest()
+        public void DesignContest()
         {
             BootAtHome();
             RestoreRooms();

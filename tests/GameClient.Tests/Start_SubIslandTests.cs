@@ -7,13 +7,13 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Jobs 63-73 from the start: the side island of a player past the tutorial.</summary>
+    /// <summary>From the start: the side island of a player past the tutorial.</summary>
     public class Start_SubIslandTests : IDisposable
     {
         const string Menu = "Canvas/GameArea/SafeArea/Menu/Group/";
 
         /// <summary>A new player (a device of its own) booted to the main screen with the tutorial behind them, and
-        /// unless told otherwise the island's guides too (Job73_IslandGuidesLeadANewPlayer follows guides 1-11).</summary>
+        /// unless told otherwise the island's guides too (IslandGuidesLeadANewPlayer follows guides 1-11).</summary>
         static void BootPastTutorial(bool islandGuides = false)
         {
             StartWorld.Boot();
@@ -96,12 +96,12 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => Client.Ins.SubBag.GetSubitemCount(104) == stones - 1 && Client.Ins.SubIsland.characterState.currentState != CharacterFSM.State.Attack), "the throw never ended");
         }
 
-        // Job 64: a tap on the ground walks the hero there; the hero digs a bush (Soil) and chops a tree (CutDown) the
+        // A tap on the ground walks the hero there; the hero digs a bush (Soil) and chops a tree (CutDown) the
         // player taps twice, each costing its stamina and dropping its items into the bag; the rock's stone thrown, with
         // too little stamina the next tap opens the stamina shop; the ad chest's video never finishes, so the chest
         // stays. Kept after a restart.
         [Fact]
-        public void Job64_ExploreDigChopAndTheAdChest()
+        public void ExploreDigChopAndTheAdChest()
         {
             BootPastTutorial();
             GoToIsland();
@@ -156,10 +156,10 @@ namespace GameClient.Tests
             Assert.Equal(grass + 2, Client.Ins.SubBag.GetSubitemCount(101));
         }
 
-        // Job 65: the rock's stone thrown, a tap on the broken hut opens its repair; short of wood the repair is refused
+        // The rock's stone thrown, a tap on the broken hut opens its repair; short of wood the repair is refused
         // and nothing is spent; with the tree's wood it spends the materials and the hut stands. Kept after a restart.
         [Fact]
-        public void Job65_RepairABuilding()
+        public void RepairABuilding()
         {
             BootPastTutorial();
             GoToIsland();
@@ -196,11 +196,11 @@ namespace GameClient.Tests
             Assert.Equal(2002, Client.Ins.SubIsland.GetObstacleInfo("hut1").Data.ID);
         }
 
-        // Job 72: the HUD's stamina opens the island's stamina shop; the single pack spends the diamonds on
+        // The HUD's stamina opens the island's stamina shop; the single pack spends the diamonds on
         // stamina; the group then costs more diamonds than are left and the diamond shop opens instead.
         // Kept after a restart.
         [Fact]
-        public void Job72_BuyStamina()
+        public void BuyStamina()
         {
             BootPastTutorial();
             GoToIsland();
@@ -225,10 +225,10 @@ namespace GameClient.Tests
             Assert.Equal(stamina + diamonds / 2, Client.Ins.SubPlayer.GetStamina());
         }
 
-        // Job 69: the story's task shows in the island's list; its detail opens from it; clearing two bushes
+        // The story's task shows in the island's list; its detail opens from it; clearing two bushes
         // and gathering two wood ends it, its reward dialog gives coins and grass, and the task is done.
         [Fact]
-        public void Job69_SideTaskDoneAndRewarded()
+        public void SideTaskDoneAndRewarded()
         {
             BootPastTutorial();
             GoToIsland();
@@ -258,10 +258,10 @@ namespace GameClient.Tests
             Assert.True(Client.Ins.Player.Coin >= coins + 50);
         }
 
-        // Job 71: the stage map's shop button opens the trade shop; an offer whose items the bag lacks is refused; one
+        // The stage map's shop button opens the trade shop; an offer whose items the bag lacks is refused; one
         // the bag holds spends them, gives its stamina and shows as exchanged. Kept after a restart.
         [Fact]
-        public void Job71_TradeShopExchange()
+        public void TradeShopExchange()
         {
             BootPastTutorial();
             GoToIsland();
@@ -299,12 +299,12 @@ namespace GameClient.Tests
             Assert.Equal(grass - 2, Client.Ins.SubBag.GetSubitemCount(101));
         }
 
-        // Job 70: the side task's pickaxe and torch go to the bag and the prop bar's first slots; the HUD's bag lists the
+        // The side task's pickaxe and torch go to the bag and the prop bar's first slots; the HUD's bag lists the
         // resources with their amounts (the props, on the bar, in neither tab); grass dragged onto the bar stays out
         // of it. The torch dragged from the bar onto the hut (nothing there to burn) is not used; onto the rock, the
         // hero burns it down for the torch. Kept after a restart.
         [Fact]
-        public void Job70_BagAndThePropBar()
+        public void BagAndThePropBar()
         {
             FinishFirstSideTask();
             var island = Client.Ins.SubIsland;
@@ -368,12 +368,12 @@ namespace GameClient.Tests
             Assert.Null(Client.Ins.SubIsland.GetActiveObstacleInfo("rock1"));
         }
 
-        // Job 68: the tree's wood opens fishing (story 210); the rock on the fishing spot cleared, the bubble shows;
+        // The tree's wood opens fishing (story 210); the rock on the fishing spot cleared, the bubble shows;
         // the first tap gives the instructions, read to the last page; the next goes fishing. Casting with no bait chosen
         // is refused; a worm chosen on the wheel, the cast spends it and the stamina; the float kept in the safe zone
         // lands a fish; a second cast lands another. Kept after a restart.
         [Fact]
-        public void Job68_FishingCatchAFish()
+        public void FishingCatchAFish()
         {
             FinishFirstSideTask();
             var island = Client.Ins.SubIsland;
@@ -460,17 +460,17 @@ namespace GameClient.Tests
             Assert.True(StartWorld.Wait(() => Client.Ins.SubIsland.fishingBubble != null && Client.Ins.SubIsland.fishingBubble.gameObject.activeSelf), "no fishing bubble after the restart");
         }
 
-        // Job 67: stage 2's first story brings NPC 500001 with its satisfy bubble and opens side task 4; the NPC is there
+        // Stage 2's first story brings NPC 500001 with its satisfy bubble and opens side task 4; the NPC is there
         // again when the stage is loaded again; a tap on the bubble lists the items it takes; an item the bag lacks is
         // refused; two grass given raise its satisfaction to 10, which ends task 4, whose reward is taken: story 4 sees
         // the NPC off and passes stage 2. Kept after a restart.
         [Fact]
-        public void Job67_NpcSatisfaction()
+        public void NpcSatisfaction()
         {
             BootPastTutorial();
             GoToIsland();
             PassFirstStory();
-            // Stage 1 won (Job73_IslandGuidesLeadANewPlayer plays it to story 23).
+            // Stage 1 won (IslandGuidesLeadANewPlayer plays it to story 23).
             Client.Ins.SubPlayer.PassedStage = 1;
             EnterStage(2);
             TalkThrough();
@@ -539,12 +539,12 @@ namespace GameClient.Tests
             Assert.Equal(branches + 2, Client.Ins.SubBag.GetSubitemCount(102));
         }
 
-        // Job 66: a tap on the bonfire opens its workshop; charcoal dragged out of the bar onto a slot is queued for two
+        // A tap on the bonfire opens its workshop; charcoal dragged out of the bar onto a slot is queued for two
         // grass, twice; a third finds both slots taken and is refused; the first is finished at once (free the first
         // time); the dialog closed, the second made shows its bubble over the bonfire and a tap collects it. Kept after a
         // restart.
         [Fact]
-        public void Job66_BonfireWorkshop()
+        public void BonfireWorkshop()
         {
             BootPastTutorial();
             GoToIsland();
@@ -593,10 +593,10 @@ namespace GameClient.Tests
             Assert.Equal(grass - 4, Client.Ins.SubBag.GetSubitemCount(101));
         }
 
-        // Job 73: the island's stories as a player meets them: stage 1's first start runs story 1 (talk, camera, task 1,
+        // The island's stories as a player meets them: stage 1's first start runs story 1 (talk, camera, task 1,
         // items); the rock broken runs story 5 (worms found under it, given without a dialog). Kept after a restart.
         [Fact]
-        public void Job73_StoriesOnStartAndOnABrokenObstacle()
+        public void StoriesOnStartAndOnABrokenObstacle()
         {
             BootPastTutorial();
             GoToIsland();
@@ -618,11 +618,11 @@ namespace GameClient.Tests
             Assert.Equal(worms + 2, Client.Ins.SubBag.GetSubitemCount(5001));
         }
 
-        // Job 73: a new player's first story ends its talk with guide 1, which spotlights the first bush: the first tap
+        // A new player's first story ends its talk with guide 1, which spotlights the first bush: the first tap
         // on the guide shows the bush's cost, the second sends the hero to clear it, and the guide ends; then the story's
         // task is shown; guides 2-11 follow (below). Kept after a restart (no guide comes back).
         [Fact]
-        public void Job73_IslandGuidesLeadANewPlayer()
+        public void IslandGuidesLeadANewPlayer()
         {
             BootPastTutorial(true);
             GoToIsland();
@@ -912,11 +912,11 @@ namespace GameClient.Tests
             Tap(Menu + "TaskRewardDialog(Clone)/btnClose");
         }
 
-        // Job 63: the main screen's island button takes the player to the side island's last stage; its first
+        // The main screen's island button takes the player to the side island's last stage; its first
         // story does not pass stage 1, so the stage map refuses stage 2; stage 1 won, it refuses stage 3, opens stage 2
         // and travels there; the way home leaves, and the stage is kept on the server and after a restart.
         [Fact]
-        public void Job63_TravelChooseAStageAndReturn()
+        public void TravelChooseAStageAndReturn()
         {
             BootPastTutorial();
             GoToIsland();
@@ -931,7 +931,7 @@ namespace GameClient.Tests
             Assert.Null(SubStageDetailDialog.Ins);
             Assert.Contains("Finish the stage before this one first.", TouchScreen.Describe(GameObject.Find("Canvas/ModTip")));
             Tap(Menu + "SubLevelDialog(Clone)/Content/Btn/Back");
-            // Stage 1 won (Job73_IslandGuidesLeadANewPlayer plays it to story 23).
+            // Stage 1 won (IslandGuidesLeadANewPlayer plays it to story 23).
             Client.Ins.SubPlayer.PassedStage = 1;
             Tap(Menu + "SubisLandMainDialog(Clone)/Root/BottonManager/Map");
             Tap(Menu + "SubLevelDialog(Clone)/Tags#2");

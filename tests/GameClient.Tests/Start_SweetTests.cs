@@ -8,19 +8,19 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 47 from the start: the sweet inventor on the activity calendar, its tasks, its bench and book.</summary>
+    /// <summary>From the start: the sweet inventor on the activity calendar, its tasks, its bench and book.</summary>
     public class Start_SweetTests : IDisposable
     {
         const string Dialog = "Canvas/GameArea/SafeArea/Menu/Group/ActivityDialog(Clone)";
         const string Page = Dialog + "/Pages/SweetInvention/";
         const string Bag = "Canvas/GameArea/SafeArea/Menu/Group/SweetBagDialog(Clone)/";
 
-        // Job 47: in the server's sweet week, its calendar bar chooses its page; an unfinished task's chest only shows
+        // In the server's sweet week, its calendar bar chooses its page; an unfinished task's chest only shows
         // a hint, the login task's gives sugar and milk. On the bench milk dragged onto sugar makes the sweet, which the
         // book finds. Closing the bench uploads it; after a restart the sweet is still on the bench. A friend's wish for
         // it takes it, for good; the player's own wish is answered by the friend and taken into the bench.
         [Fact]
-        public void Job47_SweetInventor_CombineGiveWishReceive_KeptAfterRestart()
+        public void SweetInventor_CombineGiveWishReceive_KeptAfterRestart()
         {
             BootIntoTheSweetWeek();
             Start_PacksTests.Tap("Canvas/GameArea/SafeArea/Menu/Group/MainDialog(Clone)/activity");

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 7: the VIP area 990 (cells 717-719, 767-769) offered by a tap on its cloud once area 10's fog,
+    /// <summary>The VIP area 990 (cells 717-719, 767-769) offered by a tap on its cloud once area 10's fog,
     /// lifted by its marker, has started the VIP guide: its pieces listed, too few diamonds opens the diamond shop, 768
     /// diamonds buy it and free its cells. Kept after a restart.</summary>
     public class Start_VipAreaTests : IDisposable

@@ -6,16 +6,16 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 55 from the start: the VIP page (a process of its own: the VIP dialog's page keeps static state).</summary>
+    /// <summary>From the start: the VIP page (a process of its own: the VIP dialog's page keeps static state).</summary>
     public class Start_VipTests : IDisposable
     {
         const string Dialog = "Canvas/GameArea/SafeArea/Menu/Group/VIPDialog(Clone)";
 
-        // Job 55: the avatar's card leads to the VIP page: the privileges of VIP 1 and, by the arrow, VIP 2; VIP 1's
+        // The avatar's card leads to the VIP page: the privileges of VIP 1 and, by the arrow, VIP 2; VIP 1's
         // package asks for VIP 1 first; today's exp box gives the server's daily exp once (its ad for more never
         // finishes), which reaches VIP 1: the level-up dialog, then the page at VIP 1 with its package to buy.
         [Fact]
-        public void Job55_Vip_PrivilegesDailyExpLevelUp()
+        public void Vip_PrivilegesDailyExpLevelUp()
         {
             Start_PacksTests.BootPastTutorial();
             // VIP exp of earlier purchases (the server's), seen from the next start on.

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    /// <summary>Job 48: the world tree opens with map area 6 (areas 1-6 opened by their markers' taps; level and keys
+    /// <summary>The world tree opens with map area 6 (areas 1-6 opened by their markers' taps; level and keys
     /// given as set-up). Its tasks count the stumps chopped on the board; the activity panel's world tree page shows
     /// them, an unfinished task's claim does nothing and finished ones give seeds and nutrients. From the reward basket,
     /// a seed dragged onto two others makes the tree (the page then shows the team's rank); a nutrient dragged onto it

@@ -2676,9 +2676,9 @@ namespace Game
         //放在协程里包装一下，对外屏蔽协程本身的调用; action: 需要延时执行的方法
         public void Delay(Action action)
         {
-            StartCoroutine(gck());
+            StartCoroutine(DelayOneFrame());
 
-            IEnumerator gck()
+            IEnumerator DelayOneFrame()
             {
                 // The yielded bool is not a YieldInstruction, so Unity only waits one frame. The
                 // action runs on the next frame whatever ContainsKey returns.

@@ -1349,9 +1349,9 @@ namespace Game
                 }
 
                 //对链表中的物体执行合成动画
-                foreach (var shenti in dragEffectList)
+                foreach (var mergeItem in dragEffectList)
                 {
-                    moveAnim(shenti, targetGridItem.transform.position);
+                    moveAnim(mergeItem, targetGridItem.transform.position);
                 }
             }
         }

@@ -209,8 +209,8 @@ namespace GameClient
             {
                 return;
             }
-            var dass = UResources.LoadAsset(texturePath, ImageUrl);
-            SetPic(dass);
+            var texture = UResources.LoadAsset(texturePath, ImageUrl);
+            SetPic(texture);
         }
 
         private void SetPic(WWW www)

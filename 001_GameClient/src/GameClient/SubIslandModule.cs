@@ -575,9 +575,9 @@ namespace GameClient
             // case, or once the stage is passed, the defaults are used.
             if (data.Hero != null && !currentStagePassed)
             {
-                PbSubIslandHero herohero = data.Hero;
-                SavedHeroPos = Util.GALTAVIOUtil.ParsePos(herohero.Pos);
-                SavedHeroRotation = Util.GALTAVIOUtil.ParseRotation(herohero.Rotation);
+                PbSubIslandHero savedHero = data.Hero;
+                SavedHeroPos = Util.GALTAVIOUtil.ParsePos(savedHero.Pos);
+                SavedHeroRotation = Util.GALTAVIOUtil.ParseRotation(savedHero.Rotation);
             }
             else
             {

@@ -252,7 +252,7 @@ public class Item22 : Item
                     var R1 = GameManager.Ins.GetGridByIndex(item.gridInfo.Index - GameManager.COLS);
                     var LB1 = item;
                     // A tile on the bottom row has no tiles below it in the same column.
-                    if (L1 != null && B1 != null && R1 != null && LB1 != null && item.gridInfo.Index % 50 != 0)
+                    if (L1 != null && B1 != null && R1 != null && LB1 != null && item.gridInfo.Index % GameManager.COLS != 0)
                     {
                         Item22 item1 = otherItem as Item22;
                         if (!L1.IsNotNormalGrid()

@@ -96,8 +96,7 @@ namespace GameClient
         {
             get
             {
-                var data = _defFlagData;
-                if (!FlagDatas.TryGetValue(id, out data)) data = _defFlagData;
+                if (!FlagDatas.TryGetValue(id, out var data)) data = _defFlagData;
                 return data ;
             }
         }

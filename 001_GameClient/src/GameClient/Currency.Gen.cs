@@ -24,6 +24,6 @@ namespace GameClient
         BronzeKey = 204, //青铜钥匙
         MagnifyingLens = 205,//放大镜
         University1 = 206,//学士帽
-        University2 = 206,//大学伸缩门
+        University2 = 207,//大学伸缩门
     }
 }

@@ -4,6 +4,7 @@ using BigHead;
 using BigHead.Fsm;
 using UnityEngine;
 using _Game.GameModule_old;
+using YUtil.ModCtrl;
 
 public class GameStateCtrl : BigHeadModule
 {
@@ -28,6 +29,7 @@ public class GameStateCtrl : BigHeadModule
     /// </summary>
     internal override IEnumerator OnInit()
     {
+        _fsm = ModFsm.FsmManager.CreateFsm(this, new GameMenuState(), new GamePlayState());
         //游戏状态机初始状态
         _fsm.Start<GameMenuState>();
         yield return null;

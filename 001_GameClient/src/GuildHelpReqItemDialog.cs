@@ -67,7 +67,7 @@ public class GuildHelpReqItemDialog : SingleUiBehaviour<GuildHelpReqItemDialog>
 
     public override void OnUIClose()
     {
-        base.OnUIShow();
+        base.OnUIClose();
     }
 
     public void OnClickReq()

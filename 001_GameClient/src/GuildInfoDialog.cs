@@ -64,7 +64,7 @@ public class GuildInfoDialog : SingleUiBehaviour<GuildInfoDialog>
 
     public override void OnUIClose()
     {
-        base.OnUIShow();
+        base.OnUIClose();
 
 
     }

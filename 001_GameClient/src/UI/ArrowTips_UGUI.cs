@@ -90,13 +90,13 @@ namespace UI
                     offset = new Vector2(-size.x / 2, -size.y / 2);
                     break;
                 case (int)ArrowDirection.NorthWest:
-                    offset = new Vector2(-size.x / 2, size.y / 2);
+                    offset = new Vector2(size.x / 2, -size.y / 2);
                     break;
                 case (int)ArrowDirection.SouthWest:
                     offset = new Vector2(size.x / 2, size.y / 2);
                     break;
                 case (int)ArrowDirection.SouthEast:
-                    offset = new Vector2(size.x / 2, -size.y / 2);
+                    offset = new Vector2(-size.x / 2, size.y / 2);
                     break;
                 // Unknown directions leave the arrow on the target's pivot.
                 default:

@@ -1840,9 +1840,9 @@ namespace Game
         /// <param name="gridIndex"></param>
         public int GridPosX(int gridIndex)
         {
-            // Worked: index 77 gives 77 / 38 = 2, and GridPosY gives 77 % 38 = 1. The pair is
-            // packed as 201 by ResultPos.
-            return gridIndex / 38;
+            // Worked: index 77 gives 77 / 50 = 1, and GridPosY gives 77 % 50 = 27. The pair is
+            // packed as 127 by ResultPos.
+            return gridIndex / COLS;
         }
 
         /// <summary>
@@ -1851,7 +1851,7 @@ namespace Game
         /// <param name="gridIndex"></param>
         public int GridPosY(int gridIndex)
         {
-            return gridIndex % 38;
+            return gridIndex % COLS;
         }
 
         /// <summary>
@@ -1884,9 +1884,9 @@ namespace Game
         private int CommonGetPosX(int index, bool up)
         {
             int currentPosX = GridPosX(index);
-            // up subtracts one row and down adds one. A result outside 0..38 inclusive returns -1.
+            // up subtracts one row and down adds one. A row outside the board returns -1.
             int offSetPosX = currentPosX - (up ? 1 : -1);
-            if (offSetPosX < 0 || offSetPosX > 38)
+            if (offSetPosX < 0 || offSetPosX >= AllGridItems.Count / COLS)
             {
                 return -1;
             }
@@ -1927,7 +1927,7 @@ namespace Game
             int currentPosY = GridPosY(index);
             int offSetPosY = currentPosY - (left ? 1 : -1);
 
-            if (offSetPosY < 0 || offSetPosY > 38)
+            if (offSetPosY < 0 || offSetPosY >= COLS)
             {
                 return -1;
             }

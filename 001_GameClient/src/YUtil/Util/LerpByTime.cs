@@ -17,7 +17,8 @@ namespace YUtil.Util
         /// <param name="end_v">插值最终值</param>  
         /// <param name="time">时间</param>  
         /// <param name="finish">插值完毕回调</param>  
-        public static void Lerp(MonoBehaviour _mono, float original_v, float end_v, float time,Action finish = null)
+        /// <param name="update">Gets the interpolated value each frame</param>
+        public static void Lerp(MonoBehaviour _mono, float original_v, float end_v, float time,Action finish = null, Action<float> update = null)
         {
             // With a null _mono nothing starts and finish is never called.
             if (_mono != null)
@@ -35,6 +36,7 @@ namespace YUtil.Util
                 {
                     timer += Time.deltaTime;
                     original_v = Mathf.Lerp(original_v, end_v, timer / time);
+                    update?.Invoke(original_v);
                     if (Math.Abs(original_v - end_v) < 0.001f)
                     {
                         finish?.Invoke();

@@ -670,7 +670,7 @@ namespace GameClient.Tests
     }
 
     /// <summary>Guild chat: Mia's unseen line lights the chat dot; the chat shows it; an empty line is not sent,
-    /// a written one is and is kept.</summary>
+    /// a written one is and is kept; her next line shows when the open page reloads.</summary>
     public class Start_GuildChatTests : IDisposable
     {
         [Fact]
@@ -707,6 +707,15 @@ namespace GameClient.Tests
             new GameClient.Guild.GuildChat().GetMsg(list => read = list);
             Social.Until(() => read != null, "no chat after the restart");
             Assert.Contains(read, m => m.msg == "Hello Mia" && m.uid == Client.Ins.Player.ID);
+
+            // Mia writes again while the chat page stays open: the page reloads every 600 s.
+            lock (GameServer.Store.Lock)
+            {
+                var chats = GameServer.Store.S.Guilds[Social.Me.GuildId].Chats;
+                chats.Add(new GameServer.Chat { Uid = chats[0].Uid, Msg = "See you", Time = GameServer.Rules.Now });
+            }
+            StartWorld.Pump(() => Time.realtimeSinceStartup > 640, 700, 1f);
+            Social.Until(() => lines().Length == 3, "the chat never reloaded");
         }
 
         public void Dispose()

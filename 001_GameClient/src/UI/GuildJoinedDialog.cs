@@ -286,17 +286,17 @@ namespace UI
         }
 
         /// <summary>
-        /// Runs whatever tab is shown. The chat slot is stamped before the call, but
-        /// RefreshChatDialog gates on the current tab's slot, so the reload can still be skipped.
-        /// If the app has run over 600 s, the first frame already fires, because the slot starts at
-        /// 0.
+        /// Runs whatever tab is shown. RefreshChatDialog is called before the chat slot is stamped,
+        /// as it gates on the current tab's slot; it still skips the reload when another tab was
+        /// refreshed under 15 s ago. If the app has run over 600 s, the first frame already fires,
+        /// because the slot starts at 0.
         /// </summary>
         private void Update()
         {
             if(Time.realtimeSinceStartup - lastRefreshTime[GALTAVIOUtil.ToInt(DialogType.Chat)] > cStayRefreshInterval)
             {
-                lastRefreshTime[GALTAVIOUtil.ToInt(DialogType.Chat)] = Time.realtimeSinceStartup;
                 RefreshChatDialog();
+                lastRefreshTime[GALTAVIOUtil.ToInt(DialogType.Chat)] = Time.realtimeSinceStartup;
             }
         }
 

@@ -107,6 +107,11 @@ namespace UI
             {
                 Client.Ins.Mail.ReceiveOneMail(_data.ID, (ret =>
                 {
+                    // A refused claim leaves the mail unclaimed.
+                    if (!ret)
+                    {
+                        return;
+                    }
                     _data.IsReward = true;
                
                     RewardScroll.Refresh(false);

@@ -38,9 +38,9 @@ namespace UI
             icon.sprite = Client.Ins.DiscountGift.GetSprite(itemData.Item1);
             amountText.text = "X" + itemData.Item2.ToString();
 
-            // Checks the module's committed selection, not the dialog's working copy. Selected
-            // takes priority over locked.
-            if (Client.Ins.CustomBundle.SelectedItems.Contains(itemData))
+            // Checks the dialog's working copy, so a cell scrolled back into view keeps its pick.
+            // Selected takes priority over locked.
+            if (CustomBundleSelectDialog.Ins.tmpSelectedItems.Contains(itemData))
             {
                 SetSelected();
                 return;

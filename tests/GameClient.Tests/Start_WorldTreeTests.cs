@@ -176,6 +176,9 @@ namespace GameClient.Tests
                 return false;
             }), "no tier up");
             Assert.Equal("Newbie 2", Text(Group + "/TheTreeOfWorldRankUpDialog(Clone)/TxtRankNow"));
+            // Newbie 2's rewards alone (Newbie 1's were not given again).
+            var got = TouchScreen.Find(Group + "/TheTreeOfWorldRankUpDialog(Clone)").GetComponent<TheTreeOfWorldRankUpDialog>().TransRewardContent;
+            Assert.Equal("10 100", got.GetChild(0).GetComponent<TreeRankRewardItem>().TxtCount.text + " " + got.GetChild(1).GetComponent<TreeRankRewardItem>().TxtCount.text);
             Assert.True(StartWorld.Wait(() => TheTree() == null && GameManager.Ins.AllGridItems.Any(g => g.gridInfo.CurrentItem?.gameItemInfo.Type == MergeForestItemType.WorldTreeWither)), "the tree never withered");
         }
 

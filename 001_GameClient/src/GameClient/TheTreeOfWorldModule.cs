@@ -1394,7 +1394,7 @@ namespace GameClient
                     
                     WorldTreeRank oldRank = CurRank;
                     // Tiers compare by enum value. CurRank changes immediately, while the rewards
-                    // for every tier from oldRank through newRank are granted only when the queued
+                    // for every tier above oldRank through newRank are granted only when the queued
                     // dialog runs.
                     if (newRank > CurRank)
                     {
@@ -1450,9 +1450,10 @@ namespace GameClient
             rewards.Add(0);
             rewards.Add(0);
 
-            // Both ends are included. Newbie adds no coin or diamond count but can still add its
-            // avatar; -1 means the tier has no avatar.
-            for (int i = (int)r1; i <= (int)r2; i++)
+            // r1 is left out, as its rewards were given when it was reached; r2 is included. Newbie
+            // adds no coin or diamond count but can still add its avatar; -1 means the tier has no
+            // avatar.
+            for (int i = (int)r1 + 1; i <= (int)r2; i++)
             {
                 if(Enum.IsDefined(typeof(WorldTreeRank), i))
                 {

@@ -78,6 +78,8 @@ namespace GameClient.Tests
             // Two tiers reached (100 and 200 of score).
             pass.AddPassCardScore(250);
             Assert.True(IslandStart.Shows(() => pass.GetCurrentTicketLevel() == 2 && UI.MainDialog.Ins.RedPoint.gameObject.activeSelf && UI.ModMenu.Ins.Pages.Peek().Count == 1 && Client.Ins.DialogQueue.queueCount == 0));
+            // Tier 3 under way: the total of the level after it is tier 4's 400 of score.
+            Assert.Equal(400, pass.NextLevelNeedScore());
             Start_AreaTests.Tap(UI.MainDialog.Ins.PassCard.gameObject);
             Assert.True(IslandStart.Until(() => UI.PassCardDialog.Ins != null && UI.PassCardDialog.Ins.PassCardList.Count == pass.CurrentGoldenTicketList.Count), "the pass never showed its tiers");
             Assert.False(UI.PassCardDialog.Ins.PassCardList[0].isReceived);

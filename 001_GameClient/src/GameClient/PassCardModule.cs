@@ -398,21 +398,21 @@ namespace GameClient
         /// <returns></returns>
         public int NextLevelNeedScore()
         {
-            // Compares NowScore with per-tier TicketScore, not cumulative totals. It returns the
-            // TicketScore of the row after the first one above NowScore; the last row returns its
-            // own. Example: 100, 150, 200 with NowScore 120 returns 200.
+            // Compares NowScore with the cumulative CurLvAllScore. It returns the CurLvAllScore of
+            // the row after the first one above NowScore; the last row returns its own. Example:
+            // 100, 250, 450 with NowScore 120 returns 450.
             var score = 0;
             for (int i = 0; i < CurrentGoldenTicketList.Count; i++)
             {
-                if (NowScore < CurrentGoldenTicketList[i].TicketScore)
+                if (NowScore < CurrentGoldenTicketList[i].CurLvAllScore)
                 {
                     if (i + 1 >= CurrentGoldenTicketList.Count)
                     {
-                        score = CurrentGoldenTicketList[i].TicketScore;
+                        score = CurrentGoldenTicketList[i].CurLvAllScore;
                     }
                     else
                     {
-                        score = CurrentGoldenTicketList[i+1].TicketScore;
+                        score = CurrentGoldenTicketList[i+1].CurLvAllScore;
                     }
                     return score;
                 }

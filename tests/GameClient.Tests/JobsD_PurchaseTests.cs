@@ -168,7 +168,7 @@ namespace GameClient.Tests
             Assert.False(pass.CurrentIsMaxLevel());
 
             pass.InitialNowScore(500);
-            Assert.Equal(10, pass.GetCurrentTicketLevel());
+            Assert.Equal(5, pass.GetCurrentTicketLevel());
             Assert.True(pass.CurrentIsMaxLevel());
         }
     }

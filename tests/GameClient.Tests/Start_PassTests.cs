@@ -109,6 +109,10 @@ namespace GameClient.Tests
             Assert.False(UI.PassCardDialog.Ins.PassCardList[2].isReceived);
             Assert.Equal(250, pass.NowScore);
             Assert.False(pass.IsBuyGoldenTiket);
+            // The last tier reached: the pass's top level.
+            var again = Client.Ins.PassCardModule;
+            again.AddPassCardScore(250);
+            Assert.True(again.CurrentIsMaxLevel() && again.GetCurrentTicketLevel() == again.CurrentGoldenTicketList.Count);
         }
 
         public void Dispose()

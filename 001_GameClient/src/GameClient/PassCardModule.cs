@@ -260,8 +260,8 @@ namespace GameClient
         {
             // Returns the index of the first tier whose cumulative score is above NowScore, which
             // is the number of completed tiers, and stores it. Example: AllScore 100, 250, 450
-            // with NowScore 260 gives 2. Once NowScore reaches the last total, it returns 10
-            // whatever the list length, and an empty list also gives 10.
+            // with NowScore 260 gives 2. Once NowScore reaches the last total, it returns the
+            // number of tiers, and an empty list gives 0.
             for (int i = 0; i < CurrentGoldenTicketList.Count; i++)
             {
                 if (NowScore < CurrentGoldenTicketList[i].CurLvAllScore)
@@ -270,7 +270,7 @@ namespace GameClient
                     return CurrentLevel;
                 }
             }
-            return CurrentLevel = 10;
+            return CurrentLevel = CurrentGoldenTicketList.Count;
         }
         
         public void SetGoldenTicketAmount()

@@ -16,6 +16,8 @@ public class TaskRewardItem : MonoBehaviour
     public ItemType ItemType;
 
     public int amount;
+    // The part of amount that InitAddReward has granted so far.
+    private int granted;
 
     public void BindData(Sprite sprite, ItemType itemType, int num)
     {
@@ -37,24 +39,26 @@ public class TaskRewardItem : MonoBehaviour
 
     /// <summary>
     /// Only Gold, Diamond, Stamina and Exp are handled here; every other ItemType does nothing in
-    /// this method.
+    /// this method. Grants only what ChangeSameAmount added since the last call.
     /// </summary>
     public void InitAddReward()
     {
+        int num = amount - granted;
+        granted = amount;
         switch(ItemType)
         {
             case ItemType.Gold:
-                Client.Ins.Player.AddCoinFly(amount);
+                Client.Ins.Player.AddCoinFly(num);
                 break;
             case ItemType.Diamond:
-                Client.Ins.Player.AddDiamondFly(amount);
+                Client.Ins.Player.AddDiamondFly(num);
                 break;
             case ItemType.Stamina:
-                Client.Ins.Player.AddEnergyFly(amount);
+                Client.Ins.Player.AddEnergyFly(num);
                 break;
             case ItemType.Exp:
                 // Held as pending: the collect effect (EffectCollect -> ExpFly) credits it when it lands.
-                Client.Ins.Experience.AddExpFly(amount, true);
+                Client.Ins.Experience.AddExpFly(num, true);
                 break;
         }
     }

@@ -39,6 +39,18 @@ namespace GameClient.Tests
             Assert.All(fresh, t => Assert.Equal(TaskState.Doing, t.State));
             Assert.All(fresh, t => Assert.Equal(0, t.Progress));
         }
+
+        [Fact]
+        public void ASecondTaskAddedToTheOpenDoneDialog_PaysOnlyItsOwnCoins()
+        {
+            // Task 1 pays 50 coins, task 2 80: they share one coin cell (as TaskModule.ShowTaskDone adds a task to the open dialog).
+            long gold = _w.Gold;
+            UI.TaskDoneDialog.Show(1, TaskMode.MainTask);
+            Assert.Equal(gold + 50, _w.Gold);
+            UI.TaskDoneDialog.Ins.taskInfoList.Add(_tasks.GetTaskInfo(2));
+            TaskEvent.EventAddTaskDoneInDialog.Trigger();
+            Assert.Equal(gold + 130, _w.Gold);
+        }
     }
 
     /// <summary>Today's daily tasks (the shipped Misc draws three of the four daily rows of Task), done as the board reports them.</summary>

@@ -84,7 +84,8 @@ namespace UI
         }
 
         /// <summary>
-        /// Runs over every reward item shown so far, not only the newest, then saves.
+        /// Runs over every reward item shown so far; each grants only what it has not granted yet,
+        /// then saves.
         /// </summary>
         private void AchieveReward()
         {

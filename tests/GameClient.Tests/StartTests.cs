@@ -48,6 +48,8 @@ namespace GameClient.Tests
                 [3001] = new MerchantRevivingInfo(3001, 4102444800, false),
             };
             client.SetAndSaveLocalUploadTime(client.SubChooseLevel);
+            // Auto-fill turned off (a false the save leaves out).
+            client.Game.IsAutoFillX = false;
             Func<string, byte[]> serverSave = kind => { lock (GameServer.Store.Lock) return GameServer.Store.ReadBlob(id, kind) ?? new byte[0]; };
             byte[] before = serverSave("GameData"), beforeRim = serverSave("ViceIsland");
             Assert.True(StartWorld.Wait(() => !System.Linq.Enumerable.SequenceEqual(serverSave("GameData"), before) &&
@@ -76,6 +78,7 @@ namespace GameClient.Tests
             Assert.True(client.SubExShopItem.SubExItemInfos[0].IsExchange);
             Assert.Equal(new[] { 3001, 1 }, client.SubExShopItem.SubExItemInfos[0].ChangeReward);
             Assert.Equal(4102444800, client.SubChooseLevel.RevivingItemDic[1][3001].endTime);
+            Assert.False(client.Game.IsAutoFillX);
             StartWorld.Quit();
 
             // With the switch, another new install keeps the table's first amount, not the server's save.

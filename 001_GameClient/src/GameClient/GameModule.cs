@@ -76,9 +76,8 @@ namespace GameClient
         public void InitProtobuf(ByteString msg)
         {
             var pb = new Auth.PbGame();
-            // These are set before MergeFrom so they act as defaults when msg is null or does not
-            // carry the field.
-            pb.FillX = true;
+            // Set before MergeFrom so it acts as the default when msg is null or does not carry the
+            // field.
             pb.Date = 1;
             if (msg != null)
             {
@@ -88,7 +87,7 @@ namespace GameClient
             IsNoADS = pb.NoAD;
             IsFirstPraise = pb.FirstPraise;
             IsAlreadyPraise = pb.AlreadyPraise;
-            IsAutoFillX = (pb.FillX);
+            IsAutoFillX = msg == null || pb.FillX;
             FirstOpenGameTime = (pb.FirstTime);
             playedDate = pb.Date;
             playedDateReal = pb.PlayerDaysReal;

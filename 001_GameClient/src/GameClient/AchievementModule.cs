@@ -57,7 +57,17 @@ namespace GameClient
 
         public void InitJson(JObject json)
         {
-            
+            foreach (JToken t in json["Infos"].OptObject())
+            {
+                if (AchievementInfos.TryGetValue(int.Parse(t.Name), out var info))
+                {
+                    info.InitInfo(t.OptObject());
+                }
+            }
+            foreach (JToken t in json["Progress"].OptObject())
+            {
+                AchievementProgress[t.Name] = clong.Encode(t.OptLong());
+            }
         }
 
         public void Ready()
@@ -112,6 +122,17 @@ namespace GameClient
             if (msg != null)
             {
                 data.MergeFrom(msg);
+            }
+            foreach (var kvp in data.Infos)
+            {
+                if (AchievementInfos.TryGetValue(int.Parse(kvp.Key), out var info))
+                {
+                    info.IsFinished = kvp.Value.IsFinished;
+                }
+            }
+            foreach (var kvp in data.Progress)
+            {
+                AchievementProgress[kvp.Key] = clong.Encode(kvp.Value);
             }
         }
 
